@@ -1,0 +1,41 @@
+using Android.App;
+using Android.OS;
+using Weltador.Mobile.MWorkOrder.Core.Initializers;
+using Weltador.Mobile.MWorkOrder.Data.NavParams;
+using WelriVio.Framework;
+using WelriVio.UI.Controls;
+using WelriVio.UI.Services;
+using Microsoft.Practices.Unity;
+using Weltador.Mobile.MWorkOrder.Localisation.Properties;
+
+namespace Weltador.Mobile.MWorkOrder.Screens.TimeReport
+{
+    [Activity]
+    public class TimeReportTabs : UmaTabActivity
+    {
+        public MenuItem BookmarkMenuItem { get; private set; }
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+
+            base.OnCreate(savedInstanceState);
+
+            BookmarkMenuItem = new MenuItem(this.Title)
+            {
+                Icon = 2130837671
+            };
+
+            // Injection runs after the bookmark item is built, so its constructor cannot depend on
+            // injected services.
+            Resolver.BuildUp(this);
+        }
+
+        public override void SetupTabs()
+        {
+            // Both tabs take the same ExecutionInstancesNavParam, which each one reads from its
+            // Arguments.
+            AddTab<AddNewTimeReport, ExecutionInstancesNavParam>(Resources.TimeReportCreateTitle, 0);
+            AddTab<TimeReportList, ExecutionInstancesNavParam>(Resources.PreviousTimeReports, 0);
+        }
+    }
+}

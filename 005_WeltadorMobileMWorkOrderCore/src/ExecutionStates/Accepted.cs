@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Weltador.Mobile.MWorkOrder.Core.ExecutionStates;
+using Weltador.Mobile.MWorkOrder.Core.ExecutionStates.TransitionHandlers;
+using Weltador.Mobile.MWorkOrder.Data;
+using Weltador.Mobile.MWorkOrder.Data.Enumerations;
+using Weltador.Mobile.MWorkOrder.Data.Interfaces;
+using Weltador.Mobile.MWorkOrder.Data.Models;
+using Weltador.Mobile.MWorkOrder.Localisation.Properties;
+using WelriVio.Framework;
+using WelriVio.UI.Services;
+
+namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
+{
+    /// <summary>
+    /// Accepted state: the instance can be started, aborted or cancelled. Any other transition is
+    /// refused.
+    /// </summary>
+    public class Accepted : EiStateBase
+    {
+        public Accepted(WorkTask wt) : base(wt) { }
+
+        public override bool ChangeState(ExecutionInstanceTransition newState, string user)
+        {
+            switch (newState)
+            {
+                case ExecutionInstanceTransition.Start:
+                    // The switch only sets Objstate, and callers learn of success from the true
+                    // return. Any other transition returns false and leaves the state unchanged.
+                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Started;
+                    return true;
+                case ExecutionInstanceTransition.SetToCancelled:
+                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Cancelled;
+                    return true;
+                case ExecutionInstanceTransition.SetToAborted:
+                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Aborted;
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        /// <summary>
+        /// The possible transitions from accepted state
+        /// </summary>
+        public override IEnumerable<ExecutionInstanceTransition> SelectableTransitions
+        {
+            get
+            {
+                var trans = new List<ExecutionInstanceTransition>();
+                trans.Add(ExecutionInstanceTransition.SetToAborted);
+                trans.Add(ExecutionInstanceTransition.Start);
+                trans.Add(ExecutionInstanceTransition.SetToCancelled);
+
+                return trans;
+            }
+        }
+
+        public override async Task<IEnumerable<ExecutionInstanceTransition>> GetFilteredTransitions()
+        {
+            var trans = SelectableTransitions.ToList();
+            // SetToAborted is tied to the ONROUTE workflow action, so it is hidden when that
+            // action is not allowed.
+            if (!IsWorkflowActionAllowed("ONROUTE")) trans.Remove(ExecutionInstanceTransition.SetToAborted);
+            // When ONROUTE is mandatory, Start is hidden so the technician must go on route first.
+            if (IsWorkflowActionMandatory("ONROUTE")) trans.Remove(ExecutionInstanceTransition.Start);
+            if (!await CanAbortReject()) trans.Remove(ExecutionInstanceTransition.SetToCancelled);
+            // Limits on multiple active assignments remove the forward moves (abort and start) but
+            // still allow cancelling.
+            if (await LimitMultipleActiveWAs())
+            {
+                trans.Remove(ExecutionInstanceTransition.SetToAborted);
+                trans.Remove(ExecutionInstanceTransition.Start);
+            }
+            // Runs last and removes every transition, so an unsatisfied visit chain overrides all
+            // earlier filters. Removing an item that is already gone does nothing.
+            if (!await DataHandler.IsVisitChainSatisfied(CurrentWorkTask))
+            {
+                trans.Remove(ExecutionInstanceTransition.SetToAborted);
+                trans.Remove(ExecutionInstanceTransition.Start);
+                trans.Remove(ExecutionInstanceTransition.SetToCancelled);
+            }
+            return trans;
+        }
+
+        /// <summary>
+        /// The authorized actions for this state
+        /// </summary>
+        /// <returns></returns>
+        public override IEnumerable<ExecutionInstanceActionType> GetExecutionInstanceActions()
+        {
+            var actions = new List<ExecutionInstanceActionType>();
+            actions.Add(ExecutionInstanceActionType.Info);
+            actions.Add(ExecutionInstanceActionType.SearchContact);
+            actions.Add(ExecutionInstanceActionType.Status);
+            actions.Add(ExecutionInstanceActionType.Addresses);
+            actions.Add(ExecutionInstanceActionType.AssignReportedBy);
+
+            if (!CurrentWorkTask.IsPool && !CurrentWorkTask.IsPoolKeep)
+                actions.Add(ExecutionInstanceActionType.AssignResponsible);
+
+            actions.Add(ExecutionInstanceActionType.Planning);
+            actions.Add(ExecutionInstanceActionType.Details);
+            actions.Add(ExecutionInstanceActionType.Tools);
+            actions.Add(ExecutionInstanceActionType.SibApplication);
+            actions.Add(ExecutionInstanceActionType.Record);
+            actions.Add(ExecutionInstanceActionType.Forward);
+            actions.Add(ExecutionInstanceActionType.MeasurementCheck);
+            actions.Add(ExecutionInstanceActionType.MyTeam);
+            actions.Add(ExecutionInstanceActionType.ProductionNews);
+
+            // Actions are filtered lazily by permission, so the check runs each time the result is
+            // enumerated.
+            return actions.Where(x => Permissions.CanUseExecutionInstanceAction(x));
+        }
+
+        public override async Task<bool> BeforeStateChangeAsync(ExecutionInstanceTransitionOptions options)
+        {
+            var dialogs = new List<DialogParam>();
+
+            // Cancelling adds a cancel step that appears before the common change-state step.
+            if (options.Transition == ExecutionInstanceTransition.SetToCancelled)
+            {
+                dialogs.Add(new DialogParam()
+                {
+                    StepType = WizardStepType.Cancel,
+                    WorkTask = CurrentWorkTask,
+                    Parameter = options
+                });
+            }
+            // Deassign and SetToAssigned are refused with an alert, and no wizard step opens for
+            // them.
+            if (options.Transition == ExecutionInstanceTransition.Deassign || options.Transition == ExecutionInstanceTransition.SetToAssigned)
+            {
+                await Resolver.Resolve<IDialogService>().Alert(Resources.Error, string.Format(Resources.StateChangeInvalid, ExecutionInstanceState.Accepted, options.Transition), false);
+
+                return false;
+            }
+
+            dialogs.Add(new DialogParam()
+            {
+                StepType = WizardStepType.ChangeState,
+                WorkTask = CurrentWorkTask,
+                Parameter = options
+            });
+
+            return await WizardDialogService.OpenDialog(dialogs);
+        }
+    }
+}

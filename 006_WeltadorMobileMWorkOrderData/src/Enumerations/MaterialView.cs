@@ -1,0 +1,12 @@
+namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
+{
+    /// <summary>
+    /// All is 0 and is the default.
+    /// </summary>
+    public enum MaterialView
+    {
+        All,
+        Planned,
+        Reported
+    }
+}

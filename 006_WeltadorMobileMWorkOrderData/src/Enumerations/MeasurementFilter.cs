@@ -1,0 +1,14 @@
+namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
+{
+    /// <summary>
+    /// All is 0 and is the default.
+    /// </summary>
+    public enum MeasurementFilter
+    {
+        All,
+        TodayOnly,
+        NotToday,
+        ActionTestPoint,
+        NeverEntered
+    }
+}

@@ -1,0 +1,12 @@
+namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
+{
+    /// <summary>
+    /// None is 0 and is the default.
+    /// </summary>
+    public enum SelectedFilterInQuickIssue
+    {
+        None,
+        AllPartsFilter,
+        ProjectPartsFilter
+    }
+}

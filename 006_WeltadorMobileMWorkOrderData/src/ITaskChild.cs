@@ -1,0 +1,7 @@
+namespace Weltador.Mobile.MWorkOrder.Data
+{
+	public interface ITaskChild
+	{
+		long TaskSeq { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Weltador.Mobile.MWorkOrder.Data
+{
+	public interface IWorkOrderChild
+	{
+		long WoNo { get; }
+	}
+}

@@ -1,0 +1,14 @@
+namespace Weltador.Mobile.MWorkOrder.Data.Utility
+{
+  /// <summary>
+  /// Chooses the screen shown at startup; Home is the first member and so the default.
+  /// </summary>
+  public enum MobileInitialScreen
+  {
+    Home,
+    /// <summary>
+    /// WorkOrders opens the work order list directly.
+    /// </summary>
+    WorkOrders
+  }
+}

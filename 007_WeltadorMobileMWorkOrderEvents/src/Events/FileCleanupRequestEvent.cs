@@ -1,0 +1,8 @@
+using Prism.Events;
+using System;
+
+namespace Weltador.Mobile.MWorkOrder.Events.Events
+{
+    public class FileCleanupRequestEvent : PubSubEvent<EventArgs>
+    { }
+}

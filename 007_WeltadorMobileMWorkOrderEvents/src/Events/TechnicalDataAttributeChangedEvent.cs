@@ -1,0 +1,7 @@
+using Prism.Events;
+
+namespace Weltador.Mobile.MWorkOrder.Events.Events
+{
+    public class TechnicalDataAttributeChangedEvent : PubSubEvent<TechnicalDataAttributeChangedEventArgs>
+    { }
+}

@@ -1,0 +1,22 @@
+namespace WelriVio.AppData.Execution.Procedures.Functions.String
+{
+	/// <summary>
+	/// Only the first character of the argument is trimmed from the start; empty gives null.
+	/// </summary>
+	internal sealed class StringTrimStart2 : StringFunction
+	{
+		public const string FunctionName = "TrimStart";
+
+		public StringTrimStart2() : base(FunctionName, 2, true) { }
+
+		protected override object OnExecuteStringFunction(ProcedureContext context, FuncParam[] parameters, string stringToModify)
+		{
+			string charsToTrim = parameters[1].GetString();
+			if (string.IsNullOrEmpty(charsToTrim))
+			{
+				return null;
+			}
+			return stringToModify.TrimStart(charsToTrim[0]);
+		}
+	}
+}

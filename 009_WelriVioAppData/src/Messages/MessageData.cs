@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace WelriVio.AppData.Messages
+{
+    public class MessageData
+    {
+        public IEnumerable<MessageTableData> TableData
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using WelriVio.Data;
+using System.ComponentModel.DataAnnotations;
+
+namespace WelriVio.AppData.Model
+{
+   public partial class CacheStatus
+   {
+   }
+}

@@ -1,0 +1,13 @@
+namespace WelriVio.Services.Comm.TouchApps
+{
+	/// <summary>
+	/// Reasons a login or connection can fail.
+	/// </summary>
+	public enum BrokenReason
+	{
+		RequiresActivation,
+		RequiresInitialization,
+		InvalidCredentials,
+		Other
+	}
+}

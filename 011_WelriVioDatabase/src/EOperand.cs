@@ -1,0 +1,12 @@
+namespace WelriVio.Database
+{
+   /// <summary>
+   /// None is what a pop bracket always reports as its operand.
+   /// </summary>
+   public enum EOperand
+   {
+      None,
+      And,
+      Or
+   }
+}

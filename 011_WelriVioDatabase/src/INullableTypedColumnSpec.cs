@@ -1,0 +1,10 @@
+namespace WelriVio.Database
+{
+   public interface INullableTypedColumnSpec : ITypedColumnSpec
+   {
+      /// <summary>
+      /// Mandatory columns must not hold null.
+      /// </summary>
+      bool Mandatory { get; }
+   }
+}

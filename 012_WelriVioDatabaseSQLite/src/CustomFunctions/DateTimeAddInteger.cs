@@ -1,0 +1,47 @@
+using System;
+using SQLitePCL;
+
+namespace WelriVio.Database.SQLite.CustomFunctions
+{
+   /// <summary>
+   /// This is a two-argument date function. Argument 0 is DateTime ticks and argument 1 is an
+   /// integer amount. Its result is ticks again.
+   /// </summary>
+   internal abstract class DateTimeAddInteger : SQLiteCustomFunction
+   {
+      #region Public constructor
+
+      public DateTimeAddInteger(string name)
+         : base(name, true, 2)
+      {
+      }
+
+      #endregion
+
+
+      #region Abstract methods
+
+      protected abstract DateTime Add(DateTime ts, int value);
+
+      #endregion
+
+      #region Protected overridden methods
+
+      protected sealed override void OnExecute(sqlite3_context ctx, sqlite3_value[] args)
+      {
+         // A NULL date gives NULL. A NULL amount is read as 0, so the date comes back unchanged.
+         if (raw.sqlite3_value_type(args[0]) == raw.SQLITE_NULL)
+         {
+            raw.sqlite3_result_null(ctx);
+            return;
+         }
+         var tsval = raw.sqlite3_value_int64(args[0]);
+         var nval = raw.sqlite3_value_int(args[1]);
+         var ts = new DateTime(tsval, DateTimeKind.Unspecified);
+         ts = Add(ts, nval);
+         // the SQLite 3.8.9 std.dev.build doesn't understand the new DATETIME data type, so reverted back to INTEGER
+         raw.sqlite3_result_int64(ctx, ts.Ticks);
+      }
+      #endregion
+   }
+}

@@ -1,0 +1,20 @@
+using System;
+
+using WelriVio.Utility;
+
+namespace WelriVio.Framework.Parameters
+{
+    /// <summary>
+    /// Parameter-backed settings. Each property falls back to a default when no value is stored.
+    /// </summary>
+    public interface IAppParameters
+    {
+        IParameters Parameters { get; }
+        void ReloadParameters();
+        TimeSpan SyncInterval { get; } 
+        MessageType ClientLoggingLevel { get; }
+        bool IsBugReporterAllowed { get; }
+        bool IsBugReporterAllowedToSendData { get; }
+        bool IsDatabaseViewerAllowed { get; }
+    }
+}

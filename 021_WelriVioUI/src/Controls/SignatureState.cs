@@ -1,0 +1,12 @@
+namespace WelriVio.UI.Controls
+{
+    public enum SignatureState
+    {
+        /// <summary>
+        /// The stages of a signature stroke.
+        /// </summary>
+        Start,
+        Move,
+        End
+    }
+}

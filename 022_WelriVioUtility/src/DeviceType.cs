@@ -1,0 +1,8 @@
+namespace WelriVio.Utility
+{
+   public enum DeviceType
+   {
+      Tablet,
+      Phone
+   }
+}

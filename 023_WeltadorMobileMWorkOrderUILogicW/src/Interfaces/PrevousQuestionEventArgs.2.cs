@@ -1,0 +1,19 @@
+using System;
+using Weltador.Mobile.MWorkOrder.Data.Models;
+using Weltador.Mobile.MWorkOrder.Data.Types;
+
+namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces
+{
+    public class PrevousQuestionEventArgs : EventArgs
+    {
+        public PrevousQuestionEventArgs(QuestionItem q)
+        {
+            QuestionItem = q;
+        }
+
+        /// <summary>
+        /// Has a public setter, so handlers can replace the question after construction.
+        /// </summary>
+        public QuestionItem QuestionItem { get; set; }
+    }
+}
