@@ -1,0 +1,416 @@
+// Stand-in for the backend server: its users, devices, table rows and message queues, loaded from data.json.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+
+namespace WeltadorServerStub
+{
+    public sealed class DataStore
+    {
+        private const string DateFormat = "yyyy-MM-dd-HH.mm.ss";
+        private const int DefaultPageSize = 100;
+
+        private static readonly Regex RelativeDate = new Regex(@"^@today([+-]\d+)?(?: (\d\d):(\d\d))?$");
+
+        private readonly object _lock = new object();
+        private readonly Dictionary<string, string> _passwords = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, string> _userIds = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, string[]> _keys = new Dictionary<string, string[]>();
+        private readonly List<string> _tableOrder = new List<string>();
+        private readonly Dictionary<string, List<JsonObject>> _tables = new Dictionary<string, List<JsonObject>>();
+        private readonly Dictionary<int, Device> _devices = new Dictionary<int, Device>();
+        private readonly Dictionary<string, byte[]> _files = new Dictionary<string, byte[]>();
+        private long _lastMessageId;
+        private int _lastDeviceId;
+
+        public string SystemId { get; private set; }
+
+        public static DataStore Load(string path)
+        {
+            var root = JsonNode.Parse(File.ReadAllText(path)).AsObject();
+            var store = new DataStore { SystemId = (string)root["systemId"] ?? string.Empty };
+            foreach (JsonObject user in root["users"].AsArray())
+            {
+                store._userIds[(string)user["user"]] = (string)user["user"];
+                store._passwords[(string)user["user"]] = (string)user["password"];
+            }
+            foreach (var key in root["keys"].AsObject())
+                store._keys[key.Key] = key.Value.AsArray().Select(x => (string)x).ToArray();
+            foreach (var table in root["tables"].AsObject())
+            {
+                var rows = table.Value.AsArray().Select(x => x.DeepClone().AsObject()).ToList();
+                foreach (var row in rows)
+                {
+                    foreach (var column in row.ToList())
+                    {
+                        if (column.Value is JsonValue value && value.TryGetValue(out string text) && RelativeDate.IsMatch(text))
+                            row[column.Key] = ResolveDate(text);
+                    }
+                }
+                store._tableOrder.Add(table.Key);
+                store._tables[table.Key] = rows;
+            }
+            return store;
+        }
+
+        /// <summary>
+        /// "@today", "@today+2", "@today-1 08:30": a date relative to the server's start, in the client's date format.
+        /// </summary>
+        private static string ResolveDate(string text)
+        {
+            var match = RelativeDate.Match(text);
+            var date = DateTime.Today;
+            if (match.Groups[1].Success)
+                date = date.AddDays(int.Parse(match.Groups[1].Value, CultureInfo.InvariantCulture));
+            if (match.Groups[2].Success)
+                date = date.AddHours(int.Parse(match.Groups[2].Value, CultureInfo.InvariantCulture)).AddMinutes(int.Parse(match.Groups[3].Value, CultureInfo.InvariantCulture));
+            return date.ToString(DateFormat, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The user id as the data file spells it, or null when the system id, user or password does not match.
+        /// </summary>
+        public string CheckPassword(string systemId, string user, string password)
+        {
+            if (SystemId.Length > 0 && !string.Equals(SystemId, systemId, StringComparison.OrdinalIgnoreCase))
+                return null;
+            return _passwords.TryGetValue(user, out var expected) && expected == password ? _userIds[user] : null;
+        }
+
+        public int Activate(string user)
+        {
+            lock (_lock)
+            {
+                var device = new Device(++_lastDeviceId, user);
+                _devices[device.Id] = device;
+                return device.Id;
+            }
+        }
+
+        public void Deactivate(int deviceId)
+        {
+            lock (_lock)
+            {
+                if (!_devices.TryGetValue(deviceId, out var device))
+                    throw StubError.App("DEVICE_APP_NOT_ACTIVATED", "Device " + deviceId + " is not known");
+                device.Disabled = true;
+            }
+        }
+
+        /// <summary>
+        /// The device named by the request body (MobileContext.DeviceId or DeviceId), which must be active and the user's.
+        /// </summary>
+        public Device CheckDevice(string user, JsonObject body)
+        {
+            var id = body?["MobileContext"]?["DeviceId"] ?? body?["DeviceId"];
+            if (id == null || !int.TryParse(id.ToString(), NumberStyles.Integer, CultureInfo.InvariantCulture, out var deviceId))
+                throw StubError.App("DEVICE_APP_NOT_ACTIVATED", "The request names no device");
+            lock (_lock)
+            {
+                if (!_devices.TryGetValue(deviceId, out var device) || !string.Equals(device.User, user, StringComparison.OrdinalIgnoreCase))
+                    throw StubError.App("DEVICE_APP_NOT_ACTIVATED", "Device " + deviceId + " is not activated for " + user);
+                if (device.Disabled)
+                    throw StubError.App("DEVICE_DISABLED", "Device " + deviceId + " has been deactivated");
+                return device;
+            }
+        }
+
+        /// <summary>
+        /// Drops whatever the device still had to fetch and queues a full first sync: INITSTARTED, INITDATA,
+        /// one INSERT per row of every table, INITENDED.
+        /// </summary>
+        public void RequestInitialization(Device device)
+        {
+            lock (_lock)
+            {
+                device.Pending.Clear();
+                device.Initialized = true;
+                Enqueue(device, "INITSTARTED", null, null);
+                Enqueue(device, "INITDATA", null, null);
+                foreach (var table in _tableOrder)
+                {
+                    foreach (var row in _tables[table])
+                        Enqueue(device, "INSERT", null, TableData(table, row));
+                }
+                Enqueue(device, "INITENDED", null, null);
+            }
+        }
+
+        /// <summary>
+        /// One SignAndFetch call: records the acknowledged message ids, applies the client's message if the request
+        /// carries one (queueing its acknowledgement), and hands out the next pending messages, each only once.
+        /// </summary>
+        public JsonArray SignAndFetch(Device device, JsonObject body, int top)
+        {
+            lock (_lock)
+            {
+                if (!device.Initialized)
+                    RequestInitialization(device);
+
+                if (body?["ReceivedMessageIds"] is JsonArray received)
+                {
+                    foreach (var id in received)
+                        device.Unacknowledged.Remove((long)id);
+                }
+
+                var outgoing = body?["MessageId"] != null;
+                if (outgoing)
+                    Apply(device, body);
+
+                var maxRows = (int?)body?["MaxRows"] ?? 0;
+                var count = maxRows > 0 ? maxRows : outgoing ? 0 : top > 0 ? top : DefaultPageSize;
+                var result = new JsonArray();
+                while (result.Count < count && device.Pending.Count > 0)
+                {
+                    var message = device.Pending.Dequeue();
+                    device.Unacknowledged.Add((long)message["MessageId"]);
+                    result.Add(message);
+                }
+                return result;
+            }
+        }
+
+        public JsonObject RegisterPush(Device device, JsonObject body)
+        {
+            lock (_lock)
+            {
+                var result = body?.DeepClone().AsObject() ?? new JsonObject();
+                var handle = (string)result["PnsHandle"];
+                device.PushRegistrationId = string.IsNullOrEmpty(handle) ? null : device.PushRegistrationId ?? Guid.NewGuid().ToString("N");
+                result["RegistrationId"] = device.PushRegistrationId;
+                result.Remove("ExpirationTime");
+                return result;
+            }
+        }
+
+        public void PutFile(string path, string query, byte[] bytes)
+        {
+            lock (_lock)
+                _files[FileKey(path, query)] = bytes;
+        }
+
+        public bool TryGetFile(string path, string query, out byte[] bytes)
+        {
+            lock (_lock)
+                return _files.TryGetValue(FileKey(path, query), out bytes);
+        }
+
+        /// <summary>
+        /// Names a stored file by its resource and key values, so the upload and the download call of one file meet:
+        /// the Upload/Download suffix, the "__" call parameters and a binary column segment after the key are left out,
+        /// and the attachment projection's stream functions stand for their entity sets.
+        /// </summary>
+        private static string FileKey(string path, string query)
+        {
+            var keyStart = path.IndexOf('(');
+            var resource = keyStart < 0 ? path.TrimEnd('/') : path.Substring(0, keyStart);
+            resource = resource.Substring(resource.LastIndexOf('/') + 1);
+            resource = Regex.Replace(resource, "(Upload|Download)$", string.Empty);
+            resource = resource == "GetDocFileStream" ? "EdmFileSet" : resource == "GetMediaFileStream" ? "MediaItemSet" : resource;
+
+            var parameters = new SortedDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            var keyEnd = keyStart < 0 ? -1 : path.IndexOf(')', keyStart);
+            var keyText = keyEnd < 0 ? string.Empty : path.Substring(keyStart + 1, keyEnd - keyStart - 1);
+            foreach (var pair in keyText.Split(',').Concat((query ?? string.Empty).TrimStart('?').Split('&')))
+            {
+                var parts = pair.Split(new[] { '=' }, 2);
+                var name = Uri.UnescapeDataString(parts[0]);
+                if (parts.Length == 2 && !name.StartsWith("__", StringComparison.Ordinal))
+                    parameters[name] = Uri.UnescapeDataString(parts[1]).Trim('\'');
+            }
+            return resource + "|" + string.Join("&", parameters.Select(x => x.Key + "=" + x.Value));
+        }
+
+        private void Apply(Device device, JsonObject body)
+        {
+            var clientMessageId = (long)body["MessageId"];
+            if (device.Applied.Contains(clientMessageId))
+                return;
+
+            var operation = ((string)body["TransactionType"] ?? string.Empty).ToUpperInvariant();
+            var data = ParseMessageData((string)body["MessageData"] ?? (string)body["MessageText"]);
+            string table;
+            JsonObject values;
+            if (data.ContainsKey("Data"))
+            {
+                operation = ((string)data["CrudOperation"] ?? operation).ToUpperInvariant();
+                table = LowerUnderscore((string)data["Entity"] ?? (string)data["Action"] ?? throw Invalid("The message names no entity"));
+                values = new JsonObject(data["Data"].AsObject().Select(x => KeyValuePair.Create(LowerUnderscore(x.Key), x.Value?.DeepClone())));
+                if (data.ContainsKey("Action"))
+                    operation = "PERFORM";
+            }
+            else
+            {
+                if (data.Count != 1 || !(data.First().Value is JsonObject row))
+                    throw Invalid("The message data must hold one table with one row");
+                table = data.First().Key;
+                values = row.DeepClone().AsObject();
+            }
+
+            JsonObject reply;
+            switch (operation)
+            {
+                case "INSERT":
+                    reply = Insert(table, values);
+                    break;
+                case "UPDATE":
+                    reply = Update(table, values);
+                    break;
+                case "DELETE":
+                    reply = Delete(table, values);
+                    break;
+                case "PERFORM":
+                    reply = null;
+                    break;
+                default:
+                    throw Invalid("Unknown operation '" + operation + "'");
+            }
+
+            device.Applied.Add(clientMessageId);
+            Enqueue(device, operation, clientMessageId, reply == null ? null : TableData(table, reply));
+            if (reply == null)
+                return;
+            foreach (var other in _devices.Values.Where(x => x != device && x.Initialized && !x.Disabled && string.Equals(x.User, device.User, StringComparison.OrdinalIgnoreCase)))
+                Enqueue(other, operation, null, TableData(table, reply));
+        }
+
+        private JsonObject Insert(string table, JsonObject values)
+        {
+            if (!_tables.TryGetValue(table, out var rows))
+            {
+                rows = new List<JsonObject>();
+                _tables[table] = rows;
+                _tableOrder.Add(table);
+            }
+            if (_keys.TryGetValue(table, out var key))
+            {
+                var missing = key.Where(x => values[x] == null).ToArray();
+                if (missing.Length > 0)
+                    throw Invalid("The new " + table + " row has no " + string.Join(", ", missing));
+                if (rows.Any(x => SameKey(key, x, values)))
+                    throw Invalid("The " + table + " row " + KeyText(key, values) + " already exists");
+            }
+            rows.Add(values);
+            return values;
+        }
+
+        private JsonObject Update(string table, JsonObject values)
+        {
+            var row = Find(table, values, out _);
+            foreach (var column in values)
+                row[column.Key] = column.Value?.DeepClone();
+            return row;
+        }
+
+        private JsonObject Delete(string table, JsonObject values)
+        {
+            var row = Find(table, values, out var key);
+            _tables[table].Remove(row);
+            return new JsonObject(key.Select(x => KeyValuePair.Create(x, row[x]?.DeepClone())));
+        }
+
+        private JsonObject Find(string table, JsonObject values, out string[] key)
+        {
+            if (!_keys.TryGetValue(table, out key) || key.Any(x => values[x] == null))
+                throw Invalid("The " + table + " row is not identified by its key");
+            var match = key;
+            var row = _tables.TryGetValue(table, out var rows) ? rows.FirstOrDefault(x => SameKey(match, x, values)) : null;
+            return row ?? throw Invalid("The " + table + " row " + KeyText(key, values) + " does not exist");
+        }
+
+        private static bool SameKey(string[] key, JsonObject a, JsonObject b)
+        {
+            return key.All(x => SameValue(a[x], b[x]));
+        }
+
+        private static bool SameValue(JsonNode a, JsonNode b)
+        {
+            if (a == null || b == null)
+                return a == null && b == null;
+            if (a is JsonValue va && b is JsonValue vb && va.TryGetValue(out decimal da) && vb.TryGetValue(out decimal db))
+                return da == db;
+            return a.ToString() == b.ToString();
+        }
+
+        private static string KeyText(string[] key, JsonObject values)
+        {
+            return string.Join(", ", key.Select(x => x + "=" + values[x]));
+        }
+
+        private static JsonObject ParseMessageData(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                throw Invalid("The message carries no data");
+            try
+            {
+                if (!text.TrimStart().StartsWith("{", StringComparison.Ordinal))
+                {
+                    using (var gzip = new GZipStream(new MemoryStream(Convert.FromBase64String(text)), CompressionMode.Decompress))
+                    using (var reader = new StreamReader(gzip, Encoding.UTF8))
+                        text = reader.ReadToEnd();
+                }
+                return JsonNode.Parse(text).AsObject();
+            }
+            catch (Exception e) when (!(e is StubError))
+            {
+                throw Invalid("The message data is not readable: " + e.Message);
+            }
+        }
+
+        private static string LowerUnderscore(string name)
+        {
+            return Regex.Replace(Regex.Replace(name, "([a-z0-9])([A-Z])", "$1_$2"), "([A-Z])([A-Z][a-z])", "$1_$2").ToLowerInvariant();
+        }
+
+        private static StubError Invalid(string text)
+        {
+            return StubError.App("TRANSACTION_FAILED", text);
+        }
+
+        private static string TableData(string table, JsonObject row)
+        {
+            return new JsonObject { [table] = row.DeepClone() }.ToJsonString(StubServer.JsonOptions);
+        }
+
+        private void Enqueue(Device device, string type, long? relatedMessageId, string data)
+        {
+            var message = new JsonObject { ["MessageId"] = ++_lastMessageId, ["TransactionType"] = type };
+            if (relatedMessageId.HasValue)
+                message["RelatedMessageId"] = relatedMessageId.Value;
+            if (data != null)
+                message["MessageData"] = data;
+            device.Pending.Enqueue(message);
+        }
+
+        public sealed class Device
+        {
+            internal Device(int id, string user)
+            {
+                Id = id;
+                User = user;
+            }
+
+            internal int Id { get; }
+
+            internal string User { get; }
+
+            internal bool Disabled { get; set; }
+
+            internal bool Initialized { get; set; }
+
+            internal string PushRegistrationId { get; set; }
+
+            internal Queue<JsonObject> Pending { get; } = new Queue<JsonObject>();
+
+            internal HashSet<long> Unacknowledged { get; } = new HashSet<long>();
+
+            internal HashSet<long> Applied { get; } = new HashSet<long>();
+        }
+    }
+}
