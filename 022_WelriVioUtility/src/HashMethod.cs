@@ -8,6 +8,7 @@ namespace WelriVio.Utility
         Default,
         HmacSha1,
         HmacSha256,
-        HmacSha512
+        HmacSha512,
+        Sha1
     }
 }

@@ -29,6 +29,10 @@ namespace WelriVio.Utility
         /// <summary>
         /// Errors were to be written to the log
         /// </summary>
-        Error
+        Error,
+
+        Fatal,
+
+        Info = Information
     }
 }

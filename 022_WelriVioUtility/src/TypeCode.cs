@@ -109,5 +109,15 @@ namespace WelriVio.Utility
         //     Indicates an enumeration type without naming the specific enumeration,
         //     for example when describing the datatype of a database column.
         Enumeration = 25,
+
+        XmlDocument = 26,
+
+        DateTimeLocal = 27,
+
+        Enum = Enumeration,
+
+        Unknown = Object,
+
+        Null = Empty,
     }
 }

@@ -48,9 +48,9 @@ namespace WelriVio.Utility
             return XmlHelper.Instance.FormatXml(ex, true, true);
         }
 
-        public static string FormatXml(this Exception ex, bool indent, bool stackTrace)
+        public static string FormatXml(this Exception ex, bool indent = true, bool includeStackTrace = true)
         { 
-            return XmlHelper.Instance.FormatXml(ex, indent, stackTrace);
+            return XmlHelper.Instance.FormatXml(ex, indent, includeStackTrace);
         }
         #endregion
     }

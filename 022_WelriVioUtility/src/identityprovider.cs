@@ -53,10 +53,18 @@ namespace WelriVio.Utility
         {
             get
             {
-                // Only checks for a stored value; no expiry time is examined.
-                return string.IsNullOrEmpty(RefreshToken);
+                // Only checks for a stored value or a refresh the caller saw fail; no expiry time
+                // is examined.
+                return _refreshTokenExpired || string.IsNullOrEmpty(RefreshToken);
             }
+            set { _refreshTokenExpired = value; }
         }
+
+        private bool _refreshTokenExpired;
+
+        public bool? PinAuthentication { get; set; }
+
+        public string SavedPinCode { get; set; }
 
         public string RefreshToken { get; set; }
 
