@@ -24,7 +24,9 @@ namespace Weltador.Cloud.Client.Exceptions
 
         public override string ToString()
         {
-            return string.IsNullOrEmpty(Code) ? Message : Code + ": " + Message;
+            if (string.IsNullOrEmpty(Code))
+                return Message;
+            return string.IsNullOrEmpty(Message) ? Code : Code + ": " + Message;
         }
     }
 }

@@ -95,6 +95,11 @@ namespace Weltador.Cloud.Client
         [IgnoreDataMember] public string PackageName { get; set; }
 
         /// <summary>
+        /// Sent in the app protocol header of each call.
+        /// </summary>
+        [IgnoreDataMember] public string ProtocolVersion { get; set; }
+
+        /// <summary>
         /// Device fields are filled from DeviceInfo at construction, so callers only set the
         /// app-specific values.
         /// </summary>

@@ -24,7 +24,12 @@ namespace Weltador.Cloud.Client
         private readonly ICloudAuthenticator _authenticator;
 
 
-        private const string IPIEndpointSuffix = "/mob/ifsapplications/projection/v1/";
+        internal const string IPIEndpointSuffix = "/mob/ifsapplications/projection/v1/";
+
+        private static ContextProvider _current;
+        private TfaRegistry _tfaRegistry;
+
+        public event EventHandler TfaRegistryChanged;
 
 
         #region Properties
@@ -51,6 +56,16 @@ namespace Weltador.Cloud.Client
         public bool TryMeMode { get; set; }
 
         public string DeviceId { get; set; }
+
+        public TfaRegistry TfaRegistry
+        {
+            get { return _tfaRegistry; }
+            set
+            {
+                _tfaRegistry = value;
+                TfaRegistryChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
 
         #endregion
 
@@ -94,6 +109,38 @@ namespace Weltador.Cloud.Client
         }
 
 
+        /// <summary>
+        /// Makes the one process-wide context that GetCurrent returns until it is invalidated.
+        /// </summary>
+        public static void InitializeContext(ClientInfo ci, string baseUrl, string systemId, ICloudAuthenticator authenticator,
+            bool devMode, TfaRegistry tfaRegistry, IdentityProvider identityProvider)
+        {
+            if (_current != null)
+            {
+                throw new InvalidOperationException(LocalStrings.ERR_CONTEXTALREADYI);
+            }
+
+            var context = CreateContext(LoggerManager.Instance.Logger, ci, baseUrl, systemId, authenticator, devMode);
+            context._tfaRegistry = tfaRegistry;
+            context.IdentityProvider = identityProvider;
+            _current = context;
+        }
+
+        public static bool IsContextInitialized()
+        {
+            return _current != null;
+        }
+
+        public static ContextProvider GetCurrent()
+        {
+            return _current ?? throw new InvalidOperationException(LocalStrings.ERR_CONTEXTNOTINIT);
+        }
+
+        public static void InvalidateContextInstance()
+        {
+            _current = null;
+        }
+
         public static ContextProvider CreateContextInTryMeMode(ILogger logger, ClientInfo ci)
         {
             // No URL, system id or authenticator, so the later checks on a null authenticator make
@@ -117,6 +164,14 @@ namespace Weltador.Cloud.Client
 
             return null;
         }
+
+        public async Task<string> GetIdentityProviderInformation()
+        {
+            if (DevMode || TryMeMode || _authenticator == null) return null;
+
+            return await _authenticator.GetKeyCloakInfo(BaseUrl + IPIEndpointSuffix);
+        }
+
         public async Task<string> GetUserName(string baseUrl, string authToken)
         {
             // The auth token doubles as the session id for the user-name request that follows.
@@ -133,11 +188,14 @@ namespace Weltador.Cloud.Client
             return UsernameResource?.Value;
         }
 
-        public async Task AuthenticateSession(string userName, string accessTokenOrPassword, IdentityProvider identityProvider)
+        /// <summary>
+        /// Returns the user id the server signed in, which with OpenID may differ from userName.
+        /// </summary>
+        public async Task<string> AuthenticateSession(string userName, string accessTokenOrPassword, IdentityProvider identityProvider)
         {
             // Unlike other calls, dev mode does not skip this, so basic auth still runs against
             // the dev server.
-            if (TryMeMode || _authenticator == null) return;
+            if (TryMeMode || _authenticator == null) return null;
 
             // With a provider the given value is treated as an access token and used directly;
             // without one it is a password.
@@ -152,6 +210,8 @@ namespace Weltador.Cloud.Client
             {
                 await AuthenticateBasic(userName, accessTokenOrPassword);
             }
+
+            return await GetUserName(BaseUrl, SessionId);
         }
         public async Task LogoutTasSessionAsync()
         {
@@ -168,6 +228,16 @@ namespace Weltador.Cloud.Client
             {
                 // No need to take any action but noted TAS session will be expired after the TAS timeout period.
             }
+        }
+
+        public Task LogoutTasSession()
+        {
+            return LogoutTasSessionAsync();
+        }
+
+        public Task LogoutIDPSession(IdentityProvider identityProvider)
+        {
+            return LogoutIdpSessionAsync(identityProvider);
         }
 
         public async Task LogoutIdpSessionAsync(IdentityProvider identityProvider)

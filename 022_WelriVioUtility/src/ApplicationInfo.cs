@@ -10,6 +10,7 @@ namespace WelriVio.Utility
       /// </summary>
       public static string ApplicationId { get { return PlatformServices.Provider.ApplicationId; } }
       public static string PackageVersion { get { return PlatformServices.Provider.PackageVersion; } }
+      public static string Version { get { return PackageVersion; } }
 
       /// <summary>
       /// Reads the version of the assembly holding Logger, not the app's package version.

@@ -69,7 +69,13 @@ namespace WelriVio.Utility
         /// <summary>
         /// Open an existing file or create a new one if it doesn't already exist.
         /// </summary>
-        OpenOrCreate
+        OpenOrCreate,
+
+        // The other names callers give the two modes.
+        Write = Create,
+        Truncate = Create,
+        Open = OpenOrCreate,
+        CreateOrOpen = OpenOrCreate
     }
 
     /// <summary>

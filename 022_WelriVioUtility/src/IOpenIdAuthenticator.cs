@@ -9,5 +9,9 @@ namespace WelriVio.Utility
         /// </summary>
         Task<TokenResponseInfo> AuthenticateAndGetAccessToken(IdentityProvider identityProvider, string loginHint = "");
         Task<TokenResponseInfo> GetDirectAccessToken(IdentityProvider identityProvider, string username, string password);
+        /// <summary>
+        /// Asks the user for the PIN that protects the offline database, showing message.
+        /// </summary>
+        Task<string> GetUserPinCodeAsync(string message);
     }
 }

@@ -51,32 +51,32 @@ namespace WelriVio.Utility
             }
         }
 
-        public static bool ToBoolean(object value)
+        public static bool ToBoolean(this object value)
         {
             return Convert.ToBoolean(value, CultureInfo.InvariantCulture);
         }
 
-        public static short ToShort(object value)
+        public static short ToShort(this object value)
         {
             return Convert.ToInt16(value, CultureInfo.InvariantCulture);
         }
 
-        public static int ToInt(object value)
+        public static int ToInt(this object value)
         {
             return Convert.ToInt32(value, CultureInfo.InvariantCulture);
         }
 
-        public static long ToLong(object value)
+        public static long ToLong(this object value)
         {
             return Convert.ToInt64(value, CultureInfo.InvariantCulture);
         }
 
-        public static double ToDouble(object value)
+        public static double ToDouble(this object value)
         {
             return Convert.ToDouble(value, CultureInfo.InvariantCulture);
         }
 
-        public static decimal ToDecimal(object value)
+        public static decimal ToDecimal(this object value)
         {
             return Convert.ToDecimal(value, CultureInfo.InvariantCulture);
         }
@@ -89,7 +89,7 @@ namespace WelriVio.Utility
         /// <summary>
         /// A long is read as ticks (the stored form) and text as an invariant date.
         /// </summary>
-        public static DateTime ToDateTime(object value)
+        public static DateTime ToDateTime(this object value)
         {
             switch (value)
             {
@@ -119,7 +119,7 @@ namespace WelriVio.Utility
             return new DateTime(value.TimeOfDay.Ticks, value.Kind);
         }
 
-        public static Guid ToGuid(object value)
+        public static Guid ToGuid(this object value)
         {
             switch (value)
             {
@@ -135,7 +135,7 @@ namespace WelriVio.Utility
         /// <summary>
         /// Text is read as Base64; null stays null.
         /// </summary>
-        public static byte[] ToByteArray(object value)
+        public static byte[] ToByteArray(this object value)
         {
             switch (value)
             {

@@ -8,5 +8,10 @@ namespace WelriVio.Utility
         iOS,
         Windows,
         Android,
+        MobileWeb,
+
+        IOS = iOS,
+        WinStore = Windows,
+        WindowsPhone = Windows,
     }
 }

@@ -172,7 +172,7 @@ namespace WelriVio.Utility
         /// deserialized as String.
         /// </summary>
         /// <param name="value">The byte array</param>
-        public static object ByteArrayToObject(byte[] value)
+        public static object ByteArrayToObject(this byte[] value)
         {
             // Null round-trips as null; an empty array is rejected because there is no type byte.
             if (value == null)

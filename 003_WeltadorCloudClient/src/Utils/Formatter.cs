@@ -296,7 +296,7 @@ namespace Weltador.Cloud.Client.Utils
                 "The arguments are not in valid 'Name1, Value1, Name2, Value2, ...' form. Some element is missing");
         }
 
-        public static string ToQueryString(Dictionary<string, string> parameters)
+        public static string ToQueryString(this Dictionary<string, string> parameters)
         {
             IList<string> components = new List<string>();
             foreach (var key in parameters.Keys)
@@ -312,7 +312,7 @@ namespace Weltador.Cloud.Client.Utils
             return string.Join("&", components.ToArray());
         }
 
-        public static string ToParamString(Dictionary<string, object> parameters)
+        public static string ToParamString(this Dictionary<string, object> parameters)
         {
             IList<string> components = new List<string>();
             foreach (var key in parameters.Keys)

@@ -1,0 +1,12 @@
+namespace Weltador.Cloud.Client.Types
+{
+    public enum HttpMethodType
+    {
+        NotSet,
+        Get,
+        Post,
+        Put,
+        Delete,
+        Patch
+    }
+}
