@@ -286,8 +286,9 @@ namespace WelriVio.Database
             public override void WriteSql(StringBuilder sb, IStatementInfo info, SqlBuilder builder, SqlWriteMode mode)
             {
                 base.WriteSql(sb, info, builder, mode);
-                // Any order other than Ascending is written as descending.
-                if ((builder != null) && (sb != null) && (mode == SqlWriteMode.SortColumn))
+                // NotSpecified writes no keyword; any other order than Ascending is written as
+                // descending.
+                if ((builder != null) && (sb != null) && (mode == SqlWriteMode.SortColumn) && (SortOrder != ESortOrder.NotSpecified))
                     sb.Append(SortOrder == ESortOrder.Ascending ? builder.AscendingOrder : builder.DescendingOrder);
             }
         }
@@ -328,7 +329,7 @@ namespace WelriVio.Database
                     // Only Plus supported at the moment
                     string decoratedName = builder.DecorateName(ColumnName);
                     string text = string.Empty;
-                    if (ColumnExpression == EColumnExpression.Plus)
+                    if (ColumnExpression == EColumnExpression.IncrementColumn)
                         text = (Amount != 0) ? decoratedName + builder.AddOperator + ObjectConverter.ToString(Amount) : decoratedName;
                     if (mode == SqlWriteMode.ColumnAssign)
                     {

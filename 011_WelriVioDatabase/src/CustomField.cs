@@ -15,7 +15,10 @@ namespace WelriVio.Database
         Combobox = 3,
         Multiline = 4,
         Multiselection = 5,
-        LinkField = 6
+        LinkField = 6,
+        Select = Combobox,
+        MultiSelect = Multiselection,
+        Link = LinkField
     }
     /// <summary>
     /// Says how DefaultValue is to be read; NoDefaultValue is zero, so an unset field means no

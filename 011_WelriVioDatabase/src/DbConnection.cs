@@ -110,7 +110,7 @@ namespace WelriVio.Database
             }
         }
 
-        public DbCommand CreateCommand(DbTransaction transaction)
+        public DbCommand CreateCommand(DbTransaction transaction = null)
         {
             // A transaction from another connection is rejected. Null creates a command without a
             // transaction.
@@ -165,13 +165,15 @@ namespace WelriVio.Database
 
         /// <summary>
         /// Derived transactions call this when disposed so the connection does not reach them
-        /// again.
+        /// again, and the next transaction may begin.
         /// </summary>
         protected void TransactionDisposed(DbTransaction transaction)
         {
             var transactions = m_transactions;
             if ((transaction != null) && (transactions != null))
                 transactions.Remove(transaction);
+            if (transaction != null)
+                Interlocked.Exchange(ref m_transactionDepth, TRANSACTION_INACTIVE);
         }
 
         protected void CommandDisposed(DbCommand command)

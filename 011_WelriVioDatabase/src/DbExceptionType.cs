@@ -8,5 +8,6 @@ namespace WelriVio.Database
       Unknown,
       NotNullConstraintFailed,
       KeyValueNotFound,
+      Mandatory = NotNullConstraintFailed,
    }
 }

@@ -61,7 +61,7 @@ namespace WelriVio.Database
 				throw new ArgumentNullException("row");
 			}
 
-			IDbRowHandler handler = cache.GetHandler(cache.Model.GetTable(row.GetType()));
+			DbRowHandler handler = cache.GetHandler(cache.Model.GetTable(row.GetType()));
 			handler.Insert(row);
 		}
 
@@ -84,7 +84,7 @@ namespace WelriVio.Database
 				throw new InvalidOperationException("cannot select with read-only row");
 			}
 
-			IDbRowHandler handler = cache.GetHandler(cache.Model.GetTable(row.GetType()));
+			DbRowHandler handler = cache.GetHandler(cache.Model.GetTable(row.GetType()));
 			handler.Select(row);
 		}
 
@@ -100,7 +100,7 @@ namespace WelriVio.Database
 				throw new ArgumentNullException("row");
 			}
 
-			IDbRowHandler handler = cache.GetHandler(cache.Model.GetTable(row.GetType()));
+			DbRowHandler handler = cache.GetHandler(cache.Model.GetTable(row.GetType()));
 			handler.Update(row);
 		}
 
@@ -122,7 +122,7 @@ namespace WelriVio.Database
 				throw new ArgumentNullException("row");
 			}
 
-			IDbRowHandler handler = cache.GetHandler(cache.Model.GetTable(row.GetType()));
+			DbRowHandler handler = cache.GetHandler(cache.Model.GetTable(row.GetType()));
 
 			handler.Delete(row);
 		}

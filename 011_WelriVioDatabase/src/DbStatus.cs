@@ -8,6 +8,10 @@ namespace WelriVio.Database
       FileNotFound,
       Unauthorized,
       Invalid,
-      Valid
+      Valid,
+      Nonexistent = FileNotFound,
+      NotEncrypted = Unauthorized,
+      IsClosed = Invalid,
+      IsOpen = Valid
    }
 }

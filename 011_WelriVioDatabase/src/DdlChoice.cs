@@ -14,6 +14,11 @@ namespace WelriVio.Database
       PrimaryIndex = 0x04,
       InsertData = 0x08,
       OtherIndex = 0x10,
+      CreateSequences = 0x20,
+      CreateConstraints = 0x40,
+      DropTables = DropTable,
+      CreateTables = CreateTable,
+      CreateIndexes = PrimaryIndex | OtherIndex,
       /// <summary>
       /// CreateScript sets all five step bits, giving 0x1F.
       /// </summary>

@@ -39,5 +39,11 @@ namespace WelriVio.Database
       /// Selects a zero value if the column is null
       /// </summary>
       ZeroIfNullFunction,
+
+      Min = MinFunction,
+      Max = MaxFunction,
+      Count = CountFunction,
+      Sum = SumFunction,
+      Avg = AvgFunction,
    }
 }

@@ -10,7 +10,8 @@ namespace WelriVio.Database
       GreaterThan,
       NotGreaterThan,
       NotLessThan,
-      NotEqual
+      NotEqual,
+      In = Equals
    }
 
 }

@@ -15,6 +15,10 @@ namespace WelriVio.Database
       /// A sort which results in the highest valued rows
       /// appearing before the lower values (e.g. 3,2,1)
       /// </summary>
-      Descending
+      Descending,
+
+      NotSpecified,
+
+      Desc = Descending
    }
 }

@@ -57,5 +57,9 @@ namespace WelriVio.Database
       // usuall false so we won't add tables for example for reference columns which
       // have no backing storage anyway
       bool IsReferenceSource { get; }
+      /// <summary>
+      /// The widget a custom field asks for; Default for every other column.
+      /// </summary>
+      CustomFieldUiObject UiObject { get; }
    }
 }

@@ -7,6 +7,11 @@ namespace WelriVio.Database
     {
         DefaultKey = 0x00,      // Include the marked columns
         AutoIncrementKey = 0x01,
-        ObjKey = 0x02           // Include only the row identity
+        ObjKey = 0x02,          // Include only the row identity
+        DataMembers = DefaultKey,
+        Database = DefaultKey,
+        ServerKeys = DefaultKey,
+        AutoIncrement = AutoIncrementKey,
+        ProvideRowVersion = ObjKey
     }
 }

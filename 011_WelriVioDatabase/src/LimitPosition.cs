@@ -8,5 +8,6 @@ namespace WelriVio.Database
       LimitOnlyAtStart,
       LimitFirstAtEnd,
       OffsetFirstAtEnd,
+      Epilog = LimitFirstAtEnd,
    }
 }

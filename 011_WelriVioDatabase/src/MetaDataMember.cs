@@ -163,6 +163,11 @@ namespace WelriVio.Database
         /// </summary>
         public bool IsReferenceSource { get; }
 
+        /// <summary>
+        /// Implements <see cref="IMetaDataMember.UiObject" />.
+        /// </summary>
+        public CustomFieldUiObject UiObject { get; }
+
         #endregion
 
         protected MetaDataMember(string columnName, string displayName, bool mandatory, bool insertable, bool updatable,

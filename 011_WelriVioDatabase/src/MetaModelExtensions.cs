@@ -48,6 +48,36 @@ namespace WelriVio.Database
         }
 
         /// <summary>
+        /// The type a property or field holds.
+        /// </summary>
+        private static Type GetMemberType(this MemberInfo member)
+        {
+            var property = member as PropertyInfo;
+            var field = member as FieldInfo;
+            return property != null ? property.PropertyType : field != null ? field.FieldType : null;
+        }
+
+        /// <summary>
+        /// The server names a table as the client does, e.g. mobile_work_order, but not always in
+        /// the same case; null when the model has no such table.
+        /// </summary>
+        public static IMetaTable GetTableFromServerName(this IMetaModel model, string serverName)
+        {
+            if (model == null)
+            {
+                throw new ArgumentNullException(nameof(model));
+            }
+
+            if (string.IsNullOrEmpty(serverName))
+            {
+                return null;
+            }
+
+            var tableName = model.GetTableNames()?.FirstOrDefault(x => string.Equals(x, serverName, StringComparison.OrdinalIgnoreCase));
+            return tableName == null ? null : model.GetTable(tableName);
+        }
+
+        /// <summary>
         /// Skips silently when the logger or model is null. Everything is collected into one report
         /// that is logged as a single warning.
         /// </summary>

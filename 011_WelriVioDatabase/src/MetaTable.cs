@@ -4,11 +4,6 @@ using System.Collections.Generic;
 
 namespace WelriVio.Database
 {
-    /// <summary>
-    /// Supplies a table's view select spec on request; it receives the table that asks.
-    /// </summary>
-    public delegate ISelectSpec ViewSelectSpecProvider(IMetaTable metaTable);
-
     public class MetaTable : IMetaTable
     {
         private readonly ViewSelectSpecProvider _viewSelectSpecProvider;

@@ -9,6 +9,8 @@ namespace WelriVio.Database
    public enum MetaTableClass
    {
       None = 0x00, App = 0x01, System = 0x02, Remote = 0x04,
-      AppRemote = App | Remote, All = App | System | Remote
+      AppRemote = App | Remote, All = App | System | Remote,
+      MetadataRefresh = 0x08,
+      Table = App, Application = App, Normal = App, SystemTable = System, Other = System, Fifo = System
    }
 }

@@ -7,5 +7,7 @@ namespace WelriVio.Database
       /// </summary>
       Reference,
       ObjectConnection,
+      Association = Reference,
+      ObjRef = ObjectConnection,
    }
 }

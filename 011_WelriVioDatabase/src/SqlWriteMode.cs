@@ -12,6 +12,7 @@ namespace WelriVio.Database
       ColumnValue,
       ColumnAssign,
       WhereElement,
-      Statement
+      Statement,
+      Normal = Column
    }
 }

@@ -8,6 +8,7 @@ namespace WelriVio.Database
         /// </summary>
         Modified = 0x00,  // Only if the column has changed
         Never = 0x01,     // Came from the database - no changes to be made ever
-        Always = 0x02     // Sync on every update
+        Always = 0x02,    // Sync on every update
+        ClientWins = Modified
     }
 }

@@ -5,6 +5,7 @@ namespace WelriVio.Database
    /// </summary>
    public enum TableImplementation
    {
-      None, Table, View
+      None, Table, View,
+      Physical = Table, BaseTable = Table
    }
 }

@@ -204,7 +204,7 @@ internal class SQLiteBuilder : SqlBuilder
                     new IWhereElement[] { WhereElement.CreateNNested(EOperand.None, RowIdName, EComparisonMethod.In,
                         SqlSpec.CreateSelect(RowIdSelectColumn,
                             TableSpec.Create(spec.TableName), null, spec.Where, null,
-                            OrderBy.Create(RowIdSortColumn, ESortOrder.NotSpecified, spec.Top))) });
+                            OrderBy.Create(RowIdSortColumn, 0, spec.Top))) });
             if (newDelSpec != null)
             {
                 newDelSpec.WriteSql(sb, info, this, SqlWriteMode.Statement);
@@ -266,6 +266,7 @@ internal class SQLiteBuilder : SqlBuilder
                 case TypeCode.String:
                 case TypeCode.Guid:
                 case TypeCode.XmlDocument:
+                case TypeCode.Enumeration:
                     sb.Append(" TEXT");
                     break;
                 default:

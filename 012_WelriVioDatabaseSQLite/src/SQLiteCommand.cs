@@ -193,6 +193,7 @@ internal class SQLiteCommand : DbCommand
                 break;
             case TypeCode.String:
             case TypeCode.XmlDocument:
+            case TypeCode.Enumeration:
                 var str = (string)p.Value;
                 result = SQLitePCL.raw.sqlite3_bind_text(statement, index, str);
                 break;
@@ -358,7 +359,7 @@ internal class SQLiteCommand : DbCommand
                 switch (SQLitePCL.raw.sqlite3_column_type(statement, 0))
                 {
                 case SQLitePCL.raw.SQLITE_TEXT:
-                    result = SQLitePCL.raw.sqlite3_column_text(statement, 0);
+                    result = SQLitePCL.raw.sqlite3_column_text(statement, 0).utf8_to_string();
                     break;
                 case SQLitePCL.raw.SQLITE_INTEGER:
                     result = SQLitePCL.raw.sqlite3_column_int64(statement, 0);
@@ -367,7 +368,7 @@ internal class SQLiteCommand : DbCommand
                     result = SQLitePCL.raw.sqlite3_column_double(statement, 0);
                     break;
                 case SQLitePCL.raw.SQLITE_BLOB:
-                    result = SQLitePCL.raw.sqlite3_column_blob(statement, 0);
+                    result = SQLitePCL.raw.sqlite3_column_blob(statement, 0).ToArray();
                     break;
                 }
             }

@@ -146,7 +146,7 @@ internal class SQLiteConnection : DbConnection
         }
         else
         {
-            return SQLitePCL.raw.sqlite3_errmsg(db.Db);
+            return SQLitePCL.raw.sqlite3_errmsg(db.Db).utf8_to_string();
         }
     }
 

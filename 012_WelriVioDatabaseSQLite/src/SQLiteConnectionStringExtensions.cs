@@ -1,4 +1,5 @@
 using System;
+using WelriVio.Utility;
 
 namespace WelriVio.Database.SQLite
 {
@@ -19,7 +20,7 @@ internal static class SQLiteConnectionStringExtensions
             TimeSpan.FromSeconds(builder.ConnectTimeout),
             DataSourceHelper.Instance.GetPath(builder.DataSource),
             builder.Password,
-            SQLitePCL.raw.SQLITE_OPEN_READWRITE | ((builder.Cache == SQLiteCachingMode.Default) ?
+            SQLitePCL.raw.SQLITE_OPEN_READWRITE | ((builder.Cache == CacheMode.Shared) ?
                 SQLitePCL.raw.SQLITE_OPEN_SHAREDCACHE : SQLitePCL.raw.SQLITE_OPEN_PRIVATECACHE),
             (int)(builder.BusyTimeout * 1000));
     }

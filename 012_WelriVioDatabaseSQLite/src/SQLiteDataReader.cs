@@ -120,7 +120,7 @@ namespace WelriVio.Database.SQLite
          var stat = m_statement;
          if (stat == null)
             throw new ObjectDisposedException("SQLiteDataReader");
-         return raw.sqlite3_column_blob(stat, i);
+         return raw.sqlite3_column_blob(stat, i).ToArray();
       }
 
       /// <summary>
@@ -148,7 +148,7 @@ namespace WelriVio.Database.SQLite
          var stat = m_statement;
          if (stat == null)
             throw new ObjectDisposedException("SQLiteDataReader");
-         return raw.sqlite3_column_text(stat, i);
+         return raw.sqlite3_column_text(stat, i).utf8_to_string();
       }
 
       protected override double DoGetDouble(int i)
@@ -201,13 +201,13 @@ namespace WelriVio.Database.SQLite
          switch (raw.sqlite3_column_type(stat, i))
          {
             case raw.SQLITE_TEXT:
-               return raw.sqlite3_column_text(stat, i);
+               return raw.sqlite3_column_text(stat, i).utf8_to_string();
             case raw.SQLITE_INTEGER:
                return raw.sqlite3_column_int64(stat, i);
             case raw.SQLITE_FLOAT:
                return raw.sqlite3_column_double(stat, i);
             case raw.SQLITE_BLOB:
-               return raw.sqlite3_column_blob(stat, i);
+               return raw.sqlite3_column_blob(stat, i).ToArray();
             case raw.SQLITE_NULL:
                return null;
             default:
@@ -251,7 +251,7 @@ namespace WelriVio.Database.SQLite
             throw new ObjectDisposedException("SQLiteDataReader");
          // The GUID must be stored as text in the hyphenated "D" form. Any other text, or NULL,
          // makes ParseExact throw.
-         return Guid.ParseExact(raw.sqlite3_column_text(stat, i), "D");
+         return Guid.ParseExact(raw.sqlite3_column_text(stat, i).utf8_to_string(), "D");
       }
 
       #endregion

@@ -16,9 +16,9 @@ namespace WelriVio.Database.SQLite
 
       public SQLiteFactory()
       {
-         // The sqlcipher batteries are loaded by reflection, so the assembly stays optional. When
+         // The e_sqlite3 batteries are loaded by reflection, so the assembly stays optional. When
          // it is absent, no provider is set up here.
-         var type = Type.GetType("SQLitePCL.Batteries, SQLitePCLRaw.batteries_sqlcipher");
+         var type = Type.GetType("SQLitePCL.Batteries_V2, SQLitePCLRaw.batteries_v2");
          if (type != null)
             type.GetTypeInfo().GetDeclaredMethod("Init").Invoke(null, null);
          m_pool = new SQLiteConnectionPool();

@@ -32,7 +32,7 @@ namespace WelriVio.Database.SQLite
          }
          if (res != raw.SQLITE_OK)
          {
-            var msg = raw.sqlite3_errmsg(db);
+            var msg = raw.sqlite3_errmsg(db).utf8_to_string();
             FinalizeStatements(statements, false);
             throw new SQLiteException(res, msg);
          }

@@ -34,7 +34,7 @@ namespace WelriVio.Utility
       {
          return Regex.Replace(
              input,
-             @"[\p{Cc}-[\x09-\x0A\x0D]\p{Cf}\p{Co}\p{Cs}\uFFFD]",
+             @"[\p{Cc}\p{Cf}\p{Co}\p{Cs}\uFFFD-[\x09-\x0A\x0D]]",
              string.Empty,
              RegexOptions.CultureInvariant,
              TimeSpan.FromSeconds(10));

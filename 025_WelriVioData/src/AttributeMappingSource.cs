@@ -5,6 +5,7 @@ using System.Reflection;
 using WelriVio.Database;
 using WelriVio.Localization;
 using WelriVio.Utility;
+using TypeCode = WelriVio.Utility.TypeCode;
 
 namespace WelriVio.Data
 {
@@ -21,6 +22,7 @@ namespace WelriVio.Data
       private IDictionary<object, string> m_enumServerNames;
       private IEnumerable<ColumnSyncRuleAttribute> m_syncRules;
       private IEnumerable<ColumnNameAttribute> m_columnNames;
+      private IModelDisplayNameProvider m_displayNames;
 
       #endregion
 
@@ -53,6 +55,16 @@ namespace WelriVio.Data
                .Where(x => x.RowType != null && !String.IsNullOrEmpty(x.PropertyName) && !String.IsNullOrEmpty(x.ColumnName))
                .ToArray();
          }
+      }
+
+      /// <summary>
+      /// As the main constructor; the display names of tables, columns and enumeration values come
+      /// from displayNames (may be null).
+      /// </summary>
+      public AttributeMappingSource(ISystemData systemData, ILogger logger, Type enumAttributeClass, IModelDisplayNameProvider displayNames)
+         : this(systemData, logger, enumAttributeClass)
+      {
+         m_displayNames = displayNames;
       }
 
       #endregion
@@ -173,7 +185,7 @@ namespace WelriVio.Data
                      // Materialised once here, after the index lookup, so the table keeps a fixed
                      // array instead of re-running the enumeration.
                      columns = columns.ToArray();
-                     table = MetaTable.Create(tableName, null, tableClass, TableImplementation.Physical, model, rowType,
+                     table = MetaTable.Create(tableName, EntityDisplayName(rowType), tableClass, TableImplementation.Physical, model, rowType,
                         columns, indexes, null, null);
                   }
                   else
@@ -318,7 +330,7 @@ namespace WelriVio.Data
          NumberFormat numberFormat = ca.NumberFormat;
          IMetaEnumeration enumeration = nonNullType.GetTypeInfo().IsEnum ? GetEnumeration(nonNullType) : null;
          // We can't specify a property index, setter or type-of.
-         return MetaDataMember.Create(columnName, null, mandatory, insertable, updateable, maxLength, scale, fi, prop,
+         return MetaDataMember.Create(columnName, AttributeDisplayName(rowType, propertyName), mandatory, insertable, updateable, maxLength, scale, fi, prop,
             autoIncrement, primaryKey, ca.ServerPrimaryKey, textFormat, dateFormat, numberFormat, enumeration, index, null,
             null, null, null, sync, false, false, false);
       }
@@ -446,6 +458,28 @@ namespace WelriVio.Data
          return result;
       }
 
+      #region Display Names
+
+      private string EntityDisplayName(Type rowType)
+      {
+         string displayName = null;
+         return m_displayNames != null && m_displayNames.TryGetEntityDisplayName(rowType, out displayName) ? displayName : null;
+      }
+
+      private string AttributeDisplayName(Type rowType, string propertyName)
+      {
+         string displayName = null;
+         return m_displayNames != null && m_displayNames.TryGetEntityAttributeDisplayName(rowType, propertyName, out displayName) ? displayName : null;
+      }
+
+      private string EnumDisplayName(Type enumType, object value)
+      {
+         string displayName = null;
+         return m_displayNames != null && m_displayNames.TryGetEnumerationDisplayName(enumType, value, out displayName) ? displayName : null;
+      }
+
+      #endregion
+
       #region Member Handling Methods
 
       /// <summary>
@@ -535,7 +569,7 @@ namespace WelriVio.Data
             foreach (object enumValue in Enum.GetValues(enumType))
             {
                string serverName = GetServerValue(enumInfo, enumValue, convention);
-               result.Add(MetaEnumValue.Create(serverName, null, enumValue, false));
+               result.Add(MetaEnumValue.Create(serverName, EnumDisplayName(enumType, enumValue), enumValue, false));
             }
          }
          else

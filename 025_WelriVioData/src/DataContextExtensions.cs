@@ -23,6 +23,17 @@ namespace WelriVio.Data
             }
         }
 
+        /// <summary>
+        /// Submits the changes without recording them for the server.
+        /// </summary>
+        public static void SubmitChangesLocally(this DataContextBase context)
+        {
+            if (context != null)
+            {
+                context.SubmitChanges(false);
+            }
+        }
+
         public static void ExportData(this DataContextBase context, XmlWriter writer)
         {
             if (context == null)

@@ -128,7 +128,7 @@ namespace WelriVio.Data
     /// <summary>
     /// Session id for database representation
     /// </summary>
-    [Column( Storage = "_primaryKeyString", MaxLength = 200 )]
+    [Column( Storage = "_sessionId", MaxLength = 200 )]
     public String SessionId
     {
       get

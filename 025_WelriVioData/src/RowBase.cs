@@ -26,6 +26,19 @@ namespace WelriVio.Data
             protected set { SetProperty(ref _rowId, value); }
         }
 
+        private string _handlerMethod;
+
+        /// <summary>
+        /// The server operation the next submit of this row invokes, e.g. "Complete__"; sent with
+        /// the row's other changes.
+        /// </summary>
+        [Column(Storage = "_handlerMethod")]
+        public string HandlerMethod
+        {
+            get { return _handlerMethod; }
+            set { SetProperty(ref _handlerMethod, value); }
+        }
+
         /// <summary>
         /// Holds values for columns that have no real property, keyed by the normalised name. Only
         /// SetCustomProperty writes to it.
@@ -50,7 +63,7 @@ namespace WelriVio.Data
         /// <summary>
         /// Occurs when a property value is changing.
         /// </summary>
-        public event PropertyChangingEventHandler PropertyChanging;
+        public event EventHandler<PropertyChangingEventArgs> PropertyChanging;
 
         /// <summary>
         /// Occurs when a property value changes.

@@ -35,7 +35,7 @@ namespace WelriVio.Database.SQLite.CustomFunctions
          // With no format or an empty format, the shared ObjectConverter form is used. Otherwise
          // the result follows the device's current culture, so the same query can give different
          // text on different devices.
-         var fmt = raw.sqlite3_value_text(args[1]);
+         var fmt = raw.sqlite3_value_text(args[1]).utf8_to_string();
          string res;
          if (string.IsNullOrEmpty(fmt))
             res = ObjectConverter.ToString(ts);

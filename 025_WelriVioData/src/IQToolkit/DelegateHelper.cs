@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using IQToolkit.Data.Common;
 
-namespace WelriVio.Data.IQToolkit
+namespace IQToolkit
 {
    /// <exclude/>
    static class DelegateHelper

@@ -19,6 +19,28 @@ namespace WelriVio.Data.Sync
         /// <summary>
         /// Received initialized data at data initializing phase and thereby have success full database.
         /// </summary>
-        Initialized_WithInitRequired = 60
+        Initialized_WithInitRequired = 60,
+        Initialized_WithMetaRefreshRequired = 70,
+        Failed = 3,
+        UpdateMetadata_AfterMessagesSent = 6,
+        InitRequiredWaitingForServerMessages = 8,
+        MetadataUpdateRequired = 12,
+        FullRefreshRequired = 15,
+
+        // The names the sync service and the screens use for the same states.
+        Uninitialized = Unknown,
+        ReadyForFirstTime = Unknown,
+        Cancel = Unknown,
+        InitFailed = Failed,
+        DontInitializeTillNextMessagesAreSent = Required_AfterMessagesSent,
+        InitializationRequestRequired = Required,
+        Waiting = SentRequest,
+        MinDataAvailable = Initialized,
+        OtherDataInitialized = Initialized,
+        InitializedWaitingForId = Initialized,
+        Completed = Initialized,
+        ReinitializationRequired = Initialized_WithInitRequired,
+        MetadataRefreshRequired = Initialized_WithMetaRefreshRequired,
+        DontUpdateMetadataTillNextMessagesAreSent = UpdateMetadata_AfterMessagesSent
     }
 }

@@ -15,6 +15,15 @@ namespace WelriVio.Data.Sync
         INITREQUIRED,
         PERFORM,
         OTHER,
-        PRIMARY_KEY_UPDATE
+        PRIMARY_KEY_UPDATE,
+        METADATA_REFRESHED,
+        TRANENDED,
+        ACTION,
+        BOUND_ACTION,
+        CheckData,
+        SyncNowRequired,
+        InitRequired = INITREQUIRED,
+        InitDataEnded = INITENDED,
+        InitFailed = INITFAILED
     }
 }

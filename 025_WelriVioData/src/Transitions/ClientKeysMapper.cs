@@ -37,7 +37,7 @@ namespace WelriVio.Data.Transitions
             var mappingtable = _metaModel.GetTableFromServerName(data.TableName);
             if (mappingtable != null)
             {
-                IDictionary<string, object> replaceData = null;
+                IDictionary<IMetaDataMember, object> replaceData = null;
 
                 // A failure is logged as critical and not rethrown. Replacements gathered before
                 // the failure are still applied.
@@ -54,7 +54,7 @@ namespace WelriVio.Data.Transitions
                     var relations = _metaModel.GetRelations(mappingtable);
                     foreach (var relation in relations)
                     {
-                        var relationKey = ObjPrimaryKey.FromRelation(relation, data.RowData.Data);
+                        var relationKey = ObjPrimaryKey.FromRelation(_metaModel, relation, data.RowData.Data);
                         if (relationKey != null && _serverToClientKeyMap.TryGetValue(relationKey, out var relationClientKey))
                         {
                             relationClientKey.ExtractValues(relation, ref replaceData);
@@ -81,7 +81,7 @@ namespace WelriVio.Data.Transitions
                     }
                     foreach (var pair in replaceData)
                     {
-                        dic[pair.Key] = pair.Value;
+                        dic[pair.Key.ColumnName] = pair.Value;
                     }
                     newMessageTableData.RowData.Data = dic;
                     return newMessageTableData;
