@@ -65,8 +65,7 @@ namespace WelriVio.UI.Controls
         /// <value>The provided color.</value>
         public UmaColor Color
         {
-            // Color has no getter in this class, so the two properties below resolve Color
-            // elsewhere. The color change is what triggers their notifications.
+            get => _color.GetValueOrDefault();
             set
             {
                 if (SetProperty(ref _color, value))

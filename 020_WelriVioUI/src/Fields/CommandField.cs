@@ -13,6 +13,7 @@ namespace WelriVio.UI.Fields
       private ICommand _command;
       private bool _canExecute;
       private UmaImage _icon;
+      private CommandSymbol _symbol;
 
       public ICommand Command
       {
@@ -60,6 +61,22 @@ namespace WelriVio.UI.Fields
             {
                _canExecute = value;
                OnPropertyChanged(nameof(CanExecute));
+            }
+         }
+      }
+
+      public CommandSymbol Symbol
+      {
+         get
+         {
+            return _symbol;
+         }
+         set
+         {
+            if (_symbol != value)
+            {
+               _symbol = value;
+               OnPropertyChanged(nameof(Symbol));
             }
          }
       }

@@ -77,7 +77,7 @@ namespace WelriVio.UI.Fields
             _value = base.Value;
             // Percent values are stored as fractions and shown multiplied by 100, so a stored 0.25
             // reads as 25; only boxed doubles are scaled.
-            if (NumberFormat == NumberFormat.Percent && _value != null && _value is double)
+            if (NumberFormat == NumberFormat.Percentage && _value != null && _value is double)
             {
                return (double)_value * 100;
             }
@@ -88,7 +88,7 @@ namespace WelriVio.UI.Fields
          }
          set
          {
-            if (NumberFormat == NumberFormat.Percent && value != null && value is double)
+            if (NumberFormat == NumberFormat.Percentage && value != null && value is double)
             {
                _value = (double)value / 100;
                base.Value = _value;
@@ -138,7 +138,7 @@ namespace WelriVio.UI.Fields
          // Input text always uses the plain number format, so it can be typed back and parsed;
          // percent and currency symbols are never included.
          double? doubleValue = Value is double? ? (double?)Value : (double?)null;
-         return FormatDouble(doubleValue, DecimalPlaces, NumberFormat.Number);
+         return FormatDouble(doubleValue, DecimalPlaces, NumberFormat.Unformatted);
       }
 
       private string FormatDouble(double doubleValue)
@@ -156,7 +156,7 @@ namespace WelriVio.UI.Fields
 
       public static string FormatDouble(double? value, int? decimalPlaces)
       {
-         return FormatDouble(value, decimalPlaces, NumberFormat.Number);
+         return FormatDouble(value, decimalPlaces, NumberFormat.Unformatted);
       }
 
       public static string FormatDouble(double? value, int? decimalPlaces, NumberFormat format)
@@ -167,7 +167,7 @@ namespace WelriVio.UI.Fields
          }
          string result;
 
-         if (format == NumberFormat.Percent)
+         if (format == NumberFormat.Percentage)
          {
             // The value is divided by 100 because "P" multiplies by 100; a value of 25 is shown as
             // 25 percent, not 2,500 percent.
@@ -175,7 +175,7 @@ namespace WelriVio.UI.Fields
             return percentValue.ToString("P");
          }
 
-         if (format == NumberFormat.FormattedNumber)
+         if (format == NumberFormat.Decimal)
          {
             return value.Value.ToString("N");
          }

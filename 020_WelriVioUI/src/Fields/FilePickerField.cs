@@ -130,7 +130,7 @@ namespace WelriVio.UI.Fields
         protected override void OnValueChanged(Observables.ValueChangedSource source, object oldValue, object newValue)
         {
             base.OnValueChanged(source, oldValue, newValue);
-            if (source == Observables.ValueChangedSource.Data)
+            if (source == Observables.ValueChangedSource.Source)
             {
                 object value = Value;
                 PickedFile pickedFile = value as PickedFile;

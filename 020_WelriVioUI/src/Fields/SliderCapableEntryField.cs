@@ -256,7 +256,7 @@ namespace WelriVio.UI.Fields
 
             // For a fixed-format double field the step is at least one unit of the last decimal
             // place. With 2 decimal places the smallest step is 0.01.
-            if (stepValue.HasValue && DoubleField != null && DoubleField.NumberFormat == NumberFormat.Fixed && DoubleField.DecimalPlaces.HasValue)
+            if (stepValue.HasValue && DoubleField != null && DoubleField.NumberFormat == NumberFormat.Unformatted && DoubleField.DecimalPlaces.HasValue)
             {
                 if (DoubleField.DecimalPlaces.Value >= 0)
                 {

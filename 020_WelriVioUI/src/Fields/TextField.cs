@@ -84,11 +84,11 @@ namespace WelriVio.UI.Fields
                     // on every device locale.
                     switch (TextFormat)
                     {
-                        case TextFormats.UpperCase:
+                        case TextFormats.Uppercase:
                             text = text.ToUpperInvariant();
                             break;
 
-                        case TextFormats.LowerCase:
+                        case TextFormats.Lowercase:
                             text = text.ToLowerInvariant();
                             break;
                     }

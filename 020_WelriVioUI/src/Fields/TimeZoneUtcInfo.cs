@@ -1,4 +1,3 @@
-using WelriVio.Localization.Context;
 using System;
 
 namespace WelriVio.UI.Fields

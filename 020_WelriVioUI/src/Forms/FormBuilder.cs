@@ -543,9 +543,8 @@ namespace WelriVio.UI.Forms
                     // Force decimal places for currencies and such
                     switch( decimalField.NumberFormat )
                     {
-                        case NumberFormat.Currency2:
-                        case NumberFormat.Percentage2:
-                        case NumberFormat.Quantity2:
+                        case NumberFormat.Currency:
+                        case NumberFormat.Percentage:
                             decimalField.DecimalPlaces = 2;
                             break;
                     }

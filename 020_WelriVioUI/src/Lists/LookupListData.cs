@@ -274,7 +274,7 @@ namespace WelriVio.UI.Lists
                 {
                     var keySource = item.Item as ISummaryKey;
                     if (!string.IsNullOrEmpty(keySource?.KeyForSummary))
-                        group.AddToList(Request.QuickItemSettings.ListName, keySource.KeyForSummary, maxCount:5);
+                        group.AddToList(Request.QuickItemSettings.ListName, keySource.KeyForSummary, maxNumber:5);
                 }
             }
             if (Request.QuickItemSettings.Options.HasFlag(QuickItemOptions.Favorites))

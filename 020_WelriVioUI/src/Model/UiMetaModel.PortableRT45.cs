@@ -382,7 +382,7 @@ namespace WelriVio.UI.Model
                         switch (_field.ContentType)
                         {
                             case Model.ContentType.Decimal:
-                                return NumberFormat.Plain;
+                                return NumberFormat.Unformatted;
                             case Model.ContentType.Percentage:
                                 return NumberFormat.Percentage;
                             case Model.ContentType.Currency:

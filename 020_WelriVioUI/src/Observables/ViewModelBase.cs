@@ -16,7 +16,7 @@ namespace WelriVio.UI.Observables
 
         public virtual ILogger Logger { get; set; }
 
-        public IReadOnlyList<ObservableBase> Children => _children ?? new ObservableBase[0];
+        public IReadOnlyList<ObservableBase> Children => _children ?? (IReadOnlyList<ObservableBase>)new ObservableBase[0];
 
         public bool IsActive
         {

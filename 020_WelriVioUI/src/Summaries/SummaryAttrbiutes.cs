@@ -23,10 +23,10 @@ namespace WelriVio.UI.Summaries
     }
 
     /// <summary>
-    /// Specify a summary layout metadata for a class annotated with the Summary Attribute.
+    /// Marks a static layout method of a class annotated with the Summary Attribute.
     /// Only the properties marked as SummaryItems and SummaryRowItems will be displayed.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public sealed class SummaryLayoutAttribute : Attribute
     {
         /// <summary>
