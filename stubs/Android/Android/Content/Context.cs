@@ -1,0 +1,140 @@
+// Stand-in for Android.Content.Context/ContextWrapper: folders, preferences, services and resources of the stand-in device.
+using System;
+using System.IO;
+using Android.App;
+using Android.Content.PM;
+using Android.Content.Res;
+using Android.Graphics.Drawables;
+using Android.OS;
+using Android.Runtime;
+using Android.StandIn;
+using Android.Util;
+using Android.Views;
+
+namespace Android.Content
+{
+	public abstract class Context : Java.Lang.Object
+	{
+		public const string WindowService = "window";
+		public const string InputMethodService = "input_method";
+		public const string LayoutInflaterService = "layout_inflater";
+		public const string NotificationService = "notification";
+		public const string TelecomService = "telecom";
+		public const string ConnectivityService = "connectivity";
+		public const string AudioService = "audio";
+		public const string ActivityService = "activity";
+
+		protected Context() { }
+		protected Context(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+		public virtual Resources Resources => Resources.System;
+		public virtual Resources.Theme Theme => Resources.NewTheme();
+		public virtual Context ApplicationContext => Application.Context;
+		public virtual string PackageName => Device.PackageName;
+		public virtual PackageManager PackageManager => PackageManager.Instance;
+		public virtual ContentResolver ContentResolver => ContentResolver.Instance;
+		public virtual ApplicationInfo ApplicationInfo => ApplicationInfo.Instance;
+		public virtual Looper MainLooper => Looper.MainLooper;
+		public virtual Java.IO.File FilesDir => Folder("files");
+		public virtual Java.IO.File CacheDir => Folder("cache");
+		public virtual Java.IO.File DataDir => new Java.IO.File(Device.DataDir);
+
+		public virtual Java.IO.File GetExternalFilesDir(string type) => Folder(type == null ? "external/files" : "external/files/" + type);
+
+
+		public virtual Java.IO.File GetDatabasePath(string name) => new Java.IO.File(Path.Combine(Folder("databases").AbsolutePath, name));
+
+		internal static Java.IO.File Folder(string relative)
+		{
+			var path = Path.Combine(Device.DataDir, relative);
+			Directory.CreateDirectory(path);
+			return new Java.IO.File(path);
+		}
+
+
+		public virtual Java.Lang.Object GetSystemService(string name) => Device.SystemService(name, this);
+
+		public virtual void StartActivity(Intent intent) => Device.StartActivity(null, intent, -1);
+
+		public virtual void StartActivity(Intent intent, Bundle options) => StartActivity(intent);
+
+
+
+
+
+
+
+		public string GetString(int resId) => Resources.GetString(resId);
+
+		public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
+
+		public Java.Lang.ICharSequence GetTextFormatted(int resId) => Resources.GetTextFormatted(resId);
+
+		public Drawable GetDrawable(int id) => Resources.GetDrawable(id);
+
+		public Graphics.Color GetColor(int id) => Resources.GetColor(id);
+
+		public ColorStateList GetColorStateList(int id) => Resources.GetColorStateList(id);
+
+		public TypedArray ObtainStyledAttributes(int[] attrs) => new TypedArray(null, attrs);
+
+		public TypedArray ObtainStyledAttributes(int resid, int[] attrs) => new TypedArray(null, attrs);
+
+		public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs) => new TypedArray(set, attrs);
+
+		public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => new TypedArray(set, attrs);
+
+		public virtual Permission CheckSelfPermission(string permission) => Permission.Granted;
+
+
+		public virtual Stream OpenFileOutput(string name, FileCreationMode mode) =>
+			new FileStream(Path.Combine(FilesDir.AbsolutePath, name), mode == FileCreationMode.Append ? FileMode.Append : FileMode.Create);
+
+		public virtual Stream OpenFileInput(string name) => File.OpenRead(Path.Combine(FilesDir.AbsolutePath, name));
+
+		public virtual bool DeleteFile(string name)
+		{
+			var path = Path.Combine(FilesDir.AbsolutePath, name);
+			if (!File.Exists(path))
+				return false;
+			File.Delete(path);
+			return true;
+		}
+
+		public virtual void SetTheme(int resid) { }
+
+		internal Activity FindActivity()
+		{
+			for (Context c = this; c != null; c = (c as ContextWrapper)?.BaseContext)
+				if (c is Activity a)
+					return a;
+			return null;
+		}
+
+	}
+
+	public class ContextWrapper : Context
+	{
+		private Context _base;
+
+		public ContextWrapper(Context @base)
+		{
+			_base = @base;
+		}
+
+		protected ContextWrapper(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+		public Context BaseContext => _base;
+
+		protected virtual void AttachBaseContext(Context @base) => _base = @base;
+
+		internal void Attach(Context @base) => AttachBaseContext(@base);
+	}
+
+	public enum FileCreationMode
+	{
+		Private = 0,
+		Append = 0x8000,
+		MultiProcess = 4,
+	}
+}

@@ -1,0 +1,48 @@
+// Stand-in for Android.Views.LayoutInflater/MenuInflater: build views and menus from the app's layout and menu XML.
+using System;
+using Android.Content;
+using Android.Runtime;
+using Android.StandIn;
+
+namespace Android.Views
+{
+	public class LayoutInflater : Java.Lang.Object
+	{
+		protected LayoutInflater(Context context)
+		{
+			Context = context;
+		}
+
+		protected LayoutInflater(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+		public Context Context { get; }
+
+		public static LayoutInflater From(Context context) => new LayoutInflaterImpl(context ?? Device.EnsureApplication());
+
+		public static LayoutInflater FromContext(Context context) => From(context);
+
+		public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
+
+		public View Inflate(int resource, ViewGroup root, bool attachToRoot) => LayoutBuilder.Inflate(Context, resource, root, attachToRoot);
+
+		public View Inflate(System.Xml.XmlReader parser, ViewGroup root) => throw new NotSupportedException();
+
+
+		private sealed class LayoutInflaterImpl : LayoutInflater
+		{
+			public LayoutInflaterImpl(Context context) : base(context) { }
+		}
+	}
+
+	public class MenuInflater : Java.Lang.Object
+	{
+		private readonly Context _context;
+
+		public MenuInflater(Context context)
+		{
+			_context = context;
+		}
+
+		public void Inflate(int menuRes, IMenu menu) => LayoutBuilder.InflateMenu(_context, menuRes, menu);
+	}
+}

@@ -1,0 +1,242 @@
+// Stand-in for the OpenId AppAuth binding (the parts 029's generated glue does not hold): requests are built for real; the browser step is an external intent that never returns here.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Runtime;
+
+namespace OpenId.AppAuth
+{
+	public class AuthorizationServiceConfiguration : Java.Lang.Object
+	{
+		public AuthorizationServiceConfiguration(Android.Net.Uri authorizationEndpoint, Android.Net.Uri tokenEndpoint, Android.Net.Uri registrationEndpoint)
+		{
+			AuthorizationEndpoint = authorizationEndpoint;
+			TokenEndpoint = tokenEndpoint;
+			RegistrationEndpoint = registrationEndpoint;
+		}
+
+		public Android.Net.Uri AuthorizationEndpoint { get; }
+		public Android.Net.Uri TokenEndpoint { get; }
+		public Android.Net.Uri RegistrationEndpoint { get; }
+	}
+
+	public class AuthorizationRequest : Java.Lang.Object
+	{
+		internal AuthorizationRequest() { }
+
+		public AuthorizationServiceConfiguration Configuration { get; internal set; }
+		public string ClientId { get; internal set; }
+		public string ResponseType { get; internal set; }
+		public Android.Net.Uri RedirectUri { get; internal set; }
+		public string Scope { get; internal set; }
+		public string State { get; internal set; }
+		public string CodeVerifier { get; internal set; }
+		public string Prompt { get; set; }
+		public string LoginHint { get; set; }
+		public IDictionary<string, string> AdditionalParameters { get; internal set; } = new Dictionary<string, string>();
+
+		/// <summary>The authorization endpoint with the request's query (PKCE S256 challenge included).</summary>
+		public Android.Net.Uri ToUri()
+		{
+			var b = Configuration.AuthorizationEndpoint.BuildUpon()
+				.AppendQueryParameter("client_id", ClientId)
+				.AppendQueryParameter("response_type", ResponseType)
+				.AppendQueryParameter("redirect_uri", RedirectUri?.ToString())
+				.AppendQueryParameter("state", State);
+			if (Scope != null) b.AppendQueryParameter("scope", Scope);
+			if (Prompt != null) b.AppendQueryParameter("prompt", Prompt);
+			if (LoginHint != null) b.AppendQueryParameter("login_hint", LoginHint);
+			if (CodeVerifier != null)
+				b.AppendQueryParameter("code_challenge", CodeVerifierUtil.DeriveCodeVerifierChallenge(CodeVerifier)).AppendQueryParameter("code_challenge_method", "S256");
+			foreach (var p in AdditionalParameters)
+				if (p.Key != null)
+					b.AppendQueryParameter(p.Key, p.Value);
+			return b.Build();
+		}
+
+		public class Builder : Java.Lang.Object
+		{
+			private readonly AuthorizationRequest _r = new AuthorizationRequest();
+
+			public Builder(AuthorizationServiceConfiguration configuration, string clientId, string responseType, Android.Net.Uri redirectUri)
+			{
+				_r.Configuration = configuration;
+				_r.ClientId = clientId;
+				_r.ResponseType = responseType;
+				_r.RedirectUri = redirectUri;
+				_r.State = CodeVerifierUtil.GenerateRandomCodeVerifier();
+				_r.CodeVerifier = CodeVerifierUtil.GenerateRandomCodeVerifier();
+			}
+
+			public Builder SetScope(string scope) { _r.Scope = scope; return this; }
+			public Builder SetState(string state) { _r.State = state; return this; }
+			public Builder SetAdditionalParameters(IDictionary<string, string> additionalParameters) { _r.AdditionalParameters = new Dictionary<string, string>(additionalParameters); return this; }
+			public AuthorizationRequest Build() => _r;
+		}
+	}
+
+	public static class CodeVerifierUtil
+	{
+		public static string GenerateRandomCodeVerifier()
+		{
+			var bytes = new byte[64];
+			System.Security.Cryptography.RandomNumberGenerator.Fill(bytes);
+			return Base64Url(bytes);
+		}
+
+		public static string DeriveCodeVerifierChallenge(string codeVerifier) =>
+			Base64Url(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.ASCII.GetBytes(codeVerifier)));
+
+		private static string Base64Url(byte[] b) => Convert.ToBase64String(b).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+	}
+
+	public class AuthorizationResponse : Java.Lang.Object
+	{
+		public AuthorizationRequest Request { get; set; }
+		public string AuthorizationCode { get; set; }
+		public string State { get; set; }
+
+		public static AuthorizationResponse FromIntent(Intent dataIntent) => null;
+
+		public TokenRequest CreateTokenExchangeRequest() => new TokenRequest
+		{
+			Configuration = Request?.Configuration,
+			ClientId = Request?.ClientId,
+			GrantType = "authorization_code",
+			AuthorizationCode = AuthorizationCode,
+			RedirectUri = Request?.RedirectUri,
+			CodeVerifier = Request?.CodeVerifier,
+		};
+	}
+
+	public class TokenRequest : Java.Lang.Object
+	{
+		public AuthorizationServiceConfiguration Configuration { get; internal set; }
+		public string ClientId { get; internal set; }
+		public string GrantType { get; internal set; }
+		public string AuthorizationCode { get; internal set; }
+		public Android.Net.Uri RedirectUri { get; internal set; }
+		public string CodeVerifier { get; internal set; }
+	}
+
+	public class TokenResponse : Java.Lang.Object
+	{
+		public string AccessToken { get; set; }
+		public string IdToken { get; set; }
+		public string RefreshToken { get; set; }
+	}
+
+	public class AuthorizationException : Java.Lang.Exception
+	{
+		public AuthorizationException(int type, int code, string error, string errorDescription) : base(errorDescription ?? error)
+		{
+			Type = type;
+			Code = code;
+			Error = error;
+			ErrorDescription = errorDescription;
+		}
+
+		public int Type { get; }
+		public int Code { get; }
+		public string Error { get; }
+		public string ErrorDescription { get; }
+
+		public static AuthorizationException FromIntent(Intent data) => null;
+
+		public override string ToString() => "AuthorizationException " + Type + "/" + Code + ": " + Message;
+	}
+
+	public class AuthState : Java.Lang.Object
+	{
+		public string AccessToken { get; private set; }
+		public string IdToken { get; private set; }
+		public string RefreshToken { get; private set; }
+		public AuthorizationResponse LastAuthorizationResponse { get; private set; }
+		public AuthorizationException AuthorizationException { get; private set; }
+
+		public void Update(AuthorizationResponse response, AuthorizationException ex)
+		{
+			AuthorizationException = ex;
+			if (response != null)
+				LastAuthorizationResponse = response;
+		}
+
+		public void Update(TokenResponse response, AuthorizationException ex)
+		{
+			AuthorizationException = ex;
+			if (response == null)
+				return;
+			AccessToken = response.AccessToken;
+			IdToken = response.IdToken;
+			RefreshToken = response.RefreshToken ?? RefreshToken;
+		}
+	}
+
+	/// <summary>Opens the provider's page in the browser: on the stand-in device that is an external intent the host lists; no answer comes back.</summary>
+	public class AuthorizationService : Java.Lang.Object
+	{
+		private readonly Context _context;
+
+		public AuthorizationService(Context context) { _context = context; }
+
+		public CustomTabsIntent.Builder CreateCustomTabsIntentBuilder() => new CustomTabsIntent.Builder();
+
+		public void PerformAuthorizationRequest(AuthorizationRequest request, PendingIntent completedIntent, PendingIntent canceledIntent, CustomTabsIntent customTabsIntent)
+		{
+			_context.StartActivity(new Intent(Intent.ActionView, request.ToUri()));
+		}
+
+		public void PerformAuthorizationRequest(AuthorizationRequest request, PendingIntent completedIntent) => PerformAuthorizationRequest(request, completedIntent, null, null);
+
+		/// <summary>The token endpoint is reached only after a browser login, which cannot happen here.</summary>
+		public void PerformTokenRequest(TokenRequest request, Action<TokenResponse, AuthorizationException> callback)
+		{
+			global::Android.StandIn.Device.Loop.Post(() => callback(null, new AuthorizationException(0, 3, "network_error", "No browser on the stand-in device")), TimeSpan.Zero);
+		}
+
+		public void PerformTokenRequest(TokenRequest request, ITokenResponseCallback callback) => PerformTokenRequest(request, (r, e) => callback.OnTokenRequestCompleted(r, e));
+
+		public interface ITokenResponseCallback : IJavaObject
+		{
+			void OnTokenRequestCompleted(TokenResponse response, AuthorizationException ex);
+		}
+	}
+
+	public class CustomTabsIntent : Java.Lang.Object
+	{
+		public int ToolbarColor { get; private set; }
+
+		public class Builder : Java.Lang.Object
+		{
+			private readonly CustomTabsIntent _i = new CustomTabsIntent();
+			public Builder SetToolbarColor(int color) { _i.ToolbarColor = color; return this; }
+			public CustomTabsIntent Build() => _i;
+		}
+	}
+}
+
+namespace OpenId.AppAuth.Browser
+{
+	public interface IBrowserMatcher : IJavaObject
+	{
+		bool Matches(BrowserDescriptor descriptor);
+	}
+
+	public class BrowserDescriptor : Java.Lang.Object
+	{
+		public BrowserDescriptor(string packageName, ICollection<string> signatureHashes, string version, bool useCustomTab)
+		{
+			PackageName = packageName;
+			SignatureHashes = signatureHashes;
+			Version = version;
+			UseCustomTab = useCustomTab;
+		}
+
+		public string PackageName { get; }
+		public ICollection<string> SignatureHashes { get; }
+		public string Version { get; }
+		public bool UseCustomTab { get; }
+	}
+}
