@@ -46,7 +46,7 @@ namespace WelriVio.AppData
 
             var result = Compare(left, right);
 
-            if(SortOrder == ESortOrder.Reverse)
+            if(SortOrder == ESortOrder.Descending)
                 return -result;
 
             return result;

@@ -188,7 +188,8 @@ namespace WelriVio.AppData
                         CpiCommand command = _metadata.FindCommand(projectionName, commandName);
                         if (command != null)
                         {
-                            foreach (string entity in EntityFinder.FindInCommand(_metadata, projectionName, command, out bool usedOnlineCallTmp))
+                            bool usedOnlineCallTmp;
+                            foreach (string entity in EntityFinder.FindInCommand(_metadata, projectionName, command, out usedOnlineCallTmp))
                             {
                                 into.Add(entity);
                             }

@@ -34,7 +34,7 @@ namespace WelriVio.Metadata
         /// The entity name comes from the remote row's table name, so the function is looked up on
         /// that entity.
         /// </summary>
-        public static FunctionInfo Get(IMetadata metadata, Uma.Data.RemoteRow row, string projectionName, string functionName)
+        public static FunctionInfo Get(IMetadata metadata, WelriVio.Data.RemoteRow row, string projectionName, string functionName)
         {
             if (row == null)
                 throw new ArgumentNullException(nameof(row));

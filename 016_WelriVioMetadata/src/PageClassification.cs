@@ -31,6 +31,7 @@ namespace WelriVio.Metadata
         MediaList,
         DocumentDetail,
         DocumentList,
-        ProcessViewer
+        ProcessViewer,
+        None
     }
 }

@@ -1,6 +1,3 @@
-using WelriVio.Data.BaseModel;
-using WelriVio.Data.Sql;
-using WelriVio.Data.Table;
 using WelriVio.Metadata.Cpi;
 using System;
 

@@ -1,9 +1,7 @@
 using WelriVio.AppData.Attachments.Documents;
 using WelriVio.AppData.Attachments.Media;
 using WelriVio.AppData.Database;
-using WelriVio.AppData.Messaging;
 using WelriVio.AppData.Model;
-using WelriVio.AppData.Online.Internal;
 using WelriVio.Data;
 using WelriVio.Data.Transitions;
 using WelriVio.Database;
@@ -17,6 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using ClientKeysMap = WelriVio.Data.Transitions.ClientKeysMap;
 
 namespace WelriVio.AppData.Attachments
 {

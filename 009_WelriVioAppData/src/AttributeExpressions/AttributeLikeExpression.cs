@@ -6,6 +6,7 @@ using WelriVio.Utility;
 using System;
 using System.Linq.Expressions;
 using System.Text.RegularExpressions;
+using TypeCode = WelriVio.Utility.TypeCode;
 
 namespace WelriVio.AppData.AttributeExpressions
 {

@@ -132,7 +132,7 @@ namespace WelriVio.AppData.Database
                                 joins = new List<IJoinSpec>();
                             }
                             // An inner join drops source rows whose reference has no match.
-                            joins.Add(JoinSpec.Create(EJoinType.InnerJoin, target, targetColumns));
+                            joins.Add(JoinSpec.Create(EJoinType.Inner, target, targetColumns));
                         }
                     }
                 }

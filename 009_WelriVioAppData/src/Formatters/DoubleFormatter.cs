@@ -38,13 +38,13 @@ namespace WelriVio.AppData.Formatters
                 switch (fieldDef.Format.Value)
                 {
                     case CpiFormat.Percent:
-                        _format = NumberFormat.Percent;
+                        _format = NumberFormat.Percentage;
                         break;
                     case CpiFormat.Decimal:
                         _format = NumberFormat.Decimal;
                         break;
                     default:
-                        _format = NumberFormat.None;
+                        _format = NumberFormat.Unformatted;
                         break;
                 }
             }
@@ -68,12 +68,12 @@ namespace WelriVio.AppData.Formatters
         }
 
         /// <summary>
-        /// Percent, Decimal and PrecisionScale ignore decimalPlaces. They use the current culture,
+        /// Percentage, Decimal and Currency ignore decimalPlaces. They use the current culture,
         /// so for example 0.25 with "P" gives "25.00 %" in some cultures.
         /// </summary>
         public static string Format(double value, int? decimalPlaces, NumberFormat format)
         {
-            if (format == NumberFormat.Percent)
+            if (format == NumberFormat.Percentage)
             {
                 return value.ToString("P");
             }
@@ -81,7 +81,7 @@ namespace WelriVio.AppData.Formatters
             {
                 return value.ToString("N");
             }
-            else if (format == NumberFormat.PrecisionScale)
+            else if (format == NumberFormat.Currency)
             {
                 return value.ToString("F2");
             }

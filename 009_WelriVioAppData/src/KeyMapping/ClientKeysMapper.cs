@@ -5,6 +5,7 @@ using WelriVio.Database;
 using WelriVio.Utility;
 using System;
 using System.Collections.Generic;
+using ClientKeysMap = WelriVio.Data.Transitions.ClientKeysMap;
 
 namespace WelriVio.AppData.KeyMapping
 {
@@ -72,7 +73,7 @@ namespace WelriVio.AppData.KeyMapping
                 return data;
             }
 
-            IMetaTable table = _metaModel.GetTable(data.TableName);
+            IMetaTable table = _metaModel.GetTable(MessageUtils.ServerTableNameToClientTableName(data.TableName));
             if (table != null)
             {
                 DictionaryMemberAccessor memberAccessor = new DictionaryMemberAccessor(data.RowData.ColumnData);

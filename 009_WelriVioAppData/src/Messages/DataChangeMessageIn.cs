@@ -12,6 +12,9 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
+using MessageType = WelriVio.Data.Sync.MessageType;
+using IClientKeysMapper = WelriVio.AppData.KeyMapping.IClientKeysMapper;
+using ClientKeysMap = WelriVio.Data.Transitions.ClientKeysMap;
 
 namespace WelriVio.AppData.Messages
 {
@@ -170,9 +173,9 @@ namespace WelriVio.AppData.Messages
             data = keyMapper.MapServerToClientKeys(data);
          }
 
-         // Inserts an underscore before every uppercase letter except the first, e.g.
-         // "WorkOrderLine" becomes "Work_Order_Line".
-         string tableName = string.Concat(data.TableName.ToCharArray().Select((x, i) => i > 0 && char.IsUpper(x) ? "_" + x : x.ToString()));
+         // The server's entity name becomes the local table name, e.g. "WorkOrderLine" becomes
+         // "work_order_line".
+         string tableName = MessageUtils.ServerTableNameToClientTableName(data.TableName);
          data.TableName = tableName;
          IMetaTable table = ctx.Model.GetTable(data.TableName);
 
@@ -236,7 +239,7 @@ namespace WelriVio.AppData.Messages
       private IReadOnlyDictionary<string, object> CheckAndMapReferencedClientKeys(FwDataContext ctx, IMetaTable table, IReadOnlyDictionary<string, object> input)
       {
          Dictionary<string, object> output = input.ToDictionary(kvp => kvp.Key, kvp => kvp.Value);
-         var refRelations = table.Model.GetRelations(table).Where(x => x.RelationType == RelationType.CrossReference).ToList().Where(x => x != null);
+         var refRelations = table.Model.GetRelations(table).Where(x => x.RelationType == RelationType.Reference).ToList().Where(x => x != null);
 
          foreach (var relation in refRelations)
          {
@@ -334,7 +337,7 @@ namespace WelriVio.AppData.Messages
                // This value is read but not used further.
                var oldValue = row[memeber.PropertyName];
                row[memeber.PropertyName] = kvp.Value;
-               var refRelations = table.Model.GetRelations(table).Where(x => x.RelationType == RelationType.CrossReference && x.Columns.Any(y => y.ColumnName == kvp.Key)).ToList();
+               var refRelations = table.Model.GetRelations(table).Where(x => x.RelationType == RelationType.Reference && x.Columns.Any(y => y.ColumnName == kvp.Key)).ToList();
 
                foreach (var relation in refRelations)
                {

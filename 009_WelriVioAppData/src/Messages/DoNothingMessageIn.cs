@@ -1,9 +1,12 @@
 using WelriVio.AppData.KeyMapping;
 using WelriVio.AppData.Model;
+using WelriVio.Data;
 using WelriVio.Data.Sync;
 using WelriVio.Data.Transitions;
 using WelriVio.Database;
 using WelriVio.Utility;
+using MessageType = WelriVio.Data.Sync.MessageType;
+using IClientKeysMapper = WelriVio.AppData.KeyMapping.IClientKeysMapper;
 
 namespace WelriVio.AppData.Messages
 {

@@ -8,6 +8,8 @@ using WelriVio.Data.Transitions;
 using WelriVio.Database;
 using WelriVio.Utility;
 using Newtonsoft.Json.Linq;
+using MessageType = WelriVio.Data.Sync.MessageType;
+using IClientKeysMapper = WelriVio.AppData.KeyMapping.IClientKeysMapper;
 
 namespace WelriVio.AppData.Messages
 {

@@ -13,6 +13,9 @@ using WelriVio.Utility;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SqlMyDbCommand = WelriVio.Database.DbCommand;
+using MessageType = WelriVio.Data.Sync.MessageType;
+using IClientKeysMapper = WelriVio.AppData.KeyMapping.IClientKeysMapper;
+using ClientKeysMap = WelriVio.Data.Transitions.ClientKeysMap;
 
 namespace WelriVio.AppData.Messages
 {
@@ -143,8 +146,8 @@ namespace WelriVio.AppData.Messages
 
         protected void InsertMessageInReceipt(FwDataContext ctx, SqlMyDbCommand command, long serverMessageId)
         {
-            var handler = ctx.CreateDbRowHandler<MessageInReceipt>(command);
-            handler.InsertRow(new MessageInReceipt { MessageId = serverMessageId });
+            var handler = ctx.CreateDbRowHandler<global::WelriVio.Data.Sync.MessageInReceipt>(command);
+            handler.InsertRow(new global::WelriVio.Data.Sync.MessageInReceipt { MessageId = serverMessageId });
         }
 
         public static void TransitionRowSent(FwDataContext ctx, IClientKeysMapper keyMapper, IDbRowHandler<TransitionRow> handler, TransitionRow transitionRow)

@@ -1,5 +1,6 @@
 using WelriVio.Data;
 using WelriVio.Database;
+using MessageType = WelriVio.Data.Sync.MessageType;
 
 namespace WelriVio.AppData.Messages
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using WelriVio.Metadata;
 using Newtonsoft.Json.Linq;
+using MessageType = WelriVio.Data.Sync.MessageType;
 
 namespace WelriVio.AppData.Messages
 {

@@ -6,6 +6,8 @@ using WelriVio.Metadata;
 using WelriVio.Utility;
 using System.Collections.Generic;
 using Transitions = WelriVio.Data.Transitions;
+using MessageType = WelriVio.Data.Sync.MessageType;
+using ClientKeysMap = WelriVio.Data.Transitions.ClientKeysMap;
 
 namespace WelriVio.AppData.Messages
 {

@@ -5,6 +5,7 @@ using WelriVio.Database;
 using WelriVio.Utility;
 using System.Linq;
 using Transitions = WelriVio.Data.Transitions;
+using MessageType = WelriVio.Data.Sync.MessageType;
 
 namespace WelriVio.AppData.Messages
 {

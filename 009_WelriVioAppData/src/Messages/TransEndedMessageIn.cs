@@ -7,6 +7,7 @@ using WelriVio.Utility;
 using System;
 using System.Linq;
 using Transitions = WelriVio.Data.Transitions;
+using MessageType = WelriVio.Data.Sync.MessageType;
 
 
 namespace WelriVio.AppData.Messages

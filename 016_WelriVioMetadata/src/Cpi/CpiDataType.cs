@@ -28,6 +28,14 @@ namespace WelriVio.Metadata.Cpi
         Binary,
         Stream,
         Structure,
-        Entity
+        Entity,
+        Collection,
+        Varchar = Text,
+        String = Text,
+        DateTime = Timestamp,
+        LargeBinary = Binary,
+        Streamable = Stream,
+        Array = Entity,
+        Array_Detail = Structure
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Newtonsoft.Json;
 using WelriVio.Utility;
-using WelriVio.Data.Serialization;
 using Newtonsoft.Json.Converters;
 
 namespace WelriVio.Metadata.Cpi

@@ -21,6 +21,7 @@ namespace WelriVio.Metadata.Cpi
         [EnumMember(Value = "lowercase")]
         Lowercase,
 		[EnumMember(Value = "decimal")]
-		Decimal
+		Decimal,
+		Percent = Percentage
 	}
 }

@@ -25,6 +25,14 @@ namespace WelriVio.Metadata.Cpi
 		[EnumMember(Value = "Incoming")]
 		Incoming,
 		[EnumMember(Value = "None")]
-		None
+		None,
+		[EnumMember(Value = "ScrollBased")]
+		ScrollBased,
+		[EnumMember(Value = "Include")]
+		Include,
+		UseCache = ClientCache,
+		Remote = OnlineOnly,
+		NoSyncOffline = OnlineOnly,
+		Removed = None
 	}
 }

@@ -30,6 +30,10 @@ namespace WelriVio.Metadata.Cpi
         [EnumMember(Value = "Function")]
         Function,
         [EnumMember(Value = "Action")]
-        Action
+        Action,
+        Insert = EntityInsert,
+        Update = EntityUpdate,
+        Delete = EntityDelete,
+        PerformAction = Action
     }
 }

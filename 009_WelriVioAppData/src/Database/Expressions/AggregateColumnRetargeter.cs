@@ -44,13 +44,13 @@ namespace WelriVio.AppData.Database.Expressions
                 var expression = _columns[queryColumn.SelectIndex];
                 if (_aggregateTableAlias == null)
                 {
-                    return WeltadorExpression.DbColumnSpec(Uma.Database.ColumnSpec.CreateSelect(expression.ColumnName, expression.TableAlias));
+                    return WeltadorExpression.DbColumnSpec(WelriVio.Database.ColumnSpec.CreateSelect(expression.ColumnName, expression.TableAlias));
                 }
                 else
                 {
                     // Outside the subquery a column is visible under its alias when it has one,
                     // otherwise under its column name.
-                    return WeltadorExpression.DbColumnSpec(Uma.Database.ColumnSpec.CreateSelect(expression.ColumnAlias ?? expression.ColumnName, _aggregateTableAlias));
+                    return WeltadorExpression.DbColumnSpec(WelriVio.Database.ColumnSpec.CreateSelect(expression.ColumnAlias ?? expression.ColumnName, _aggregateTableAlias));
                 }
             }
 

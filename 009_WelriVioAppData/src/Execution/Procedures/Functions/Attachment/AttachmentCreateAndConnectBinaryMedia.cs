@@ -63,7 +63,7 @@ namespace WelriVio.AppData.Execution.Procedures.Functions.Attachment
 
 		private bool IsValidTitle(string title)
 		{
-			return !String.IsNullOrEmpty(title);
+			return !string.IsNullOrEmpty(title);
 		}
 
 		private string GetTitle()

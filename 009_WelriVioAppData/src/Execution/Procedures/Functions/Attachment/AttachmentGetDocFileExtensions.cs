@@ -24,7 +24,7 @@ namespace WelriVio.AppData.Execution.Procedures.Functions.Attachment
                 .Where(x => x.DocumentType == "ORIGINAL" || x.DocumentType == "VIEW")
                 .Select(x => "." + x.FileExtention)
                 .ToArray();
-            return String.Join(",", extensions);
+            return string.Join(",", extensions);
         }
     }
 }

@@ -21,7 +21,7 @@ namespace WelriVio.AppData.Execution.Procedures.Functions.Date
         {
             DateTime? ts = parameters[0].GetTimestamp();
             string format = parameters[1].GetString();
-            return !(ts.HasValue && !String.IsNullOrEmpty(format))
+            return !(ts.HasValue && !string.IsNullOrEmpty(format))
                 ? null
                 : ts.Value.ToString(format);
         }
@@ -40,7 +40,7 @@ namespace WelriVio.AppData.Execution.Procedures.Functions.Date
         {
             DateTime? ts = parameters[0].GetTimestamp();
             string format = parameters[1].GetString();
-            if (!ts.HasValue || String.IsNullOrEmpty(format))
+            if (!ts.HasValue || string.IsNullOrEmpty(format))
             {
                 return null;
             }
@@ -56,7 +56,7 @@ namespace WelriVio.AppData.Execution.Procedures.Functions.Date
             format = format.Replace("H24", "HH");
 			format = format.Replace("MI", "mm");
 			format = format.Replace("SS", "ss");
-            return !(ts.HasValue && !String.IsNullOrEmpty(format))
+            return !(ts.HasValue && !string.IsNullOrEmpty(format))
                 ? null
                 : ts.Value.ToString(format);
         }

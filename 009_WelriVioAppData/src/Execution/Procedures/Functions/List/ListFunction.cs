@@ -21,9 +21,9 @@ namespace WelriVio.AppData.Execution.Procedures.Functions.List
         protected static MarbleList PrepareList(ProcedureContext context, FuncParam listParam)
         {
             string variableName = listParam.GetVariableName();
-            if (String.IsNullOrEmpty(variableName)) 
+            if (string.IsNullOrEmpty(variableName)) 
             {
-                throw context.Fail(String.Format("Invalid list '{0}'", listParam.RawValue));
+                throw context.Fail(string.Format("Invalid list '{0}'", listParam.RawValue));
 			}
             CpiParam variableInfo = context.GetVarInfo(variableName) as CpiParam;
             if (variableInfo == null || !variableInfo.IsCollection) 

@@ -14,7 +14,7 @@ namespace WelriVio.AppData.Execution.Procedures.Functions.String{
 		protected override object OnExecuteStringFunction(ProcedureContext context, FuncParam[] parameters, string stringToModify)
 		{
 			var matchPattern = parameters[1].GetString();
-			if(String.IsNullOrEmpty(matchPattern))
+			if(string.IsNullOrEmpty(matchPattern))
 			{
 				return null;
 			}

@@ -1,3 +1,4 @@
+using WelriVio.Data;
 using WelriVio.AppData.Model;
 using WelriVio.Utility;
 using System.Linq;

@@ -2,6 +2,7 @@ using System.Linq;
 using WelriVio.AppData.Model;
 using WelriVio.Data;
 using WelriVio.Database;
+using ClientKeysMap = WelriVio.Data.Transitions.ClientKeysMap;
 
 namespace WelriVio.AppData.Execution.Procedures.Functions.System
 {

@@ -1,0 +1,10 @@
+namespace WelriVio.AppData.AttributeExpressions
+{
+    public enum AttributeExpressionType
+    {
+        Compare,
+        Like,
+        Logical,
+        Logic = Logical
+    }
+}

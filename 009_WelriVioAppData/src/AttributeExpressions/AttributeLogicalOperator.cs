@@ -1,0 +1,8 @@
+namespace WelriVio.AppData.AttributeExpressions
+{
+    public enum AttributeLogicalOperator
+    {
+        And,
+        Or
+    }
+}

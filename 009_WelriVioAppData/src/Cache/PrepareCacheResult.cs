@@ -1,0 +1,8 @@
+namespace WelriVio.AppData.Cache
+{
+    public enum PrepareCacheResult
+    {
+        Ready,
+        Offline
+    }
+}

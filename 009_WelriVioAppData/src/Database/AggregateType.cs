@@ -1,0 +1,11 @@
+namespace WelriVio.AppData.Database
+{
+    public enum AggregateType
+    {
+        Count,
+        Sum,
+        Maximum,
+        Minimum,
+        Average
+    }
+}

@@ -1,0 +1,8 @@
+namespace WelriVio.AppData.Model
+{
+    public enum FndBoolean
+    {
+        False,
+        True
+    }
+}

@@ -1,0 +1,10 @@
+using WelriVio.Database;
+
+namespace WelriVio.AppData.Model
+{
+    public interface IDataContextProvider
+    {
+        FwDataContext CreateDataContext();
+        IMetaModel GetMetaModel();
+    }
+}

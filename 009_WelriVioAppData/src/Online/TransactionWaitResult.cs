@@ -1,0 +1,11 @@
+namespace WelriVio.AppData.Online
+{
+    public enum TransactionWaitResult
+    {
+        Succceeded,
+        Failed,
+        Unavailable,
+        TimedOut,
+        FailingTransactions = Failed
+    }
+}

@@ -1,0 +1,33 @@
+namespace WelriVio.AppData.StringExpressions
+{
+    internal enum TokenType
+    {
+        Eof,
+        Space,
+        Number,
+        String,
+        True,
+        False,
+        Null,
+        Identifier,
+        Equal,
+        NotEqual,
+        LessOrEqual,
+        GreaterOrEqual,
+        Less,
+        Greater,
+        And,
+        Or,
+        Not,
+        Plus,
+        Minus,
+        Multiply,
+        Divide,
+        Modulo,
+        Question,
+        Colon,
+        OpenParen,
+        CloseParen,
+        Comma
+    }
+}
