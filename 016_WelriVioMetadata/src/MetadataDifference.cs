@@ -7,6 +7,7 @@ namespace WelriVio.Metadata
     {
         NoChanges,
         ProjectionChanges,
-        ClientChanges
+        ClientChanges,
+        Incompatible
     }
 }

@@ -39,7 +39,29 @@ namespace WelriVio.Services.Sync
         /// <summary>
         /// When the sync request has ended
         /// </summary>
-        SyncEnded
+        SyncEnded,
+        /// <summary>
+        /// The client holds a complete initialized database
+        /// </summary>
+        Initialized,
+        Succeeded,
+        Failed,
+        /// <summary>
+        /// The sync was skipped: sync is disabled or the connection is unavailable
+        /// </summary>
+        Postponed,
+        /// <summary>
+        /// The sync request in which the client was initialized has ended, so its data is ready
+        /// </summary>
+        SyncProcessEnded,
+        /// <summary>
+        /// The server asks an initialized client to initialize again
+        /// </summary>
+        ReinitializeRecommended,
+        Finished = SyncEnded,
+        Completed = SyncEnded,
+        State = SyncTrace,
+        Stopped = SyncProcessEnded
     }
 
     /// <summary>
@@ -74,7 +96,17 @@ namespace WelriVio.Services.Sync
         /// <summary>
         /// This sync is processing the latest downloaded message - with update count
         /// </summary>
-        ProcessingMessage
+        ProcessingMessage,
+        /// <summary>
+        /// The sync request failed
+        /// </summary>
+        Exception,
+        Uploaded = UploadedMessages,
+        Uploading = UploadingMessages,
+        UploadingFailed = UploadingMessagesFailed,
+        Downloading = DownloadingMessages,
+        Downloaded = DownloadedMessages,
+        ProcessingMessages = ProcessingMessage
     }
 
     /// <summary>

@@ -23,6 +23,14 @@ namespace WelriVio.Services.Sync
         /// <summary>
         /// Associated data to upload during this sync, this has the downside that the whole set must be processed by the server at once so none of the messages can be processed on their own
         /// </summary>
-        MessageGroup
+        MessageGroup,
+        /// <summary>
+        /// Messages are sent transaction by transaction, in the order the rows were changed
+        /// </summary>
+        RowType,
+        /// <summary>
+        /// Each message is sent on its own, whatever transaction it belongs to
+        /// </summary>
+        TransactionIndependent
     }
 }

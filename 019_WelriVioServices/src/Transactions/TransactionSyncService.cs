@@ -15,6 +15,9 @@ using WelriVio.Metadata;
 using WelriVio.Services.Sync;
 using WelriVio.Utility;
 using Prism.Events;
+using MessageIn = WelriVio.AppData.Messages.MessageIn;
+using MessageOut = WelriVio.AppData.Messages.MessageOut;
+using MessageType = WelriVio.Data.Sync.MessageType;
 
 namespace WelriVio.Services.Transactions
 {

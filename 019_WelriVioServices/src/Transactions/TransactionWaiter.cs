@@ -7,6 +7,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using TransitionSyncState = WelriVio.Data.Transitions.SyncState;
 
 namespace WelriVio.Services.Transactions
 {
@@ -48,7 +49,7 @@ namespace WelriVio.Services.Transactions
         /// </summary>
         async Task<TransactionWaitResult?> CheckForWaitingTransactions(string transactionGroup)
         {
-            return await WithDataContextAsync(ctx =>
+            return await WithDataContextAsync<TransactionWaitResult?>(ctx =>
             {
                 var trans = ctx.TransitionRows.Where(x => x.SyncState != TransitionSyncState.Sent);
                 // A null or empty group matches transactions of every group.

@@ -10,7 +10,6 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using Message = WelriVio.AppData.Message;
 
 namespace WelriVio.Comm.TouchApps
 {

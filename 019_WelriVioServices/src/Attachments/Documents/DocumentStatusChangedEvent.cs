@@ -3,6 +3,7 @@ using System;
 using Prism.Events;
 
 using WelriVio.AppData.Model;
+using WelriVio.Data.Sync;
 
 namespace WelriVio.Services.Attachments.Documents
 {

@@ -398,7 +398,7 @@ namespace WelriVio.Services.Attachments.Documents
 
         var ctx = _db.CreateDataContext();
 
-        var tableName = edmFile.TableName.ClientTableNameToServerTableName();
+        var tableName = MessageUtils.ClientTableNameToServerTableName(edmFile.TableName);
         var keysMap = ctx.ClientKeysMap.FirstOrDefault(x => x.TableName == tableName && x.ClientKeys == clientKeys);
         if (keysMap != null)
           return ObjPrimaryKey.FromKeySeparatedValues(ctx.EdmFiles.Entity, keysMap.ServerKeys);

@@ -1,5 +1,6 @@
 using System;
 using WelriVio.AppData.Model;
+using WelriVio.Data.Sync;
 using Prism.Events;
 
 namespace WelriVio.Services.Attachments.Media

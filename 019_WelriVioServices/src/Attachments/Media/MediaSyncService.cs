@@ -1,6 +1,7 @@
 using WelriVio.AppData;
 using WelriVio.AppData.Attachments.Media;
 using WelriVio.AppData.Model;
+using WelriVio.Data.Sync;
 using WelriVio.Data;
 using WelriVio.Data.Transitions;
 using WelriVio.Localization;

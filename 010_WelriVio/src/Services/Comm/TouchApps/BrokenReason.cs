@@ -8,6 +8,11 @@ namespace WelriVio.Services.Comm.TouchApps
 		RequiresActivation,
 		RequiresInitialization,
 		InvalidCredentials,
-		Other
+		Other,
+		tokenRefreshError,
+		ReinitializationRequired = RequiresInitialization,
+		SchemaInvalid = RequiresInitialization,
+		DeviceDeactivated = RequiresActivation,
+		TermsNotClarified = RequiresActivation
 	}
 }

@@ -19,8 +19,6 @@ using WelriVio.Services.Attachments;
 using Weltador.Cloud.Client.Types;
 using Weltador.Cloud.Client.Exceptions;
 using WelriVio.Metadata.Cpi;
-using WelriVio.Metadata.Json;
-using WelriVio.AppData.Messages.Json;
 using WelriVio.Comm.TouchApps;
 
 namespace WelriVio.Services.Comm.TouchApps

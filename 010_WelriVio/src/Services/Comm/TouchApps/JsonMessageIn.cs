@@ -7,6 +7,7 @@ using WelriVio.Data.Sync;
 using WelriVio.Database;
 using WelriVio.Utility;
 using Newtonsoft.Json.Linq;
+using MessageType = WelriVio.Data.Sync.MessageType;
 
 namespace WelriVio.Services.Comm.TouchApps
 {

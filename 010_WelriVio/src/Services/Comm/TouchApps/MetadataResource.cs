@@ -6,6 +6,7 @@ using WelriVio.AppData.Messages;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using Formatter = Weltador.Cloud.Client.Utils.Formatter;
 
 namespace WelriVio.Services.Comm.TouchApps
 {

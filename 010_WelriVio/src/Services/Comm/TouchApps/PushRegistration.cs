@@ -1,4 +1,5 @@
 using Weltador.Cloud.Client.Entities;
+using WelriVio.Comm.TouchApps;
 using WelriVio.Utility;
 using System;
 using System.Runtime.Serialization;
@@ -32,6 +33,8 @@ namespace WelriVio.Services.Comm.TouchApps
       public string PnsHandle { get; set; }
       [DataMember]
       public DateTime? ExpirationTime { get; set; }
+      [DataMember]
+      public int DeviceId { get; set; }
 
       public bool IsExpired
       {

@@ -88,7 +88,7 @@ namespace WelriVio.Services.Comm.TouchApps
         {
             IMetaTable table = Query.DataSource.Table;
 
-            var row = MessageUtils.JObjectToRow(table, ClientKeysMapper, jRow);
+            var row = (RemoteRow)MessageUtils.JObjectToRow(table, ClientKeysMapper, jRow);
 
             var refRows = default(Dictionary<string, RemoteRow>);
             if (refs != null)
@@ -118,7 +118,7 @@ namespace WelriVio.Services.Comm.TouchApps
 
                     // This parses with the main query table rather than the reference's own table
                     // from refs.
-                    var refRow = MessageUtils.JObjectToRow(table, ClientKeysMapper, refJRow);
+                    var refRow = (RemoteRow)MessageUtils.JObjectToRow(table, ClientKeysMapper, refJRow);
                     if (refRow == null)
                         continue;
 

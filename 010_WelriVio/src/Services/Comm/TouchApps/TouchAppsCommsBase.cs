@@ -10,6 +10,7 @@ using Weltador.Cloud.Client.Entities;
 using Weltador.Cloud.Client.Exceptions;
 using Weltador.Cloud.Client.Interfaces;
 using Weltador.Cloud.Client.Internals;
+using WelriVio.Comm.TouchApps;
 using WelriVio.Utility;
 using WelriVio.Database;
 
@@ -52,7 +53,7 @@ namespace WelriVio.Services.Comm.TouchApps
             {
                 if (_identityProvider != null && value != null && !string.IsNullOrEmpty(value.RefreshToken))
                 {
-                    TokensRefreshed?.Invoke(this, new RefreshTokenEventArgs(value));
+                    TokensRefreshed?.Invoke(this, new RefreshTokenEventArgs());
                 }
                 _identityProvider = value;
             }
@@ -558,6 +559,10 @@ namespace WelriVio.Services.Comm.TouchApps
         }
 
         public int DeviceId => _account?.DeviceId ?? -1;
+
+        public string UserName => _account?.UserName;
+
+        public ClientInfo ClientInfo => GetClientInfo();
 
         protected abstract ClientInfo GetClientInfo();
 

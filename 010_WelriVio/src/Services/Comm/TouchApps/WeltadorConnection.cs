@@ -4,7 +4,7 @@ namespace WelriVio.Services.Comm.TouchApps
 {
     public interface IWeltadorConnection : IDisposable
     {
-        TouchAppsComms TouchAppsComms { get; }
+        TouchAppsCommsBase TouchAppsComms { get; }
     }
 
     /// <summary>
@@ -12,9 +12,9 @@ namespace WelriVio.Services.Comm.TouchApps
     /// </summary>
     public class WeltadorConnection : IWeltadorConnection
     {
-        public TouchAppsComms TouchAppsComms { get; private set; }
+        public TouchAppsCommsBase TouchAppsComms { get; private set; }
 
-        public WeltadorConnection(TouchAppsComms touchAppsComms)
+        public WeltadorConnection(TouchAppsCommsBase touchAppsComms)
         {
             // A connection can never be constructed without comms.
             if (touchAppsComms == null)

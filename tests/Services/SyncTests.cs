@@ -1,0 +1,134 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using Weltador.Cloud.Client;
+using Weltador.Cloud.Client.Exceptions;
+using Weltador.Mobile.MWorkOrder.Tests.Bottom;
+using WelriVio.Data.Sync;
+using WelriVio.Data.Transitions;
+using WelriVio.Services.Comm.TouchApps;
+using WelriVio.Services.Sync;
+using Xunit;
+
+namespace Weltador.Mobile.MWorkOrder.Tests.Services
+{
+    [Collection("Sync")]
+    public class SyncTests
+    {
+        public SyncTests()
+        {
+            TestPlatform.Ensure();
+        }
+
+        [Fact]
+        public async Task FirstSync_FillsTheTables_AcknowledgesEachMessage_AndEndsTheProcess()
+        {
+            using (var server = new LoopbackServer())
+            {
+                server.Enqueue(200, "{\"value\":true}");
+                server.Enqueue(200, "[" + Message(1, "INITSTARTED") + "," + Message(2, "INITDATA") + "," +
+                    Message(3, "INSERT", data: "{\"sync_test_item\":[{\"code\":\"A1\",\"description\":\"Pump\"},{\"code\":\"A2\",\"description\":\"Valve\"}]}") + "," +
+                    Message(4, "INITENDED") + "]");
+                server.Enqueue(200, "[]");
+                var handler = new SyncTestDataHandler();
+                var service = new SyncService(SyncTestHost.Logger, handler, new SyncCommsProvider(new SyncTestComms(server.BaseUrl), SyncTestHost.Logger));
+                var log = new SyncEventLog(service);
+                Assert.True(service.IsInitializing);
+
+                service.IsSyncEnabled = true;
+                await log.WaitForSyncEnd();
+
+                Assert.False(service.IsInitializing);
+                Assert.Equal(InitializeStatus.Initialized, handler.GetInitializeStatus());
+                Assert.Equal(new[] { "A1", "A2" }, handler.CreateContext().Items.ToArray().Select(x => x.Code).OrderBy(x => x));
+                var events = log.Events;
+                Assert.Contains(SyncEventType.Succeeded, events);
+                Assert.True(Array.IndexOf(events, SyncEventType.Initialized) >= 0);
+                Assert.True(Array.IndexOf(events, SyncEventType.Initialized) < Array.IndexOf(events, SyncEventType.SyncProcessEnded));
+                Assert.EndsWith("MobileClientRuntime.svc/SynchronizeNow", server.Requests[0].PathAndQuery);
+                Assert.Equal(new long[] { 1, 2, 3, 4 }, JObject.Parse(server.Requests[2].Body)["ReceivedMessageIds"].Select(x => (long)x));
+                Assert.Empty(handler.GetMessageInReceipts());
+                service.Dispose();
+            }
+        }
+
+        [Fact]
+        public async Task RefusedTransaction_WaitsAsFailed_AndLeavesTheQueueOnceAcknowledged()
+        {
+            using (var server = new LoopbackServer())
+            {
+                var handler = new SyncTestDataHandler();
+                handler.UpdateInitializeStatus(InitializeStatus.Initialized);
+                var ctx = handler.CreateContext();
+                ctx.Items.InsertOnSubmit(new SyncTestItemRow { Code = "B1", Description = "Hose" });
+                ctx.SubmitChanges(true);
+                server.Enqueue(400, "{\"error\":{\"code\":\"TRANSACTION_FAILED\",\"message\":\"Hose is not a part\"}}");
+                server.Enqueue(200, "[]");
+                var service = new SyncService(SyncTestHost.Logger, handler, new SyncCommsProvider(new SyncTestComms(server.BaseUrl), SyncTestHost.Logger));
+                var log = new SyncEventLog(service);
+
+                service.IsSyncEnabled = true;
+                await log.WaitForSyncEnd();
+
+                var row = handler.CreateContext().TransitionRows.ToArray().Single();
+                Assert.Equal(SyncState.Failed, row.SyncState);
+                Assert.Contains("Hose is not a part", row.ErrorMessage);
+                Assert.Contains(SyncEventType.Failed, log.Events);
+                Assert.True(service.IsFailing);
+                var sent = JObject.Parse(server.Requests[0].Body);
+                Assert.Equal(row.RowId, (long)sent["MessageId"]);
+                Assert.Equal("INSERT", (string)sent["TransactionType"]);
+                Assert.Equal("Hose", (string)JObject.Parse((string)sent["MessageData"])["sync_test_item"]["description"]);
+
+                handler.PrepareFailedMessagesOutForResend();
+                server.Enqueue(200, "[]");
+                server.Enqueue(200, "[" + Message(9, "INSERT", row.RowId, "{\"sync_test_item\":{\"code\":\"B1\",\"description\":\"Hose\"}}") + "]");
+                server.Enqueue(200, "[]");
+                service.RequestSync();
+                await log.WaitForSyncEnd();
+
+                Assert.Empty(handler.CreateContext().TransitionRows.ToArray());
+                Assert.False(service.IsFailing);
+                Assert.Equal("B1", handler.CreateContext().Items.ToArray().Single().Code);
+                service.Dispose();
+            }
+        }
+
+        [Theory]
+        [InlineData(400, "MOBILE_DEVICE_APP_DISABLED", BrokenReason.RequiresInitialization, true)]
+        [InlineData(400, "DEVICE_APP_NOT_ACTIVATED", BrokenReason.RequiresActivation, false)]
+        [InlineData(400, "DEVICE_DISABLED", BrokenReason.Other, false)]
+        [InlineData(400, "MOBILE_USER_DISABLED", BrokenReason.Other, false)]
+        [InlineData(401, null, BrokenReason.InvalidCredentials, true)]
+        public async Task ServerErrors_BreakTheConnection_ForTheirReason(int status, string code, BrokenReason reason, bool keepsDevice)
+        {
+            using (var server = new LoopbackServer())
+            {
+                if (code == null)
+                    server.Enqueue(status);
+                else
+                    server.Enqueue(status, "", (WELTADORCloudHttpHeaderFields.AppErrorHeader, code + ": refused"));
+                var comms = new SyncTestComms(server.BaseUrl);
+                var provider = new SyncCommsProvider(comms, SyncTestHost.Logger);
+
+                await Assert.ThrowsAsync<CloudException>(() => provider.GetMessages(new long[0]));
+
+                Assert.True(comms.IsBroken);
+                Assert.Equal(reason, comms.BrokenCause.Reason);
+                Assert.Equal(keepsDevice, comms.Account.DeviceId.HasValue);
+                Assert.False(await provider.IsAvailable());
+            }
+        }
+
+        private static string Message(long id, string type, long? relatedMessageId = null, string data = null)
+        {
+            var message = new JObject { ["MessageId"] = id, ["TransactionType"] = type };
+            if (relatedMessageId.HasValue)
+                message["RelatedMessageId"] = relatedMessageId.Value;
+            if (data != null)
+                message["MessageData"] = data;
+            return message.ToString();
+        }
+    }
+}
