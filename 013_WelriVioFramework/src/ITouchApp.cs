@@ -4,12 +4,10 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using Weltador.Cloud.Client;
-using Weltador.Cloud.Client.Helpers;
 using WelriVio.Comm;
 using WelriVio.Comm.TouchApps;
-using WelriVio.Services.Config;
 using WelriVio.Utility;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace WelriVio.Framework
 {

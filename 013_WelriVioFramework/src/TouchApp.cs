@@ -13,8 +13,8 @@ using WelriVio.Services.Comm.TouchApps;
 using WelriVio.UI;
 using WelriVio.UI.Services;
 using WelriVio.Utility;
-using WelriVio.Utility.PlatformServices;
-using Microsoft.Practices.Unity;
+using static WelriVio.Utility.PlatformServices;
+using Unity;
 using Prism;
 using WelriVio.Framework.Properties;
 using WelriVio.Services.Sync;
@@ -240,7 +240,7 @@ namespace WelriVio.Framework
             });
 
 
-            if (CurrentAccount != null && devScaffold == false)
+            if (CurrentAccount != null && devScaffold == false && _identityProvider != null)
             {
                 await GetOpenIdData(CurrentAccount.UserName);
                 _identityProvider.RefreshToken = _openIdData.RefreshToken;
@@ -310,7 +310,7 @@ namespace WelriVio.Framework
 
             using (var comms = await CreateTouchAppsCommsWithTfa(account.DevScaffold))
             {
-                if (account.DevScaffold || _identityProvider.RefreshTokenExpired == false)
+                if (account.DevScaffold || _identityProvider?.RefreshTokenExpired != true)
                 {
                     var loginResult = await comms.TryLogin(account, password, isOpenId, _identityProvider);
                     if (!loginResult && !account.DevScaffold)
@@ -489,7 +489,7 @@ namespace WelriVio.Framework
             await SaveTfaRegistryToDatabase(_tfaRegistryData);
 
             CurrentAccount = account;
-            LoggerManager.Insights.Identify(account.ServiceUrl, account.SystemId, account.UserName);
+            LoggerManager.Insights.Identify(account.ServiceUrl, account.SystemId, null, account.UserName, account.DeviceId?.ToString(), false);
             _comms = await CreateTouchAppsCommsWithTfa(account.DevScaffold);
             _comms.LoginOffline(account, dbPassword);
             _comms.IsBrokenChanged += TouchAppsComms_IsValidChanged;
@@ -575,7 +575,7 @@ namespace WelriVio.Framework
             }
 
             CurrentAccount = account;
-            LoggerManager.Insights.Identify(account.ServiceUrl, account.SystemId, account.UserName);
+            LoggerManager.Insights.Identify(account.ServiceUrl, account.SystemId, null, account.UserName, account.DeviceId?.ToString(), false);
             _comms = await CreateTouchAppsCommsWithTfa(account.DevScaffold);
 
             _comms.LoginOffline(account, password);

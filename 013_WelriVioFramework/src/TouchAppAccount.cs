@@ -115,6 +115,18 @@ namespace WelriVio.Framework
 			set { this.DeviceId = value; }
 		}
 
+		bool ITouchAppsAccount.PinAuthentication
+		{
+			get { return this.PinAuthentication ?? false; }
+			set { this.PinAuthentication = value; }
+		}
+
+		public string UserDisplayName { get; set; }
+
+		public string ScopeId { get; set; }
+
+		public string BrandingCode { get; set; }
+
 		/// <summary>
 		/// An account is activated only when both its database and a device id exist.
 		/// </summary>

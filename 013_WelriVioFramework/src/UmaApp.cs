@@ -1,11 +1,11 @@
 using System;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Threading.Tasks;
 using WelriVio.Utility;
 using WelriVio.Services.Sync;
 using System.Threading;
 using Weltador.Cloud.Client;
-using WelriVio.Framework.Data;
+using WelriVio.AppData;
 using Prism.Events;
 using System.Collections.Generic;
 
@@ -93,7 +93,7 @@ namespace WelriVio.Framework
 			props["Version"] = ApplicationInfo.Version;
 			props["OS"] = DeviceInfo.OperatingSystem.ToString();
 			props["OSVersion"] = DeviceInfo.OperatingSystemVersion;
-			LoggerManager.Insights.TrackEvent("ApplicationStarted", props);
+			LoggerManager.Insights.TrackEvent("ApplicationStarted", properties: props);
 	
 			if (this.TryResolve(out IBarcodeService barcodeService))
 				PlatformServices.BarcodeService = barcodeService;
@@ -336,8 +336,8 @@ namespace WelriVio.Framework
 			var session = _currentSession;
 			if (session != null)
 			{
-				// Try-me sessions skip the server logout call.
-				if (!session.IsTryMe)
+				// Try-me sessions, and sessions that never reached the server, skip the server logout call.
+				if (!session.IsTryMe && ContextProvider.IsContextInitialized())
 					await ContextProvider.GetCurrent().LogoutTasSession();
 
 				// Cleared before Dispose, so handlers running during disposal see no current

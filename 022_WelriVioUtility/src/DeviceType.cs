@@ -3,6 +3,7 @@ namespace WelriVio.Utility
    public enum DeviceType
    {
       Tablet,
-      Phone
+      Phone,
+      Desktop
    }
 }

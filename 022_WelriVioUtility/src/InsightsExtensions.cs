@@ -13,6 +13,14 @@ namespace WelriVio.Utility
         }
 
         /// <summary>
+        /// Reports the page navigated to as an app feature use.
+        /// </summary>
+        public static void TrackNavigate(this IInsightsLogger insights, string pageName)
+        {
+            insights.TrackAppFeature(pageName);
+        }
+
+        /// <summary>
         /// Reports the identity as properties of one Identify call. With anonymize set, system and
         /// user become short hashes rather than readable text.
         /// </summary>

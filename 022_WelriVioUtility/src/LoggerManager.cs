@@ -14,12 +14,12 @@ namespace WelriVio.Utility
     /// Note: Logger instance, are presumed to be singletons, have the same logging requirememts for the entire application lifetime.
     ///       Dynamic adding and removal of loggers is supported in aid of unit-tests, not intended for normal application
     /// </remarks>
-    public sealed class LoggerManager : ILoggerManager
+    public sealed class LoggerManager : ILoggerManager2
     {
         /// <summary>
         /// The single shared instance; the private constructor means no other instance can exist.
         /// </summary>
-        public static ILoggerManager Instance { get; } = new LoggerManager();
+        public static ILoggerManager2 Instance { get; } = new LoggerManager();
 
         /// <summary>
         /// One mebibyte, 1024 * 1024 = 1,048,576 bytes.

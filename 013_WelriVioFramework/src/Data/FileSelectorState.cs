@@ -71,7 +71,7 @@ namespace WelriVio.Framework.Data
                 // A missing key gives value null. Any value that TryConvertToType cannot turn into
                 // an Integer reads as null.
                 _viewState.TryGetValue(StateName("count"), out var value);
-                if (Metadata.MetadataExtensions.TryConvertToType(Metadata.Cpi.CpiDataType.Integer, value, out var conv))
+                if (WelriVio.Metadata.MetadataExtensions.TryConvertToType(WelriVio.Metadata.Cpi.CpiDataType.Integer, value, out var conv))
                 {
                     return (long)conv;
                 }
@@ -90,7 +90,7 @@ namespace WelriVio.Framework.Data
             {
                 _viewState.TryGetValue(StateName("isEmpty"), out var value);
                 // A missing or unconvertible value reads as null, not false.
-                if (Metadata.MetadataExtensions.TryConvertToType(Metadata.Cpi.CpiDataType.Boolean, value, out var conv))
+                if (WelriVio.Metadata.MetadataExtensions.TryConvertToType(WelriVio.Metadata.Cpi.CpiDataType.Boolean, value, out var conv))
                 {
                     return (bool)conv;
                 }

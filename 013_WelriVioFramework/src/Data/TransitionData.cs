@@ -17,7 +17,7 @@ namespace WelriVio.Framework.Data
     /// Loads one queued row with its transition and field values, and writes edits back through the
     /// shared data context; instances come only from FromTransitionRowId.
     /// </summary>
-    public class TransitionData: DataAccessor<FwDataContext>
+    public class TransitionData: DataAccessor<DataContext>
     {
         private Transition _transition;
         private TransitionRowField[] _transitionRowFields;
@@ -26,7 +26,7 @@ namespace WelriVio.Framework.Data
 
         public TransitionRow TransitionRow { get; private set; }
 
-        private TransitionData(IDataContextProvider db, ILogger logger): base(db, logger)
+        private TransitionData(IDataContextProvider db, ILogger logger): base(db, logger, null)
         {
             _db = db;
             _logger = logger;
@@ -242,7 +242,7 @@ namespace WelriVio.Framework.Data
                     ctx.TransitionChanges.DeleteAllOnSubmit(_transitionRowFields);
                     // Synchronized rows do not keep the transition alive.
                     if (!ctx.TransitionRows.Where(x => x.TransitionId == TransitionRow.TransitionId && 
-                        x.SyncState != SyncState.Synchronized && x.RowId != TransitionRow.RowId).Any())
+                        x.SyncState != SyncState.SentAcknowledged && x.RowId != TransitionRow.RowId).Any())
                     {
                         ctx.Transitions.DeleteOnSubmit(_transition);
                     }

@@ -120,7 +120,7 @@ namespace WelriVio.Framework.Data
 
                 if (change.Member != null)
                 {
-                    field = FormBuilder.CreateFieldForMetaDataMember(change.Member);
+                    field = UI.Forms.FormBuilder.CreateFieldForMetaDataMember(change.Member);
                 }
                 else
                 {

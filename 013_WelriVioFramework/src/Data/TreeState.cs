@@ -24,7 +24,7 @@ namespace WelriVio.Framework.Data
                 _viewState.TryGetValue(StateName("isTreeOpened"), out var viewStateValue);
                 // The result is tri-state. It is null when the value was never set or cannot be
                 // converted to a boolean.
-                if (CpiDataType.Boolean.TryConvertToType(viewStateValue, out var isOpened))
+                if (MetadataExtensions.TryConvertToType(CpiDataType.Boolean, viewStateValue, out var isOpened))
                     return (bool)isOpened;
 
                 return null;

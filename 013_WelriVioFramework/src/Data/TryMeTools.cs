@@ -1,5 +1,5 @@
 using WelriVio.Database;
-using WelriVio.Database.Sqlite;
+using WelriVio.Database.SQLite;
 using WelriVio.Data;
 using WelriVio.Framework.App;
 using System;

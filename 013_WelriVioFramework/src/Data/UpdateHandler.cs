@@ -3,10 +3,11 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
 
 using WelriVio.Data;
+using WelriVio.AppData;
 using WelriVio.Utility;
 
 namespace WelriVio.Framework.Data

@@ -16,6 +16,7 @@ using System.IO;
 namespace WelriVio.Framework.MSTeams
 {
     using WelriVio.Framework;
+    using Logger = WelriVio.Utility.Logger;
     using static WelriVio.Framework.MSTeams.MSAccessTokenProvider;
 
     /// <summary>
@@ -59,9 +60,9 @@ namespace WelriVio.Framework.MSTeams
         {
             //Fetch schemas which are registered dynamically to application from device
             string schema = " ";
-            if (Resolver.TryResolve<ITouchApp>(out var app) && !string.IsNullOrEmpty(app.Registration.AuthenticationRedirectUri))
+            if (Resolver.TryResolve<ITouchApp>(out var app) && !string.IsNullOrEmpty(app.RedirectUri))
             {
-                schema = app.Registration.AuthenticationRedirectUri;
+                schema = app.RedirectUri;
                 // IndexOf returns -1 when there is no ':', and Substring then throws.
                 // GetPublicClientApp catches that and returns null.
                 schema = schema.Substring(0, schema.IndexOf(":"));

@@ -2,6 +2,7 @@ using System;
 
 using WelriVio.Services.Sync;
 using WelriVio.Utility;
+using OperatingSystem = WelriVio.Utility.OperatingSystem;
 
 namespace WelriVio.Framework.Parameters
 {

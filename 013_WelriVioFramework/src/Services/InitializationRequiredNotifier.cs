@@ -47,7 +47,7 @@ namespace WelriVio.Framework.Services
                         // Choosing Later does nothing, so the status stays
                         // ReinitializationRequired and the user is prompted again when they next
                         // use the app.
-                        case CustomButtonsResult.Button1:
+                        case CustomButtonsResult.Positive:
                             Service.RequestInitialization(true);
                             break;
                         // else wait until user attempts to use app

@@ -42,7 +42,7 @@ namespace WelriVio.Framework.Services
                     CustomButtonsResult userChoice = await _dialogService.CustomButtons(Strings.UpdateMetadata, Strings.AppConfigurationChangedMessage, Strings.Update, Strings.Later);
                     // Only the first button, Update, asks for the update; Later leaves the status
                     // as it is.
-                    if (userChoice == CustomButtonsResult.Button1)
+                    if (userChoice == CustomButtonsResult.Positive)
                     {
                         Service.RequestMetadataUpdate();
                     }

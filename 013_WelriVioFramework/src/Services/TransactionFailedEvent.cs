@@ -53,7 +53,7 @@ internal sealed class TransactionFailedEvent : ITransactionFailedEvent
         // projections.
         bool status = true;
 
-        if (_resolver.TryResolve<Metadata.IMetadata>(out Metadata.IMetadata metaData))
+        if (_resolver.TryResolve<WelriVio.Metadata.IMetadata>(out WelriVio.Metadata.IMetadata metaData))
         {
             var projections = metaData.CpiMetaData.GetProjections();
             // Every projection is called even after one has failed, so each one is notified.

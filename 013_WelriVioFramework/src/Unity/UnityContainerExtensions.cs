@@ -16,5 +16,10 @@ namespace Unity
         {
             container.RegisterService<T, T>();
         }
+
+        public static void RegisterService<TFrom, TTo>(this IUnityContainer container) where TTo : TFrom, IService
+        {
+            container.RegisterType<TFrom, TTo>(new Lifetime.ContainerControlledLifetimeManager());
+        }
     }
 }

@@ -26,7 +26,7 @@ namespace WelriVio.Framework.UI.Forms
 
     public ComputedField()
     {
-      Editability = FieldEditability.ReadOnly;
+      Editability = FieldEditability.Never;
     }
 
     private void OnComputedStringChanged(ComputedString oldValue, ComputedString newValue)

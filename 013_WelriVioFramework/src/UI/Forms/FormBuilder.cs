@@ -27,7 +27,7 @@ namespace WelriVio.Framework.UI.Forms
                 null :
                 metaDataMember.Enumeration.Values
                     .Where(k => !k.ClientOnly)
-                    .Select(x => new UI.Observables.SelectableItem<object>(
+                    .Select(x => new WelriVio.UI.Observables.SelectableItem<object>(
                         string.IsNullOrEmpty(x.DisplayName)
                             ? string.Format(CultureInfo.InvariantCulture, "[{0}]", x.LocalValue)
                             : x.DisplayName,
@@ -45,25 +45,25 @@ namespace WelriVio.Framework.UI.Forms
             Type type,
             DateFormats dateFormat,
             bool largeText,
-            System.Collections.Generic.IEnumerable<UI.Observables.SelectableItem<object>> enumeration,
+            System.Collections.Generic.IEnumerable<WelriVio.UI.Observables.SelectableItem<object>> enumeration,
             ContentType? contentType = null
         )
         {
             if (enumeration != null)
             {
                 // If the contentType param is provided it has higher priority than the enumeration source settings.
-                if (contentType != null && contentType == ContentType.Checkbox)
+                if (contentType != null && contentType == ContentType.Boolean)
                 {
                     return new BoolField();
                 }
-                if (contentType != null && contentType == ContentType.ComboMultiSelect)
+                if (contentType != null && contentType == ContentType.MultiEnumeration)
                 {
                     return new ComboMultiSelectField();
                 }
                 return new ComboField();
             }
 
-            if (type == typeof(UI.Services.PickedFile))
+            if (type == typeof(WelriVio.UI.Services.PickedFile))
             {
                 return new FilePickerField();
             }
@@ -139,20 +139,20 @@ namespace WelriVio.Framework.UI.Forms
         }
 
         private static void SetupFieldAttributes(Field field, IMetaDataMember metaDataMember,
-                                                 System.Collections.Generic.List<UI.Observables.SelectableItem<object>> enumeration)
+                                                 System.Collections.Generic.List<WelriVio.UI.Observables.SelectableItem<object>> enumeration)
         {
             // A missing display name falls back to the property name as the label.
             field.Name = metaDataMember.DisplayName ?? metaDataMember.PropertyName;
             field.IsRequired = metaDataMember.Mandatory;
-            var editability = FieldEditability.ReadOnly;
+            var editability = FieldEditability.Never;
             if (metaDataMember.Insertable || metaDataMember.Updateable)
             {
-                editability = FieldEditability.Writable;
+                editability = FieldEditability.InsertingOrUpdating;
                 // A member that is insertable but not updateable can be entered only when a record
                 // is created. One with neither flag stays read-only.
                 if (!metaDataMember.Updateable)
                 {
-                    editability = FieldEditability.CreateOnly;
+                    editability = FieldEditability.Inserting;
                 }
             }
 
@@ -180,7 +180,7 @@ namespace WelriVio.Framework.UI.Forms
                     // selection already means no value.
                     if (!field.IsRequired && !(field is ComboMultiSelectField))
                     {
-                        newEnumeration.Insert(0, UI.Observables.SelectableItem<object>.Create<object>(string.Empty, null));
+                        newEnumeration.Insert(0, WelriVio.UI.Observables.SelectableItem<object>.Create<object>(string.Empty, null));
                     }
                     selectionField.ItemsSource = newEnumeration;
                 }
@@ -223,7 +223,7 @@ namespace WelriVio.Framework.UI.Forms
                     {
                         case NumberFormat.Currency:
                         case NumberFormat.Decimal:
-                        case NumberFormat.Percent:
+                        case NumberFormat.Percentage:
                             doubleField.DecimalPlaces = 2;
                             break;
                     }

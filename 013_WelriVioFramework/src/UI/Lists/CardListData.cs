@@ -6,7 +6,7 @@ using WelriVio.Framework.UI.Elements.Lists;
 using WelriVio.UI.Lists;
 using WelriVio.Utility;
 using Prism.Events;
-using Unity.Attributes;
+using Unity;
 
 namespace WelriVio.Framework.UI.Lists
 {

@@ -1,8 +1,9 @@
 using System;
 using WelriVio.AppData;
 using WelriVio.UI.Lists;
+using WelriVio.UI.Summaries;
 using Prism.Events;
-using Unity.Attributes;
+using Unity;
 
 namespace WelriVio.Framework.UI.Lists
 {
@@ -11,6 +12,11 @@ namespace WelriVio.Framework.UI.Lists
         public IEventAggregator EventAggregator { get; }
 
         protected ListData([OptionalDependency]IEventAggregator eventAggregator)
+        {
+            EventAggregator = eventAggregator;
+        }
+
+        protected ListData(ISummaryDefController summaryDefController, [OptionalDependency]IEventAggregator eventAggregator) : base(summaryDefController)
         {
             EventAggregator = eventAggregator;
         }

@@ -33,7 +33,7 @@ namespace WelriVio.Framework.UI.Lists
     {
       switch (transitionRow.SyncState)
       {
-        case SyncState.Caught:
+        case SyncState.SentAcknowledged:
         case SyncState.Sent:
           return Strings.Sent;
 
@@ -42,7 +42,7 @@ namespace WelriVio.Framework.UI.Lists
           // formatting an empty message.
           return string.IsNullOrEmpty(transitionRow.ErrorMessage) ? Strings.Failed : string.Format(Strings.FailedMessage, transitionRow.ErrorMessage);
 
-        case SyncState.New:
+        case SyncState.Unsent:
         // New and any unrecognised state both show as waiting.
         default:
           return Strings.Waiting;

@@ -8,7 +8,7 @@ using Prism.Events;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Unity.Attributes;
+using Unity;
 
 namespace WelriVio.Framework.UI.Lookups
 {

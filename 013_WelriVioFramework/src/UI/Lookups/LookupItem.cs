@@ -1,6 +1,7 @@
 using WelriVio.Localization;
 using WelriVio.UI.Icons;
 using WelriVio.UI.Images;
+using WelriVio.UI.Lists;
 using WelriVio.UI.Observables;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
 using WelriVio.Data;
-using WelriVio.Framework.UI.Pages;
-using WelriVio.Services.AppContext;
 using WelriVio.UI.Navigation;
 using WelriVio.UI.Navigation.Rules;
 using WelriVio.Utility;

@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using WelriVio.Framework.UI.Pages;
 using WelriVio.UI.Navigation;
 
 namespace WelriVio.Framework.UI.Navigation

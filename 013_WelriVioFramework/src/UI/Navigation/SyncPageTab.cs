@@ -1,4 +1,3 @@
-using WelriVio.Services.AppContext;
 using WelriVio.Framework.Data;
 using WelriVio.UI.Navigation;
 

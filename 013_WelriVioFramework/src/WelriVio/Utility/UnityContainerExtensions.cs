@@ -1,6 +1,6 @@
 namespace WelriVio.Utility
 {
-	using Microsoft.Practices.Unity;
+	using Unity;
 
 	public static class UnityContainerExtensions
 	{

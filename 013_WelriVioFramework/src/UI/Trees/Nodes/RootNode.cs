@@ -30,11 +30,11 @@ namespace WelriVio.Framework.UI.Trees.Nodes
             }
         }
 
-        public override TorrelinImage Icon
+        public override UmaImage Icon
         {
             get
             {
-                return IconUtils.CircleSolid.NewWithColor(TorrelinColors.WeltadorPurple);
+                return IconUtils.CircleSolid.NewWithColor(UmaColors.WeltadorPurple);
             }
         }
 
@@ -65,7 +65,7 @@ namespace WelriVio.Framework.UI.Trees.Nodes
             }
         }
 
-        public override TorrelinImage SecondActionIcon
+        public override UmaImage SecondActionIcon
         {
             get
             {
