@@ -79,6 +79,8 @@ namespace WelriVio.AppData
                 && dataSource.EntitySetName == EntitySetName;
         }
 
+        public bool IsEffectedByChangeSet(DataChangeSet changeSet) => Table != null && changeSet != null && changeSet.HasChanges(Table);
+
         public override string ToString() => ProjectionName + "." + (EntitySetName ?? EntityName);
     }
 }

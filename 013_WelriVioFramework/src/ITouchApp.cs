@@ -165,5 +165,20 @@ namespace WelriVio.Framework
         string RedirectUri { get; }
 
         bool DisablePinCode { get; }
+
+        /// <summary>
+        /// The app's user-friendly name, from its registration.
+        /// </summary>
+        string DisplayName { get; }
+
+        /// <summary>
+        /// Shows the app's start for the current session, as when the session became ready.
+        /// </summary>
+        void NavigateToApp();
+
+        /// <summary>
+        /// Writes a message of the given type (a MessageType name) to the client log.
+        /// </summary>
+        Task AddClientLog(string message, string messageType);
     }
 }

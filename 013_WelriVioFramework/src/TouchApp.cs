@@ -950,5 +950,21 @@ namespace WelriVio.Framework
         #endregion
 
         public virtual bool DisablePinCode => false;
+
+        public string DisplayName => TryResolve<App.AppRegistration>(out var registration) ? registration.Name : null;
+
+        public void NavigateToApp()
+        {
+            if (CurrentSession != null)
+            {
+                OnSessionReady();
+            }
+        }
+
+        public Task AddClientLog(string message, string messageType)
+        {
+            Logger.Log(message, Enum.TryParse(messageType, true, out MessageType type) ? type : MessageType.Information);
+            return Task.CompletedTask;
+        }
     }
 }

@@ -127,6 +127,45 @@ namespace WelriVio.Metadata
         public static CpiImageViewer FindImageViewer(this IMetadata metadata, string projectionName, string name)
             => Find(FindLayout(metadata, projectionName)?.ImageViewers, name);
 
+        public static CpiAssistant FindAssistant(this IMetadata metadata, string projectionName, string name)
+            => Find(FindLayout(metadata, projectionName)?.Assistants, name);
+
+        public static CpiPage FindPage(this IMetadata metadata, string projectionName, string name)
+            => Find(FindLayout(metadata, projectionName)?.Pages, name);
+
+        public static CpiList FindList(this IMetadata metadata, string projectionName, string name)
+            => Find(FindLayout(metadata, projectionName)?.Lists, name);
+
+        public static CpiCard FindCard(this IMetadata metadata, string projectionName, string name)
+            => Find(FindLayout(metadata, projectionName)?.Cards, name);
+
+        public static CpiGroup FindGroup(this IMetadata metadata, string projectionName, string name)
+            => Find(FindLayout(metadata, projectionName)?.Groups, name);
+
+        public static CpiSelector FindSelector(this IMetadata metadata, string projectionName, string name)
+            => Find(FindLayout(metadata, projectionName)?.Selectors, name);
+
+        public static CpiSingleton FindSingleton(this IMetadata metadata, string projectionName, string name)
+            => Find(FindLayout(metadata, projectionName)?.Singletons, name);
+
+        public static CpiTree FindTree(this IMetadata metadata, string projectionName, string name)
+            => Find(FindLayout(metadata, projectionName)?.Trees, name);
+
+        public static CpiWorkflow FindWorkflow(this IMetadata metadata, string projectionName, string name)
+            => Find(FindLayout(metadata, projectionName)?.Workflows, name);
+
+        public static CpiDialog FindDialog(this IMetadata metadata, string projectionName, string name)
+            => Find(FindLayout(metadata, projectionName)?.Dialogs, name);
+
+        public static CpiMap FindMap(this IMetadata metadata, string projectionName, string name)
+            => Find(FindLayout(metadata, projectionName)?.Maps, name);
+
+        public static CpiCalendar FindCalendar(this IMetadata metadata, string projectionName, string name)
+            => Find(FindLayout(metadata, projectionName)?.Calendars, name);
+
+        public static CpiRepeatingSection FindRepeatingSection(this IMetadata metadata, string projectionName, string name)
+            => Find(FindLayout(metadata, projectionName)?.RepeatingSections, name);
+
         public static CpiContactWidgetMappingDataSource FindContactWidgetMappingDataSource(this IMetadata metadata, string name)
             => Find(metadata?.CpiMetaData?.App?.ContactWidgetMappings?.DataSources, name);
 

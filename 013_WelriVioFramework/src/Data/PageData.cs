@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using WelriVio.AppData;
-using WelriVio.Framework.Events;
 using WelriVio.Framework.UI.Pages;
 using WelriVio.Metadata;
 using WelriVio.UI.Data;
@@ -57,7 +56,7 @@ namespace WelriVio.Framework.Data
         /// <summary>
         /// The client allowed action set, specifies which actions will be visisble to user.
         /// </summary>
-        public Metadata.Cpi.CpiCrudActions CrudActions { get; set; }
+        public WelriVio.Metadata.Cpi.CpiCrudActions CrudActions { get; set; }
 
         /// <summary>
         /// The state-indicator attribute.
@@ -210,7 +209,7 @@ namespace WelriVio.Framework.Data
         {
             // True while any record has unsaved changes or edit mode is active, even with no
             // record changes.
-            get { return _editingViewData != null || EditMode.State != EditState.None; }
+            get { return _editingViewData != null || EditMode.State != EditModeState.NotEditing; }
         }
 
         private void Record_DataChanged(object sender, EventArgs e)

@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using System.Text;
 using WelriVio.AppData;
 using WelriVio.Data;
-using WelriVio.Framework.Events;
 using WelriVio.Metadata.Cpi;
 
 namespace WelriVio.Framework.Data

@@ -77,7 +77,7 @@ namespace WelriVio.Framework.Data
             }
             else
             {
-                var er = new EntityRecord(_recordRef.Row);
+                var er = new EntityRecord(_recordRef.Row, null);
                 Record.LoadRecord(_recordRef.ProjectionName, er);
             }
         }

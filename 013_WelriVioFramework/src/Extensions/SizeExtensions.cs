@@ -20,8 +20,8 @@ namespace WelriVio.Framework.Extensions
                 case CpiControlSize.Large:
                     return SizeHint.Large;
 
-                case CpiControlSize.ExtraLarge:
-                    return SizeHint.ExtraLarge;
+                case CpiControlSize.FullWidth:
+                    return SizeHint.FullWidth;
 
                 default:
                     return SizeHint.Medium;

@@ -204,6 +204,24 @@ namespace WelriVio.Framework.Properties {
             }
         }
         
+        public static string AttachmentTitle {
+            get {
+                return ResourceManager.GetString("AttachmentTitle", resourceCulture);
+            }
+        }
+        
+        public static string AttachmentDescription {
+            get {
+                return ResourceManager.GetString("AttachmentDescription", resourceCulture);
+            }
+        }
+        
+        public static string AttachmentFile {
+            get {
+                return ResourceManager.GetString("AttachmentFile", resourceCulture);
+            }
+        }
+        
         /// <summary>
         ///   Looks up a localized string similar to Failed to cancel changes..
         /// </summary>

@@ -1,4 +1,3 @@
-using Weltador.Cloud.Client.Utility;
 using WelriVio.AppData.Database;
 using WelriVio.Framework.App;
 using WelriVio.Localization;
@@ -51,7 +50,7 @@ namespace WelriVio.Framework.Services
         private Boolean ShouldExportDatabase()
         {
             _touchApp.TryResolve<IAppParameters>(out var result);
-            return _touchApp.DeveloperMode || (result != null && result.IsSendLogsWithDataAllowed());
+            return _touchApp.DebugBuild || (result != null && result.IsSendLogsWithDataAllowed());
         }
 
         /// <summary>
@@ -81,7 +80,7 @@ namespace WelriVio.Framework.Services
             {
                 // The entry stream is closed after the export so a later entry can be created.
                 using (Stream dataExport = archive.CreateEntry("ExportedData.xml").Open())
-                    _db.ExportDataToStream(dataExport);
+                    dataExport.Write(_db.ExportDataAsBytes());
             });
         }
 

@@ -3,11 +3,13 @@ using WelriVio.Data.Sync;
 using WelriVio.Framework.App;
 using WelriVio.Localization;
 using WelriVio.Services;
+using WelriVio.Services.Comm.TouchApps;
 using WelriVio.Services.Transactions;
 using WelriVio.UI.Services;
 using WelriVio.Utility;
 using System;
 using System.Threading;
+using BrokenReason = WelriVio.Services.Comm.TouchApps.BrokenReason;
 
 namespace WelriVio.Framework.Services
 {
@@ -77,7 +79,7 @@ namespace WelriVio.Framework.Services
             {
                 // A null account makes this comparison false, so only a DeviceDeactivated reason
                 // leads to logout in that case.
-                if (_touchApp.CurrentSession.Account?.IsActivated == false || cause.Reason == BrokenReason.DeviceDeactivated)
+                if (_touchApp.CurrentAccount?.IsActivated == false || cause.Reason == BrokenReason.DeviceDeactivated)
                 {
                     await _dialogService.WaitForDialogsToClose(ServiceCancelToken);
                     // Rechecked after waiting because the service may have stopped meanwhile;

@@ -16,6 +16,11 @@ namespace WelriVio.UI.Charts
         private DateTime? _maxX;
         private DateTime? _minX;
 
+        /// <summary>
+        /// Raised after every recomputation of the bounds.
+        /// </summary>
+        public event EventHandler Changed;
+
         public ICollection<LineChartSeries> Series { get; private set; }
 
         public double ActualMaxY { get; private set; }
@@ -208,6 +213,7 @@ namespace WelriVio.UI.Charts
             // Y is widened or rounded to whole numbers. For example, 2.7 to 9.4 becomes 2 to 9.
             this.ActualMinY = Math.Floor(minY);
             this.ActualMaxY = Math.Round(maxY);
+            this.Changed?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>

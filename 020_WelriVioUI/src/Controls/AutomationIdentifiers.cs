@@ -77,6 +77,8 @@ namespace WelriVio.UI.Controls
 
         public static string DesignButton => "DesignButton";
 
+        public static string DesignerDragHandle(string label) => $"DesignerDragHandle.{label}";
+
         public static string CancelButton => "CancelButton";
 
         public static string SaveButton => "SaveButton";

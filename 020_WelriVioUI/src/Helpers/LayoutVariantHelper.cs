@@ -19,5 +19,7 @@ namespace WelriVio.UI.Helpers
 
 			return layoutVariant;
 		}
+
+		public static string GetSummaryDefLayoutVariant(Orientation? desiredOrientation = null) => GetFormLayoutVariant(desiredOrientation);
 	}
 }

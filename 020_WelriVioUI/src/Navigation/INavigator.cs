@@ -49,5 +49,8 @@ namespace WelriVio.UI.Navigation
         Back,
         Forward,
         Refresh,
+        Push,
+        PushModal,
+        Popup,
     }
 }

@@ -89,6 +89,21 @@ namespace WelriVio.UI.Observables
         }
 
         /// <summary>
+        /// Stores the value and, when it changed, raises PropertyChanged and then calls onChanged with the old and new value.
+        /// </summary>
+        protected bool SetProperty<T>(ref T storage, T value, Action<T, T> onChanged, [CallerMemberName] string propertyName = null)
+        {
+            var oldValue = storage;
+            if (!SetProperty(ref storage, value, propertyName))
+            {
+                return false;
+            }
+
+            onChanged?.Invoke(oldValue, value);
+            return true;
+        }
+
+        /// <summary>
         /// The path of the property from this, e.g. Path(() => Row.Quantity) gives "Row.Quantity".
         /// </summary>
         public static string Path<T>(Expression<Func<T>> propertyExpression)

@@ -14,6 +14,8 @@ namespace WelriVio.Data.Sync
         Downloading,
         Available,
         DownloadFailed,
+        NotDownloaded,
+        Downloaded = Available,
         PendingUpdateToServer = UploadQueued,
         UploadingToServer = Uploading,
         UploadingToServerSuccess = Uploaded,

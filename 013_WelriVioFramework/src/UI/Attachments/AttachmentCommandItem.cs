@@ -58,7 +58,7 @@ namespace WelriVio.Framework.UI.Attachments
             _navigator = navigator;
             _expressionRunner = expressionRunner;
             Icon = IconUtils.Attachment;
-            ShowAsAction = CommandPriority.Inline;
+            ShowAsAction = CommandPriority.Always;
             UpdatingState.IsAnythingUpdatingChanged += UpdatingState_IsAnythingUpdatingChanged;
         }
 
@@ -150,7 +150,7 @@ namespace WelriVio.Framework.UI.Attachments
                 CpiEntity entity = ViewData.Record.Metadata.FindEntity(ViewData.Record.ProjectionName, ViewData.Record.EntityName);
                 // Entities with the Include sync policy are looked up by their LuName, when one is
                 // set, instead of the entity name.
-                if (ViewData.Record.Metadata.GetEntitySyncPolicy(ViewData.Record.EntityName) == Metadata.Cpi.EntitySyncPolicy.Include && !string.IsNullOrEmpty(entity?.LuName))
+                if (ViewData.Record.Metadata.GetEntitySyncPolicy(ViewData.Record.EntityName) == WelriVio.Metadata.Cpi.EntitySyncPolicy.Include && !string.IsNullOrEmpty(entity?.LuName))
                 {
                     entityName = entity.LuName;
                 }

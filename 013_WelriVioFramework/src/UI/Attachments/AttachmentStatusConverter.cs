@@ -1,5 +1,6 @@
 using System;
 using WelriVio.AppData.Model;
+using WelriVio.Data.Sync;
 using WelriVio.UI.Observables;
 
 namespace WelriVio.Framework.UI.Attachments

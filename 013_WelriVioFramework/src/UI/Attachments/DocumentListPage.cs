@@ -21,7 +21,7 @@ namespace WelriVio.Framework.UI.Attachments
          base(eventAggregator, dialogService)
       {
          this.Name = DocumentListPage.PageName;
-         this.Classification = PageClassification.AppDataView;
+         this.Classification = PageClassification.DocumentList;
          this.ListData = new DocumentsListData(eventAggregator, docHandler, navigator);
       }
 

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using WelriVio.AppData.Attachments.Documents;
 using WelriVio.AppData.Model;
+using WelriVio.Data.Sync;
 using WelriVio.Framework.UI.Lists;
 using WelriVio.Framework.UI.Navigation;
 using WelriVio.Localization;

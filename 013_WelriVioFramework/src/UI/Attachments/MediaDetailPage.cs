@@ -23,7 +23,7 @@ namespace WelriVio.Framework.UI.Attachments
          base(eventAggregator, dialogService)
       {
          this.Name = MediaDetailPage.PageName;
-         this.Classification = PageClassification.Transient;
+         this.Classification = PageClassification.MediaDetail;
          this.FormData = new MediaFormData(metadata, fileService, appParameters, mediaHandler, toastService,
             navigator, eventAggregator);
          // Subscribed once in the constructor so the title and HasChanges follow the form for the

@@ -5,6 +5,7 @@ namespace WelriVio.Framework.UI.Charts
     using System.Linq;
     using System.Threading.Tasks;
     using WelriVio.AppData;
+    using WelriVio.AppData.Expressions;
     using WelriVio.Framework.UI.Elements;
     using WelriVio.Localization;
     using WelriVio.Metadata;
@@ -318,7 +319,7 @@ namespace WelriVio.Framework.UI.Charts
         }
 
         /// <inheritdoc/>
-        protected override void OnStoredDataChanged(Data.DataChangeSet changeSet)
+        protected override void OnStoredDataChanged(WelriVio.Data.DataChangeSet changeSet)
         {
             base.OnStoredDataChanged(changeSet);
             // Only data changes that affect this element's data source trigger a reload.

@@ -193,7 +193,7 @@ namespace WelriVio.Framework.UI.Commands
                 // includeGlobal, Global commands are dropped; with it, Common ones are. Any other
                 // selection passes either way.
                 if ((!includeGlobal && (command.Selection == CpiCommandSelection.Global))
-                    || (includeGlobal && (command.Selection == CpiCommandSelection.Common)))
+                    || (includeGlobal && (command.Selection == CpiCommandSelection.SelectedRecords)))
                 {
                     return null;
                 }

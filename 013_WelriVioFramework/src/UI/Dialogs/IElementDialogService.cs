@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using WelriVio.AppData.Execution;
 using WelriVio.UI.Dialogs;
-using WelriVio.UI.Elements;
 
 namespace WelriVio.Framework.UI.Dialogs
 {

@@ -31,8 +31,8 @@ namespace WelriVio.Framework.UI.Elements
 			// When no style is set, the ShowImage and ShowText defaults of Badge are kept.
 			if (fieldDef.Style.HasValue)
 			{
-				ShowImage = fieldDef.Style.Value == CpiFieldStyle.IconOrText || fieldDef.Style.Value == CpiFieldStyle.Icon;
-				ShowText = fieldDef.Style.Value == CpiFieldStyle.IconOrText || fieldDef.Style.Value == CpiFieldStyle.Text;
+				ShowImage = fieldDef.Style.Value == CpiFieldStyle.IconAndText || fieldDef.Style.Value == CpiFieldStyle.IconOnly;
+				ShowText = fieldDef.Style.Value == CpiFieldStyle.IconAndText || fieldDef.Style.Value == CpiFieldStyle.TextOnly;
 			}
 
 			if (ShowImage)

@@ -8,5 +8,8 @@ namespace WelriVio.Framework.UI.Elements
         Normal,
         Expanded,
         FullScreen,
+        Summary,
+        List,
+        PeekDown,
     }
 }

@@ -126,7 +126,7 @@ namespace WelriVio.Framework.UI.Elements
 				{
 					selectAttributes.Add(mapping.Picture);
 				}
-				query.SelectAttributes = selectAttributes;
+				query.SelectAttributes = selectAttributes.ToArray();
 				var record = await _data.GetRecordAsync(query, token);
 				if (record != null)
 				{

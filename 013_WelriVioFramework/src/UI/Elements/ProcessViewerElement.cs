@@ -102,7 +102,7 @@ namespace WelriVio.Framework.UI.Elements
                     PageData.DataSource.ProjectionName, PageData.DataSource.EntityName);
 
 
-                var query = new EntityQuery(datasource) { SelectAttributes = properties };
+                var query = new EntityQuery(datasource) { SelectAttributes = properties.ToArray() };
 
                 if (PageData.Filter != null)
                 {

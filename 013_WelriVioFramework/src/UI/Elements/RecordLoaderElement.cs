@@ -226,7 +226,7 @@ namespace WelriVio.Framework.UI.Elements
                     // after-hook see the same operation even if saving changes IsNew.
                     var crudOperation = viewData.Record.IsNew()
                         ? CpiCrudType.Create
-                        : CpiCrudType.Modify;
+                        : CpiCrudType.Update;
 
                     // Execute the before command and check if it failed or was cancelled
                     if (!await RunBeforeCrudCommand(crudOperation))

@@ -183,7 +183,7 @@ namespace WelriVio.Framework.UI.Images
                 var pickedFile = new PickedFile
                 {
                   Data = localFile,
-                  FileName = mediaInfo.MediaItem.Name + Path.GetExtension(localFile.FilePath).ToLower()
+                  FileName = mediaInfo.MediaItem.Name + System.IO.Path.GetExtension(localFile.FilePath).ToLower()
                 };
 
                 Items.Add(new MediaItem(pickedFile));
@@ -222,7 +222,7 @@ namespace WelriVio.Framework.UI.Images
                 var pickedFile = new PickedFile
                 {
                   Data = localFile,
-                  FileName = documentInfo.DocumentRevision.Title + Path.GetExtension(localFile.FilePath).ToLower()
+                  FileName = documentInfo.DocumentRevision.Title + System.IO.Path.GetExtension(localFile.FilePath).ToLower()
                 };
 
                 Items.Add(new DocumentItem(pickedFile));

@@ -25,7 +25,7 @@ namespace WelriVio.Framework.UI.Pages
             : base(eventAggregator, dialogService)
         {
             Name = PageName;
-            Classification = PageClassification.Attachments;
+            Classification = PageClassification.DocumentDetail;
             FormData = new DocumentFormData(lookupController, documentHandler, dialogService, toastService, metadata, fileService, appParams, eventAggregator, navigator);
             FormData.PropertyChanged += FormData_PropertyChanged;
         }

@@ -1,7 +1,6 @@
 using WelriVio.AppData;
 using WelriVio.AppData.Execution;
 using WelriVio.Data;
-using WelriVio.Framework.UI.Observables;
 using WelriVio.Framework.UI.RelatedPages;
 using WelriVio.Localization;
 using WelriVio.Metadata;

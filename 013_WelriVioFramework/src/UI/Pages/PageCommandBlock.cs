@@ -46,7 +46,7 @@ namespace WelriVio.Framework.UI.Pages
 
                 // The page's create command name is passed as an exclusion so it is not listed
                 // twice, once as a normal command and once as the Create item.
-                AddCommands(projectionName, commandGroups, productivityToolsEnabled: false, isCommandPage, bulkEditEnabled: true, createCommand == null ? null : new[] { createCommand.Name });
+                AddCommands(projectionName, commandGroups, false, isCommandPage, true, createCommand == null ? null : new[] { createCommand.Name });
 
                 // A null crudActions leaves both items with no CRUD action rather than throwing.
                 Create.CrudAction = crudActions?.New;
@@ -82,7 +82,7 @@ namespace WelriVio.Framework.UI.Pages
 
             // Only a command that acts on a single selected record can serve as the page's create
             // command.
-            if (createCommand == null || createCommand.Selection != CpiCommandSelection.Single)
+            if (createCommand == null || createCommand.Selection != CpiCommandSelection.SingleRecord)
                 return null;
 
             return createCommand;

@@ -35,7 +35,7 @@ namespace WelriVio.Framework.UI.Pages
         {
             try
             {
-                var classification = PageClassification.Unknown;
+                var classification = PageClassification.None;
 
                 if (navParam is MetadataPageNavParam metadataNavParam)
                     classification = metadataNavParam.GetPageClassification(_metadata);
@@ -47,9 +47,9 @@ namespace WelriVio.Framework.UI.Pages
                     else if (attNavParam.Page == "DocumentListPage" || attNavParam.Page == "DocumentListNoRevisionPage")
                         classification = PageClassification.DocumentList;
                     else if (attNavParam.Page == "MediaDetailPage")
-                        classification = PageClassification.Media;
+                        classification = PageClassification.MediaDetail;
                     else if (attNavParam.Page == "DocumentDetailPage")
-                        classification = PageClassification.Document;
+                        classification = PageClassification.DocumentDetail;
                 }
 
                 return CreatePage(classification);
@@ -76,11 +76,11 @@ namespace WelriVio.Framework.UI.Pages
                     return _resolver.Resolve<TreePage>();
                 else if (classification == PageClassification.Workflow)
                     return _resolver.Resolve<WorkflowPage>();
-                else if (classification == PageClassification.Media)
+                else if (classification == PageClassification.MediaDetail)
                     return _resolver.Resolve<MediaDetailPage>();
                 else if (classification == PageClassification.MediaList)
                     return _resolver.Resolve<MediaListPage>();
-                else if (classification == PageClassification.Document)
+                else if (classification == PageClassification.DocumentDetail)
                     return _resolver.Resolve<DocumentDetailPage>();
                 else if (classification == PageClassification.DocumentList)
                     return _resolver.Resolve<DocumentListPage>();

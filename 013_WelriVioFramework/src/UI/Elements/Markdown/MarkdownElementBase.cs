@@ -1,5 +1,4 @@
 using WelriVio.UI.Controls;
-using WelriVio.UI.Elements;
 
 namespace WelriVio.Framework.UI.Elements.Markdown
 {

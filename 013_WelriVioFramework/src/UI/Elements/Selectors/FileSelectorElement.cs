@@ -96,8 +96,8 @@ namespace WelriVio.Framework.UI.Elements.Selectors
                 // The offline flags are preferred; both checks default to false, so a missing
                 // setting means a single file and read-only.
                 Field.ValueType = RunCheck(_cpiFileSelector.OfflineMultiple ?? _cpiFileSelector.Multiple, false)
-                    ? FilePickerValueType.List
-                    : FilePickerValueType.File;
+                    ? FilePickerValueType.PickedFileArray
+                    : FilePickerValueType.PickedFile;
                 Field.IsReadOnly = !RunCheck(_cpiFileSelector.OfflineEnabled ?? _cpiFileSelector.Enabled, false);
             }
         }
@@ -144,7 +144,7 @@ namespace WelriVio.Framework.UI.Elements.Selectors
             // In list mode the files come from PickedFiles, otherwise from the single PickedFile;
             // an empty list counts as no files.
             PickedFile[] files = null;
-            if (Field.ValueType == FilePickerValueType.List)
+            if (Field.ValueType == FilePickerValueType.PickedFileArray)
             {
                 if (Field.PickedFiles?.Length > 0)
                 {

@@ -1,6 +1,5 @@
 using WelriVio.AppData;
 using WelriVio.Framework.Data;
-using WelriVio.Framework.UI.Events;
 using WelriVio.Localization;
 using WelriVio.Metadata.Cpi;
 using WelriVio.Services.Parameters;
@@ -44,7 +43,7 @@ namespace WelriVio.Framework.UI.Trees.Nodes
         {
             get
             {
-                return MainAction is TreeStructureMainAction.Management;
+                return MainAction is TreeStructureMainAction.OpenNode;
             }
         }
 
