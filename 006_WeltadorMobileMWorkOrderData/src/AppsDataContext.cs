@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using WelriVio.Data;
 using WelriVio.Data.Transitions;
-using WelriVio.Data.ViewData;
  
 using WelriVio.Database;
 using WelriVio.Framework;
@@ -980,7 +979,7 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 			return GetWorkTaskBaseInner(mobileWorkOrderSeq, userId);
 		}
 
-		public IEnumerable<WorkTask> GetWorkTasks(string userId, IEnumerable<long> filteredEIRowIds) {
+		public IEnumerable<WorkTask> GetWorkTasks(string userId, IEnumerable<long> filteredEIRowIds = null) {
 			return GetWorkTasksBaseInner(userId, filteredEIRowIds);
 		}
 
@@ -1110,7 +1109,7 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 			// find the minimum negative number in mobile work order table.
 			var sequence = MobileWorkOrders
 				.Where(x => x.MobileWorkOrderSeq < 0)
-				.Select(x => x.MobileWorkOrderSeq)
+				.Select(x => (long?)x.MobileWorkOrderSeq)
 				.OrderBy(x => x).FirstOrDefault();
 
 			// No negative sequence exists yet, so numbering starts at -1.
@@ -1128,7 +1127,7 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 		public long GetNextClientExecutionInstanceSequence(long taskSequence) {
 			var sequence = JtExecutionInstances
 				.Where(x => x.TaskSeq == taskSequence && x.ExecutionInstanceSeq < 0)
-				.Select(x => x.ExecutionInstanceSeq)
+				.Select(x => (long?)x.ExecutionInstanceSeq)
 				.OrderBy(x => x)
 				.FirstOrDefault();
 

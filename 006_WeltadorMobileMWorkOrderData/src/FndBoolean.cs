@@ -5,6 +5,12 @@ namespace Weltador.Mobile.MWorkOrder.Data
 	/// </summary>
 	public enum FndBoolean : int {
 		False,
-		True
+		True,
+		Checked,
+		F,
+		N,
+		T,
+		WeltadorTrue,
+		Y
 	}
 }

@@ -10,6 +10,7 @@ namespace Weltador.Mobile.MWorkOrder.Data
 		[ServerValue("Y")]
 		MoveToTransit = 0,
 		[ServerValue("N")]
-		MoveToInventory = 1
+		MoveToInventory = 1,
+		Warehouse
 	}
 }

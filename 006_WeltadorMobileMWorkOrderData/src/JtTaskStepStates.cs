@@ -8,6 +8,12 @@ namespace Weltador.Mobile.MWorkOrder.Data
     {
         Notdone,
         Done,
-        Cancelled
+        Cancelled,
+        Completed,
+        Generated,
+        In_Progress,
+        NotDone,
+        OutForCompletion,
+        Released
     }
 }

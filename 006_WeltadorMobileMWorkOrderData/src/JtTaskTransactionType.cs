@@ -14,6 +14,8 @@ namespace Weltador.Mobile.MWorkOrder.Data
         WorkTaskInventory,
         WorkTaskHR,
         WorkTaskPurchase,
-        WorkTaskRental
+        WorkTaskRental,
+        Company,
+        ExpenseReport
     }
 }

@@ -6,6 +6,7 @@ namespace Weltador.Mobile.MWorkOrder.Data
     public enum MaintMatReqSup
     {
         ProjectInventory,
-        InventOrder
+        InventOrder,
+        Stocked
     }
 }

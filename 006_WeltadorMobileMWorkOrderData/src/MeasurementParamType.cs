@@ -10,6 +10,8 @@ namespace Weltador.Mobile.MWorkOrder.Data
         [ServerValue("A")]
         Accumulated,
         [ServerValue("L")]
-        Limit
+        Limit,
+        Counter,
+        Text
     }
 }

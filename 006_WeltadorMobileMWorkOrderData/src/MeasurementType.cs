@@ -25,6 +25,15 @@ namespace Weltador.Mobile.MWorkOrder.Data
         [ServerValue("PreliminaryReading")]
         PreliminaryReading,
         [ServerValue("MeterSetup")]
-        MeterSetup
+        MeterSetup,
+        AutomaticallyGenerated,
+        Backdated,
+        Calculated,
+        LastReaddingBeforeStopUser,
+        MarkedAsIncorrect,
+        MeterChange,
+        MeterValue,
+        Ok,
+        StopUser
     }
 }

@@ -12,6 +12,7 @@ namespace Weltador.Mobile.MWorkOrder.Data
         [ServerValue("M")]
         Mandatory,
         [ServerValue("NU")]
-        NotUsed
+        NotUsed,
+        Execution
     }
 }

@@ -9,6 +9,11 @@ namespace Weltador.Mobile.MWorkOrder.Data
         Allocated,
         Pool,
         PoolKeep,
-        NewKeep
+        NewKeep,
+        Activity,
+        Jt,
+        LocalSwitch,
+        NewWork,
+        RemoteSwitch
     }
 }

@@ -7,6 +7,14 @@ namespace Weltador.Mobile.MWorkOrder.Data
     {
         Apk = 0,
         Web = 1,
-        Ee = 2
+        Ee = 2,
+        All,
+        Api,
+        Deeplink,
+        Mobile,
+        Path,
+        Url,
+        WELTADORApp_CallWebMethod,
+        WELTADORApplication
     }
 }

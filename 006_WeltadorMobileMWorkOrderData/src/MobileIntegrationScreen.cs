@@ -6,6 +6,8 @@ namespace Weltador.Mobile.MWorkOrder.Data
     public enum MobileIntegrationScreen
     {
         WorkOrder = 0,
-        Home = 1
+        Home = 1,
+        DefaultScreen,
+        WorkOrderOperationExecution
     }
 }

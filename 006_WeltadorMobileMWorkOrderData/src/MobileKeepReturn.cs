@@ -7,6 +7,10 @@ namespace Weltador.Mobile.MWorkOrder.Data
     {
         Keep,
         Return,
-        ReturnNew
+        ReturnNew,
+        KeepOnDevice,
+        No,
+        Requested,
+        ReturnToServer
     }
 }

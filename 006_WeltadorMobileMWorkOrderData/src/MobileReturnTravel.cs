@@ -11,6 +11,8 @@ namespace Weltador.Mobile.MWorkOrder.Data
         [ServerValue("1")]
         Start,
         [ServerValue("2")]
-        Finish
+        Finish,
+        Started,
+        Stopped
     }
 }

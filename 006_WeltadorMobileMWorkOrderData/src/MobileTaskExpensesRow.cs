@@ -1,5 +1,4 @@
 using System;
-using Weltador.Mobile.MWorkOrder.DataTableInterface;
 using Weltador.Mobile.MWorkOrder.Localisation;
 using WelriVio.Data;
 using WelriVio.Framework;
@@ -25,7 +24,8 @@ namespace Weltador.Mobile.MWorkOrder.Data
             Authorized,
             Transferred,
             Reposted,
-            Reported
+            Reported,
+            Posted
         }
 
         private string _authorizedBy;

@@ -6,6 +6,8 @@ namespace Weltador.Mobile.MWorkOrder.Data
     public enum MobileTaskSignatureType
     {
         ExecutedBy,
-        Customer
+        Customer,
+        CUSTOMER_SIGNATURE,
+        ToVerify
     }
 }

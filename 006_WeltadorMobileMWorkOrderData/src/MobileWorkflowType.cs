@@ -30,5 +30,16 @@ namespace Weltador.Mobile.MWorkOrder.Data
         NewTask,
         ObjectInformation,
         Child,
+        AD,
+        AddWorkIncident,
+        Changelabor,
+        CloseCompletionSurvey,
+        Completion,
+        ExecutionInstance,
+        FormCapture,
+        IncompleteCompletionSurvey,
+        McfMaterialSurvey,
+        NewAssignment,
+        Task
     }
 }

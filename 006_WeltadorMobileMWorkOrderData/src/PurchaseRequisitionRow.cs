@@ -1,6 +1,5 @@
 using System;
 using WelriVio.Data;
-using WelriVio.Framework.Terminal;
 
 namespace Weltador.Mobile.MWorkOrder.Data
 {

@@ -11,6 +11,17 @@ namespace Weltador.Mobile.MWorkOrder.Data
         OnNo,
         [ServerValue("N_A")]
         NA,
-        Both
+        Both,
+        Always,
+        NO_Required,
+        No,
+        NoAnswer,
+        NoSuggestion,
+        Optional,
+        OptionalWithSuggestion,
+        RequiredWithSuggestion,
+        YESNO_Required,
+        YES_Required,
+        Yes
     }
 }

@@ -10,6 +10,8 @@ namespace Weltador.Mobile.MWorkOrder.Data
         OnYes,
         OnNo,
         [ServerValue("N_A")]
-        NA
+        NA,
+        Hide,
+        Ignore
     }
 }

@@ -11,6 +11,9 @@ namespace Weltador.Mobile.MWorkOrder.Data
         [ServerValue("2")]
         Approved,
         [ServerValue("1")]
-        NotApproved
+        NotApproved,
+        FALSE,
+        OK,
+        TRUE
     }
 }

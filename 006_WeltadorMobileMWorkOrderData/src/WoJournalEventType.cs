@@ -21,6 +21,7 @@ namespace Weltador.Mobile.MWorkOrder.Data
         ServiceQuotation,
         SrvQuoRevChange,
         FinallyPosted,
-        TaskOnHold
+        TaskOnHold,
+        SignedOff
     }
 }

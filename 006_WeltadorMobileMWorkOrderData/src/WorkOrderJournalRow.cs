@@ -1,5 +1,4 @@
 using System;
-using Weltador.Mobile.MWorkOrder.DataTableInterface;
 using WelriVio.Data;
 using WelriVio.Framework;
 using WelriVio.Utility;

@@ -10,8 +10,6 @@ namespace WelriVio.Data
   public class RemoteRow : RowBase
   {
     private String _arraySourceName;
-    private String _objId;
-    private String _objVersion;
     private String _objKey;
     private String _etag;
     private String _primaryKeyString;
@@ -40,39 +38,6 @@ namespace WelriVio.Data
       }
     }
 
-    /// <summary>
-    /// ObjId for database representation
-    /// </summary>
-    [Column( Storage = "_objId", MaxLength = 50 )]
-    public String ObjId
-    {
-      get
-      {
-        return _objId;
-      }
-
-      set
-      {
-        SetProperty( ref _objId, value, "ObjId" );
-      }
-    }
-
-    /// <summary>
-    /// ObjVersion for database representation
-    /// </summary>
-    [Column( Storage = "_objVersion", MaxLength = 200 )]
-    public String ObjVersion
-    {
-      get
-      {
-        return _objVersion;
-      }
-
-      set
-      {
-        SetProperty( ref _objVersion, value, "ObjVersion" );
-      }
-    }
 
     /// <summary>
     /// ObjKey for database representation
@@ -176,11 +141,11 @@ namespace WelriVio.Data
     {
       var strETag = string.Empty;
       // Both the id and version are needed; otherwise an empty string, not null, is returned.
-      if ( !string.IsNullOrEmpty( _objId ) && !string.IsNullOrEmpty( _objVersion ))
+      if ( !string.IsNullOrEmpty( ObjId ) && !string.IsNullOrEmpty( ObjVersion ))
       {
         // The weak tag "W/\"id:version\"" is Base64-encoded in UTF-8 and wrapped again as a weak
         // tag.
-        var tagString = string.Concat( "W/\"", _objId, ":", _objVersion, "\"" );
+        var tagString = string.Concat( "W/\"", ObjId, ":", ObjVersion, "\"" );
         var base64EncodedBytes = Convert.ToBase64String( Encoding.UTF8.GetBytes( tagString ) );
         strETag = string.Concat( "W/\"", base64EncodedBytes, "\"" );
       }

@@ -26,6 +26,43 @@ namespace WelriVio.Data
             protected set { SetProperty(ref _rowId, value); }
         }
 
+        private String _objId;
+        private String _objVersion;
+
+        /// <summary>
+        /// ObjId for database representation
+        /// </summary>
+        [Column( Storage = "_objId", MaxLength = 50 )]
+        public String ObjId
+        {
+          get
+          {
+            return _objId;
+          }
+
+          set
+          {
+            SetProperty( ref _objId, value, "ObjId" );
+          }
+        }
+
+        /// <summary>
+        /// ObjVersion for database representation
+        /// </summary>
+        [Column( Storage = "_objVersion", MaxLength = 200 )]
+        public String ObjVersion
+        {
+          get
+          {
+            return _objVersion;
+          }
+
+          set
+          {
+            SetProperty( ref _objVersion, value, "ObjVersion" );
+          }
+        }
+
         private string _handlerMethod;
 
         /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Core.ExecutionStates;
-using Weltador.Mobile.MWorkOrder.Core.ExecutionStates.TransitionHandlers;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
@@ -26,16 +25,16 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
         {
             switch (newState)
             {
-                case ExecutionInstanceTransition.Start:
+                case ExecutionInstanceTransition.StartWork:
                     // The switch only sets Objstate, and callers learn of success from the true
                     // return. Any other transition returns false and leaves the state unchanged.
-                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Started;
+                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Workstarted;
                     return true;
-                case ExecutionInstanceTransition.SetToCancelled:
+                case ExecutionInstanceTransition.Cancel:
                     CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Cancelled;
                     return true;
-                case ExecutionInstanceTransition.SetToAborted:
-                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Aborted;
+                case ExecutionInstanceTransition.Travel:
+                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Onroute;
                     return true;
                 default:
                     return false;
@@ -50,9 +49,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             get
             {
                 var trans = new List<ExecutionInstanceTransition>();
-                trans.Add(ExecutionInstanceTransition.SetToAborted);
-                trans.Add(ExecutionInstanceTransition.Start);
-                trans.Add(ExecutionInstanceTransition.SetToCancelled);
+                trans.Add(ExecutionInstanceTransition.Travel);
+                trans.Add(ExecutionInstanceTransition.StartWork);
+                trans.Add(ExecutionInstanceTransition.Cancel);
 
                 return trans;
             }
@@ -61,26 +60,26 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
         public override async Task<IEnumerable<ExecutionInstanceTransition>> GetFilteredTransitions()
         {
             var trans = SelectableTransitions.ToList();
-            // SetToAborted is tied to the ONROUTE workflow action, so it is hidden when that
+            // Travel is tied to the ONROUTE workflow action, so it is hidden when that
             // action is not allowed.
-            if (!IsWorkflowActionAllowed("ONROUTE")) trans.Remove(ExecutionInstanceTransition.SetToAborted);
-            // When ONROUTE is mandatory, Start is hidden so the technician must go on route first.
-            if (IsWorkflowActionMandatory("ONROUTE")) trans.Remove(ExecutionInstanceTransition.Start);
-            if (!await CanAbortReject()) trans.Remove(ExecutionInstanceTransition.SetToCancelled);
+            if (!IsWorkflowActionAllowed("ONROUTE")) trans.Remove(ExecutionInstanceTransition.Travel);
+            // When ONROUTE is mandatory, StartWork is hidden so the technician must go on route first.
+            if (IsWorkflowActionMandatory("ONROUTE")) trans.Remove(ExecutionInstanceTransition.StartWork);
+            if (!await CanAbortReject()) trans.Remove(ExecutionInstanceTransition.Cancel);
             // Limits on multiple active assignments remove the forward moves (abort and start) but
             // still allow cancelling.
             if (await LimitMultipleActiveWAs())
             {
-                trans.Remove(ExecutionInstanceTransition.SetToAborted);
-                trans.Remove(ExecutionInstanceTransition.Start);
+                trans.Remove(ExecutionInstanceTransition.Travel);
+                trans.Remove(ExecutionInstanceTransition.StartWork);
             }
             // Runs last and removes every transition, so an unsatisfied visit chain overrides all
             // earlier filters. Removing an item that is already gone does nothing.
             if (!await DataHandler.IsVisitChainSatisfied(CurrentWorkTask))
             {
-                trans.Remove(ExecutionInstanceTransition.SetToAborted);
-                trans.Remove(ExecutionInstanceTransition.Start);
-                trans.Remove(ExecutionInstanceTransition.SetToCancelled);
+                trans.Remove(ExecutionInstanceTransition.Travel);
+                trans.Remove(ExecutionInstanceTransition.StartWork);
+                trans.Remove(ExecutionInstanceTransition.Cancel);
             }
             return trans;
         }
@@ -121,7 +120,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             var dialogs = new List<DialogParam>();
 
             // Cancelling adds a cancel step that appears before the common change-state step.
-            if (options.Transition == ExecutionInstanceTransition.SetToCancelled)
+            if (options.Transition == ExecutionInstanceTransition.Cancel)
             {
                 dialogs.Add(new DialogParam()
                 {
@@ -130,9 +129,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
                     Parameter = options
                 });
             }
-            // Deassign and SetToAssigned are refused with an alert, and no wizard step opens for
+            // Accept and Return are refused with an alert, and no wizard step opens for
             // them.
-            if (options.Transition == ExecutionInstanceTransition.Deassign || options.Transition == ExecutionInstanceTransition.SetToAssigned)
+            if (options.Transition == ExecutionInstanceTransition.Accept || options.Transition == ExecutionInstanceTransition.Return)
             {
                 await Resolver.Resolve<IDialogService>().Alert(Resources.Error, string.Format(Resources.StateChangeInvalid, ExecutionInstanceState.Accepted, options.Transition), false);
 

@@ -26,15 +26,15 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
         {
             switch (newState)
             {
-                case ExecutionInstanceTransition.Reject:
-                    // Rejecting sets the state to Delegated, not back to an unassigned state.
-                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Delegated;
+                case ExecutionInstanceTransition.Accept:
+                    // Accepting moves the instance to Accepted.
+                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Accepted;
                     return true;
-                case ExecutionInstanceTransition.SetToCancelled:
+                case ExecutionInstanceTransition.Cancel:
                     CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Cancelled;
                     return true;
-                case ExecutionInstanceTransition.SetToFinished:
-                    // For a to-plan task, SetToFinished records Cancelled rather than a finished
+                case ExecutionInstanceTransition.Return:
+                    // For a to-plan task, Return records Cancelled rather than a finished
                     // state. For any other task it returns false and nothing changes.
                     if (CurrentWorkTask.IsToPlan)
                     {
@@ -55,9 +55,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             get
             {
                 var trans = new List<ExecutionInstanceTransition>();
-                trans.Add(ExecutionInstanceTransition.Reject);
-                trans.Add(ExecutionInstanceTransition.SetToFinished);
-                trans.Add(ExecutionInstanceTransition.SetToCancelled);
+                trans.Add(ExecutionInstanceTransition.Accept);
+                trans.Add(ExecutionInstanceTransition.Return);
+                trans.Add(ExecutionInstanceTransition.Cancel);
 
                 return trans;
             }
@@ -71,29 +71,29 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             // only be finished, and other tasks can be rejected or cancelled.
             if (CurrentWorkTask.IsPool)
             {
-                trans.Remove(ExecutionInstanceTransition.SetToFinished);
-                trans.Remove(ExecutionInstanceTransition.SetToCancelled);
+                trans.Remove(ExecutionInstanceTransition.Return);
+                trans.Remove(ExecutionInstanceTransition.Cancel);
             }
             else if (CurrentWorkTask.IsToPlan)
             {
-                trans.Remove(ExecutionInstanceTransition.Reject);
-                trans.Remove(ExecutionInstanceTransition.SetToCancelled);
+                trans.Remove(ExecutionInstanceTransition.Accept);
+                trans.Remove(ExecutionInstanceTransition.Cancel);
             }
             else
             {
-                trans.Remove(ExecutionInstanceTransition.SetToFinished);
+                trans.Remove(ExecutionInstanceTransition.Return);
             }
 
             // Applies after the task-type filter, so it can only remove cancel from tasks that are
             // neither pool nor to-plan.
-            if (!await CanAbortReject()) trans.Remove(ExecutionInstanceTransition.SetToCancelled);
+            if (!await CanAbortReject()) trans.Remove(ExecutionInstanceTransition.Cancel);
             // When the visit chain is not satisfied, every transition is removed whatever the
             // filters above allowed.
             if (!await DataHandler.IsVisitChainSatisfied(CurrentWorkTask))
             {
-                trans.Remove(ExecutionInstanceTransition.Reject);
-                trans.Remove(ExecutionInstanceTransition.SetToFinished);
-                trans.Remove(ExecutionInstanceTransition.SetToCancelled);
+                trans.Remove(ExecutionInstanceTransition.Accept);
+                trans.Remove(ExecutionInstanceTransition.Return);
+                trans.Remove(ExecutionInstanceTransition.Cancel);
             }
             return trans;
         }
@@ -124,7 +124,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 
         public override Task<bool> AfterStateChangeAsync(IEiStateBase oldState, ExecutionInstanceTransitionOptions options)
         {
-            if (options.Transition == ExecutionInstanceTransition.SetToFinished)
+            if (options.Transition == ExecutionInstanceTransition.Return)
             {
                 // A finished to-plan task leaves the detail page: it goes back when there is a
                 // page to return to, and otherwise opens the list.
@@ -138,7 +138,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
         {
             var dialogs = new List<DialogParam>();
 
-            if (options.Transition == ExecutionInstanceTransition.SetToCancelled)
+            if (options.Transition == ExecutionInstanceTransition.Cancel)
             {
                 dialogs.Add(new DialogParam()
                 {
@@ -149,10 +149,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             }
             // These transitions are refused with an alert before any wizard opens, even when a
             // cancel step was already queued above.
-            if (options.Transition == ExecutionInstanceTransition.Deassign || 
-                options.Transition == ExecutionInstanceTransition.SetToAborted || 
-                options.Transition == ExecutionInstanceTransition.SetToAssigned || 
-                options.Transition == ExecutionInstanceTransition.SetToAccepted)
+            if (options.Transition == ExecutionInstanceTransition.Travel || 
+                options.Transition == ExecutionInstanceTransition.Arrived || 
+                options.Transition == ExecutionInstanceTransition.StartWork || 
+                options.Transition == ExecutionInstanceTransition.Pending)
             {
                 await Resolver.Resolve<IDialogService>().Alert(Resources.Error, string.Format(Resources.StateChangeInvalid, ExecutionInstanceState.Assigned, options.Transition), false);
 

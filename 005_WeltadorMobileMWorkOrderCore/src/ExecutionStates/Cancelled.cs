@@ -1,4 +1,3 @@
-using Weltador.Mobile.MWorkOrder.Core.ExecutionStates.TransitionHandlers;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
@@ -12,7 +11,7 @@ using System.Threading.Tasks;
 namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 {
     /// <summary>
-    /// Cancelled state: the only transition is SetToFinished, which marks the mobile work order as
+    /// Cancelled state: the only transition is Return, which marks the mobile work order as
     /// Return.
     /// </summary>
     public class Cancelled : EiStateBase
@@ -24,7 +23,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             get
             {
                 var trans = new List<ExecutionInstanceTransition>();
-                trans.Add(ExecutionInstanceTransition.SetToFinished);
+                trans.Add(ExecutionInstanceTransition.Return);
 
                 return trans;
             }
@@ -32,7 +31,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 
         public override async Task<IEnumerable<ExecutionInstanceTransition>> GetFilteredTransitions()
         {
-            // No filtering, so SetToFinished is always offered.
+            // No filtering, so Return is always offered.
             return await Task.FromResult(SelectableTransitions);
         }
 
@@ -52,7 +51,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 
         public override bool ChangeState(ExecutionInstanceTransition newState, string user)
         {
-            if (newState == ExecutionInstanceTransition.SetToFinished)
+            if (newState == ExecutionInstanceTransition.Return)
             {
                 // Finishing changes only KeepReturn and leaves Objstate as it is.
                 CurrentWorkTask.MobileWorkOrder.KeepReturn = MobileKeepReturn.Return;

@@ -36,7 +36,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             // here, and the back/list step below can then also run.
             if (answer == 1)
             {
-                if (state.CurrentState == JtExecutionInstanceStates.Cancelled || state.CurrentState == JtExecutionInstanceStates.Resignedbeforework)
+                if (state.CurrentState == JtExecutionInstanceStates.Cancelled || state.CurrentState == JtExecutionInstanceStates.Incompleted)
                 {
                     NavigateToExecutionList();
                 }

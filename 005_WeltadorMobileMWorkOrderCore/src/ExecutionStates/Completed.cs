@@ -47,9 +47,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             get
             {
                 var st = new List<ExecutionInstanceTransition>();
-                st.Add(ExecutionInstanceTransition.ReturnToKeepWorkTask);
-                st.Add(ExecutionInstanceTransition.ReturnTravelStart);
-                st.Add(ExecutionInstanceTransition.ReturnTravelEnd);
+                st.Add(ExecutionInstanceTransition.Return);
+                st.Add(ExecutionInstanceTransition.StartReturnTravel);
+                st.Add(ExecutionInstanceTransition.StopReturnTravel);
                 return st;
             }
         }
@@ -57,29 +57,29 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
         public override async Task<IEnumerable<ExecutionInstanceTransition>> GetFilteredTransitions()
         {
             var trans = SelectableTransitions.ToList();
-            // Any keep-return value other than No, such as Requested after ChangeState, hides the
+            // Any keep-return value other than No, such as Keep after ChangeState, hides the
             // keep transition so it cannot be requested twice.
             if (CurrentWorkTask.MobileWorkOrder.KeepReturn != MobileKeepReturn.No)
-                trans.Remove(ExecutionInstanceTransition.ReturnToKeepWorkTask);
+                trans.Remove(ExecutionInstanceTransition.Return);
             if (!IsWorkflowActionAllowed("RETURN_TRAVEL_TIME_RECORDS"))
             {
-                trans.Remove(ExecutionInstanceTransition.ReturnTravelEnd);
-                trans.Remove(ExecutionInstanceTransition.ReturnTravelStart);
+                trans.Remove(ExecutionInstanceTransition.StopReturnTravel);
+                trans.Remove(ExecutionInstanceTransition.StartReturnTravel);
             }
             // Without a return-travel value neither travel transition is offered; otherwise only
-            // the one that toggles the current value remains, e.g. Started leaves only
-            // ReturnTravelEnd.
+            // the one that toggles the current value remains, e.g. Start leaves only
+            // StopReturnTravel.
             if (CurrentWorkTask.MobileWorkOrder.ReturnTravel == null)
             {
-                trans.Remove(ExecutionInstanceTransition.ReturnTravelEnd);
-                trans.Remove(ExecutionInstanceTransition.ReturnTravelStart);
+                trans.Remove(ExecutionInstanceTransition.StopReturnTravel);
+                trans.Remove(ExecutionInstanceTransition.StartReturnTravel);
             }
             else
             {
-                if (CurrentWorkTask.MobileWorkOrder.ReturnTravel == MobileReturnTravel.Started)
-                    trans.Remove(ExecutionInstanceTransition.ReturnTravelStart);
-                if (CurrentWorkTask.MobileWorkOrder.ReturnTravel == MobileReturnTravel.Stopped)
-                    trans.Remove(ExecutionInstanceTransition.ReturnTravelEnd);
+                if (CurrentWorkTask.MobileWorkOrder.ReturnTravel == MobileReturnTravel.Start)
+                    trans.Remove(ExecutionInstanceTransition.StartReturnTravel);
+                if (CurrentWorkTask.MobileWorkOrder.ReturnTravel == MobileReturnTravel.Finish)
+                    trans.Remove(ExecutionInstanceTransition.StopReturnTravel);
             }
             return await Task.FromResult(trans);
         }
@@ -90,9 +90,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
         /// </summary>
         public override bool ChangeState(ExecutionInstanceTransition newState, string user)
         {
-            if (newState == ExecutionInstanceTransition.ReturnToKeepWorkTask)
+            if (newState == ExecutionInstanceTransition.Return)
             {
-                CurrentWorkTask.MobileWorkOrder.KeepReturn = MobileKeepReturn.Requested;
+                CurrentWorkTask.MobileWorkOrder.KeepReturn = MobileKeepReturn.Keep;
                 return true;
             }
             return false;
@@ -114,17 +114,17 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 
             // The keep transition navigates back and skips the signature and work-order handling
             // below.
-            if (options.Transition == ExecutionInstanceTransition.ReturnToKeepWorkTask)
+            if (options.Transition == ExecutionInstanceTransition.Return)
             {
                 ReturnToPreviousScreen();
                 return true;
             }
 
-            if (CurrentWorkTask.MobileWorkOrder != null && options.Transition.IsIn(ExecutionInstanceTransition.ReturnTravelStart, ExecutionInstanceTransition.ReturnTravelEnd) && IsWorkflowActionAllowed("RETURN_TRAVEL_TIME_RECORDS"))
+            if (CurrentWorkTask.MobileWorkOrder != null && options.Transition.IsIn(ExecutionInstanceTransition.StartReturnTravel, ExecutionInstanceTransition.StopReturnTravel) && IsWorkflowActionAllowed("RETURN_TRAVEL_TIME_RECORDS"))
             {
                 // Toggles the stored travel value: Started becomes Stopped, anything else becomes
                 // Started.
-                await ExecutionInstanceHandler.StopStartReturnTravel(CurrentWorkTask, CurrentWorkTask.MobileWorkOrder.ReturnTravel == MobileReturnTravel.Started ? MobileReturnTravel.Stopped : MobileReturnTravel.Started);
+                await ExecutionInstanceHandler.StopStartReturnTravel(CurrentWorkTask, CurrentWorkTask.MobileWorkOrder.ReturnTravel == MobileReturnTravel.Start ? MobileReturnTravel.Finish : MobileReturnTravel.Start);
                 return true;
             }
 

@@ -10,7 +10,7 @@ using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Data.Utility;
 using WelriVio.Framework;
 using WelriVio.Framework.Data;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 {
@@ -218,7 +218,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             // Another task blocks this one when it is not this task (compared by key), has an
             // execution instance with a state, and that state is anything but aborted. Aborted
             // assignments never count toward the limit.
-            return wts.Where(i => !i.ToKey().Equals(key) && i.HasExecutionInstance  && i.JtExecutionInstance.Objstate.HasValue).Any(x => x.JtExecutionInstance.Objstate != JtExecutionInstanceStates.Jtaborted );
+            return wts.Where(i => !i.ToKey().Equals(key) && i.HasExecutionInstance  && i.JtExecutionInstance.Objstate.HasValue).Any(x => x.JtExecutionInstance.Objstate != JtExecutionInstanceStates.Cancelled );
         }
     }
 }

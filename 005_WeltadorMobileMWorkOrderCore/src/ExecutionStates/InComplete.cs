@@ -45,9 +45,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             get
             {
                 var st = new List<ExecutionInstanceTransition>();
-                st.Add(ExecutionInstanceTransition.ReturnToKeepWorkTask);
-                st.Add(ExecutionInstanceTransition.ReturnTravelStart);
-                st.Add(ExecutionInstanceTransition.ReturnTravelEnd);
+                st.Add(ExecutionInstanceTransition.Return);
+                st.Add(ExecutionInstanceTransition.StartReturnTravel);
+                st.Add(ExecutionInstanceTransition.StopReturnTravel);
                 return st;
             }
         }
@@ -60,30 +60,30 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             var trans = SelectableTransitions.ToList();
             if (!IsWorkflowActionAllowed("RETURN_TRAVEL_TIME_RECORDS"))
             {
-                trans.Remove(ExecutionInstanceTransition.ReturnTravelEnd);
-                trans.Remove(ExecutionInstanceTransition.ReturnTravelStart);
+                trans.Remove(ExecutionInstanceTransition.StopReturnTravel);
+                trans.Remove(ExecutionInstanceTransition.StartReturnTravel);
             }
             if (CurrentWorkTask.MobileWorkOrder.ReturnTravel == null)
             {
-                trans.Remove(ExecutionInstanceTransition.ReturnTravelEnd);
-                trans.Remove(ExecutionInstanceTransition.ReturnTravelStart);
+                trans.Remove(ExecutionInstanceTransition.StopReturnTravel);
+                trans.Remove(ExecutionInstanceTransition.StartReturnTravel);
             }
             else
             {
-                // Started leaves only ReturnTravelEnd and Stopped leaves only ReturnTravelStart.
-                if (CurrentWorkTask.MobileWorkOrder.ReturnTravel == MobileReturnTravel.Started)
-                    trans.Remove(ExecutionInstanceTransition.ReturnTravelStart);
-                if (CurrentWorkTask.MobileWorkOrder.ReturnTravel == MobileReturnTravel.Stopped)
-                    trans.Remove(ExecutionInstanceTransition.ReturnTravelEnd);
+                // Start leaves only StopReturnTravel and Finish leaves only StartReturnTravel.
+                if (CurrentWorkTask.MobileWorkOrder.ReturnTravel == MobileReturnTravel.Start)
+                    trans.Remove(ExecutionInstanceTransition.StartReturnTravel);
+                if (CurrentWorkTask.MobileWorkOrder.ReturnTravel == MobileReturnTravel.Finish)
+                    trans.Remove(ExecutionInstanceTransition.StopReturnTravel);
             }
             return await Task.FromResult(trans);
         }
 
         public override bool ChangeState(ExecutionInstanceTransition newState, string user)
         {
-            if (newState == ExecutionInstanceTransition.ReturnToKeepWorkTask)
+            if (newState == ExecutionInstanceTransition.Return)
             {
-                CurrentWorkTask.MobileWorkOrder.KeepReturn = MobileKeepReturn.Requested;
+                CurrentWorkTask.MobileWorkOrder.KeepReturn = MobileKeepReturn.Keep;
                 return true;
             }
             return false;
@@ -93,15 +93,15 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
         {
             // The keep transition only navigates back; BeforeStateChangeAsync also lets it through
             // without the incapacity dialog.
-            if (options.Transition == ExecutionInstanceTransition.ReturnToKeepWorkTask)
+            if (options.Transition == ExecutionInstanceTransition.Return)
             {
                 ReturnToPreviousScreen();
                 return true;
             }
 
-            if (CurrentWorkTask.MobileWorkOrder != null && options.Transition.IsIn(ExecutionInstanceTransition.ReturnTravelStart, ExecutionInstanceTransition.ReturnTravelEnd) && IsWorkflowActionAllowed("RETURN_TRAVEL_TIME_RECORDS"))
+            if (CurrentWorkTask.MobileWorkOrder != null && options.Transition.IsIn(ExecutionInstanceTransition.StartReturnTravel, ExecutionInstanceTransition.StopReturnTravel) && IsWorkflowActionAllowed("RETURN_TRAVEL_TIME_RECORDS"))
             {
-                await ExecutionInstanceHandler.StopStartReturnTravel(CurrentWorkTask, CurrentWorkTask.MobileWorkOrder.ReturnTravel == MobileReturnTravel.Started ? MobileReturnTravel.Stopped : MobileReturnTravel.Started);
+                await ExecutionInstanceHandler.StopStartReturnTravel(CurrentWorkTask, CurrentWorkTask.MobileWorkOrder.ReturnTravel == MobileReturnTravel.Start ? MobileReturnTravel.Finish : MobileReturnTravel.Start);
                 // After toggling travel, navigation goes back, which Completed does not do.
                 ReturnToPreviousScreen();
                 return true;
@@ -153,7 +153,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
         /// <param name="options">ExecutionInstanceTransitionOptions</param>
         public async override Task<bool> BeforeStateChangeAsync(ExecutionInstanceTransitionOptions options)
         {
-            if (options.Transition == ExecutionInstanceTransition.ReturnToKeepWorkTask)
+            if (options.Transition == ExecutionInstanceTransition.Return)
                 return true;
 
             // Every transition except keep must pass the incapacity dialog, and its result decides

@@ -1,4 +1,3 @@
-using Weltador.Mobile.MWorkOrder.Core.MirrorManager;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
@@ -34,19 +33,19 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
         {
             switch (newState)
             {
-                case ExecutionInstanceTransition.TransitionToReady:
-                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.BeingMoved;
+                case ExecutionInstanceTransition.StartWork:
+                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Workstarted;
                     return true;
-                case ExecutionInstanceTransition.TransitionToRouteRejected:
-                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.AbortedDone;
+                case ExecutionInstanceTransition.Cancel:
+                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Cancelled;
                     return true;   
-                case ExecutionInstanceTransition.TransitionToWaitingAtLocation:
-                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Arrived;
+                case ExecutionInstanceTransition.Arrived:
+                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Waitingatlocation;
                     return true;   
-                case ExecutionInstanceTransition.TransitionToHold:
+                case ExecutionInstanceTransition.OnHold:
                     CurrentWorkTask.MobileWorkOrder.OnHold = FndBoolean.True;
                     return true;
-                case ExecutionInstanceTransition.TransitionToContinue:
+                case ExecutionInstanceTransition.OffHold:
                     CurrentWorkTask.MobileWorkOrder.OnHold = FndBoolean.False;
                     return true;
             }
@@ -64,11 +63,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             get
             {
                 List<ExecutionInstanceTransition> trans = new List<ExecutionInstanceTransition>();   
-                trans.Add(ExecutionInstanceTransition.TransitionToRouteRejected);
-                trans.Add(ExecutionInstanceTransition.TransitionToWaitingAtLocation);
-                trans.Add(ExecutionInstanceTransition.TransitionToReady);
-                trans.Add(ExecutionInstanceTransition.TransitionToContinue);
-                trans.Add(ExecutionInstanceTransition.TransitionToHold);
+                trans.Add(ExecutionInstanceTransition.Cancel);
+                trans.Add(ExecutionInstanceTransition.Arrived);
+                trans.Add(ExecutionInstanceTransition.StartWork);
+                trans.Add(ExecutionInstanceTransition.OffHold);
+                trans.Add(ExecutionInstanceTransition.OnHold);
                 return trans;
             }
         }
@@ -82,40 +81,40 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             // together.
             if (CurrentWorkTask.IsOnHold)
             {
-                trans.Remove(ExecutionInstanceTransition.TransitionToRouteRejected);
-                trans.Remove(ExecutionInstanceTransition.TransitionToWaitingAtLocation);
-                trans.Remove(ExecutionInstanceTransition.TransitionToReady);
-                trans.Remove(ExecutionInstanceTransition.TransitionToHold);
+                trans.Remove(ExecutionInstanceTransition.Cancel);
+                trans.Remove(ExecutionInstanceTransition.Arrived);
+                trans.Remove(ExecutionInstanceTransition.StartWork);
+                trans.Remove(ExecutionInstanceTransition.OnHold);
 
                 if (!IsWorkflowActionAllowed("RESTART"))
-                    trans.Remove(ExecutionInstanceTransition.TransitionToContinue);
+                    trans.Remove(ExecutionInstanceTransition.OffHold);
             }
             else
             {
-                trans.Remove(ExecutionInstanceTransition.TransitionToContinue);
+                trans.Remove(ExecutionInstanceTransition.OffHold);
             }
             
             // Later filters run after the hold filter. Removing an entry that is already gone has
             // no effect, so the order of these checks does not change the result.
             if ((!await CanAbortReject()))
-                trans.Remove(ExecutionInstanceTransition.TransitionToRouteRejected);
+                trans.Remove(ExecutionInstanceTransition.Cancel);
 
             if (await LimitMultipleActiveWAs())
             {
-                trans.Remove(ExecutionInstanceTransition.TransitionToActiveRoute);
-                trans.Remove(ExecutionInstanceTransition.TransitionToReady);
+                trans.Remove(ExecutionInstanceTransition.Travel);
+                trans.Remove(ExecutionInstanceTransition.StartWork);
             }
 
             if (!IsWorkflowActionAllowed("ONHOLD"))
-                trans.Remove(ExecutionInstanceTransition.TransitionToHold);
+                trans.Remove(ExecutionInstanceTransition.OnHold);
 
             if (!IsWorkflowActionAllowed("WAITING_AT_LOCATION"))
-                trans.Remove(ExecutionInstanceTransition.TransitionToWaitingAtLocation);
+                trans.Remove(ExecutionInstanceTransition.Arrived);
 
             // If the workflow requires WAITING_AT_LOCATION, Ready is withdrawn. The user then has
             // to go through Waiting at Location rather than skip it.
             if (IsWorkflowActionMandatory("WAITING_AT_LOCATION"))
-                trans.Remove(ExecutionInstanceTransition.TransitionToReady);
+                trans.Remove(ExecutionInstanceTransition.StartWork);
 
             return trans;
         }
@@ -159,17 +158,17 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             List<DialogParam> dialogParams = new List<DialogParam>();
             // Hold and Route Rejected ask for a reason first. That step comes before the form
             // summary because dialogs open in list order.
-            if (options.Transition == ExecutionInstanceTransition.TransitionToHold || options.Transition == ExecutionInstanceTransition.TransitionToRouteRejected)
+            if (options.Transition == ExecutionInstanceTransition.OnHold || options.Transition == ExecutionInstanceTransition.Cancel)
             {
                 dialogParams.Add(new DialogParam(){StepType = WizardStepType.Reason,WorkTask = CurrentWorkTask, Parameter = options});
             }
 
             // Finish cannot be reached from on route. The user gets an error alert and the change
             // is cancelled without opening any wizard.
-            if (options.Transition == ExecutionInstanceTransition.TransitionToFinish)
+            if (options.Transition == ExecutionInstanceTransition.Complete)
             {
-                await Resolver.Resolve<Uma.UI.Services.IDialogService>().Alert(Localisation.Properties.Resources.Error,
-                    String.Format(Resources.StateChangeInvalid, ExecutionInstanceState.Ready, options.Transition), false);
+                await Resolver.Resolve<WelriVio.UI.Services.IDialogService>().Alert(Localisation.Properties.Resources.Error,
+                    String.Format(Resources.StateChangeInvalid, ExecutionInstanceState.OnRoute, options.Transition), false);
                 return false;
             }
 
@@ -184,7 +183,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             // time yet. Re-entering this state, for example after a hold, keeps the first start
             // time.
             if (CurrentWorkTask.JtExecutionInstance != null)
-            if (oldState.CurrentState == JtExecutionInstanceStates.Ready)
+            if (oldState.CurrentState == JtExecutionInstanceStates.Accepted)
                 if (CurrentWorkTask.JtExecutionInstance.AssignmentStart == null)
                 {
                     // The row is attached before the change so that SubmitChangesAsync picks up

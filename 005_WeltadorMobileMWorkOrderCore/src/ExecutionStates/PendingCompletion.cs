@@ -1,4 +1,3 @@
-using Weltador.Mobile.MWorkOrder.Core.MirrorManager;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
@@ -27,21 +26,21 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
         }
 
         /// <summary>
-        /// Returns false for any transition not listed. Ready moves the instance to BeingMoved, the
-        /// same Objstate that OnRoute uses for Ready.
+        /// Returns false for any transition not listed. StartWork moves the instance back to Workstarted,
+        /// as OnRoute does.
         /// </summary>
         public override bool ChangeState(ExecutionInstanceTransition newState, string user)
         {
             switch (newState)
             {
-                case ExecutionInstanceTransition.TransitionToReady:
-                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.BeingMoved;
+                case ExecutionInstanceTransition.StartWork:
+                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Workstarted;
                     return true;
-                case ExecutionInstanceTransition.TransitionToIncomplete:
-                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.ProgressDone;
+                case ExecutionInstanceTransition.Incomplete:
+                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Incompleted;
                     return true;
-                case ExecutionInstanceTransition.TransitionToFinish:
-                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Finished;
+                case ExecutionInstanceTransition.Complete:
+                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Completed;
                     return true;
             }
 
@@ -53,9 +52,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             get
             {
                 List<ExecutionInstanceTransition> trans = new List<ExecutionInstanceTransition>();               
-                trans.Add(ExecutionInstanceTransition.TransitionToFinish);
-                trans.Add(ExecutionInstanceTransition.TransitionToIncomplete);
-                trans.Add(ExecutionInstanceTransition.TransitionToReady);
+                trans.Add(ExecutionInstanceTransition.Complete);
+                trans.Add(ExecutionInstanceTransition.Incomplete);
+                trans.Add(ExecutionInstanceTransition.StartWork);
                 return trans;
             }
         }
@@ -69,10 +68,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             List<ExecutionInstanceTransition> trans = SelectableTransitions.ToList();
 
             if (!IsWorkflowActionAllowed("RESTART"))
-                trans.Remove(ExecutionInstanceTransition.TransitionToReady);
+                trans.Remove(ExecutionInstanceTransition.StartWork);
 
             if (!IsWorkflowActionAllowed("INCOMPLETE"))
-                trans.Remove(ExecutionInstanceTransition.TransitionToIncomplete);
+                trans.Remove(ExecutionInstanceTransition.Incomplete);
 
             return await Task.FromResult(trans);
         }
@@ -111,17 +110,17 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 
             // Finish starts with the action selection step. Every other transition starts with the
             // form summary instead.
-            if (options.Transition == ExecutionInstanceTransition.TransitionToFinish)
+            if (options.Transition == ExecutionInstanceTransition.Complete)
                 dialogs.Add(new DialogParam() { StepType = WizardStepType.SelectAction, WorkTask = CurrentWorkTask, Parameter = options });
             else
                 dialogs.Add(new DialogParam() { StepType = WizardStepType.FormSummary, WorkTask = CurrentWorkTask, Parameter = options });
 
-            if (options.Transition == ExecutionInstanceTransition.TransitionToIncomplete)
+            if (options.Transition == ExecutionInstanceTransition.Incomplete)
                 dialogs.Add(new DialogParam() { StepType = WizardStepType.Reason, WorkTask = CurrentWorkTask, Parameter = options });
 
             // The Finish wizard runs in this order: report-in (if allowed), customer signature (if
             // allowed), work summary (always), then engineer signature (if allowed).
-            if (options.Transition == ExecutionInstanceTransition.TransitionToFinish)
+            if (options.Transition == ExecutionInstanceTransition.Complete)
             {
                 if (IsWorkflowActionAllowed("REPORT_IN_TASK"))
                     dialogs.Add(new DialogParam() { StepType = WizardStepType.ReportInDialog, WorkTask = CurrentWorkTask, Parameter = options });
@@ -228,10 +227,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 
         public override async Task<bool> AfterStateChangeAsync(IEiStateBase oldState, ExecutionInstanceTransitionOptions options)
         {
-            // The finish time is stamped only when arriving from BeingMoved with no finish time
+            // The finish time is stamped only when arriving from Workstarted with no finish time
             // yet, so an existing WorkFinish is never overwritten.
             if (CurrentWorkTask.JtExecutionInstance != null)
-                if (oldState.CurrentState == JtExecutionInstanceStates.BeingMoved)
+                if (oldState.CurrentState == JtExecutionInstanceStates.Workstarted)
                     if (CurrentWorkTask.JtExecutionInstance.WorkFinish == null)
                     {
                         // The row is attached before setting WorkFinish so that the change is

@@ -30,11 +30,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             // leaves the state unchanged and reports false.
             switch (newState)
             {
-                case (ExecutionInstanceTransition.STARTJOB):
-                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Jtstarted;
+                case (ExecutionInstanceTransition.StartWork):
+                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Workstarted;
                     return true;
-                case (ExecutionInstanceTransition.STARTMOVEMENT):
-                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Jtmoving;
+                case (ExecutionInstanceTransition.Cancel):
+                    CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Cancelled;
                     return true;
             }
 
@@ -51,8 +51,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             {
                 var trans = new List<ExecutionInstanceTransition>
                 {
-                    ExecutionInstanceTransition.STARTJOB,
-                    ExecutionInstanceTransition.STARTMOVEMENT
+                    ExecutionInstanceTransition.StartWork,
+                    ExecutionInstanceTransition.Cancel
                 };
 
                 return trans;
@@ -73,7 +73,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             {
                 // Starting movement leaves the site without doing the job, so it is offered only
                 // when abort and reject are allowed for this task.
-                trans.Remove(ExecutionInstanceTransition.STARTMOVEMENT);
+                trans.Remove(ExecutionInstanceTransition.Cancel);
             }
 
             // Limit number of active WAs per assignee based on workflow setting
@@ -82,7 +82,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
                 // The job cannot be started while the assignee already has another active
                 // assignment in the same workflow, unless the workflow allows multiple
                 // assignments.
-                trans.Remove(ExecutionInstanceTransition.STARTJOB);
+                trans.Remove(ExecutionInstanceTransition.StartWork);
             }
 
             return trans;
@@ -143,7 +143,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 
             // Starting movement shows the move info step first, then the clocking step, so the
             // wizard runs two steps; starting the job runs only the clocking step.
-            if (options.Transition == ExecutionInstanceTransition.STARTMOVEMENT)
+            if (options.Transition == ExecutionInstanceTransition.Cancel)
             {
                 // Also create the jt_move param
                 dialogParams.Add(new DialogParam

@@ -30,16 +30,16 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 		{
 			switch (newState)
 			{
-				case ExecutionInstanceTransition.Reject:
-					CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Rejected;
+				case ExecutionInstanceTransition.Cancel:
+					CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Cancelled;
 					return true;
 
-				case ExecutionInstanceTransition.StartTime:
-					CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Started;
+				case ExecutionInstanceTransition.Pending:
+					CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Pendingcompletion;
 					return true;
 
 				case ExecutionInstanceTransition.Incomplete:
-					CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Incomplete;
+					CurrentWorkTask.JtExecutionInstance.Objstate = JtExecutionInstanceStates.Incompleted;
 					return true;
 
 				case ExecutionInstanceTransition.Complete:
@@ -48,12 +48,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 
 				// Hold and resume only flip the work order's on-hold flag; the execution instance
 				// keeps its current state.
-				case ExecutionInstanceTransition.Hold:
-					CurrentWorkTask.MobileWorkOrder.OnHold = FndBoolean.Y;
+				case ExecutionInstanceTransition.OnHold:
+					CurrentWorkTask.MobileWorkOrder.OnHold = FndBoolean.True;
 					return true;
 
-				case ExecutionInstanceTransition.ResumeHold:
-					CurrentWorkTask.MobileWorkOrder.OnHold = FndBoolean.N;
+				case ExecutionInstanceTransition.OffHold:
+					CurrentWorkTask.MobileWorkOrder.OnHold = FndBoolean.False;
 					return true;
 			}
 
@@ -69,11 +69,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 			get
 			{
 				var list = new System.Collections.Generic.List<ExecutionInstanceTransition>();
-                list.Add(ExecutionInstanceTransition.ResumeHold);
-                list.Add(ExecutionInstanceTransition.StartTime);
+                list.Add(ExecutionInstanceTransition.OffHold);
+                list.Add(ExecutionInstanceTransition.Pending);
                 list.Add(ExecutionInstanceTransition.Complete);
                 list.Add(ExecutionInstanceTransition.Incomplete);
-                list.Add(ExecutionInstanceTransition.Hold);
+                list.Add(ExecutionInstanceTransition.OnHold);
 				return list;
 			}
 		}
@@ -84,34 +84,34 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 			// While on hold, resume is the only transition kept; otherwise resume is dropped.
 			if (CurrentWorkTask.IsOnHold)
 			{
-				trans.Remove(ExecutionInstanceTransition.Reject);
-				trans.Remove(ExecutionInstanceTransition.StartTime);
+				trans.Remove(ExecutionInstanceTransition.Cancel);
+				trans.Remove(ExecutionInstanceTransition.Pending);
 				trans.Remove(ExecutionInstanceTransition.Complete);
 				trans.Remove(ExecutionInstanceTransition.Incomplete);
-				trans.Remove(ExecutionInstanceTransition.Hold);
+				trans.Remove(ExecutionInstanceTransition.OnHold);
 			}
 			else
 			{
-				trans.Remove(ExecutionInstanceTransition.ResumeHold);
+				trans.Remove(ExecutionInstanceTransition.OffHold);
 			}
 
 			// Resume also needs the ONHOLD workflow action and must not break the limit on active
 			// work assignments.
 			if (!CurrentWorkTask.IsOnHold || IsWorkflowActionAllowed("ONHOLD") == false || await LimitMultipleActiveWAs())
 			{
-				trans.Remove(ExecutionInstanceTransition.ResumeHold);
+				trans.Remove(ExecutionInstanceTransition.OffHold);
 			}
 
-			// StartTime is gated by the STOP_TIME action, so it is what this state offers as
+			// Pending is gated by the STOP_TIME action, so it is what this state offers as
 			// stopping time.
 			if (!IsWorkflowActionAllowed("STOP_TIME"))
 			{
-				trans.Remove(ExecutionInstanceTransition.StartTime);
+				trans.Remove(ExecutionInstanceTransition.Pending);
 			}
 
 			if (!IsWorkflowActionAllowed("ONHOLD"))
 			{
-				trans.Remove(ExecutionInstanceTransition.Hold);
+				trans.Remove(ExecutionInstanceTransition.OnHold);
 			}
 
 			if (!IsWorkflowActionAllowed("INCOMPLETE"))
@@ -156,7 +156,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
                 dialogs.Add(new DialogParam { StepType = WizardStepType.SessionInfo, WorkTask = CurrentWorkTask, Parameter = options });
 			}
 			// Hold, reject and incomplete ask for a note before the confirm step.
-			if (options.Transition == ExecutionInstanceTransition.Hold || options.Transition == ExecutionInstanceTransition.Reject || options.Transition == ExecutionInstanceTransition.Incomplete)
+			if (options.Transition == ExecutionInstanceTransition.OnHold || options.Transition == ExecutionInstanceTransition.Cancel || options.Transition == ExecutionInstanceTransition.Incomplete)
 			{
 				dialogs.Add(new DialogParam { StepType = WizardStepType.Note, WorkTask = CurrentWorkTask, Parameter = options });
 			}
@@ -253,7 +253,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 				UpdateHandler.Attach(CurrentWorkTask.JtExecutionInstance);
 				// WorkStart is set only once, the first time this state is reached from another
 				// state.
-				if (oldState.CurrentState != JtExecutionInstanceStates.Started)
+				if (oldState.CurrentState != JtExecutionInstanceStates.Pendingcompletion)
 				{
 					if (!CurrentWorkTask.JtExecutionInstance.WorkStart.HasValue)
 					{

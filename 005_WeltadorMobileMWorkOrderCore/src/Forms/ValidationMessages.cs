@@ -31,7 +31,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms
             // to string.Format as they are.
             if (value is double)
             {
-                value = DoubleField.FormatDouble((double)value);
+                value = DoubleField.FormatDouble((double)value, null);
             }
             return string.Format(Resources.CannotBeGreaterThan, field.Name, value);
         }
@@ -80,7 +80,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms
             {
                 if (fieldValue is double)
                 {
-                    fieldValue = DoubleField.FormatDouble((double)fieldValue);
+                    fieldValue = DoubleField.FormatDouble((double)fieldValue, null);
                 }
                 
                 return string.Format(Resources.FieldNameWithValue, field.Name, fieldValue);

@@ -1,6 +1,4 @@
 using Weltador.Mobile.MWorkOrder.Core.Enumerations;
-using Weltador.Mobile.MWorkOrder.Core.Forms.WorkOrders;
-using Weltador.Mobile.MWorkOrder.Core.ViewModels;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using System.Collections.Generic;
 using System.Linq;

@@ -29,7 +29,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Interfaces
         /// would be most significant on Android where tracing will direct the user to a location 
         /// tab, which would will then accumulate location data even if the user returns to the app 
         /// and carries on performing tasks.
-        public static Boolean GetEnableBackgroundLocationTracking(this Uma.Framework.Parameters.IAppParameters sysParams)
+        public static Boolean GetEnableBackgroundLocationTracking(this WelriVio.Framework.Parameters.IAppParameters sysParams)
         {
             if (sysParams == null)
                 throw new ArgumentNullException("sysParams");
@@ -39,7 +39,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Interfaces
             // iOS only records the incremetal change of movement since tracking was
             // started.  We intend to implement the same behaviour on android one day
             // Until then background tracking on iOS is disabled
-            if (Uma.Utility.DeviceInfo.OperatingSystem != Uma.Utility.OperatingSystem.iOS)
+            if (WelriVio.Utility.DeviceInfo.OperatingSystem != WelriVio.Utility.OperatingSystem.iOS)
                 return true;
 
             var enableBackgroundTrackingString = sysParams.Parameters.Get(EnableBackgroundTrackingParamName);
@@ -89,14 +89,14 @@ namespace Weltador.Mobile.MWorkOrder.Core.Interfaces
         /// specified remains on a corse basis for tracking and is able to detect coarse and fine.  The current
         /// mechanism will maintain the default implementation for iOS.
         ///
-        public static Granularity GetLocationGranularity(this Uma.Framework.Parameters.IAppParameters sysParams)
+        public static Granularity GetLocationGranularity(this WelriVio.Framework.Parameters.IAppParameters sysParams)
         {
             if (sysParams == null)
                 throw new ArgumentNullException("sysParams");
 
             // Apple is not keen for the phone to utilise GPS as it will drain the battery very quickly, unless otherwise 
             // specified remains on a corse basis for tracking
-            if (Uma.Utility.DeviceInfo.OperatingSystem != Uma.Utility.OperatingSystem.Android)
+            if (WelriVio.Utility.DeviceInfo.OperatingSystem != WelriVio.Utility.OperatingSystem.Android)
                 return Granularity.CORSE;
 
             var granularity = sysParams.Parameters.Get(OnStateChangesLocationGranularityParamName);

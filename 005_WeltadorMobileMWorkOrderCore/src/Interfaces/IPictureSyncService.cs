@@ -1,5 +1,6 @@
 using System;
 using WelriVio.Framework.Data;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 
 namespace Weltador.Mobile.MWorkOrder.Core.Interfaces
 {

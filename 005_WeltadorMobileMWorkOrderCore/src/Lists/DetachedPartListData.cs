@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using WelriVio.Framework.Data;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 using WelriVio.Framework.UI;
 using WelriVio.Framework.UI.Lists;
 using WelriVio.UI.Lists;

@@ -16,6 +16,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists
     using Weltador.Mobile.MWorkOrder.Core.Utility;
     using Weltador.Mobile.MWorkOrder.Data.Interfaces;
     using WelriVio.Framework.Data;
+    using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
     using WelriVio.Framework.Parameters;
     using WelriVio.Framework.Profiles;
     using WelriVio.Framework.UI;
@@ -320,12 +321,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists
         }
 
         /// <summary>
-        /// Only executions in the Available state count as new; a missing row is treated as not
+        /// Only executions in the Assigned state count as new; a missing row is treated as not
         /// new.
         /// </summary>
         private static bool FilterNewExecutionInstances(ExecutionInstanceSummary item)
         {
-            if (item.ExecutionInstanceRow?.Objstate != JtExecutionInstanceStates.Available)
+            if (item.ExecutionInstanceRow?.Objstate != JtExecutionInstanceStates.Assigned)
             {
                 return false;
             }

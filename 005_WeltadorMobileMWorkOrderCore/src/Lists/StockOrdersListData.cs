@@ -7,16 +7,12 @@ using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio.Database;
-using WelriVio.Database.Services;
 using WelriVio.Framework.Profiles;
 using WelriVio.Framework.UI;
 using WelriVio.Framework.UI.Lists;
-using WelriVio.UI.Attributes;
 using WelriVio.UI.Summaries;
-using WelriVio.UI.TouchApps;
 using WelriVio.Utility;
 using Prism.Events;
-using WelriVio.Comm.Database;
 
 namespace Weltador.Mobile.MWorkOrder.Core.Lists
 {

@@ -59,11 +59,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Reporting
       var reportObj = new EiReportObject();
       // Returns null when the data layer cannot populate the report object, so callers must handle
       // null.
-      if (!await _data.GetExecutionInstanceReportObject(wt.WoNo, 1, reportObj))
+      if (!await _data.GetExecutionInstanceReportObject(wt.ExecutionInstanceSeq.GetValueOrDefault(), wt.TaskSeq, reportObj))
         return null;
 
       //image data
-      await PopulateReportPictures(wt.WoNo, reportObj);
+      await PopulateReportPictures(wt.TaskSeq, reportObj);
 
       //Create generator and register tags
       var generator = new FormatCompiler();
@@ -78,10 +78,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Reporting
     /// Every picture's failure is isolated. A row that throws or returns no data is skipped, and
     /// the report still renders with the remaining photos.
     /// </summary>
-    private async Task PopulateReportPictures(long woNo, EiReportObject reportObj)
+    private async Task PopulateReportPictures(long taskSeq, EiReportObject reportObj)
     {
       var pictureItems = new List<PictureItem>();
-      var pictures = await _data.GetPictureRowsAsync(woNo);
+      var pictures = await _data.GetPictureRowsAsync(taskSeq);
       foreach (var pictureRow in pictures)
       {
         try

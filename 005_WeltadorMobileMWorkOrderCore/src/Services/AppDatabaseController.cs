@@ -3,10 +3,9 @@ using JetBrains.Annotations;
 using System;
 using WelriVio.Framework;
 using WelriVio.Framework.Data;
-using WelriVio.ObjectDataSource;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using WelriVio.Database;
-using Microsoft.Practices.Unity;
+using Unity;
 
 using WelriVio.Utility;
 using Weltador.Mobile.MWorkOrder.Data;

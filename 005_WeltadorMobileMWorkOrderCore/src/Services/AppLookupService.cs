@@ -121,11 +121,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
          if (lookupInventoryPartsForCompany)
          {
             var company = await _data.GetCompanyForContract(contract);
-            inventoryPartRows = await _data.GetInventoryPartsForCompanyAsync(company);
+            inventoryPartRows = await _data.GetInventoryPartsForCompanyAsync(company, false, false, null);
          }
          else
          {
-            inventoryPartRows = await _data.GetInventoryPartsAsync(contract);
+            inventoryPartRows = await _data.GetInventoryPartsAsync(contract, false, false, null);
          }
 
          var syncPartDetails = inventoryPartRows.OrderBy(x => x.PartNo).Select(x => new InventoryPartSummary(x)).ToArray();
@@ -235,7 +235,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 
          if (showPartsFromMyStock)
          {
-            filters.Add(LookupFilter<InventoryPartSummary>.Create(Resources.AllParts));
+            filters.Add(LookupFilter<InventoryPartSummary>.Create(Resources.AllParts, x => true));
          }
 
          LookupFilter<InventoryPartSummary> sparePartsFilter = null;
@@ -777,7 +777,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
             // start on their own objects and everyone else starts on All Objects.
             var allFilter = new[]
             {
-                LookupFilter<ObjectSummary>.Create(Resources.AllObjects),
+                LookupFilter<ObjectSummary>.Create(Resources.AllObjects, x => true),
                 LookupFilter<ObjectSummary>.Create(Resources.ObjectsForCustomer,
                     x => allowed.Contains(x.Object.MchCode))
             };
@@ -786,7 +786,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
             {
                 LookupFilter<ObjectSummary>.Create(Resources.ObjectsForCustomer,
                     x => allowed.Contains(x.Object.MchCode)),
-                LookupFilter<ObjectSummary>.Create(Resources.AllObjects)
+                LookupFilter<ObjectSummary>.Create(Resources.AllObjects, x => true)
             };
 
             request.Filters = userInfo.MobileUserType == UserType.Customer ? customerObjectFilter : allFilter;

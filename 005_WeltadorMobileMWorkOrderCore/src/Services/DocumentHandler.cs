@@ -11,6 +11,8 @@ using WelriVio.Data;
 using WelriVio.Database;
 using WelriVio.Framework;
 using WelriVio.Framework.Data;
+using DataChangedEvent = WelriVio.AppData.DataChangedEvent;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 using WelriVio.Utility;
 using Prism.Events;
 
@@ -35,6 +37,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 
         public abstract Task<Stream> ExtractDocumentDataAsync(NativeDocumentData nativeDocument);
         public abstract Task<Stream> CompressImageIfRequiredAsync(byte[] data, int maxWidth, int maxBytes);
+        public abstract Task<bool> OpenDocumentAsync(ILocalFileInfo file);
+        public abstract Task<NativeDocumentData> SelectDocumentFromGalleryAsync(params string[] possibleExtensions);
+        public abstract Task<NativeDocumentData> SelectDocumentFromCameraAsync();
 
         protected DocumentHandler(IAppsDataContextProvider dbContext, ILocalStorage localStorage, ISyncController syncController,
             IEventAggregator eventAggregator, ILogger logger)

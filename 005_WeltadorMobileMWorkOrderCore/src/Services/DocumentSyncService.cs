@@ -7,19 +7,20 @@ using System.Threading;
 using System.Threading.Tasks;
 using Weltador.Cloud.Client;
 using Weltador.Cloud.Client.Entities;
-using Weltador.Mobile.MWorkOrder.Core.Extensions;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Events.Events;
 using WelriVio.Framework.Data;
-using WelriVio.ObjectDataSource;
+using DataChangedEvent = WelriVio.AppData.DataChangedEvent;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 using WelriVio.Services;
+using IDocumentSyncService = WelriVio.Services.Attachments.Documents.IDocumentSyncService;
 using WelriVio.Services.Comm.TouchApps;
 using WelriVio.Utility;
 using JetBrains.Annotations;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
 
 namespace Weltador.Mobile.MWorkOrder.Core.Services

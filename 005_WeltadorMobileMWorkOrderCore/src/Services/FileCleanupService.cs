@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
@@ -6,6 +7,8 @@ using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using WelriVio.Framework.Data;
+using DataChangedEvent = WelriVio.AppData.DataChangedEvent;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 using WelriVio.Utility;
 using Prism.Events;
 
@@ -109,41 +112,38 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
         {
             // Get a list of work order numbers from the original system
             // We will keep files for these as long as the work order record exists
-            var mobileWordOrderRows = ctx.MobileWorkOrderSet;
+            var mobileWordOrderRows = ctx.MobileWorkOrders;
             // Rows with a null or empty originating system id are skipped, so such records never
             // keep a folder alive.
             var originatingSystemIdRows = mobileWordOrderRows.Where(i => !string.IsNullOrEmpty(i.OriginatingSystemId));
             var originatingSystemIds = originatingSystemIdRows.Select(i => i.OriginatingSystemId).ToList();
 
-            var workOrdersFolder = await _localStorage.GetFolderInfoAsync(FolderNames.WorkOrderFolderName);
+            var workOrdersFolder = await _localStorage.PublicStorage.GetFolderInfoAsync(FolderNames.WorkOrderFolderName);
             var workOrderFolders = await workOrdersFolder.GetFoldersAsync();
             foreach (var folder in workOrderFolders)
             {
                 // Folder names are matched against originating system ids ignoring case, so a
                 // folder "wo123" is kept for id "WO123".
-                if (!originatingSystemIds.Contains(folder.Name, StringComparer.OrdinalIgnoreCase))
-                    await _localStorage.DeleteFolderAsync(folder.Path);
+                if (!originatingSystemIds.Contains(Path.GetFileName(folder.FolderPath), StringComparer.OrdinalIgnoreCase))
+                    await folder.DeleteAsync();
             }
         }
 
         private async Task CleanupOtherPicturesAsync(AppsDataContext ctx)
         {
             var picturesOtherFolderPath = FolderNames.OtherPicturesFolderName;
-            var attachmentFileNames = ctx.JtTaskExecAttchSet.Select(i => i.FileName).ToArray();
-            var files = await _localStorage.GetFolderInfoAsync(picturesOtherFolderPath);
-            // Cleanup only lists and deletes files when the path resolves to a folder.
-            if (files.IsFolder)
+            var attachmentFileNames = ctx.MobileWorkOrderPictures.ToArray().Select(i => Path.GetFileName(i.FilePath)).ToArray();
+            var files = await _localStorage.PublicStorage.GetFolderInfoAsync(picturesOtherFolderPath);
+            // A folder that does not exist lists no files.
+            var picturesOtherFolderFiles = await files.GetFilesAsync();
+            foreach (var file in picturesOtherFolderFiles)
             {
-                var picturesOtherFolderFiles = await files.GetFilesAsync();
-                foreach (var file in picturesOtherFolderFiles)
+                // The match against attachment file names is exact and case sensitive, unlike
+                // the work order folder check above.
+                if (!attachmentFileNames.Contains(Path.GetFileName(file.FilePath)))
                 {
-                    // The match against attachment file names is exact and case sensitive, unlike
-                    // the work order folder check above.
-                    if (!attachmentFileNames.Contains(file.Name))
-                    {
-                        // Delete the file
-                        await _localStorage.DeleteFileAsync(file);
-                    }
+                    // Delete the file
+                    await file.DeleteAsync();
                 }
             }
         }

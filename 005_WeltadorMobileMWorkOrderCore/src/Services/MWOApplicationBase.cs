@@ -17,10 +17,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
     using WelriVio.Framework.Security;
     using WelriVio.Services;
     using WelriVio.Services.Comm.TouchApps;
+    using IDocumentSyncService = WelriVio.Services.Attachments.Documents.IDocumentSyncService;
     using WelriVio.Services.Sync;
     using WelriVio.UI.Model;
     using WelriVio.Utility;
-    using Microsoft.Practices.Unity;
+    using Unity;
+    using Unity.Lifetime;
     using Prism.Events;
     using System;
     using System.Reflection;
@@ -132,11 +134,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 
             // This application object itself serves as the sync controller, failed-transition
             // handler and location updater for everything resolved from this container.
-            initializedContainer.RegisterInstance<ISyncController>(this);
+            initializedContainer.RegisterInstance<WelriVio.Framework.ISyncController>(this);
             initializedContainer.RegisterInstance<IAppsDataContextProvider>(_db);
 
             initializedContainer.RegisterInstance<IMetaModel>(_db.GetMetaModel());
-            initializedContainer.RegisterInstance<IUiMetaModel>(_db.GetMetaModel().CreateUiMetaModel(_logger));
+            initializedContainer.RegisterInstance<IUiMetaModel>(UiMetaModelUtils.CreateUiMetaModel(_db.GetMetaModel(), _logger));
             initializedContainer.RegisterInstance<IFailedTransitionHandler>(this);
             initializedContainer.RegisterInstance<IUserLocationUpdater>(this);
 
@@ -433,7 +435,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
             {
                 OnNotifyNewWorkOrders(e);
             }
-            else if (DeviceInfo.OperatingSystem == OperatingSystem.Android)
+            else if (DeviceInfo.OperatingSystem == WelriVio.Utility.OperatingSystem.Android)
             {
                 if (e.HasNewAssignedWorkTasks || e.HasNewWorkTasks || e.HasPoolTasks)
                 {

@@ -55,91 +55,16 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
         /// <returns>Colleciton of object action type</returns>
         public async Task<IEnumerable<ObjectActionType>> GetObjectActionsAsync(string contract, string code)
         {
-            var actionTypes = new List<ObjectActionType>();
-
             var queryTask = WithDataContextAsync(ctx =>
             {
-                //// AddObjectActions
-                var allowed = 0;
-                // The count only matters as zero or non-zero: any one of these statuses being
-                // viewable enables opening new and planned tasks.
-                allowed += this._permissions.UserCanViewTasksByStatus(PMAction.Authorized, contract).Any() ? 1 : 0;
-                allowed += this._permissions.UserCanViewTasksByStatus(PMAction.Invoiced, contract).Any() ? 1 : 0;
-                allowed += this._permissions.UserCanViewTasksByStatus(PMAction.LockedForInvoicing, contract).Any() ? 1 : 0;
-                allowed += this._permissions.UserCanViewTasksByStatus(PMAction.Created, contract).Any() ? 1 : 0;
-                allowed += this._permissions.UserCanViewTasksByStatus(PMAction.Released, contract).Any() ? 1 : 0;
-                allowed += this._permissions.UserCanViewTasksByStatus(PMAction.Planned, contract).Any() ? 1 : 0;
-                allowed += this._permissions.UserCanViewTasksByStatus(PMAction.Started, contract).Any() ? 1 : 0;
-
-                if (allowed > 0)
+                // Every object action the user's permissions allow, in menu order; historical
+                // tasks also need the historical tasks permission.
+                var actionTypes = new[]
                 {
-                    actionTypes.Add(ObjectActionType.OpenNewWorkTask);
-
-                    actionTypes.Add(ObjectActionType.OpenPlannedTasks);
-                }
-                else
-                {
-                    // This branch runs only when every status above is not viewable, Planned and
-                    // Started included, so it never adds OpenWorkTask.
-                    var nonPlanning = 0;
-                    nonPlanning += this._permissions.UserCanViewTasksByStatus(PMAction.Planned, contract).Any() ? 1 : 0;
-                    nonPlanning += this._permissions.UserCanViewTasksByStatus(PMAction.Started, contract).Any() ? 1 : 0;
-
-                    if (nonPlanning > 0)
-                    {
-                        actionTypes.Add(ObjectActionType.OpenWorkTask);
-                    }
-                }
-
-                if (HasMultipleStepTasks(code))
-                {
-                    actionTypes.Add(ObjectActionType.RegisterSteps);
-                }
-
-                if (HasRequestedAndInProgressSurvey(code))
-                {
-                    actionTypes.Add(ObjectActionType.ReportSurvey);
-                }
-
-                if (HasSurveysOutstanding(code))
-                {
-                    actionTypes.Add(ObjectActionType.OutstandingSurveys);
-                }
-
-                if (HasTechnicalInfo(code))
-                {
-                    actionTypes.Add(ObjectActionType.ViewTechnicalInfo);
-                }
-
-                // Viewing the location is always offered, whatever the permissions.
-                actionTypes.Add(ObjectActionType.ViewLocation);
-
-                if (_permissions.IsObjectInventoryAccountingAndControlEnabled(contract))
-                {
-                    actionTypes.Add(ObjectActionType.FindSparePart);
-                }
-
-                if (_permissions.IsOptimizedCommissioningEnabled(contract))
-                {
-                    // AddObjectShowCommissioningAction
-                    if (UowHelper.GetDomainForObjectInContract(code, contract) != UowGroupType.Common)
-                    {
-                        // The counter is reused here; its earlier value has already been used.
-                        allowed = 0;
-                        allowed += this._permissions.IsRelatedModuleEnabled(RelatedModuleOption.PropertyControl, contract) ? 1 : 0;
-                        allowed += this._permissions.IsRelatedModuleEnabled(RelatedModuleOption.CounterReading, contract) ? 1 : 0;
-                        allowed += this._permissions.IsRelatedModuleEnabled(RelatedModuleOption.Measurements, contract) ? 1 : 0;
-
-                        if (allowed > 0)
-                        {
-                            actionTypes.Add(ObjectActionType.ShowCommissioning);
-                        }
-                    }
-                }
-
-                // The list is filled inside the data context callback, so the result is complete
-                // only once the awaited task finishes.
-                return actionTypes.ToArray();
+                    ObjectActionType.Spares, ObjectActionType.TypeDesignation, ObjectActionType.TechnicalData, ObjectActionType.Measurements,
+                    ObjectActionType.Structure, ObjectActionType.Questionnaires, ObjectActionType.NewWorkOrder, ObjectActionType.HistoricalTasks,
+                };
+                return actionTypes.Where(x => _permissions.CanUseObjectAction(x) && (x != ObjectActionType.HistoricalTasks || _permissions.CanUseHistoricalTasks())).ToArray();
             }, "GetObjectActions");
 
             return await queryTask;

@@ -9,9 +9,11 @@ using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Events.Events;
 using WelriVio.Framework.Data;
+using DataChangedEvent = WelriVio.AppData.DataChangedEvent;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 using WelriVio.Services.Comm.TouchApps;
 using WelriVio.Utility;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
 
 namespace Weltador.Mobile.MWorkOrder.Core.Services
@@ -102,13 +104,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 
         /// <summary>
         /// With null args, scans every picture in a pending status. Otherwise it scans only the
-        /// picture rows named by transition rows modified after the change, matched on RowVersion,
-        /// and skips rows that no longer exist.
+        /// picture rows the change names, and skips rows that no longer exist.
         /// </summary>
         private async Task SyncAsync(DataChangedEventArgs args)
         {
 
-            using (var ctx = _db.GetSharedContext())
+            var ctx = _db.CreateDataContext();
             {
                 IQueryable<MobileWorkOrderPictureRow> pictures;
                 if (args == null)
@@ -117,12 +118,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
                 }
                 else
                 {
-                    // ToArray runs the transition query once. Each Select then looks up the
-                    // picture row separately, and AsQueryable only wraps the in-memory results.
-                    pictures = ctx.TransitionRows.WhereModifiedAfter(args).ToArray()
-                        .Where(x => x.RowType == "MobileWorkOrderPictureRow")
-                        .Select(x => ctx.MobileWorkOrderPictures.FirstOrDefault(y => y.RowVersion == x.RowVersion))
-                        .Where(x => x != null)
+                    // Only the picture rows the change names; rows that no longer exist are skipped.
+                    var rowIds = args.ChangeSet.GetChangedRowIds().Where(x => x.Item1 == "mobile_work_order_picture").Select(x => x.Item2).ToArray();
+                    pictures = ctx.MobileWorkOrderPictures.ToArray()
+                        .Where(x => rowIds.Contains(x.RowId))
                         .AsQueryable();
                 }
 
@@ -276,7 +275,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
         /// </summary>
         private static long GetForcedMessageId(AppsDataContext ctx)
         {
-            var row = new Uma.Data.Transitions.TransitionRow();
+            var row = new WelriVio.Data.Transitions.TransitionRow();
             ctx.TransitionRows.InsertOnSubmit(row);
             row.TableName = "TempEntry";
             ctx.SubmitChanges(false);

@@ -4,6 +4,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using WelriVio.Framework;
 using WelriVio.Framework.Data;
+using DataChangedEvent = WelriVio.AppData.DataChangedEvent;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 using WelriVio.Utility;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data;
@@ -11,7 +13,6 @@ using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Data.Utility;
 using Weltador.Mobile.MWorkOrder.Events.Events;
-using Weltador.Mobile.MWorkOrder.Localisation.Resources;
 using Prism.Events;
 
 namespace Weltador.Mobile.MWorkOrder.Core.Services
@@ -103,7 +104,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
                 // The snapshot is replaced before the comparison finishes, so if a later step
                 // throws, the new tasks in this pass are not reported as new again on the next
                 // pass.
-                _knownWorkTasks = ctx.GetAllWorkTasks(_userInfo.UserId);
+                _knownWorkTasks = ctx.GetWorkTasks(_userInfo.UserId);
                 var knownTaskSeqs = _knownWorkTasks.Select(i => i.TaskSeq).ToArray();
 
                 // On the first pass the previous snapshot is empty, so every current task counts
@@ -164,7 +165,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
             //
             var possiblyAutoAcceptTasks =
                 from i in workTasks
-                where i.JtExecutionInstance.Objstate == JtExecutionInstanceStates.ToDo && !i.IsToPlan
+                where i.JtExecutionInstance.Objstate == JtExecutionInstanceStates.Assigned && !i.IsToPlan
                 select i;
 
             if (workTasks.Any())

@@ -137,7 +137,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Summaries
     /// <summary>
     /// True only when the mobile work order is present and marked on hold.
     /// </summary>
-    public bool IsOnHold => MobileWorkOrder != null && MobileWorkOrder.OnHold == FndBoolean.WeltadorTrue;
+    public bool IsOnHold => MobileWorkOrder != null && MobileWorkOrder.OnHold == FndBoolean.True;
 
     public bool IsAllocated { get; private set; }
     public double Distance { get; set; }
@@ -254,39 +254,39 @@ namespace Weltador.Mobile.MWorkOrder.Core.Summaries
     public static void DefaultLayout(ISummaryLayoutBuilder builder)
     {
       //Row 1
-      builder.AddRow(x => x.WoNoDisplay,
-                     x => x.TaskNoDisplay);
+      builder.AddRow(Path(x => x.WoNoDisplay),
+                     Path(x => x.TaskNoDisplay));
       //Row 2
-      builder.AddRow(x => x.StateLabel);
+      builder.AddRow(Path(x => x.StateLabel));
       //Row 3
-      builder.AddRow(x => x.JtTask.Description);
+      builder.AddRow(Path(x => x.JtTask.Description));
       //Row 4
-      builder.AddRow(x => x.ExecutionInstanceRow.AllocatedStart);
+      builder.AddRow(Path(x => x.ExecutionInstanceRow.AllocatedStart));
     }
 
     [SummaryLayout(Name = LargeLayoutName)]
     public static void LargeLayout(ISummaryLayoutBuilder builder)
     {
       //Row 1
-      builder.AddRow(x => x.WoNoDisplay,
-                     x => x.TaskNoDisplay);
+      builder.AddRow(Path(x => x.WoNoDisplay),
+                     Path(x => x.TaskNoDisplay));
       //Row 2
-      builder.AddRow(x => x.StateLabel);
+      builder.AddRow(Path(x => x.StateLabel));
       //Row 3
-      builder.AddRow(x => x.ExecutionInstanceRow.AllocatedStart);
+      builder.AddRow(Path(x => x.ExecutionInstanceRow.AllocatedStart));
       //Row 4
-      builder.AddRow(x => x.ExecutionInstanceRow.AllocatedFinish);
+      builder.AddRow(Path(x => x.ExecutionInstanceRow.AllocatedFinish));
       //Row 5
-      builder.AddRow(x => x.JtTask.Description);
+      builder.AddRow(Path(x => x.JtTask.Description));
       // A max-lines value of 0 lets the description wrap without a limit on the large card.
-      builder.SetMaxLines(x => x.JtTask.Description, 0);
+      builder.SetMaxLines(Path(x => x.JtTask.Description), 0);
       //Row 6
-      builder.AddRow(x => x.ActualObject.MchCode);
+      builder.AddRow(Path(x => x.ActualObject.MchCode));
       //Row 7
-      builder.AddRow(x => x.ReportedObject.MchCode);
+      builder.AddRow(Path(x => x.ReportedObject.MchCode));
       //Row 8
-      builder.AddRow(x => x.Address.Address1,
-                     x => x.Address.ZipCode);
+      builder.AddRow(Path(x => x.Address.Address1),
+                     Path(x => x.Address.ZipCode));
     }
 
     /// <summary>
@@ -297,14 +297,14 @@ namespace Weltador.Mobile.MWorkOrder.Core.Summaries
     public static void RecentItemLayout(ISummaryLayoutBuilder builder)
     {
       //Row 1
-      builder.AddRow(x => x.WoNoDisplay,
-                     x => x.TaskNoDisplay);
+      builder.AddRow(Path(x => x.WoNoDisplay),
+                     Path(x => x.TaskNoDisplay));
       //Row 2
-      builder.AddRow(x => x.StateLabel);
+      builder.AddRow(Path(x => x.StateLabel));
       //Row 3
-      builder.AddRow(x => x.JtTask.Description);
+      builder.AddRow(Path(x => x.JtTask.Description));
       //Row 4
-      builder.AddRow(x => x.ExecutionInstanceRow.AllocatedStart);
+      builder.AddRow(Path(x => x.ExecutionInstanceRow.AllocatedStart));
     }
 
     /// <summary>
@@ -315,14 +315,14 @@ namespace Weltador.Mobile.MWorkOrder.Core.Summaries
     public static void SmallOnMapLayout(ISummaryLayoutBuilder builder)
     {
       //Row 1
-      builder.AddRow(x => x.WoNoDisplay,
-                     x => x.TaskNoDisplay);
+      builder.AddRow(Path(x => x.WoNoDisplay),
+                     Path(x => x.TaskNoDisplay));
       //Row 2
-      builder.AddRow(x => x.StateLabel);
+      builder.AddRow(Path(x => x.StateLabel));
       //Row 3
-      builder.AddRow(x => x.ExecutionInstanceRow.AllocatedStart);
+      builder.AddRow(Path(x => x.ExecutionInstanceRow.AllocatedStart));
       //Row 4
-      builder.AddRow(x => x.DistanceLabel);
+      builder.AddRow(Path(x => x.DistanceLabel));
     }
 
     #endregion Layout Definitions

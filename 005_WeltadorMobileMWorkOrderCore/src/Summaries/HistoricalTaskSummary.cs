@@ -88,9 +88,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Summaries
         {
             // This layout adds no rows of its own. It only moves these three labels inline, and
             // ExecutionInstanceSeq is not placed by DefaultLayout.
-            builder.SetLabelLocation(Path(x => x.HistoricalTask.WoNo), LabelLocation.InLine);
-            builder.SetLabelLocation(Path(x => x.HistoricalTask.TaskSeq), LabelLocation.InLine);
-            builder.SetLabelLocation(Path(x => x.HistoricalTask.ExecutionInstanceSeq), LabelLocation.InLine);
+            builder.SetLabelLocation(Path(x => x.HistoricalTask.WoNo), LabelLocation.Left);
+            builder.SetLabelLocation(Path(x => x.HistoricalTask.TaskSeq), LabelLocation.Left);
+            builder.SetLabelLocation(Path(x => x.HistoricalTask.ExecutionInstanceSeq), LabelLocation.Left);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using Weltador.Mobile.MWorkOrder.Data;
 using WelriVio.UI.Summaries;
-using WelriVio.Database.Linq;
 
 namespace Weltador.Mobile.MWorkOrder.Core.Summaries
 {

@@ -8,5 +8,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Summaries
         Visible = 0,
         Invisible,
         Disabled,
+        Hidden,
+        Measured,
+        ToBeMeasured,
     }
 }

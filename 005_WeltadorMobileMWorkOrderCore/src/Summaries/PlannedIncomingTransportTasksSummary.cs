@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using WelriVio.UI;
-using WelriVio.Database.Linq;
 using WelriVio.UI.Summaries;
 using Weltador.Mobile.MWorkOrder.Data;
 

@@ -88,7 +88,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Summaries
         /// The backing fields are written directly, so only JtTask raises a change notification
         /// during construction. ExecutionInstanceRow is never set here and stays null.
         /// </summary>
-        public PoolTaskSummary(JtTaskRow jtTask, MobileWorkOrderRow mobileWorkOrder, MaintenancePriorityRow priority, EquipmentObjectRow reportedObject, EquipmentObjectRow actualObject)
+        public PoolTaskSummary(JtTaskRow jtTask, MobileWorkOrderRow mobileWorkOrder, MaintenancePriorityRow priority, EquipmentObjectRow reportedObject = null, EquipmentObjectRow actualObject = null)
         {
             JtTask = jtTask;
             _mobileWorkOrder = mobileWorkOrder;

@@ -1,6 +1,5 @@
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Models;
-using WelriVio.Data.RowModel;
 using WelriVio.UI.Observables;
 using WelriVio.UI.Summaries;
 using System;

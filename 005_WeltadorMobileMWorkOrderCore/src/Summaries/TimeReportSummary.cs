@@ -1,6 +1,5 @@
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Models;
-using WelriVio.Data.RowModel;
 using WelriVio.UI.Summaries;
 using Weltador.Mobile.MWorkOrder.Localisation;
 using Properties = Weltador.Mobile.MWorkOrder.Localisation.Properties.Resources;

@@ -8,7 +8,6 @@ using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using WelriVio.Framework.Data;
-using WelriVio.Utility.Extensions;
 
 namespace Weltador.Mobile.MWorkOrder.Core.Surveys
 {
@@ -283,7 +282,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
             mobileAnswerRow.AnswerSet = question.Survey.PreviousAnswerSet.HasValue ? (question.Survey.PreviousAnswerSet.Value + 1) : 0; ;
             mobileAnswerRow.AnswerSetLoop = question.Survey.LoopId;
             // T marks the rows as a temporary, partial answer set. F marks them as a finished one.
-            mobileAnswerRow.TempAnswer = _partiallyAnswered ? FndBoolean.T : FndBoolean.F;
+            mobileAnswerRow.TempAnswer = _partiallyAnswered ? FndBoolean.True : FndBoolean.False;
             if (question.Survey.ParentQuestion != null && answerIds.ContainsKey(question.Survey.ParentQuestion))
             {
                 long surpAnswerId = answerIds[question.Survey.ParentQuestion];

@@ -281,7 +281,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
             if (supAnswer != null)
             {
                 PreviousAnswerSet = supAnswer.MobileWoSurveyAnswer.AnswerSet;
-                isNo = supAnswer.MobileWoSurveyAnswer.TempAnswer == FndBoolean.Checked;
+                isNo = supAnswer.MobileWoSurveyAnswer.TempAnswer == FndBoolean.True;
             }
 
             // grab the answers corresponding to the top-level question

@@ -45,7 +45,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Utility
             return _reParams.Replace(str, eval);
         }
         
-        public static string TrimStar(string value)
+        public static string TrimStar(this string value)
         {
             // Null, empty and "*" all become null.
             if (string.IsNullOrEmpty(value) || value == "*")

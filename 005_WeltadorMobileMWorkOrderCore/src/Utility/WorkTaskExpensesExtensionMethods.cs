@@ -14,14 +14,14 @@ namespace Weltador.Mobile.MWorkOrder.Core.Utility
         /// <returns>true or false</returns>
         public static bool AreExpensesReadOnly(this WorkTask workTask)
         {
-            // Read-only for a null task, a task on hold, or a state of Closed or Aborted. A
+            // Read-only for a null task, a task on hold, or a state of Completed or Cancelled. A
             // missing instance or state maps to the enum's default value, which also counts as
             // read-only.
             return workTask == null
                    || (workTask.JtExecutionInstance?.Objstate).GetValueOrDefault()
                             .IsIn(default(JtExecutionInstanceStates),
-                                  JtExecutionInstanceStates.Closed,
-                                  JtExecutionInstanceStates.Aborted)
+                                  JtExecutionInstanceStates.Completed,
+                                  JtExecutionInstanceStates.Cancelled)
                    || workTask.IsOnHold;
         }
         #endregion

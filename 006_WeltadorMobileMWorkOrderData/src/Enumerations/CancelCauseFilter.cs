@@ -7,5 +7,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
     {
         WorkAssignment,
         TaskStep,
+        AvailableCauses
     }
 }

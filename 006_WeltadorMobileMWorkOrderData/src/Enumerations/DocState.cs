@@ -10,6 +10,13 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         Downloading,
         Paused,
         Uploading,
-        Unknown
+        Unknown,
+        Checkin,
+        Checkout,
+        Created,
+        Modified,
+        None,
+        NotAvailable,
+        Pending
     }
 }

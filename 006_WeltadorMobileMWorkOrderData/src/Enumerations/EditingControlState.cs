@@ -7,6 +7,22 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
     {
         Empty,
         Viewing,
-        Editing
+        Editing,
+        Add,
+        Adding,
+        Change,
+        Changed,
+        Create,
+        CreateNew,
+        CreateOrEdit,
+        Details,
+        DisplayExisting,
+        Edit,
+        EditExisting,
+        Modified,
+        New,
+        Original,
+        Update,
+        View
     }
 }

@@ -14,6 +14,11 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         Completed,
         Incompleted,
         Cancelled,
-        Other
+        Other,
+        Allocated,
+        None,
+        Ready,
+        Started,
+        Waiting
     }
 }

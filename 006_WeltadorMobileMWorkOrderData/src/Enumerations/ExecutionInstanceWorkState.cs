@@ -8,6 +8,15 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         Planning,
         Working,
         WorkingOnHold,
-        Reporting
+        Reporting,
+        Active,
+        Closed,
+        Completed,
+        Idle,
+        InProgress,
+        NotStarted,
+        OnHold,
+        ReportedInAiwe,
+        Started
     }
 }

@@ -19,6 +19,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         [EnumMember]
         Materials,
         [EnumMember]
-        Site
+        Site,
+        EquipmentObject,
+        EquipmentParentObject
     }
 }

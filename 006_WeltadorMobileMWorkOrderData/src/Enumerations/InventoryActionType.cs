@@ -12,5 +12,11 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         PlannedIncomingTasks,
         UnplannedOutgoingStock,
         UnplannedIncomingStock,
+        AddNewTransport,
+        IncomingInventory,
+        IncomingTransport,
+        IncomingTransportTask,
+        OutgoingInventory,
+        PlannedTransport
     }
 }

@@ -7,6 +7,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
     {
         Empty,
         Viewing,
-        Editing
+        Editing,
+        New,
+        ViewExisting
     }
 }

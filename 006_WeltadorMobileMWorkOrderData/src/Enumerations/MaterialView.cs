@@ -7,6 +7,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
     {
         All,
         Planned,
-        Reported
+        Reported,
+        MaterialView1,
+        MaterialView2
     }
 }

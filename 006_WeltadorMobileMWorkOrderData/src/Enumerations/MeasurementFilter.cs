@@ -9,6 +9,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         TodayOnly,
         NotToday,
         ActionTestPoint,
-        NeverEntered
+        NeverEntered,
+        ActionTestPointOnly,
+        Previous,
+        Today,
+        Unknown
     }
 }

@@ -11,6 +11,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         Complete,
         Cancel,
         OnHold,
-        Other
+        Other,
+        Reserve,
+        Resume,
+        Suspend,
+        Unreserve
     }
 }

@@ -6,6 +6,9 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
     public enum PictureFileType
     {
         JPG,
-        PNG
+        PNG,
+        Jpg,
+        Original,
+        Png
     }
 }

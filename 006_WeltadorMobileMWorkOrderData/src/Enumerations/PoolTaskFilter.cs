@@ -52,6 +52,16 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         Reactive,
 
         [System.Runtime.Serialization.EnumMember]
-        PreventiveMaintenance
+        PreventiveMaintenance,
+        High,
+        Low,
+        Material,
+        Medium,
+        ScheduledStartInTheNextMonth,
+        ScheduledStartInTheNextTwoWeeks,
+        ScheduledStartInTheNextWeek,
+        ScheduledStartToday,
+        Tool,
+        VeryHigh
     }
 }

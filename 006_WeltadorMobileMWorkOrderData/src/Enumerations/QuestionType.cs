@@ -9,6 +9,17 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         Question,
         QuestionTerm,
         Final,
-        Loop
+        Loop,
+        FinalInformation,
+        FinalStatement,
+        Group,
+        Information,
+        Termination,
+        V,
+        FinalStatementQuestion,
+        FixedPartQuestion,
+        LoopQuestion,
+        OptionalQuestion,
+        TerminationQuestion
     }
 }

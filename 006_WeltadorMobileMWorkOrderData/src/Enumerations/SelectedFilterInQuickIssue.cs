@@ -7,6 +7,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
     {
         None,
         AllPartsFilter,
-        ProjectPartsFilter
+        ProjectPartsFilter,
+        AllParts,
+        BothInventoriesTracked,
+        CWInventoryTracked,
+        ProjectParts
     }
 }

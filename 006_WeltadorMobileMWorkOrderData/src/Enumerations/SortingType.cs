@@ -11,6 +11,9 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         WoNumber,
         Object,
         Priority,
-        WorkType
+        WorkType,
+        START_DATE_REVERT,
+        ScheduledStartDate,
+        WorkOrderNo
     }
 }

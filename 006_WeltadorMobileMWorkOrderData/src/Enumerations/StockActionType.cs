@@ -7,6 +7,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
     {
         Orders,
         Locations,
-        Reservations
+        Reservations,
+        LocateInventoryPart,
+        Location,
+        ViewInventoryOrders,
+        ViewInventoryPartReservations
     }
 }

@@ -10,6 +10,9 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
     {
         Unknown,
         FieldService,
-        AssetManagement
+        AssetManagement,
+        Customer,
+        Supplier,
+        Warehouse
     }
 }

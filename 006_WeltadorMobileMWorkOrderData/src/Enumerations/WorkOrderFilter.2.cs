@@ -86,6 +86,25 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         PreventiveMaintenance,
 
         [System.Runtime.Serialization.EnumMember]
-        Pool
+        Pool,
+        AdministrationActivity,
+        AllMyWorkOrders,
+        BudgetedTime,
+        Deviated,
+        Finished,
+        NavigationOverdue,
+        NavigationToday,
+        NavigationTomorrow,
+        NavigationWeek,
+        NoPriority,
+        NotReadyToStart,
+        PoolTasks,
+        ReadyToStart,
+        ServiceOrder,
+        Started,
+        Unplanned,
+        Validated,
+        Week,
+        WorkTrainingActivity
     }
 }

@@ -34,7 +34,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.NavParams
             /// To create a new find by instance
             /// </summary>
             [EnumMember]
-            FindBy
+            FindBy,
+
+            [EnumMember]
+            Details
         }
 
         /// <summary>

@@ -9,6 +9,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.NavParams
     /// Planned is the first member, so it is also the default.
     /// </summary>
     Planned,
-    Reported
+    Reported,
+    PlannedMaterials,
+    ReportedMaterials
   }
 }

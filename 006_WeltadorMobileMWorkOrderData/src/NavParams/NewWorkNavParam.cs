@@ -1,5 +1,4 @@
 using Weltador.Mobile.MWorkOrder.Data.Models;
-using WelriVio.Framework.Navigation;
 using WelriVio.UI;
 
 namespace Weltador.Mobile.MWorkOrder.Data.NavParams
@@ -15,7 +14,17 @@ namespace Weltador.Mobile.MWorkOrder.Data.NavParams
             Task,
             WorkAssignment,
             WorkOrder,
-            LinkedWorkOrder
+            LinkedWorkOrder,
+            Wo,
+            WorkTask,
+            Assignment,
+            Ei,
+            newWoTask,
+            newTaskWithWo,
+            newTask,
+            TaskStepAdded,
+            StepLogJournal,
+            NewWork
         }
 
         public long? WoNo { get; set; }

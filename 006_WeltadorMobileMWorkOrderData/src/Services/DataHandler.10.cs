@@ -266,8 +266,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             return await this.WithDataContextAsync(ctx =>
                 ctx.MobileTaskSignatures.Where(
                     ss => ss.TaskSeq == taskSeq &&
-                          ss.ActualSignee == _userInfo.UserId &&
-                          ss.MobSignatureType == signatureType.ToString() &&
+                          ss.CreatedBy == _userInfo.UserId &&
+                          ss.MobSignatureType == signatureType &&
                           ss.MobSignatureLineNo == mobSignatureLineNo)
                    .FirstOrDefault(), "GetMobileTaskSignatureRow");
         }

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Data.Utility;
 using WelriVio.Framework.Data;
+using WelriVio.Utility;
 
 namespace Weltador.Mobile.MWorkOrder.Data.Services
 {
@@ -231,15 +232,13 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             var workOrderRow = await WithDataContextAsync(ctx =>
             {
-                _log.Information($"GetLinkedWorkOrder: mobileTaskNo={mobileTaskNo}, taskSeq={taskSeq}");
+                _logger.Information($"GetLinkedWorkOrder: mobileTaskNo={mobileTaskNo}, taskSeq={taskSeq}");
 
-                // Other tasks sharing this mobile task number are linked through the source id;
-                // when CaseSensitive is off the work order side is lowercased, so the task's
-                // source id must already be stored lowercase to match.
-                var query = ctx.JtTaskAdditionalData.Where(y => y.MobileTaskNo == mobileTaskNo && y.TaskSeq != taskSeq).
-                    Join(ctx.ActiveWorkOrders, td => td.SourceId, waw => CaseSensitive ? waw.SourceId : waw.SourceId.ToLower(), (td, wa) => wa);
+                // Another task with the same mobile task number is linked, and so is its work
+                // order.
+                var linkedTask = ctx.JtTasks.FirstOrDefault(y => y.MobileTaskId == mobileTaskNo && y.TaskSeq != taskSeq);
 
-                var res = query.FirstOrDefault();
+                var res = linkedTask == null ? null : ctx.ActiveWorkOrders.FirstOrDefault(x => x.WoNo == linkedTask.WoNo);
                 return res;
             }, method: "GetLinkedWorkOrder");
 
@@ -310,8 +309,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             {
                 // Uses the same join as GetLinkedWorkOrder, so both agree on what counts as a
                 // linked task.
-                var cnt = ctx.JtTaskAdditionalData.Where(y => y.MobileTaskNo == mobileTaskNo && y.TaskSeq != taskSeq).
-                    Join(ctx.ActiveWorkOrders, td => td.SourceId, waw => CaseSensitive ? waw.SourceId : waw.SourceId.ToLower(), (td, wa) => wa).Count();
+                var cnt = ctx.JtTasks.Where(y => y.MobileTaskId == mobileTaskNo && y.TaskSeq != taskSeq).Count();
 
                 return cnt > 0;
             }, method: "DoLinkedTasksExistForThisSourceIdAsync");
@@ -325,14 +323,14 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             {
                 List<PoolTask> pts2 = new List<PoolTask>();
 
-                // Tasks for the same source assigned to this user or to nobody, excluding the
-                // given task; taskSeq arrives as text and is parsed here, so a non-numeric value
-                // throws. Tasks without both a mobile work order and additional data are left out
-                // by the inner joins.
-                var query = from td in ctx.JtTasks.Where(x => x.SourceId == sourceId && (x.AssignedWorker == userId || x.AssignedWorker == null) && x.TaskSeq != long.Parse(taskSeq))
-                            join mw in ctx.MobileWorkOrders on td.WoNo equals mw.WoNo
-                            join tad in ctx.JtTaskAdditionalData on td.TaskSeq equals tad.TaskSeq
-                            select new { jt = td, mw = mw, tad = tad };
+                // The user's new-keep work orders created from the task, found through their
+                // source task id (the task's mobile id or its sequence). A task without a matching
+                // mobile work order or active work order is dropped by the inner joins.
+                var query = from task in ctx.JtTasks
+                            join mwo in ctx.MobileWorkOrders on (long?)task.TaskSeq equals mwo.TaskSeq
+                            join awo in ctx.ActiveWorkOrders on task.WoNo equals (long?)awo.WoNo
+                            where mwo.UserId == userId && mwo.AssignmentType == MobileAssignmentType.NewKeep && (mwo.SourceTaskId == sourceId || mwo.SourceTaskId == taskSeq)
+                            select new { jt = task, mw = mwo, awo = awo };
 
                 foreach (var i in query)
                 {
@@ -340,12 +338,12 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                     {
                         MobileWorkOrder = i.mw,
                         JtTask = i.jt,
-                        TaskAdditionalData = i.tad
+                        ActiveWorkOrder = i.awo
                     };
 
                     pts2.Add(pt);
                 }
-                _log.Information($"DataHandler - GetLinkedTasks: pt count={pts2.Count}");
+                _logger.Information($"DataHandler - GetLinkedTasks: pt count={pts2.Count}");
                 return pts2;
             }, method: "GetLinkedTasks");
 
@@ -366,7 +364,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                                       select a1).Take(2).ToList();
                 else
                     resourceGroups = (from a1 in ctx.MobileResourceGroups
-                                      where a1.EmpNo == employeeNo && a1.Company == company && a1.TimeTypeId == timeTypeId
+                                      join ttr in ctx.MobileTimeTypeRoles on a1.ResourceParentSeq equals ttr.ResourceSeq
+                                      where a1.EmpNo == employeeNo && a1.Company == company && ttr.TimeTypeId == timeTypeId
                                       select a1).Take(2).ToList();
 
                 return resourceGroups;
@@ -455,9 +454,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                // Materials are counted through requisitions whose buyer is the task's assigned
-                // worker, so an unassigned task always reports none.
-                long i = ctx.JtTasks.Where(x => (x.TaskSeq.Equals(taskSeq) && (x.AssignedWorker != null))).Join(ctx.MaintMaterialRequisitions, tsk => tsk.AssignedWorker, req => req.Buyer, (tsk, req) => req).Count();
+                long i = ctx.MobileMaterialReqLines.Where(x => x.TaskSeq == taskSeq).Count();
                 return i > 0;
             }, method: "WorkTaskHasMaterialsAsync");
         }
@@ -472,7 +469,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
         public async Task<bool> WorkTaskHasDocumentsAsync(long taskSeq)
         {
-            IReadOnlyList<TaskDocument> documents = await GetTaskDocumentsAsync(taskSeq, false);
+            IEnumerable<TaskDocument> documents = await GetTaskDocumentsAsync(taskSeq, false);
             return documents.Any();
         }
     }

@@ -2,7 +2,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 {
     using Weltador.Mobile.MWorkOrder.Data.Interfaces;
     using Weltador.Mobile.MWorkOrder.Data.Models;
-    using Weltador.Mobile.MWorkOrder.Data.Setup;
     using Weltador.Mobile.MWorkOrder.Localisation;
     using WelriVio.Data;
     using WelriVio.Framework.Data;
@@ -142,7 +141,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             Name,
             Description
         }
-        public Uma.UI.Data.IDataLoader<EquipmentObjectRow> GetEquipmentObjectsBatch(string searchTerm, System.Linq.Expressions.Expression<Func<EquipmentObjectRow, bool>> filter)
+        public WelriVio.UI.Data.IDataLoader<EquipmentObjectRow> GetEquipmentObjectsBatch(string searchTerm, System.Linq.Expressions.Expression<Func<EquipmentObjectRow, bool>> filter)
         {
             return Stream((AppsDataContext ctx) =>
                 {

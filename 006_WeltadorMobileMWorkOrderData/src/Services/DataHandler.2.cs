@@ -5,11 +5,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
     using Weltador.Mobile.MWorkOrder.Data.Enumerations;
     using Weltador.Mobile.MWorkOrder.Data.Interfaces;
     using Weltador.Mobile.MWorkOrder.Data.Models;
-    using Weltador.Mobile.MWorkOrder.Data.Models.Custom;
     using Weltador.Mobile.MWorkOrder.Data.Utility;
     using WelriVio.Data;
     using WelriVio.Framework.Data;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -5,11 +5,7 @@ using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 using WelriVio.Database;
-using Weltador.Mobile.MWorkOrder.Data.Resources;
-using WelriVio.Framework.Context.Interfaces;
 using WelriVio.Framework.Data;
-using WelriVio.Utility.Exceptions;
-using WelriVio.Utility.Extensions;
 
 namespace Weltador.Mobile.MWorkOrder.Data.Services
 {
@@ -173,9 +169,14 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                var allowedSite = ctx.MobileUserAllowedSites
-                    .FirstOrDefault(i => i.Contract == contract);
-                return allowedSite == null ? null : allowedSite.WarehouseLocationNo;
+                // Only the user's default warehouse on this site is considered; a default location
+                // is given only when that warehouse holds exactly one location.
+                var warehouse = ctx.UserWarehouseConnections.FirstOrDefault(x => x.Contract == contract && x.DefaultWarehouse == FndBoolean.True && x.UserId == _userInfo.UserId);
+                if (warehouse == null)
+                    return null;
+
+                var locations = ctx.InventoryLocations.Where(x => x.Contract == contract && x.Warehouse == warehouse.WarehouseId).Select(x => x.LocationNo).Distinct().ToArray();
+                return locations.Length == 1 ? locations[0] : null;
             }, "GetDefaultWarehouseLocationNo");
         }
 
@@ -216,8 +217,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
+                // Project parts are the parts held on the project's material locations.
+                var projectPartNos = ctx.MobileMaterialLocations.Where(x => x.Contract == contract && x.ProjectId == projectNo).Select(x => x.PartNo).ToArray();
                 return ctx.InventoryParts
-                                    .Where(x => x.Contract == contract && x.ProjectNo == projectNo).ToArray();
+                                    .Where(x => x.Contract == contract && projectPartNos.Contains(x.PartNo)).ToArray();
             }, "GetInventoryPartsForProjectAsync");
         }
 
@@ -311,7 +314,11 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                return ReturnableMaterialInventoryPartInStock.GetReturnableSerialTrackedPartIdentities(AppContext.Instance.LanguageTable, ctx, contract, partNo, lbNo);
+                // Serials of the part that are on the device's material locations and not reserved can
+                // be returned.
+                return ctx.MobileMaterialLocations.Where(x => x.Contract == contract && x.PartNo == partNo && x.SerialNo != null && x.SerialNo != "*").ToArray()
+                    .Where(x => (lbNo == null || x.LbNo == lbNo) && x.QtyOnhand.GetValueOrDefault() - x.QtyReserved.GetValueOrDefault() > 0)
+                    .Cast<IPartIdentity>().ToArray();
             }, "GetReturnableSerialTrackedPartIdentities");
         }
 

@@ -1,10 +1,8 @@
-using WelriVio.Framework.Utilities;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using WelriVio.Framework.Data;
 using System;
-using WelriVio.Framework.Contracts;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -321,8 +319,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                var lstF1KeyRefs = GetTaskF1KeyRefs(ctx, taskSeq.Value);
-                return ctx.MobileWorkOrderPictureRows.Where(p => lstF1KeyRefs.Contains(p.F1KeyRef)).ToArray();
+                // Without a task every picture is returned.
+                return ctx.MobileWorkOrderPictures.Where(p => taskSeq == null || p.TaskSeq == taskSeq).ToArray();
             }, "GetPictureRowsAsync");
         }
 
@@ -330,20 +328,14 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                var lstF1KeyRefs = GetTaskF1KeyRefs(ctx, taskSeq);
-                // The rows are loaded with ToList first, so the step lookup below runs in memory
-                // once for each picture.
-                var wpictures = from p in ctx.MobileWorkOrderPictureRows.Where(p => lstF1KeyRefs.Contains(p.F1KeyRef)).ToList()
+                // Only pictures not tied to a survey answer are returned (SurveyAnswerId null or 0).
+                // A picture taken on a step is returned with its step.
+                var steps = ctx.JtTaskSteps.Where(x => x.TaskSeq == taskSeq).ToArray();
+                var wpictures = from p in ctx.MobileWorkOrderPictures.Where(x => x.TaskSeq == taskSeq && (x.SurveyAnswerId == null || x.SurveyAnswerId == 0)).ToList()
                                 select new WoPicture
                                 {
-                                    F1KeyRef = p.F1KeyRef,
-                                    FileExtension = p.FileExtension,
-                                    FileName = p.FileName,
-                                    HasPictrueContent = false,
-                                    MwoSeq = p.MwoSeq,
-                                    RowId = p.RowId,
-                                    TaskStep = ctx.JtTaskSteps.FirstOrDefault(t => t.TaskSeq.ToString() == p.F1KeyRef.Replace("JtTaskStep:TASK_SEQ=", "").Replace("^TASK_STEP_SEQ=", "|").Split('|')[0] 
-                                                                              && t.TaskStepSeq.ToString() == p.F1KeyRef.Replace("JtTaskStep:TASK_SEQ=", "").Replace("^TASK_STEP_SEQ=", "|").Split('|')[1].Replace("^","")),
+                                    Picture = p,
+                                    TaskStep = p.TaskStepSeq == null ? null : steps.FirstOrDefault(t => t.TaskStepSeq == p.TaskStepSeq),
                                 };
                 return wpictures.ToList();
             }, "GetTaskPictureAsync");
@@ -360,8 +352,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
         public async Task<IEnumerable<MobileDocClassRow>> GetUploadMobileDocClass()
         {
-            // A class counts as an upload default when DefaultWebClient is true or not set at all.
-            return await WithDataContextAsync(ctx =>  ctx.MobileDocClasses.Where(docClass => docClass.DefaultWebClient == true || docClass.DefaultWebClient == null).ToArray(),"GetUploadMobileDocClass");
+            // A class counts for uploads when new documents are allowed in mobile or that is not set.
+            return await WithDataContextAsync(ctx =>  ctx.MobileDocClasses.Where(docClass => docClass.NewInMobile == FndBoolean.True || docClass.NewInMobile == null).ToArray(),"GetUploadMobileDocClass");
         }
 
         public async Task<MobileDocClassRow> GetDocumentClassAsync(string docClass)
@@ -371,8 +363,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
         public async Task<MobileDocClassRow> GetDefaultDocumentClassAsync()
         {
-            // IsDefault is stored as text, and the comparison is case-sensitive against "TRUE".
-            return await WithDataContextAsync(ctx => ctx.MobileDocClasses.Where(x => (x.IsDefault == "TRUE")).FirstOrDefault(),"GetDefaultDocumentClassAsync");
+            return await WithDataContextAsync(ctx => ctx.MobileDocClasses.Where(x => (x.MobileDefault == FndBoolean.True)).FirstOrDefault(),"GetDefaultDocumentClassAsync");
         }
 
         public async Task<IEnumerable<EdmApplicationRow>> GetEDMApplicationsAsync()
@@ -421,35 +412,18 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                // Parameters are joined to key characteristics on code, contract and MchCode. A
-                // parameter with no matching characteristic is left out.
-                return (from p in ctx.EquipmentObjectParameters
-                        join c in ctx.EquipmentObjectKeyCharacteristics on new { c = p.CharacteristicCode, co = p.Contract, m = p.MchCode } equals new { c = c.CharacteristicCode, co = c.Contract, m = c.MchCode }
-                        where p.Contract == contract && p.MchCode == mchCode && p.TestPoint == testPointId
-                        select new ObjParameter                       
+                // Each parameter of the object (on the given test point, when one is given) comes
+                // with its test point and its measurement parameter.
+                var testPoints = ctx.EquipmentObjectTestPnts.Where(x => x.Contract == contract && x.MchCode == mchCode).ToArray();
+                var parameters = ctx.MeasurementParameters.ToArray();
+                return (from p in ctx.EquipmentObjectParams.Where(x => x.Contract == contract && x.MchCode == mchCode).ToArray()
+                        where testPointId == null || p.TestPointId == testPointId
+                        select new ObjParameter
                         {
-                            Contract = p.Contract,
-                            MchCode = p.MchCode,
-                            TestPoint = p.TestPoint,
-                            ParmBaselineDate = p.ParmBaselineDate,
-                            ParmBaselineNote = p.ParmBaselineNote,
-                            ParmBaselineUser = p.ParmBaselineUser,
-                            ParmBaselineValue = p.ParmBaselineValue,
-                            ParmBaselineValueAlpha = p.ParmBaselineValueAlpha,
-                            ParmLowerAlarmLimit = p.ParmLowerAlarmLimit,
-                            ParmLowerWarningLimit = p.ParmLowerWarningLimit,
-                            ParmMax = p.ParmMax,
-                            ParmMin = p.ParmMin,
-                            ParmUpperAlarmLimit = p.ParmUpperAlarmLimit,
-                            ParmUpperWarningLimit = p.ParmUpperWarningLimit,
-                            CharacteristicCode = c.CharacteristicCode,
-                            CharacteristicDescription = c.CharacteristicDescription,
-                            FormatMask = c.FormatMask,
-                            Mandatory = c.MandatoryDb == "Y",
-                            Selection = c.Selection,
-                            TypeCode = c.TypeCode,
-                            TypeDescription = c.TypeDescription,
-                            Unit = c.Unit }).ToArray();
+                            ObjParam = p,
+                            TestPoint = testPoints.FirstOrDefault(t => t.TestPointId == p.TestPointId),
+                            Param = parameters.FirstOrDefault(x => x.ParameterCode == p.ParameterCode)
+                        }).ToArray();
             }, "GetObjectsParametersAsync");
         }
 
@@ -457,13 +431,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                var planValue = ctx.EquipmentPlanValues.FirstOrDefault(p => p.ValueSeq == valueSeq);
-                // If several parameters match, the first one found is used.
-                var parmValue = ctx.EquipmentObjectParameters.FirstOrDefault(p => p.CharacteristicCode == parameterCode && p.TestPntSeq == testPntSeq);
-     
-                // Both planValue and parmValue can be null when nothing matches. No previous value
-                // is supplied.
-                return new Models.MeasurementData(planValue, parmValue, previousValue:string.Empty);
+                return CreateMeasurementData(ctx, parameterCode, testPntSeq, valueSeq);
             }, "GetMeasurementData");
         }
 
@@ -471,12 +439,9 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                var planValue = ctx.EquipmentPlanValues.FirstOrDefault(p => p.ValueSeq == valueSeq);
-                // Only the test point is matched here, so on a point with several parameters the
-                // first one found is returned.
-                var parmValue = ctx.EquipmentObjectParameters.FirstOrDefault(p => p.TestPntSeq == testPntSeq);
-
-                return new Models.MeasurementData(planValue, parmValue, previousValue: string.Empty);
+                // The parameter is the one of the measurement with this value sequence.
+                var parameterCode = ctx.MobileObjectMeasurements.Where(p => p.ValuesSeq == valueSeq && p.TestPntSeq == testPntSeq).Select(p => p.ParameterCode).FirstOrDefault();
+                return CreateMeasurementData(ctx, parameterCode, testPntSeq, valueSeq);
             }, "GetMeasurementData");
         }
 

@@ -106,6 +106,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                 obj.EquipmentObjectParam = ctx.EquipmentObjectParams.FirstOrDefault(x => x.Contract == contract && x.MchCode == objectNumber);
                 obj.EquipmentObjectSpares = ctx.EquipmentObjectSpares.Where(x => x.Contract == contract && x.MchCode == objectNumber);
                 obj.EquipmentObjectTestPnt = ctx.EquipmentObjectTestPnts.FirstOrDefault(x => x.Contract == contract && x.MchCode == objectNumber);
+                obj.TypeDesignationFields = GetTypeDesignation(ctx, obj.EquipmentObject);
 
                 return obj;
             }, "GetObjectDetailsWithTypeDesignationAsync");
@@ -188,9 +189,17 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                 var stock = new Weltador.Mobile.MWorkOrder.Data.Models.Stock
                 {
                     MobileSyncPart = ctx.InventoryParts.FirstOrDefault(x => x.Contract == contract && x.PartNo == partNumber),
-                    MaterialLocation = ctx.MaterialLocations.FirstOrDefault(x => x.PartNo == partNumber)
                 };
-                return stock.MobileSyncPart == null ? null : stock;
+                if (stock.MobileSyncPart == null)
+                {
+                    return null;
+                }
+
+                // Only locations with stock left after reservations are kept; 5 on hand with 5
+                // reserved is excluded.
+                stock.MobileMaterialLocations = ctx.MobileMaterialLocations.Where(x => x.Contract == contract && x.PartNo == partNumber).ToArray()
+                    .Where(x => x.QtyOnhand.GetValueOrDefault() - x.QtyReserved.GetValueOrDefault() > 0).ToArray();
+                return stock;
             }, "GetStockLocationDetailsAsync");
         }
 
@@ -200,10 +209,18 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             {
                 var stock = new Weltador.Mobile.MWorkOrder.Data.Models.StockOrders
                 {
-                    PurchaseRequisitionLines = ctx.PurchaseRequisitionLines.Where(x => x.Contract == contract && x.PartNo == partNo && (x.RequestedQty - x.OrderQty > 0)),
-                    PurchaseOrderLines = ctx.PurchaseOrderLines.Where(x => x.Contract == contract && x.PartNo == partNo && (x.Qty - x.ReceiptsInvoiced > 0)),
-                    ShopMaterialRequisLines = ctx.ShopMaterialRequisLines.Where(x => x.Contract == contract && x.PartNo == partNo && (x.OrderQty - x.Deliverd > 0)),
-                    DemandOrders = ctx.DemandOrderExpeditePartFlows.Where(x => x.Contract == contract && x.PartNo == partNo && (x.QtyToMove ?? 0) > 0 && (x.QtyOnhand ?? 0) >= (x.QtyToMove ?? 0))
+                    // Open orders only: purchase orders not yet received, closed or cancelled, and
+                    // material requisitions not yet fully issued.
+                    MobilePurchReqLines = ctx.MobilePurchReqLines.Where(x => x.Contract == contract && x.PartNo == partNo).ToArray(),
+                    PurchaseOrders = ctx.PurchaseOrderLines.Where(x => x.Contract == contract && x.PartNo == partNo).ToArray()
+                        .Where(x => x.Objstate != PurchaseOrderLineStates.Received && x.Objstate != PurchaseOrderLineStates.Closed && x.Objstate != PurchaseOrderLineStates.Cancelled).ToArray(),
+                    MobileMaterialRequisitionLines = ctx.MobileMaterialReqLines.Where(x => x.SpareContract == contract && x.PartNo == partNo).ToArray()
+                        .Where(x => x.PlanQty.GetValueOrDefault() - x.QtyIssued.GetValueOrDefault() > 0)
+                        .Select(x => new StockMaterialReq
+                        {
+                            MobileMaterialReqLine = x,
+                            MaintMaterialReqLine = ctx.MaintMaterialReqLines.FirstOrDefault(m => m.WoNo == x.WoNo && m.TaskSeq == x.TaskSeq && m.LineItemNo == x.LineItemNo)
+                        }).ToArray()
                 };
 
                 return stock;
@@ -214,17 +231,21 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                // A WhereUsed1 of "NA" marks preceding rows and every other value marks succeeding
-                // rows. A null contract disables the contract filter.
-                var preceedingRows = ctx.InventoryInTransits.Where(x => x.WhereUsed1 == "NA" && (contract == null ? true : x.Contract == contract)).ToArray();
-                var succeedingRows = ctx.InventoryInTransits.Where(x => x.WhereUsed1 != "NA" && (contract == null ? true : x.Contract == contract)).ToArray();
-
-                var transitment = new InventoryTransit
+                // With a contract, rows are returned only if the user is allowed that site;
+                // otherwise InventoriesInTransit stays unset. Without a contract, every site's rows
+                // with quantity in transit are returned.
+                var transitment = new InventoryTransit();
+                if (!string.IsNullOrEmpty(contract))
                 {
-                    PrecedingTransitments = preceedingRows,
-                    SucceedingTransitments = succeedingRows.OrderByDescending(x => x.PartDesc),
-                    TotalCount = preceedingRows.Count() + succeedingRows.Count()
-                };
+                    if (ctx.MobileUserAllowedSites.Any(x => x.Contract == contract))
+                    {
+                        transitment.InventoriesInTransit = ctx.InventoryInTransits.Where(x => x.Contract == contract && x.QtyInTransit > 0).ToArray();
+                    }
+                }
+                else
+                {
+                    transitment.InventoriesInTransit = ctx.InventoryInTransits.Where(x => x.QtyInTransit > 0).ToArray();
+                }
                 return transitment;
             }, "GetIncomingStocksAsync");
         }
@@ -325,13 +346,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                // This self-join matches each step to the row describing its task. A step counts
-                // as completed when either the step or that task is in HISTORY. Distinct counts
-                // each step only once.
-                return (from step in ctx.ActiveSeparateTaskSteps
-                        join stepTask in ctx.ActiveSeparateTaskSteps on new { step.OperationNo, step.TaskOrderNo, Contract = step.TaskContract, TaskName = step.TaskId, TaskType = step.TaskTypeDb } equals new { stepTask.OperationNo, stepTask.TaskOrderNo, stepTask.Contract, stepTask.TaskName, stepTask.TaskType }
-                        where step.TaskSeq == taskSeq && (step.TaskComplete == "HISTORY" || stepTask.TaskComplete == "HISTORY")
-                        select step).Distinct().Count();
+                return ctx.JtTaskSteps.Where(x => x.TaskSeq == taskSeq && x.Objstate == JtTaskStepStates.Done).Count();
             }, "GetCompletedActiveTaskStepsCount");
         }
 

@@ -94,12 +94,11 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         #region Inventory Parts
         public async Task<IEnumerable<Tuple<InventoryPartRow, double?>>> GetInventoryPartsAndQuantities()
         {
-            return await WithDataContextAsync(ctx => (from ip in ctx.InventoryParts
-                                                      join ii in ctx.InventoryPartInStock
+            return await WithDataContextAsync(ctx => (from ip in ctx.InventoryParts.ToArray()
+                                                      join ii in ctx.MobileMaterialLocations.ToArray()
                                                       on new { ip.Contract, ip.PartNo } equals new { ii.Contract, ii.PartNo }
                                                       into qtyOnHand
-                                                      from qo in qtyOnHand.DefaultIfEmpty()
-                                                      select new Tuple<InventoryPartRow, double?>(ip, qo != null ? qo.QtyOnHand : new double?())).ToArray(), "GetInventoryPartsAndQuantities");
+                                                      select new Tuple<InventoryPartRow, double?>(ip, qtyOnHand.Any() ? qtyOnHand.Sum(qo => qo.QtyOnhand ?? 0) : new double?())).ToArray(), "GetInventoryPartsAndQuantities");
         }
         #endregion
 
@@ -107,20 +106,16 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
         public async Task<IEnumerable<PoReceiptData>> GetPurchaseOrderReceiptsAsync(long? woNo)
         {
+            // The order lines of the work order are those raised from its purchase requests.
             return await WithDataContextAsync(ctx =>
 
-            (from pl in ctx.PurchOrderLines
-             join indReport in ctx.IndividualReportResultsData on pl.PurchaseOrderNo equals indReport.DocumentNo
-             into joinedReports
-             from ir in joinedReports.DefaultIfEmpty()
-             where pl.WoNo == woNo
+            (from pr in ctx.MobilePurchReqLines.Where(x => x.WoNo == woNo).ToArray()
+             join pl in ctx.PurchaseOrderLines.ToArray() on new { pr.OrderNo, pr.LineNo, pr.ReleaseNo } equals new { pl.OrderNo, pl.LineNo, pl.ReleaseNo }
              select new PoReceiptData
              {
-                 PONo = pl.PurchaseOrderNo,
-                 Qty = pl.BuyQtyDue,
-                 PartNo = pl.PartNo,
-                 ArrivalDate = pl.PlannedReceiptDate,
-                 PrNo = ir != null ? ir.DocumentNoRev : "-",
+                 PoReceipt = pl,
+                 PurchasePart = ctx.PurchaseParts.FirstOrDefault(x => x.Contract == pl.Contract && x.PartNo == pl.PartNo),
+                 InventoryPart = ctx.InventoryParts.FirstOrDefault(x => x.Contract == pl.Contract && x.PartNo == pl.PartNo),
              }).ToArray(), "GetPurchaseOrderReceiptsAsync");
         }
 
@@ -195,25 +190,19 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {          
             return await WithDataContextAsync(ctx =>
 
-                (from e in ctx.EquipmentObjects
-                 join m in ctx.MaintainableObjects on new { Contract = e.Contract, MchCode = e.MchCode } equals new { Contract = m.Contract, MchCode = m.MchCode } into maintainableObject
-                 from o in maintainableObject.DefaultIfEmpty()
+                (from e in ctx.EquipmentObjects.ToArray()
+                 join t in ctx.EquipmentObjectTypes.ToArray() on e.MchType equals t.MchType into objectType
+                 from o in objectType.DefaultIfEmpty()
                  //fetch equipments only if create work order = ALL or YES or LIST
                  where ((createWo == "*" || createWo == "Y" || createWo == "L"))
                  orderby e.MchCode ascending
                  select new ObjectAddress
                  {
-                     ObjectRowKey = e.ObjectRowKey,
-                     MchName = e.MchName,
-                     MchCode = e.MchCode,
-                     LocationId = e.LocationId,
-                     AddressId = e.AddressId,
-                     Name = e.Name,
-                     MchCodeContract = e.MchCodeContract,
-                     DateFrom = e.DateFrom,
-                     DateTo = e.DateTo,
-                     Inactive = e.Inactive,
-                     ItemClassId = (retrieveItemClass && o != null ? o.ItemClassId : null)
+                     EquipmentObject = e,
+                     ObjectAddr = e.LocationId == null ? null : ctx.LocationPartyAddresses.FirstOrDefault(x => x.LocationId == e.LocationId),
+                     LogicalFetchItemClassId = !retrieveItemClass ? null : e.ItemClassId ?? o?.ItemClassId,
+                     LogicalFetchItemClassSource = !retrieveItemClass ? ItemClassSource.NONE
+                         : e.ItemClassId != null ? ItemClassSource.EQUIPMENT : o?.ItemClassId != null ? ItemClassSource.OBJECT_TYPE : ItemClassSource.NONE
                  }).ToList(), "GetEquipmentObjectAsync");
         }
 
@@ -237,12 +226,12 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
         public async Task<IEnumerable<ObjectMeasurement>> GetObjectMeasurementsForTaskAsync(JtTaskRow task)
         {
-            return await WithDataContextAsync(ctx => ctx.Database.ExecuteProcedure<ObjectMeasurement>(() => ctx.GetObjectMeasurements(task.Contract, task.MchCode)).ToArray(), "GetObjectMeasurementsForTaskAsync");
+            return await WithDataContextAsync(ctx => GetObjectMeasurements(ctx, task.ActualObjConnRowkey), "GetObjectMeasurementsForTaskAsync");
         }
 
         public async Task<IEnumerable<ObjectMeasurement>> GetObjectMeasurementsAsync()
         {
-            return await WithDataContextAsync(ctx => ctx.Database.ExecuteProcedure<ObjectMeasurement>(() => ctx.GetObjectMeasurements()).ToArray(), "GetObjectMeasurementsAsync");
+            return await WithDataContextAsync(ctx => GetObjectMeasurements(ctx, null), "GetObjectMeasurementsAsync");
         }
 
         public async Task<IEnumerable<MobileObjectMeasurementRow>> GetMobileObjectMeasurementsAsync(string contract, string mchCode)
@@ -258,39 +247,32 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                // criteria[1] must hold WorkOrderFilter items, and the list must have at least two
-                // entries, otherwise indexing throws. The filters are applied before grouping, so
-                // the counts reflect only matching instances.
-                var filteredQuery = ApplyFilters(ctx, ctx.JtExecutionInstances, criteria[1].Cast<WorkOrderFilter>());
-
-                switch (groupType)
+                // One count per group of criteria, keyed by the group's display texts joined with
+                // "-". Each criterion narrows the instances: a filter through the quick filters, a
+                // priority row to the tasks with that priority.
+                var texts = QuickFilterHelper.MakeFilterDisplayTexts(criteria);
+                var instances = ctx.GetExecutionInstanceBaseQuery();
+                var tasks = ctx.JtTasks.ToArray();
+                var result = new Dictionary<string, int>();
+                for (int i = 0; i < criteria.Count; i++)
                 {
-                    case GroupingType.Resource:
-                        // The stored procedure result is materialized, so the join below runs in
-                        // memory against filteredQuery.
-                        var query = ctx.Database.ExecuteProcedure<WorkOrderCountByAssignedContractService>(() => ctx.GetWoCountsForAssignedContractServices()).ToArray();
-
-
-                        
-                        // Only service-group instances are kept, and they are grouped by
-                        // ResourceDescription. The left join to the procedure rows does not add to
-                        // the count, because the count is taken over instances.
-                        var query2 = from instance in filteredQuery
-                                     join wr in query on instance.ResourceId equals wr.ResourceId
-                                     into joinedWos
-                                     where instance.IsServiceGroup
-                                     from wr in joinedWos.DefaultIfEmpty()
-                                     orderby instance.ResourceDescription
-                                     let categoryName = instance.ResourceDescription
-                                     group instance by categoryName into wos
-                                     let count = wos.Count()
-                                     select new { CategoryName = wos.Key, Count = count };
-                        // ToDictionary throws if two groups share a key, and also if
-                        // ResourceDescription is null.
-                        return query2.ToDictionary(a => a.CategoryName, a => a.Count);
-                    default:
-                        return CollectionExtensions.GetGroupedCounts(ctx, filteredQuery, ctx.MobileWorkOrders, ctx.MobileWorkOrderPictures, ctx.JtExecutionInstanceResults, WorkOrderHelper.GetWorkOrderGroup);
+                    var query = instances;
+                    foreach (var criterion in criteria[i])
+                    {
+                        if (criterion is WorkOrderFilter)
+                        {
+                            query = ApplyFilter(ctx, query, (WorkOrderFilter)criterion);
+                        }
+                        var priority = criterion as MaintenancePriorityRow;
+                        if (priority != null)
+                        {
+                            var taskSeqs = tasks.Where(x => x.PriorityId == priority.PriorityId).Select(x => x.TaskSeq).ToArray();
+                            query = query.Where(x => taskSeqs.Contains(x.TaskSeq));
+                        }
+                    }
+                    result[string.Join("-", texts[i])] = query.Count();
                 }
+                return result;
             }, "GetWoCountsForGroupedDataAsync");
         }
 
@@ -367,9 +349,19 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                // Each cause gets a translated description looked up by the
-                // "CANCEL_WORK_ORDER_CAUSE" key type, alongside the stored Description.
-                var wos = ctx.CancelWorkOrderCauses.ApplyFilters(filter.ToListFilter()).Select(x => Reason.Create(x.CancelWorkOrderCause, x.Description, ctx.GetLanguageDescription("CANCEL_WORK_ORDER_CAUSE", x.CancelWorkOrderCause), true)).ToArray();
+                var causes = ctx.CancelTaskCauses.AsQueryable();
+                // Any filter value other than WorkAssignment or TaskStep leaves the causes
+                // unfiltered.
+                switch (filter)
+                {
+                    case CancelCauseFilter.WorkAssignment:
+                        causes = causes.Where(ct => ct.JtExecutionInstance == FndBoolean.True);
+                        break;
+                    case CancelCauseFilter.TaskStep:
+                        causes = causes.Where(ct => ct.JtTaskStep == FndBoolean.True);
+                        break;
+                }
+                var wos = causes.Select(x => Reason.Create(x.CancelTaskCause, x.CancelTaskCauseDesc)).ToArray();
                 return wos;
             }, "GetCancelTaskCausesAsync");
         }
@@ -378,8 +370,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                // Only on-hold reasons of type "C" are offered as task causes.
-                var wos = ctx.OnHoldReasons.Where(x => x.OnHoldType == "C").Select(x => Reason.Create(x.ReasonId, x.Description, ctx.GetLanguageDescription("ON_HOLD_REASON", x.ReasonId), true)).ToArray();
+                var wos = ctx.OnHoldCauses.Select(x => Reason.Create(x.OnHoldCause, x.OnHoldCauseDesc)).ToArray();
                 return wos;
             }, "GetOnHoldTaskCausesAsync");
         }
@@ -388,8 +379,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                // Only incompletion causes whose Method is "T" apply to tasks.
-                var wos = ctx.IncompletionCauses.Where(x=>x.Method == "T").Select(x => Reason.Create(x.IncompletionCause, x.Description, ctx.GetLanguageDescription("INCOMPLETION_CAUSE", x.IncompletionCause), true)).ToArray();
+                var wos = ctx.JtIncompletionCauses.Select(x => Reason.Create(x.IncompletionCause, x.Description)).ToArray();
                 return wos;
             }, "GetIncompletionTaskCausesAsync");
         }

@@ -120,11 +120,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         /// compares null.
         /// </summary>
         public async Task<bool> IsPartIssuedAsync(long? taskSeq, string partNo, bool lotBatchTracking, bool ccUsage, string lotBatchNo = null, string conditionCode = null) => await
-            WithDataContextAsync(ctx => ctx.JtTaskMaterialLots
-                .Where(x => x.TaskSeq == taskSeq && x.PartNo == partNo &&
-                    ((lotBatchTracking && x.LotBatchNo == lotBatchNo) || (!lotBatchTracking && x.LotBatchNo == x.PartNo)) &&
-                    (!ccUsage || x.JtTaskMaterial.ConditionCode == conditionCode))
-                .Any(), nameof(IsPartIssuedAsync));
+            WithDataContextAsync(ctx => ctx.MobileMaterialReqLines
+                .Where(x => x.TaskSeq == taskSeq && x.PartNo == partNo && x.QtyIssued > 0).ToArray()
+                .Any(x => (!lotBatchTracking || x.LotBatchNo == lotBatchNo) &&
+                    (!ccUsage || x.ConditionCode == conditionCode)), nameof(IsPartIssuedAsync));
 
         public async Task<bool> IsPartReturnedAsync(long woNo, string partNo) => await WithDataContextAsync(ctx =>
             ctx.MobileWorkOrderReturns.Any(x => x.WoNo == woNo && x.PartNo == partNo && x.RepairPartFlag == _TRUE),
@@ -173,38 +172,34 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             => await WithDataContextAsync(ctx => ctx.EquipmentObjectParams.Where(a => a.Contract == contract && a.MchCode == mchCode).Count(), nameof(GetEquipmentObjectParamsCountAsync));
 
         /// <summary>
-        /// Returns null when the equipment object is missing. The functional object fields are
-        /// filled only when the linked functional object exists locally.
+        /// Returns null when the equipment object is missing. The specification values come from
+        /// the object's technical object reference, when there is one.
         /// </summary>
         public async Task<ObjectTechnicalData> GetObjectTechnicalData(string contract, string objectNumber) => await WithDataContextAsync(ctx =>
         {
-            var equipmentObject = ctx.EquipmentObjects.Where(a => a.MchCode == objectNumber && a.Contract == contract).FirstOrDefault();
-            if (equipmentObject != null)
+            var data = new ObjectTechnicalData
             {
-                var functionalObject = ctx.FuncObjects.Where(f => f.FuncObjId == equipmentObject.FuncObjId).FirstOrDefault();
-                if (functionalObject != null)
-                {
-                    return new ObjectTechnicalData
-                    {
-                        ObjectClass = equipmentObject.TechnicalObjectReference,
-                        AttributePart = equipmentObject.MchCode,
-                        ObjectClassFunctionalObject = functionalObject.TechnicalObjectReference,
-                        AttributePartFunctionalObject = functionalObject.FuncObjNo,
-                    };
-                }
-                else
-                {
-                    return new ObjectTechnicalData
-                    {
-                        ObjectClass = equipmentObject.TechnicalObjectReference,
-                        AttributePart = equipmentObject.MchCode,
-                    };
-                }
-            }
-            else
+                EquipmentObject = ctx.EquipmentObjects.FirstOrDefault(x => x.MchCode == objectNumber && x.Contract == contract)
+            };
+            if (data.EquipmentObject == null)
             {
                 return null;
             }
+
+            data.TechnicalObject = ctx.TechnicalObjectReferences.FirstOrDefault(x =>
+                x.KeyRef == data.EquipmentObject.KeyRef || x.KeyValue == data.EquipmentObject.TypeKeyValue);
+            data.TechnicalAttribStd = Enumerable.Empty<TechnicalAttribStdRow>();
+            data.TechnicalAttribText = Enumerable.Empty<TechnicalAttribTextRow>();
+
+            if (data.TechnicalObject != null)
+            {
+                data.TechnicalSpecAlphanums = ctx.TechnicalSpecAlphanums.Where(x => x.TechnicalSpecNo == data.TechnicalObject.TechnicalSpecNo).ToArray();
+                data.TechnicalSpecNumerics = ctx.TechnicalSpecNumerics.Where(x => x.TechnicalSpecNo == data.TechnicalObject.TechnicalSpecNo).ToArray();
+                var attributes = data.TechnicalSpecAlphanums.Select(x => x.Attribute).Union(data.TechnicalSpecNumerics.Select(x => x.Attribute)).ToArray();
+                data.TechnicalAttribStd = ctx.TechnicalAttribStds.ToArray().Where(x => attributes.Contains(x.Attribute)).ToArray();
+            }
+
+            return data;
         }, nameof(GetObjectTechnicalData));
 
         /// <summary>
@@ -304,16 +299,15 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         /// database query.
         /// </summary>
         public async Task<IEnumerable<string>> GetEnabledHomeOptions() => await
-            WithDataContextAsync(ctx => ctx.MtgSubMenuDispositions.ToArray().Where(m => m.Enabled).Select(m => m.MenuId).ToArray(), nameof(GetEnabledHomeOptions));
+            WithDataContextAsync(ctx => ctx.MobileHomeConfTypeOptions.ToArray().Where(m => m.UsedInApplication == FndBoolean.True).Select(m => m.Id).ToArray(), nameof(GetEnabledHomeOptions));
 
-        /// <summary>
-        /// The explain reasons are always the incompletion cause type, even for cancel causes.
-        /// </summary>
         public async Task<EiSelectableData> GetIncompletionAndCancelTaskCausesSelectableDataAsync() => await
             WithDataContextAsync(ctx => new EiSelectableData
             {
-                Codes = GetTaskCauseCodes(ctx).ToArray(),
-                ExplainReasons = GetTaskReasonCodes(ctx, TaskCauseTypes.Causetype_Incompletion).ToArray()
+                IncompletionCause = ctx.JtIncompletionCauses.OrderBy(x => x.Description).ToArray()
+                    .Select(x => new SelectableItem<string>(x.Description ?? x.IncompletionCause, x.IncompletionCause)).ToArray(),
+                CancelTaskCauses = ctx.CancelTaskCauses.OrderBy(x => x.CancelTaskCauseDesc).ToArray()
+                    .Select(x => new SelectableItem<string>(x.CancelTaskCauseDesc ?? x.CancelTaskCause, x.CancelTaskCause)).ToArray()
             }, nameof(GetIncompletionAndCancelTaskCausesSelectableDataAsync));
 
         #endregion

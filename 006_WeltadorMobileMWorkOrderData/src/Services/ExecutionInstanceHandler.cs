@@ -13,6 +13,8 @@ using Weltador.Mobile.MWorkOrder.Data.Utility;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio.Data;
 using Prism.Events;
+using DataChangedEvent = WelriVio.AppData.DataChangedEvent;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 
 namespace Weltador.Mobile.MWorkOrder.Data.Services
 {
@@ -769,7 +771,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
                 TimeReportHelper.UpdateTimeData(ctx,
                                                     workTask,
-                                                    state == MobileReturnTravel.Stop ? ExecutionInstanceTransition.StopReturnTravel : ExecutionInstanceTransition.StartReturnTravel,
+                                                    state == MobileReturnTravel.Finish ? ExecutionInstanceTransition.StopReturnTravel : ExecutionInstanceTransition.StartReturnTravel,
                                                     _permissions,
                                                     _userInfo);
 

@@ -10,6 +10,8 @@ using WelriVio.Framework;
 using WelriVio.Utility;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using WelriVio.Framework.Data;
+using DataChangedEvent = WelriVio.AppData.DataChangedEvent;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 
 namespace Weltador.Mobile.MWorkOrder.Data.Services
 {

@@ -9,6 +9,8 @@ using WelriVio.Framework;
 using WelriVio.Framework.Data;
 using WelriVio.Utility;
 using Prism.Events;
+using DataChangedEvent = WelriVio.AppData.DataChangedEvent;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 
 namespace Weltador.Mobile.MWorkOrder.Data.Services
 {

@@ -22,7 +22,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             // The quantity is added to what was already received, and a null earlier quantity
             // counts as 0.
             poReceipt.QtyReceived = quantityToReceive+poReceipt.QtyReceived.GetValueOrDefault(0);
-            poReceipt.AddrFlag = issue ? GenYesNo.Y : GenYesNo.N;
+            poReceipt.AddrFlag = issue ? GenYesNo.Yes : GenYesNo.No;
 
             // capture receipt# so we dont have to look it up on every line
             if (serials == null)

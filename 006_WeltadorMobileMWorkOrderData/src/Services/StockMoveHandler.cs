@@ -9,6 +9,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using DataChangedEvent = WelriVio.AppData.DataChangedEvent;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 namespace Weltador.Mobile.MWorkOrder.Data.Services
 {
 
@@ -420,7 +422,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                         ctx.MobileMaterialLocations.Attach(updfromMmLocationRow);
                         rows.Add(updfromMmLocationRow);
 
-                        if (stockLevelChange == StockLevel.DECREASE)
+                        if (stockLevelChange == StockLevel.Decrease)
                         {
                             updfromMmLocationRow.QtyOnhand = updfromMmLocationRow.QtyOnhand.GetValueOrDefault(0) - qty;
                         }

@@ -5,7 +5,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Apps10.Data;
+    using Weltador.Mobile.MWorkOrder.Data;
     using WelriVio.Data;
     using System.Threading.Tasks;
     using WelriVio.Utility;

@@ -11,6 +11,12 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
     /// </summary>
     Timeline_Priority,
     Timeline_WorkOrderType,
-    WorkOrderType_Priority
+    WorkOrderType_Priority,
+    CompletionDate,
+    Resource,
+    StartDate,
+    Timeline,
+    TodayTomorrowNextWeekLater,
+    WorkOrderType
   }
 }

@@ -48,5 +48,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
     /// <param name="filter">The WorkOrderFilter</param>
     /// <returns>A Function Expression</returns>
     Expression<Func<JtExecutionInstanceRow, bool>> ApplyFilter(AppsDataContext ctx, WorkOrderFilter filter);
+
+    /// <summary>
+    /// The user's execution instances whose task matches the given workflow configuration
+    /// </summary>
+    IEnumerable<JtExecutionInstanceRow> FilterAllExecutionInstances(string userId, AppsDataContext ctx, long? workflowConfigSeq);
   }
 }

@@ -1,6 +1,6 @@
 namespace Weltador.Mobile.MWorkOrder.Data.Utility
 {
-    using Apps10.Data;
+    using Enumerations;
     using Models;
     using System;
     using System.Linq;
@@ -122,7 +122,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
             // Null options or no transition gives a null new value.
             if (options?.Transition != null)
             {
-                switch (options.Transition.Value)
+                switch (options.Transition)
                 {
                     case ExecutionInstanceTransition.Accept:
                         return "ACCEPTED";

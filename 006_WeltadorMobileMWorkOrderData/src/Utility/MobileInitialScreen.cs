@@ -9,6 +9,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
     /// <summary>
     /// WorkOrders opens the work order list directly.
     /// </summary>
-    WorkOrders
+    WorkOrders,
+    TabbedHomeScreen
   }
 }

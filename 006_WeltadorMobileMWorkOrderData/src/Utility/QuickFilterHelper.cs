@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Utility;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
-using Weltador.Mobile.MWorkOrder.Data.Settings;
 
 namespace Weltador.Mobile.MWorkOrder.Data.Utility
 {

@@ -1,6 +1,4 @@
 using Weltador.Mobile.MWorkOrder.Data.Models;
-using Weltador.Mobile.MWorkOrder.Data.Resources;
-using Weltador.Mobile.MWorkOrder.Data.Models.BusinessObjects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -386,6 +384,50 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
                 return false;
             }
             return true; // passed all tests
+        }
+        /// <summary>
+        /// How many surveys the entry point offers. Without a work task, the one of the entry
+        /// point's execution instance is used.
+        /// </summary>
+        public static int GetSurveyCount(AppsDataContext ctx, SurveyEntryPoint entryPoint, WorkTask wt = null)
+        {
+            return GetSurveys(ctx, entryPoint, wt ?? GetWorkTask(ctx, entryPoint)).Count;
+        }
+
+        /// <summary>
+        /// The surveys of the entry point's workflow that are published for mobile use and pass
+        /// the survey criteria, ordered by rank. Only the survey and its mobile details are filled.
+        /// </summary>
+        public static List<MobileSurvey> GetSurveys(AppsDataContext ctx, SurveyEntryPoint entryPoint, WorkTask wt, string surveyId = null)
+        {
+            var details = ctx.SurveyMobileDetails.Where(x => x.MobileWorkflow == entryPoint.Workflow).ToArray()
+                .Where(x => x.MobileSurvey != FndBoolean.False && (surveyId == null || x.SurveyId == surveyId));
+            var surveys = ctx.Surveys.ToArray();
+            return (from md in details
+                    join survey in surveys on md.SurveyId equals survey.SurveyId
+                    where survey.Objstate != SurveyStates.Closed && survey.Objstate != SurveyStates.Planned
+                    orderby md.Rank, md.SeqNo
+                    select new MobileSurvey { Survey = survey, SurveyMobileDetails = md })
+                .Where(x => CanShowSurvey(ctx, entryPoint, x, wt))
+                .ToList();
+        }
+
+        /// <summary>
+        /// The work task of an entry point that names a mobile work order or an execution
+        /// instance; null for any other entry point.
+        /// </summary>
+        public static WorkTask GetWorkTask(AppsDataContext ctx, SurveyEntryPoint entryPoint)
+        {
+            MobileWorkOrderRow mobileWorkOrder = null;
+            if (entryPoint.MobileWorkOrderSeq != null)
+            {
+                mobileWorkOrder = ctx.MobileWorkOrders.FirstOrDefault(x => x.MobileWorkOrderSeq == entryPoint.MobileWorkOrderSeq);
+            }
+            else if (entryPoint.TaskSeq != null && entryPoint.ExecutionInstanceSeq != null)
+            {
+                mobileWorkOrder = ctx.MobileWorkOrders.FirstOrDefault(x => x.TaskSeq == entryPoint.TaskSeq && x.ExecutionInstanceSeq == entryPoint.ExecutionInstanceSeq);
+            }
+            return mobileWorkOrder == null ? null : ctx.GetWorkTask(mobileWorkOrder.MobileWorkOrderSeq, mobileWorkOrder.UserId);
         }
         /// <summary>
         /// Gets list of work flows from Execution instance state, we need to make this to generalize way of survey handling.

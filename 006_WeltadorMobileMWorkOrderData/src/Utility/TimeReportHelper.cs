@@ -3,9 +3,7 @@ using System.Linq;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Models;
-using Weltador.Mobile.MWorkOrder.Data.SqlConstants;
-using Weltador.Mobile.MWorkOrder.Data.Unity;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Weltador.Mobile.MWorkOrder.Data.Utility
 {

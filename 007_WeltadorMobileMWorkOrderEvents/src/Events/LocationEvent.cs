@@ -26,6 +26,11 @@ namespace Weltador.Mobile.MWorkOrder.Events.Events
 		public LocationEventArgs(string sourceType, double? latitude, double? longitude) : this(latitude, longitude) {
 			this.SourceType = sourceType;
 		}
+		/// <summary>
+		/// A location given only by its source, such as an address, with no coordinates.
+		/// </summary>
+		public LocationEventArgs(string sourceType) : this(sourceType, null, null) {
+		}
 		public LocationEventArgs(double? latitude, double? longitude)
 		{
 			Latitude = latitude;

@@ -161,7 +161,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 			// AddRowFields for Address to have run first.
 			addressField.Group = builder.GetField(builder.Path(x => x.Address.Address1)).Group;
 			addressField.SetCommandAction(OnAddressActivated, false);
-		    addressField.Symbol = Uma.UI.Fields.CommandSymbol.Pin;
+		    addressField.Symbol = WelriVio.UI.Fields.CommandSymbol.Map;
 
 			builder.AddHeaderField(ContractHeaderFieldId, Localisation.Properties.Resources.Contract);
 			builder.SetLayout(new[]

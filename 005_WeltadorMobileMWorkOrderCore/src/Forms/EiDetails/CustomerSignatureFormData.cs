@@ -161,7 +161,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
          // Explicitly made editable and enabled, while the task, execution instance and
          // description fields around it stay read-only.
-         formBuilder.SetFieldEditability(_signatureField.Id, FieldEditability.ReadWrite | FieldEditability.Enabled);
+         formBuilder.SetFieldEditability(_signatureField.Id, FieldEditability.InsertingOrUpdating | FieldEditability.InsertingOrUpdating);
 
          formBuilder.AddValueChangeListener(formBuilder.Path(x => x.MobileSignedBy), MobileSignedBy_ValueChanged);
 
@@ -213,7 +213,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
          {
             _workflowStepMandatory = await _data.IsWorkflowActionMandatory(WorkTask, "CUSTOMER_SIGNATURE");
             var woSignatureRow = await _data.GetMobileTaskSignatureRow(WorkTask.JtExecutionInstance.ExecutionInstanceSeq,
-               WorkTask.JtTask.TaskSeq, MobileTaskSignatureType.CUSTOMER_SIGNATURE);
+               WorkTask.JtTask.TaskSeq, MobileTaskSignatureType.Customer, null);
             // With no stored signature yet, an unsaved placeholder row is built so the form has
             // something to bind the drawn signature to. Nothing is attached to the update handler
             // here.
@@ -331,11 +331,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
       {
          MobileTaskSignatureRow woSignatureRow = new MobileTaskSignatureRow()
          {
-            MobSignatureLineNo = await _data.GetNextTaskSignatureLineNo(WorkTask.JtExecutionInstance.ExecutionInstanceSeq, WorkTask.TaskSeq, MobileTaskSignatureType.CUSTOMER_SIGNATURE),
+            MobSignatureLineNo = await _data.GetNextTaskSignatureLineNo(WorkTask.JtExecutionInstance.ExecutionInstanceSeq, WorkTask.TaskSeq, MobileTaskSignatureType.Customer),
             ExecutionInstanceSeq = WorkTask.JtExecutionInstance.ExecutionInstanceSeq,
             TaskSeq = WorkTask.TaskSeq,
             MobSignedBy = string.IsNullOrEmpty(MobileSignedBy) ? WoSignatureRow?.MobSignedBy : MobileSignedBy,
-            MobSignatureType = MobileTaskSignatureType.CUSTOMER_SIGNATURE,
+            MobSignatureType = MobileTaskSignatureType.Customer,
             MobSignature = WoSignatureRow.MobSignature,
             RegTime = DateTime.Now,
          };

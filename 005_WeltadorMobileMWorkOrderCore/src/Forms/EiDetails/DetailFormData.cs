@@ -251,45 +251,45 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
             b.AddField<string>(x => x.DisplayWoNo);
 
             var labelTaskNo = b.GetField(b.Path<string>(x => x.TaskNo));
-            labelTaskNo.Editability = FieldEditability.ReadOnly;
+            labelTaskNo.Editability = FieldEditability.Never;
             labelTaskNo.Label = Resources.TaskNo;
 
             var labelDisplayWoNo = b.GetField(b.Path<string>(x => x.DisplayWoNo));
-            labelDisplayWoNo.Editability = FieldEditability.ReadOnly;
+            labelDisplayWoNo.Editability = FieldEditability.Never;
             labelDisplayWoNo.Label = Resources.DisplayWoNo;
 
             _workflowConfiguration = b.GetField(b.Path<long>(x => x.Filter.ConfigurationSeq));
             _workflowConfiguration.Label = Resources.ConfigApplied;
 
             _workTypeComboField = (ComboField)b.GetField(b.Path<string>(x => x.JtTask.WorkTypeId));
-            _workTypeComboField.Editability = FieldEditability.ReadWrite;
+            _workTypeComboField.Editability = FieldEditability.InsertingOrUpdating;
             _workTypeField = b.GetField(b.Path<string>(x => x.JtTask.WorkTypeId));
             // Each editable combo gets a listener that records user edits. The save logic depends
             // on these flags.
             b.AddValueChangeListener(b.Path<string>(x => x.JtTask.WorkTypeId), WorkTypeId_ValueChanged);
 
             _priorityComboField = (ComboField)b.GetField(b.Path<string>(x => x.JtTask.PriorityId));
-            _priorityComboField.Editability = FieldEditability.ReadWrite;
+            _priorityComboField.Editability = FieldEditability.InsertingOrUpdating;
             _priorityField = b.GetField(b.Path<string>(x => x.JtTask.PriorityId));
             _priorityField.Name = Resources.Priority;
             b.AddValueChangeListener(b.Path<string>(x => x.JtTask.PriorityId), PriorityId_ValueChanged);
 
             _taskDiscoveryComboField = (ComboField)b.GetField(b.Path<string>(x => x.JtTask.ErrorDiscoverCode));
-            _taskDiscoveryComboField.Editability = FieldEditability.ReadWrite;
+            _taskDiscoveryComboField.Editability = FieldEditability.InsertingOrUpdating;
             _errorDiscoveryField = b.GetField(b.Path<string>(x => x.JtTask.ErrorDiscoverCode));
             _errorDiscoveryField.Name = Resources.Discovery;
             b.AddValueChangeListener(b.Path<string>(x => x.JtTask.ErrorDiscoverCode), ErrorDiscoverCode_ValueChanged);
 
             _taskSymptonComboField = (ComboField)b.GetField(b.Path<string>(x => x.JtTask.ErrorSymptom));
-            _taskSymptonComboField.Editability = FieldEditability.ReadWrite;
+            _taskSymptonComboField.Editability = FieldEditability.InsertingOrUpdating;
             // The symptom listener is registered by field id, while the others use the field path.
             b.AddValueChangeListener(_taskSymptonComboField.Id, SymptomId_ValueChanged);
             _taskSymptonComboField.Name = Resources.Symptom;
 
-            b.GetField(b.Path<string>(x => x.JtTask.Site)).Editability = FieldEditability.ReadOnly;
-            b.GetField(b.Path<long>(x => x.JtTask.TaskSeq)).Editability = FieldEditability.ReadOnly;
-            b.GetField(b.Path<string>(x => x.JtTask.Description)).Editability = FieldEditability.ReadWrite;
-            b.GetField(b.Path<string>(x => x.JtTask.LongDescription)).Editability = FieldEditability.ReadWrite;
+            b.GetField(b.Path<string>(x => x.JtTask.Site)).Editability = FieldEditability.Never;
+            b.GetField(b.Path<long>(x => x.JtTask.TaskSeq)).Editability = FieldEditability.Never;
+            b.GetField(b.Path<string>(x => x.JtTask.Description)).Editability = FieldEditability.InsertingOrUpdating;
+            b.GetField(b.Path<string>(x => x.JtTask.LongDescription)).Editability = FieldEditability.InsertingOrUpdating;
 
             //Links/Navigation buttons
             _cmdNavigateToTaskConnectedExecutionInstances = (CommandField) b.AddField<string>(x => x.ViewTaskConnectedExecutionInstances);
@@ -319,7 +319,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
             _allocatedHoursField.DecimalPlaces = 2;
 
             //Layouts
-            b.SetLayout(
+            b.SetLayout(new[] {
                 //workflow rows
                     new[] { labelDisplayWoNo.Id },
                     new[] { _cmdNavigateToWorkOrderExecutionInstances.Id },
@@ -343,7 +343,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
                     new[] { _pmNoField.Id, _pmRevisionField.Id },
                     new[] { _pmContractField.Id },
                     new[] { _pmStateField.Id }
-            );
+            });
 
             return b.Form;
         }
@@ -394,15 +394,15 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
         /// </summary>
         private void UpdateFormEditState()
         {
-            Form.EditState =  _editableForm ? FieldEditState.ReadWrite : FieldEditState.ReadOnly;
+            Form.EditState =  _editableForm ? FieldEditState.Update : FieldEditState.ReadOnly;
 
             var workTask = _eid?.WorkTask;
             // && binds tighter than ||, so the state test applies only when IsToPlan is false. A
             // task that is to plan is never locked by its state.
             if (workTask == null || workTask.IsOnHold || !workTask.IsToPlan && workTask.JtExecutionInstance.Objstate.GetValueOrDefault().IsIn(
-                    JtExecutionInstanceStates.Unmasked,
-                    JtExecutionInstanceStates.FinallyMarked,
-                    JtExecutionInstanceStates.Reported))
+                    JtExecutionInstanceStates.Completed,
+                    JtExecutionInstanceStates.Incompleted,
+                    JtExecutionInstanceStates.Cancelled))
             {
                 Form.EditState = FieldEditState.ReadOnly;
             }
@@ -427,7 +427,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
         /// </summary>
         private void SymptomId_ValueChanged(object sender, ValueChangedEventArgs e)
         {
-            if (e.Source == ValueChangedSource.UI)
+            if (e.Source == ValueChangedSource.Observer)
             {
                 _symptomIdChanged = true;
             }
@@ -435,7 +435,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
         private void WorkTypeId_ValueChanged(object sender, ValueChangedEventArgs e)
         {
-            if (e.Source == ValueChangedSource.UI)
+            if (e.Source == ValueChangedSource.Observer)
             {
                 _workTypeIdChanged = true;
             }
@@ -443,7 +443,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
         private void PriorityId_ValueChanged(object sender, ValueChangedEventArgs e)
         {
-            if (e.Source == ValueChangedSource.UI)
+            if (e.Source == ValueChangedSource.Observer)
             {
                 _priorityIdChanged = true;
             }
@@ -451,7 +451,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
         private void ErrorDiscoverCode_ValueChanged(object sender, ValueChangedEventArgs e)
         {
-            if (e.Source == ValueChangedSource.UI)
+            if (e.Source == ValueChangedSource.Observer)
             {
                 _errorDiscoverCodeChanged = true;
             }

@@ -202,7 +202,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
          // Without a loaded work task, the link does nothing.
          if (WorkTask != null)
          {
-            _appNavigationService.NavigateToSeparatePlanning(NavParams.ExecutionInstancesNavParam.FromWorkTaskKey(WorkTask.ToKey()));
+            _appNavigationService.NavigateToSeparatePlanning(Weltador.Mobile.MWorkOrder.Data.NavParams.ExecutionInstancesNavParam.FromWorkTaskKey(WorkTask.ToKey()));
          }
       }
 
@@ -263,7 +263,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
          // The form is set to read-write even on clear, while the row fields themselves were added
          // read-only.
-         Form.EditState = FieldEditState.ReadWrite;
+         Form.EditState = FieldEditState.Update;
 
          UpdateFieldStates();
       }

@@ -166,18 +166,18 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
       _locationMapLinkField = (CommandField)formBuilder.GetField(formBuilder.Path(x => x.Location));
       _locationMapLinkField.Command = Command.FromMethod(OnAddressActivated);
       _locationMapLinkField.IsVisible = _permissions.CanUseMap();
-      _locationMapLinkField.Symbol = CommandSymbol.LocationMap;
+      _locationMapLinkField.Symbol = CommandSymbol.Map;
 
       // Contact, phone and address detail fields are read-only here; the customer number is
       // changed only through the lookup command.
-      formBuilder.SetFieldEditability(formBuilder.Path(x => x.JtTask.Contact), FieldEditability.ReadOnly);
-      formBuilder.SetFieldEditability(formBuilder.Path(x => x.JtTask.ContactPhoneNo), FieldEditability.ReadOnly);
-      formBuilder.SetFieldEditability(formBuilder.Path(x => x.JtTask.CustomerNo), FieldEditability.ReadOnly);
-      formBuilder.SetFieldEditability(formBuilder.Path(x => x.Address.ZipCode), FieldEditability.ReadOnly);
-      formBuilder.SetFieldEditability(formBuilder.Path(x => x.Address.City), FieldEditability.ReadOnly);
-      formBuilder.SetFieldEditability(formBuilder.Path(x => x.Address.State), FieldEditability.ReadOnly);
-      formBuilder.SetFieldEditability(formBuilder.Path(x => x.Address.County), FieldEditability.ReadOnly);
-      formBuilder.SetFieldEditability(formBuilder.Path(x => x.Address.CountryCode), FieldEditability.ReadOnly);
+      formBuilder.SetFieldEditability(formBuilder.Path(x => x.JtTask.Contact), FieldEditability.Never);
+      formBuilder.SetFieldEditability(formBuilder.Path(x => x.JtTask.ContactPhoneNo), FieldEditability.Never);
+      formBuilder.SetFieldEditability(formBuilder.Path(x => x.JtTask.CustomerNo), FieldEditability.Never);
+      formBuilder.SetFieldEditability(formBuilder.Path(x => x.Address.ZipCode), FieldEditability.Never);
+      formBuilder.SetFieldEditability(formBuilder.Path(x => x.Address.City), FieldEditability.Never);
+      formBuilder.SetFieldEditability(formBuilder.Path(x => x.Address.State), FieldEditability.Never);
+      formBuilder.SetFieldEditability(formBuilder.Path(x => x.Address.County), FieldEditability.Never);
+      formBuilder.SetFieldEditability(formBuilder.Path(x => x.Address.CountryCode), FieldEditability.Never);
 
       var customerNumberField = formBuilder.GetField(formBuilder.Path(x => x.JtTask.CustomerNo));
       // The customer number is shown as a lookup field displaying CustomerSummary, with the plain
@@ -211,7 +211,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
     private void UpdateFormEditState()
     {
-      Form.EditState = _editableForm ? FieldEditState.Editable : FieldEditState.ReadOnly;
+      Form.EditState = _editableForm ? FieldEditState.Update : FieldEditState.ReadOnly;
 
       // Read-only whenever no work task is loaded, the task is on hold, or it is not in planning
       // while its execution instance is released, started or in progress; this overrides the
@@ -220,9 +220,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
           || WT.IsOnHold
           || (!WT.IsToPlan
              && WT.JtExecutionInstance.Objstate.GetValueOrDefault().IsIn(
-             JtExecutionInstanceStates.Released,
-             JtExecutionInstanceStates.Started,
-             JtExecutionInstanceStates.InProgress)))
+             JtExecutionInstanceStates.Completed,
+             JtExecutionInstanceStates.Incompleted,
+             JtExecutionInstanceStates.Cancelled)))
       {
         Form.EditState = FieldEditState.ReadOnly;
       }
@@ -246,7 +246,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
     {
       // Only edits made in the UI count as a customer change, so values set by loading or by code
       // do not trigger the save confirmation.
-      if (e.Source == ValueChangedSource.UI)
+      if (e.Source == ValueChangedSource.Observer)
       {
         _customerNoChanged = true;
       }
@@ -364,7 +364,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
       {
         return;
       }
-      var result = await _lookupController.LookupCustomerNewWorkOrder(JtTask.CustomerNo, JtTask.Site);
+      var result = await _lookupController.LookupCustomerNewWorkOrder(JtTask.CustomerNo, JtTask.Site, null, false);
       if (!result.Canceled)
       {
         if (result.Item == null)

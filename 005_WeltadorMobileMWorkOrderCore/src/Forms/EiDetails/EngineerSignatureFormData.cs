@@ -136,9 +136,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 			// The validation message for a missing signature is attached to the WorkStart field,
 			// since that field is what this form holds a reference to.
 			_signatureField = builder.GetField(builder.Path(x => x.WorkTask.JtExecutionInstance.WorkStart));
-			builder.SetLayout(
+			builder.SetLayout(new[] {
 				new[] { builder.Path(x => x.WorkTask.JtExecutionInstance.WorkStart), builder.Path(x => x.WorkTask.JtExecutionInstance.WorkFinish) }
-			);
+			});
 
 			return builder.Form;
 		}
@@ -146,6 +146,14 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 		public override void Clear()
 		{
 			InitializeData();
+		}
+
+		/// <summary>
+		/// This form loads per execution instance only, so a task load is a completed no-op.
+		/// </summary>
+		public override Task LoadTaskAsync(long mobileWorkOrderSeq, long taskSeq)
+		{
+			return Task.FromResult(0);
 		}
 
 		public override async Task LoadExecutionInstanceAsync(long mobileWorkOrderSeq, bool? isFormEditable = null)
@@ -165,7 +173,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 				// A row already held by the form wins over the stored one, so a reload after save
 				// or cancel keeps the in-memory signature; only if both are missing is a blank row
 				// made for this instance and task.
-				MobileTaskSignatureRow signature = WoSignatureRow ?? await _data.GetMobileTaskSignatureRow(WorkTask.JtExecutionInstance.ExecutionInstanceSeq, WorkTask.JtTask.TaskSeq, MobileTaskSignatureType.ToVerify) ?? new MobileTaskSignatureRow
+				MobileTaskSignatureRow signature = WoSignatureRow ?? await _data.GetMobileTaskSignatureRow(WorkTask.JtExecutionInstance.ExecutionInstanceSeq, WorkTask.JtTask.TaskSeq, MobileTaskSignatureType.ExecutedBy, null) ?? new MobileTaskSignatureRow
 				{
 					ExecutionInstanceSeq = WorkTask.JtExecutionInstance.ExecutionInstanceSeq,
 					TaskSeq = WorkTask.JtTask.TaskSeq,
@@ -291,11 +299,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 		{
 			var signature = new MobileTaskSignatureRow
 			{
-				MobSignatureLineNo = await _data.GetNextTaskSignatureLineNo(WorkTask.JtExecutionInstance.ExecutionInstanceSeq, WorkTask.TaskSeq, MobileTaskSignatureType.ToVerify),
+				MobSignatureLineNo = await _data.GetNextTaskSignatureLineNo(WorkTask.JtExecutionInstance.ExecutionInstanceSeq, WorkTask.TaskSeq, MobileTaskSignatureType.ExecutedBy),
 				ExecutionInstanceSeq = WorkTask.JtExecutionInstance.ExecutionInstanceSeq,
 				TaskSeq = WorkTask.TaskSeq,
 				MobSignedBy = GetMobSignedBy(),
-				MobSignatureType = MobileTaskSignatureType.ToVerify,
+				MobSignatureType = MobileTaskSignatureType.ExecutedBy,
 				MobSignature = WoSignatureRow.MobSignature,
 				RegTime = System.DateTime.Now,
 			};

@@ -137,6 +137,20 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
         }
 
         /// <summary>
+        /// This form loads a historical task by execution instance and task, so a work task load
+        /// is a completed no-op.
+        /// </summary>
+        public override Task LoadTaskAsync(long mobileWorkOrderSeq, long taskSeq)
+        {
+            return Task.FromResult(0);
+        }
+
+        public override Task LoadExecutionInstanceAsync(long mobileWorkOrderSeq, bool? isFormEditable = null)
+        {
+            return Task.FromResult(0);
+        }
+
+        /// <summary>
         /// Only the row is cleared; the loaded cause lists and field visibility stay as they are
         /// until the next load.
         /// </summary>

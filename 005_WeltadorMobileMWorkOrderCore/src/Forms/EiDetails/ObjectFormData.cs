@@ -8,7 +8,6 @@ using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
-using Weltador.Mobile.MWorkOrder.Core.Text;
 using Weltador.Mobile.MWorkOrder.Core.Utility;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio.Data;
@@ -358,7 +357,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
          _cmdReportedObjDetails.Command = Command.FromAsyncMethod(OnViewReportedObjDetailsCommandAsync);
 
          _actualObjConnRowkeyField = form.GetField(form.Path(x => x.JtTask.ActualObjConnRowkey));
-         _actualObjConnRowkeyField.Editability = FieldEditability.Hidden;
+         _actualObjConnRowkeyField.Editability = FieldEditability.Never;
 
          _actualObjLookupField = form.AddLookupField(Resources.Object, x => x.ActualObjSummary, _uiController, null);
 
@@ -370,24 +369,24 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
          form.AddValueChangeListener(form.Path(x => x.JtTask.ActualObjConnRowkey), ActualObjConnRowkey_ValueChanged);
 
          _itemClassIdField = form.AddField(x => x.JtTask.ItemClassId);
-         _itemClassIdField.Editability = FieldEditability.Hidden;
+         _itemClassIdField.Editability = FieldEditability.Never;
 
          _itemClassLookupField = form.AddLookupField(Resources.ItemClass, x => x.ItemClassSummary, _uiController, _itemClassIdField);
          _itemClassLookupField.Command = Command.FromAsyncMethod(ShowItemClassLookupAsync);
 
          _errorTypeField = form.AddField(x => x.JtTask.ErrorType);
-         _errorTypeField.Editability = FieldEditability.Hidden;
+         _errorTypeField.Editability = FieldEditability.Never;
 
          _taskErrorTypeLookupField = form.AddLookupField(Resources.FaultType, x => x.FaultTypeSummary, _uiController, _errorTypeField);
          _taskErrorTypeLookupField.Command = Command.FromAsyncMethod(ShowErrTypeLookupAsync);
 
          _errorSymptomField = form.AddField(x => x.JtTask.ErrorSymptom);
-         _errorSymptomField.Editability = FieldEditability.Hidden;
+         _errorSymptomField.Editability = FieldEditability.Never;
          _errorSymptomLookupField = form.AddLookupField(Resources.Symptom, x => x.SymptomSummary, _uiController, _errorSymptomField);
          _errorSymptomLookupField.Command = Command.FromAsyncMethod(ShowErrorSymptomLookupAsync);
 
          _errCauseField = form.GetField(form.Path(x => x.JtTask.ErrorCause));
-         _errCauseField.Editability = FieldEditability.Hidden;
+         _errCauseField.Editability = FieldEditability.Never;
 
          _errCauseLookupField = form.AddLookupField(Resources.Cause, x => x.CauseSummary, _uiController, _errCauseField);
          // Copies the cause field's required flag at setup. UpdateWorkflowMandatoryFields later
@@ -406,15 +405,15 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
          // These row fields are edited only through their lookup fields, so they stay hidden in
          // every layout.
-         form.SetFieldEditability(form.Path(x => x.JtTask.ItemClassId), FieldEditability.Hidden);
-         form.SetFieldEditability(form.Path(x => x.JtTask.ErrorSymptom), FieldEditability.Hidden);
-         form.SetFieldEditability(form.Path(x => x.JtTask.ErrorType), FieldEditability.Hidden);
-         form.SetFieldEditability(form.Path(x => x.JtTask.ErrorCause), FieldEditability.Hidden);
+         form.SetFieldEditability(form.Path(x => x.JtTask.ItemClassId), FieldEditability.Never);
+         form.SetFieldEditability(form.Path(x => x.JtTask.ErrorSymptom), FieldEditability.Never);
+         form.SetFieldEditability(form.Path(x => x.JtTask.ErrorType), FieldEditability.Never);
+         form.SetFieldEditability(form.Path(x => x.JtTask.ErrorCause), FieldEditability.Never);
 
          // Each array is one layout row. The reported object comes first, then the actual object
          // and the fault analysis in dependency order: class, type, symptom, cause, component,
          // function.
-         form.SetLayout(
+         form.SetLayout(new[] {
             new[] { reportedObjHeader.Id },
             new[] { form.Path(x => x.ReportedObject.MchCode), form.Path(x => x.ReportedObject.MchName) },
             new[] { _cmdReportedObjDetails.Id },
@@ -427,7 +426,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
             new[] { _errCauseLookupField.Id },
             new[] { _failingComponentField.Id },
             new[] { _itemClassFunctionField.Id }
-         );
+         });
 
          // At setup no task is loaded yet, so the actual object lookup starts editable and the
          // details button hidden.
@@ -653,7 +652,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
       private void UpdateFormEditState()
       {
-         Form.EditState = _editableForm ? FieldEditState.Edit : FieldEditState.ReadOnly;
+         Form.EditState = _editableForm ? FieldEditState.Update : FieldEditState.ReadOnly;
 
          // Workflow state overrides the edit permission. A missing work task, a task on hold, or a
          // non-planning task whose execution instance is discarded, closed or cancelled is always
@@ -661,7 +660,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
          if ((_wt == null) ||
              _wt.IsOnHold ||
              (!_wt.IsToPlan &&
-              _wt.JtExecutionInstance.Objstate.GetValueOrDefault().IsIn(JtExecutionInstanceStates.Discarded, JtExecutionInstanceStates.Closed, JtExecutionInstanceStates.Cancelled)))
+              _wt.JtExecutionInstance.Objstate.GetValueOrDefault().IsIn(JtExecutionInstanceStates.Completed, JtExecutionInstanceStates.Incompleted, JtExecutionInstanceStates.Cancelled)))
          {
             Form.EditState = FieldEditState.ReadOnly;
          }
@@ -709,9 +708,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
       /// Only changes that arrive through the backing field count as an object change for the save
       /// confirmation.
       /// </summary>
-      private void ActualObjConnRowkey_ValueChanged(object sender, Uma.UI.Observables.ValueChangedEventArgs e)
+      private void ActualObjConnRowkey_ValueChanged(object sender, WelriVio.UI.Observables.ValueChangedEventArgs e)
       {
-         if (e.Source == WelriVio.UI.Observables.ValueChangedSource.BackingField)
+         if (e.Source == WelriVio.UI.Observables.ValueChangedSource.Source)
          {
             _actualObjConnRowkeyValueChanged = true;
          }
@@ -729,7 +728,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
             return;
 
          LookupResult<Tuple<EquipmentObjectRow, string, ItemClassSource>> result = await _lookupService.LookupObjectMchCodeNewWorkOrder(ActualObject?.Contract, ActualObject?.MchCode,
-                                                                                           JtTask.CustomerNo, null, _userInfo, false, true);
+                                                                                           JtTask.CustomerNo, null, _userInfo, false);
          // A known object sets the row key from the chosen row. An unknown entry stores the raw
          // value typed by the user as the key.
          if (!result.Canceled && !result.IsUnknown)

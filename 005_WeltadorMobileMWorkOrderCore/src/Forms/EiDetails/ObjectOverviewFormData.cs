@@ -201,7 +201,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 				_cmdActualObjDetails.IsVisible = ActualObject != null && _permissions.CanUseAppFeature(AppFeatureType.ObjectInformation);
 				_cmdReportedObjDetails.IsVisible = ReportedObject != null && _permissions.CanUseAppFeature(AppFeatureType.ObjectInformation);
 
-				builder.SetLayout(
+				builder.SetLayout(new[] {
 					new[] { headerReported.Id },
 					new[] { _reportedCode.Id, _reportedName.Id },
 					new[] { _cmdReportedObjDetails.Id },
@@ -209,18 +209,18 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 					new[] { _actualCode.Id, _actualName.Id },
 					new[] { _cmdActualObjDetails.Id },
 					new[] { builder.Path(x => x.ReportedObjSummary) }
-				);
+				});
 			}
 			else
 			{
 				// Without object information only the actual object's id and site from the task
 				// are shown; the command fields stay null, and InitializeData checks for that.
 				_actualCode = builder.GetField(builder.Path(x => x.JtTask.ActualObjectId));
-				builder.SetLayout(
+				builder.SetLayout(new[] {
 					new[] { headerActual.Id },
 					new[] { _actualCode.Id },
 					new[] { builder.Path(x => x.JtTask.ActualObjectSite) }
-				);
+				});
 			}
 			return builder.Form;
 		}
@@ -276,7 +276,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 			Form.ClearValidation();
 			HasChanges = false;
 			// Sets this form to read-only display on each load.
-			Form.EditState = FieldEditState.None;
+			Form.EditState = FieldEditState.ReadOnly;
 
 			if (_cmdActualObjDetails != null)
 			{

@@ -8,9 +8,9 @@ using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio.Data;
 using WelriVio.Framework.Data;
-using WelriVio.Framework.Messaging;
 using WelriVio.Framework.UI;
 using Weltador.Mobile.MWorkOrder.Core.Utility;
+using WelriVio.UI.Fields;
 using WelriVio.UI.Observables;
 
 namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
@@ -82,7 +82,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
             SetupForm();
         }
 
-        protected override Uma.UI.Forms.Form OnSetupForm()
+        protected override WelriVio.UI.Forms.Form OnSetupForm()
         {
             var builder = _uiController.CreateFormBuilder<PlanningFormData>(this, FormName);
             // The execution instance is added read-only, so its allocated times can only be shown
@@ -95,16 +95,16 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
             builder.SetFieldEditability(builder.Path<DateTime?>(x => x.JtTask.PlannedFinish), FieldEditability.Never);
             // Always overrides the form-wide edit state for these three fields, so they stay
             // editable even when the form is read-only.
-            builder.SetFieldEditability(builder.Path<DateTime?>(x => x.JtTask.EarliestStart), FieldEditability.Always);
-            builder.SetFieldEditability(builder.Path<DateTime?>(x => x.JtTask.LatestStart), FieldEditability.Always);
-            builder.SetFieldEditability(builder.Path<DateTime?>(x => x.JtTask.LatestFinish), FieldEditability.Always);
+            builder.SetFieldEditability(builder.Path<DateTime?>(x => x.JtTask.EarliestStart), FieldEditability.InsertingOrUpdating);
+            builder.SetFieldEditability(builder.Path<DateTime?>(x => x.JtTask.LatestStart), FieldEditability.InsertingOrUpdating);
+            builder.SetFieldEditability(builder.Path<DateTime?>(x => x.JtTask.LatestFinish), FieldEditability.InsertingOrUpdating);
             builder.SetFieldEditability(builder.Path<DateTime?>(x => x.JtTask.SlaLatestStart), FieldEditability.Never);
             builder.SetFieldEditability(builder.Path<DateTime?>(x => x.JtTask.SlaLatestFinish), FieldEditability.Never);
             builder.SetFieldEditability(builder.Path<DateTime?>(x => x.JtTask.FixedStart), FieldEditability.Never);
 
             // One field per row, in this order; fields not listed here do not appear in the
             // layout.
-            builder.SetLayout(
+            builder.SetLayout(new[] {
                 new[] { builder.Path<DateTime?>(x => x.ExecutionInstance.AllocatedStart) },
                 new[] { builder.Path<DateTime?>(x => x.ExecutionInstance.AllocatedFinish) },
                 new[] { builder.Path<DateTime?>(x => x.JtTask.PlannedStart) },
@@ -114,7 +114,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
                 new[] { builder.Path<DateTime?>(x => x.JtTask.LatestFinish) },
                 new[] { builder.Path<DateTime?>(x => x.JtTask.SlaLatestStart) },
                 new[] { builder.Path<DateTime?>(x => x.JtTask.SlaLatestFinish) },
-                new[] { builder.Path<DateTime?>(x => x.JtTask.FixedStart) });
+                new[] { builder.Path<DateTime?>(x => x.JtTask.FixedStart) }});
             return builder.Form;
         }
         
@@ -124,14 +124,14 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
         /// </summary>
         private void UpdateFormEditState()
         {
-            Form.EditState = _editableForm ? FieldEditState.Editable : FieldEditState.ReadOnly;
+            Form.EditState = _editableForm ? FieldEditState.Update : FieldEditState.ReadOnly;
             // Read-only when there is no work task (task view or cleared), when it is on hold, or
-            // when it is not to be planned and the instance is in Default, Plannable or Planned.
+            // when it is not to be planned and the instance is in Completed, Incompleted or Cancelled.
             // The null check must stay first, because the later checks dereference _wt.
             if (_wt == null || _wt.IsOnHold || (!_wt.IsToPlan && _wt.JtExecutionInstance.Objstate.GetValueOrDefault().IsIn(
-                JtExecutionInstanceStates.Default,
-                JtExecutionInstanceStates.Plannable,
-                JtExecutionInstanceStates.Planned)))
+                JtExecutionInstanceStates.Completed,
+                JtExecutionInstanceStates.Incompleted,
+                JtExecutionInstanceStates.Cancelled)))
             {
                 Form.EditState = FieldEditState.ReadOnly;
             }

@@ -64,10 +64,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
             builder.AddField(x => x.ViewPlanningDetails);
             // Only the two allocated times are laid out, out of all the execution instance fields
             // added.
-            builder.SetLayout(
+            builder.SetLayout(new[] {
                 new[] { builder.Path(x => x.WorkTask.JtExecutionInstance.AllocatedStart) },
                 new[] { builder.Path(x => x.WorkTask.JtExecutionInstance.AllocatedFinish) }
-            );
+            });
 
             return builder.Form;
         }

@@ -122,7 +122,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 			get
 			{
 				return WorkTask.HasVisitChain && WorkTask.JtExecutionInstance.FollowOn.IsTrue() &&
-				       WorkTask.JtExecutionInstance.Objstate == JtExecutionInstanceStates.Lite;
+				       WorkTask.JtExecutionInstance.Objstate == JtExecutionInstanceStates.Incompleted;
 			}
 		}
 
@@ -199,7 +199,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 		{
 			// This line dereferences WorkTask before the null check below, so that else branch
 			// only runs if this line has not already thrown.
-			_keepReturnField.IsVisible = WorkTask.JtExecutionInstance.Objstate != JtExecutionInstanceStates.CheckOut;
+			_keepReturnField.IsVisible = WorkTask.JtExecutionInstance.Objstate != JtExecutionInstanceStates.Cancelled;
 			_removePoolKeepField.IsVisible = IsPoolKeep;
 			_timeToCompletionField.IsVisible = ShowTimeToCompletion;
 
@@ -208,9 +208,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 			if (WorkTask != null && WorkTask.JtExecutionInstance != null)
 			{
 				// Return travel is offered only when the workflow allows it, the instance is not
-				// in CheckOut and the user chose return (field value false means keep).
+				// in Cancelled and the user chose return (field value false means keep).
 				_startReturnTravelField.IsVisible =
-					WorkTask.JtExecutionInstance.Objstate != JtExecutionInstanceStates.CheckOut &&
+					WorkTask.JtExecutionInstance.Objstate != JtExecutionInstanceStates.Cancelled &&
 					_usesReturnTravel && !(bool)_keepReturnField.Value;
 			}
 			else
@@ -226,9 +226,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 		{
 			await _executionInstanceHandler.ChangeMobileWorkOrderOnReturn(WorkTask, KeepReturn, RemovePoolKeep, StartReturnTravel);
 
-			// && binds tighter than ||, so this reads: ShowTimeToCompletion, or (CheckOut and a
+			// && binds tighter than ||, so this reads: ShowTimeToCompletion, or (Cancelled and a
 			// visit chain). TimeToCompletion may still be null here.
-			if (ShowTimeToCompletion || WorkTask.JtExecutionInstance.Objstate == JtExecutionInstanceStates.CheckOut && WorkTask.HasVisitChain)
+			if (ShowTimeToCompletion || WorkTask.JtExecutionInstance.Objstate == JtExecutionInstanceStates.Cancelled && WorkTask.HasVisitChain)
 			{
 				await _executionInstanceHandler.ProcessWorkAssignmentChain(WorkTask, TimeToCompletion);
 			}
@@ -241,6 +241,21 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 		/// Both awaited lookups must finish before UpdateFieldStates, which reads IsPoolKeep and
 		/// _usesReturnTravel.
 		/// </summary>
+		public override Task LoadTaskAsync(long mobileWorkOrderSeq, long taskSeq)
+		{
+			return Task.FromResult(0);
+		}
+
+		public override async Task LoadExecutionInstanceAsync(long mobileWorkOrderSeq, bool? isFormEditable = null)
+		{
+			await LoadTask(await _dataHandler.GetWorkTaskDetailsAsync(mobileWorkOrderSeq));
+		}
+
+		public override void Clear()
+		{
+			WorkTask = null;
+		}
+
 		public async Task LoadTask(WorkTask workTask)
 		{
 			WorkTask = workTask;

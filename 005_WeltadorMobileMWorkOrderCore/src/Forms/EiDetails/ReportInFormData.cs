@@ -7,7 +7,6 @@ using WelriVio.Utility;
 using WelriVio.UI;
 using WelriVio.UI.Fields;
 using WelriVio.UI.Forms;
-using WelriVio.UI.Models;
 using WelriVio.UI.Observables;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
@@ -17,7 +16,6 @@ using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
-using WelriVio.Utility.Extensions;
 using WelriVio.Data;
 using OperatingSystem = WelriVio.Utility.OperatingSystem;
 
@@ -277,7 +275,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
             // Item Class
             _itemClassIdField = formBuilder.AddField<string>(x => x.JtTask.ItemClassId);
-            _itemClassIdField.Editability = FieldEditability.Read;
+            _itemClassIdField.Editability = FieldEditability.InsertingOrUpdating;
 
             // - Item Class (lookup)
             _itemClassIdLookupField = formBuilder.AddLookupField<ItemClassSummary>(Resources.ItemClass, x => x.ItemClassSummary, _uiController, _itemClassIdField);
@@ -285,7 +283,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
             // Fault Type
             _errorTypeField = formBuilder.GetField(formBuilder.Path<string>(x => x.JtTask.ErrorType));
-            _errorTypeField.Editability = FieldEditability.Read;
+            _errorTypeField.Editability = FieldEditability.InsertingOrUpdating;
 
             // - Fault Type (lookup)
             _errorTypeLookupField = formBuilder.AddLookupField<Summaries.FaultTypeSummary>(Resources.FaultType, x => x.FaultTypeSummary, _uiController, _errorTypeField);
@@ -296,7 +294,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
             // Cause
             _errorCauseField = formBuilder.GetField(formBuilder.Path<string>(x => x.JtTask.ErrorCause));
-            _errorCauseField.Editability = FieldEditability.Read;
+            _errorCauseField.Editability = FieldEditability.InsertingOrUpdating;
 
             // - Cause (lookup)
             _errorCauseLookupField = formBuilder.AddLookupField<CauseSummary>(Resources.Cause, x => x.CauseSummary, _uiController, _errorCauseField);
@@ -305,7 +303,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
             // Failing Component
             _failingComponentField = formBuilder.GetField(formBuilder.Path<string>(x => x.JtTask.FailingComponent));
-            _failingComponentField.Editability = FieldEditability.Hidden;
+            _failingComponentField.Editability = FieldEditability.Never;
 
             // Function
             _itemClassFunctionField = formBuilder.AddField<string>(x => x.FunctionDescription);
@@ -319,7 +317,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
             _workFinishField = formBuilder.GetField(formBuilder.Path<DateTime?>(x => x.ExecutionInstance.WorkFinish));
             // Assignment Start
             _assignmentStartField = formBuilder.GetField(formBuilder.Path<DateTime?>(x => x.ExecutionInstance.AssignmentStart));
-            _assignmentStartField.Editability = FieldEditability.Hidden;
+            _assignmentStartField.Editability = FieldEditability.Never;
             // Performed Action
             _performedActionIdField = (ComboField)formBuilder.GetField(formBuilder.Path<string>(x => x.JtTask.PerformedActionId));
             // Action Taken
@@ -330,14 +328,14 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
             _internalRemarkField = (TextField)formBuilder.GetField(formBuilder.Path<string>(x => x.JtTask.InternalRemark));
 
             // Change the editabilities of the fields as desired
-            formBuilder.SetFieldEditability(formBuilder.Path<string>(x => x.JtTask.ErrorClass), FieldEditability.Read);
-            formBuilder.SetFieldEditability(formBuilder.Path<string>(x => x.JtTask.ItemClassFunction), FieldEditability.Hidden);
-            formBuilder.SetFieldEditability(formBuilder.Path<string>(x => x.JtTask.PerformedActionId), FieldEditability.Read);
-            formBuilder.SetFieldEditability(formBuilder.Path<string>(x => x.JtTask.PerformedWork), FieldEditability.Read);
-            formBuilder.SetFieldEditability(formBuilder.Path<string>(x => x.JtTask.ActionTaken), FieldEditability.Read);
-            formBuilder.SetFieldEditability(formBuilder.Path<string>(x => x.JtTask.InternalRemark), FieldEditability.Read);
-            formBuilder.SetFieldEditability(formBuilder.Path<DateTime?>(x => x.ExecutionInstance.WorkStart), FieldEditability.Read);
-            formBuilder.SetFieldEditability(formBuilder.Path<DateTime?>(x => x.ExecutionInstance.WorkFinish), FieldEditability.Read);
+            formBuilder.SetFieldEditability(formBuilder.Path<string>(x => x.JtTask.ErrorClass), FieldEditability.InsertingOrUpdating);
+            formBuilder.SetFieldEditability(formBuilder.Path<string>(x => x.JtTask.ItemClassFunction), FieldEditability.Never);
+            formBuilder.SetFieldEditability(formBuilder.Path<string>(x => x.JtTask.PerformedActionId), FieldEditability.InsertingOrUpdating);
+            formBuilder.SetFieldEditability(formBuilder.Path<string>(x => x.JtTask.PerformedWork), FieldEditability.InsertingOrUpdating);
+            formBuilder.SetFieldEditability(formBuilder.Path<string>(x => x.JtTask.ActionTaken), FieldEditability.InsertingOrUpdating);
+            formBuilder.SetFieldEditability(formBuilder.Path<string>(x => x.JtTask.InternalRemark), FieldEditability.InsertingOrUpdating);
+            formBuilder.SetFieldEditability(formBuilder.Path<DateTime?>(x => x.ExecutionInstance.WorkStart), FieldEditability.InsertingOrUpdating);
+            formBuilder.SetFieldEditability(formBuilder.Path<DateTime?>(x => x.ExecutionInstance.WorkFinish), FieldEditability.InsertingOrUpdating);
 
             // Initial fields setting
             formBuilder.GetField(formBuilder.Path<string>(x => x.JtTask.ErrorClass)).IsRequired = true;
@@ -365,14 +363,14 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
         {
             // The workflow permission is applied first; the checks below can only make the form
             // read-only and never make it editable.
-            Form.EditState = _editableForm ? FieldEditState.Editable : FieldEditState.ReadOnly;
+            Form.EditState = _editableForm ? FieldEditState.Update : FieldEditState.ReadOnly;
 
             // Whatever the workflow allows, the form is read-only when there is no work task, when
             // it is on hold or pooled, or when it is not to-plan and its execution instance is
-            // Active, Started or Busy.
+            // Completed, Incompleted or Cancelled.
             if(_workTask == null || _workTask.IsOnHold || _workTask.IsPool || _workTask.IsPoolKeep
                || (!_workTask.IsToPlan && _workTask.JtExecutionInstance.Objstate.GetValueOrDefault().IsIn(
-                       JtExecutionInstanceStates.Active, JtExecutionInstanceStates.Started, JtExecutionInstanceStates.Busy)))
+                       JtExecutionInstanceStates.Completed, JtExecutionInstanceStates.Incompleted, JtExecutionInstanceStates.Cancelled)))
             {
                 Form.EditState = FieldEditState.ReadOnly;
             }
@@ -791,7 +789,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
             }
 
             // Generate an Assignment Finish DateTime value if an Assignment wasn't finished when in Windows, due to reportIn app presentation logic	
-            if (DeviceInfo.OperatingSystem == OperatingSystem.Windows && !IsReportInTaskWFCActive && ExecutionInstance?.Objstate == JtExecutionInstanceStates.Started)
+            if (DeviceInfo.OperatingSystem == OperatingSystem.Windows && !IsReportInTaskWFCActive && ExecutionInstance?.Objstate == JtExecutionInstanceStates.Workstarted)
             {
                 AutomaticallySetWorkFinish();
             }

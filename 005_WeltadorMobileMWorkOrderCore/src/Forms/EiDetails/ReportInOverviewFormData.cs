@@ -84,8 +84,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
             
             // Only the class description is placed in the layout, even though task fields and the
             // command are added.
-            builder.SetLayout(
-                new[] { classDescField.Id });
+            builder.SetLayout(new[] {
+                new[] { classDescField.Id }});
 
             return builder.Form;
         }

@@ -5,7 +5,8 @@ using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Models;
-using Weltador.Mobile.MWorkOrder.Localisation;
+using Weltador.Mobile.MWorkOrder.Localisation.Properties;
+using WelriVio.Data;
 using WelriVio.Framework.Data;
 using WelriVio.Framework.UI;
 using WelriVio.UI;
@@ -180,7 +181,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails
 
 			_toLocationNoField = builder.GetField(builder.Path<string>(x => x.OutgoingStock.ToLocationNo));
 			// The destination can be set only through the warehouse location lookup.
-			_toLocationNoField.Editability = FieldEditability.ReadOnlyTextOnly;
+			_toLocationNoField.Editability = FieldEditability.Never;
 			_toLocationNoLookupField = builder.AddLookupField<InventoryLocationSummary>(Resources.ToLocationNo, x => x.InventoryLocationSummary, _uiController);
 			_toLocationNoLookupField.Command = Command.FromAsyncMethod(ShowWarehouseLocationLookup);
 			_toLocationNoLookupField.BackingField = _toLocationNoField;
@@ -192,12 +193,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails
 			// The raw lot/batch field is set to text-only, so the value can be set only through
 			// its lookup.
 			_lbNoField = builder.GetField(builder.Path<string>(x => x.OutgoingStock.LotBatchNo)); // Hooks into validation forcing lookup to be used
-			_lbNoField.Editability = FieldEditability.ReadOnlyTextOnly;
+			_lbNoField.Editability = FieldEditability.Never;
 			_lbNoLookupField = builder.AddLookupField<string>(Resources.LotBatchNo, x => x.OutgoingStock.LotBatchNo);
 			_lbNoLookupField.Command = Command.FromAsyncMethod(ShowLbNoLookup);
 			_lbNoLookupField.BackingField = _lbNoField;
 			_serialNoField = builder.GetField(builder.Path<string>(x => x.OutgoingStock.SerialNo)); // Hooks into validation forcing lookup to be used
-			_serialNoField.Editability = FieldEditability.ReadOnlyTextOnly;
+			_serialNoField.Editability = FieldEditability.Never;
 			_serialNoLookupField = builder.AddLookupField<string>(Resources.SerialNo, x => x.OutgoingStock.SerialNo);
 			_serialNoLookupField.Command = Command.FromAsyncMethod(ShowSerialNoLookup);
 			_serialNoLookupField.BackingField = _serialNoField;
@@ -214,7 +215,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails
 			_lbNoField.IsReadOnly = true;
 			_lbNoField.IsRequired = false;
 
-			builder.SetLayout(
+			builder.SetLayout(new[] {
 				new[] { _partLookupField.Id },
 				new[] { builder.Path<string>(x => x.OutgoingStock.Description) },
 				new[] { builder.Path<string>(x => x.OutgoingStock.FromLocationNo) },
@@ -222,7 +223,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails
 				new[] { _outgoingStockQuantityField.Id },
 				new[] { builder.Path<string>(x => x.OutgoingStock.ConditionCode) },
 				new[] { _lbNoLookupField.Id },
-				new[] { _serialNoLookupField.Id });
+				new[] { _serialNoLookupField.Id }});
 
 			return builder.Form;
 		}

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Linq.Expressions;
 using Weltador.Mobile.MWorkOrder.Data;
+using Properties = Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Localisation;
@@ -177,7 +178,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails
 
       private void OutgoingQuantity_ValueChanged(object sender, ValueChangedEventArgs e)
       {
-         if(e.Source == ValueChangedSource.User)
+         if(e.Source == ValueChangedSource.Observer)
          {
             DataHasChanged();
          }
@@ -197,7 +198,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails
          if(isNew)
             Form.EditState = FieldEditState.ReadOnly;
          else
-            Form.EditState = FieldEditState.ReadWrite;
+            Form.EditState = FieldEditState.Update;
       }
 
       private void UpdateFieldStates()

@@ -2,6 +2,7 @@ using System;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Data;
+using Properties = Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Localisation;
 using WelriVio.Framework.UI;
@@ -80,7 +81,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails
          _serialNoField.Name = SerialNoFieldId;
          // Editability is set explicitly, so the serial number field stays read-only like the rest
          // of the row.
-         _serialNoField.Editability = FieldEditability.ReadOnly;
+         _serialNoField.Editability = FieldEditability.Never;
 
          builder.SetLayout(new[]
                           {

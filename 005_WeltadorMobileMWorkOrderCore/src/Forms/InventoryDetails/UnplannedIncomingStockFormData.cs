@@ -430,7 +430,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails
         {
             if (MobileIncomingStock != null)
             {
-                var result = await _lookupService.LookupWarehouseLocation(MobileIncomingStock.ToContract, true, null, isShowNettable: true);
+                var result = await _lookupService.LookupWarehouseLocation(MobileIncomingStock.ToContract, true, null);
                 if (!result.Canceled)
                 {
                     if (result.IsUnknown)
@@ -451,7 +451,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails
         {
             if (MobileIncomingStock != null)
             {
-                var result = await _lookupService.LookupWarehouseLocation(MobileIncomingStock.FromContract, true, MobileIncomingStock.FromLocationNo, isShowNettable: true);
+                var result = await _lookupService.LookupWarehouseLocation(MobileIncomingStock.FromContract, true, MobileIncomingStock.FromLocationNo);
                 if (!result.Canceled)
                 {
 

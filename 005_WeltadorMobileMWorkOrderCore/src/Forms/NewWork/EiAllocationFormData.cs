@@ -92,8 +92,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
 
 		private void SetDefaults()
 		{            
-            State = JtExecutionInstanceStates.New;
-            // The record's Objstate starts as Assigned while the State picker starts as New; State
+            State = JtExecutionInstanceStates.Assigned;
+            // The record's Objstate and the State picker both start as Assigned; State
             // is a separate property here, so the two are not kept in step by this class.
             JtExecutionInstance.Objstate = JtExecutionInstanceStates.Assigned;
 
@@ -114,14 +114,14 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             var newWork = _newWorkType == NewWorkNavParam.NewWorkType.NewWork;
 
             _stateField.IsVisible = !newWork;
-            _stateField.Editability = FieldEditability.Editable;
+            _stateField.Editability = FieldEditability.InsertingOrUpdating;
             _stateField.IsRequired = _stateField.IsVisible;
 
             // Keep or Return is only asked for when a visible state is set to Completed.
             _keepReturnField.IsVisible = _stateField.IsVisible && State == JtExecutionInstanceStates.Completed;
             _keepReturnField.IsRequired = _keepReturnField.IsVisible;
 
-            var vis = State == JtExecutionInstanceStates.WorkStarted || State == JtExecutionInstanceStates.Completed;
+            var vis = State == JtExecutionInstanceStates.Workstarted || State == JtExecutionInstanceStates.Completed;
 
             _workStart.IsVisible = vis;
             // Work start is shown once work has started but only required on completion.
@@ -131,7 +131,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             _workFinish.IsRequired = State == JtExecutionInstanceStates.Completed;
             _reportInHeader.IsVisible = vis;
 
-            _timeToCompletion.IsVisible = State == JtExecutionInstanceStates.WorkStarted;
+            _timeToCompletion.IsVisible = State == JtExecutionInstanceStates.Workstarted;
 
             _classCode.IsVisible = State == JtExecutionInstanceStates.Completed;
             _performedActionId.IsVisible = State == JtExecutionInstanceStates.Completed;
@@ -146,7 +146,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             fb.OverrideFieldType(fb.Path(x => x.JtTask.PerformedActionId), typeof(ComboField));
             fb.OverrideFieldType(fb.Path(x => x.JtTask.ErrorClass), typeof(ComboField));
 
-            fb.Form.EditState = FieldEditState.New;
+            fb.Form.EditState = FieldEditState.Insert;
 
             fb.AddRowFields(x => x.JtExecutionInstance);
             fb.AddRowFields(x => x.JtTask, false);
@@ -194,8 +194,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             _stateField.Name = fb.GetField(fb.Path(x => x.JtExecutionInstance.State)).Name;
             _stateField.ItemsSource = new ObservableCollection<SelectableItem<JtExecutionInstanceStates>>
             {
-                new SelectableItem<JtExecutionInstanceStates>(Resources.New, JtExecutionInstanceStates.New),
-                new SelectableItem<JtExecutionInstanceStates>(Resources.WorkStarted, JtExecutionInstanceStates.WorkStarted),
+                new SelectableItem<JtExecutionInstanceStates>(Resources.New, JtExecutionInstanceStates.Assigned),
+                new SelectableItem<JtExecutionInstanceStates>(Resources.WorkStarted, JtExecutionInstanceStates.Workstarted),
                 new SelectableItem<JtExecutionInstanceStates>(Resources.Completed, JtExecutionInstanceStates.Completed),
             };
 
@@ -236,8 +236,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
         {
             if (JtTask != null)
             {
-                // Only the New state allows the task to be split across multiple visits.
-                if(State == JtExecutionInstanceStates.New)
+                // Only the Assigned state allows the task to be split across multiple visits.
+                if(State == JtExecutionInstanceStates.Assigned)
                     JtTask.AllowMultipleVisits = FndBoolean.True;
                 else
                     JtTask.AllowMultipleVisits = FndBoolean.False;
@@ -322,7 +322,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
                 }
             }
 
-            if (State == JtExecutionInstanceStates.Completed || State == JtExecutionInstanceStates.WorkStarted)
+            if (State == JtExecutionInstanceStates.Completed || State == JtExecutionInstanceStates.Workstarted)
             {
                 // Exits at once without the remaining checks, so only this error is shown on that
                 // pass.

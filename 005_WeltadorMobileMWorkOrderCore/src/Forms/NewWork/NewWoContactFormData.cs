@@ -93,14 +93,14 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
       protected override Form OnSetupForm()
       {
          var formBuilder = _uiController.CreateFormBuilder<NewWoContactFormData>( this, NewWoContactFormName );
-         formBuilder.AddRowReadOnlyFields( _ => _.JtTask )
-                    .AddRowFields( _ => _.Address );
+         formBuilder.AddRowReadOnlyFields( _ => _.JtTask );
+         formBuilder.AddRowFields( _ => _.Address );
 
          // These come from the parent task or the chosen location address, so the user only sees
          // them.
-         formBuilder.SetFieldEditability( formBuilder.Path( _ => _.JtTask.Contact ), FieldEditability.Read );
-         formBuilder.SetFieldEditability( formBuilder.Path( _ => _.JtTask.ContactPhoneNo ), FieldEditability.Read );
-         formBuilder.SetFieldEditability( formBuilder.Path( _ => _.JtTask.CustomerNo ), FieldEditability.Read );
+         formBuilder.SetFieldEditability( formBuilder.Path( _ => _.JtTask.Contact ), FieldEditability.Never );
+         formBuilder.SetFieldEditability( formBuilder.Path( _ => _.JtTask.ContactPhoneNo ), FieldEditability.Never );
+         formBuilder.SetFieldEditability( formBuilder.Path( _ => _.JtTask.CustomerNo ), FieldEditability.Never );
 
          _addressLine1 = formBuilder.GetField( formBuilder.Path( _ => _.Address.Address1 ) );
 
@@ -199,8 +199,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
          if( bestAddress == null )
          {
             // select any customer primary visiting address, otherwise any company primary visiting address
-            bestAddress = equipmentObjectAddresses.FirstOrDefault( x => x.PartyType == LocationPartyType.Customer && x.VisitAddress == true && x.PrimaryAddress == true ) ??
-                          equipmentObjectAddresses.FirstOrDefault( x => x.PartyType == LocationPartyType.Company && x.VisitAddress == true && x.PrimaryAddress == true );
+            bestAddress = equipmentObjectAddresses.FirstOrDefault( x => x.PartyType == LocationPartyType.Customer && x.VisitAddress == "TRUE" && x.PrimaryAddress == "TRUE" ) ??
+                          equipmentObjectAddresses.FirstOrDefault( x => x.PartyType == LocationPartyType.Company && x.VisitAddress == "TRUE" && x.PrimaryAddress == "TRUE" );
          }
 
          // When no address matches, the contact fields and Address keep their current values.

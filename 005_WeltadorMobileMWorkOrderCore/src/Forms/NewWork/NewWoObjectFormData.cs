@@ -342,7 +342,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             
             // Layout order: location, then customer, then object, because the object lookup is
             // filtered by both location and customer.
-            ub.SetLayout(
+            ub.SetLayout(new[] {
                 new[] { _locationIdLookupField.Id },
                 new[] { _customerLookupField.Id },
                 new[] { _objectLookupField.Id },
@@ -351,7 +351,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
                 new[] { _itemClassLookupField.Id },
                 new[] { _causeLookupField.Id },
                 new[] { _errorSymptomLookupField.Id },
-                new[] { _errorTypeLookupField.Id });
+                new[] { _errorTypeLookupField.Id }});
 
             return ub.Form;
         }
@@ -404,7 +404,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             // Only react to edits made by the user that actually change the value. Programmatic
             // updates, such as setting the item class after an object lookup, do not trigger the
             // clearing of fault analysis values.
-            if (e.Source == ValueChangedSource.LocalEdit && (e.OldValue != e.NewValue))
+            if (e.Source == ValueChangedSource.Observer && (e.OldValue != e.NewValue))
             {
                 var field = sender as Field;
 
@@ -571,7 +571,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
 
         private void ErrType_ValueChanged(object sender, ValueChangedEventArgs e)
         {
-            if (e.Source == ValueChangedSource.LocalEdit && (e.OldValue != e.NewValue))
+            if (e.Source == ValueChangedSource.Observer && (e.OldValue != e.NewValue))
             {
                 var field = (Field)sender;
                 if (field.Id == _errorTypeField.Id)
@@ -632,7 +632,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
         {
             if (JtTask == null) return;
 
-            var result = await _lookupService.LookupObjectMchCodeNewWorkOrder(JtTask.ContractId, Obj?.MchCode, JtTask.CustomerNo, LocationId, _userInfo, false, true);
+            var result = await _lookupService.LookupObjectMchCodeNewWorkOrder(JtTask.ContractId, Obj?.MchCode, JtTask.CustomerNo, LocationId, _userInfo, false);
             // A known object is applied in full. For an unknown object only the entered code is
             // kept in the code field, and no connection keys are set.
             if (!result.Canceled && !result.IsUnknown)

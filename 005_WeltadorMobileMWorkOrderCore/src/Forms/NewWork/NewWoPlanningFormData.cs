@@ -41,20 +41,20 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
         {
             var pathBuilder = _uiController.CreateFormBuilder(this, NewWoPlanningFormName);
             pathBuilder.AddRowFields<JtTaskRow>(x => x.JtTask, false);
-            pathBuilder.SetFieldEditability(pathBuilder.Path<DateTime?>(x => x.JtTask.EarliestStart), FieldEditability.ReadOnly);
-            pathBuilder.SetFieldEditability(pathBuilder.Path<DateTime?>(x => x.JtTask.LatestStart), FieldEditability.ReadOnly);
-            pathBuilder.SetFieldEditability(pathBuilder.Path<DateTime?>(x => x.JtTask.LatestFinish), FieldEditability.ReadOnly);
+            pathBuilder.SetFieldEditability(pathBuilder.Path<DateTime?>(x => x.JtTask.EarliestStart), FieldEditability.Never);
+            pathBuilder.SetFieldEditability(pathBuilder.Path<DateTime?>(x => x.JtTask.LatestStart), FieldEditability.Never);
+            pathBuilder.SetFieldEditability(pathBuilder.Path<DateTime?>(x => x.JtTask.LatestFinish), FieldEditability.Never);
             // These fields are kept so OnValidate can name them in messages and move focus to
             // them. They can only be looked up after AddRowFields has created them.
             _earliestStart = pathBuilder.GetField(pathBuilder.Path<DateTime?>(x => x.JtTask.EarliestStart));
             _latestStart = pathBuilder.GetField(pathBuilder.Path<DateTime?>(x => x.JtTask.LatestStart));
             _latestFinish = pathBuilder.GetField(pathBuilder.Path<DateTime?>(x => x.JtTask.LatestFinish));
 
-            pathBuilder.SetLayout(
+            pathBuilder.SetLayout(new[] {
                 new[] { pathBuilder.Path<DateTime?>(x => x.JtTask.EarliestStart) },
                 new[] { pathBuilder.Path<DateTime?>(x => x.JtTask.LatestStart) },
                 new[] { pathBuilder.Path<DateTime?>(x => x.JtTask.LatestFinish) }
-            );
+            });
             return pathBuilder.Form;
         }
 

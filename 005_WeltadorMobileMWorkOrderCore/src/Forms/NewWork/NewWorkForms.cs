@@ -335,7 +335,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             // WoNo and Contract from it.
             this._parentWorkOrder = _activeWorkOrder;
             // Notifies listeners of the new id. The old value is reported as empty.
-            OriginatingSystemIdChanged?.Invoke(this, new ValueChangedEventArgs(Uma.UI.Observables.ValueChangedSource.Default, string.Empty, nextOriginatingSystemId));
+            OriginatingSystemIdChanged?.Invoke(this, new ValueChangedEventArgs(WelriVio.UI.Observables.ValueChangedSource.Source, string.Empty, nextOriginatingSystemId));
         }
 
         private async Task SetupTaskData(string mchCode, string mchCodeContract)
@@ -635,9 +635,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
                 //Execution instance needs the TaskSeq from jtTask row whien attaching.
                 if (EiAllocationFormData != null || _createTaskKeepAssignment)
                 {
-                    if (JtExecutionInstance.Objstate == JtExecutionInstanceStates.Awarded)
+                    if (JtExecutionInstance.Objstate == JtExecutionInstanceStates.Workstarted)
                     {
-                        // For Awarded, the time to completion starts equal to the allocated hours.
+                        // For Workstarted, the time to completion starts equal to the allocated hours.
                         JtExecutionInstance.TimeToCompletion = JtExecutionInstance.AllocatedHours;
                     }
 
@@ -700,7 +700,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             this._jtExecutionInstance = new JtExecutionInstanceRow
             {
                 TaskSeq = this.JtTask.TaskSeq,
-                Objstate = JtExecutionInstanceStates.Planned, //needed so it will appear in the work list
+                Objstate = JtExecutionInstanceStates.Assigned, //needed so it will appear in the work list
                 AllocatedStart = DateTime.Now
             };
             // Finish is set equal to start so that every allocation field is filled. The instance

@@ -264,8 +264,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
 
             builder.AddValueChangeListener(_createEiField.Id, CreateEi_ValueChanged);
 
-            builder.SetFieldEditability(_structureField.Id, FieldEditability.Editable);
-            builder.SetFieldEditability(_parentWoNoField.Id, FieldEditability.ReadOnly);
+            builder.SetFieldEditability(_structureField.Id, FieldEditability.InsertingOrUpdating);
+            builder.SetFieldEditability(_parentWoNoField.Id, FieldEditability.Never);
 
             builder.SetLayout(new[] {
                 new [] {builder.Path<string>(x => x.ParentWorkOrder.WoNoDisplay)},
@@ -301,7 +301,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             _structureField.IsRequired = _structureField.IsVisible;
 
             _siteLookup.Editability = _newWorkType == NewWorkNavParam.NewWorkType.newWoTask
-                ? FieldEditability.Editable : FieldEditability.ReadOnly;
+                ? FieldEditability.InsertingOrUpdating : FieldEditability.Never;
 
             // Keep-on-device is hidden when the work is assigned to the current user and always
             // hidden for newTaskWithWo. When hidden it is not required, so validation does not

@@ -60,7 +60,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
         protected override global::WelriVio.UI.Forms.Form OnSetupForm()
         {
             var formBuilder = _uiController.CreateFormBuilder<DetachedPartFormData>(this, FormName);
-            formBuilder.Form.EditState = FieldEditState.Edit;
+            formBuilder.Form.EditState = FieldEditState.Update;
 
             // Add fields
 

@@ -206,7 +206,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
             _cmdLatLong = (HyperlinkField)fb.AddField(x => x.LatitudeLongitude);
             _cmdLatLong.Name = Resources.ShortLatitudeLongitude;
             _cmdLatLong.Command = Command.FromMethod(OnAddressActivated);
-            _cmdLatLong.Symbol = CommandSymbol.Detail;
+            _cmdLatLong.Symbol = CommandSymbol.Chevron;
 
             var locationHeader = fb.AddHeaderField(AddressLocationHeaderFieldId, Resources.Location);
             var infoHeader = fb.AddHeaderField(InfoHeaderFieldId, Resources.Info);
@@ -220,10 +220,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
             HyperlinkField address = (HyperlinkField)fb.GetField(fb.Path(x => x.Address));
             address.Name = Resources.Address;
             address.Command = Command.FromMethod(OnAddressActivated);
-            address.Symbol = CommandSymbol.Detail;
+            address.Symbol = CommandSymbol.Chevron;
 
             TextField phoneNo = (TextField)fb.AddField(x => x.EObject.EquipmentObjectAddress.PhoneNo);
-            phoneNo.ContentType = ContentType.Phone;
+            phoneNo.ContentType = ContentType.PhoneNumber;
 
             TextField email = (TextField)fb.AddField(x => x.EObject.EquipmentObjectAddress.Email);
             email.ContentType = ContentType.Email;

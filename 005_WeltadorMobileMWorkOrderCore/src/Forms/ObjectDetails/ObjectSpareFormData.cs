@@ -10,7 +10,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
     /// <summary>
     /// Form data for Object Spares Form 
     /// </summary>
-    public class ObjectSpareFormData : Uma.UI.Forms.FormData
+    public class ObjectSpareFormData : WelriVio.UI.Forms.FormData
     {
         private const string FormName = "ObjectSpares";
 
@@ -46,12 +46,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
         /// <summary>
         /// Called when the form is being set up.
         /// </summary>
-        protected override Uma.UI.Forms.Form OnSetupForm()
+        protected override WelriVio.UI.Forms.Form OnSetupForm()
         {
             var builder = _uiController.CreateFormBuilder<ObjectSpareFormData>(this, FormName);
             // Every field is disabled because the form only displays the registered spare and
             // never edits it.
-            builder.Form.EditState = FieldEditState.Disabled;
+            builder.Form.EditState = FieldEditState.ReadOnly;
 
             // Fields must be added from the row before the layout can place them by path.
             builder.AddRowFields(x => x.ObjectSpare);

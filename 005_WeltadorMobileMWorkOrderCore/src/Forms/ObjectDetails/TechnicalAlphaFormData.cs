@@ -110,7 +110,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
 
             // Adds fields for Row's members, including Info, which is looked up and made read-only
             // below.
-            builder.AddRowFields(x => x.Row, includeNoneTableFields: true);
+            builder.AddRowFields(x => x.Row);
 
             _comboValueText = (ComboField)builder.AddField(x => x.ValueText);
             _comboValueText.Name = Resources.Value;
@@ -125,7 +125,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
 
             _infoField = builder.GetField(builder.Path((TechnicalAlphaFormData x) => x.Row.Info)) as TextField;
             _infoField.MaxLength = 19;
-            builder.SetFieldEditability(builder.Path((TechnicalAlphaFormData x) => x.Row.Info), FieldEditability.ReadOnly);
+            builder.SetFieldEditability(builder.Path((TechnicalAlphaFormData x) => x.Row.Info), FieldEditability.Never);
 
             builder.SetLayout(new[]
                {
@@ -150,7 +150,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
         /// </summary>
         private void ManualValueChanged_ValueChanged(object sender, ValueChangedEventArgs e)
         {
-            if (e.Source == ValueChangedSource.UserInput)
+            if (e.Source == ValueChangedSource.Observer)
             {
                 Row.ValueText = ManualValueText;
             }
@@ -160,7 +160,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
         {
             // A null selection is not copied, so clearing the combo leaves Row.ValueText as it
             // was.
-            if (e.Source == ValueChangedSource.UserInput && ValueText != null)
+            if (e.Source == ValueChangedSource.Observer && ValueText != null)
             {
                 Row.ValueText = this.ValueText;
             }
@@ -196,7 +196,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
 
             if (approved)
             {
-                Form.EditState = FieldEditState.Editable;
+                Form.EditState = FieldEditState.Update;
             }
         }
 

@@ -76,11 +76,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
             _valueField = builder.GetField(builder.Path((TechnicalNumericFormData x) => x.TechSpec.ValueNo));
             // ValueNo is read-only at field level as well, while the form edit state is set
             // separately in LoadDataAsync.
-            builder.SetFieldEditability(builder.Path((TechnicalNumericFormData x) => x.TechSpec.ValueNo), FieldEditability.ReadOnly);
-            builder.SetFieldEditability(builder.Path((TechnicalNumericFormData x) => x.TechSpec.LowerLimit), FieldEditability.ReadOnly);
-            builder.SetFieldEditability(builder.Path((TechnicalNumericFormData x) => x.TechSpec.UpperLimit), FieldEditability.ReadOnly);
+            builder.SetFieldEditability(builder.Path((TechnicalNumericFormData x) => x.TechSpec.ValueNo), FieldEditability.Never);
+            builder.SetFieldEditability(builder.Path((TechnicalNumericFormData x) => x.TechSpec.LowerLimit), FieldEditability.Never);
+            builder.SetFieldEditability(builder.Path((TechnicalNumericFormData x) => x.TechSpec.UpperLimit), FieldEditability.Never);
 
-            builder.SetFieldEditability(builder.Path((TechnicalNumericFormData x) => x.TechSpec.Info), FieldEditability.ReadOnly);
+            builder.SetFieldEditability(builder.Path((TechnicalNumericFormData x) => x.TechSpec.Info), FieldEditability.Never);
 
             builder.SetLayout(new[]
                 {
@@ -125,7 +125,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
 
             if (approved)
             {
-                Form.EditState = FieldEditState.Editable;
+                Form.EditState = FieldEditState.Update;
             }
         }
 

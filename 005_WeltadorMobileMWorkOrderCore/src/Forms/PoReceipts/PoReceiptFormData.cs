@@ -9,7 +9,6 @@ using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio.Framework.UI;
 using WelriVio.UI;
 using WelriVio.UI.Fields;
-using WelriVio.UI.Fields.Validation;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Observables;
 using WelriVio.UI.Services;
@@ -277,14 +276,14 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts
             // Location and condition code are read-only text fields. They are changed only through
             // the lookup fields bound to them, which writes the picked value into the field.
             _locationNoField = builder.GetField(builder.Path<string>(x => x.PoReceipt.LocationNo));
-            _locationNoField.Editability = FieldEditability.ReadOnly;
+            _locationNoField.Editability = FieldEditability.Never;
             _locationLookupField = builder.AddLookupField(Resources.Location, x => x.LocationSummary, _uiController, _locationNoField);
             _locationLookupField.Command = Command.FromAsyncMethod(ShowLocationLookup);
 
             _lotBatchNoField = builder.GetField(builder.Path<string>(x => x.PoReceipt.LotBatchNo));
 
             _conditionCodeField = builder.GetField(builder.Path<string>(x => x.PoReceipt.ConditionCode));
-            _conditionCodeField.Editability = FieldEditability.ReadOnly;
+            _conditionCodeField.Editability = FieldEditability.Never;
             _conditionCodeLookupField = builder.AddLookupField(Resources.ConditionCode, x => x.ConditionCodeSummary, _uiController, _conditionCodeField);
             _conditionCodeLookupField.Command = Command.FromAsyncMethod(ShowConditionCodeLookup);
 
@@ -321,11 +320,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts
 
             if (!allowed)
             {
-                Form.EditState = FieldEditState.Disabled;
+                Form.EditState = FieldEditState.ReadOnly;
             }
             else
             {
-                Form.EditState = isNew ? FieldEditState.Add : FieldEditState.Edit;
+                Form.EditState = isNew ? FieldEditState.Insert : FieldEditState.Update;
             }
         }
 
@@ -347,7 +346,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts
             _locationLookupField.IsRequired = _locationNoField.IsRequired;
 
             _lotBatchNoField.IsVisible = isLotTracking;
-            _lotBatchNoField.Editability = FieldEditability.ReadOnly;
+            _lotBatchNoField.Editability = FieldEditability.Never;
             _lotBatchNoField.IsRequired = _lotBatchNoField.IsVisible;
 
             _conditionCodeField.IsVisible = includesCondition;
@@ -415,7 +414,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts
 
         private void ConditionCode_ValueChanged(object sender, ValueChangedEventArgs e)
         {
-            if (e.Source == ValueChangedSource.Local)
+            if (e.Source == ValueChangedSource.Observer)
             {
                 Task.Run(LoadConditionCodeAsync);
             }
@@ -440,7 +439,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts
 
         private void LocationNo_ValueChanged(object sender, ValueChangedEventArgs e)
         {
-            if (e.Source == ValueChangedSource.Local)
+            if (e.Source == ValueChangedSource.Observer)
             {
                 Task.Run(LoadLocationAsync);
             }
@@ -468,7 +467,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts
         /// </summary>
         private void QtyToReceive_ValueChanged(object sender, ValueChangedEventArgs e)
         {
-            if (e.Source == ValueChangedSource.Local)
+            if (e.Source == ValueChangedSource.Observer)
             {
                 State = EditingControlState.Change;
                 HasChanges = true;
@@ -677,7 +676,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts
 
             var valid = true;
 
-            if (Form.ValidateRequiredFields(validSummary: false) == false)
+            if (Form.ValidateRequiredFields() == false)
             {
                 valid = false;
             }

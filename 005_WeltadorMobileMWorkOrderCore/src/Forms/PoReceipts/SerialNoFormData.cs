@@ -93,15 +93,15 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts
 			builder.AddRowFields(x => x.Serial);
 			builder.AddRowReadOnlyFields(x => x.ConditionCode);
 
-		    _serialNoField = builder.GetField(builder.Path<SerialNoFormData>(x => x.Serial.SerialNo));
-			_conditionCodeField = builder.GetField(builder.Path<SerialNoFormData>(x => x.Serial.ConditionCode));
+		    _serialNoField = builder.GetField(builder.Path(x => x.Serial.SerialNo));
+			_conditionCodeField = builder.GetField(builder.Path(x => x.Serial.ConditionCode));
 			
 
 			_conditionCodeLookupField = builder.AddLookupField(Resources.ConditionCode, x => x.ConditionCodeSummary, _uiController, _conditionCodeField);
 			_conditionCodeLookupField.Command = Command.FromAsyncMethod(ShowConditionCodeLookup);
 
-			builder.AddValueChangeListener(builder.Path<SerialNoFormData>(x => x.Serial.ConditionCode), ConditionCode_ValueChanged);
-			builder.GetField(builder.Path<SerialNoFormData>(x => x.Serial.LotBatchNo)).IsVisible = _lotTracking;
+			builder.AddValueChangeListener(builder.Path(x => x.Serial.ConditionCode), ConditionCode_ValueChanged);
+			builder.GetField(builder.Path(x => x.Serial.LotBatchNo)).IsVisible = _lotTracking;
 
 			_conditionCodeField.IsVisible = _conditionCodeEnabled;
 			// The lookup field mirrors the raw code field's visibility, so both show only when
@@ -109,9 +109,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts
 			_conditionCodeLookupField.IsVisible = _conditionCodeField.IsVisible;
 
 
-			builder.SetLayout(CreateLayout(builder.Path<SerialNoFormData>(x => x.Serial.SerialNo)),
-							 CreateLayout(builder.Path<SerialNoFormData>(x => x.Serial.LotBatchNo)),
-							  CreateLayout(_conditionCodeLookupField.Id));
+			builder.SetLayout(new[] {new[] { builder.Path(x => x.Serial.SerialNo) },
+							 new[] { builder.Path(x => x.Serial.LotBatchNo) },
+							  new[] { _conditionCodeLookupField.Id }});
 
 			builder.Form.IsDesignerAllowed = false;
 			return builder.Form;
@@ -120,7 +120,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts
 		private void ConditionCode_ValueChanged(object sender, WelriVio.UI.Observables.ValueChangedEventArgs e)
 		{
 			// Only user edits trigger a reload; programmatic changes are ignored.
-			if (e.Source == WelriVio.UI.Observables.ValueChangedSource.Ui)
+			if (e.Source == WelriVio.UI.Observables.ValueChangedSource.Observer)
 			{
 				// Runs off the UI thread; ConditionCode is then set from a background thread.
 				Task.Run(LoadConditionCodeAsync);

@@ -115,7 +115,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.StockDetails
 
          _quantityField = builder.AddField(x => x.Quantity);
          _quantityField.Name = Localisation.Properties.Resources.Quantity;
-         _quantityField.Editability = FieldEditability.None;
+         _quantityField.Editability = FieldEditability.Never;
          
          _lotBatchField = builder.GetField(builder.Path(x => x.MobileSyncPart.LotBatchTracking));
          _lotBatchField.IsRequired = true;
@@ -130,7 +130,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.StockDetails
          _conditionCodeField.IsRequired = true;
          _conditionCodeField.Converter = new BooleanStateConverter();
 
-         builder.SetLayout(
+         builder.SetLayout(new[] {
             new[] { builder.Path(x => x.MobileSyncPart.PartNo) },
             new[] { builder.Path(x => x.MobileSyncPart.PartDesc) },
             new[] { _quantityField.Id },
@@ -138,7 +138,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.StockDetails
             new[] { builder.Path(x => x.MobileSyncPart.LotBatchTracking) },
             new[] { builder.Path(x => x.SerialTracking) },
             new[] { builder.Path(x => x.MobileSyncPart.ConditionCodeUsage) }
-         );
+         });
          // Run once here so the quantity field's visibility matches the starting value before any
          // data is loaded.
          UpdateFieldStates();

@@ -7,7 +7,6 @@ using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio.Framework.UI;
 using WelriVio.UI.Fields;
 using WelriVio.UI.Forms;
-using WelriVio.UI.Repositories;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using WelriVio.UI.Observables;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
-using Weltador.Mobile.MWorkOrder.Core.Models;
 using Weltador.Mobile.MWorkOrder.Core.Services;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
 using Weltador.Mobile.MWorkOrder.Data;
@@ -22,6 +21,7 @@ using WelriVio.UI.Fields;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Observables;
 using WelriVio.UI.Services;
+using IToastService = Weltador.Mobile.MWorkOrder.Core.Services.IToastService;
 using WelriVio.UI.Summaries;
 using WelriVio.Utility;
 using Weltador.Mobile.MWorkOrder.Core.Utility;
@@ -237,7 +237,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             builder.AddRowReadOnlyFields(x => x.DocumentClass, false);
 
             _fTitle = builder.GetField(builder.Path(x => x.DocumentRevision.Title));
-            _fTitle.Editability = FieldEditability.Insert;
+            _fTitle.Editability = FieldEditability.Inserting;
             _fTitle.IsRequired = true;
             
             _fName = builder.GetField(builder.Path(x => x.DocumentRevision.FileName));
@@ -250,7 +250,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             _documentClassLookup.IsReadOnly = false;
 
             _fDocRev = (TextField) builder.GetField(builder.Path(x => x.DocumentRevision.DocRev));
-            _fDocRev.Editability = FieldEditability.View;
+            _fDocRev.Editability = FieldEditability.Never;
             _fDocRev.IsVisible = false;
             _fDocRev.IsReadOnly = true;
             
@@ -259,11 +259,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             _fNewDocRev.MaxLength = _fDocRev.MaxLength;
             _fNewDocRev.TextFormat = _fDocRev.TextFormat;
             _fNewDocRev.IsVisible = false;
-			_fNewDocRev.Editability = FieldEditability.InsertAndUpdate;
+			_fNewDocRev.Editability = FieldEditability.InsertingOrUpdating;
             _fNewDocRev.IsRequired = true;
 
             _fDocRevText = builder.GetField(builder.Path(x => x.DocumentRevision.DocRevText));
-            _fDocRevText.Editability = FieldEditability.View;
+            _fDocRevText.Editability = FieldEditability.Never;
             _fDocRevText.IsVisible = false;
             _fDocRevText.IsReadOnly = false;
 
@@ -272,7 +272,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 	        _fStatus.Converter = new StatusConverter();
 
 	        _fFileTypeCombo = (ComboField) builder.GetField(builder.Path(x => x.DocumentRevision.FileType));
-	        _fFileTypeCombo.Editability = FieldEditability.Insert;
+	        _fFileTypeCombo.Editability = FieldEditability.Inserting;
 	        _fFileTypeCombo.IsRequired = true;
 
             _documentFromGalleryField = builder.AddCommandField("SelectDocumentFromGalleryCommand", Resources.SelectFromGallery, SelectDocumentFromGalleryCommand);
@@ -322,7 +322,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             {
                 // There is no work task or document revision, so we are viewing a blank data set
                 State = EditingControlState.Add;
-                Form.EditState = FieldEditState.View;
+                Form.EditState = FieldEditState.ReadOnly;
             }
             else
             {
@@ -336,12 +336,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                     _wt?.IsOnHold == false)
                 {
                     Form.EditState = DocumentRevision.IsNew() ?
-                        FieldEditState.Inserting :
-                        FieldEditState.Updating;
+                        FieldEditState.Insert :
+                        FieldEditState.Update;
                 }
                 else
                 {
-                    Form.EditState = FieldEditState.View;
+                    Form.EditState = FieldEditState.ReadOnly;
                 }
             }
 
@@ -353,7 +353,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         private void UpdateFieldStates()
         {
             // Show the document class lookup only while inserting
-            if (Form.EditState == FieldEditState.Inserting)
+            if (Form.EditState == FieldEditState.Insert)
             {
 				_documentClassLookup.IsVisible = true;
 				_documentClassLookup.IsRequired = true;
@@ -419,7 +419,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
 	        // Allow taking photos or selecting from gallery
 	        var canStartDocumentExchange = DocumentRevision != null &&
-	                                       !Form.EditState.Equals(FieldEditState.View) &&
+	                                       !Form.EditState.Equals(FieldEditState.ReadOnly) &&
 	                                       ((DocumentRevision.IsNew() && _canAddNewDocument) ||
 	                                        (!DocumentRevision.IsNew() && CanReviseDocument));
 
@@ -472,7 +472,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 		        // workflow must allow document attachments and the user must have the permission.
 		        // The workflow is only queried when the state test passes.
 		        allowsAction =  !wt.IsPool &&
-		                        ((wt.JtExecutionInstance?.Objstate == JtExecutionInstanceStates.Active && wt.IsToPlan ||
+		                        ((wt.JtExecutionInstance?.Objstate == JtExecutionInstanceStates.Assigned && wt.IsToPlan ||
 		                          !wt.IsOnHold && (wt.WorkState == ExecutionInstanceWorkState.Started ||
 		                                           wt.IsToPlan)) && await dataHandler.IsActionAllowedByWorkflow(wt,
 			                                           "DOCUMENT_ATTACHMENTS")) &&
@@ -481,6 +481,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
 	        return allowsAction;
 		}
+
+        private bool CanReviseDocumentInternal()
+        {
+            // Pool tasks never allow documents; the hold state is checked by the callers.
+            return _wt != null && !_wt.IsPool && _permissions.CanAddDocumentRevision();
+        }
 
         private async Task ShowDocumentClassLookupAsync()
         {
@@ -669,7 +675,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 }
                 else
                 {
-                    DocumentRevision.SetKeyRefFromTaskSeq(_wt.TaskSeq, _wt.ExecutionInstanceSeq);
+                    DocumentRevision.SetKeyRefFromTaskSeq(_wt.TaskSeq, _wt.ExecutionInstanceSeq, _taskStepSeq);
                 }
 
                 // A new file is uploaded as a new document; a file picked for an existing revision

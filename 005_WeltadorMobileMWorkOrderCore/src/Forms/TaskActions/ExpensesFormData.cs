@@ -177,7 +177,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             _transactionType = (ComboField)builder.GetField(builder.Path(i => i.TaskExpense.TransactionType));
             // Only Company and External are offered; the null entry and every other type are
             // dropped.
-            var allowedTransactionTypes = _transactionType.ItemsSource.Where(i => i.Value!=null && ((JtTaskTransactionType) i.Value).IsIn(JtTaskTransactionType.Company,JtTaskTransactionType.External)).ToArray();
+            var allowedTransactionTypes = ((IEnumerable<SelectableItem<object>>)_transactionType.ItemsSource).Where(i => i.Value!=null && ((JtTaskTransactionType) i.Value).IsIn(JtTaskTransactionType.Company,JtTaskTransactionType.External)).ToArray();
             _transactionType.ItemsSource = allowedTransactionTypes;
 
             var reportedDate = (DateTimeField)builder.GetField(builder.Path(x => x.TaskExpense.TransactionDate));
@@ -187,13 +187,13 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             builder.AddValueChangeListener(builder.Path(x => x.TaskExpense.Quantity), CalculateCostAmount);
             builder.AddValueChangeListener(builder.Path(x => x.Cost), CalculateCostAmount);
 
-            builder.SetLayout(
+            builder.SetLayout(new[] {
                 new[] {_transactionType.Id},
                 new[] {_costCategoryLookupField.Id},
                 new[] {builder.Path(x => x.TaskExpense.Quantity), builder.Path(x => x.Cost)},
                 new[] {builder.Path(x => x.TaskExpense.CostAmount)},
                 new[] {reportedDate.Id},
-                new[] {_comment.Id});
+                new[] {_comment.Id}});
 
             return builder.Form;
         }
@@ -202,7 +202,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         {
             // A category chosen for one transaction type may not suit another, so a type changed
             // by the user clears it; programmatic changes keep it.
-            if (e.Source == ValueChangedSource.User)
+            if (e.Source == ValueChangedSource.Observer)
             {
                 TaskExpense.CostCategoryId = null;
             }
@@ -212,7 +212,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         {
             // Only user edits recalculate, so loading an expense keeps its stored amount instead
             // of overwriting it.
-            if(e.Source==ValueChangedSource.User)
+            if(e.Source==ValueChangedSource.Observer)
             {
                 // Amount is unit cost times quantity, e.g. a cost of 12.5 with a quantity of 4
                 // gives 50. A null cost or quantity leaves the amount null, which fails the
@@ -250,9 +250,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             {
                 var jwState = _wt?.JtExecutionInstance?.Objstate;
                 // With no work task loaded the expense stays editable; otherwise a work task in
-                // Reported, Approved, Closed, CompletedWork or Invoiced state blocks editing.
+                // Completed, Incompleted or Cancelled state blocks editing.
                 // Despite its name, "editable" is true when the form must become read-only.
-                editable = _wt == null || !(jwState == JtExecutionInstanceStates.Reported || jwState == JtExecutionInstanceStates.Approved || jwState == JtExecutionInstanceStates.Closed || jwState == JtExecutionInstanceStates.CompletedWork || jwState == JtExecutionInstanceStates.Invoiced);
+                editable = _wt == null || !(jwState == JtExecutionInstanceStates.Completed || jwState == JtExecutionInstanceStates.Incompleted || jwState == JtExecutionInstanceStates.Cancelled || jwState == JtExecutionInstanceStates.Completed || jwState == JtExecutionInstanceStates.Cancelled);
                 // The permission check only applies to an existing expense on a locked work task,
                 // and a true result keeps the read-only flag set.
                 if (!editable && !TaskExpense.IsNew())
@@ -279,25 +279,25 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 Form.EditState = editable || (_wt.IsOnHold)
                     ? FieldEditState.ReadOnly
                     : TaskExpense.IsNew()
-                        ? FieldEditState.New
-                        : FieldEditState.Edit;
+                        ? FieldEditState.Insert
+                        : FieldEditState.Update;
             }
 
             // Read-only and existing expenses allow adding a new one; a new expense does not,
             // since it is still being entered.
-            if (editable || Form.EditState == FieldEditState.Edit)
+            if (editable || Form.EditState == FieldEditState.Update)
             {
                 CanAddNew = true;
             }
 
-            if (Form.EditState == FieldEditState.New)
+            if (Form.EditState == FieldEditState.Insert)
             {
                 CanAddNew = false;
             }
 
             // An existing, otherwise editable expense still opens read-only; the Edit state is
             // only used to decide CanAddNew above.
-            if (Form.EditState == FieldEditState.Edit)
+            if (Form.EditState == FieldEditState.Update)
             {
                 Form.EditState = FieldEditState.ReadOnly;
             }
@@ -316,8 +316,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         {
             switch (Form?.EditState)
             {
-                case FieldEditState.New:
-                case FieldEditState.Edit:
+                case FieldEditState.Insert:
+                case FieldEditState.Update:
                     // Edit and New share a title that depends only on whether the expense is new.
                     FormTitleText = TaskExpense == null || TaskExpense.IsNew() ? Resources.ExpenseCreateTitle : Resources.ExpenseEditExistingTitle;
                     break;
@@ -477,7 +477,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 // resets to a blank one for the next entry.
                 if (Behaviours.StartFormAsNewOnSave && isNew)
                 {
-                    _toastService.Show(string.Format(Resources.CreatedSuccessfully, Resources.Expense), () => _navigation.NavigateToExpense(NavParams.TaskExpensesNavParam.FromObject(_wt.ExecutionInstanceSeq.Value, _wt.TaskSeq, _wt.MobileWorkOrderSeq, transactionId)));
+                    _toastService.Show(string.Format(Resources.CreatedSuccessfully, Resources.Expense), () => _navigation.NavigateToExpense(Weltador.Mobile.MWorkOrder.Data.NavParams.TaskExpensesNavParam.FromObject(_wt.ExecutionInstanceSeq.Value, _wt.TaskSeq, _wt.MobileWorkOrderSeq, transactionId)));
                     LoadNewExpense(_wt);
                 }
                 else

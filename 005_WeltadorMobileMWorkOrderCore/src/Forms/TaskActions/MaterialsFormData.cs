@@ -1,4 +1,5 @@
 using Weltador.Mobile.MWorkOrder.Data;
+using Properties = Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Models;
@@ -13,14 +14,12 @@ using WelriVio.Framework.Parameters;
 using WelriVio.Framework.UI;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio.UI;
-using WelriVio.UI.Collections;
 using WelriVio.UI.Fields;
 using WelriVio.UI.Forms;
-using WelriVio.UI.Objects;
 using WelriVio.UI.Observables;
-using WelriVio.UI.Rows;
 using WelriVio.Data;
 using WelriVio.UI.Services;
+using IToastService = Weltador.Mobile.MWorkOrder.Core.Services.IToastService;
 using WelriVio.UI.Summaries;
 using WelriVio.Utility;
 using Prism.Events;
@@ -365,21 +364,21 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             _partNoField = fb.GetField(fb.Path(x => x.MobileMaterialReqLine.PartNo));
             _conditionCodeField = fb.GetField(fb.Path(x => x.MobileMaterialReqLine.ConditionCode));
             _quantityToIssueField = fb.GetField(fb.Path(x => x.MobileMaterialReqLine.QtyToIssue));
-            _quantityToIssueField.Editability = FieldEditability.Always;
+            _quantityToIssueField.Editability = FieldEditability.InsertingOrUpdating;
             _serialNoField = fb.GetField(fb.Path(x => x.MobileMaterialReqLine.SerialNo));
-            _serialNoField.Editability = FieldEditability.Always;
+            _serialNoField.Editability = FieldEditability.InsertingOrUpdating;
             _operationNoField = fb.GetField(fb.Path(x => x.MobileMaterialReqLine.CraftLineNo));
             _locationNoField = fb.GetField(fb.Path(x => x.MobileMaterialReqLine.LocationNo));
             _wdrField = fb.GetField(fb.Path(x => x.MobileMaterialReqLine.WaivDevRejNo));
 
             _lbNoField = fb.GetField(fb.Path(x => x.MobileMaterialReqLine.LotBatchNo));
-            _lbNoField.Editability = FieldEditability.Always;
+            _lbNoField.Editability = FieldEditability.InsertingOrUpdating;
             _quantityIssuedField = fb.GetField(fb.Path(x => x.MobileMaterialReqLine.QtyIssued));
             _quantityIssuedField.Editability = FieldEditability.Never;
             _quantityRequiredField = fb.GetField(fb.Path(x => x.MobileMaterialReqLine.PlanQty));
             _ecLevelField = fb.GetField(fb.Path(x => x.MobileMaterialReqLine.EngChgLevel));
             _configIdField = fb.GetField(fb.Path(x => x.MobileMaterialReqLine.ConfigurationId));
-            _configIdField.Editability = FieldEditability.Always;
+            _configIdField.Editability = FieldEditability.InsertingOrUpdating;
             _planQty = fb.GetField(fb.Path(x => x.MobileMaterialReqLine.PlanQty));
 
             _quantityRequiredField.IsVisible = false;
@@ -396,7 +395,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             _configIdLookupField.IsVisible = false;
 
             //quantity to issue before Qty issued
-            fb.SetRegularLayout(
+            fb.SetRegularLayout(new[] {
                     new[] { _partLookupField.Id },
                     new[] { _planQty.Id },
                     new[] { _quantityToIssueField.Id, fb.Path(x => x.MobileMaterialReqLine.QtyIssued) },
@@ -410,9 +409,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                     new[] { _wdrLookupField.Id },
                     new[] { _configIdLookupField.Id },
                     new[] { _cmdPurchaseOrder.Id }
-                    );
+                    });
 
-            fb.SetCompactLayout(
+            fb.SetCompactLayout(new[] {
                     new[] { _partLookupField.Id },
                     new[] { _planQty.Id },
                     new[] { _quantityToIssueField.Id, fb.Path(x => x.MobileMaterialReqLine.QtyIssued) },
@@ -425,7 +424,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                     new[] { _wdrField.Id },
                     new[] { _wdrLookupField.Id },
                     new[] { _configIdLookupField.Id },
-                    new[] { _cmdPurchaseOrder.Id });
+                    new[] { _cmdPurchaseOrder.Id }});
 
             var ret = fb.Form;
             return ret;
@@ -435,7 +434,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         {
             if (_wt == null)
             {
-                Form.EditState = FieldEditState.Undefined;
+                Form.EditState = FieldEditState.ReadOnly;
             }
             else
             {
@@ -458,16 +457,16 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 // becomes read-only (Undefined).
                 if (!disableEdit && (!haveLoadListItems || (haveStoreInputs && haveQtyAssigned)) && !hasPickListMaterialLines)
                 {
-                    Form.EditState = isNewMaterial ? FieldEditState.New : FieldEditState.FullEdit;
+                    Form.EditState = isNewMaterial ? FieldEditState.Insert : FieldEditState.Update;
                 }
                 else
                 {
-                    Form.EditState = FieldEditState.Undefined;
+                    Form.EditState = FieldEditState.ReadOnly;
                 }
             }
 
             // New lines can be added only while an existing line is in full edit.
-            CanAddNew = Form.EditState == FieldEditState.FullEdit;
+            CanAddNew = Form.EditState == FieldEditState.Update;
         }
 
         private void UpdateVisibilities(bool showNew, bool showQuickIssue)
@@ -507,7 +506,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         }
 
         /// <summary>
-        /// Planned materials are hidden once the execution instance is Started or Reported. An
+        /// Planned materials are hidden once the execution instance is Completed or Incompleted. An
         /// unknown state shows them.
         /// </summary>
         public static bool CanShowPlanned(WorkTask workTask)
@@ -516,8 +515,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             {
                 switch (objState)
                 {
-                    case JtExecutionInstanceStates.Started:
-                    case JtExecutionInstanceStates.Reported:
+                    case JtExecutionInstanceStates.Completed:
+                    case JtExecutionInstanceStates.Incompleted:
                         return false;
                 }
             }
@@ -526,7 +525,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         }
 
         /// <summary>
-        /// Reported materials are hidden only while the execution instance is Active.
+        /// Reported materials are hidden only while the execution instance is Assigned.
         /// </summary>
         public static bool CanShowReported(WorkTask workTask)
         {
@@ -534,7 +533,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             {
                 switch (objState)
                 {
-                    case JtExecutionInstanceStates.Active:
+                    case JtExecutionInstanceStates.Assigned:
                         return false;
                 }
             }
@@ -587,7 +586,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             _quantityRequiredField.IsReadOnly = isClosedLine || (isSerialTracked && !MobileMaterialReqLine.IsNew());
             // QtyToIssue is shown only when the form is editable, the workflow allows issuing, and
             // the part is not a serial-tracked part that has already been issued.
-            _quantityToIssueField.IsVisible = !issueOrUnIssue && Form.EditState != FieldEditState.Undefined && _allowMaterialsIssue;
+            _quantityToIssueField.IsVisible = !issueOrUnIssue && Form.EditState != FieldEditState.ReadOnly && _allowMaterialsIssue;
 
             _quantityToIssueField.IsReadOnly = _hasUnavailableAllocation;
 
@@ -723,7 +722,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             {
                 if (_materialData?.RelatedPoReceipt != null)
                 {
-                    var param = NavParams.PoReceiptNavParam.Create(_materialData.RelatedPoReceipt.OrderNo, _materialData.RelatedPoReceipt.LineNo, _materialData.RelatedPoReceipt.ReleaseNo);
+                    var param = Weltador.Mobile.MWorkOrder.Data.NavParams.PoReceiptNavParam.Create(_materialData.RelatedPoReceipt.OrderNo, _materialData.RelatedPoReceipt.LineNo, _materialData.RelatedPoReceipt.ReleaseNo);
                     _navigation.NavigateToPoReceipt(param);
                 }
             }
@@ -781,7 +780,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         private async void PartNo_ValueChanged(object sender, ValueChangedEventArgs e)
         {
             // load the part and update the fields
-            if (e.Source == ValueChangedSource.Direct)
+            if (e.Source == ValueChangedSource.Observer)
             {
                 await LoadMobileSyncPartAsync();
             }
@@ -856,7 +855,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
         private void LocaNoChanged(object sender, ValueChangedEventArgs e)
         {
-            if (e.Source == ValueChangedSource.Direct)
+            if (e.Source == ValueChangedSource.Observer)
                 UpdateFieldStates();
         }
 
@@ -864,7 +863,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         {
             if (_isNewMaterial) return;
 
-            if (e.Source == ValueChangedSource.Direct)
+            if (e.Source == ValueChangedSource.Observer)
                 UpdateFieldStates();
         }
 
@@ -958,7 +957,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             {
                 string company = _wt.ActiveWorkOrder.Company;
 
-                var result = await _lookupService.LookupContract(company, MobileMaterialReqLine.SpareContract);
+                var result = await _lookupService.LookupContract(company, MobileMaterialReqLine.SpareContract, false);
                 if (!result.Canceled)
                 {
                     // Choosing another site clears the part and every stock key, because they
@@ -1065,7 +1064,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
         private async void QtyToIssueChanged(object sender, ValueChangedEventArgs e)
         {
-            if (e.Source == ValueChangedSource.Direct)
+            if (e.Source == ValueChangedSource.Observer)
             {
                 await CheckForLocation();
                 UpdateFieldStates();

@@ -383,7 +383,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             var preMeasureField = builder.GetField(builder.Path(x => x.PreviousMeasurement.MeasuredValue));
             preMeasureField.Label = Resources.TotalValue;
 
-            builder.SetLayout(
+            builder.SetLayout(new[] {
                   new[] { objTestPointField.Id, parameterField.Id },
                   new[] { builder.Path(x => x.Measurement.MeterId), builder.Path(x => x.ObjParameter.UnitCode) },
                   new[] { _meterFlipValueField.Id },
@@ -396,7 +396,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                   new[] { builder.Path(x => x.PreviousMeasurement.RecordedValue) },
                   new[] { builder.Path(x => x.PreviousMeasurement.MeasuredValue) },
                   new[] { builder.Path(x => x.PreviousMeasurement.RegDate) },
-                  new[] { builder.Path(x => x.PreviousMeasurement.MeasurementType)});
+                  new[] { builder.Path(x => x.PreviousMeasurement.MeasurementType)}});
 
             return builder.Form;
         }
@@ -451,8 +451,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 if (canEdit)
                 {
                     Form.EditState = Measurement.IsNew()
-                        ? FieldEditState.Creation
-                        : FieldEditState.Modification;
+                        ? FieldEditState.Insert
+                        : FieldEditState.Update;
                 }
                 else
                 {
@@ -1543,6 +1543,18 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         /// True when any filtered reading is automatic, whichever parameter the caller means by
         /// "previous".
         /// </summary>
+        /// <summary>
+        /// The meter setup and rollover dialogs need the platform's wizard arguments, so the
+        /// platform screens open them with their own commands; these two do nothing here.
+        /// </summary>
+        private void OnMeterSetupEditCommand()
+        {
+        }
+
+        private void OnChangeMeterRolloverCommand()
+        {
+        }
+
         public bool IsPreviousMeasurementPreliminary()
         {
             if (_filteredMeasurements == null)

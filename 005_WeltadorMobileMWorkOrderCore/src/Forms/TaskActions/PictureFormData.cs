@@ -14,7 +14,6 @@ using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Events.Events;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
-using WelriVio.Comm.TouchApps.FileService;
 using WelriVio.Data;
 using WelriVio.Framework.Data;
 using WelriVio.Framework.UI;
@@ -23,6 +22,7 @@ using WelriVio.UI.Fields;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Observables;
 using WelriVio.UI.Services;
+using IToastService = Weltador.Mobile.MWorkOrder.Core.Services.IToastService;
 using WelriVio.Utility;
 using Prism.Events;
 
@@ -234,23 +234,23 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
       if (Behaviours.ShowDocumentSelectionFields)
       {
-        builder.SetLayout(
+        builder.SetLayout(new[] {
           new[] { _pictureFromGalleryField.Id },
           new[] { _pictureFromCameraField.Id },
           new[] { _taskStepLookupField.Id },
           new[]
           {
             builder.Path(x => x.Picture.Description)
-          });
+          }});
       }
       else
       {
-        builder.SetLayout(
+        builder.SetLayout(new[] {
           new[] { _taskStepLookupField.Id },
           new[]
           {
             builder.Path(x => x.Picture.Description)
-          });
+          }});
       }
 
       return builder.Form;
@@ -261,7 +261,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
       if (_wt == null || Picture == null)
       {
         State = EditingControlState.Add;
-        Form.EditState = FieldEditState.NotEditable;
+        Form.EditState = FieldEditState.ReadOnly;
         return;
       }
       else
@@ -276,11 +276,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
         if (Picture.IsNew() ? addNewPic : CanRevisePicture)
         {
-          Form.EditState = Picture.IsNew() ? FieldEditState.Add : FieldEditState.Update;
+          Form.EditState = Picture.IsNew() ? FieldEditState.Insert : FieldEditState.Update;
         }
         else
         {
-          Form.EditState = FieldEditState.NotEditable;
+          Form.EditState = FieldEditState.ReadOnly;
           CanAddNew = false;
         }
       }
@@ -318,7 +318,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
       // Precedence makes this "(picture loaded, editable, not new) or addNewPic". When adding is
       // allowed, the gallery and camera commands are enabled even if the form is not editable or
       // Picture is null.
-      var details = Picture != null && Form.EditState != FieldEditState.NotEditable && (!Picture.IsNew()) | addNewPic;
+      var details = Picture != null && Form.EditState != FieldEditState.ReadOnly && (!Picture.IsNew()) | addNewPic;
 
       SelectPictureFromGalleryCommand.IsEnabled = details;
       SelectPictureFromCameraCommand.IsEnabled = details && _documentHandler.CanSelectDocumentFromCamera();
@@ -350,7 +350,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
     {
       // Only user edits reload the step, so programmatic assignments of TaskStepSeq do not trigger
       // lookups.
-      if (e.Source == ValueChangedSource.User)
+      if (e.Source == ValueChangedSource.Observer)
       {
         await LoadTaskStepAsync();
       }
@@ -789,7 +789,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
     /// <summary>
     /// A null task returns true. A pool task never allows it. Otherwise the execution instance must
-    /// not be Delivered or Finished, and a Released one needs IsToPlan. A missing execution
+    /// not be Completed or Cancelled, and an Assigned one needs IsToPlan. A missing execution
     /// instance passes both state checks.
     /// </summary>
     private static bool IsPictureViewEnabled(WorkTask wt)
@@ -798,10 +798,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         {
           if (!wt.IsPool)
           {
-            if (wt.JtExecutionInstance?.Objstate != JtExecutionInstanceStates.Released || wt.IsToPlan)
+            if (wt.JtExecutionInstance?.Objstate != JtExecutionInstanceStates.Assigned || wt.IsToPlan)
             {
-              if (wt.JtExecutionInstance?.Objstate != JtExecutionInstanceStates.Delivered &&
-                  wt.JtExecutionInstance?.Objstate != JtExecutionInstanceStates.Finished)
+              if (wt.JtExecutionInstance?.Objstate != JtExecutionInstanceStates.Completed &&
+                  wt.JtExecutionInstance?.Objstate != JtExecutionInstanceStates.Cancelled)
               {
                 return true;
               }

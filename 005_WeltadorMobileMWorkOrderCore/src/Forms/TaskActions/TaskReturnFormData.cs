@@ -19,6 +19,7 @@ using WelriVio.Framework.UI;
 using WelriVio.UI.Fields;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Services;
+using IToastService = Weltador.Mobile.MWorkOrder.Core.Services.IToastService;
 using WelriVio.UI.Summaries;
 
 namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
@@ -190,8 +191,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             var builder = _uiController.CreateFormBuilder(this, ReturnsFormName);
 
             builder.AddRowFields(
-                x => x.Return,
-                dataCanEdit: true);
+                x => x.Return);
 
             builder.AddRowReadOnlyFields(x => x.Part);
 
@@ -211,7 +211,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             // These row fields are forced editable so a value picked in the lookups can be written
             // back; whether the user may change them is governed later by IsReadOnly and
             // IsVisible.
-            _conditionCodeField.Editability = FieldEditability.Editable;
+            _conditionCodeField.Editability = FieldEditability.InsertingOrUpdating;
             _conditionCodeLookupField = builder.AddLookupField(Resources.ConditionCode, x => x.ConditionCodeSummary, _uiController, _conditionCodeField);
             _conditionCodeLookupField.Command = Command.FromAsyncMethod(ShowConditionCodeLookup);
 
@@ -219,12 +219,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             _qtyToReturnField.IsRequired = true;
 
             _serialNoField = builder.GetField(builder.Path((TaskReturnFormData x) => x.Return.SerialNo));
-            _serialNoField.Editability = FieldEditability.Editable;
+            _serialNoField.Editability = FieldEditability.InsertingOrUpdating;
             _serialNoLookupField = builder.AddLookupField(Resources.SerialNo, x => x.Return.SerialNo);
             _serialNoLookupField.Command = Command.FromAsyncMethod(ShowSerialNoLookup);
 
             _lbNoField = builder.GetField(builder.Path((TaskReturnFormData x) => x.Return.LotBatchNo));
-            _lbNoField.Editability = FieldEditability.Editable;
+            _lbNoField.Editability = FieldEditability.InsertingOrUpdating;
             _lbNoLookupField = builder.AddLookupField(Resources.LotBatchNo, x => x.Return.LotBatchNo);
             _lbNoLookupField.Command = Command.FromAsyncMethod(ShowLbNoLookup);
 
@@ -245,14 +245,14 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             _qtyToRetured = builder.GetField(builder.Path((TaskReturnFormData x) => x.Return.QtyReturned));
             // QtyReturned is shown for reference only; once it is above zero UpdateFieldStates
             // treats the line as completed.
-            _qtyToRetured.Editability = FieldEditability.ReadOnly;
+            _qtyToRetured.Editability = FieldEditability.Never;
 
-            builder.SetLayout(
+            builder.SetLayout(new[] {
                 new[] { _partLookupField.Id },
                 new[] { _conditionCodeLookupField.Id },
                 new[] { _serialNoLookupField.Id },
                 new[] { _lbNoLookupField.Id },
-                new[] { _qtyToReturnField.Id, _qtyToRetured.Id });
+                new[] { _qtyToReturnField.Id, _qtyToRetured.Id }});
 
             return builder.Form;
         }
@@ -277,7 +277,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
             if (canEdit)
             {
-                Form.EditState = isNew ? FieldEditState.Create : FieldEditState.Edit;
+                Form.EditState = isNew ? FieldEditState.Insert : FieldEditState.Update;
             }
             else
             {
@@ -286,8 +286,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
             // Adding a new line is not offered while a create is in progress, so an unsaved new
             // row cannot be replaced.
-            bool canAddNew = Form.EditState == FieldEditState.ReadOnly || Form.EditState == FieldEditState.Edit;
-            if (_wt?.JtExecutionInstance.Objstate == JtExecutionInstanceStates.Cancel || _wt?.JtExecutionInstance.Objstate == JtExecutionInstanceStates.Finish)
+            bool canAddNew = Form.EditState == FieldEditState.ReadOnly || Form.EditState == FieldEditState.Update;
+            if (_wt?.JtExecutionInstance.Objstate == JtExecutionInstanceStates.Cancelled || _wt?.JtExecutionInstance.Objstate == JtExecutionInstanceStates.Completed)
             {
                 canAddNew = false;
             }
@@ -302,7 +302,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         /// </summary>
         public static async Task<bool> CanShowNew(WorkTask wt, IDataHandler dataHandler)
         {
-            if (wt == null || wt.MobileWorkOrder?.OnHold == FndBoolean.WeltadorTrue)
+            if (wt == null || wt.MobileWorkOrder?.OnHold == FndBoolean.True)
             {
                 return false;
             }
@@ -405,9 +405,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         /// Only user edits reload the part; changes made in code, such as clearing the value, do
         /// not trigger a lookup.
         /// </summary>
-        private async void PartNo_ValueChanged(object sender, Uma.UI.Observables.ValueChangedEventArgs e)
+        private async void PartNo_ValueChanged(object sender, WelriVio.UI.Observables.ValueChangedEventArgs e)
         {
-            if (e.Source == Uma.UI.Observables.ValueChangedSource.UserChange)
+            if (e.Source == WelriVio.UI.Observables.ValueChangedSource.Observer)
             {
                 await LoadPartAsync();
             }
@@ -452,9 +452,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             UpdateFieldStates();
         }
 
-        private void ConditionCode_ValueChanged(object sender, Uma.UI.Observables.ValueChangedEventArgs e)
+        private void ConditionCode_ValueChanged(object sender, WelriVio.UI.Observables.ValueChangedEventArgs e)
         {
-            if (e.Source == Uma.UI.Observables.ValueChangedSource.UserChange)
+            if (e.Source == WelriVio.UI.Observables.ValueChangedSource.Observer)
             {
                 // The load runs on the thread pool without being awaited, so exceptions from it
                 // are not observed here and the ConditionCode setter fires its change events off
@@ -870,7 +870,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
             // Hidden fields are skipped, so fields hidden for untracked parts cannot fail as
             // required.
-            if (!Form.ValidateRequiredFields(alsoCheckNotVisible: false))
+            if (!Form.ValidateRequiredFields())
             {
                 valid = false;
             }
@@ -943,7 +943,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                     {
                         // An issued non-serial part only needs the user to confirm; declining
                         // fails validation but adds no field error.
-                        if (!await _dialogService.Confirm(title: null, message: Resources.ThisNonSerialPartAlreadyIssuedFromTask, yes: Resources.Return))
+                        if (!await _dialogService.Confirm(title: null, message: Resources.ThisNonSerialPartAlreadyIssuedFromTask, confirmButtonText: Resources.Return))
                         {
                             valid = false;
                         }

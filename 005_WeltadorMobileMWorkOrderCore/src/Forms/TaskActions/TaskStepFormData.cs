@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
-using Weltador.Mobile.MWorkOrder.Core.Forms.MWorkOrder;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Services;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
@@ -238,7 +237,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 // that.
                 if (_displayDocumentDetails && Behaviours.ForWindowsOSSpecific)
                 {
-                    Form.EditState = FieldEditState.ViewOnly;
+                    Form.EditState = FieldEditState.ReadOnly;
                 }
             }
         }
@@ -270,7 +269,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 // Same rule as documents: setting true on Windows forces the form to ViewOnly.
                 if (_displayPictureDetails && Behaviours.ForWindowsOSSpecific)
                 {
-                    Form.EditState = FieldEditState.ViewOnly;
+                    Form.EditState = FieldEditState.ReadOnly;
                 }
             }
         }
@@ -302,7 +301,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 // Same rule as documents: setting true on Windows forces the form to ViewOnly.
                 if (_displayMeasurementDetails && Behaviours.ForWindowsOSSpecific)
                 {
-                    Form.EditState = FieldEditState.ViewOnly;
+                    Form.EditState = FieldEditState.ReadOnly;
                 }
             }
         }
@@ -371,8 +370,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             _objStateField.Name = Resources.State;
             _objStateField.IsRequired = true;
 
-            formBuilder.SetFieldEditability(formBuilder.Path(x => x.TaskStep.Remark), FieldEditability.EditUpdate);
-            formBuilder.SetFieldEditability(formBuilder.Path(x => x.TaskStep.Objstate), FieldEditability.ViewOnly);
+            formBuilder.SetFieldEditability(formBuilder.Path(x => x.TaskStep.Remark), FieldEditability.Updating);
+            formBuilder.SetFieldEditability(formBuilder.Path(x => x.TaskStep.Objstate), FieldEditability.Never);
             // Add the command fields to the form
             _cmdLatLongField = (HyperlinkField)formBuilder.AddField(x => x.LatitudeLongitude);
             _cmdLatLongField.Name = Resources.ShortLatitudeLongitude;
@@ -446,20 +445,20 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         {
             if (TaskStep == null)
             {
-                Form.EditState = FieldEditState.ViewOnly;
+                Form.EditState = FieldEditState.ReadOnly;
                 return;
             }
 
-            // Read-only when there is no work task, or when its execution instance is Rejected,
-            // Closed, Finished, Cancelled or Returned. If the instance is in any other state, the
+            // Read-only when there is no work task, or when its execution instance is Completed,
+            // Incompleted, Pendingcompletion or Cancelled. If the instance is in any other state, the
             // step is still read-only when it is itself Cancelled. A null JtExecutionInstance
             // compares unequal to every state, so an instance-less work task is read-only.
             Boolean success = WorkTask == null ||
-                    !(WorkTask.JtExecutionInstance?.Objstate == JtExecutionInstanceStates.Rejected ||
-                        WorkTask.JtExecutionInstance?.Objstate == JtExecutionInstanceStates.Closed ||
-                        WorkTask.JtExecutionInstance?.Objstate == JtExecutionInstanceStates.Finished ||
+                    !(WorkTask.JtExecutionInstance?.Objstate == JtExecutionInstanceStates.Completed ||
+                        WorkTask.JtExecutionInstance?.Objstate == JtExecutionInstanceStates.Incompleted ||
+                        WorkTask.JtExecutionInstance?.Objstate == JtExecutionInstanceStates.Pendingcompletion ||
                         WorkTask.JtExecutionInstance?.Objstate == JtExecutionInstanceStates.Cancelled ||
-                        WorkTask.JtExecutionInstance?.Objstate == JtExecutionInstanceStates.Returned);
+                        WorkTask.JtExecutionInstance?.Objstate == JtExecutionInstanceStates.Cancelled);
 
             // Only reached when the work task is open. An open task makes the form editable unless
             // this step has been cancelled.
@@ -468,7 +467,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 success = TaskStep.Objstate == JtTaskStepStates.Cancelled;
             }
 
-            Form.EditState = success ? FieldEditState.ViewOnly : FieldEditState.EditUpdate;
+            Form.EditState = success ? FieldEditState.ReadOnly : FieldEditState.Update;
         }
 
         /// <summary>
@@ -507,7 +506,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             if (TaskStep != null && TaskStep.Objstate != JtTaskStepStates.In_Progress)
             {
                 // to make sure that the fields are readonly. If not by previous steps, by this. 
-                Form.EditState = FieldEditState.ViewOnly;
+                Form.EditState = FieldEditState.ReadOnly;
             }
 
             if(Behaviours.ShowTaskStepChangeStatus)
@@ -637,7 +636,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             if (TaskStep != null && DeviceInfo.OperatingSystem != OperatingSystem.Windows)
             {
                 // Requires WorkTask to be set whenever TaskStep is.
-                _appNavigationService.NavigateToDocumentList(DocumentNavParam.FromTaskStep(WorkTask.ToKey(), _taskStep.TaskStepSeq, onlyViewMode:true));
+                _appNavigationService.NavigateToDocumentList(DocumentNavParam.FromTaskStep(WorkTask.ToKey(), _taskStep.TaskStepSeq, hideAddScreen: true));
             }
         }
 

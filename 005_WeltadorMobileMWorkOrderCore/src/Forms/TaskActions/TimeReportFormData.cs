@@ -8,28 +8,23 @@ using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Services;
-using Weltador.Mobile.MWorkOrder.Core.Settings;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
 using Weltador.Mobile.MWorkOrder.Core.Utility;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio;
 using WelriVio.Data;
-using WelriVio.Data.Providers;
 using WelriVio.Framework.Data;
 using WelriVio.Framework.UI;
-using WelriVio.Transactions;
 using WelriVio.UI;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Fields;
 using WelriVio.UI.Observables;
 using WelriVio.UI.Services;
+using IToastService = Weltador.Mobile.MWorkOrder.Core.Services.IToastService;
 using WelriVio.UI.Summaries;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
-using Weltador.Mobile.MWorkOrder.Data.MBOs;
-using Weltador.Mobile.MWorkOrder.Data.Sync;
 using WelriVio.Comm.TouchApps;
 using Weltador.Mobile.MWorkOrder.Data.Models;
-using Weltador.Mobile.MWorkOrder.Core.Connector;
 
 
 namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
@@ -221,30 +216,30 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 			var employeeLookupField = form.AddLookupField(Resources.Employee, x => x.EmployeeSummary, _uiController, employeeField);
 			employeeLookupField.Command = Command.FromAsyncMethod(() => ShowEmployeeLookupAsync());
 			employeeLookupField.IsRequired = true;
-			employeeLookupField.Editability = FieldEditability.RequiresInteraction;
+			employeeLookupField.Editability = FieldEditability.InsertingOrUpdating;
 
 			var timeTypeField = form.GetField(form.Path(x => x.TaskClocking.TimeTypeId));
 			_timeTypeLookup = form.AddLookupField(Resources.TimeType, x => x.TimeTypeSummary, _uiController, timeTypeField);
 			_timeTypeLookup.Command = Command.FromAsyncMethod(() => ShowTimeTypeLookupAsync());
 			_timeTypeLookup.IsVisible = true;
-			_timeTypeLookup.Editability = FieldEditability.RequiresInteraction;
+			_timeTypeLookup.Editability = FieldEditability.InsertingOrUpdating;
 
 			var resourceGroupField = form.GetField(form.Path(x => x.TaskClocking.ResourceGroupSeq));
 			var resourceGroupLookupField = form.AddLookupField(Resources.ResourceGroups, x => x.ResourceGroupSummary, _uiController, resourceGroupField);
 			resourceGroupLookupField.Command = Command.FromAsyncMethod(() => ShowResourceGroupLookupAsync());
 			resourceGroupLookupField.IsRequired = false;
-			resourceGroupLookupField.Editability = FieldEditability.RequiresInteraction;
+			resourceGroupLookupField.Editability = FieldEditability.InsertingOrUpdating;
 
 			_startTimeField = form.GetField(form.Path(x => x.TaskClocking.StartTime));
-			_startTimeField.Editability = FieldEditability.RequiresInteraction;
+			_startTimeField.Editability = FieldEditability.InsertingOrUpdating;
 			_endTimeField = form.GetField(form.Path(x => x.TaskClocking.StopTime));
-			_endTimeField.Editability = FieldEditability.RequiresInteraction;
+			_endTimeField.Editability = FieldEditability.InsertingOrUpdating;
 			_hoursField = (DoubleField)form.GetField(form.Path(x => x.Quantity));
 			_hoursField.Name = Resources.Hours;
 			// Signed, so a negative number of hours can be entered; the hours handlers use the
 			// absolute value for WorkHours.
 			_hoursField.IsSigned = true;
-			_hoursField.Editability = FieldEditability.RequiresInteraction;
+			_hoursField.Editability = FieldEditability.InsertingOrUpdating;
 
 			form.AddValueChangeListener(form.Path(x => x.TaskClocking.TimeTypeId), TimeTypeId_ValueChanged);
 			form.AddValueChangeListener(form.Path(x => x.TaskClocking.ResourceSeq), ResourceSeq_ValueChanged);
@@ -286,7 +281,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
 		private async void ResourceSeq_ValueChanged(object sender, ValueChangedEventArgs e)
 		{
-			if (e.Source == ValueChangedSource.External)
+			if (e.Source == ValueChangedSource.Source)
 			{
 				await LoadResourceGroupAsync();
 			}
@@ -307,16 +302,16 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 				ResourceGroup = null;
                 // An idle or traveling instance asks for resource groups from the idle source; any
                 // other state, including no task, asks from the to-plan source.
-                if (_wt?.JtExecutionInstance.Objstate == JtExecutionInstanceStates.Idle ||
-                    _wt?.JtExecutionInstance.Objstate == JtExecutionInstanceStates.Traveling)
+                if (_wt?.JtExecutionInstance.Objstate == JtExecutionInstanceStates.Waitingatlocation ||
+                    _wt?.JtExecutionInstance.Objstate == JtExecutionInstanceStates.Onroute)
                 {
                     ResourceGroup = await this._data.GetResourceGroupAsync(Employee.EmpNo, TaskClocking?.TimeTypeId, Employee.Company, Employee.Contract,
-                                     sourceIdle: true, sourceToPlan: false);
+                                     true, false);
                 }
                 else
                 {
                     ResourceGroup = await this._data.GetResourceGroupAsync(Employee.EmpNo, TaskClocking?.TimeTypeId, Employee.Company, Employee.Contract,
-                                     sourceIdle: false, sourceToPlan: true);
+                                     false, true);
                 }
 
                 // Keeps the row's group sequence in step with the loaded summary, and sets it to
@@ -339,7 +334,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 if (_showEditTimeReport)
                 {
                     State = EditingControlState.EditExisting;
-                    Form.EditState = FieldEditState.Edit;
+                    Form.EditState = FieldEditState.Update;
                 }
                 else
                 {
@@ -360,16 +355,16 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
 			if (canAdd)
 			{
-				Form.EditState = FieldEditState.Create;
+				Form.EditState = FieldEditState.Insert;
 				_showEditTimeReport = false;
 				isFormEditable = false;
 			}
 
             // Edit and delete are offered only for an existing report whose instance is traveling,
             // in process or idle.
-            CanAddNew = (isFormEditable && (((_wt?.JtExecutionInstance.Objstate == JtExecutionInstanceStates.Traveling) ||
-                                                        (_wt?.JtExecutionInstance.Objstate == JtExecutionInstanceStates.InProcess))
-                                                    || (_wt?.JtExecutionInstance.Objstate == JtExecutionInstanceStates.Idle)) ) ;
+            CanAddNew = (isFormEditable && (((_wt?.JtExecutionInstance.Objstate == JtExecutionInstanceStates.Onroute) ||
+                                                        (_wt?.JtExecutionInstance.Objstate == JtExecutionInstanceStates.Workstarted))
+                                                    || (_wt?.JtExecutionInstance.Objstate == JtExecutionInstanceStates.Waitingatlocation)) ) ;
         }
 
 		private void UpdateFieldStates()
@@ -448,7 +443,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
 		private async void TimeTypeId_ValueChanged(object sender, ValueChangedEventArgs e)
 		{
-			if (e.Source == ValueChangedSource.External)
+			if (e.Source == ValueChangedSource.Source)
 			{
 				await LoadTimeTypeAsync();
 			}
@@ -482,7 +477,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
 		private void TimesChanged(object sender, ValueChangedEventArgs e)
 		{
-			if (e.Source == ValueChangedSource.External && TaskClocking != null)
+			if (e.Source == ValueChangedSource.Source && TaskClocking != null)
 			{
 				if (TaskClocking.StartTime != null && TaskClocking.StopTime != null)
 				{
@@ -501,7 +496,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
 		private void QtyAmountChanged(object sender, ValueChangedEventArgs e)
 		{
-			if (e.Source == ValueChangedSource.External && TaskClocking != null)
+			if (e.Source == ValueChangedSource.Source && TaskClocking != null)
 			{
 				// Any non-zero hours, positive or negative, counts as entered; null is treated as
 				// zero and goes to the else branch, which clears the start time.
@@ -531,7 +526,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 				{
 					// Zero or empty hours keep an existing stop time only while an existing report
 					// is being edited; otherwise the stop time is cleared along with the start.
-					if (TaskClocking.StopTime != null && this.Form.EditState == FieldEditState.Edit)
+					if (TaskClocking.StopTime != null && this.Form.EditState == FieldEditState.Update)
 					{
 						TaskClocking.StopTime = TaskClocking.StopTime;
 					}
@@ -597,7 +592,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 		{
 			if (TaskClocking != null)
 			{
-				var item = await _lookupService.LookupResourceGroup(Employee?.EmpNo, TaskClocking?.TimeTypeId, Employee?.Company, Employee?.Contract, sourceIdle: true);
+				var item = await _lookupService.LookupResourceGroup(Employee?.EmpNo, TaskClocking?.TimeTypeId, Employee?.Company, Employee?.Contract);
 				if (!item.Canceled)
 				{
 					if (item.Item == null)
@@ -678,7 +673,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 			TaskTimeReport taskTimeReport = null;
 			if (wt != null)
 			{
-				taskTimeReport = await _data.GetTaskClockingAsync(wt.ActiveWorkOrder.Company, wt.ActiveWorkOrder.Contract, clockingSeq);
+				taskTimeReport = await _data.GetTaskClockingAsync(wt.ActiveWorkOrder.Company, wt.ActiveWorkOrder.Contract, clockingSeq, null);
 			}
 
 			// A clocking that is not found falls back to a new report for the same task.

@@ -49,9 +49,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.WoActions
 
 			// QtyToIssue is relabelled for the issue dialog; the unissue dialog reuses the same
 			// property under another label.
-			builder.GetField(builder.Path<MaterialsIssueFormData>(x => x.Material.QtyToIssue)).Name = Resources.QuantityToIssue;
+			builder.GetField(builder.Path(x => x.Material.QtyToIssue)).Name = Resources.QuantityToIssue;
 
-			builder.SetLayout(CreateLayout(builder.Path<MaterialsIssueFormData>(x => x.Material.QtyToIssue)));
+			builder.SetLayout(new[] {new[] { builder.Path(x => x.Material.QtyToIssue) }});
 			builder.Form.IsDesignerAllowed = false;
 
 			return builder.Form;
@@ -110,7 +110,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.WoActions
 			if (Material.QtyToIssue == null || Material.QtyToIssue == 0)
 			{
 				Form.SetFieldInvalid("Material.QtyToIssue", Resources.YouMustEnterQtyToIssue);
-				Form.FocusOnField(Form.FindField(Uma.UI.Observables.ObservableBase.Path(() => Material.QtyToIssue)));
+				Form.FocusOnField(Form.FindField(WelriVio.UI.Observables.ObservableBase.Path(() => Material.QtyToIssue)));
 				result = false;
 			}
 

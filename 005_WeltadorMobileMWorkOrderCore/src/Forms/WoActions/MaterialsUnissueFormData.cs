@@ -7,7 +7,6 @@ using WelriVio.UI;
 using WelriVio.UI.Fields;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Services;
-using Weltador.Mobile.MWorkOrder.Core.Presenters.Dialogs;
 using WelriVio.Framework.UI;
 
 namespace Weltador.Mobile.MWorkOrder.Core.Forms.WoActions
@@ -49,11 +48,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.WoActions
 			var builder = _uiController.CreateFormBuilder(this, UnissueFormName);
 			builder.AddRowFields(x => x.Material);
 
-			builder.GetField(builder.Path<MaterialsUnissueFormData>(x => x.Material.QtyToIssue)).Name = Resources.QuantityToUnIssue;
+			builder.GetField(builder.Path(x => x.Material.QtyToIssue)).Name = Resources.QuantityToUnIssue;
 
 			// QtyIssued is shown above the entry so the user sees the upper bound.
-			builder.SetLayout(CreateLayout(builder.Path<MaterialsUnissueFormData>(x => x.Material.QtyIssued)),
-			CreateLayout(builder.Path<MaterialsUnissueFormData>(x => x.Material.QtyToIssue)));
+			builder.SetLayout(new[] {new[] { builder.Path(x => x.Material.QtyIssued) },
+			new[] { builder.Path(x => x.Material.QtyToIssue) }});
 
 			builder.Form.IsDesignerAllowed = false;
 
@@ -98,7 +97,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.WoActions
 			if (Material.QtyToIssue > Material.QtyIssued || (Material.QtyToIssue <= 0))
 			{
 				Form.SetFieldInvalid("Material.QtyToIssue", Resources.UnIssueQuantityError);
-				Form.FocusOnField(Form.FindField(Uma.UI.Observables.ObservableBase.Path(() => Material.QtyToIssue)));
+				Form.FocusOnField(Form.FindField(WelriVio.UI.Observables.ObservableBase.Path(() => Material.QtyToIssue)));
 				result = false;
 			}
 

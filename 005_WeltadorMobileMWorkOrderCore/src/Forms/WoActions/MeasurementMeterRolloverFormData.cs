@@ -77,12 +77,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.WoActions
             //add header field
             _newMeterHeaderField = builder.AddHeaderField(ChangeMeterRolloverFieldId, Resources.ChangeMeterRollover);
 
-            _meterFlipValueField = builder.GetField(builder.Path<MeasurementMeterRolloverFormData>(x => x.EquipmentObjectParam.MeterFlipValue));
+            _meterFlipValueField = builder.GetField(builder.Path(x => x.EquipmentObjectParam.MeterFlipValue));
             _meterFlipValueField.IsRequired = true;
 
-            builder.SetLayout(CreateLayout(_newMeterHeaderField.Id),
-                              CreateLayout(builder.Path<MeasurementMeterRolloverFormData>(x => x.EquipmentObjectParam.MeterFlipValue))
-            );
+            builder.SetLayout(new[] {new[] { _newMeterHeaderField.Id },
+                              new[] { builder.Path(x => x.EquipmentObjectParam.MeterFlipValue) }
+            });
 
             builder.Form.IsDesignerAllowed = false;
             return builder.Form;

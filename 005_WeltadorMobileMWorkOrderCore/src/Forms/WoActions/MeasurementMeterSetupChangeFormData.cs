@@ -139,7 +139,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.WoActions
          _endValueField.Name = Localisation.Properties.Resources.EndValue;
          _endValueField.IsRequired = true;
 
-         builder.SetLayout(
+         builder.SetLayout(new[] {
             new[] { _newMeterHeaderField.Id },
             new[] { builder.Path(x => x.Measurement.RegDate) },
             new[] { builder.Path(x => x.Measurement.MeterId) },
@@ -149,7 +149,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.WoActions
             new[] { _oldMeterHeaderField.Id },
             new[] { _oldMeterIdField.Id },
             new[] { _endValueField.Id }
-         );
+         });
 
          builder.Form.IsDesignerAllowed = false;
          return builder.Form;

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Weltador.Mobile.MWorkOrder.Core.Framework.Data;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
-using Weltador.Mobile.MWorkOrder.Data.Interfaces.Synchronization;
-using WelriVio.Framework.CloudApp;
 using WelriVio.Framework.Data;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 using WelriVio.Framework.UI.Lists;
 using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
@@ -13,17 +11,10 @@ using System.Windows.Input;
 using Prism.Commands;
 using WelriVio.Framework.UI;
 using Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails;
-using WelriVio.Framework.UIController;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using Weltador.Mobile.MWorkOrder.Data;
-using Weltador.Cloud.Client.Core.Application.BackEndCalls;
-using Weltador.Mobile.MWorkOrder.Core.CloudApp.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Forms;
 using Weltador.Mobile.MWorkOrder.Data.Models;
-using WelriVio.Framework.Serviceable;
-using Weltador.Mobile.MWorkOrder.Core.CloudApp.Services;
-using Weltador.Mobile.MWorkOrder.Core.Actions.TaskActions;
-using Weltador.Cloud.Client.Core.Application;
 
 namespace Weltador.Mobile.MWorkOrder.Core.Lists.InventoryDetails
 {

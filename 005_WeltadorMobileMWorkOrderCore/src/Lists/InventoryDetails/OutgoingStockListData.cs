@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Weltador.Mobile.MWorkOrder.Core.Framework.Data;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
 
 using WelriVio.Framework.Data;
@@ -11,17 +10,10 @@ using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Prism.Events;
 using WelriVio.Framework.UI;
 using Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails;
-using WelriVio.Framework.UIController;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using Weltador.Mobile.MWorkOrder.Data;
-using Weltador.Cloud.Client.Core.Application.BackEndCalls;
-using Weltador.Mobile.MWorkOrder.Core.CloudApp.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Forms;
 using Weltador.Mobile.MWorkOrder.Data.Models;
-using WelriVio.Framework.Serviceable;
-using Weltador.Mobile.MWorkOrder.Core.CloudApp.Services;
-using Weltador.Mobile.MWorkOrder.Core.Actions.TaskActions;
-using Weltador.Cloud.Client.Core.Application;
 using WelriVio.Framework;
 using System.ComponentModel.DataAnnotations;
 

@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using Weltador.Mobile.MWorkOrder.Core.Framework.Data;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
 using WelriVio.Framework.UI.Lists;
 using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Prism.Events;
 using WelriVio.Framework.UI;
-using WelriVio.Framework.UIController;
 
 namespace Weltador.Mobile.MWorkOrder.Core.Lists.InventoryDetails
 {
@@ -47,7 +45,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.InventoryDetails
             {
                 using (Items.DeferRefresh())
                 {
-                    var newSelect = dbResult.OutgoingTasks.GroupBy(x => x.TransportTaskId, groupedTT => new OutgoingTransportTaskSummary(groupedTT));
+                    var newSelect = dbResult.OutgoingTasks.GroupBy(x => x.TransportTaskId, (transportTaskId, groupedTT) => new OutgoingTransportTaskSummary(groupedTT));
 
                     if (newSelect != null)
                     {

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Weltador.Mobile.MWorkOrder.Core.Framework.Data;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
-using Weltador.Mobile.MWorkOrder.Data.Interfaces.Synchronization;
-using WelriVio.Framework.CloudApp;
 using WelriVio.Framework.Data;
 using WelriVio.Framework.UI.Lists;
 using System.Threading.Tasks;
@@ -12,17 +9,10 @@ using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Prism.Events;
 using WelriVio.Framework.UI;
 using Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails;
-using WelriVio.Framework.UIController;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using Weltador.Mobile.MWorkOrder.Data;
-using Weltador.Cloud.Client.Core.Application.BackEndCalls;
-using Weltador.Mobile.MWorkOrder.Core.CloudApp.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Forms;
 using Weltador.Mobile.MWorkOrder.Data.Models;
-using WelriVio.Framework.Serviceable;
-using Weltador.Mobile.MWorkOrder.Core.CloudApp.Services;
-using Weltador.Mobile.MWorkOrder.Core.Actions.TaskActions;
-using Weltador.Cloud.Client.Core.Application;
 
 namespace Weltador.Mobile.MWorkOrder.Core.Lists.InventoryDetails
 {
@@ -64,7 +54,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.InventoryDetails
             {
                 var previousRowId = SelectedItem?.PlannedIncomingTask?.RowId;
                 // Each group becomes one summary. A task with three lines gives one list entry.
-                var newSelect = dbResult.GroupBy(x => x.TransportTaskId, groupedTT => new PlannedIncomingTransportTasksSummary(groupedTT));
+                var newSelect = dbResult.GroupBy(x => x.TransportTaskId, (transportTaskId, groupedTT) => new PlannedIncomingTransportTasksSummary(groupedTT));
 
                 if (newSelect != null)
                 {

@@ -1,6 +1,5 @@
 using Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
-using Weltador.Mobile.MWorkOrder.Core.Relators;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
@@ -8,7 +7,6 @@ using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using WelriVio.Data;
 using WelriVio.Framework.Data;
-using WelriVio.Framework.Logging;
 using WelriVio.Framework.UI;
 using WelriVio.Framework.UI.Lists;
 using WelriVio.UI.Data;
@@ -69,7 +67,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.ObjectDetails
             if (UseBatchLoading)
             {
                 Items.Clear();
-                var dataLoader = _data.GetEquipmentObjectsBatch(UserFilter).Select(x => new ObjectSummary(x));
+                var dataLoader = _data.GetEquipmentObjectsBatch(UserFilter, null).Select(x => new ObjectSummary(x));
                 await AddDataLoaderItemsAsync(dataLoader, cancelToken, IsSelectedItemPredicate);
             }
             else

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
-using Weltador.Mobile.MWorkOrder.Core.Models;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
 using Weltador.Mobile.MWorkOrder.Core.Utility;
 using Weltador.Mobile.MWorkOrder.Data;
@@ -19,6 +18,7 @@ using WelriVio.Framework.UI.Lists;
 using WelriVio.UI.Observables;
 using WelriVio.UI.Summaries;
 using WelriVio.Framework.Data;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 using WelriVio.Framework.Parameters;
 using WelriVio.Framework.UI;
 using WelriVio.Utility;
@@ -195,7 +195,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.PoolTasks
 
             if (!string.IsNullOrEmpty(_settings.Get("Sort")))
             {
-                defaultSortingType = _settings.GetEnum<SortingType>("Sort");
+                defaultSortingType = _settings.GetEnum("Sort", defaultSortingType);
             }
 
             var selectedSort = SortingOptions.FirstOrDefault(x => x.Value == defaultSortingType);
@@ -210,7 +210,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.PoolTasks
             // counts as the initial load.
             SortType = selectedSort;
 
-            SortDescending = _settings.GetBoolean("SortDescending");
+            SortDescending = _settings.GetBoolean("SortDescending", false);
 
         }
 

@@ -8,8 +8,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
     using Data.NavParams;
     using Forms.TaskActions;
     using Summaries;
-    using Uma.Framework.UI;
-    using Uma.Framework.UI.Lists;
+    using WelriVio.Framework.Data;
+    using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
+    using WelriVio.Framework.UI;
+    using WelriVio.Framework.UI.Lists;
     using Prism.Events;
 
     /// <summary>

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using WelriVio.Framework.Data;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 using WelriVio.Framework.UI;
 using WelriVio.Framework.UI.Lists;
 using WelriVio.UI.Model;

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Weltador.Mobile.MWorkOrder.Core.Actions.TaskActions;
-using Weltador.Mobile.MWorkOrder.Core.CloudApp.Services;
 using Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions;
-using Weltador.Mobile.MWorkOrder.Core.Framework.Data;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
@@ -12,8 +9,6 @@ using WelriVio.Framework.Data;
 using WelriVio.Framework.UI;
 using WelriVio.Framework.UI.Lists;
 using Prism.Events;
-using Weltador.Cloud.Client.Core.CBOs;
-using Weltador.Cloud.Client.Core.Application;
 using System.Threading.Tasks;
 
 namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions

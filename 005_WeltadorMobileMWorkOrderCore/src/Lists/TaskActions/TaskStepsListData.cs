@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Weltador.Mobile.MWorkOrder.Core.Filters;
 using Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
@@ -14,6 +13,7 @@ using Weltador.Mobile.MWorkOrder.Events.EventArguments;
 using Weltador.Mobile.MWorkOrder.Events.Events;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio.Framework.Data;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 using WelriVio.Framework.UI;
 using WelriVio.Framework.UI.Lists;
 using WelriVio.UI.Filters;
@@ -93,7 +93,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
             // Steps without an equipment object get a null key, so they are not grouped under any
             // object value.
             _objectFilter = new GeneratedFilterGroup<TaskStepSummary>(Resources.Object,
-                x => x.EquipmentObject == null ? null : x.TaskStep?.ObjId, x => x.EquipmentObject?.MchName,
+                x => x.EquipmentObject == null ? null : x.TaskStep?.ObjectId, x => x.EquipmentObject?.MchName,
                 Resources.All);
             FilterManager.AddFilter(_objectFilter);
         }
@@ -142,9 +142,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
                     taskSteps = taskSteps.OrderBy(x => x.JtTaskStep.TaskStepSeq);
 
                 // Steps can be completed only when an execution instance exists and is past
-                // Planned; this flag goes into every summary.
+                // Assigned; this flag goes into every summary.
                 var canCompleteTaskSteps = _wt?.JtExecutionInstance != null &&
-                                           _wt.JtExecutionInstance.Objstate != JtExecutionInstanceStates.Planned;
+                                           _wt.JtExecutionInstance.Objstate != JtExecutionInstanceStates.Assigned;
                 using (Items.DeferRefresh())
                 {
                     Items.Clear();

@@ -11,6 +11,10 @@ namespace WelriVio.Framework.UI.Lists
     {
         public IEventAggregator EventAggregator { get; }
 
+        protected ListData()
+        {
+        }
+
         protected ListData([OptionalDependency]IEventAggregator eventAggregator)
         {
             EventAggregator = eventAggregator;

@@ -1,0 +1,11 @@
+using System;
+
+namespace Weltador.Mobile.MWorkOrder.Core.Interfaces
+{
+    /// <summary>
+    /// Removes files that no work order or attachment uses any more.
+    /// </summary>
+    public interface IFileCleanupService : IDisposable
+    {
+    }
+}

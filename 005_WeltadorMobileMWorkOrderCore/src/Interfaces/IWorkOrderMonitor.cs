@@ -1,0 +1,11 @@
+using System;
+
+namespace Weltador.Mobile.MWorkOrder.Core.Interfaces
+{
+    /// <summary>
+    /// Watches the user's work tasks after each sync and publishes what changed.
+    /// </summary>
+    public interface IWorkOrderMonitor : IDisposable
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using WelriVio.Database;
+
+namespace Weltador.Mobile.MWorkOrder.Data.Models
+{
+    /// <summary>
+    /// A task offered in the pool, with its mobile work order, work order and priority.
+    /// </summary>
+    public class PoolTask
+    {
+        public JtTaskRow JtTask { get; set; }
+        public MobileWorkOrderRow MobileWorkOrder { get; set; }
+        public ActiveWorkOrderRow ActiveWorkOrder { get; set; }
+        public MaintenancePriorityRow Priority { get; set; }
+
+        /// <summary>
+        /// The enumeration map the pool tasks were read with, for showing their values.
+        /// </summary>
+        public static IMapEnumeration MappingSource { get; set; }
+    }
+}

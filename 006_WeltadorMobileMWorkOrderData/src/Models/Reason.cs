@@ -1,0 +1,16 @@
+namespace Weltador.Mobile.MWorkOrder.Data.Models
+{
+    /// <summary>
+    /// A selectable reason code, such as a cancel, on-hold or incompletion cause.
+    /// </summary>
+    public class Reason
+    {
+        public string Content { get; set; }
+        public string Description { get; set; }
+
+        public static Reason Create(string content, string description)
+        {
+            return new Reason { Content = content, Description = description };
+        }
+    }
+}

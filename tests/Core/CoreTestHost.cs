@@ -1,0 +1,300 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Unity;
+using Unity.Lifetime;
+using Weltador.Mobile.MWorkOrder.Core.ExecutionStates;
+using Weltador.Mobile.MWorkOrder.Core.Interfaces;
+using Weltador.Mobile.MWorkOrder.Core.Services;
+using Weltador.Mobile.MWorkOrder.Data.Interfaces;
+using Weltador.Mobile.MWorkOrder.Localisation;
+using WelriVio.Framework;
+using WelriVio.Framework.UI;
+using WelriVio.Framework.UI.Dialogs;
+using WelriVio.Services.Sync;
+using WelriVio.UI.Services;
+using WelriVio.Utility;
+using Xunit;
+using IToastService = Weltador.Mobile.MWorkOrder.Core.Services.IToastService;
+
+namespace Weltador.Mobile.MWorkOrder.Tests.Core
+{
+    [CollectionDefinition("Core", DisableParallelization = true)]
+    public class CoreCollection
+    {
+    }
+
+    /// <summary>
+    /// The phone's part for the portable start: device details, the password token the server
+    /// decrypts, a data folder.
+    /// </summary>
+    internal sealed class CorePlatform : IPlatformServices, IDataSourceHelper
+    {
+        private readonly string _root = Path.Combine(Path.GetTempPath(), "mwo-core-" + Guid.NewGuid().ToString("N"));
+
+        public static void Install()
+        {
+            var platform = new CorePlatform();
+            Directory.CreateDirectory(platform._root);
+            PlatformServices.Provider = platform;
+            DataSourceHelper.Instance = platform;
+        }
+
+        public string GetAuthenticationToken(string systemId, string userName, string password, string publicKey, string certificationString)
+        {
+            using (var rsa = RSA.Create())
+            {
+                rsa.ImportRSAPublicKey(Convert.FromBase64String(publicKey), out _);
+                var encrypted = rsa.Encrypt(Encoding.UTF8.GetBytes(password), RSAEncryptionPadding.OaepSHA1);
+                return systemId + "^" + userName + "^" + Convert.ToBase64String(encrypted);
+            }
+        }
+
+        public string GetAuthenticationAccessTokenAndKey(string accessToken, string publicKey, string certificationString, out string key) => throw new NotSupportedException();
+        public byte[] CreateHash(HashMethod hashMethod, byte[] secretKey, byte[] buffer) => new HMACSHA256(secretKey).ComputeHash(buffer);
+        public int NetworkToHostOrder(int network) => System.Net.IPAddress.NetworkToHostOrder(network);
+        public string HashPassword(string password) => Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(password)));
+        public string ApplicationId => "core-tests";
+        public string PackageVersion => "4.10";
+        public bool IsNetworkAvailable() => true;
+        public bool IsReflectionEmitSupported() => true;
+        public WelriVio.Utility.OperatingSystem OperatingSystem => WelriVio.Utility.OperatingSystem.Android;
+        public string OperatingSystemVersion => "13";
+        public string Manufacturer => "tests";
+        public string Model => "tests";
+        public bool HasCamera => false;
+        public Orientation Orientation => default;
+        public Orientation PhysicalOrientation => default;
+        public DeviceType DeviceType => default;
+        public object GetSystemWebProxy() => null;
+        public IEnumerable<string> GetAssemblyNames(out Assembly appAssembly) { appAssembly = typeof(MWOApplicationBase).Assembly; return Array.Empty<string>(); }
+        public string GetStoredSalt() => string.Empty;
+        public bool IsGpsEnabledInDevice() => false;
+        public double GetFreeDiskSpace(string path) => 1e9;
+
+        public string GetTemporyDir() => _root;
+        public bool FileExists(string value) => File.Exists(GetPath(value));
+        public Task DeleteFileAsync(string value) { File.Delete(GetPath(value)); return Task.CompletedTask; }
+        public string Normalise(string value) => value;
+        public string GetPath(string value) => Path.Combine(_root, value);
+    }
+
+    /// <summary>
+    /// The app's UI thread: one thread running what is posted to it, so the app's UI-thread
+    /// callbacks and event subscribers run as on the phone.
+    /// </summary>
+    internal sealed class UiThread : SynchronizationContext, IDisposable
+    {
+        private readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
+
+        public UiThread()
+        {
+            new Thread(() =>
+            {
+                SetSynchronizationContext(this);
+                foreach (var action in _queue.GetConsumingEnumerable())
+                {
+                    try { action(); }
+                    catch (Exception ex) { Errors.Add(ex); }
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public ConcurrentBag<Exception> Errors { get; } = new ConcurrentBag<Exception>();
+
+        public override void Post(SendOrPostCallback d, object state) => _queue.Add(() => d(state));
+
+        public Task<T> Run<T>(Func<Task<T>> work)
+        {
+            var done = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+            Post(async _ =>
+            {
+                try { done.SetResult(await work()); }
+                catch (Exception ex) { done.SetException(ex); }
+            }, null);
+            return done.Task;
+        }
+
+        public Task Run(Func<Task> work) => Run(async () => { await work(); return true; });
+
+        public void Dispose() => _queue.CompleteAdding();
+    }
+
+    /// <summary>
+    /// stubs/Server as its own process on a free port of 127.0.0.1.
+    /// </summary>
+    internal sealed class StubServerProcess : IDisposable
+    {
+        private const string ListeningPrefix = "Backend stand-in listening on ";
+        private readonly Process _process;
+
+        public StubServerProcess()
+        {
+            var dll = FindServerDll();
+            _process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" --port 0")
+            {
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false,
+            });
+            var deadline = DateTime.UtcNow.AddSeconds(30);
+            while (Url == null && DateTime.UtcNow < deadline)
+            {
+                var line = _process.StandardOutput.ReadLine();
+                if (line == null)
+                    break;
+                if (line.StartsWith(ListeningPrefix, StringComparison.Ordinal))
+                    Url = line.Substring(ListeningPrefix.Length).Split(' ')[0].TrimEnd('/');
+            }
+            Assert.True(Url != null, "stubs/Server did not start: " + _process.StandardError.ReadToEnd());
+            _process.StandardOutput.ReadToEndAsync();
+        }
+
+        public string Url { get; }
+
+        public async Task DeactivateDevice(int deviceId)
+        {
+            using (var client = new System.Net.Http.HttpClient())
+            {
+                var response = await client.PostAsync(Url + "/stub/deactivate?deviceId=" + deviceId, null);
+                response.EnsureSuccessStatusCode();
+            }
+        }
+
+        private static string FindServerDll()
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Weltador.Mobile.MWorkOrder.sln")))
+                dir = dir.Parent;
+            Assert.True(dir != null, "repository root not found");
+            var dll = Directory.GetFiles(Path.Combine(dir.FullName, "stubs", "Server", "bin"), "WeltadorServerStub.dll", SearchOption.AllDirectories)
+                .OrderByDescending(File.GetLastWriteTimeUtc).FirstOrDefault();
+            Assert.True(dll != null, "build stubs/Server first");
+            return dll;
+        }
+
+        public void Dispose()
+        {
+            if (!_process.HasExited)
+                _process.Kill();
+            _process.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// Answers every call of the interface with its default result (true for a bool task) and
+    /// keeps the calls; the platform's dialogs, navigation and file pickers in a test.
+    /// </summary>
+    public class TestDouble<T> : DispatchProxy
+    {
+        public List<(string Name, object[] Args)> Calls { get; } = new List<(string, object[])>();
+
+        public static T Create() => DispatchProxy.Create<T, TestDouble<T>>();
+
+        public static TestDouble<T> Of(T proxy) => (TestDouble<T>)(object)proxy;
+
+        protected override object Invoke(MethodInfo targetMethod, object[] args)
+        {
+            lock (Calls)
+                Calls.Add((targetMethod.Name, args));
+            var type = targetMethod.ReturnType;
+            if (type == typeof(Task))
+                return Task.CompletedTask;
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Task<>))
+            {
+                var result = type.GetGenericArguments()[0] == typeof(bool) ? (object)true : null;
+                return typeof(Task).GetMethod(nameof(Task.FromResult)).MakeGenericMethod(type.GetGenericArguments()[0]).Invoke(null, new[] { result });
+            }
+            return type == typeof(bool) ? (object)true : type.IsValueType ? Activator.CreateInstance(type) : null;
+        }
+    }
+
+    /// <summary>
+    /// The platform app of the portable start, as the phone's app builds it, with test doubles for
+    /// the screens.
+    /// </summary>
+    internal sealed class CoreApp : MWOApplicationBase
+    {
+        private TaskCompletionSource<bool> _dataReady = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+        private readonly TaskCompletionSource<bool> _sessionEnded = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+
+        public CoreApp(IUnityContainer container, IAppDatabaseController db, ILogger logger, ILoggerManager loggerManager, ISettings appSettings)
+            : base(container, db, logger, loggerManager, appSettings)
+        {
+        }
+
+        public static CoreApp Create(ISettings settings, IDialogService dialogs)
+        {
+            IUnityContainer container = new UnityContainer();
+            var logger = WelriVio.Utility.LoggerManager.Instance.Logger;
+            container.RegisterInstance(logger);
+            container.RegisterInstance<ILoggerManager>(WelriVio.Utility.LoggerManager.Instance);
+            container.RegisterInstance<IPerfLogger>(new LoggerPerfLogger(logger));
+            container.RegisterInstance(settings);
+            container.RegisterInstance<ILocalStorage>(TestDouble<ILocalStorage>.Create());
+            IAppDatabaseController db = new AppDatabaseController(logger, new LocalisedStrings());
+            container.RegisterInstance(db);
+            container.RegisterInstance<IDatabaseController>(db);
+            container.RegisterInstance<IDataContextProvider>(db);
+            container.RegisterInstance(dialogs);
+            container.RegisterType<IMWOApplication, CoreApp>(new ContainerControlledLifetimeManager());
+            var app = (CoreApp)container.Resolve<IMWOApplication>();
+            Resolver.Handler = app;
+            return app;
+        }
+
+        public Task DataReady => _dataReady.Task;
+
+        public Task SessionEnded => _sessionEnded.Task;
+
+        protected override void OnRegisterInitializedDependencies(IUnityContainer initializedContainer)
+        {
+            initializedContainer.RegisterInstance(TestDouble<IPictureHandler>.Create());
+            initializedContainer.RegisterInstance(TestDouble<IDocumentHandler>.Create());
+            base.OnRegisterInitializedDependencies(initializedContainer);
+            initializedContainer.RegisterType<IUiController, UiController>(new ContainerControlledLifetimeManager());
+            initializedContainer.RegisterInstance(TestDouble<IAppNavigationService>.Create());
+            initializedContainer.RegisterInstance(TestDouble<IWizardDialogService>.Create());
+            initializedContainer.RegisterInstance(TestDouble<IToastService>.Create());
+            initializedContainer.RegisterType<IExecutionState, ExecutionState>(new TransientLifetimeManager());
+        }
+
+        protected override void OnSyncEvent(SyncService syncService, SyncEventArgs e)
+        {
+            base.OnSyncEvent(syncService, e);
+            if (e.EventType == SyncEventType.SyncProcessEnded)
+                _dataReady.TrySetResult(true);
+        }
+
+        protected override void OnSessionEnded()
+        {
+            base.OnSessionEnded();
+            _sessionEnded.TrySetResult(true);
+        }
+
+        protected override Task<ChangePasswordDialogResult> ShowChangePasswordDialogAsync(string message) => Task.FromResult(default(ChangePasswordDialogResult));
+
+        public override Task ExportDatabase() => Task.CompletedTask;
+
+        protected override void OnSaveCurrentLocation(string info)
+        {
+        }
+    }
+
+    internal static class TaskExtensions
+    {
+        public static async Task Within(this Task task, int seconds, string what)
+        {
+            Assert.True(await Task.WhenAny(task, Task.Delay(TimeSpan.FromSeconds(seconds))) == task, what + " did not happen within " + seconds + " s");
+            await task;
+        }
+    }
+}

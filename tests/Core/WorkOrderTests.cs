@@ -1,0 +1,127 @@
+using System.Linq;
+using System.Threading.Tasks;
+using Weltador.Mobile.MWorkOrder.Core.ExecutionStates;
+using Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions;
+using Weltador.Mobile.MWorkOrder.Core.Reporting;
+using Weltador.Mobile.MWorkOrder.Data;
+using Weltador.Mobile.MWorkOrder.Data.Enumerations;
+using Weltador.Mobile.MWorkOrder.Data.Interfaces;
+using Weltador.Mobile.MWorkOrder.Data.Models;
+using Weltador.Mobile.MWorkOrder.Localisation.Properties;
+using WelriVio.UI.Fields;
+using Xunit;
+
+namespace Weltador.Mobile.MWorkOrder.Tests.Core
+{
+    /// <summary>
+    /// A work order the first sync brought, worked through the app's execution states, forms and
+    /// report.
+    /// </summary>
+    [Collection("Core")]
+    public class WorkOrderTests : IClassFixture<SyncedSession>
+    {
+        private readonly SyncedSession _session;
+
+        public WorkOrderTests(SyncedSession session)
+        {
+            _session = session;
+        }
+
+        private Task<bool> Transition(long mobileWorkOrderSeq, ExecutionInstanceTransition transition) =>
+            _session.Ui.Run(() => _session.Resolve<IExecutionInstanceHandler>().TransitionWorkTaskAsync(mobileWorkOrderSeq,
+                new ExecutionInstanceTransitionOptions { Transition = transition, RaiseTransitionEvents = true }));
+
+        private string[] QueuedTables() =>
+            _session.Resolve<IAppsDataContextProvider>().CreateDataContext().TransitionRows.ToArray().Select(x => x.TableName).ToArray();
+
+        [Fact]
+        public async Task AcceptedWorkOrder_IsStarted_HeldAndResumed_ThenCompleted_EachChangeQueuedForTheServer()
+        {
+            var data = _session.Data;
+            var handler = _session.Resolve<IExecutionInstanceHandler>();
+            var accepted = await data.GetWorkTaskDetailsAsync(2);
+            Assert.Contains(ExecutionInstanceTransition.StartWork, await handler.GetSelectableTransitionsAsync(accepted));
+            Assert.DoesNotContain(ExecutionInstanceTransition.Complete, await handler.GetSelectableTransitionsAsync(accepted));
+
+            Assert.True(await Transition(2, ExecutionInstanceTransition.StartWork));
+            var started = await data.GetWorkTaskDetailsAsync(2);
+            Assert.Equal(JtExecutionInstanceStates.Workstarted, started.JtExecutionInstance.Objstate);
+            Assert.NotNull(started.JtExecutionInstance.WorkStart);
+            Assert.Contains("jt_execution_instance", QueuedTables());
+
+            Assert.True(await Transition(2, ExecutionInstanceTransition.OnHold));
+            var held = await data.GetWorkTaskDetailsAsync(2);
+            Assert.True(held.IsOnHold);
+            Assert.Equal(new[] { ExecutionInstanceTransition.OffHold }, await handler.GetSelectableTransitionsAsync(held));
+
+            Assert.True(await Transition(2, ExecutionInstanceTransition.OffHold));
+            Assert.True(await Transition(2, ExecutionInstanceTransition.Complete));
+            var completed = await data.GetWorkTaskDetailsAsync(2);
+            Assert.Equal(JtExecutionInstanceStates.Completed, completed.JtExecutionInstance.Objstate);
+            Assert.Empty(_session.Ui.Errors);
+        }
+
+        [Fact]
+        public async Task StateRules_RefuseTransitionsTheStateDoesNotOffer()
+        {
+            var assigned = await _session.Data.GetWorkTaskDetailsAsync(1);
+            await _session.Ui.Run(() =>
+            {
+                Assert.False(new Assigned(assigned).ChangeState(ExecutionInstanceTransition.Complete, "TECH1"));
+                Assert.True(new Assigned(assigned).ChangeState(ExecutionInstanceTransition.Accept, "TECH1"));
+                Assert.Equal(JtExecutionInstanceStates.Accepted, assigned.JtExecutionInstance.Objstate);
+                Assert.False(new Completed(assigned).ChangeState(ExecutionInstanceTransition.StartWork, "TECH1"));
+                return Task.CompletedTask;
+            });
+        }
+
+        [Fact]
+        public async Task ExpenseForm_RejectsAZeroQuantity_AndSavesAnExpenseForTheNextSync()
+        {
+            var form = await _session.Ui.Run(async () =>
+            {
+                var expenses = _session.Resolve<ExpensesFormData>();
+                await expenses.LoadNewExpense(3);
+                return expenses;
+            });
+            var quantity = form.Form.FindField("TaskExpense.Quantity");
+            var cost = form.Form.FindField("Cost");
+
+            await _session.Ui.Run(async () =>
+            {
+                quantity.Value = 0d;
+                cost.Value = 12.5;
+                Assert.False(await form.SaveChangesAsync());
+                Assert.False(quantity.IsValid);
+
+                quantity.Value = 4d;
+                Assert.True(await form.SaveChangesAsync());
+            });
+
+            var saved = (await _session.Data.GetWorkOrderTaskExpensesAsync(3003)).Single();
+            Assert.Equal(50, saved.CostAmount);
+            Assert.Contains("mobile_task_expenses", QueuedTables());
+        }
+
+        [Fact]
+        public async Task WorkOrderReport_RendersTheTemplateWithTheWorkOrdersData()
+        {
+            var workTask = await _session.Data.GetWorkTaskDetailsAsync(1);
+
+            var html = await new TestReportHandler(_session.Data).GetWorkOrderHtmlReportAsync(workTask);
+
+            Assert.Contains("Seal leaking on main pump", html);
+            Assert.Contains(Resources.WorkOrderNo + " 2001", html);
+            Assert.DoesNotContain("{{", html);
+        }
+
+        private sealed class TestReportHandler : ReportHandler
+        {
+            public TestReportHandler(IDataHandler data) : base(data)
+            {
+            }
+
+            protected override Task<byte[]> GetPictureDataAsync(MobileWorkOrderPictureRow pictureRow) => Task.FromResult<byte[]>(null);
+        }
+    }
+}

@@ -1,0 +1,132 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Weltador.Mobile.MWorkOrder.Data;
+using Weltador.Mobile.MWorkOrder.Data.Enumerations;
+using Weltador.Mobile.MWorkOrder.Data.NavParams;
+using Weltador.Mobile.MWorkOrder.Data.Utility;
+using Xunit;
+
+namespace Weltador.Mobile.MWorkOrder.Tests.Data
+{
+    [Collection("Framework")]
+    public class DataHandlerTests
+    {
+        [Fact]
+        public async Task WorkOrderListFollowsTheQuickFilters()
+        {
+            using (var host = new DataTestHost())
+            {
+                host.InsertWorkTask(1, DateTime.Today.AddHours(9), "1");
+                host.InsertWorkTask(2, DateTime.Today.AddDays(1).AddHours(9), "2", JtExecutionInstanceStates.Workstarted);
+                host.InsertWorkTask(3, DateTime.Today.AddDays(-3), null);
+
+                async Task<long[]> List(WorkOrderFilter filter) =>
+                    (await host.Handler.GetWorkTaskDataAsync(DataTestHost.UserId, ExecutionInstancesNavParam.FromFilter(filter)))
+                        .Select(x => x.TaskSeq).OrderBy(x => x).ToArray();
+
+                Assert.Equal(new long[] { 1, 2, 3 }, await List(WorkOrderFilter.All));
+                Assert.Equal(new long[] { 1 }, await List(WorkOrderFilter.Today));
+                Assert.Equal(new long[] { 2 }, await List(WorkOrderFilter.Tomorrow));
+                Assert.Equal(new long[] { 3 }, await List(WorkOrderFilter.Overdue));
+                Assert.Equal(new long[] { 1 }, await List(WorkOrderFilter.PriorityHigh));
+                Assert.Equal(new long[] { 2 }, await List(WorkOrderFilter.PriorityMedium));
+                Assert.Equal(new long[] { 3 }, await List(WorkOrderFilter.PriorityNone));
+                Assert.Equal(new long[] { 2 }, await List(WorkOrderFilter.WorkStarted));
+
+                // The home screen offers the quick filters switched on in its configuration, each
+                // with its count.
+                host.Insert(new MobileHomeConfTypeOptionsRow { Id = "DATE_OVER", Type = "QUICK", UsedInApplication = FndBoolean.True, OptOrder = 2 },
+                    new MobileHomeConfTypeOptionsRow { Id = "DATE_TODAY", Type = "QUICK", UsedInApplication = FndBoolean.True, OptOrder = 1 },
+                    new MobileHomeConfTypeOptionsRow { Id = "PRIORITY_HIGH", Type = "QUICK", UsedInApplication = FndBoolean.False });
+                var quickFilters = host.Filter.GetAvailableQuickFilters().ToArray();
+                Assert.Equal(new[] { WorkOrderFilter.Today, WorkOrderFilter.Overdue }, quickFilters.Select(x => x.Filter));
+                Assert.All(quickFilters, x => Assert.Equal(1, x.Count));
+            }
+        }
+
+        [Fact]
+        public async Task TaskStepsMaterialsAndStockComeFromTheirTables()
+        {
+            using (var host = new DataTestHost())
+            {
+                host.InsertWorkTask(5, DateTime.Today, "2");
+                host.Insert(
+                    new JtTaskStepRow { TaskSeq = 5, TaskStepSeq = 2, Description = "second" },
+                    new JtTaskStepRow { TaskSeq = 5, TaskStepSeq = 1, Description = "first" },
+                    new MobileMaterialReqLineRow { TaskSeq = 5, WoNo = 50, LineItemNo = 1, PartNo = "P1", SpareContract = "S1", PlanQty = 2 },
+                    new MobileMaterialReqLineRow { TaskSeq = 5, WoNo = 50, LineItemNo = 2, PartNo = "P2", SpareContract = "S1", QtyIssued = 1 },
+                    new InventoryPartRow { Contract = "S1", PartNo = "P1", PartDesc = "Filter" },
+                    Location("L1", 10, 4),
+                    Location("L2", 2, 5));
+
+                var steps = (await host.Handler.GetTaskStepsAsync(5)).Select(x => x.JtTaskStep.Description).ToArray();
+                Assert.Equal(new[] { "first", "second" }, steps);
+
+                var planned = await host.Handler.GetTaskMaterialsAsync(50, 5, MaterialView.Planned);
+                var reported = await host.Handler.GetTaskMaterialsAsync(50, 5, MaterialView.Reported);
+                Assert.Equal("P1", Assert.Single(planned).Material.PartNo);
+                Assert.Equal("Filter", planned.Single().SyncPart.PartDesc);
+                Assert.Equal("P2", Assert.Single(reported).Material.PartNo);
+
+                // Free stock per location, each floored at zero: (10 - 4) + 0.
+                var stock = await host.Handler.GetStockActionDetailsAsync("S1", "P1");
+                Assert.Equal(6, stock.Quantity);
+                Assert.Null(await host.Handler.GetStockActionDetailsAsync("S1", "UNKNOWN"));
+            }
+        }
+
+        private static MobileMaterialLocationRow Location(string locationNo, double onHand, double reserved) =>
+            new MobileMaterialLocationRow
+            {
+                Contract = "S1", PartNo = "P1", LocaNo = locationNo, QtyOnhand = onHand, QtyReserved = reserved,
+                ActivitySeq = 0, ConfigurationId = "*", EcLevel = "1", LbNo = "*", SerialNo = "*", WdrNo = "*"
+            };
+
+        [Fact]
+        public void StartingAndCompletingWorkOpensAndClosesATimeReport()
+        {
+            using (var host = new DataTestHost())
+            {
+                host.InsertWorkTask(7, DateTime.Today);
+                var ctx = host.Db.CreateDataContext();
+                var workTask = ctx.GetWorkTask(7, DataTestHost.UserId);
+
+                TimeReportHelper.UpdateTimeData(ctx, workTask, ExecutionInstanceTransition.StartWork, host.Permissions, host.User);
+                ctx.SubmitChanges(true);
+
+                ctx = host.Db.CreateDataContext();
+                var open = Assert.Single(ctx.MobileTaskClockings.ToArray());
+                Assert.Equal(JtTaskClockingCategory.Work, open.ClockingCategory);
+                Assert.Null(open.StopTime);
+
+                workTask = ctx.GetWorkTask(7, DataTestHost.UserId);
+                TimeReportHelper.UpdateTimeData(ctx, workTask, ExecutionInstanceTransition.Complete, host.Permissions, host.User);
+                ctx.SubmitChanges(true);
+
+                var closed = Assert.Single(host.Db.CreateDataContext().MobileTaskClockings.ToArray());
+                Assert.NotNull(closed.StopTime);
+                Assert.Equal(JtTaskClockingType.ClockedOut, closed.ClockingType);
+            }
+        }
+
+        [Fact]
+        public async Task ObjectDetailsCarryTheTypeDesignation()
+        {
+            using (var host = new DataTestHost())
+            {
+                host.Insert(
+                    new EquipmentObjectRow { Contract = "S1", MchCode = "PUMP-1", Type = "PUMP", ObjectRowKey = "K1" },
+                    new TypeDesignationRow { Type = "PUMP", Description = "Pump type", KeyRef = "TYPE=PUMP^" },
+                    new TechnicalObjectReferenceRow { KeyRef = "TYPE=PUMP^", TechnicalSpecNo = 9 },
+                    new TechnicalSpecNumericRow { TechnicalSpecNo = 9, TechnicalClass = "PUMPS", Attribute = "POWER" });
+
+                var obj = await host.Handler.GetObjectDetailsWithTypeDesignationAsync("S1", "PUMP-1");
+
+                Assert.Equal("Pump type", Assert.Single(obj.TypeDesignationFields.TypeDesignations).Description);
+                Assert.Equal("POWER", Assert.Single(obj.TypeDesignationFields.TechnicalSpecNumerics).TechnicalSpecNumericRow.Attribute);
+                Assert.Null(await host.Handler.GetObjectDetailsWithTypeDesignationAsync("S1", "NONE"));
+            }
+        }
+    }
+}
