@@ -10,11 +10,7 @@ using Windows.Storage.FileProperties;
 
 namespace WelriVio.BackgroundTasks
 {
-   /// <summary>
-   /// The entry point string names GpsTrackingBackgroundTask, not this class, so the system starts
-   /// whatever type that name resolves to.
-   /// </summary>
-   public sealed class GpsTrackingBackgroundTask2 : IBackgroundTask
+   public sealed class GpsTrackingBackgroundTask : IBackgroundTask
    {
       const string TaskName = "GpsTrackingBackgroundTask";
       const string TaskEntryPoint = "WelriVio.BackgroundTasks.GpsTrackingBackgroundTask";
@@ -110,14 +106,14 @@ namespace WelriVio.BackgroundTasks
          }
       }
 
-      public static IAsyncOperation<IEnumerable<GpsPositionSnapshot>> GetTrackedPositionsAsync()
+      public static IAsyncOperation<IEnumerable<GpsTrackingPosition>> GetTrackedPositionsAsync()
       {
          return GetTrackedPositions().AsAsyncOperation();
       }
 
-      private static async Task<IEnumerable<GpsPositionSnapshot>> GetTrackedPositions()
+      private static async Task<IEnumerable<GpsTrackingPosition>> GetTrackedPositions()
       {
-         List<GpsPositionSnapshot> posList = new List<GpsPositionSnapshot>();
+         List<GpsTrackingPosition> posList = new List<GpsTrackingPosition>();
          // OpenIfExists creates an empty log when none exists yet, so reading before the first fix
          // returns an empty list.
          StorageFile file = await ApplicationData.Current.LocalFolder.CreateFileAsync(TrackingFileName, CreationCollisionOption.OpenIfExists);
@@ -131,7 +127,7 @@ namespace WelriVio.BackgroundTasks
 
             var latitude = System.Xml.XmlConvert.ToDouble(parts[1]);
             var longitude = System.Xml.XmlConvert.ToDouble(parts[2]);
-            posList.Add(new GpsPositionSnapshot(timestamp, latitude, longitude));
+            posList.Add(new GpsTrackingPosition(timestamp, latitude, longitude));
          }
          return posList;
       }

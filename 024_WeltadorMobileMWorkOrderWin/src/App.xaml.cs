@@ -4,11 +4,13 @@ using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Navigation;
 using Weltador.Mobile.MWorkOrder.Core.Services;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Win.Controllers;
 using WelriVio.Data;
+using Windows.ApplicationModel;
 using Windows.ApplicationModel.Activation;
 using WelriVio.Framework;
 using WelriVio.Framework.Services;
@@ -120,7 +122,8 @@ namespace Weltador.Mobile.MWorkOrder.Win
             // Log files are capped at 1024 * 1024 bytes, which is 1 MB each.
             var RotatingLogger = RotatingFileDisplayLogger.Create(folder, "Log", 1024 * 1024, 10, 100);
 
-            _loggerManager = RotatingLogger;
+            _loggerManager = LoggerManager.Instance;
+            _loggerManager.AddLogger(RotatingLogger);
             _perfLogger = new NullPerfLogger();
             _logger = RotatingLogger;
 

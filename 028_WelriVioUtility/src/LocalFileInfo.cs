@@ -128,6 +128,17 @@ namespace WelriVio.Utility
             }
         }
 
+        public Task<ILocalFolderInfo> GetFolderInfoAsync()
+        {
+            return Task.FromResult((ILocalFolderInfo)new LocalFolderInfo(_rootFolder, Path.GetDirectoryName(_path) ?? String.Empty));
+        }
+
+        public Task SetReadOnly()
+        {
+            File.SetAttributes(FullFilePath, File.GetAttributes(FullFilePath) | System.IO.FileAttributes.ReadOnly);
+            return Task.CompletedTask;
+        }
+
         internal async Task<StorageFile> GetStorageFileAsync()
         {
             // Unlike GetFileAsync, this throws when the file is missing.

@@ -16,6 +16,8 @@ namespace WelriVio.Utility
 
         public string FolderPath => _path;
 
+        public string FullFolderPath => Path.Combine(_rootFolder.Path, _path);
+
         public LocalFolderInfo(StorageFolder rootFolder, string path)
         {
             _rootFolder = rootFolder;

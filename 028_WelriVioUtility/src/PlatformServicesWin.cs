@@ -7,10 +7,13 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices.WindowsRuntime;
 using Windows.ApplicationModel;
+using Windows.Devices.Enumeration;
+using Windows.Devices.Geolocation;
 using Windows.Graphics.Display;
 using Windows.Networking.Connectivity;
 using Windows.Security.Cryptography;
 using Windows.Security.Cryptography.Core;
+using Windows.Security.ExchangeActiveSyncProvisioning;
 using Windows.Storage;
 using Windows.Storage.Streams;
 using Windows.System.Profile;
@@ -22,6 +25,9 @@ using Windows.UI.Xaml;
 /// </summary>
 public class PlatformServicesWin : IPlatformServices
 {
+    private const string StoredSaltKey = "StoredSalt";
+    private const string FreeSpaceProperty = "System.FreeSpace";
+
     public static void Initialize()
     {
         PlatformServices.Provider = new PlatformServicesWin();
@@ -95,7 +101,7 @@ public class PlatformServicesWin : IPlatformServices
         }
     }
 
-    public string ApplicationVersion
+    public string PackageVersion
     {
         get
         {
@@ -158,6 +164,39 @@ public class PlatformServicesWin : IPlatformServices
     }
 
     public DeviceType DeviceType => DeviceType.Desktop;
+
+    public string Manufacturer => new EasClientDeviceInformation().SystemManufacturer;
+
+    public string Model => new EasClientDeviceInformation().SystemProductName;
+
+    public bool HasCamera => DeviceInformation.FindAllAsync(DeviceClass.VideoCapture).AsTask().GetAwaiter().GetResult().Count > 0;
+
+    public bool IsGpsEnabledInDevice()
+    {
+        var status = new Geolocator().LocationStatus;
+        return status != PositionStatus.Disabled && status != PositionStatus.NotAvailable;
+    }
+
+    public string GetStoredSalt()
+    {
+        var values = ApplicationData.Current.LocalSettings.Values;
+        if (!(values[StoredSaltKey] is string salt))
+        {
+            salt = CryptographicBuffer.EncodeToBase64String(CryptographicBuffer.GenerateRandom(32));
+            values[StoredSaltKey] = salt;
+        }
+        return salt;
+    }
+
+    /// <summary>
+    /// Free bytes on the drive holding the given folder.
+    /// </summary>
+    public double GetFreeDiskSpace(string path)
+    {
+        var folder = StorageFolder.GetFolderFromPathAsync(path).AsTask().GetAwaiter().GetResult();
+        var properties = folder.Properties.RetrievePropertiesAsync(new[] { FreeSpaceProperty }).AsTask().GetAwaiter().GetResult();
+        return (ulong)properties[FreeSpaceProperty];
+    }
 
     public string HashPassword(string password)
     {

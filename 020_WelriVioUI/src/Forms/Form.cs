@@ -310,6 +310,8 @@ namespace WelriVio.UI.Forms
             {
                 foreach (Field field in e.NewItems)
                 {
+                    // Layout rows name fields by id, so a field added without one gets its place.
+                    field.Id ??= "Field" + AllFields.IndexOf(field);
                     field.EditState = EditState;
                     LoadFieldProfile(_profile, field);
                 }

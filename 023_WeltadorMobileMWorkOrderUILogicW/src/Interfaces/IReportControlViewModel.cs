@@ -1,8 +1,6 @@
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Weltador.Mobile.MWorkOrder.Core.Types;
 using Weltador.Mobile.MWorkOrder.Data.Models;
-using WelriVio.UI.UserControls;
 using Windows.Storage;
 
 namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces

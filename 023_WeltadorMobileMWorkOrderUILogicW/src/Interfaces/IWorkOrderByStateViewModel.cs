@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 using Windows.UI.Xaml;
 

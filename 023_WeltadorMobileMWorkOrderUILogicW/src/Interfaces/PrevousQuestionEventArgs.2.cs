@@ -1,6 +1,5 @@
 using System;
 using Weltador.Mobile.MWorkOrder.Data.Models;
-using Weltador.Mobile.MWorkOrder.Data.Types;
 
 namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces
 {

@@ -8,6 +8,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces
         None,
         Previous,
         Next,
-        Cancel
+        Cancel,
+        Failed
     }
 }

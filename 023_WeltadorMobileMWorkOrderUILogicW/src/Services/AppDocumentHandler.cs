@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Windows.Graphics.Imaging;
 using Windows.Media.Capture;
 using Windows.Storage;
 using Windows.Storage.FileProperties;
 using Windows.Storage.Pickers;
+using Windows.Storage.Streams;
 using Windows.System;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Services;
@@ -29,6 +31,33 @@ public class AppDocumentHandler : DocumentHandler
     {
         _logger         = logger;
         _appParameters  = appParameters;
+    }
+
+    /// <summary>
+    /// An image within both limits comes back unchanged. A larger one is scaled down, keeping its
+    /// aspect ratio, to at most maxWidth pixels wide and to an area estimated to fit maxBytes, and
+    /// is re-encoded as JPEG.
+    /// </summary>
+    public override async Task<Stream> CompressImageIfRequiredAsync(byte[] data, int maxWidth, int maxBytes)
+    {
+        var decoder = await BitmapDecoder.CreateAsync(new MemoryStream(data).AsRandomAccessStream());
+        if (data.Length <= maxBytes && decoder.PixelWidth <= maxWidth)
+        {
+            return new MemoryStream(data);
+        }
+
+        var scale = Math.Min((double)maxWidth / decoder.PixelWidth, Math.Sqrt((double)maxBytes / data.Length));
+        var width = (uint)Math.Max(1, decoder.PixelWidth * Math.Min(1, scale));
+        var height = (uint)Math.Max(1, decoder.PixelHeight * Math.Min(1, scale));
+        var transform = new BitmapTransform { ScaledWidth = width, ScaledHeight = height };
+        var pixelData = await decoder.GetPixelDataAsync(BitmapPixelFormat.Rgba8, BitmapAlphaMode.Straight, transform, ExifOrientationMode.IgnoreExifOrientation, ColorManagementMode.DoNotColorManage);
+
+        var output = new InMemoryRandomAccessStream();
+        var encoder = await BitmapEncoder.CreateAsync(BitmapEncoder.JpegEncoderId, output);
+        encoder.SetPixelData(BitmapPixelFormat.Rgba8, BitmapAlphaMode.Straight, width, height, 96.0, 96.0, pixelData.DetachPixelData());
+        await encoder.FlushAsync();
+        output.Seek(0);
+        return output.AsStream();
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using System;
 using Weltador.Mobile.MWorkOrder.Core.Reporting;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;

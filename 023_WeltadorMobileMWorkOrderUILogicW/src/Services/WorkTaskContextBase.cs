@@ -102,7 +102,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
             {
                 this.OnWorkTaskChanged(
                     new WorkTaskChangedEventArgs(
-                        ExecutionInstanceChangeType.Update,
+                        ExecutionInstanceChangeType.ExecutionInstance,
                         this.ExecutionInstanceSeq,
                         this.TaskSeq,
                         this.MobileWorkOrderSeq,
@@ -117,14 +117,14 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
 
             // Editability is evaluated against the newly loaded task before it replaces the
             // current one.
-            IsWorkAssignmentEditable = await _dataHandler.IsActionAllowedByWorkflow(workTask, WorkFlowConstants.Actions.EDIT_WORK_ASSIGNMENT);
+            IsWorkAssignmentEditable = await _dataHandler.IsActionAllowedByWorkflow(workTask, WorkFlowAction.EDIT_WORK_ASSIGNMENT);
             _workTask = workTask;
             // Transitions are loaded before the event is raised, so listeners read transitions
             // that match the new selection.
             await this.UpdateSelectableTransitions();
             this.OnWorkTaskChanged(
                 new WorkTaskChangedEventArgs(
-                    ExecutionInstanceChangeType.Update,
+                    ExecutionInstanceChangeType.ExecutionInstance,
                     this.ExecutionInstanceSeq,
                     this.TaskSeq,
                     this.MobileWorkOrderSeq,
@@ -143,7 +143,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
 
             this.OnWorkTaskChanged(
                 new WorkTaskChangedEventArgs(
-                    ExecutionInstanceChangeType.Update,
+                    ExecutionInstanceChangeType.ExecutionInstance,
                     this.ExecutionInstanceSeq,
                     this.TaskSeq,
                     this.MobileWorkOrderSeq,
@@ -159,11 +159,11 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
             _workTask = workTask;
             await this.UpdateSelectableTransitions();
 
-            // Raised as Psedotransition rather than Update, so listeners can tell a details
+            // Raised as Details rather than ExecutionInstance, so listeners can tell a details
             // refresh from a new selection.
             this.OnWorkTaskChanged(
                 new WorkTaskChangedEventArgs(
-                    ExecutionInstanceChangeType.Psedotransition,
+                    ExecutionInstanceChangeType.Details,
                     this.ExecutionInstanceSeq,
                     this.TaskSeq,
                     this.MobileWorkOrderSeq,
@@ -222,7 +222,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
                 if (await _executionInstanceHandler.TransitionWorkTaskAsync(
                     this.WorkTask,
                     options,
-                    autoTimeRecords: await _dataHandler.IsActionAllowedByWorkflow(this.WorkTask, WorkFlowConstants.Actions.AUTO_TIME_RECORDS)))
+                    isAutoTimeRecord: await _dataHandler.IsActionAllowedByWorkflow(this.WorkTask, WorkFlowAction.AUTO_TIME_RECORDS)))
                 {
                     // Update the work task
                     workTask = await _dataHandler.GetWorkTaskDetailsAsync(this.WorkTask.MobileWorkOrder.MobileWorkOrderSeq);
@@ -234,13 +234,13 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
 
                     if (options.Transition == ExecutionInstanceTransition.Return)
                     {
-                        if (!await _dataHandler.IsActionAllowedByWorkflow(_workTask, WorkFlowConstants.Actions.KEEP_WA_AFTER_COMPLETION))
+                        if (!await _dataHandler.IsActionAllowedByWorkflow(_workTask, WorkFlowAction.KEEP_WA_AFTER_COMPLETION))
                         {
                             /* For the WO that was 'not in stock' and the user has not chosen to negotiate the Work order  
                              * back to the original team, in this case when user clicks return Act nav returns to dashboard,  
                              * but the work assignment should be moved back to the pool automatically
                             */
-                            await _executionInstanceHandler.ChangeMobileWorkOrderOnReturn(_workTask, true);
+                            await _executionInstanceHandler.ChangeMobileWorkOrderOnReturn(_workTask, true, false, false);
                         }
 
                         // Navigation to the list happens only when the reloaded task reports that
@@ -266,7 +266,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
                     // task.
                     this.OnWorkTaskChanged(
                         new WorkTaskChangedEventArgs(
-                            ExecutionInstanceChangeType.StateChanged,
+                            ExecutionInstanceChangeType.State,
                             this.WorkTask.JtExecutionInstance.ExecutionInstanceSeq,
                             this.TaskSeq,
                             this.MobileWorkOrderSeq,
@@ -302,7 +302,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
 
             // The workflow check uses the currently selected task, while the time data is written
             // for the freshly loaded one.
-            if (await _dataHandler.IsActionAllowedByWorkflow(this._workTask, WorkFlowConstants.Actions.AUTO_TIME_RECORDS))
+            if (await _dataHandler.IsActionAllowedByWorkflow(this._workTask, WorkFlowAction.AUTO_TIME_RECORDS))
             {
                 TimeReportHelper.UpdateTimeData(db, workTask, ExecutionInstanceTransition.Return, this.Permissions, this._userInfo);
             }
@@ -334,7 +334,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
             await this.UpdateSelectableTransitions();
             this.OnWorkTaskChanged(
                 new WorkTaskChangedEventArgs(
-                    ExecutionInstanceChangeType.Update,
+                    ExecutionInstanceChangeType.ExecutionInstance,
                     this.ExecutionInstanceSeq,
                     this.TaskSeq,
                     this.MobileWorkOrderSeq,

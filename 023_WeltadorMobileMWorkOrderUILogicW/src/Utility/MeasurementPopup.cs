@@ -4,10 +4,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Utility
     using Weltador.Mobile.MWorkOrder.Core.Summaries;
     using Weltador.Mobile.MWorkOrder.Data;
     using Weltador.Mobile.MWorkOrder.Data.Enumerations;
-    using Weltador.Mobile.MWorkOrder.Events.Parameters.Wizard;
     using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
     using Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog;
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     public class MeasurementPopup : IMeasurementPopup
     {

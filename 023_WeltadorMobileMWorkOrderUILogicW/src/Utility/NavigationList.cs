@@ -2,7 +2,6 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Utility
 {
     using System.Collections.Generic;
     using System.Linq;
-    using WelriVio.UI.Interfaces;
 
     /// <summary>
     /// A list that tracks a current step index starting at zero.

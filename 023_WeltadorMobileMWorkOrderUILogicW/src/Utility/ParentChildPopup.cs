@@ -2,7 +2,7 @@ using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Threading.Tasks;
 

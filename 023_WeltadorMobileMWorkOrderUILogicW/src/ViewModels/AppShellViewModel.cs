@@ -19,6 +19,8 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
     using Windows.UI.Xaml.Controls;
     using Windows.UI.Xaml.Navigation;
     using Weltador.Mobile.MWorkOrder.Events.Events;
+    using EnableEditingGroupEvent = WelriVio.Framework.UI.Observables.EnableEditingGroupEvent;
+    using DisableEditingGroupEvent = WelriVio.Framework.UI.Observables.DisableEditingGroupEvent;
     using Weltador.Mobile.MWorkOrder.Data.Models;
 
     public class AppShellViewModel : ViewModelBase, INavigationAware
@@ -103,7 +105,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
             // The VM is often the constructor resolved when a page state is restored after a app crash
             // so app constants are not available at the time.  Just hardcode your menu items here
             var features = await _appFeatureController.GetAppFeaturesAsync(
-                features: new[]
+                excludeFeatureType: new[]
                 {
                     AppFeatureType.DevSupportSettings
                 }).ConfigureAwait(true);
@@ -128,12 +130,12 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
 
         public void NavigateToInitialPage()
         {
-            // Single throws unless exactly one loaded feature has type DefaultPage, so the feature
+            // Single throws unless exactly one loaded feature has type Home, so the feature
             // list requested in CreateMenu must include that type once.
-            _navigationService.NavigateToFeature(AppFeatureType.DefaultPage);
+            _navigationService.NavigateToFeature(AppFeatureType.Home);
 
             // Set the appfeature.IsSelected to update the menu propertly.
-            this.AppFeatures.Single(x => x.Type == AppFeatureType.DefaultPage).IsSelected = true;
+            this.AppFeatures.Single(x => x.Type == AppFeatureType.Home).IsSelected = true;
         }
 
         /// <summary>
@@ -195,6 +197,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
         public async void OnNavigatedTo(NavigationEventArgs e, IDictionary<string, object> state)
         {
             await CreateMenu();
+            NavigateToInitialPage();
             // Sync notifications are marshalled to the UI thread because the handler updates bound
             // counts; the editing-group events use the default publisher-thread option.
             _eventAggregator.GetEvent<DataSyncChangesEvent>().Subscribe(OnSyncDataChanged, ThreadOption.UIThread);

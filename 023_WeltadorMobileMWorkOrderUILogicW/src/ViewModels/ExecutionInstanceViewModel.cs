@@ -1,5 +1,7 @@
 using Weltador.Mobile.MWorkOrder.Events.EventArguments;
 using Weltador.Mobile.MWorkOrder.Events.Events;
+using EnableEditingGroupEvent = WelriVio.Framework.UI.Observables.EnableEditingGroupEvent;
+using DisableEditingGroupEvent = WelriVio.Framework.UI.Observables.DisableEditingGroupEvent;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using WelriVio.Framework.UI.Observables;
 using Prism.Events;

@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails;
 using WelriVio.Framework.UI.Forms;
 using WelriVio.Framework.UI.Lists;
-using WelriVio.UI.UIActions;
-using WelriVio.UI.UserActions;
 using Prism.Events;
 using Windows.UI.Xaml.Navigation;
 

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Details;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.Workspaces;
 using WelriVio.UI;
 using WelriVio.UI.Navigation;
 using WelriVio.UI.Observables;

@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Windows.UI.Xaml.Navigation;
+using NavigationMode = Windows.UI.Xaml.Navigation.NavigationMode;
 using Windows.UI.Xaml;
 
 namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels

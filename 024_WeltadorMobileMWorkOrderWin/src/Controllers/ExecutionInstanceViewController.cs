@@ -1,7 +1,7 @@
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using Weltador.Mobile.MWorkOrder.Win.Views.TaskActions;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
-using Microsoft.Practices.Unity;
+using Unity;
 using Windows.UI.Xaml.Controls;
 using Weltador.Mobile.MWorkOrder.Win.Views.WoActions;
 

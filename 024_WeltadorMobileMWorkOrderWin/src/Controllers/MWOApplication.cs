@@ -9,6 +9,8 @@ using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Events.Events;
+using EnableEditingGroupEvent = WelriVio.Framework.UI.Observables.EnableEditingGroupEvent;
+using DisableEditingGroupEvent = WelriVio.Framework.UI.Observables.DisableEditingGroupEvent;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Services;
 using WelriVio.Data;
@@ -23,7 +25,8 @@ using WelriVio.UI.Navigation;
 using WelriVio.UI.Services;
 using WelriVio.UI.Summaries;
 using WelriVio.Utility;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Prism.Events;
 using Windows.Networking.PushNotifications;
 using Windows.ApplicationModel.Core;
@@ -132,7 +135,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
             initializedContainer.RegisterType<IMeasurementPopup, MeasurementPopup>(new ContainerControlledLifetimeManager());
             initializedContainer.RegisterType<IMeasurementNotePopup, MeasurementNotePopup>(new ContainerControlledLifetimeManager());
             initializedContainer.RegisterType<IParentChildPopup, ParentChildPopup>(new ContainerControlledLifetimeManager());
-            initializedContainer.RegisterType<IToastService, ToastService>(new ContainerControlledLifetimeManager());
+            initializedContainer.RegisterType<Core.Services.IToastService, ToastService>(new ContainerControlledLifetimeManager());
             initializedContainer.RegisterType<IInventoryStockPopup, InventoryStockPopup>(new ContainerControlledLifetimeManager());
 
             // Registrations without a lifetime manager are transient: each resolve gives a new
@@ -274,7 +277,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
         /// view's dispatcher, and the navigation service is resolved only when the toast is
         /// activated.
         /// </summary>
-        protected override void OnNotifyNewWorkOrders()
+        protected override void OnNotifyNewWorkOrders(DataSyncChangesEventArgs e)
         {
             NotificationHelper.ShowNotification(Localisation.Properties.Resources.NewWorkOrdersAvailable, "ms-appx:///Assets/WorkOrdersToast.png", async () =>
             {
@@ -414,6 +417,14 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
             {
                 _logger?.HandleException(ExceptionType.Normal, ex);
             }
+        }
+
+        /// <summary>
+        /// Opens the transition editor for a failed transaction; true when it was saved for resend.
+        /// </summary>
+        protected override Task<bool> OnHandleFailedTransition(WelriVio.Framework.Data.TransitionData transition)
+        {
+            return TransitionEditorDialog.HandleFailedTransition(transition, _db.GetMetaModel(), (WelriVio.UI.Model.IUiMetaModel)Resolve(typeof(WelriVio.UI.Model.IUiMetaModel)));
         }
 
         protected override Task<ChangePasswordDialogResult> ShowChangePasswordDialogAsync(string message)

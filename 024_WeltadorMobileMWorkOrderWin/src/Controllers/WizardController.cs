@@ -15,7 +15,7 @@ using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog;
 using WelriVio.UI;
-using Microsoft.Practices.Unity;
+using Unity;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControls;
 
 namespace Weltador.Mobile.MWorkOrder.Win.Controllers
@@ -73,7 +73,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
         /// </summary>
         public async Task<SurveyResult> OpenSurveyAsync(SurveyEntryPoint entryPoint, string surveyId)
         {
-            var surveys = await _data.GetSurveysAsync(entryPoint, onlyActiveSurveys: false);
+            var surveys = await _data.GetSurveysAsync(entryPoint, includeSurveyData: false);
             if (!surveys.Any(x => x.Survey.SurveyId == surveyId))
                 return SurveyResult.FromNoSurveys();
 

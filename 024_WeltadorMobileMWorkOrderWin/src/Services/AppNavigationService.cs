@@ -6,8 +6,6 @@ using WelriVio.UI;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Navigation;
 using Windows.System;
-using WelriVio.Data.Models;
-using Weltador.Mobile.MWorkOrder.Core.Discovery;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Surveys;
 using Weltador.Mobile.MWorkOrder.Core.Utility;
@@ -16,7 +14,6 @@ using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
-using Weltador.Mobile.MWorkOrder.Data.UserDefinedRules;
 using Weltador.Mobile.MWorkOrder.Events;
 using Weltador.Mobile.MWorkOrder.Events.EventArguments;
 using Weltador.Mobile.MWorkOrder.Events.Events;
@@ -24,7 +21,6 @@ using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using Weltador.Mobile.MWorkOrder.Win.Views;
 using Weltador.Mobile.MWorkOrder.Win.Views.Dialogs;
 using Weltador.Mobile.MWorkOrder.Win.Views.EiDetails;
-using Weltador.Mobile.MWorkOrder.Win.Views.Extensibility;
 using Weltador.Mobile.MWorkOrder.Win.Views.HistoricalTasks;
 using Weltador.Mobile.MWorkOrder.Win.Views.InventoryDetails;
 using Weltador.Mobile.MWorkOrder.Win.Views.Measurements;
@@ -33,9 +29,7 @@ using Weltador.Mobile.MWorkOrder.Win.Views.ObjectDetails;
 using Weltador.Mobile.MWorkOrder.Win.Views.PoolTasks;
 using Weltador.Mobile.MWorkOrder.Win.Views.PoReceipts;
 using Weltador.Mobile.MWorkOrder.Win.Views.QuestionnaireControls;
-using Weltador.Mobile.MWorkOrder.Win.Views.RouteEiListControls;
 using Weltador.Mobile.MWorkOrder.Win.Views.StockDetails;
-using Weltador.Mobile.MWorkOrder.Win.Views.Tasks;
 using WelriVio.Framework;
 using WelriVio.Framework.UI.Pages;
 using Prism.Events;
@@ -169,10 +163,13 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
             switch (featureType)
             {
                 case AppFeatureType.Start:
+                case AppFeatureType.Home:
                     result = _navigationService.NavigateToRoot(typeof(MainPage), null);
                     break;
 
                 case AppFeatureType.Execution:
+                case AppFeatureType.WorkOrders:
+                case AppFeatureType.ExecutionInstancesList:
                     result = _navigationService.NavigateToRoot(typeof(ExecutionInstancesListPage), null);
                     break;
 
@@ -181,6 +178,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
                     break;
 
                 case AppFeatureType.Measurements:
+                case AppFeatureType.Measures:
                     result = _navigationService.NavigateToRoot(typeof(MeasurementsPage), null);
                     break;
 
@@ -189,22 +187,27 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
                     break;
 
                 case AppFeatureType.StockPage:
+                case AppFeatureType.Stock:
                     result = _navigationService.NavigateToRoot(typeof(StockPage), null);
                     break;
 
                 case AppFeatureType.Inventory:
+                case AppFeatureType.MoveStock:
                     result = _navigationService.NavigateToRoot(typeof(InventoryDetailPage), null);
                     break;
 
                 case AppFeatureType.Questionnaires:
+                case AppFeatureType.EForms:
                     result = _navigationService.NavigateToRoot(typeof(QuestionnairePage), null);
                     break;
 
                 case AppFeatureType.SyncMonitor:
+                case AppFeatureType.Sync:
                     result = _navigationService.Navigate(typeof(SyncMonitorPage), null);
                     break;
 
                 case AppFeatureType.CreateNewWork:
+                case AppFeatureType.NewWorkOrder:
                     // Opens the new work page as a root, set up for a new work order rather than
                     // for a given object.
                     var newWorkParam = NewWorkNavParam.ForNewWorkOrder();
@@ -212,6 +215,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
                     break;
 
                 case AppFeatureType.PoolTasks:
+                case AppFeatureType.PoolWorkOrder:
                     var taskpoolNavParam = ExecutionInstancesNavParam.FromFilter(WorkOrderFilter.PoolTasks);
                     result = _navigationService.NavigateToRoot(typeof(PoolTaskListPage), taskpoolNavParam);
                     break;
@@ -219,11 +223,13 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
                 // The bug report, about dialog and logout show no page. They return true as soon
                 // as they are started, without waiting for them to finish.
                 case AppFeatureType.LogIssue:
+                case AppFeatureType.Log:
                     _bugReporter.ShowDialog();
                     result = true;
                     break;
 
                 case AppFeatureType.AboutPage:
+                case AppFeatureType.About:
                     new AboutDialogItem().ShowAsync();
                     result = true;
                     break;
@@ -310,6 +316,36 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
             var actionSelection = ((Page)((Frame)((AppContainer)Window.Current.Content).Children[0]).Content).DataContext as IHasActionSelection;
             return actionSelection is {} && actionSelection.NavigateToAction(navParam);
         }
+
+        public bool NavigateToSeparatePlanning(ExecutionInstancesNavParam navParam)
+        {
+            // Planning is shown on the work order's detail page.
+            return NavigateToExecutionInstanceDetail(navParam);
+        }
+
+        // The work order actions below are offered to the current page's action selection, as
+        // for purchase requests.
+        public bool NavigateToMeasurementReading(MeasurementNavParam navParam) => NavigateToWorkOrderAction(navParam);
+
+        public bool NavigateToMaterial(MaterialsNavParam navParam) => NavigateToWorkOrderAction(navParam);
+
+        public bool NavigateToReturn(ReturnsNavParam navParam) => NavigateToWorkOrderAction(navParam);
+
+        public bool NavigateToExpense(TaskExpensesNavParam navParam) => NavigateToWorkOrderAction(navParam);
+
+        public bool NavigateToPicture(PictureNavParam navParam) => NavigateToWorkOrderAction(navParam);
+
+        public bool NavigateToPicturesList(TaskStepsNavParam parameter) => NavigateToWorkOrderAction(parameter);
+
+        public bool NavigateToNewPicture(TaskStepsNavParam parameter) => NavigateToWorkOrderAction(parameter);
+
+        public bool NavigateToTimeReport(TimeReportNavParam navParam) => NavigateToWorkOrderAction(navParam);
+
+        public bool NavigateToDocument(DocumentNavParam navParam) => NavigateToWorkOrderAction(navParam);
+
+        public bool NavigateToAddDocument(DocumentNavParam navParam) => NavigateToWorkOrderAction(navParam);
+
+        public bool NavigateToDocumentList(DocumentNavParam navParam) => NavigateToWorkOrderAction(navParam);
 
         public bool NavigateToObjectMeasurementList(ObjectNavParam parameter)
         {

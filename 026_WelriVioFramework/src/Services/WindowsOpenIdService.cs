@@ -12,7 +12,7 @@ using WelriVio.Framework.UI.Dialogs;
 using WelriVio.UI.Services;
 using WelriVio.Utility;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
 using Windows.ApplicationModel;
 using Windows.Security.Cryptography;
@@ -68,7 +68,11 @@ namespace WelriVio.Framework.Services
             if (appSettings != null) _settings = appSettings.GetSubGroup(SettingsGroup);
         }
 
-        public async void AuthenticateAndGetAccessToken(IdentityProvider identityProvider, string loginHint = "")
+        /// <summary>
+        /// Opens the sign-in page in the browser. The token comes back through HandlePostAuth when
+        /// the browser returns to the app, so the task itself gives null.
+        /// </summary>
+        public async Task<TokenResponseInfo> AuthenticateAndGetAccessToken(IdentityProvider identityProvider, string loginHint = "")
         {
             _identityProvider = identityProvider;
 
@@ -83,6 +87,15 @@ namespace WelriVio.Framework.Services
             _redirectUri = _app.RedirectUri.TrimEnd('/');
 
             await Launcher.LaunchUriAsync(new Uri(GetTokenRequestString(loginHint, new Uri(_redirectUri))));
+            return null;
+        }
+
+        /// <summary>
+        /// Direct username and password sign-in is not offered here.
+        /// </summary>
+        public Task<TokenResponseInfo> GetDirectAccessToken(IdentityProvider identityProvider, string username, string password)
+        {
+            throw new NotSupportedException();
         }
         
         /// <summary>

@@ -1,4 +1,5 @@
 using WelriVio.UI;
+using WelriVio.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -151,7 +152,7 @@ namespace WelriVio.UI.Charts
 
                 //Polyline which shows the line of the series
                 var polyline_front = new Polyline { StrokeLineJoin = PenLineJoin.Round };
-                polyline_front.Stroke = new SolidColorBrush(series.Color);
+                polyline_front.Stroke = new SolidColorBrush(series.Color.ToColor());
                 polyline_front.StrokeThickness = 5;
                 foreach (Point point in points)
                 {

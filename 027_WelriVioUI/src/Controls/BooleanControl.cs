@@ -94,6 +94,17 @@ namespace WelriVio.UI.Controls
             AddEvents(true);
         }
 
+        private void AddEvents(bool add)
+        {
+            var boolButton = BoolButton;
+            if (boolButton == null)
+                return;
+
+            boolButton.Toggled -= BoolSwitch_Toggled;
+            if (add)
+                boolButton.Toggled += BoolSwitch_Toggled;
+        }
+
         private void UpdateFromInput(ToggleSwitch ts)
         {
             if (ts != null)

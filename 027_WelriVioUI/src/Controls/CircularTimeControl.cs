@@ -380,6 +380,47 @@ namespace WelriVio.UI.Controls
             AddEvents(false);
         }
 
+        private void AddEvents(bool add)
+        {
+            if (TimePickerControl != null)
+            {
+                TimePickerControl.TimeChanged -= TimePickerControl_TimeChanged;
+                if (add)
+                    TimePickerControl.TimeChanged += TimePickerControl_TimeChanged;
+            }
+
+            if (MinuteManipulationDrag != null)
+            {
+                MinuteManipulationDrag.ManipulationDelta -= MinuteManipulationDrag_ManipulationDelta;
+                MinuteManipulationDrag.ManipulationCompleted -= MinuteManipulationDrag_ManipulationCompleted;
+                if (add)
+                {
+                    MinuteManipulationDrag.ManipulationDelta += MinuteManipulationDrag_ManipulationDelta;
+                    MinuteManipulationDrag.ManipulationCompleted += MinuteManipulationDrag_ManipulationCompleted;
+                }
+            }
+
+            if (HourManipulationDrag != null)
+            {
+                HourManipulationDrag.ManipulationStarted -= HourManipulationDrag_ManipulationStarted;
+                HourManipulationDrag.ManipulationDelta -= HourManipulationDrag_ManipulationDelta;
+                HourManipulationDrag.ManipulationCompleted -= HourManipulationDrag_ManipulationCompleted;
+                if (add)
+                {
+                    HourManipulationDrag.ManipulationStarted += HourManipulationDrag_ManipulationStarted;
+                    HourManipulationDrag.ManipulationDelta += HourManipulationDrag_ManipulationDelta;
+                    HourManipulationDrag.ManipulationCompleted += HourManipulationDrag_ManipulationCompleted;
+                }
+            }
+
+            if (ClearButton != null)
+            {
+                ClearButton.Click -= ClearButton_Click;
+                if (add)
+                    ClearButton.Click += ClearButton_Click;
+            }
+        }
+
         private void UpdateSelectedTimeFromInputs()
         {
             // A time of exactly 00:00 in the picker is read as no selection and clears the value.

@@ -8,6 +8,11 @@ namespace WelriVio.UI.Controls
 {
     internal sealed partial class ComboFieldControl : UserControl
     {
+        public ComboFieldControl()
+        {
+            this.InitializeComponent();
+        }
+
         public static readonly DependencyProperty FieldProperty = DependencyProperty.Register("Field", typeof(ComboField), typeof(ComboFieldControl), new PropertyMetadata(null, OnFieldChanged));
 
         private void Control_Loaded(object sender, RoutedEventArgs e)

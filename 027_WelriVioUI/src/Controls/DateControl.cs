@@ -34,6 +34,12 @@ namespace WelriVio.UI.Controls
         private TextBlock ValueDisplay => (TextBlock)GetTemplateChild("ValueDisplay");
         private Button ClearButton => (Button)GetTemplateChild("ClearButton");
 
+        public DateControl()
+        {
+            DefaultStyleKey = typeof(DateControl);
+            _region = new GeographicRegion();
+        }
+
         /// <summary>
         /// You can use the SelectedDate property
         /// to bind selected DateTime in this control
@@ -179,6 +185,17 @@ namespace WelriVio.UI.Controls
         /// <summary>
         /// Clears the currently selected date
         /// </summary>
+        private void AddEvents(bool add)
+        {
+            var clearButton = ClearButton;
+            if (clearButton == null)
+                return;
+
+            clearButton.Click -= ClearButton_Click;
+            if (add)
+                clearButton.Click += ClearButton_Click;
+        }
+
         private void ClearButton_Click(object sender, RoutedEventArgs e)
         {
             ClearDate();

@@ -30,6 +30,13 @@ namespace WelriVio.UI.Controls
         private Button CloseButton => (Button)GetTemplateChild("CloseButton");
         private Popup PickerPopup => (Popup)GetTemplateChild("PickerPopup");
 
+        public DateTimeControl()
+        {
+            DefaultStyleKey = typeof(DateTimeControl);
+            _region = new GeographicRegion();
+            Tapped += (s, e) => ShowAttachedFlyout(e.OriginalSource as FrameworkElement);
+        }
+
         #region DateTimeFormatString
 
         public string DateTimeFormatString
@@ -270,6 +277,50 @@ namespace WelriVio.UI.Controls
         private void RemoveEvents()
         {
             AttachEvents(false);
+        }
+
+        private void AttachEvents(bool attach)
+        {
+            if (PickerPopup != null)
+            {
+                PickerPopup.Opened -= Popup_Opened;
+                PickerPopup.Closed -= Popup_Closed;
+            }
+            if (CloseButton != null)
+                CloseButton.Click -= CloseButton_Click;
+            if (ClearButton != null)
+                ClearButton.Click -= ClearButton_Click;
+            if (DatePart != null)
+                DatePart.SelectedDateChanged -= DatePart_SelectedDateChanged;
+            if (TimePart != null)
+                TimePart.SelectedTimeChanged -= TimePart_SelectedTimeChanged;
+            _isEventAttached = false;
+
+            if (attach)
+            {
+                if (PickerPopup != null)
+                {
+                    PickerPopup.Opened += Popup_Opened;
+                    PickerPopup.Closed += Popup_Closed;
+                }
+                if (CloseButton != null)
+                    CloseButton.Click += CloseButton_Click;
+                if (ClearButton != null)
+                    ClearButton.Click += ClearButton_Click;
+                if (DatePart != null)
+                    DatePart.SelectedDateChanged += DatePart_SelectedDateChanged;
+                if (TimePart != null)
+                    TimePart.SelectedTimeChanged += TimePart_SelectedTimeChanged;
+                _isEventAttached = true;
+            }
+        }
+
+        private void ClosePopup(Popup popup)
+        {
+            if (popup != null && popup.IsOpen)
+            {
+                popup.IsOpen = false;
+            }
         }
 
         private void CloseButton_Click(object sender, RoutedEventArgs e)

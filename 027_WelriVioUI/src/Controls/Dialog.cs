@@ -1,4 +1,3 @@
-using WelriVio.UI.Win;
 using Windows.System;
 using Windows.UI.Core;
 using Windows.UI.Xaml;
@@ -33,6 +32,12 @@ namespace WelriVio.UI.Controls
         private TaskCompletionSource<DialogResult> _resultTcs;
         private Popup _popup;
         private Control _previousFocusedControl;
+
+        public Dialog()
+        {
+            DefaultStyleKey = typeof(Dialog);
+            Loaded += Dialog_Loaded;
+        }
 
         public static IEnumerable<Dialog> OpenDialogs
         {
@@ -146,6 +151,32 @@ namespace WelriVio.UI.Controls
                 // keyboard the content fits exactly, so scrolling is locked.
                 ScrollViewer.VerticalScrollMode = pane.OccludedRect.Height == 0 ? ScrollMode.Disabled : ScrollMode.Auto;
             }
+        }
+
+        /// <summary>
+        /// Shows the dialog over the app's content (the AppContainer, or a popup without one) and
+        /// completes with its result when it is dismissed or closed.
+        /// </summary>
+        public Task<DialogResult> ShowAsync()
+        {
+            _resultTcs = new TaskCompletionSource<DialogResult>();
+            _previousFocusedControl = FocusManager.GetFocusedElement() as Control;
+            g_openDialogs.Add(this);
+            IsOpen = true;
+
+            Loaded -= FocusOnLoaded;
+            Loaded += FocusOnLoaded;
+            AppContainer container = Window.Current.Content as AppContainer;
+            if (container != null)
+            {
+                container.Children.Add(this);
+            }
+            else
+            {
+                _popup = new Popup { Child = this, IsOpen = true };
+            }
+
+            return _resultTcs.Task;
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace WelriVio.UI.Controls
             DependencyProperty.Register(nameof(IsSigned), typeof(bool), typeof(DoubleControl), new PropertyMetadata(true));
 
         public static readonly DependencyProperty NumberFormatProperty =
-            DependencyProperty.Register(nameof(NumberFormat), typeof(NumberFormat), typeof(DoubleControl), new PropertyMetadata(NumberFormat.Normal, OnNumberFormatChanged));
+            DependencyProperty.Register(nameof(NumberFormat), typeof(NumberFormat), typeof(DoubleControl), new PropertyMetadata(NumberFormat.Unformatted, OnNumberFormatChanged));
 
 
         public int? DecimalPlaces
@@ -70,7 +70,7 @@ namespace WelriVio.UI.Controls
         {
             // Editing always uses the Normal format, so display formatting doesn't end up in text
             // that must parse back.
-            return Fields.DoubleField.FormatDouble((double?)Value, DecimalPlaces, Database.NumberFormat.Normal);
+            return Fields.DoubleField.FormatDouble((double?)Value, DecimalPlaces, Database.NumberFormat.Unformatted);
         }
 
         protected override string CleanInput(string input)

@@ -149,7 +149,7 @@ namespace WelriVio.UI.Controls
             {
                 UpdateIsRequired();
             }
-            else if( e.PropertyName == nameof(Field.ContentType) )
+            else if( e.PropertyName == nameof(TextField.ContentType) )
             {
                 UpdateContentPresenterTemplate();
             }
@@ -241,10 +241,10 @@ namespace WelriVio.UI.Controls
             {
                 switch (((TextField)this.Field).ContentType)
                 {
-                    case ContentType.Telephone:
+                    case ContentType.PhoneNumber:
                         {
                             string input = this.Field.Value.ToString();
-                            AppLauncher.CommMethodLaunch(AppLauncher.CommMethod.PhoneCall, input);
+                            AppLauncher.CommMethodLaunch(AppLauncher.CommMethod.Phone, input);
 
                             break;
                         }
@@ -258,7 +258,7 @@ namespace WelriVio.UI.Controls
                             string validatedMatches = string.Join(" ", matches.Cast<Match>().Select(x => x.Value));
                             if (!string.IsNullOrEmpty(validatedMatches))
                             {
-                                AppLauncher.CommMethodLaunch(AppLauncher.CommMethod.SendEmail, validatedMatches);
+                                AppLauncher.CommMethodLaunch(AppLauncher.CommMethod.Email, validatedMatches);
                             }
                             break;
                         }
@@ -271,7 +271,7 @@ namespace WelriVio.UI.Controls
                             // text with no URL.
                             if (!string.IsNullOrEmpty(match.Value))
                             {
-                                AppLauncher.CommMethodLaunch(AppLauncher.CommMethod.WebVisit, match.Value);
+                                AppLauncher.CommMethodLaunch(AppLauncher.CommMethod.Www, match.Value);
                             }
                             break;
                         }

@@ -157,6 +157,21 @@ namespace WelriVio.UI.Controls
         {
             AttachEvents(false);
         }
+
+        private void AttachEvents(bool attach)
+        {
+            btnAdd.Click -= AddFromFile_Click;
+            btnCamera.Click -= AddFromCamera_Click;
+            btnMicrophone.Click -= AddFromMicrophone_Click;
+            btnClear.Click -= ClearMedia_Click;
+            if (attach)
+            {
+                btnAdd.Click += AddFromFile_Click;
+                btnCamera.Click += AddFromCamera_Click;
+                btnMicrophone.Click += AddFromMicrophone_Click;
+                btnClear.Click += ClearMedia_Click;
+            }
+        }
         private void EnableButtons(bool enable = true)
         {
             btnAdd.IsEnabled = btnCamera.IsEnabled = btnClear.IsEnabled = btnMicrophone.IsEnabled = enable;

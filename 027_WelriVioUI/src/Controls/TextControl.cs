@@ -12,7 +12,7 @@ namespace WelriVio.UI.Controls
         /// Identifies the TextFormat dependency property.
         /// </summary>
         public readonly static DependencyProperty TextFormatProperty =
-                            DependencyProperty.Register("TextFormat", typeof(TextFormats), typeof(TextControl), new PropertyMetadata(TextFormats.TextFormatsAll));
+                            DependencyProperty.Register("TextFormat", typeof(TextFormats), typeof(TextControl), new PropertyMetadata(TextFormats.None));
 
         /// <summary>
         /// Gets or sets the supported text format.
@@ -46,12 +46,12 @@ namespace WelriVio.UI.Controls
             }
 
             // Invariant casing keeps the result the same whatever the user's culture is.
-            if (TextFormat == TextFormats.TextFormatsUppercaseOnly)
+            if (TextFormat == TextFormats.Uppercase)
             {
                 return input.ToUpperInvariant();
             }
 
-            if (this.TextFormat == TextFormats.TextFormatsLowercaseOnly)
+            if (this.TextFormat == TextFormats.Lowercase)
             {
                 return input.ToLowerInvariant();
             }

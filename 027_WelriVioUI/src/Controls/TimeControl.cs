@@ -211,6 +211,12 @@ namespace WelriVio.UI.Controls
 
         private Windows.Globalization.GeographicRegion _region;
 
+        public TimeControl()
+        {
+            DefaultStyleKey = typeof(TimeControl);
+            _region = new Windows.Globalization.GeographicRegion();
+        }
+
         /// <summary>
         /// Notifies listeners that the selected time has changed.
         /// </summary>
@@ -388,6 +394,17 @@ namespace WelriVio.UI.Controls
         private void RemoveEvents()
         {
             AddEvents(false);
+        }
+
+        private void AddEvents(bool add)
+        {
+            var clearButton = ClearButton;
+            if (clearButton == null)
+                return;
+
+            clearButton.Click -= ClearButton_Click;
+            if (add)
+                clearButton.Click += ClearButton_Click;
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace WelriVio.UI.Converters
 			{
 				switch (cs.Value)
 				{
-					case CommandSymbol.Search:
+					case CommandSymbol.Find:
 						return Symbol.Find;
 					case CommandSymbol.Map:
 						return Symbol.Map;
@@ -28,7 +28,7 @@ namespace WelriVio.UI.Converters
 						return Symbol.Mail;
 					case CommandSymbol.Phone:
 						return Symbol.Phone;
-					case CommandSymbol.Navigate:
+					case CommandSymbol.Chevron:
 						return Symbol.Forward;
 					default:
 						return Symbol.Link;

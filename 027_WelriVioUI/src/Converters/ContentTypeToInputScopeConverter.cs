@@ -24,7 +24,7 @@ namespace WelriVio.UI.Converters
 							result.Names.Add(new InputScopeName(InputScopeNameValue.EmailSmtpAddress));
 							return result;
 						}
-					case ContentType.Phone:
+					case ContentType.PhoneNumber:
 						{
 							var result = new InputScope();
 							result.Names.Add(new InputScopeName(InputScopeNameValue.TelephoneNumber));

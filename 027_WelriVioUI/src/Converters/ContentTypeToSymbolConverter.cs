@@ -21,7 +21,7 @@ namespace WelriVio.UI.Converters
 						return Symbol.Globe;
 					case ContentType.Email:
 						return Symbol.Mail;
-					case ContentType.Phone:
+					case ContentType.PhoneNumber:
 						return Symbol.Phone;
 					default:
 						return Symbol.Send;

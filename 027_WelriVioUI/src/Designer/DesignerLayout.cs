@@ -310,7 +310,7 @@ namespace WelriVio.UI.Designer
 
                         _reorderingElement = draggedDesignerItem;
 
-                        _ = superGrid.BeginReorder(draggedDesignerItem, dragPosition);
+                        superGrid.BeginReorder(draggedDesignerItem, dragPosition);
                     }
                     break;
                 case DragDropEventType.DragContinue:
@@ -362,7 +362,7 @@ namespace WelriVio.UI.Designer
                         {
                             // A fresh reorder is begun at the drop point so the panel's ending
                             // result describes the final positions.
-                            _ = superGrid.BeginReorder(draggedDesignerItem, dragPosition);
+                            superGrid.BeginReorder(draggedDesignerItem, dragPosition);
 
                             IEnumerable<Tuple<UIElement, int, int>> items = superGrid.EndReorder(dragPosition);
 

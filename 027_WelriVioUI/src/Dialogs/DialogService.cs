@@ -1,7 +1,12 @@
 using WelriVio.UI.Properties;
 using WelriVio.UI.Services;
 using System;
+using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+using WelriVio.Utility;
+using Windows.UI.Xaml;
+using Windows.UI.Xaml.Controls;
 using Windows.UI.Popups;
 
 namespace WelriVio.UI.Dialogs
@@ -25,9 +30,9 @@ namespace WelriVio.UI.Dialogs
             var result = true;
 
             var msgDialog = new MessageDialog(message ?? String.Empty, title ?? String.Empty);
-            msgDialog.Commands.Add(new UICommand(confirmButtonText ?? Resources.Ok, cmd => result = true)
+            msgDialog.Commands.Add(new UICommand(confirmButtonText ?? Properties.Resources.Ok, cmd => result = true)
             );
-            msgDialog.Commands.Add(new UICommand(Resources.Cancel, cmd => result = false));
+            msgDialog.Commands.Add(new UICommand(Properties.Resources.Cancel, cmd => result = false));
 
             await msgDialog.ShowAsync();
             return result;
@@ -47,6 +52,56 @@ namespace WelriVio.UI.Dialogs
             var command = await msgDialog.ShowAsync();
             // Throws if no command carries an Id, for example when options is empty.
             return (int)command.Id;
+        }
+
+        public Task<int> ShowAsync(string title, string content, params string[] buttons)
+        {
+            return ShowAsync(title, content, buttons, false);
+        }
+
+        public async Task<CustomButtonsResult> CustomButtons(string title, string message, string positiveButtonText, string negativeButtonText = null, bool cancellable = true)
+        {
+            // Stays Neutral when the dialog is cancelled without either button.
+            var result = CustomButtonsResult.Neutral;
+
+            var msgDialog = new MessageDialog(message ?? String.Empty, title ?? String.Empty);
+            msgDialog.Commands.Add(new UICommand(positiveButtonText, cmd => result = CustomButtonsResult.Positive));
+            if (negativeButtonText != null)
+            {
+                msgDialog.Commands.Add(new UICommand(negativeButtonText, cmd => result = CustomButtonsResult.Negative));
+            }
+
+            await msgDialog.ShowAsync();
+            return result;
+        }
+
+        public Task ShowException(Exception exception, bool logException, string title, string message)
+        {
+            if (logException)
+            {
+                Logger.Current?.HandleException(ExceptionType.NonFatal, exception);
+            }
+
+            return Alert(title, message ?? exception?.Message);
+        }
+
+        public async Task WaitForDialogsToClose(CancellationToken cancelToken)
+        {
+            while (Controls.Dialog.OpenDialogs.Any())
+            {
+                await Task.Delay(100, cancelToken);
+            }
+        }
+
+        public LoadingSession ShowLoadingDialog(string message, bool modal = true)
+        {
+            var panel = new StackPanel { HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Center };
+            panel.Children.Add(new ProgressRing { IsActive = true });
+            panel.Children.Add(new TextBlock { Text = message ?? String.Empty });
+
+            var dialog = new Controls.Dialog { Content = panel, AllowDismiss = !modal };
+            _ = dialog.ShowAsync();
+            return new LoadingSession(() => dialog.Close());
         }
     }
 }

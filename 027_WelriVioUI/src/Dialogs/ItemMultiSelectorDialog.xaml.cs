@@ -7,7 +7,7 @@ using WelriVio.UI.Observables;
 
 namespace WelriVio.UI.Dialogs
 {
-    public sealed partial class ItemMultiSelectorDialog
+    public sealed partial class ItemMultiSelectorDialog : Controls.Dialog
     {
         private readonly System.Collections.IEnumerable _selectedItems;
 

@@ -5,8 +5,13 @@ using WelriVio.UI.Lists;
 
 namespace WelriVio.UI.Dialogs
 {
-    public sealed partial class ItemSelectorDialog
+    public sealed partial class ItemSelectorDialog : Controls.Dialog
     {
+        public ItemSelectorDialog()
+        {
+            this.InitializeComponent();
+        }
+
         /// <summary>
         /// Typing anywhere goes to the filter box only while this dialog is loaded; Unloaded turns
         /// it back off.

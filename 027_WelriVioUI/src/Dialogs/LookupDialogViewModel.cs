@@ -3,7 +3,6 @@ namespace WelriVio.UI.Dialogs
     using System;
     using System.Linq;
     using WelriVio.UI.Lists;
-    using WelriVio.UI.Models;
     using WelriVio.UI.Services;
     using WelriVio.UI.Summaries;
     using WelriVio.UI.Observables;

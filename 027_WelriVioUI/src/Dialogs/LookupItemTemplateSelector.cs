@@ -35,7 +35,7 @@ namespace WelriVio.UI.Dialogs
 
             // Only the Summary type uses SummaryItem. Every other item type falls back to
             // TextItem.
-            return lookupItem.ItemType == Lists.LookupItemType.Summary ? SummaryItem : TextItem;
+            return lookupItem.ItemType == Lists.LookupItemType.Item ? SummaryItem : TextItem;
         }
     }
 }

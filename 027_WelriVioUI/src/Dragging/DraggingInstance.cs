@@ -164,6 +164,35 @@ namespace WelriVio.UI.Dragging
         }
 
         /// <summary>
+        /// Called when the pointer is released: drops on the current target and ends the drag
+        /// </summary>
+        private void Window_PointerReleased(object sender, PointerRoutedEventArgs e)
+        {
+            if (e.Pointer.PointerId != _lastEvent.Pointer.PointerId)
+                return;
+
+            if (_target != null)
+            {
+                FireDragEvent(_target, DragDropEventType.Drop, e, true);
+                _target = null;
+            }
+
+            _window.PointerMoved -= Window_PointerMoved;
+            _window.PointerReleased -= Window_PointerReleased;
+            _window.ReleasePointerCapture(e.Pointer);
+            _scrollTimer.Stop();
+
+            if (_overlayPopup != null)
+            {
+                _overlayPopup.IsOpen = false;
+                _overlayPopup = null;
+            }
+
+            _item.SuggestedOverlay = _initialSuggestedOverlay;
+            Window.Current.CoreWindow.PointerCursor = new CoreCursor(CoreCursorType.Arrow, 1);
+        }
+
+        /// <summary>
         /// Called when the scroll timer is triggered
         /// </summary>
         private void DragDrop_ScrollTimer_Tick(object sender, object e)

@@ -38,7 +38,7 @@ namespace WelriVio.UI.Fields
             if (field is TextField tf)
             {
                 // Hack to allow setting field type to "PasswordField" through the template engine
-                if (tf.ContentType == ContentType.ContentTypePassword)
+                if (tf.ContentType == ContentType.Password)
                 {
                     // Overrides the type only for the lookup, so a template keyed "PasswordField"
                     // wins over the TextField's own type.

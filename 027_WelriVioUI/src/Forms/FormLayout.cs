@@ -37,10 +37,19 @@ namespace WelriVio.UI.Forms
         private ButtonBase _cancelChangesDesignerButton;
         private ButtonBase _addFieldDesignerButton;
 
-        internal ButtonBase OpenDesignerButton { get { return _openDesignerButton; } }
-        internal ButtonBase AcceptChangesDesignerButton { get { return _acceptChangesDesignerButton; } }
-        internal ButtonBase CancelChangesDesignerButton { get { return _cancelChangesDesignerButton; } }
-        internal ButtonBase AddFieldDesignerButton { get { return _addFieldDesignerButton; } }
+        internal ButtonBase OpenDesignerButton { get { return _openDesignerButton; } private set { SetButton(ref _openDesignerButton, value, OpenDesignerButton_Click); } }
+        internal ButtonBase AcceptChangesDesignerButton { get { return _acceptChangesDesignerButton; } private set { SetButton(ref _acceptChangesDesignerButton, value, AcceptChangesDesignerButton_Click); } }
+        internal ButtonBase CancelChangesDesignerButton { get { return _cancelChangesDesignerButton; } private set { SetButton(ref _cancelChangesDesignerButton, value, CancelChangesDesignerButton_Click); } }
+        internal ButtonBase AddFieldDesignerButton { get { return _addFieldDesignerButton; } private set { SetButton(ref _addFieldDesignerButton, value, AddFieldDesignerButton_Click); } }
+
+        private static void SetButton(ref ButtonBase button, ButtonBase value, RoutedEventHandler click)
+        {
+            if (button != null)
+                button.Click -= click;
+            button = value;
+            if (button != null)
+                button.Click += click;
+        }
 
         public LabelLocation ItemLabelLocation { get { return (LabelLocation)GetValue(ItemLabelLocationProperty); } set { SetValue(ItemLabelLocationProperty, value); } }
         public static readonly DependencyProperty ItemLabelLocationProperty = DependencyProperty.Register("ItemLabelLocation", typeof(LabelLocation), typeof(FormLayout), new PropertyMetadata(LabelLocation.Top));
@@ -244,7 +253,7 @@ namespace WelriVio.UI.Forms
             // Header fields and fields of exactly the CommandField type show no label. Subclasses
             // of CommandField still use the form-wide label settings.
             if (field is HeaderField || field.GetType() == typeof(CommandField))
-                labeledContentControl.LabelLocation = LabelLocation.Hidden;
+                labeledContentControl.LabelLocation = LabelLocation.None;
             else
             {
                 {
@@ -457,7 +466,7 @@ namespace WelriVio.UI.Forms
 
             // Fields whose read-only state is enforced, or which are required by definition, get
             // only the remove and design entries. The profile cannot loosen those rules.
-            if (field.Editability != FieldEditability.ReadOnlyEnforced && !field.IsRequired)
+            if (field.Editability != FieldEditability.Never && !field.IsRequired)
             {
                 // An explicit read-only flag on the field takes priority. Otherwise only a profile
                 // value of exactly true counts, so a null profile setting reads as editable.

@@ -71,7 +71,7 @@ namespace WelriVio.UI.Lists
             {
 				// Binding by path lets ListData be any object with a SelectedItem property, not
 				// one fixed type.
-				var observer = new PathObserver( nameof( DbListDataBase<object>.SelectedItem ), BindMode.TwoWay ) { Source = ListData };
+				var observer = new PathObserver( nameof( ListDataBase<object>.SelectedItem ), BindMode.TwoWay ) { Source = ListData };
 
 				// The list needs a selection mode before the item can appear selected.
 				ListViewBase.SelectionMode = ListViewSelectionMode.Single;

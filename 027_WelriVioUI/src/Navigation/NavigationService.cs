@@ -12,7 +12,6 @@ using Windows.UI.Xaml.Navigation;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Dialogs;
 using WelriVio.UI.Resources;
-using WelriVio.UI.Services.Repository;
 using WelriVio.Utility;
 
 namespace WelriVio.UI.Navigation
@@ -66,7 +65,7 @@ namespace WelriVio.UI.Navigation
         {
             if (dataContext is INavigationAware na)
             {
-                if (e.NavigationMode == NavigationMode.New)
+                if (e.NavigationMode == Windows.UI.Xaml.Navigation.NavigationMode.New)
                 {
                     // A new navigation (not back, not forward).
 
@@ -115,16 +114,16 @@ namespace WelriVio.UI.Navigation
                 int depth;
                 switch (e.NavigationMode)
                 {
-                    case NavigationMode.Back:
+                    case Windows.UI.Xaml.Navigation.NavigationMode.Back:
                         // BackStackDepth is already updated; the page left was one level deeper.
                         depth = _frame.BackStackDepth + 1;
                         break;
-                    case NavigationMode.New:
-                    case NavigationMode.Forward:
+                    case Windows.UI.Xaml.Navigation.NavigationMode.New:
+                    case Windows.UI.Xaml.Navigation.NavigationMode.Forward:
                         // BackStackDepth is already updated; the page left was one level higher.
                         depth = _frame.BackStackDepth - 1;
                         break;
-                    case NavigationMode.Refresh:
+                    case Windows.UI.Xaml.Navigation.NavigationMode.Refresh:
                     default:
                         // The current page.
                         depth = _frame.BackStackDepth;

@@ -63,6 +63,34 @@ namespace WelriVio.UI.Navigation
             set => SetValue(MenuContentProperty, value);
         }
 
+        public Shell()
+        {
+            DefaultStyleKey = typeof(Shell);
+            _current = new WeakReference<Shell>(this);
+            Loaded += AppShell_Loaded;
+            KeyDown += AppShell_KeyDown;
+        }
+
+        protected override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+
+            if (_appFrame != null)
+                _appFrame.Navigated -= OnNavigatedToPage;
+            _appFrame = GetTemplateChild(ContentFrameElementName) as Windows.UI.Xaml.Controls.Frame;
+            if (_appFrame != null)
+                _appFrame.Navigated += OnNavigatedToPage;
+
+            _rootSplitView = GetTemplateChild(RootSplitViewElementName) as SplitView;
+            if (_rootSplitView != null)
+            {
+                _rootSplitView.RegisterPropertyChangedCallback(SplitView.IsPaneOpenProperty, RootSplitView_IsPaneOpenChanged);
+                _rootSplitView.RegisterPropertyChangedCallback(SplitView.DisplayModeProperty, RootSplitView_DisplayModeChanged);
+            }
+
+            _hamburgerMenuButton = GetTemplateChild(HamburgerMenuButtonName) as ToggleButton;
+        }
+
         private void AppShell_Loaded(object sender, RoutedEventArgs e)
         {
             var currentView = SystemNavigationManager.GetForCurrentView();

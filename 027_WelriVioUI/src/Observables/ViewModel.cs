@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using WelriVio.UI.Navigation;
+using WelriVio.Utility;
 using Windows.UI.Xaml.Navigation;
 
 namespace WelriVio.UI.Observables

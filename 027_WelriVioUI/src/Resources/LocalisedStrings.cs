@@ -40,8 +40,8 @@ namespace WelriVio.UI.Resources
         /// <summary>
         /// Read from the shared resources class rather than the resource loader.
         /// </summary>
-        public static string Ok => Uma.UI.Properties.Resources.Ok;
-        public static string Cancel => Uma.UI.Properties.Resources.Cancel;
+        public static string Ok => WelriVio.UI.Properties.Resources.Ok;
+        public static string Cancel => WelriVio.UI.Properties.Resources.Cancel;
         public static string Clear => GetString();
 
         public static string Close => GetString();
@@ -66,11 +66,11 @@ namespace WelriVio.UI.Resources
 
         public static string Date => GetString();
 
-        public static string Examples => Uma.UI.Properties.Resources.Examples;
-        public static string Layout => Uma.UI.Properties.Resources.Layout;
-        public static string LayoutItems => Uma.UI.Properties.Resources.LayoutItems;
+        public static string Examples => WelriVio.UI.Properties.Resources.Examples;
+        public static string Layout => WelriVio.UI.Properties.Resources.Layout;
+        public static string LayoutItems => WelriVio.UI.Properties.Resources.LayoutItems;
 
-        public static string SummaryDesigner => Uma.UI.Properties.Resources.SummaryDesigner;
+        public static string SummaryDesigner => WelriVio.UI.Properties.Resources.SummaryDesigner;
 
         private static string GetString([CallerMemberName] string name = null)
         {

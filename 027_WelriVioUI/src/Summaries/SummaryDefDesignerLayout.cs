@@ -163,7 +163,7 @@ namespace WelriVio.UI.Summaries
             }
             else
             {
-                display.Label = string.Format(Resources.LocalisedStrings.LabelWrapper, Resources.LocalisedStrings.Label);
+                display.Label = string.Format(UI.Resources.LocalisedStrings.LabelWrapper, UI.Resources.LocalisedStrings.Label);
             }
 
             // Tag keeps the link from a tile back to its SummaryDefItem. Preparing, removing,
@@ -314,20 +314,20 @@ namespace WelriVio.UI.Summaries
 
             var menu = new PopupMenu();
 
-            menu.Commands.Add(new UICommand(Resources.LocalisedStrings.Remove, cmd => OnRequestRemoveItem(designerItem, item)));
+            menu.Commands.Add(new UICommand(UI.Resources.LocalisedStrings.Remove, cmd => OnRequestRemoveItem(designerItem, item)));
 
             var display = (LabeledContentControl)item;
 
             // The menu offers only the label positions other than the current one, plus a hide
             // option when a label is showing.
-            if (display.LabelLocation == LabelLocation.None || display.LabelLocation == LabelLocation.OnTop)
+            if (display.LabelLocation == LabelLocation.None || display.LabelLocation == LabelLocation.Top)
             {
-                menu.Commands.Add(new UICommand(Properties.Resources.ShowLabelOnSide, cmd => OnRequestShowItemLabel(display, LabelLocation.OnSide)));
+                menu.Commands.Add(new UICommand(Properties.Resources.ShowLabelOnSide, cmd => OnRequestShowItemLabel(display, LabelLocation.Left)));
             }
 
-            if (display.LabelLocation == LabelLocation.None || display.LabelLocation == LabelLocation.OnSide)
+            if (display.LabelLocation == LabelLocation.None || display.LabelLocation == LabelLocation.Left)
             {
-                menu.Commands.Add(new UICommand(Properties.Resources.ShowLabelOnTop, cmd => OnRequestShowItemLabel(display, LabelLocation.OnTop)));
+                menu.Commands.Add(new UICommand(Properties.Resources.ShowLabelOnTop, cmd => OnRequestShowItemLabel(display, LabelLocation.Top)));
             }
 
             if (display.LabelLocation != LabelLocation.None)

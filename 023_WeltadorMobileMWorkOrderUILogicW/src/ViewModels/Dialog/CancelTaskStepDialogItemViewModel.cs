@@ -87,9 +87,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
 
         private async void OnWizardNavigationCancelEvent(WizardState obj)
         {
-            // Changes are discarded only when the wizard reports the None state and unsaved edits
+            // Changes are discarded only when the wizard closes and unsaved edits
             // exist.
-            if (obj == WizardState.None && HasChanges)
+            if (obj == WizardState.CloseWizard && HasChanges)
                 await CancelChangesAsync();
         }
 

@@ -5,29 +5,17 @@ using Weltador.Mobile.MWorkOrder.Events.EventArguments;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using WelriVio.Data;
 using WelriVio.Framework.Data;
-using WelriVio.Framework.Win.Tasks;
 using WelriVio.UI;
 using WelriVio.UI.Forms;
-using WelriVio.UI.Win.Collections;
-using WelriVio.UI.Win.Controls.Input;
-using WelriVio.UI.Win.Interfaces.Input;
-using WelriVio.UI.Win.KeyboardNavigation;
-using WelriVio.UI.Win.Interfaces.Tasks;
 using WelriVio.Utility;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.Common;
 using Microsoft.Xaml.Interactivity;
 using Prism.Events;
 using System.ComponentModel;
-using Weltador.Mobile.MWorkOrder.Data.QueryHandlers;
 using Windows.UI.Xaml.Navigation;
-using static Weltador.Mobile.MWorkOrder.Data.AppPackage;
-using static Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.WorkOrderViewModel;
-using WelriVio.UI.Win.Controls.Workflow;
-using WelriVio.UI.Win.Services;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 
 namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
@@ -246,7 +234,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
 		#region IWizardStep
 		private async void OnWizardNavigationCancelEvent(WizardState obj)
 		{
-			if (obj == WizardState.Cancel && HasChanges)
+			if (obj == WizardState.CloseWizard && HasChanges)
 			{
 				await CancelChangesAsync();
 			}

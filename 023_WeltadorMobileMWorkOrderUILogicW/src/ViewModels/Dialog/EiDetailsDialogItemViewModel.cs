@@ -23,7 +23,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
         }
         private readonly ObservableCollection<WizardCommand> _commands = new ObservableCollection<WizardCommand>();
 
-        public EiDetailsDialogItemViewModel(IWorkTaskContext workTaskContext, IEventAggregator eventAggregator) : base(workTaskContext, eventAggregator)
+        public EiDetailsDialogItemViewModel(IWorkTaskContext workTaskContext, IEventAggregator eventAggregator) : base(workTaskContext, eventAggregator, null, null)
         {
             SetupWizardCommands();
 
@@ -69,9 +69,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
         /// </summary>
         private async void OnWizardNavigationCancelEvent(WizardState obj)
         {
-            // Only backward moves discard edits; forward moves save them through OnNext, and
-            // cancel is left alone here.
-            if (obj == WizardState.Backward && HasChanges)
+            // Edits still unsaved when the wizard closes are discarded; forward moves save them
+            // through OnNext.
+            if (obj == WizardState.CloseWizard && HasChanges)
             {
                 await CancelChangesAsync();
             }

@@ -6,7 +6,6 @@ using Weltador.Mobile.MWorkOrder.Events;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using WelriVio.Framework.Data;
-using WelriVio.Framework.ViewModels;
 using WelriVio.Utility;
 using Prism.Events;
 using Windows.UI.Xaml.Navigation;
@@ -61,9 +60,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
 
         private async void OnWizardNavigationCancelEvent(WizardState obj)
         {
-            // Changes are discarded only on Cancel and only when there are unsaved changes, so
-            // cancelling an untouched step does no work.
-            if(obj == WizardState.Cancel && HasChanges)
+            // Changes are discarded only when the wizard closes and there are unsaved changes, so
+            // closing over an untouched step does no work.
+            if(obj == WizardState.CloseWizard && HasChanges)
                 await CancelChangesAsync();
         }
 

@@ -6,7 +6,6 @@ using Weltador.Mobile.MWorkOrder.Events;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using WelriVio.Framework.Data;
-using WelriVio.Framework.ViewModels;
 using WelriVio.Utility;
 using Prism.Events;
 using Windows.UI.Xaml.Navigation;
@@ -58,8 +57,8 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
 
         private async void OnWizardNavigationCancelEvent(WizardState obj)
         {
-            // Changes are discarded only on Cancel and only when there are unsaved changes.
-            if(obj == WizardState.Cancel && HasChanges)
+            // Changes are discarded only when the wizard closes and only when there are unsaved changes.
+            if(obj == WizardState.CloseWizard && HasChanges)
                 await CancelChangesAsync();
         }
 

@@ -51,7 +51,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
         /// </summary>
         private async void OnWizardNavigationCancelEvent(WizardState obj)
         {
-            if (obj == WizardState.Cancelled && HasChanges)
+            if (obj == WizardState.CloseWizard && HasChanges)
             {
                 await CancelChangesAsync();
             }

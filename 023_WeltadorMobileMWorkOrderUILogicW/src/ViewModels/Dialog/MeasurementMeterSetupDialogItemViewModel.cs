@@ -52,9 +52,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
         /// </summary>
         private async void OnWizardNavigationCancelEvent(WizardState obj)
         {
-            // Pending edits are dropped only when the wizard goes back and the step has changes;
+            // Pending edits are dropped only when the wizard closes and the step has changes;
             // other navigation states leave the form as it is.
-            if (obj == WizardState.BackNavigation && HasChanges)
+            if (obj == WizardState.CloseWizard && HasChanges)
             {
                 await CancelChangesAsync();
             }

@@ -1,16 +1,11 @@
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Events;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.Events;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Data;
 using WelriVio.Data;
 using WelriVio.Framework;
-using WelriVio.Framework.Configuration;
 using WelriVio.Framework.Data;
-using WelriVio.Framework.State;
 using WelriVio.UI;
-using WelriVio.UI.Commands;
 using WelriVio.UI.Forms;
 using Prism.Events;
 using System;
@@ -100,7 +95,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
         /// </summary>
         private async void OnWizardNavigationCancelEvent(WizardState obj)
         {
-            if (obj == WizardState.Cancelled)
+            if (obj == WizardState.CloseWizard)
             {
                 if (HasChanges)
                     await CancelChangesAsync();

@@ -75,12 +75,12 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
         }
 
         /// <summary>
-        /// Only the Resume state discards changes; every other state is ignored, and nothing is
+        /// Only the wizard closing discards changes; every other state is ignored, and nothing is
         /// forgotten when HasChanges is false.
         /// </summary>
         private async void OnWizardNavigationCancelEvent(WizardState obj)
         {
-            if (obj != WizardState.Resume)
+            if (obj != WizardState.CloseWizard)
             {
                 return;
             }

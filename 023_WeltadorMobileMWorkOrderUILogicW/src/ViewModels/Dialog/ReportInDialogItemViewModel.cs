@@ -167,9 +167,9 @@ public class ReportInDialogItemViewModel : ExecutionInstanceViewModel, IWizardSt
 
     private async void OnWizardNavigationCancelEvent(WizardState obj)
     {
-        // Finish here means the wizard closed without this step saving, so pending edits are
+        // Closing here means the wizard closed without this step saving, so pending edits are
         // rolled back.
-        if (obj == WizardState.Finish)
+        if (obj == WizardState.CloseWizard)
         {
             if (HasChanges)
             {

@@ -1,9 +1,7 @@
 using Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails;
-using Weltador.Mobile.MWorkOrder.Core.Generated.Query;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
-using Weltador.Mobile.MWorkOrder.Utility;
 using WelriVio.Data;
 using WelriVio.Framework.Data;
 using WelriVio.Framework.UI;
@@ -15,7 +13,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Windows.UI.Xaml.Navigation;
-using static Weltador.Mobile.MWorkOrder.Utility.Constants;
 using static Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces.WizardCommand;
 
 namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog

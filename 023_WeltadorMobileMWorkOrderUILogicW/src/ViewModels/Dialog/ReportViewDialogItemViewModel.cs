@@ -71,9 +71,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
 
         private async void OnWizardNavigationCancelEvent(WizardNavigationEventArgs obj)
         {
-            // Only a Cancel state with pending edits triggers a discard; other wizard states and a
+            // Only the wizard closing with pending edits triggers a discard; other wizard states and a
             // null argument are ignored.
-            if (obj != null && obj.CurrentWizardState == WizardState.Cancel && HasChanges)
+            if (obj != null && obj.CurrentWizardState == WizardState.CloseWizard && HasChanges)
                 await CancelChangesAsync();
         }
 

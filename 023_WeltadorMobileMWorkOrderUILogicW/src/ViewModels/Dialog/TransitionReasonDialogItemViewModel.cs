@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Weltador.Mobile.MWorkOrder.Core.Forms.WoDetails;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Events;
@@ -95,12 +94,12 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
         }
 
         /// <summary>
-        /// async void because it is an event handler. Changes are discarded only when the wizard is
-        /// back at its first step and this step holds unsaved edits.
+        /// async void because it is an event handler. Changes are discarded only when the wizard
+        /// closes and this step holds unsaved edits.
         /// </summary>
         private async void OnWizardNavigationCancelEvent(WizardState obj)
         {
-            if (obj == WizardState.First && HasChanges)
+            if (obj == WizardState.CloseWizard && HasChanges)
             {
                 await CancelChangesAsync();
             }

@@ -169,9 +169,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
 
         private async void OnWizardNavigationCancelEvent(WizardState obj)
         {
-            // Cancel work runs only when the wizard reaches Finish with unsaved changes. Other
+            // Cancel work runs only when the wizard closes with unsaved changes. Other
             // states are ignored.
-            if (obj == WizardState.Finish && HasChanges)
+            if (obj == WizardState.CloseWizard && HasChanges)
             {
                 await CancelChangesAsync();
             }
@@ -329,7 +329,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
         {
             // AutoRotate also tries rotated orientations, so a code photographed at an angle can
             // still decode.
-            var reader = new BarcodeReader {AutoRotate = true};
+            var reader = new BarcodeReaderGeneric {AutoRotate = true};
             var result = reader.Decode(writeableBmp.PixelBuffer.ToArray(), writeableBmp.PixelWidth,
                 writeableBmp.PixelHeight, RGBLuminanceSource.BitmapFormat.Unknown);
 

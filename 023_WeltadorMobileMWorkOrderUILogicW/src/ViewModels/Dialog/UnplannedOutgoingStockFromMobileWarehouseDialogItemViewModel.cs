@@ -1,5 +1,4 @@
 #pragma warning disable CA1416
-using Weltador.Mobile.MWorkOrder.Core.Forms.Dialog;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Events;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
@@ -111,9 +110,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
 
         private async void OnWizardNavigationCancelEvent(WizardState obj)
         {
-            // Only a failed completion discards edits, and only when there are unsaved changes, so
+            // Only the wizard closing discards edits, and only when there are unsaved changes, so
             // a clean form is left untouched.
-            if (obj == WizardState.CompleteFailed)
+            if (obj == WizardState.CloseWizard)
             {
                 if (this.HasChanges)
                 {
@@ -136,7 +135,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
 
                 try
                 {
-                    var barcodeWriter = new BarcodeWriter();
+                    var barcodeWriter = new BarcodeWriterPixelData();
 
                     barcodeWriter.Format = BarcodeFormat.QR_CODE;
                     barcodeWriter.Options = new EncodingOptions
@@ -144,7 +143,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
                         Height = QRCodeHeight,
                         Width = QRCodeWidth
                     };
-                    var data = barcodeWriter.Write(qrStr);
+                    var data = barcodeWriter.Write(qrStr).Pixels;
                     // Not awaited: the pixel copy runs on the thread pool and may finish after
                     // this method returns, so the bitmap can fill in after the dialog is shown.
                     LoadQRCodeImageAsync(data, QRCodeWidth, QRCodeHeight);

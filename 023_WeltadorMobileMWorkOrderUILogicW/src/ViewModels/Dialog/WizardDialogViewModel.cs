@@ -14,6 +14,7 @@ using Prism.Events;
 using Windows.UI.Popups;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Navigation;
+using NavigationMode = Windows.UI.Xaml.Navigation.NavigationMode;
 
 namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
 {
@@ -207,10 +208,10 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
 				Steps.MoveNext();
 
 				// When MoveNext leaves Current unchanged, the wizard is on its last step, so
-				// moving forward publishes Completed and closes instead of changing step.
+				// moving forward publishes CloseWizard and closes instead of changing step.
 				if (oldOption == Steps.Current)
 				{
-					_eventAggregator.GetEvent<WizardNavigationEvent>().Publish(new WizardNavigationEventArgs(WizardState.Completed, null));
+					_eventAggregator.GetEvent<WizardNavigationEvent>().Publish(new WizardNavigationEventArgs(WizardState.CloseWizard, null));
 					Close?.Invoke(this, EventArgs.Empty);
 					return Task.CompletedTask;
 				}
@@ -233,7 +234,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
 				}
 			}
 
-			_eventAggregator.GetEvent<WizardNavigationEvent>().Publish(new WizardNavigationEventArgs(WizardState.Completed, null));
+			_eventAggregator.GetEvent<WizardNavigationEvent>().Publish(new WizardNavigationEventArgs(WizardState.CloseWizard, null));
 			Dismiss?.Invoke(this, EventArgs.Empty);
 		}
 

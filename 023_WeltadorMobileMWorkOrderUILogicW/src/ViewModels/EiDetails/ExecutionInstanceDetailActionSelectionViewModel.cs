@@ -12,11 +12,10 @@ using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
-using Weltador.Mobile.MWorkOrder.Data.Rowsets;
-using Weltador.Mobile.MWorkOrder.Data.Rowsets.Objects;
-using Weltador.Mobile.MWorkOrder.Data.Views;
 using Weltador.Mobile.MWorkOrder.Events.EventArguments;
 using Weltador.Mobile.MWorkOrder.Events.Events;
+using EnableEditingGroupEvent = WelriVio.Framework.UI.Observables.EnableEditingGroupEvent;
+using DisableEditingGroupEvent = WelriVio.Framework.UI.Observables.DisableEditingGroupEvent;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Features;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using WelriVio.UI;
@@ -84,19 +83,19 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
                         }
                         else if (value.Action == ExecutionInstanceActionType.ReceiveParts)
                         {
-                            parameter = NewWorkNavParam.FromExecutionInstance(WorkTaskContext.WorkTask, NewWorkNavParam.NewWorkType.Receipt);
+                            parameter = NewWorkNavParam.FromExecutionInstance(WorkTaskContext.WorkTask, NewWorkNavParam.NewWorkType.WorkTask);
                         }
                         else if (value.Action == ExecutionInstanceActionType.NewWork)
                         {
-                            parameter = NewWorkNavParam.FromTask(WorkTaskContext.WorkTask.JtTask, NewWorkNavParam.NewWorkType.JtTask);
+                            parameter = NewWorkNavParam.FromTask(WorkTaskContext.WorkTask.JtTask, NewWorkNavParam.NewWorkType.Task);
                         }
                         else if (value.Action == ExecutionInstanceActionType.TaskLog)
                         {
-                            parameter = TaskStepsNavParam.FromTaskStep(WorkTaskContext.WorkTask.ToKey());
+                            parameter = TaskStepsNavParam.FromTaskStep(WorkTaskContext.WorkTask.ToKey(), null, null);
                         }
                         else if (value.Action == ExecutionInstanceActionType.Document)
                         {
-                            parameter = DocumentNavParam.FromTask(WorkTaskContext.WorkTask.ToKey());
+                            parameter = DocumentNavParam.FromTask(WorkTaskContext.WorkTask.ToKey(), null);
                         }
                         else if (value.Action == ExecutionInstanceActionType.Pictures)
                         {
@@ -145,7 +144,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
         protected override void OnExecutionInstanceChanged(WorkTaskChangedEventArgs e)
         {
             base.OnExecutionInstanceChanged(e);
-            if (e.ChangeType == ExecutionInstanceChangeType.Loaded || e.ChangeType == ExecutionInstanceChangeType.Changed)
+            if (e.ChangeType == ExecutionInstanceChangeType.ExecutionInstance || e.ChangeType == ExecutionInstanceChangeType.State)
             {
                 UpdateActionsAsync();
             }

@@ -13,6 +13,8 @@ using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Events.EventArguments;
 using Weltador.Mobile.MWorkOrder.Events.Events;
+using EnableEditingGroupEvent = WelriVio.Framework.UI.Observables.EnableEditingGroupEvent;
+using DisableEditingGroupEvent = WelriVio.Framework.UI.Observables.DisableEditingGroupEvent;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio.UI;
@@ -224,7 +226,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
         {
             // When there is no task, the numbers are formatted as empty, which gives something
             // like "WONo: , TaskNo: ".
-            get { return string.Format("{0}: {1}, {2}: {3}", Properties.Resources.WONo, ExecutionInstance?.WoNoDisplay, Properties.Resources.TaskNo, ExecutionInstance?.TaskNoDisplay); }
+            get { return string.Format("{0}: {1}, {2}: {3}", Resources.WONo, ExecutionInstance?.WoNoDisplay, Resources.TaskNo, ExecutionInstance?.TaskNoDisplay); }
         }
                 
         private ObservableCollection<SelectableItem<ExecutionInstanceTransition>> _transitions = new ObservableCollection<SelectableItem<ExecutionInstanceTransition>>();
@@ -381,19 +383,19 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
 
             // When there is no sequence number the selection counts as cleared, and all task-bound
             // state is reset instead of loaded.
-            if (e.NewSummaryItem?.MobileWorkOrderSeq != null)
+            if (e.MobileWorkOrderSeq != null)
             {
-                // If GetWorkTaskAsync returns null, the next line throws. That exception cannot be
+                // If no execution instance is found, the summary throws. That exception cannot be
                 // caught by any caller because this handler is async void.
-                ExecutionInstance = await _executionInstanceContext.GetWorkTaskAsync(e.NewSummaryItem.MobileWorkOrderSeq.Value);
-                var primaryTransitions = ExecutionInstance.PrimaryTransitions;
+                ExecutionInstance = new ExecutionInstanceSummary(await _dataHandler.GetExecutionInstanceObjectAsync(e.MobileWorkOrderSeq.Value), _dataHandler);
+                var primaryTransitions = _executionInstanceContext.SelectableTransitions;
 
-                // Each transition is labelled for the current user type and the task's current
-                // objstate, so the same transition can show different text for different states.
+                // Each transition is labelled for the task's current objstate, so the same
+                // transition can show different text for different states.
                 Transitions = new ObservableCollection<SelectableItem<ExecutionInstanceTransition>>(primaryTransitions.Select(x =>
-                new SelectableItem<ExecutionInstanceTransition>(x.ToLocalisedString(_userInfo.MobileUserType, ExecutionInstance.ExecutionInstanceRow?.Objstate), x)));
+                new SelectableItem<ExecutionInstanceTransition>(x.ToLocalisedString(ExecutionInstance.ExecutionInstanceRow?.Objstate), x)));
 
-                SecondaryTransitions = new ObservableCollection<SelectableItem<ExecutionInstanceTransition>>(ExecutionInstance.SecondaryTransitions.Select(x => new SelectableItem<ExecutionInstanceTransition>(x.ToLocalisedString(_userInfo.MobileUserType, ExecutionInstance.ExecutionInstanceRow?.Objstate), x)));
+                SecondaryTransitions = new ObservableCollection<SelectableItem<ExecutionInstanceTransition>>(Enumerable.Empty<ExecutionInstanceTransition>().Select(x => new SelectableItem<ExecutionInstanceTransition>(x.ToLocalisedString(ExecutionInstance.ExecutionInstanceRow?.Objstate), x)));
 
                 // SecondaryTransitions was just built from a sequence and so is never null at this
                 // point. ClearParameters, by contrast, sets both collections to null, so bindings
@@ -483,7 +485,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
                         // Trim removes the trailing space and TrimEnd the trailing comma. For
                         // example, "Object, Contact, " becomes "Object, Contact".
                         var formNames = uiFormNames.ToString().Trim().TrimEnd(',');
-                        await _dialogService.Alert(Properties.Resources.CompleteWork, $"{Properties.Resources.ThereAreRequiredFieldsIn} {formNames} {Properties.Resources.Forms}.");
+                        await _dialogService.Alert(Resources.CompleteWork, $"{Resources.ThereAreRequiredFieldsIn} {formNames} {Resources.Forms}.");
                         IsTransitionButtonEnabled = true;
                         return;
                     }

@@ -7,6 +7,8 @@ using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using Weltador.Mobile.MWorkOrder.Data.Utility;
 using Weltador.Mobile.MWorkOrder.Events.Events;
+using EnableEditingGroupEvent = WelriVio.Framework.UI.Observables.EnableEditingGroupEvent;
+using DisableEditingGroupEvent = WelriVio.Framework.UI.Observables.DisableEditingGroupEvent;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using WelriVio.Framework.Profiles;
 using WelriVio.UI;
@@ -299,8 +301,8 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
         {
             base.OnExecutionInstanceChanged(e);
 
-            // The list is reloaded for any change type except None.
-            if (e.ChangeType != ExecutionInstanceChangeType.None)
+            // The list is reloaded for any change except a details refresh.
+            if (e.ChangeType != ExecutionInstanceChangeType.Details)
             {
                 await UpdateList();
             }
@@ -334,7 +336,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
                 {
                     foreach (var element in await _dataHandler.GetTaskObjectsAsync(_userInfo.UserId, _view.WorkTaskKeys))
                     {
-                        showExecutionInstanceList.Add(new ExecutionInstanceSummary(element));
+                        showExecutionInstanceList.Add(new ExecutionInstanceSummary(element, _dataHandler));
                     }
                 }
                 else
@@ -343,7 +345,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
                     var objects = workTasks.Select(x => x.ToKey()).ToArray();
                     foreach (var element in await _dataHandler.GetTaskObjectsAsync(_userInfo.UserId, objects))
                     {
-                        showExecutionInstanceList.Add(new ExecutionInstanceSummary(element));
+                        showExecutionInstanceList.Add(new ExecutionInstanceSummary(element, _dataHandler));
                     }
                 }
                 ExecutionInstances = showExecutionInstanceList;

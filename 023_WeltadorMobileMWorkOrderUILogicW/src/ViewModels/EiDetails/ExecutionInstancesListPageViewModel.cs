@@ -15,7 +15,7 @@ using WelriVio.UI.Navigation;
 using WelriVio.UI.Observables;
 using WelriVio.UI.Summaries;
 using WelriVio.Utility;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Navigation;

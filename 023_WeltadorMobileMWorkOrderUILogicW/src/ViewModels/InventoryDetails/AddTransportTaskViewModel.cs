@@ -1,5 +1,4 @@
 using Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails;
-using Weltador.Mobile.MWorkOrder.Data.Resources;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using WelriVio.Framework.UI.Forms;
 using WelriVio.UI.Navigation;

@@ -8,8 +8,9 @@ using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using Weltador.Mobile.MWorkOrder.Events;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.Events;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
+using DataChangedEvent = WelriVio.AppData.DataChangedEvent;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 using WelriVio.Framework.Data;
 using WelriVio.Framework.UI;
 using WelriVio.UI;
@@ -42,7 +43,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.InventoryDetails
         public IncomingTransportTasksViewModel(IDataHandler dataHandler, IDetailController detailController, IncomingStockDetailFormData formData,
             IncomingTransportTaskStocksListData listData1, IncomingTransportTasksListData listData2, IAppsDataContextProvider dbContext, IUiController uiController,
             IUpdateHandler updateHandler, IEventAggregator eventAggregator, IAppPermissions permissions, IUser userInfo, IStockMoveHandler stockmoveHandler,
-            IToastService toast) : base(formData, listData1, listData2, eventAggregator, "StockMoveInventory")
+            Core.Services.IToastService toast) : base(formData, listData1, listData2, eventAggregator, "StockMoveInventory")
         {
             _stockmoveHandler = stockmoveHandler;
             ListData.RelatedFormData = formData;

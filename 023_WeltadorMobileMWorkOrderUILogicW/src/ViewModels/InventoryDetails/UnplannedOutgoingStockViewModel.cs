@@ -1,6 +1,5 @@
 using Weltador.Mobile.MWorkOrder.Core;
 using Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails;
-using Weltador.Mobile.MWorkOrder.Data.Database;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using WelriVio.Framework.UI.Forms;

@@ -8,6 +8,8 @@ using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Features;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
+using DataChangedEvent = WelriVio.AppData.DataChangedEvent;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 using WelriVio.Framework.Data;
 using WelriVio.UI;
 using WelriVio.UI.Observables;

@@ -32,7 +32,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
             }
         }
 
-        public Uma.UI.Command SelectedGroupedDataItemCommand { get; set; }
+        public WelriVio.UI.Command SelectedGroupedDataItemCommand { get; set; }
 
         public GroupedDataItem(int columnIndex, int rowIndex)
         {

@@ -6,6 +6,7 @@ using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
 using Weltador.Mobile.MWorkOrder.Core.Utility;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
+using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using Weltador.Mobile.MWorkOrder.Data.Utility;
@@ -15,7 +16,6 @@ using WelriVio.Framework.Profiles;
 using WelriVio.UI;
 using WelriVio.UI.Observables;
 using WelriVio.UI.Summaries;
-using WelriVio.UI.Win;
 using Windows.UI.Xaml;
 
 namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
@@ -163,7 +163,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
 			// history.
 			foreach (TaskObject item in executionInstances)
 			{
-				var eSummary = new ExecutionInstanceSummary(item);
+				var eSummary = new ExecutionInstanceSummary(item, _dataHandler);
 				eiSummaryList.Add(eSummary);
 			}
 

@@ -73,7 +73,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
             IAppNavigationService navigationService,
             IDataHandler dataHandler,
             IEventAggregator eventAggregator,
-            Uma.Framework.Profiles.ILocalProfile localProfile)
+            WelriVio.Framework.Profiles.ILocalProfile localProfile)
         {
             _navigationService = navigationService;
             _dataHandler = dataHandler;
@@ -163,7 +163,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
                 };
                 // The filter is captured per iteration, so each tile opens the list filtered to
                 // its own group.
-                groupedData.SelectedGroupedDataItemCommand = Command.FromMethod(() => _navigationService.NavigateToExecutionInstanceDetail(filter.MakeEiNavParam()));
+                groupedData.SelectedGroupedDataItemCommand = Command.FromMethod(() => _navigationService.NavigateToExecutionInstanceDetail(FilterHelper.MakeEiNavParam(filter)));
                 tempData[columnIndex] = groupedData;
                 columnIndex++;
 

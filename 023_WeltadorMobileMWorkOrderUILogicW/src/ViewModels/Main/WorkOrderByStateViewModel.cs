@@ -1,5 +1,4 @@
 using Weltador.Mobile.MWorkOrder.Core;
-using Weltador.Mobile.MWorkOrder.Core.Extensions;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using WelriVio.UI.Observables;
@@ -20,13 +19,8 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
 	using Data.Enumerations;
 	using Data.Interfaces;
 	using Data.Models;
-	using Extensions;
-	using Framework;
-	using Framework.Legacy;
-	using Framework.Legacy.Restrictions;
 	using Localisation.Properties;
 	using WelriVio.UI;
-	using WelriVio.UI.Enumerations;
 	using WelriVio.Utility;
 
 	public class WorkOrderByStateViewModel : ViewModelBase, IWorkOrderByStateViewModel

@@ -10,7 +10,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Data;
-using Weltador.Mobile.MWorkOrder.Core.Constants;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using System.Collections.Specialized;
 using Weltador.Mobile.MWorkOrder.Data.Models;

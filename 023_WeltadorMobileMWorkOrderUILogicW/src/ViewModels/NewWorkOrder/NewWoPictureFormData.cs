@@ -298,7 +298,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.NewWorkOrder
 
             // The list entry takes its image bytes from PictureOnDisplay, the same bytes the
             // thumbnail is built from.
-            pd.Picture.Picture = PictureOnDisplay;
+            pd.Picture.NativeImageData = PictureOnDisplay;
             PreviousPictures.Add(pd);
 
             // Tells the rest of the work-order form that its picture set has changed.
@@ -353,7 +353,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.NewWorkOrder
 
             var result = new MobileWorkOrderPictureRow()
             {
-                Picture = null
+                NativeImageData = null
             };
 
             // Takes the lowest SeqNo among saved entries, or 0 when the list is empty, so every
@@ -412,7 +412,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.NewWorkOrder
         private void FilePath_Changed(object sender, ValueChangedEventArgs e)
         {
             // FilePath is read-only and hidden, so only changes made in code count here.
-            if (e.Source == ValueChangedSource.Program)
+            if (e.Source == ValueChangedSource.Source)
             {
                 // This will now show Save and Cancel only when data is actually changed
                 SaveAndCancelVisible = Visibility.Visible;
@@ -423,7 +423,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.NewWorkOrder
         {
             // Only typed changes to the description show Save and Cancel. Values set in code, such
             // as loading an entry, do not.
-            if (e.Source == ValueChangedSource.User)
+            if (e.Source == ValueChangedSource.Observer)
             {
                 // This will now show Save and Cancel only when data is actually changed
                 SaveAndCancelVisible = Visibility.Visible;
@@ -441,9 +441,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.NewWorkOrder
             Picture = _dataHandler.CloneRow<MobileWorkOrderPictureRow>(picture, true);
             // The image bytes are assigned separately from the clone so the working row carries
             // the loaded picture.
-            Picture.Picture = picture.Picture;
+            Picture.NativeImageData = picture.NativeImageData;
             
-            PictureOnDisplay = picture.Picture;
+            PictureOnDisplay = picture.NativeImageData as byte[];
         }
         #endregion
         #region Validation

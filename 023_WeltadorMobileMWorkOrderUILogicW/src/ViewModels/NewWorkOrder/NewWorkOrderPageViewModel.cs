@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using System;
 using System.Linq;
 using Weltador.Mobile.MWorkOrder.Core.Forms.NewWork;
-using Weltador.Mobile.MWorkOrder.Core.Constants;
 using System.Collections.Generic;
 using System.Windows.Input;
 using WelriVio.UI.Navigation;

@@ -6,6 +6,7 @@ using Windows.UI.Xaml;
 using Windows.UI.Xaml.Navigation;
 using Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails;
 using Weltador.Mobile.MWorkOrder.Core.Lists;
+using ObjectSparesListData = Weltador.Mobile.MWorkOrder.Core.Lists.ObjectDetails.ObjectSparesListData;
 using Weltador.Mobile.MWorkOrder.Core.Lists.ObjectDetails;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;

@@ -1,10 +1,7 @@
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
-using Weltador.Mobile.MWorkOrder.Data.Views;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.Models;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Controls;
 using WelriVio.Data;
 using WelriVio.Database;
 using WelriVio.Framework.UI.Observables;
@@ -17,9 +14,7 @@ using System;
 using System.Collections.Generic;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using Weltador.Mobile.MWorkOrder.Data;
-using Weltador.Mobile.MWorkOrder.Core.Extensions;
 using Windows.UI.Xaml.Navigation;
-using Weltador.Mobile.MWorkOrder.UILogic.Events;
 
 namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.PoReceipts
 {

@@ -2,7 +2,6 @@ using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
-using Weltador.Mobile.MWorkOrder.Data.Views;
 using WelriVio.Database;
 using WelriVio.UI;
 using WelriVio.UI.Navigation;
@@ -14,8 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Weltador.Mobile.MWorkOrder.Core.Extensions;
-using Weltador.Mobile.MWorkOrder.Data.Handlers;
 using Windows.UI.Xaml.Controls;
 using WelriVio.Framework.Profiles;
 using System.Windows;
@@ -89,7 +86,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.PoReceipts
         public PoReceiptsListPageViewModel(IEventAggregator eventAggregator,
             IDataHandler dataHandler,
             IAppNavigationService navigationService,
-            Uma.UI.Summaries.ISummaryDefController summaryDefController,
+            WelriVio.UI.Summaries.ISummaryDefController summaryDefController,
             IPoReceiptUpdateHandler updateHandler,
             ILocalProfile localProfile,
             ILogger logger) : base(navigationService, summaryDefController, localProfile, "", "Large", "Views/POReceiptsList")
@@ -107,7 +104,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.PoReceipts
 
         protected override async Task<IEnumerable<CheckablePoReceiptDetail>> OnLoadItems()
         {
-            var items = await _dataHandler.GetPurchaseOrderReceiptsAsync();
+            var items = await _dataHandler.GetPurchaseOrderReceiptsAsync(null);
             var list =  new List<CheckablePoReceiptDetail>();
             foreach (var item in items)
             {

@@ -1,15 +1,12 @@
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControls;
-using WelriVio.Framework.Exceptions;
 using System.Linq;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.Questionnaire_User_Controls;
 using System.Collections.Generic;
 using WelriVio.UI;
 using WelriVio.UI.Observables;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Core.Surveys;
 using WelriVio.Database;
-using Weltador.Mobile.MWorkOrder.Core.Base;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Events;
 using Weltador.Mobile.MWorkOrder.Data;

@@ -1,7 +1,5 @@
 using System.Threading.Tasks;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.Questionnaire_User_Controls;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.Questionnaire_User_Controls.Base;
 
 namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControls
 {

@@ -1,4 +1,4 @@
-using Weltador.Mobile.MWorkOrder.Core.Questions;
+using System;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using System.Threading.Tasks;
 using Windows.UI.Popups;
@@ -8,7 +8,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
     /// <summary>
     /// Text question that can ask for the answer to be typed a second time.
     /// </summary>
-    public class ConfirmAnswerUserControlViewModel : QuestionUserControlViewModel, ITextUserControlViewModel
+    public abstract class ConfirmAnswerUserControlViewModel : QuestionUserControlViewModel, ITextUserControlViewModel
     {
         private string _text;
         private string _confirmText;

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.Questionnaire_User_Controls;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControls;
 using WelriVio.UI.Observables;
 using Windows.UI.Xaml;

@@ -4,7 +4,6 @@ using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Events.Events;
 using Weltador.Mobile.MWorkOrder.Localisation;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.Handlers;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using Prism.Commands;
 using Prism.Events;

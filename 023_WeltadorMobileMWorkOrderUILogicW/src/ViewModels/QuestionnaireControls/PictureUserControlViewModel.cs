@@ -14,7 +14,6 @@ using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Events.Events;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Utility;
 using WelriVio.Framework.UI.Observables;
 using WelriVio.UI;
 using Resources = Weltador.Mobile.MWorkOrder.Localisation.Properties.Resources;
@@ -406,7 +405,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
             }
 
             State = EditingControlState.Original;
-            PictureOnDisplay = row.Picture;
+            PictureOnDisplay = row.NativeImageData as byte[];
             InitializePicture(row);
         }
 
@@ -519,7 +518,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
             try
             {
                 var pictureData = await LoadPictureDataAsync(picData);
-                form.Picture.Picture = pictureData;
+                form.Picture.NativeImageData = pictureData;
                 this.IsCancelVisible = Visibility.Visible;
                 // The picture is only put on display if the user has not moved to another entry
                 // while the bytes were loading; otherwise the bytes are kept on the row only.
@@ -579,7 +578,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
             // it discards the draft and starts a blank one.
             if (SelectedPreviousPicture != null)
             {
-                PictureOnDisplay = SelectedPreviousPicture.Picture.Picture;
+                PictureOnDisplay = SelectedPreviousPicture.Picture.NativeImageData as byte[];
                 Description = SelectedPreviousPicture.Description;
                 InitializePicture(SelectedPreviousPicture.Picture);
             }
@@ -611,7 +610,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
                 {
                     Picture.Description = Description;
                     PictureSummary form = new PictureSummary(Picture);
-                    form.Picture.Picture = PictureOnDisplay;
+                    form.Picture.NativeImageData = PictureOnDisplay;
                     // A new picture is saved only by appending it to the list; it is not written
                     // to the question's stored pictures here.
                     PreviousPictures.Add(form);
@@ -620,7 +619,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
             else
             {
                 selectedPrevoiusPicture.Picture = Picture;
-                selectedPrevoiusPicture.Picture.Picture = PictureOnDisplay;
+                selectedPrevoiusPicture.Picture.NativeImageData = PictureOnDisplay;
                 Picture.Description = Description;
                 selectedPrevoiusPicture.Description = Description;
             }
@@ -679,7 +678,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
                 // Distinct. The count shown in the answer text is the number of distinct entries,
                 // for example 3 pictures giving "3 " followed by the localised suffix.
                 PicData tmp = new PicData(item.Picture.FilePath, item.Description);
-                tmp.ImageData = item.Picture.Picture;
+                tmp.ImageData = item.Picture.NativeImageData as byte[];
                 if ((tmp != null) && (!pics.Contains(tmp)))
                 {
                     pics.Add(tmp);

@@ -4,10 +4,8 @@ using System;
 using System.Collections.Generic;
 using WelriVio.UI.Observables;
 using System.Linq;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.Questionnaire_User_Controls;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Models;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.Questionnaire_User_Controls.Base;
 
 namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControls
 {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -9,6 +10,7 @@ using Windows.UI.Popups;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Navigation;
+using NavigationMode = Windows.UI.Xaml.Navigation.NavigationMode;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Surveys;
 using Weltador.Mobile.MWorkOrder.Data;
@@ -194,7 +196,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
 
         private void OnWizardNavigationCancelEvent(WizardNavigationEventArgs obj)
         {
-            if (obj.CurrentWizardState == WizardState.Cancel)
+            if (obj.CurrentWizardState == WizardState.CloseWizard)
             {
                 ResetViewModel();
             }

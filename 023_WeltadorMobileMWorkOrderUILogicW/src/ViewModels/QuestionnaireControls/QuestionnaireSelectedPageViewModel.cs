@@ -100,7 +100,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
 
         private void ExitQuestionnaire()
         {
-            _eventAggregator.GetEvent<WizardNavigationEvent>().Publish(new WizardNavigationEventArgs(WizardState.Cleanup));
+            _eventAggregator.GetEvent<WizardNavigationEvent>().Publish(new WizardNavigationEventArgs(WizardState.CloseWizard));
 
             if (_navigationService.CanGoBack())
             {
@@ -116,7 +116,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
         {
           string mwoSeq = (string)e.Parameter;
           SurveyEntryPoint entryPoint = SurveyEntryPoint.ForEmployee();
-          MobileSurvey ms = await _dataHandler.GetSurveyAsync(entryPoint, mwoSeq);
+          MobileSurvey ms = await _dataHandler.GetSurveyAsync(entryPoint, mwoSeq, false);
          Description = ms.Survey.SurveyName;
             QuestionnaireViewModel.LoadSurvey(entryPoint, mwoSeq);
             QuestionnaireViewModel.OnNavigatedTo(e, state);

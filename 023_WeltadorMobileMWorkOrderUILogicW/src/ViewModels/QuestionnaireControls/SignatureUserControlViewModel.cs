@@ -129,7 +129,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
                     var localFile = await this._pictureHandler.GetLocalFileForPictureAsync(row.SavedPictureRow);
                     if (await localFile.ExistsAsync())
                     {
-                        using (Stream stream = await localFile.OpenStreamAsync(Uma.Utility.LocalFileMode.Open, Uma.Utility.LocalFileAccess.Read))
+                        using (Stream stream = await localFile.OpenStreamAsync(WelriVio.Utility.LocalFileMode.Open, WelriVio.Utility.LocalFileAccess.Read))
                         {
                             var reader = new DataReader(stream.AsInputStream());
                             // Loads the whole stream in one call, so the byte array is sized from

@@ -214,7 +214,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.ReportControls
 
             // Per-user root folder, relative to the pictures library; the user id keeps reports of
             // different users apart on a shared device.
-            _documentManagementFolderName = Path.Combine(data.DocumentsFolderName, userInfo.UserId);
+            _documentManagementFolderName = System.IO.Path.Combine(data.DocumentsFolderName, userInfo.UserId);
 
             //initialize commands
             ShowReportCommand = Command.FromMethod(OnShowReportCommand);
@@ -277,8 +277,8 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.ReportControls
             // With no order number, reports go straight into the Reports folder; otherwise into a
             // subfolder per order, e.g. "<docs>/<user>/Reports/1234".
             return string.IsNullOrEmpty(woNoFolderId) ?
-                Path.Combine(_documentManagementFolderName, REPORTS_FOLDERNAME) :
-                Path.Combine(_documentManagementFolderName, REPORTS_FOLDERNAME, woNoFolderId);
+                System.IO.Path.Combine(_documentManagementFolderName, REPORTS_FOLDERNAME) :
+                System.IO.Path.Combine(_documentManagementFolderName, REPORTS_FOLDERNAME, woNoFolderId);
         }
 
         private async Task<StorageFile> SaveStringToLocalFileAsync(string woNoFolderId, string filename, string content)

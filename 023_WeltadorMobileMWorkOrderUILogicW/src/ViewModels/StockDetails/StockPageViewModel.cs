@@ -23,7 +23,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.StockDetails
         IAppNavigationService navigationService,
         ISummaryDefController summaryDefController,
         ILocalProfile localProfile)
-            : base(navigationService, summaryDefController, localProfile, Strings.ViewPartAvailability, "Large", "Views/StockList")
+            : base(navigationService, summaryDefController, localProfile, LocalisedStrings.ViewPartAvailability, "Large", "Views/StockList")
         {
             _dataHandler = dataHandler;
             _navigationService = navigationService;

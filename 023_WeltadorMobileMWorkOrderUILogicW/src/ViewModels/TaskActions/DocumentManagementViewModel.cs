@@ -14,7 +14,7 @@ using WelriVio.Framework.UI.Forms;
 using WelriVio.UI.Navigation;
 using WelriVio.UI.Observables;
 using WelriVio.UI.Services;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
 using System;
 using System.Collections.Generic;
@@ -50,7 +50,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
             IDocumentHandler documentHandler,
             IUiController uiController,
             IDialogService dialogService,
-            IToastService toast,
+            Core.Services.IToastService toast,
             IAppNavigationService navigation)
             : base(formData, listData, workTaskContext, eventAggregator)
         {
@@ -70,9 +70,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
         {
             base.OnExecutionInstanceChanged(e);
 
-            // A newly created execution instance is not reloaded here; only other change types
+            // A details refresh is not reloaded here; only other change types
             // refresh the list and form.
-            if (e.ChangeType != ExecutionInstanceChangeType.Created)
+            if (e.ChangeType != ExecutionInstanceChangeType.Details)
             {
                 await ListData.LoadAsync(WorkTaskContext.WorkTask, _selectedTaskStepRow?.TaskStepSeq);
                 await FormData.ReloadAsync(WorkTaskContext.WorkTask);

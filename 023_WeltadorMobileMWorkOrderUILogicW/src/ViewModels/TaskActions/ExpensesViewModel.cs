@@ -30,9 +30,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
         {
             base.OnExecutionInstanceChanged(e);
 
-            // A currency-exchanged change skips reloading, so the current list and form stay as
+            // A details refresh skips reloading, so the current list and form stay as
             // they are.
-            if (e.ChangeType != ExecutionInstanceChangeType.CurrencyExchanged)
+            if (e.ChangeType != ExecutionInstanceChangeType.Details)
             {
                 await ListData.LoadAsync(WorkTaskContext.WorkTask.ToKey());
                 await FormData.ReloadAsync(WorkTaskContext.WorkTask);

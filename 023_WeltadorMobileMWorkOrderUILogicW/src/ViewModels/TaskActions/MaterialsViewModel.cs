@@ -1,19 +1,15 @@
 using Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions;
-using Weltador.Mobile.MWorkOrder.Core.NavigationParameters;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
 using Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Events.EventArguments;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.Views.TaskActions;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.Views;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio.UI;
 using WelriVio.Framework.UI;
 using WelriVio.Framework.UI.Forms;
 using WelriVio.Framework.UI.Navigation;
-using WelriVio.Utility.Extensions;
 using Prism.Events;
 using System;
 using System.Collections.Generic;
@@ -113,9 +109,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
         {
             base.OnExecutionInstanceChanged(e);
 
-            // A removed instance has nothing to reload, so the lists and form are refreshed only
+            // A details refresh has nothing to reload, so the lists and form are refreshed only
             // for other change types.
-            if (e.ChangeType != ExecutionInstanceChangeType.ItemRemoved)
+            if (e.ChangeType != ExecutionInstanceChangeType.Details)
             {
                 await PlannedListData.LoadAsync(WorkTaskContext.WorkTask);
                 await ReportedListData.LoadAsync(WorkTaskContext.WorkTask);

@@ -6,12 +6,13 @@ using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using Weltador.Mobile.MWorkOrder.Events.EventArguments;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.Utils;
+using DataChangedEvent = WelriVio.AppData.DataChangedEvent;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 using WelriVio.Framework.Data;
 using WelriVio.Framework.UI.Forms;
 using WelriVio.UI;
 using WelriVio.UI.Charts;
-using WelriVio.UI.Mvvm;
+using WelriVio.Utility;
 using WelriVio.UI.Navigation;
 using WelriVio.UI.Observables;
 using Prism.Events;
@@ -23,9 +24,8 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Windows.UI.Popups;
 using Windows.UI.Xaml.Navigation;
+using NavigationMode = Windows.UI.Xaml.Navigation.NavigationMode;
 using WelriVio.UI.Lists;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.Events;
-using Weltador.Mobile.MWorkOrder.UILogic.Win.Utils.Extensions;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 
 namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
@@ -563,7 +563,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
             _selectedTaskStepRow = selectedTaskStepRow;
             // Only equipment-object task steps change the shown object. Other steps reload the
             // previous _view.
-            if (selectedTaskStepRow?.ObjectConnectionLuName == JtConnectedObject.EquipmentObject)
+            if (selectedTaskStepRow?.ObjectConnectionLuName == JtConnectedObject.EquipmentObject.ToString())
             {
                 _view = ObjectNavParam.FromTask(JtConnectedObject.EquipmentObject.ToString(), selectedTaskStepRow.ObjectConnectionRowkey);
             }
@@ -794,7 +794,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
             {
                 Data = dataPoints,
                 Name = "Test",
-                Color = Windows.UI.Color.FromArgb(255, 236, 103, 6)
+                Color = UmaColor.FromArgb(255, 236, 103, 6)
             };
 
             // A chart is shown only with more than two readings in the list. Otherwise ChartModel

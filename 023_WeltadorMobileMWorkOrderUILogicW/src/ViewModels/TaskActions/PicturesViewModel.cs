@@ -37,7 +37,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
       {
          base.OnExecutionInstanceChanged(e);
          // Other change types get only the base handling.
-         if (e.ChangeType == Events.EventArguments.ExecutionInstanceChangeType.ChangedByNavigation)
+         if (e.ChangeType == Events.EventArguments.ExecutionInstanceChangeType.ExecutionInstance)
          {
             // The list is loaded before the form, on the UI context.
             await ListData.LoadAsync(WorkTaskContext.WorkTask, _selectedTaskStepRow).ConfigureAwait(true);

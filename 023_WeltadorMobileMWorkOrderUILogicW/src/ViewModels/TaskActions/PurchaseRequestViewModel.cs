@@ -11,7 +11,6 @@ using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
 using WelriVio.Data;
 using WelriVio.Framework.Data;
 using WelriVio.UI;
-using WelriVio.UI.Win.ViewModels.Forms;
 using Prism.Events;
 using Windows.UI.Xaml.Navigation;
 
@@ -39,7 +38,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
             base.OnExecutionInstanceChanged(e);
             // A plain selection change keeps the current list; any other change of execution
             // instance reloads it for the current task.
-            if (e.ChangeType != ExecutionInstanceChangeType.Selected)
+            if (e.ChangeType != ExecutionInstanceChangeType.ExecutionInstance)
             {
                 await ListData.LoadAsync(TaskSeq);
             }

@@ -1,17 +1,16 @@
 using System;
 using System.Collections.Generic;
-using Weltador.Mobile.MWorkOrder.Core.Forms.Summary;
 using Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions;
-using Weltador.Mobile.MWorkOrder.Core.Lists.MwoRequests;
 using Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Events.EventArguments;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;
+using DataChangedEvent = WelriVio.AppData.DataChangedEvent;
+using DataChangedEventArgs = WelriVio.AppData.DataChangedEventArgs;
 using WelriVio.Data;
 using WelriVio.Framework.Data;
-using WelriVio.UI.Win.ViewModels.Forms;
 using Prism.Events;
 using Windows.UI.Xaml.Navigation;
 
@@ -36,7 +35,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
             base.OnExecutionInstanceChanged(e);
             // On changes other than a plain selection, the list is reloaded first and then the
             // form.
-            if (e.ChangeType != ExecutionInstanceChangeType.Selected)
+            if (e.ChangeType != ExecutionInstanceChangeType.ExecutionInstance)
             {
                 await ListData.LoadAsync(TaskSeq);
                 await FormData.ReloadAsync(WorkTaskContext.WorkTask);

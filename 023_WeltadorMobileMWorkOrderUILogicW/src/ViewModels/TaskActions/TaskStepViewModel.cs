@@ -195,12 +195,12 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
             {
                 if (e.SourceType == nameof(JtTaskStepRow))
                 {
-                    MapHelperExtentions.LauchMapWithQuery(FormData.TaskStep, query: null);
+                    MapHelperExtentions.LauchMapWithQuery(FormData.TaskStep, description: null);
                 }
 
                 if (e.SourceType == nameof(EquipmentObjectRow))
                 {
-                    MapHelperExtentions.LauchMapWithQuery(FormData.EquipmentObject, query: null);
+                    MapHelperExtentions.LauchMapWithQuery(FormData.EquipmentObject, description: null);
                 }
             }
         }
@@ -230,8 +230,8 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
         /// </summary>
         protected override async void OnExecutionInstanceChanged(WorkTaskChangedEventArgs e)
         {
-            // A completed execution instance causes no reload.
-            if (e.ChangeType == ExecutionInstanceChangeType.Completed)
+            // A state change of the execution instance causes no reload.
+            if (e.ChangeType == ExecutionInstanceChangeType.State)
                 return;
 
             await ListData.LoadAsync(WorkTaskContext.WorkTask.ToKey());
@@ -259,7 +259,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
 
                 // The form loads after the detail view models have been told about the step. The
                 // cancel button is updated once the load finishes.
-                await FormData.LoadTaskStepAsync(taskStep.TaskStepSeq, WorkTaskContext.WorkTask.MobileWorkOrderSeq);
+                await FormData.LoadTaskStepAsync(taskStep.TaskStepSeq, WorkTaskContext.WorkTask.MobileWorkOrderSeq, ListData.Items?.Select(x => x.TaskStep.TaskStepSeq));
 
                 SetCancelTaskStepVisibility();
             }

@@ -28,9 +28,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
         {
             base.OnExecutionInstanceChanged(e);
 
-            // A closed work task gets no reload; only other changes refresh the list and start a
+            // A state change gets no reload; only other changes refresh the list and start a
             // blank report.
-            if (e.ChangeType != ExecutionInstanceChangeType.WorkTaskClosed)
+            if (e.ChangeType != ExecutionInstanceChangeType.State)
             {
                 await ListData.LoadAsync(MobileWorkOrderSeq);
 

@@ -68,8 +68,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.WoActions
         {
             base.OnExecutionInstanceChanged(e);
 
-            // Other change types leave the list as it is; only an execution change reloads it.
-            if (e.ChangeType == ExecutionInstanceChangeType.Execution)
+            // Other change types leave the list as it is; only a change of execution instance
+            // reloads it.
+            if (e.ChangeType == ExecutionInstanceChangeType.ExecutionInstance)
             {
                 await ListData.LoadAsync(ExecutionInstanceSeq);
             }

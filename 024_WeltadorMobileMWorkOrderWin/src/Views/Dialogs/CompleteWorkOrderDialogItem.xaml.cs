@@ -33,10 +33,10 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.Dialogs
 
         private void InitializeLanguage()
         {
-            txbTitle.Text = Resources.CompleteWorkOrder;
-            btnKeep.Content = Resources.Keep;
-            btnReturnTravel.Content = Resources.StartReturnTravel;
-            btnReturn.Content = Resources.Return;
+            txbTitle.Text = Localisation.Properties.Resources.CompleteWorkOrder;
+            btnKeep.Content = Localisation.Properties.Resources.Keep;
+            btnReturnTravel.Content = Localisation.Properties.Resources.StartReturnTravel;
+            btnReturn.Content = Localisation.Properties.Resources.Return;
             chxRemovePoolKeep.Content = "Remove PoolKeep Task";
         }
 
@@ -49,7 +49,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.Dialogs
         {
             CompleteEIDialogResult result = new CompleteEIDialogResult()
             {
-                Action = CompleteEIDialogResult.ActionType.Return
+                Action = CompleteEIDialogResult.ActionType.Close
             };
 
             // The checkbox choice is read only when it was shown; otherwise RemovePoolKeepTask
@@ -68,7 +68,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.Dialogs
         {
             CompleteEIDialogResult result = new CompleteEIDialogResult()
             {
-                Action = CompleteEIDialogResult.ActionType.Keep
+                Action = CompleteEIDialogResult.ActionType.Dismiss
             };
 
             if (chxRemovePoolKeep.Visibility == Visibility.Visible)
@@ -85,7 +85,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.Dialogs
             // the pool task checkbox.
             CompleteEIDialogResult result = new CompleteEIDialogResult()
             {
-                Action = CompleteEIDialogResult.ActionType.Return,
+                Action = CompleteEIDialogResult.ActionType.Close,
                 Transition = ExecutionInstanceTransition.ReturnTravel
             };
 

@@ -5,6 +5,11 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.EiDetails
 {
     public sealed partial class ContactUserControl : Page
     {
+        public ContactUserControl()
+        {
+            this.InitializeComponent();
+        }
+
         /// <summary>
         /// Loaded can fire again when the page re-enters the visual tree, so this flag keeps setup
         /// to one run.
@@ -26,7 +31,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.EiDetails
 
         private void ViewModel_ShowAddress(object sender, Core.Forms.EiDetails.AddressEventArgs e)
         {
-            string addressField = e.Field;
+            var addressField = e.Field;
 
         }
 

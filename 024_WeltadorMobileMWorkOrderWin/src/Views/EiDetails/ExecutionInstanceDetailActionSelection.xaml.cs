@@ -15,6 +15,11 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.EiDetails
     /// </summary>
     public sealed partial class ExecutionInstanceDetailActionSelection : UserControl
     {
+        public ExecutionInstanceDetailActionSelection()
+        {
+            this.InitializeComponent();
+        }
+
         private INotifyPropertyChanged _dataContext = null;
 
         /// <summary>

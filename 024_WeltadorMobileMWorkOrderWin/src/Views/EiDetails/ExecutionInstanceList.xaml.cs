@@ -10,8 +10,13 @@ using Weltador.Mobile.MWorkOrder.Core.Summaries;
 
 namespace Weltador.Mobile.MWorkOrder.Win.Views.EiDetails
 {
-    public sealed partial class ExecutionInstanceList
+    public sealed partial class ExecutionInstanceList : UserControl
     {
+        public ExecutionInstanceList()
+        {
+            this.InitializeComponent();
+        }
+
         private bool _displayList;
         private INotifyPropertyChanged _dataContext;
 
@@ -48,12 +53,12 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.EiDetails
 
         private void DataContext_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(ExecutionDetailsSummary.HasMultipleWorkOrders) && DisplayList)
+            if (e.PropertyName == nameof(UILogic.Win.ViewModels.EiDetails.ExecutionInstanceListViewModel.HasMultipleExecutionInstances) && DisplayList)
             {
                 // Stopping the pop-out first keeps its Completed handler from collapsing the list
                 // after it has been re-shown.
                 PopOutStoryboard.Stop();
-                // Replays the pop-in when HasMultipleWorkOrders changes while the list is open, so
+                // Replays the pop-in when HasMultipleExecutionInstances changes while the list is open, so
                 // the list reappears with the new data.
                 PopInStoryboard.Begin();
             }

@@ -9,20 +9,18 @@ using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Controls.Maps;
 using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Shapes;
-using Weltador.Mobile.MWorkOrder.Win.WeltadorCommands;
 using System.Reflection;
 using Windows.UI.Input;
 using Windows.UI;
 using Windows.UI.Xaml.Input;
 using Windows.Foundation;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails;
+using WelriVio.Framework;
 using WelriVio.UI.Summaries;
 using Windows.Devices.Geolocation;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using WelriVio.Utility;
-using WelriVio.Logging;
-using WelriVio.Utility.Win;
 using Windows.Services.Maps;
 using System.Collections.Specialized;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
@@ -33,8 +31,17 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.EiDetails
     /// <summary>
     /// Operation list that provides one page navigation detail view. 
     /// </summary>
-    public sealed partial class ExecutionInstancesListPage
+    public sealed partial class ExecutionInstancesListPage : Page
     {
+        public ExecutionInstancesListPage()
+        {
+            _viewModel = Resolver.Resolve<ExecutionInstancesListPageViewModel>();
+            DataContext = _viewModel;
+            this.InitializeComponent();
+            _viewModel.CenterPointOnMap += ViewModel_CenterPointOnMap;
+            _viewModel.ExecutionInstances.CollectionChanged += ExecutionInstances_CollectionChanged;
+        }
+
         #region Dependency Property
 
         public static readonly DependencyProperty MapCredentialsProperty =

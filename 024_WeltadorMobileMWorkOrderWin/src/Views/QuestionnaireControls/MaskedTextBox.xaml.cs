@@ -126,6 +126,25 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.QuestionnaireControls
 
         public Action<CoreWindow, CharacterReceivedEventArgs> CharacterReceived { get; private set; }
 
+        public MaskedTextBox()
+        {
+            InitializeComponent();
+            Loaded += MaskedTextBox_Loaded;
+            Unloaded += MaskedTextBox_Unloaded;
+        }
+
+        private void AttachEventListeners()
+        {
+            TextChanged += MaskedTextBox_TextChanged;
+            Window.Current.CoreWindow.CharacterReceived += CoreWindow_CharacterReceived;
+        }
+
+        private void DetachEventListeners()
+        {
+            TextChanged -= MaskedTextBox_TextChanged;
+            Window.Current.CoreWindow.CharacterReceived -= CoreWindow_CharacterReceived;
+        }
+
         /// <summary>
         /// Lets a caller re-run setup when the DataContext is ready after Loaded has already fired.
         /// </summary>

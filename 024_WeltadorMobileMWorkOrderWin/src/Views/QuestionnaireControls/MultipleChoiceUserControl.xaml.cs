@@ -10,6 +10,11 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.QuestionnaireControls
 {
     public sealed partial class MultipleChoiceUserControl : UserControl
     {
+        public MultipleChoiceUserControl()
+        {
+            this.InitializeComponent();
+        }
+
         private void MultipleChoiceUserControl_Loaded(object sender, RoutedEventArgs e)
         {
             // The cast below throws if SelectedItems is not an ObservableCollection of Object; a

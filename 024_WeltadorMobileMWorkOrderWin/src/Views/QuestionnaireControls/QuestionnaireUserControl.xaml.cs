@@ -8,6 +8,11 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.QuestionnaireControls
 {
     public sealed partial class QuestionnaireUserControl : UserControl
     {
+        public QuestionnaireUserControl()
+        {
+            this.InitializeComponent();
+        }
+
 
         private void QuestionnaireUserControl_Loaded(object sender, RoutedEventArgs e)
         {

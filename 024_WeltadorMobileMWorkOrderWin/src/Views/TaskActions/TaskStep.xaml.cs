@@ -7,7 +7,7 @@ using Windows.UI.Xaml.Controls;
 
 namespace Weltador.Mobile.MWorkOrder.Win.Views.TaskActions
 {
-    public sealed partial class TaskStep
+    public sealed partial class TaskStep : UILogic.Win.BaseClasses.TaskActionView
     {
         public TaskStep()
         {

@@ -26,10 +26,10 @@ namespace WelriVio.Framework.UI.Controls
 			this.NavigationCacheMode = Windows.UI.Xaml.Navigation.NavigationCacheMode.Required;
 		}
 
-		[Microsoft.Practices.Unity.InjectionMethod]
+		[Unity.InjectionMethod]
 		public void Initialize(IUiController uiController, IDatabaseController dbController)
 		{
-			_formData = new DatabaseTablesFormData(uiController, dbController, ColumnsSelectionChangedEventHandler, FilterByColumnValueChangedEventHandler);
+			_formData = new DatabaseTablesFormData(dbController, ColumnsSelectionChangedEventHandler, FilterByColumnValueChangedEventHandler);
 		}
 
 		private void FilterByColumnValueChangedEventHandler(object sender, ValueChangedEventArgs valueChangedEventArgs)

@@ -7,6 +7,11 @@ namespace WelriVio.Framework.UI.Controls
 {
    public sealed partial class RowHeader : UserControl
    {
+      public RowHeader()
+      {
+         this.InitializeComponent();
+      }
+
 
       private void RowHeader_DataContextChanged(FrameworkElement sender, DataContextChangedEventArgs args)
       {

@@ -7,6 +7,11 @@ namespace WelriVio.Framework.UI.Controls
 {
    public sealed partial class RowItem : UserControl
    {
+      public RowItem()
+      {
+         this.InitializeComponent();
+      }
+
       private const int NoOfColumns = 8;
 
       private void TableItem_DataContextChanged(FrameworkElement sender, DataContextChangedEventArgs args)

@@ -1,6 +1,6 @@
 using WelriVio.Framework.Data;
 using WelriVio.Framework.Parameters;
-using Microsoft.Practices.Unity;
+using Unity;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Navigation;
 using System.Collections.Generic;

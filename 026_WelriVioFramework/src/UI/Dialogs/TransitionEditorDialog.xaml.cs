@@ -40,7 +40,7 @@ namespace WelriVio.Framework.UI.Dialogs
 			Form = new Form();
 			// A create operation is edited as a new record; any other operation uses update
 			// editing.
-			Form.EditState = _transition.TransitionRow.Operation == OperationType.Create ? FieldEditState.Edit : FieldEditState.UpdateEdit;
+			Form.EditState = _transition.TransitionRow.Operation == OperationType.Insert ? FieldEditState.Insert : FieldEditState.Update;
 			Form.IsDesignerAllowed = false;
 			var tranName = new TextField { Name = WelriVio.UI.Properties.Resources.Transaction, Value = _transition.GetTransitionName(_metaModel), IsReadOnly = true };
 			Form.AllFields.Add(tranName);

@@ -4,7 +4,7 @@ using WelriVio.UI;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Properties;
 using WelriVio.Utility;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
 using System;
 using System.ComponentModel;

@@ -1,7 +1,7 @@
 using WelriVio.UI;
 using WelriVio.UI.Observables;
 using WelriVio.Utility;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
 using System;
 using System.Reflection;

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using WelriVio.UI;
+using WelriVio.Utility;
 using Prism.Events;
 using Windows.UI.Popups;
 
@@ -120,7 +121,7 @@ namespace WelriVio.Framework.UI.Observables
                     string message = Properties.Resources.FailedToSaveChanges;
                     // Database errors with a specific type pass their own message to the user.
                     // Generic ones and all other exceptions show the fixed failure text.
-                    if (exception is Database.DbException dbException && dbException.ExceptionType != Database.DbExceptionType.Generic)
+                    if (exception is Database.DbException dbException && dbException.ExceptionType != Database.DbExceptionType.Unknown)
                         message = exception.Message;
 
                     // IsSaving stays true until the dialog closes, so the commands stay disabled

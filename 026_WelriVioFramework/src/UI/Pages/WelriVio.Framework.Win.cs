@@ -42,7 +42,7 @@ namespace WelriVio.Framework.UI.Pages
     using Windows.UI;
     using Windows.UI.Core;
     using Windows.UI.Xaml.Media;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using WelriVio.Data;
     using WelriVio.Data.Transitions;
     using WelriVio.Framework;
@@ -315,9 +315,9 @@ namespace WelriVio.Framework.UI.Pages
             try
             {
                 var c = this._db.CreateDataContext();
-                // Only rows still in SyncState.Normal count as pending. For example, 3 such rows
+                // Only rows still in SyncState.Unsent count as pending. For example, 3 such rows
                 // give the PendingTransactions text with 3, and 1 row gives the singular text.
-                this._pendingTransactionsCount = c.TransitionRows.Where(x => x.SyncState == SyncState.Normal).Count();
+                this._pendingTransactionsCount = c.TransitionRows.Where(x => x.SyncState == SyncState.Unsent).Count();
             }
             catch (Exception)
             {

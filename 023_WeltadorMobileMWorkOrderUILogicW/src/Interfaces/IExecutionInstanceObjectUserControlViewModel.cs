@@ -1,0 +1,6 @@
+namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces
+{
+    public interface IExecutionInstanceObjectUserControlViewModel
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using WelriVio.UI.Navigation;
+
+namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces
+{
+    public interface IStockOrdersUserControlViewModel : INavigationAware
+    {
+    }
+}

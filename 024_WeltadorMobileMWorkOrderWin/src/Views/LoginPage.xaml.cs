@@ -1,0 +1,27 @@
+using WelriVio.Framework;
+using WelriVio.Framework.UI.Controls;
+using WelriVio.Localization;
+using Windows.UI.Xaml.Controls;
+using Windows.UI.Xaml.Navigation;
+
+namespace Weltador.Mobile.MWorkOrder.Win.Views
+{
+    public sealed partial class LoginPage : Page
+    {
+        public LoginPage()
+        {
+            DataContext = Resolver.Resolve<LoginFormViewModel>();
+            this.InitializeComponent();
+            LoginButton.Content = WelriVio.UI.Properties.Resources.Login;
+            ConnectButton.Content = Strings.Connect;
+            DeactivateButton.Content = Strings.Deactivate;
+            AboutButton.Content = Strings.About;
+        }
+
+        protected override void OnNavigatedTo(NavigationEventArgs e)
+        {
+            base.OnNavigatedTo(e);
+            ((LoginFormViewModel)DataContext).OnNavigatedTo(e.Parameter);
+        }
+    }
+}
