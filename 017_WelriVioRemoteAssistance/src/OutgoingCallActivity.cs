@@ -18,7 +18,7 @@ using WelriVio.UI.Assets;
 using WelriVio.UI.Helpers;
 using WelriVio.UI.Services;
 using WelriVio.Utility;
-using Unity.Attributes;
+using Unity;
 
 namespace WelriVio.RemoteAssistance
 {

@@ -18,7 +18,16 @@ namespace WelriVio.RemoteAssistance
     public static class RemoteAssistanceNotifications
     {
         /// <summary>
-        /// Returns an empty dictionary when the category is not MissedCall, the device is offline,
+        /// The activity the missed-call notification opens (RemoteAssistanceTabActivity). It lives in
+        /// 014 with its Contacts and Recents tabs, which this part cannot reference, so 014's
+        /// RemoteAssistanceDialogManager sets it when it is created.
+        /// </summary>
+        public static Type TabActivityType { get; set; }
+
+        /// <summary>
+        /// A call request the caller cancelled before this device answered (VIDEO_REQUEST_CANCELLED
+        /// with no session here) is a missed call.
+        /// Returns an empty dictionary when the category is not that, the device is offline,
         /// either service cannot be resolved, or a session is active; callers must handle that
         /// case.
         /// </summary>
@@ -26,7 +35,7 @@ namespace WelriVio.RemoteAssistance
         {
             var notification = new Dictionary<string, object>();
             if (Resolver.TryResolve<IOnlineDataHandler>(out var onlineDataHandler) &&
-                remoteAssistanceNotification.NotificationCategory == RemoteAssistanceNotificationCategory.MissedCall &&
+                remoteAssistanceNotification.NotificationCategory == RemoteAssistanceNotificationCategory.VideoRequestCancelled &&
                 onlineDataHandler.IsOnline &&
                 Resolver.TryResolve<IRemoteAssistanceService>(out var remoteAssistanceService) &&
                 remoteAssistanceService?.Session == null)
@@ -63,7 +72,7 @@ namespace WelriVio.RemoteAssistance
                 b.PutString("notification_type", "remote_assistance");
                 // The "remote_assistance" extra makes the tab activity open on the recents tab and
                 // clear the counts.
-                var i = new Intent(context, typeof(RemoteAssistanceTabActivity));
+                var i = new Intent(context, TabActivityType ?? throw new InvalidOperationException(nameof(TabActivityType) + " is not set"));
                 i.PutExtras(b);
 
                 var pendingIntent = PendingIntent.GetActivity(context, 0, i, PendingIntentFlags.Immutable);

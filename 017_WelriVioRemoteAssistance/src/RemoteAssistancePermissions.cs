@@ -1,4 +1,4 @@
-using Android.Manifest;
+using static Android.Manifest;
 
 namespace WelriVio.Framework.UI.RemoteAssistance
 {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Runtime.Loader;
 using System.Text;
 using System.Threading;
@@ -26,6 +27,7 @@ namespace AndroidHost
   menu                      list the menu items; menu <item> picks one (by title or id); 'menu up' is the navigation button
   dialog <button>           a button of the open dialog (its text, or positive/negative/neutral), or a snackbar's action
   wait [seconds]            let the app run (until idle, or for the given seconds)
+  push [key=value ...]      a push message with these data values reaches the app's messaging service
   quit";
 
 		public static int Main(string[] args)
@@ -69,6 +71,15 @@ namespace AndroidHost
 			{
 				var candidate = Path.Combine(appDir, name.Name + ".dll");
 				return File.Exists(candidate) ? context.LoadFromAssemblyPath(candidate) : null;
+			};
+			// Native libraries of the app's packages sit under runtimes/<os>-<arch>/native, as they would in an APK's lib folder.
+			var native = Path.Combine(appDir, "runtimes", (OperatingSystem.IsWindows() ? "win" : OperatingSystem.IsMacOS() ? "osx" : "linux") + "-" + RuntimeInformation.ProcessArchitecture.ToString().ToLowerInvariant(), "native");
+			AssemblyLoadContext.Default.ResolvingUnmanagedDll += (assembly, name) =>
+			{
+				foreach (var file in new[] { name, "lib" + name + ".so", name + ".dll", "lib" + name + ".dylib" })
+					if (NativeLibrary.TryLoad(Path.Combine(native, file), out var handle))
+						return handle;
+				return IntPtr.Zero;
 			};
 			Device.DataDir = Path.GetFullPath(data);
 			Directory.CreateDirectory(Device.DataDir);
@@ -168,6 +179,10 @@ namespace AndroidHost
 						break;
 					case "dialog":
 						Driver.DialogButton(string.Join(" ", words.Skip(1)));
+						break;
+					case "push":
+						if (!Push.Deliver(words.Skip(1).Select(w => w.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "")))
+							Console.WriteLine("(the app has no messaging service)");
 						break;
 					case "wait":
 						if (words.Count > 1)

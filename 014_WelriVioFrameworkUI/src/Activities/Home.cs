@@ -23,7 +23,6 @@ namespace WelriVio.Framework.UI.Activities
     using WelriVio.Utility;
     using Prism.Events;
     using Unity;
-    using Unity.Attributes;
 
     /// <summary>
     /// Dashboard activity that lays out the menu tiles in a grid, keeps counters and the status

@@ -14,15 +14,13 @@ namespace WelriVio.Framework.UI.Activities
     using WelriVio.Framework.UI.Fragments;
     using WelriVio.Localization;
     using WelriVio.UI.Controls;
-    using WelriVio.UI.DataBinding;
     using WelriVio.UI.Forms;
     using WelriVio.UI.Helpers;
     using WelriVio.UI.Images;
     using WelriVio.UI.Navigation;
     using WelriVio.UI.Services;
-    using WelriVio.UI.Tokens;
     using WelriVio.Utility;
-    using Unity.Attributes;
+    using Unity;
     using Android.Widget;
     using Android.Graphics.Drawables;
     using Android.Graphics;
@@ -32,12 +30,13 @@ namespace WelriVio.Framework.UI.Activities
     /// connecting.
     /// </summary>
     [Activity]
-    public sealed class Login : FormActivity<LoginFormData>
+    public class Login : FormActivity<LoginFormData>
     {
         public static readonly ISettings LocationPermissionSettings = AppDataSettings.Current;
         private const string LoadingDialogStateName = "LoadingDialog";
         private ITouchApp _touchApp;
         private ISystemNavigator _systemNavigator;
+        private IDialogService _dialogService;
         private ProgressDialog _loadingDialog;
         private AppRegistration _appReg;
         private Button _proceedButton;
@@ -45,6 +44,22 @@ namespace WelriVio.Framework.UI.Activities
         private ActionMenuItem _aboutMenuItem;
 
         public sealed override bool ShowNavigationMenu => false;
+
+        /// <summary>
+        /// Where About leads; null for the system's about screen.
+        /// </summary>
+        protected virtual WelriVio.UI.Services.NavigationLocation AboutNavigationLocation => null;
+
+        protected virtual int? AppIcon => null;
+
+        protected virtual string AppName => null;
+
+        /// <summary>
+        /// Whether a session without a system id (a developer session) may be started.
+        /// </summary>
+        protected virtual bool AllowDevScaffold => true;
+
+        protected virtual bool TryMeModeAvailable => true;
 
         protected override void OnCreate(Bundle bundle)
         {
@@ -70,12 +85,16 @@ namespace WelriVio.Framework.UI.Activities
             SetContentView(Resource.Layout.Login);
             var appIcon = FindViewById<UmaImageView>(Resource.Id.header_icon);
 
-            if (_appReg.AppLogo != null)
+            if (AppIcon.HasValue)
+            {
+                appIcon.SetBackgroundResource(AppIcon.Value);
+            }
+            else if (_appReg.AppLogo != null)
             {
                 appIcon.Image = _appReg.AppLogo;
             }
 
-            FindViewById<TextView>(Resource.Id.header_app_name).Text = _appReg.Name;
+            FindViewById<TextView>(Resource.Id.header_app_name).Text = AppName ?? _appReg.Name;
             FindViewById<TextView>(Resource.Id.header_app_version).Text = _appReg.DisplayVersion;
             var internalUse = FindViewById<LinearLayout>(Resource.Id.InternalUseLinearLayout);
 
@@ -83,7 +102,7 @@ namespace WelriVio.Framework.UI.Activities
             {
                 internalUse.Visibility = ViewStates.Visible;
                 internalUse.SetBackgroundColor(UmaColors.WeltadorOrange.ToUIColor());
-                FindViewById<UmaImageView>(Resource.Id.MaintenanceIcon).Image = Icons.IconUtils.Maintenance.NewWithColor(UmaColors.White);
+                FindViewById<UmaImageView>(Resource.Id.MaintenanceIcon).Image = WelriVio.UI.Icons.IconUtils.Maintenance.NewWithColor(UmaColors.White);
                 FindViewById<TextView>(Resource.Id.InternalUseTextView).Text = Strings.ForInternalUseOnly;
             }
             else
@@ -93,7 +112,7 @@ namespace WelriVio.Framework.UI.Activities
 
             _proceedButton = FindViewById<Button>(Resource.Id.Proceed);
             _proceedButton.Text = Strings.Connect;
-            _proceedButton.SetAutomationIdentifier(Controls.AutomationIdentifiers.LoginButton);
+            _proceedButton.SetAutomationIdentifier(AutomationIdentifiers.LoginButton);
             _proceedButton.Visibility = ViewStates.Visible;
             _proceedButton.Enabled = true;
             _proceedButton.Click += ProceedButton_Click;
@@ -101,7 +120,7 @@ namespace WelriVio.Framework.UI.Activities
             _disconnectView = FindViewById<TextView>(Resource.Id.Disconnect);
             _disconnectView.Text = Strings.Deactivate;
             _disconnectView.Click += DisconnectView_Click;
-            _disconnectView.SetAutomationIdentifier(Controls.AutomationIdentifiers.DeactivateButton);
+            _disconnectView.SetAutomationIdentifier(AutomationIdentifiers.DeactivateButton);
             _aboutMenuItem = new ActionMenuItem(Strings.About)
             {
                 ShowAsAction = ShowAsAction.IfRoom,
@@ -123,11 +142,13 @@ namespace WelriVio.Framework.UI.Activities
             _touchApp = app;
             _appReg = appReg;
             _systemNavigator = systemNavigator;
+            _dialogService = dialogService;
             // After a restore, the restored FormData is kept and not replaced.
             if (!RestoredFormData)
             {
                 FormData = new LoginFormData(app, logger, appSettings, dialogService);
             }
+            FormData.IsTryMeVisible = !FormData.DevScaffold && TryMeModeAvailable && FormData.ShowTryMeButton;
         }
 
         protected override void OnResume()
@@ -161,6 +182,12 @@ namespace WelriVio.Framework.UI.Activities
         {
             // Compares with the current button text, which UpdateButtonState takes from FormData.
             // Only the connect case resets the location prompt and logs root status.
+            if (!AllowDevScaffold && FormData.DevScaffold)
+            {
+                await _dialogService.Alert(Properties.Resources.SystemID, WelriVio.UI.Properties.Resources.FieldIsRequired);
+                return;
+            }
+
             if (_proceedButton.Text.Equals(Strings.Connect))
             {
                 LocationPermissionSettings.Set("IsLocationPermissionDenied", LocationPermission.LocationPermissionNotYetGiven.ToString());
@@ -182,7 +209,14 @@ namespace WelriVio.Framework.UI.Activities
 
         private void AboutMenuItem_OnSelected(MenuItem menuItem, IMenuItem platformMenuItem)
         {
-            _systemNavigator.NavigateToAboutAsync();
+            if (AboutNavigationLocation != null && Resolver.TryResolve(out INavigationService navigationService))
+            {
+                navigationService.NavigateTo<NavigationParameter>(AboutNavigationLocation, null);
+            }
+            else
+            {
+                _systemNavigator.NavigateToAboutAsync();
+            }
         }
 
         private void OnCanInteractChanged()
@@ -239,7 +273,7 @@ namespace WelriVio.Framework.UI.Activities
                 if (rootStatus == RootDetectionUtil.RootStatus.Rooted.ToString())
                 {
                     await _touchApp.AddClientLog(Strings.RootedMessage, MessageType.Warning.ToString());
-                    RootDetectionUtil.RootSettings.Set("RootStatus", RootDetectionUtil.RootStatus.Logged);
+                    RootDetectionUtil.RootSettings.Set("RootStatus", RootDetectionUtil.RootStatus.Logged.ToString());
                 }
             }
         }

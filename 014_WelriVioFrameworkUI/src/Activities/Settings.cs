@@ -7,7 +7,6 @@ namespace WelriVio.Framework.UI.Activities
     using WelriVio.Localization;
     using WelriVio.UI.Forms;
     using Unity;
-    using Unity.Attributes;
 
     /// <summary>
     /// Settings screen. Its form data is injected, not created here.

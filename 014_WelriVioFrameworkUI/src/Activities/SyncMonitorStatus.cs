@@ -4,17 +4,15 @@ using Android.Views;
 using Android.Widget;
 using WelriVio.AppData.Database;
 using WelriVio.Framework.App;
-using WelriVio.Framework.UI.Screens;
 using WelriVio.Localization;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Helpers;
 using WelriVio.UI.Services;
 using WelriVio.Utility;
-using Unity.Attributes;
+using Unity;
 
 namespace WelriVio.Framework.UI.Activities
 {
-	using Android;
 	using Android.Animation;
 	using Android.App;
 	using Android.Content;
@@ -30,7 +28,6 @@ namespace WelriVio.Framework.UI.Activities
 	using Android.Widget;
 	using WelriVio.Utility;
 	using System;
-	using Unity.Attributes;
 	using Unity.Injection;
 
 	/// <summary>

@@ -12,11 +12,11 @@ using WelriVio.Localization;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Lists;
 using WelriVio.Utility;
-using Unity.Attributes;
+using Unity;
 
 namespace WelriVio.Framework.UI.Activities
 {
-	internal class SyncMonitorTransactions : ListTab<TransitionsListData, TransitionItem>
+	public class SyncMonitorTransactions : ListTab<TransitionsListData, TransitionItem>
 	{
 		/// <summary>
 		/// Each row holds two stacked TextViews: the transition name, and below it its send status.
@@ -71,9 +71,9 @@ namespace WelriVio.Framework.UI.Activities
 			{
 				switch (item.SyncState)
 				{
-					// Sending and Resending both show as "sent".
-					case SyncState.Sending:
-					case SyncState.Resending:
+					// Sent and acknowledged (the server's answer being handled) both show as "sent".
+					case SyncState.Sent:
+					case SyncState.SentAcknowledged:
 						return Strings.Sent;
 
 					case SyncState.Failed:
@@ -83,8 +83,8 @@ namespace WelriVio.Framework.UI.Activities
 							? string.Format(Strings.FailedMessage, item.ErrorMessage)
 							: Strings.Failed;
 
-					case SyncState.Waiting:
-					// Waiting and any unknown state both show as waiting.
+					case SyncState.Unsent:
+					// Not yet sent and any unknown state both show as waiting.
 					default:
 						return Strings.Waiting;
 				}

@@ -16,6 +16,7 @@ namespace WelriVio.Framework.UI.Attachments
     /// Handling rotation and size changes itself avoids recreating the activity and reloading
     /// attachments.
     /// </summary>
+    [WelriVio.UI.Navigation.Page("Attachments")]
     [Activity(Label = "AttachmentsActivity", ConfigurationChanges = Android.Content.PM.ConfigChanges.ScreenLayout | Android.Content.PM.ConfigChanges.ScreenSize | Android.Content.PM.ConfigChanges.Orientation)]
     public class AttachmentsActivity : SessionTabActivity, INavigatedTo, IActivable
     {
@@ -127,7 +128,7 @@ namespace WelriVio.Framework.UI.Attachments
         {
             // A parameter update refreshes the existing lists without waiting and keeps the
             // current tabs.
-            if (args.NavigationMode == NavigationMode.ParameterUpdate)
+            if (args.NavigationMode == NavigationMode.Refresh)
             {
                 _viewModel.Media.UpdateAsync();
                 _viewModel.Documents.UpdateAsync();

@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using WelriVio.Framework.UI.Pages;
 using WelriVio.UI.Controls;
-using WelriVio.UI.Filtering;
 using WelriVio.UI.Helpers;
 using WelriVio.UI.Navigation;
 using WelriVio.Utility;
@@ -43,7 +42,7 @@ namespace WelriVio.Framework.UI.Attachments
             // The icon is expected to always be the same so store it as a static variable so that it can be reused
             if (_storedIcon == null)
             {
-                _storedIcon = new Images.UmaImageView(Android.App.Application.Context, _commandItem.Icon, Color.White).ToDrawable(24, 24);
+                _storedIcon = new WelriVio.UI.Images.UmaImageView(Android.App.Application.Context, _commandItem.Icon, Color.White).ToDrawable(24, 24);
             }
 
             _countDrawable = new BadgeCountDrawable();

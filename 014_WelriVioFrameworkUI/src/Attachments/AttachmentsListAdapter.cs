@@ -2,7 +2,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Views;
 using Android.Widget;
-using WelriVio.UI.Comparers;
 using WelriVio.UI.Controls;
 
 namespace WelriVio.Framework.UI.Attachments

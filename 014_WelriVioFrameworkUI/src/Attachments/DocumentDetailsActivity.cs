@@ -11,6 +11,7 @@ namespace WelriVio.Framework.UI.Attachments
     /// Handles rotation and size changes itself, so the activity and its form data survive them
     /// without being recreated.
     /// </summary>
+    [WelriVio.UI.Navigation.Page("DocumentDetails")]
     [Activity(ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize | ConfigChanges.ScreenLayout, Label = "Document")]
     public sealed class DocumentDetailsActivity : SessionFormActivity<DocumentFormData>, INavigatedTo
     {

@@ -4,7 +4,6 @@ using Android.Views;
 using WelriVio.Framework.UI.Pages;
 using WelriVio.Localization;
 using WelriVio.UI.Controls;
-using WelriVio.UI.Modals;
 using WelriVio.UI.Navigation;
 using System.ComponentModel;
 
@@ -85,7 +84,7 @@ namespace WelriVio.Framework.UI.Attachments
         {
             // Unlike the activity, Refresh does not reload here, only the first arrival or New
             // navigation.
-            if (!_hasLoaded || args.NavigationMode == UI.Navigation.NavigationMode.New)
+            if (!_hasLoaded || args.NavigationMode == WelriVio.UI.Navigation.NavigationMode.New)
             {
                 var param = NavigationParameter.FromNavigationParameter<DocumentNavParam>(args.Parameter);
                 // With null FormData the conditional yields a null task, and awaiting it throws.

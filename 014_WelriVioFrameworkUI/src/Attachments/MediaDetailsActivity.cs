@@ -7,6 +7,7 @@ using System.ComponentModel;
 
 namespace WelriVio.Framework.UI.Attachments
 {
+    [WelriVio.UI.Navigation.Page("MediaDetails")]
     [Activity(ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize | ConfigChanges.ScreenLayout, Label = "Media")]
     public sealed class MediaDetailsActivity : SessionFormActivity<MediaFormData>, INavigatedTo
     {

@@ -4,7 +4,6 @@ using Android.Views;
 using WelriVio.Framework.UI.Pages;
 using WelriVio.Localization;
 using WelriVio.UI.Controls;
-using WelriVio.UI.Modals;
 using WelriVio.UI.Navigation;
 using System.ComponentModel;
 
@@ -81,7 +80,7 @@ namespace WelriVio.Framework.UI.Attachments
         {
             // Reloads only on the first arrival or New navigation. Refresh does not reload, unlike
             // in the activity.
-            if (!_hasLoaded || args.NavigationMode == UI.Navigation.NavigationMode.New)
+            if (!_hasLoaded || args.NavigationMode == WelriVio.UI.Navigation.NavigationMode.New)
             {
                 var param = NavigationParameter.FromNavigationParameter<MediaNavParam>(args.Parameter);
                 // The null-conditional await throws when FormData is null.

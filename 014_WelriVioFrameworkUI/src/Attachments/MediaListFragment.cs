@@ -8,7 +8,6 @@ using WelriVio.Localization;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Helpers;
 using WelriVio.UI.Lists;
-using WelriVio.UI.Modals;
 
 namespace WelriVio.Framework.UI.Attachments
 {

@@ -47,7 +47,7 @@ namespace WelriVio.Framework.UI.Commands
 
 		public CommandButtonGridView(Context context) : base(context)
 		{
-			Orientation = Orientation.Vertical;
+			Orientation = Android.Widget.Orientation.Vertical;
 		}
 
 		public CommandButtonGridView(Context context, CommandBlock commands) : this(context)

@@ -70,7 +70,7 @@ public class ChangePasswordDialog : UmaResultDialog<ChangePasswordDialog.Result>
                         // NewPassword is set whenever Status is ChangePassword, because only the
                         // OK button produces that status.
                         await app.ChangePassword(result.NewPassword!);
-                        return ChangePasswordDialogResult.ChangePassword;
+                        return ChangePasswordDialogResult.PasswordChanged;
                     }
                     catch (Exception exception)
                     {

@@ -57,7 +57,7 @@ namespace WelriVio.Framework.UI.Elements
 
         public ElementContainer(Context context) : base(context)
         {
-            Orientation = Orientation.Vertical;
+            Orientation = Android.Widget.Orientation.Vertical;
             SetBackgroundColor(UmaColor.FromGraniteToken("granite-color-background").ToUIColor());
             Elevation = 3;
 

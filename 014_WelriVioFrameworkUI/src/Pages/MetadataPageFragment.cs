@@ -27,7 +27,7 @@ namespace WelriVio.Framework.UI.Pages
          Resolver.BuildUp(this);
       }
 
-      [Unity.Attributes.InjectionMethod]
+      [Unity.InjectionMethod]
       public void Initialize(IMetadata metadata)
       {
          _metadata = metadata;

@@ -11,7 +11,7 @@ namespace WelriVio.Framework.UI.Pages
       {
          // Without a ready session, subclass setup is skipped and the user is sent back to the
          // app.
-         if (!Resolver.TryResolve(out ITouchApp touchapp) || touchapp.CurrentSession == null || !touchapp.CurrentSession.IsDataReady)
+         if (!Resolver.TryResolve(out ITouchApp touchapp) || touchapp.CurrentSession == null || !touchapp.CurrentSession.IsInitialized)
          {
             this.FinishAffinity();
 

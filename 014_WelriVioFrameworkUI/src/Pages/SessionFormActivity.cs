@@ -11,7 +11,7 @@ namespace WelriVio.Framework.UI.Pages
       {
          // The screen opens only when a session exists and its data is ready; otherwise it closes
          // and hands control back to the app.
-         if (!Resolver.TryResolve(out ITouchApp touchapp) || touchapp.CurrentSession == null || !touchapp.CurrentSession.IsDataReady)
+         if (!Resolver.TryResolve(out ITouchApp touchapp) || touchapp.CurrentSession == null || !touchapp.CurrentSession.IsInitialized)
          {
             // Closes this activity and those under it in the same task.
             this.FinishAffinity();

@@ -11,7 +11,7 @@ namespace WelriVio.Framework.UI.Pages
       {
          // Same session rule as the form activity: without a ready session, the whole task is
          // finished and the app is reopened.
-         if (!Resolver.TryResolve(out ITouchApp touchapp) || touchapp.CurrentSession == null || !touchapp.CurrentSession.IsDataReady)
+         if (!Resolver.TryResolve(out ITouchApp touchapp) || touchapp.CurrentSession == null || !touchapp.CurrentSession.IsInitialized)
          {
             this.FinishAffinity();
 

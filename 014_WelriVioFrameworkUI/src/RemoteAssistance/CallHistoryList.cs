@@ -9,6 +9,7 @@ using AndroidX.AppCompat.Widget;
 
 using WelriVio.Framework.App;
 using WelriVio.Framework.RemoteAssistance;
+using WelriVio.RemoteAssistance;
 using WelriVio.Localization;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Helpers;
@@ -17,7 +18,7 @@ using WelriVio.UI.Images;
 using WelriVio.UI.Services;
 using WelriVio.Utility;
 
-using Unity.Attributes;
+using Unity;
 
 using UmaColors = WelriVio.Utility.UmaColors;
 using UmaImageView = WelriVio.UI.Images.UmaImageView;
@@ -38,7 +39,7 @@ namespace WelriVio.Framework.UI.RemoteAssistance
         {
             // The user name is the key that decides whether an entry was placed or received, both
             // here and in the adapter.
-            _currentUser = app.CurrentSession.Account.UserName;
+            _currentUser = app.CurrentAccount.UserName;
             _dialogService = dialogService;
             ListData = contactsListData;
             Adapter = new CallHistoryAdapter(Context, ListData.Items, _currentUser);
@@ -190,7 +191,7 @@ namespace WelriVio.Framework.UI.RemoteAssistance
                 {
                     itemView = new LinearLayout(_context)
                     {
-                        Orientation = Orientation.Horizontal,
+                        Orientation = Android.Widget.Orientation.Horizontal,
                         LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent)
                         { Gravity = GravityFlags.CenterVertical }
                     };

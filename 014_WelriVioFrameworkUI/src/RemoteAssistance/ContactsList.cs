@@ -7,6 +7,7 @@ using AndroidX.AppCompat.Widget;
 
 using WelriVio.Framework.App;
 using WelriVio.Framework.RemoteAssistance;
+using WelriVio.RemoteAssistance;
 using WelriVio.Localization;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Helpers;
@@ -15,9 +16,8 @@ using WelriVio.UI.Images;
 using WelriVio.UI.Services;
 using WelriVio.Utility;
 
-using Unity.Attributes;
+using Unity;
 
-using UmaColorExtension = WelriVio.Utility.UmaColorExtension;
 using UmaColors = WelriVio.Utility.UmaColors;
 using UmaImageView = WelriVio.UI.Images.UmaImageView;
 
@@ -79,8 +79,8 @@ namespace WelriVio.Framework.UI.RemoteAssistance
             {
                 if (DevicePermissions.PermissionGranted(RemoteAssistancePermissions.Permissions))
                 {
-                    // Contacts marked Offline are ignored without any message.
-                    if (item != null && item.AvailabilityDb != RemoteAssistAvailability.Offline)
+                    // Contacts marked do-not-disturb are ignored without any message.
+                    if (item != null && item.AvailabilityDb != RemoteAssistAvailability.DoNotDisturb)
                     {
                         var intent = new Intent(Activity, typeof(OutgoingCallActivity));
                         intent.PutExtra("Id", item.Id);
@@ -136,7 +136,7 @@ namespace WelriVio.Framework.UI.RemoteAssistance
                 {
                     itemView = new LinearLayout(parent.Context)
                     {
-                        Orientation = Orientation.Horizontal,
+                        Orientation = Android.Widget.Orientation.Horizontal,
                         LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent)
                         { Gravity = GravityFlags.CenterVertical }
                     };
@@ -152,14 +152,14 @@ namespace WelriVio.Framework.UI.RemoteAssistance
                 opParams.Width = 20;
                 opParams.Gravity = GravityFlags.CenterVertical;
                 opMarker.LayoutParameters = opParams;
-                // Only Offline and Online set a colour. Any other availability leaves the
+                // Only DoNotDisturb (red) and Available (green) set a colour. Any other availability leaves the
                 // background from the row's earlier use.
                 switch (item.AvailabilityDb)
                 {
-                    case RemoteAssistAvailability.Offline:
+                    case RemoteAssistAvailability.DoNotDisturb:
                         opMarker.SetBackgroundColor(UmaColors.WeltadorRed.ToUIColor());
                         break;
-                    case RemoteAssistAvailability.Online:
+                    case RemoteAssistAvailability.Available:
                         opMarker.SetBackgroundColor(UmaColors.WeltadorGreen.ToUIColor());
                         break;
                 }

@@ -5,7 +5,7 @@ using Android.Telecom;
 using WelriVio.AppData.Execution;
 using WelriVio.Framework.RemoteAssistance;
 using WelriVio.Localization;
-using WelriVio.UI.Android;
+using WelriVio.RemoteAssistance;
 using WelriVio.UI.Services;
 using Java.Util;
 using System;
@@ -27,6 +27,8 @@ namespace WelriVio.Framework.UI.RemoteAssistance
             _activityService = activityService;
             _dialogService = dialogService;
             _remoteAssistanceService = remoteAssistanceService;
+            // The missed-call notification (017) opens this part's tab activity.
+            RemoteAssistanceNotifications.TabActivityType = typeof(RemoteAssistanceTabActivity);
         }
 
         /// <summary>
@@ -42,7 +44,7 @@ namespace WelriVio.Framework.UI.RemoteAssistance
             Activity currentActivity = _activityService?.CurrentActivity;
             switch (notification.NotificationCategory)
             {
-                case RemoteAssistanceNotificationCategory.NewSession:
+                case RemoteAssistanceNotificationCategory.VideoRequested:
                     // A new session is declined as busy while another session is active or the
                     // incoming-call screen is already showing; the caller receives
                     // Strings.UserBusy with the "Busy" code.
@@ -73,7 +75,7 @@ namespace WelriVio.Framework.UI.RemoteAssistance
 
                 // The telecom call is placed even when no outgoing-call screen is showing, but the
                 // switch to the ongoing-call screen happens only if that screen is current.
-                case RemoteAssistanceNotificationCategory.AcceptSession:
+                case RemoteAssistanceNotificationCategory.VideoRequestAccepted:
                     ConnectToOutgoingService();
                     OutgoingCallActivity outgoingCallActivity = currentActivity as OutgoingCallActivity;
                     if (outgoingCallActivity != null)
@@ -111,7 +113,7 @@ namespace WelriVio.Framework.UI.RemoteAssistance
                         _context.StartActivity(ongoingIntent);
                     }
                     break;
-                case RemoteAssistanceNotificationCategory.EndSession:
+                case RemoteAssistanceNotificationCategory.VideoRequestCancelled:
                     // Only the incoming-call screen is closed, and only for the session it was
                     // opened for. An EndSession for a different session ID leaves it open.
                     if ((currentActivity.GetType() == typeof(IncomingCallActivity)) && Object.Equals(_remoteAssistanceService.CurrentSessionID, notification.SessionId))
@@ -120,7 +122,7 @@ namespace WelriVio.Framework.UI.RemoteAssistance
                         _remoteAssistanceService.CurrentSessionID = "";
                     }
                     break;
-                case RemoteAssistanceNotificationCategory.DeclineSession:
+                case RemoteAssistanceNotificationCategory.VideoRequestDeclined:
                     // A decline closes the outgoing-call screen and clears session state. The busy
                     // reason gets a localized text; any other reason shows the server's message.
                     if (currentActivity.GetType() == typeof(OutgoingCallActivity))
@@ -128,7 +130,7 @@ namespace WelriVio.Framework.UI.RemoteAssistance
                         _remoteAssistanceService.Session = null;
                         _remoteAssistanceService.CurrentSessionID = "";
                         currentActivity.Finish();
-                        if (notification.ReasonCode == RemoteAssistanceReasonCode.UserBusy)
+                        if (notification.ReasonCode == RemoteAssistanceReasonCode.Busy)
                         {
                         await _dialogService.Alert("", Strings.UserBusy);
                     }

@@ -61,7 +61,11 @@ namespace WelriVio.Scanning.Android.Services
                     }
                 };
 
-                return writer.Write(data);
+                using (var stream = new System.IO.MemoryStream())
+                {
+                    writer.Write(data).Compress(Bitmap.CompressFormat.Png, 100, stream);
+                    return stream.ToArray();
+                }
             });
 
             return qrImg;

@@ -80,7 +80,7 @@ namespace WelriVio.UI.Controls
 				_pixelPadding = (int)DisplayHelper.ConvertDpToPixel(4, Context);
 			}
 
-			Orientation = Orientation.Horizontal;
+			Orientation = Android.Widget.Orientation.Horizontal;
 
 			Drawable drawable = new UmaImageView(Context, IconUtils.Location, UmaColors.WeltadorGrayDark.ToUIColor()).ToDrawable(40, 40);
 

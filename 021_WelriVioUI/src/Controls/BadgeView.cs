@@ -68,7 +68,7 @@ namespace WelriVio.UI.Controls
 			_container = new LinearLayout(Context);
 			_container.SetBackgroundResource(Resource.Drawable.BadgeBackground);
 
-			Orientation = Orientation.Horizontal;
+			Orientation = Android.Widget.Orientation.Horizontal;
 
 			int size = (int)DisplayHelper.ConvertDpToPixel(16, Context);
 
@@ -240,7 +240,7 @@ namespace WelriVio.UI.Controls
 			_container = new LinearLayout(Context);
 			_container.SetBackgroundResource(Resource.Drawable.BadgeBackground);
 
-			Orientation = Orientation.Horizontal;
+			Orientation = Android.Widget.Orientation.Horizontal;
 
 			int size = (int)DisplayHelper.ConvertDpToPixel(16, Context);
 

@@ -47,6 +47,7 @@ namespace WelriVio.UI.Controls
             _listImplementation = listImplementation;
             _listImplementation.OnItemSelected += (sender, item) => OnItemSelected(item);
             _listImplementation.OnShowFilterSelector += (sender, args) => OnShowFilterSelector();
+            _listImplementation.OnDesignClicked += (sender, args) => OnDesignClicked();
         }
 
         protected ListActivity() : this(new ListImplementation<T>())
@@ -69,7 +70,7 @@ namespace WelriVio.UI.Controls
             // stays null otherwise and OnCreateOptionsMenu and OnOptionsItemSelected test for
             // null.
             if (PlatformServices.BarcodeService != null)
-                _barcodeMenuItem = new ActionMenuItem(Uma.Localization.Strings.ScanBarcode)
+                _barcodeMenuItem = new ActionMenuItem(WelriVio.Localization.Strings.ScanBarcode)
                 {
                     Icon = AndroidX.Core.Content.ContextCompat.GetDrawable(Application.Context, Resource.Drawable.ic_barcode),
                     ShowAsAction = ShowAsAction.Always,
@@ -240,6 +241,16 @@ namespace WelriVio.UI.Controls
         }
 
         protected virtual void OnItemSelected(T item)
+        {
+        }
+
+        public bool IsDesignAllowed
+        {
+            get => _listImplementation.IsDesignAllowed;
+            set => _listImplementation.IsDesignAllowed = value;
+        }
+
+        protected virtual void OnDesignClicked()
         {
         }
         

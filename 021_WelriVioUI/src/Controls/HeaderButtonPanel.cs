@@ -17,7 +17,6 @@ using AndroidX.Core.Graphics.Drawable;
 using AndroidX.Core.Widget;
 using WelriVio.Utility;
 using WelriVio.UI.Helpers;
-using WelriVio.Utility.Android.Interfaces;
 using Color = Android.Graphics.Color;
 
 namespace WelriVio.UI.Controls
@@ -74,9 +73,11 @@ namespace WelriVio.UI.Controls
         protected abstract System.Threading.Tasks.Task GetPanelDetails();
 
         /// <summary>
-        /// Returns whether the buttons that have been selected should be changed or not
+        /// Returns whether the buttons that have been selected should be changed or not.
+        /// NavigationCompleted: the action ran, the buttons are rebuilt from Actions (as ChangeButtons);
+        /// NavigationCancelled: nothing changed, the buttons are re-enabled as they are (as DontChangeButtons).
         /// </summary>
-        public enum ButtonSelectedResult { ChangeButtons, DontChangeButtons }
+        public enum ButtonSelectedResult { ChangeButtons, DontChangeButtons, NavigationCompleted, NavigationCancelled }
 
         /// <summary>
         /// Result decides whether buttons are re-enabled as they are or rebuilt through
@@ -244,7 +245,7 @@ namespace WelriVio.UI.Controls
         {
             // Vertical stack: optional title at index 0, button row below.
             LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
-            Orientation = Orientation.Vertical;
+            Orientation = Android.Widget.Orientation.Vertical;
             // Margins around each button, 5 dp horizontally and 7 dp vertically, converted to
             // pixels for this device.
             _paddingWidthSize = (int) 5.ConvertDpToPixel(context);
@@ -253,7 +254,7 @@ namespace WelriVio.UI.Controls
             _buttonRow = new LinearLayout(context)
             {
                 LayoutParameters = new LinearLayout.LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent, 1f),
-                Orientation = Orientation.Horizontal
+                Orientation = Android.Widget.Orientation.Horizontal
             };
             _buttonRow.SetGravity(GravityFlags.End);
             AddView(_buttonRow);
@@ -351,7 +352,7 @@ namespace WelriVio.UI.Controls
                 // This rearrange clears the row, so the re-enable loop below only touches buttons
                 // added back afterwards.
                 ArrangeSubviews();
-                if (shouldWeChangeTheButtons == ButtonSelectedResult.DontChangeButtons)
+                if (shouldWeChangeTheButtons == ButtonSelectedResult.DontChangeButtons || shouldWeChangeTheButtons == ButtonSelectedResult.NavigationCancelled)
                 {
                     for (int buttonPosition = 0; buttonPosition < _buttonRow.ChildCount; buttonPosition++)
                     {
@@ -363,7 +364,7 @@ namespace WelriVio.UI.Controls
                     }
                 }
                 // Rebuilding creates new buttons, which start enabled.
-                if (shouldWeChangeTheButtons == ButtonSelectedResult.ChangeButtons)
+                if (shouldWeChangeTheButtons == ButtonSelectedResult.ChangeButtons || shouldWeChangeTheButtons == ButtonSelectedResult.NavigationCompleted)
                     UpdateActionItems();
 
                 // Let our client know that we've finished processing what happens when they've pressed a button (via the property BlockButtonInputOnInvoke
@@ -618,7 +619,7 @@ namespace WelriVio.UI.Controls
                 {
                     cell = new LinearLayout(parent.Context)
                     {
-                        Orientation = Orientation.Vertical,
+                        Orientation = Android.Widget.Orientation.Vertical,
                         LayoutParameters = new AbsListView.LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent)
                     };
                     cell.AddView(new AppCompatButton(parent.Context, null,

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using Android.OS;
 using Android.Views;
 using WelriVio.UI.Lists;
-using WelriVio.UI.Tabs;
 
 namespace WelriVio.UI.Controls
 {

@@ -15,7 +15,7 @@ namespace WelriVio.UI.Controls
     {
         public PickerButton(Context context, UmaImage image, string label) : base(context)
         {
-            Orientation = Orientation.Vertical;
+            Orientation = Android.Widget.Orientation.Vertical;
             Background = ContextCompat.GetDrawable(Context, Resource.Drawable.dotted_line_button_background);
             SetGravity(GravityFlags.Center);
             Initialize(image, label);

@@ -12,7 +12,7 @@ namespace WelriVio.UI.Controls
 
     using AndroidX.Fragment.App;
 
-    using WelriVio.Framework.Resolver;
+    using WelriVio.Framework;
     using WelriVio.Framework.UI.Elements;
     using WelriVio.Localization;
     using WelriVio.UI.Helpers;

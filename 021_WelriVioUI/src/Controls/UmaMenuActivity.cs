@@ -154,7 +154,7 @@ namespace WelriVio.UI.Controls
             if (SupportFragmentManager.BackStackEntryCount > 0)
             {
                 // Pop back stack if there are fragments in the backstack
-                SupportFragmentManager.PopBackStack(null, FragmentManager.PopBackStackInclusive);
+                SupportFragmentManager.PopBackStack(null, AndroidX.Fragment.App.FragmentManager.PopBackStackInclusive);
                 UpdateIndices();
             }
             else

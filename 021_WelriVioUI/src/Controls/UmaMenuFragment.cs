@@ -17,7 +17,6 @@ namespace WelriVio.UI.Controls
 
     using WelriVio.UI.Helpers;
 
-    using MenuItem = WelriVio.UI.Controls.MenuItem;
 
     /// <summary>
     ///     Provides a fragment for managing menu items and rendering fragments, based on which <see cref="MenuItem" />
@@ -195,7 +194,7 @@ namespace WelriVio.UI.Controls
             {
                 // An inclusive pop with a null name clears every entry, so Back always returns
                 // straight to the menu list, not one screen back.
-                ChildFragmentManager.PopBackStack(null, FragmentManager.PopBackStackInclusive);
+                ChildFragmentManager.PopBackStack(null, AndroidX.Fragment.App.FragmentManager.PopBackStackInclusive);
                 UpdateIndices();
             }
         }

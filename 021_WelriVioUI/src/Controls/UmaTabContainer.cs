@@ -149,7 +149,7 @@ namespace WelriVio.UI.Controls
 
         public void AddTab<T>(string title, int icon = 0) where T : UmaTabView, new()
         {
-            _pagerAdapter.AddTab<T>(title, icon);
+            _pagerAdapter.AddTab<T>(title, icon, null);
         }
 
         public T GetTab<T>() where T : UmaTabView

@@ -207,11 +207,11 @@ namespace WelriVio.UI.Designer
          {
             switch (LabelLocation)
             {
-               case LabelLocation.Before:
+               case LabelLocation.Left:
                   _label.Visibility = ViewStates.Visible;
                   _designerPreviewLayout.Orientation = Orientation.Horizontal;
                   break;
-               case LabelLocation.Above:
+               case LabelLocation.Top:
                   _label.Visibility = ViewStates.Visible;
                   _designerPreviewLayout.Orientation = Orientation.Vertical;
                   break;

@@ -119,7 +119,7 @@ namespace WelriVio.UI.Designer
             menu.Add(new ActionMenuItem(Properties.Resources.Add)
             {
                 ShowAsAction = Android.Views.ShowAsAction.Always,
-                Icon = Resource.Drawable.ic_add,
+                Icon = AndroidX.Core.Content.ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ic_add),
                 Order = 1,
                 ShouldTint = true,
                 TintColor = Resource.Color.WeltadorWhite

@@ -27,7 +27,7 @@ namespace WelriVio.UI.Dialogs
 			b.SetTitle(title);
 			if (!string.IsNullOrEmpty(message))
 			{
-				b.SetMessage(StringExtensions.FormatMessage(message));
+				b.SetMessage(message.FormatMessage());
 			}
 
 			// Set up the input

@@ -15,6 +15,7 @@ using System.Linq;
 using Android.Widget;
 using Android.App;
 using WelriVio.UI.Services;
+using WelriVio.Utility;
 using WelriVio.Utility.Android;
 
 namespace WelriVio.UI.Dialogs

@@ -42,6 +42,7 @@ namespace WelriVio.UI.Dialogs
             // than subscribing to the implementation themselves.
             ListImplementation.OnItemSelected += (sender, item) => OnItemSelected(item);
             ListImplementation.OnShowFilterSelector += (sender, args) => OnShowFilterSelector();
+            ListImplementation.OnDesignClicked += (sender, args) => OnDesignClicked();
         }
 
         public ListDialog(RecyclerListImplementation<T> recyclerListImplementation)
@@ -49,6 +50,7 @@ namespace WelriVio.UI.Dialogs
             RecyclerListImplementation = recyclerListImplementation;
             RecyclerListImplementation.OnItemSelected += (sender, item) => OnItemSelected(item);
             RecyclerListImplementation.OnShowFilterSelector += (sender, args) => OnShowFilterSelector();
+            RecyclerListImplementation.OnDesignClicked += (sender, args) => OnDesignClicked();
         }
 
         /// <summary>
@@ -108,6 +110,13 @@ namespace WelriVio.UI.Dialogs
                 RestoreScrollPosition();
             }
 
+            DesignButton = view.FindViewById<Button>(Resource.Id.DesignButton);
+            if (DesignButton != null)
+            {
+                DesignButton.Visibility = IsDesignAllowed ? ViewStates.Visible : ViewStates.Gone;
+                DesignButton.Click += (sender, args) => OnDesignClicked();
+            }
+
             // Set colors in toolbar
             ListToolbar = view.FindViewById<Toolbar>(Resource.Id.FilterBar);
 
@@ -148,6 +157,23 @@ namespace WelriVio.UI.Dialogs
         #endregion
 
         #region Properties
+
+        protected ProgressBar ProgressBar { get; set; }
+
+        /// <summary>
+        /// Opens the designer; shown while IsDesignAllowed.
+        /// </summary>
+        protected Button DesignButton { get; private set; }
+
+        public bool IsDesignAllowed
+        {
+            get { return RecyclerListImplementation == null ? ListImplementation.IsDesignAllowed : RecyclerListImplementation.IsDesignAllowed; }
+            set
+            {
+                if (ListImplementation != null) ListImplementation.IsDesignAllowed = value;
+                if (RecyclerListImplementation != null) RecyclerListImplementation.IsDesignAllowed = value;
+            }
+        }
 
         // Implementing methods: We must check which dialog type we are using on every method/property call, therefore we have unnecessary code, to get around that we can just call the matching method under that class and not worry about checking the type
 
@@ -239,6 +265,10 @@ namespace WelriVio.UI.Dialogs
         #endregion
 
         protected virtual void OnItemSelected(T item)
+        {
+        }
+
+        protected virtual void OnDesignClicked()
         {
         }
 

@@ -115,7 +115,7 @@ namespace WelriVio.UI.Dialogs
 			IsDesignAllowed = SummaryDefController.IsDesignerAllowed;
 
 			_adapter = new LookupListAdapter(_lookupListData, this);
-			Title = Request.Title ?? Resources.Select;
+			Title = Request.Title ?? Properties.Resources.Select;
 
 			var name = GetLayoutName();
 			// The variant is updated before GetSummaryDef reads it, so the def handed to the
@@ -186,12 +186,12 @@ namespace WelriVio.UI.Dialogs
 			ProgressBar.SetBackgroundDrawable(ContextCompat.GetDrawable(Context, Resource.Drawable.progressbarstyle));
 			// Set again here because _toolbar was still null during OnCreate, so the earlier
 			// assignment was ignored.
-			Title = Request.Title ?? Resources.Select;
+			Title = Request.Title ?? Properties.Resources.Select;
 
 			_searchMenuItem = _toolbar.Menu.Add(new ActionMenuItem("Search")
 			{
 				ShowAsAction = ShowAsAction.Always,
-				Icon = Resource.Drawable.abc_ic_search_api_material,
+				Icon = ContextCompat.GetDrawable(Application.Context, Resource.Drawable.abc_ic_search_api_material),
 			});
 
 			_toolbar.MenuItemClick += Toolbar_OnMenuItemClick;
@@ -207,7 +207,7 @@ namespace WelriVio.UI.Dialogs
 			{
 				_barcodeMenuItem = new ActionMenuItem("Scan Barcode")
 				{
-					Icon = Resource.Drawable.ic_barcode,
+					Icon = ContextCompat.GetDrawable(Application.Context, Resource.Drawable.ic_barcode),
 					ShowAsAction = ShowAsAction.Always,
 					TintColor = Resource.Color.WeltadorWhite,
 					ShouldTint = true,
@@ -319,7 +319,7 @@ namespace WelriVio.UI.Dialogs
 			// it.
 			_lookupListData.RecentlyUsedItems.Add(_lookupListData.SelectedItem);
 			if (_lookupListData.Request.QuickItemSettings != null &&
-				_lookupListData.Request.QuickItemSettings.Options.HasFlag(QuickItemOptions.AddsToRecents))
+				_lookupListData.Request.QuickItemSettings.Options.HasFlag(QuickItemOptions.RecentlyUsed))
 			{
 				_lookupListData.UpdateQuickSelectItems();
 			}
@@ -346,7 +346,7 @@ namespace WelriVio.UI.Dialogs
 
 		async Task AddUnknownItem()
 		{
-			var text = await Dialogs.GetTextInputAsync(Activity, Resources.AddNew, defaultText: _lookupListData.SearchItem.Text);
+			var text = await Dialogs.GetTextInputAsync(Activity, Properties.Resources.AddNew, null, _lookupListData.SearchItem.Text);
 			// Empty input adds nothing.
 			if (!string.IsNullOrEmpty(text))
 			{
@@ -696,11 +696,11 @@ namespace WelriVio.UI.Dialogs
 			{
 				if (string.IsNullOrEmpty(_listData.SearchItem.Text))
 				{
-					textView.Text = Resources.AddNew;
+					textView.Text = Properties.Resources.AddNew;
 				}
 				else
 				{
-					textView.Text = string.Format(Resources.AddNewItem, _listData.SearchItem.Text);
+					textView.Text = string.Format(Properties.Resources.AddNewItem, _listData.SearchItem.Text);
 				}
 				var colorAccent = ContextCompat.GetColorStateList(textView.Context, Resource.Color.WeltadorPurple);
 				textView.SetTextColor(colorAccent);
@@ -798,7 +798,7 @@ namespace WelriVio.UI.Dialogs
 			List<LookupDialog.LookupItemAction> actions = new List<LookupDialog.LookupItemAction>();
 			var isItemFavorited = _listData.IsItemInFavorites(item);
 
-			if (_listData.Request.QuickItemSettings != null && _listData.Request.QuickItemSettings.Options.HasFlag(QuickItemOptions.AddsToFavorites))
+			if (_listData.Request.QuickItemSettings != null && _listData.Request.QuickItemSettings.Options.HasFlag(QuickItemOptions.Favorites))
 			{
 				// Only one of Favorite or Unfavorite is offered, never both. A row has at most two
 				// actions.
@@ -812,7 +812,7 @@ namespace WelriVio.UI.Dialogs
 				}
 			}
 
-			if (_listData.Request.QuickItemSettings != null && _listData.Request.QuickItemSettings.Options.HasFlag(QuickItemOptions.AddsToRecents) && item.ItemType == LookupItemType.RecentlyUsed)
+			if (_listData.Request.QuickItemSettings != null && _listData.Request.QuickItemSettings.Options.HasFlag(QuickItemOptions.RecentlyUsed) && item.ItemType == LookupItemType.RecentlyUsed)
 			{
 				actions.Add(LookupDialog.LookupItemAction.Forget);
 			}

@@ -6,7 +6,7 @@ namespace WelriVio.UI.Fields
    {
       public CommandFieldHandler(Android.Content.Context context, Field field) : base(context, field)
       {
-         this.LabelLocation = UI.Controls.LabelLocation.Hidden;
+         this.LabelLocation = UI.Controls.LabelLocation.None;
          // Sets text, clickability and colour once at construction, since later updates only come
          // from change notifications.
          OnFieldValueChanged();

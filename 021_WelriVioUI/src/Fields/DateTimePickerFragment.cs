@@ -65,7 +65,7 @@ namespace WelriVio.UI.Fields
 				linearLayout.SetGravity(GravityFlags.Center);
 				linearLayout.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 
-				_picker = new SyncfusionPickerControl(this.Context, SyncFusionPickerType.DateTimePicker);
+				_picker = new SyncfusionPickerControl(this.Context, SyncFusionPickerType.DateTime);
 				_picker.ColumnHeaderHeight = 70;
 				_picker.PickerMode = Com.Syncfusion.SfPicker.PickerMode.Dialog;
 				_picker.PickerHeight = 400;
@@ -107,11 +107,11 @@ namespace WelriVio.UI.Fields
 					initialDate = (DateTime)_field.Value;
 					// The wheel opens on the field's current value when it holds a DateTime,
 					// otherwise on now.
-					_picker.SelectedItem = new ObservableCollection<object>(SyncFusionPickerHelper.SetSelectedDate(initialDate, SyncFusionPickerType.DateTimePicker));
+					_picker.SelectedItem = new ObservableCollection<object>(SyncFusionPickerHelper.SetSelectedDate(initialDate, SyncFusionPickerType.DateTime));
 				}
 				else
 				{
-					_picker.SelectedItem = new ObservableCollection<object>(SyncFusionPickerHelper.SetSelectedDate(initialDate, SyncFusionPickerType.DateTimePicker));
+					_picker.SelectedItem = new ObservableCollection<object>(SyncFusionPickerHelper.SetSelectedDate(initialDate, SyncFusionPickerType.DateTime));
 				}
 
 				_picker.IsOpen = true;

@@ -10,7 +10,7 @@ using WelriVio.Database;
 using WelriVio.Localization;
 using WelriVio.UI.Model;
 using WelriVio.Utility;
-using TextField = WelriVio.UI.Model.TextField;
+using TextField = WelriVio.UI.Fields.TextField;
 
 namespace WelriVio.UI.Fields
 {

@@ -16,21 +16,18 @@ using AndroidX.AppCompat.Widget;
 using AndroidX.Core.Content;
 using WelriVio.Database;
 using WelriVio.Localization;
-using WelriVio.Shared.Helpers;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Helpers;
 using WelriVio.UI.Icons;
 using WelriVio.UI.Images;
 using WelriVio.UI.Model;
 using WelriVio.Utility;
-using WelriVio.Utility.Droid;
-using WelriVio.Utility.Exceptions;
 using static Android.Views.View;
 using static WelriVio.UI.Helpers.ImageHelper;
 using static WelriVio.Utility.AppLauncher;
 using Colors = WelriVio.UI.Resource.Color;
 using Drawables = WelriVio.UI.Resource.Drawable;
-using Field = WelriVio.UI.Model.Field;
+using Field = WelriVio.UI.Fields.Field;
 using Id = WelriVio.UI.Resource.Id;
 using Orientation = WelriVio.Utility.Orientation;
 using PopupMenu = Android.Widget.PopupMenu;
@@ -151,7 +148,7 @@ namespace WelriVio.UI.Fields
                 {
                     // Only phone, e-mail and URL content gets a leading action button, and only
                     // when the field allows content actions.
-                    if (textField1.ContentType == ContentType.Phone ||
+                    if (textField1.ContentType == ContentType.PhoneNumber ||
                         textField1.ContentType == ContentType.Email ||
                         textField1.ContentType == ContentType.Url)
                     {
@@ -184,7 +181,7 @@ namespace WelriVio.UI.Fields
 
                 switch (textField1?.ContentType)
                 {
-                    case ContentType.Phone:
+                    case ContentType.PhoneNumber:
                         TryGetDrawable(out _icon, context, Drawables.ic_call);
                         break;
                     case ContentType.Email:
@@ -458,7 +455,7 @@ namespace WelriVio.UI.Fields
                 {
                     switch (textField.ContentType)
                     {
-                        case ContentType.Phone:
+                        case ContentType.PhoneNumber:
                             var phoneMethod = GetPhoneMethods();
 
                             // Both is only returned when the phone-state permission is granted;
@@ -583,11 +580,7 @@ namespace WelriVio.UI.Fields
 
                 switch (tf.ContentType)
                 {
-                    case ContentType.Word:
-                        inputType = InputTypes.ClassText | InputTypes.TextFlagNoSuggestions;
-                        break;
-
-                    case ContentType.MultiLineText:
+                    case ContentType.Paragraph:
                         inputType = InputTypes.ClassText | InputTypes.TextFlagCapSentences;
                         break;
 
@@ -603,7 +596,7 @@ namespace WelriVio.UI.Fields
                         inputType = InputTypes.ClassText | InputTypes.TextVariationUri;
                         break;
 
-                    case ContentType.Phone:
+                    case ContentType.PhoneNumber:
                     case ContentType.Number:
                         // Phone and Number both use the phone keypad class.
                         inputType = InputTypes.ClassPhone;
@@ -616,24 +609,18 @@ namespace WelriVio.UI.Fields
 
                 switch (tf.TextFormat)
                 {
-                    case TextFormats.Upper:
+                    case TextFormats.Uppercase:
                         inputType |= InputTypes.TextFlagCapCharacters;
                         InputType = inputType;
                         // Filter order matters: case conversion runs before length limiting and
                         // EntryInputFilter sees already uppercased text.
                         View.SetFilters(new IInputFilter[] { new InputFilterAllCaps(), new InputFilterLengthFilter(tf.MaxLength), new EntryInputFilter(this) });
                         break;
-                    case TextFormats.Lower:
+                    case TextFormats.Lowercase:
                         InputType = inputType;
                         View.SetFilters(new IInputFilter[] { new InputFilterAllLowerCase(), new InputFilterLengthFilter(tf.MaxLength), new EntryInputFilter(this) });
                         break;
                     default:
-                        if (tf.ContentType == ContentType.Word)
-                        {
-                            // The visible-password variation is added for Word content when no
-                            // case format is set, in addition to no suggestions.
-                            inputType |= InputTypes.TextVariationVisiblePassword;
-                        }
                         InputType = inputType;
                         // Here EntryInputFilter runs before the length filter, unlike the Upper
                         // and Lower cases.
@@ -790,7 +777,7 @@ namespace WelriVio.UI.Fields
                 _dialog = _activity?.GetCurrentDialog();
                 if (_dialog is not null )
                 {
-                    _toolbar = _dialog.View?.FindViewById<Toolbar>(Id.Toolbar);
+                    _toolbar = _dialog.View?.FindViewById<Toolbar>(Resource.Id.Toolbar);
 
                     if (_toolbar is not null)
                     {
@@ -922,7 +909,7 @@ namespace WelriVio.UI.Fields
 
         protected virtual string GetTextFromFieldValue()
         {
-            return Field.FormatValue();
+            return Field.FormatValue(Field.Value);
         }
 
         private void LaunchPhoneAction(PhoneMethods method)

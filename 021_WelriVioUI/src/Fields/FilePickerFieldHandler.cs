@@ -58,7 +58,7 @@ namespace WelriVio.UI.Fields
 
 			// Only MultipleString gets the multi-file control. Every other value type falls back
 			// to the single-file picker.
-			if (_field.ValueType == FilePickerValueType.MultipleString)
+			if (_field.ValueType == FilePickerValueType.PickedFileArray)
 			{
 				_contentView.AddView(new MultiFilePickerControlView(_context, _field)
 				{

@@ -6,9 +6,7 @@ using Android.Views;
 using Android.Widget;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Helpers;
-using WelriVio.UI.Behaviors;
 using WelriVio.Utility;
-using WelriVio.UI.Commands;
 
 namespace WelriVio.UI.Fields
 {
@@ -28,7 +26,7 @@ namespace WelriVio.UI.Fields
 		{
 			// Forcing the label above is the default; the header's own text is the value shown
 			// below the divider.
-			LabelLocation = LabelLocation.Above;
+			LabelLocation = LabelLocation.Top;
 
 			// Container view
 			var containerView = new LinearLayout(context)

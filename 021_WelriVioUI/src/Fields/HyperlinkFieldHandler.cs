@@ -34,9 +34,9 @@ namespace WelriVio.UI.Fields
 
 			// A change to BackingValue re-runs the full value refresh, so the displayed text
 			// follows the underlying value.
-			if (propertyName == nameof(Field.BackingValue))
+			if (propertyName == nameof(LookupField.BackingValue))
 				OnFieldValueChanged();
-			else if (propertyName == nameof(Field.CanExecute))
+			else if (propertyName == nameof(CommandField.CanExecute))
 			{
 				// CanExecute affects both whether the link can be clicked and its text colour, so
 				// the two are always updated together.

@@ -4,7 +4,6 @@ using Android.Graphics;
 using Android.Text;
 using Android.Widget;
 using Android.Views.InputMethods;
-using WelriVio.UI.Behaviors;
 
 namespace WelriVio.UI.Fields
 {

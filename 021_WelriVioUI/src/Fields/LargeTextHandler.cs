@@ -13,7 +13,6 @@ using AndroidX.Core.Content;
 using WelriVio.Database;
 using WelriVio.Localization;
 using WelriVio.UI.Controls;
-using WelriVio.UI.Converters;
 using WelriVio.UI.Helpers;
 using WelriVio.Utility;
 using System;
@@ -314,7 +313,7 @@ namespace WelriVio.UI.Fields
                 {
                     switch (textField.TextFormat)
                     {
-                        case TextFormats.UpperCase:
+                        case TextFormats.Uppercase:
 
                             _largeTextBox.InputType = InputTypes.ClassText | InputTypes.TextFlagMultiLine | InputTypes.TextFlagCapCharacters;
                             // Filters run in array order: emoji are rejected first, then the text
@@ -322,7 +321,7 @@ namespace WelriVio.UI.Fields
                             _largeTextBox.SetFilters(new IInputFilter[] { new EmojiFilter(), new InputFilterAllCaps(), new InputFilterLengthFilter(textField.MaxLength) });
                             break;
 
-                        case TextFormats.LowerCase:
+                        case TextFormats.Lowercase:
 
                             _largeTextBox.InputType = InputTypes.ClassText | InputTypes.TextFlagMultiLine | InputTypes.TextFlagNoSuggestions;
                             _largeTextBox.SetFilters(new IInputFilter[] { new EmojiFilter(), new InputFilterAllLowerCase(), new InputFilterLengthFilter(textField.MaxLength) });

@@ -1,6 +1,5 @@
 using Android.Content;
 using Android.Text;
-using WelriVio.UI.Converters;
 using WelriVio.UI.Helpers;
 using System.Globalization;
 

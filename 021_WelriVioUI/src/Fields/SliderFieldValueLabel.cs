@@ -334,7 +334,7 @@ namespace WelriVio.UI.Fields
 
             // If this is the slider itself controlling the  label, we check to make sure that it
             // doesn't go beyond the slider
-            if (_field.SliderLabelEditMode == SliderCapableEntryField.SliderLabelEditModes.Slider && newValue.HasValue)
+            if (_field.SliderLabelEditMode == SliderCapableEntryField.SliderLabelEditModes.Strict && newValue.HasValue)
             {
                 // The range is enforced only in Slider edit mode. With a range of 0 to 100, typing
                 // "150" after "15" reverts to "15".

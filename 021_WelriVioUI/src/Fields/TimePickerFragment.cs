@@ -52,7 +52,7 @@ namespace WelriVio.UI.Fields
 				linearLayout.SetGravity(GravityFlags.Center);
 				linearLayout.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 
-				_picker = new SyncfusionPickerControl(this.Context, SyncFusionPickerType.TimePicker);
+				_picker = new SyncfusionPickerControl(this.Context, SyncFusionPickerType.Time);
 				_picker.ColumnHeaderHeight = 70;
 				_picker.PickerMode = Com.Syncfusion.SfPicker.PickerMode.Dialog;
 				_picker.PickerHeight = 400;
@@ -91,11 +91,11 @@ namespace WelriVio.UI.Fields
 				if (_field.HasValue && _field.Value is DateTime)
 				{
 					initialDate = (DateTime)_field.Value;
-					_picker.SelectedItem = new ObservableCollection<object>(SyncFusionPickerHelper.SetSelectedDate(initialDate, SyncFusionPickerType.TimePicker));
+					_picker.SelectedItem = new ObservableCollection<object>(SyncFusionPickerHelper.SetSelectedDate(initialDate, SyncFusionPickerType.Time));
 				}
 				else
 				{
-					 _picker.SelectedItem = new ObservableCollection<object>(SyncFusionPickerHelper.SetSelectedDate( initialDate, SyncFusionPickerType.TimePicker));
+					 _picker.SelectedItem = new ObservableCollection<object>(SyncFusionPickerHelper.SetSelectedDate( initialDate, SyncFusionPickerType.Time));
 				}
 
 				_picker.IsOpen = true;

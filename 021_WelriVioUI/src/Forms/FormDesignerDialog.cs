@@ -384,7 +384,7 @@ namespace WelriVio.UI.Forms
 
             // Fields with no editability and fields required by definition get no read-only or
             // required toggles, only the design option.
-            if (field.Editability != FieldEditability.None && !field.IsRequired)
+            if (field.Editability != FieldEditability.Never && !field.IsRequired)
             {
                 // Get the read only state set in this designer
                 var designerIsReadOnly = field.IsReadOnly || (field.ProfileIsReadOnly != null && field.ProfileIsReadOnly.Value);

@@ -22,7 +22,7 @@ namespace WelriVio.UI.Helpers
         /// </summary>
         /// <param name="dp">The dp to convert</param>
         /// <param name="context">The context</param>
-        public static float ConvertDpToPixel(int dp, Context context)
+        public static float ConvertDpToPixel(this int dp, Context context)
         {
             return ConvertDpToPixel((float)dp, context);
         }
@@ -102,7 +102,7 @@ namespace WelriVio.UI.Helpers
         /// <param name="top">top padding in dp value</param>
         /// <param name="right">right padding in dp value</param>
         /// <param name="bottom">bottom padding in dp value</param>
-        public static void SetPaddingDp(this View view, float left, float top, float right, float bottom)
+        public static void SetPaddingDp(this View view, float left = 0, float top = 0, float right = 0, float bottom = 0)
         {
             view.SetPadding(
                 (int)ConvertDpToPixel(left, view.Context),

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -116,24 +117,56 @@ namespace WelriVio.UI.Helpers
 		/// Returns null when no parameter extra is present; otherwise the string is deserialized
 		/// into T.
 		/// </summary>
-		public static T GetNavigationParameter<T>(Intent intent) where T:NavigationParameter
+		public static T GetNavigationParameter<T>(Intent intent) where T : class
 		{
 			if (intent == null)
 				throw new ArgumentNullException("intent");
 			var navParam = intent.GetStringExtra(ExtraNavigationParameter);
 			if (navParam != null)
-				return NavigationParameter.FromNavigationParameter<T>(navParam);
+				return FromNavigationParameter<T>(navParam);
 			return null;
 		}
 
-		public static T GetNavigationParameter<T>(Bundle bundle) where T : NavigationParameter
+		public static T GetNavigationParameter<T>(Bundle bundle) where T : class
 		{
 			if (bundle == null)
 				throw new ArgumentNullException("bundle");
 			var navParam = bundle.GetString(ExtraNavigationParameter);
 			if (navParam != null)
-				return NavigationParameter.FromNavigationParameter<T>(navParam);
+				return FromNavigationParameter<T>(navParam);
 			return null;
+		}
+
+		public static void SetNavigationParameter<T>(Intent intent, UI.NavigationParameter<T> navParam) where T : UI.NavigationParameter<T>
+		{
+			if (intent == null)
+				throw new ArgumentNullException("intent");
+			if (navParam != null)
+				intent.PutExtra(ExtraNavigationParameter, (string)navParam.ToNavigationParameter());
+			else
+				intent.RemoveExtra(ExtraNavigationParameter);
+		}
+
+		public static void SetNavigationParameter<T>(Bundle bundle, UI.NavigationParameter<T> navParam) where T : UI.NavigationParameter<T>
+		{
+			if (bundle == null)
+				throw new ArgumentNullException("bundle");
+			if (navParam != null)
+				bundle.PutString(ExtraNavigationParameter, (string)navParam.ToNavigationParameter());
+			else
+				bundle.Remove(ExtraNavigationParameter);
+		}
+
+		/// <summary>
+		/// Parameters are of either kind: NavigationParameter or NavigationParameter&lt;T&gt;; each
+		/// deserializes itself.
+		/// </summary>
+		private static T FromNavigationParameter<T>(string navParam) where T : class
+		{
+			var method = typeof(NavigationParameter).IsAssignableFrom(typeof(T))
+				? typeof(NavigationParameter).GetMethod(nameof(NavigationParameter.FromNavigationParameter)).MakeGenericMethod(typeof(T))
+				: typeof(T).GetMethod("FromNavigationParameter", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy, null, new[] { typeof(object) }, null);
+			return (T)method.Invoke(null, new object[] { navParam });
 		}
 	}
 }

@@ -10,6 +10,7 @@ using Android.Content;
 using WelriVio.Utility.Svg;
 using WelriVio.UI.Helpers;
 using WelriVio.Utility;
+using Path = Android.Graphics.Path;
 
 namespace WelriVio.UI.Images
 {

@@ -77,7 +77,7 @@ namespace WelriVio.UI.Services
                         backgroudColor = UmaColors.Warning;
                         Icon = IconUtils.Warning;
                         break;
-                    case ToastType.Failure:
+                    case ToastType.Error:
                         backgroudColor = UmaColors.Failure;
                         Icon = IconUtils.Error;
                         break;
@@ -93,9 +93,8 @@ namespace WelriVio.UI.Services
                 {
                     gradientDrawable.SetColor((int)backgroudColor.ToUIColor());
                 }
-                // Sets the colour on the shared icon instance returned by IconUtils, so every
-                // later user of that icon sees white too.
-                Icon.Color = UmaColors.White;
+                // The icon is drawn white on the coloured toast.
+                Icon = Icon.NewWithColor(UmaColors.White);
 
                 TextView messageText = toastLayout.FindViewById<TextView>(Resource.Id.toastTextView);
                 if (messageText != null)

@@ -15,7 +15,6 @@ using WelriVio.UI.Designer;
 using WelriVio.UI.Dialogs;
 using WelriVio.UI.Helpers;
 using WelriVio.UI.Observables;
-using WelriVio.UI.Resources;
 using WelriVio.Utility;
 using WelriVio.Utility.Android;
 using Color = Android.Graphics.Color;
@@ -226,21 +225,21 @@ namespace WelriVio.UI.Summaries
         {
             var options = new List<SelectableItem<Action>>();
 
-            if (summaryDef.LabelLocation == UI.Controls.LabelLocation.NotSpecified || summaryDef.LabelLocation == UI.Controls.LabelLocation.Top)
+            if (summaryDef.LabelLocation == UI.Controls.LabelLocation.None || summaryDef.LabelLocation == UI.Controls.LabelLocation.Top)
             {
-                Action option = () => { SetLabelLocation(summaryDef, UI.Controls.LabelLocation.Side); };
+                Action option = () => { SetLabelLocation(summaryDef, UI.Controls.LabelLocation.Left); };
                 options.Add(new SelectableItem<Action>(Properties.Resources.ShowLabelOnSide, option));
             }
 
-            if (summaryDef.LabelLocation == UI.Controls.LabelLocation.NotSpecified || summaryDef.LabelLocation == UI.Controls.LabelLocation.Side)
+            if (summaryDef.LabelLocation == UI.Controls.LabelLocation.None || summaryDef.LabelLocation == UI.Controls.LabelLocation.Left)
             {
                 Action option = () => { SetLabelLocation(summaryDef, UI.Controls.LabelLocation.Top); };
                 options.Add(new SelectableItem<Action>(Properties.Resources.ShowLabelOnTop, option));
             }
 
-            if (summaryDef.LabelLocation != UI.Controls.LabelLocation.NotSpecified)
+            if (summaryDef.LabelLocation != UI.Controls.LabelLocation.None)
             {
-                var option = new Action(() => { SetLabelLocation(summaryDef, UI.Controls.LabelLocation.NotSpecified); });
+                var option = new Action(() => { SetLabelLocation(summaryDef, UI.Controls.LabelLocation.None); });
                 options.Add(new SelectableItem<Action>(Properties.Resources.HideLabel, option));
             }
 

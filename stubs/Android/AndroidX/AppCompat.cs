@@ -532,6 +532,7 @@ namespace AndroidX.AppCompat.Widget
 	{
 		public AppCompatSeekBar(Context context) : base(context) { }
 		public AppCompatSeekBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
+		public AppCompatSeekBar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
 		protected AppCompatSeekBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 

@@ -49,7 +49,7 @@ namespace AndroidX.Fragment.App
 		public bool IsInLayout { get; internal set; }
 		public bool IsStateSaved => false;
 		public bool RetainInstance { get; set; }
-		public bool HasOptionsMenu => _hasOptionsMenu;
+		public bool HasOptionsMenu { get => _hasOptionsMenu; set => SetHasOptionsMenu(value); }
 		public bool MenuVisibility { get; private set; } = true;
 		public virtual bool UserVisibleHint { get; set; } = true;
 		public Fragment TargetFragment { get; private set; }
@@ -669,6 +669,13 @@ namespace AndroidX.Fragment.App
 		}
 
 		public void SetStyle(int style, int theme) => Theme = theme;
+
+		/// <summary>The styles without a title take the title off the dialog.</summary>
+		public virtual void SetupDialog(Dialog dialog, int style)
+		{
+			if (style != StyleNormal)
+				dialog.SetTitle((string)null);
+		}
 
 		public Dialog RequireDialog() => Dialog ?? throw new Java.Lang.IllegalStateException("DialogFragment " + this + " does not have a Dialog.");
 

@@ -356,6 +356,7 @@ namespace Android.StandIn
 				case Context.InputMethodService: return Views.InputMethods.InputMethodManager.Instance;
 				case Context.NotificationService: return NotificationManager.Instance;
 				case Context.ConnectivityService: return Net.ConnectivityManager.Instance;
+				case Context.LocationService: return Locations.LocationManager.Instance;
 				case Context.TelecomService: return Telecom.TelecomManager.Instance;
 				case Context.AudioService: return Media.AudioManager.Instance;
 				default: return null;

@@ -273,6 +273,9 @@ namespace Android.StandIn
 				return Screen.Visible(Device.ActionMode.Menu).ToList();
 			if (Device.OpenMenu != null)
 				return Screen.Visible(Device.OpenMenu.Menu).ToList();
+			var drawer = OpenDrawer();
+			if (drawer != null)
+				return Screen.Visible(drawer.Menu).ToList();
 			var items = new List<IMenuItem>();
 			var activity = Device.CurrentActivity;
 			if (activity == null)
@@ -282,11 +285,15 @@ namespace Android.StandIn
 			return items;
 		}
 
+		/// <summary>A navigation menu (drawer) on screen.</summary>
+		private static Google.Android.Material.Navigation.NavigationView OpenDrawer() =>
+			Device.Windows().Reverse().SelectMany(w => All(w)).OfType<Google.Android.Material.Navigation.NavigationView>().FirstOrDefault();
+
 		/// <summary>True when the activity shows a navigation (up) button.</summary>
 		internal static bool HasUp(Activity activity) =>
 			(activity.ActionBar?.HomeAsUp ?? false) || activity.HasWindow && activity.Window.DecorView.FindView(v => v is AndroidX.AppCompat.Widget.Toolbar t && t.HasNavigation) != null;
 
-		/// <summary>Picks a menu item by title or id name; "up" is the home/navigation button; "overflow" opens the options menu.</summary>
+		/// <summary>Picks a menu item (of the open drawer, if any) by title or id name; "up" is the home/navigation button; "overflow" opens the options menu.</summary>
 		public static void Menu(string item)
 		{
 			Run(() =>
@@ -319,6 +326,12 @@ namespace Android.StandIn
 					if (Device.OpenMenu == popup)
 						Device.OpenMenu = null;
 					popup.Pick(picked);
+					return;
+				}
+				var drawer = OpenDrawer();
+				if (drawer != null)
+				{
+					drawer.PickItem(Match(Screen.Visible(drawer.Menu)) ?? throw new ArgumentException("no menu item " + item));
 					return;
 				}
 				var options = activity?.OptionsMenu;

@@ -1,4 +1,4 @@
-// Stand-in for Android's layout and menu inflation: builds views from the app's layout XML (element = view class, android:id matched to Resource.Id by name).
+// Stand-in for Android's layout and menu inflation: builds views from the app's layout XML (element = view class, AppCompat's widget substitution in AppCompat activities, android:id matched to Resource.Id by name).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -97,6 +97,7 @@ namespace Android.StandIn
 			var type = ResolveViewType(tag == "view" ? (string)e.Attribute("class") : tag);
 			if (type == null)
 				throw new InflateException("Binary XML file: Error inflating class " + tag);
+			type = Substitute(type, context);
 			view = Construct(type, context, attrs);
 			if (!view.AttributesApplied)
 				ApplyViewAttributes(view, attrs);
@@ -135,6 +136,47 @@ namespace Android.StandIn
 			var fragment = (AndroidX.Fragment.App.Fragment)Activator.CreateInstance(type, true);
 			activity.SupportFragmentManager.AddInLayout(fragment, container, attrs.Get("tag"));
 			return container;
+		}
+
+		private static readonly Dictionary<Type, Type> AppCompatWidgets = new Dictionary<Type, Type>
+		{
+			[typeof(TextView)] = typeof(AndroidX.AppCompat.Widget.AppCompatTextView),
+			[typeof(Button)] = typeof(AndroidX.AppCompat.Widget.AppCompatButton),
+			[typeof(EditText)] = typeof(AndroidX.AppCompat.Widget.AppCompatEditText),
+			[typeof(ImageView)] = typeof(AndroidX.AppCompat.Widget.AppCompatImageView),
+			[typeof(ImageButton)] = typeof(AndroidX.AppCompat.Widget.AppCompatImageButton),
+			[typeof(RadioButton)] = typeof(AndroidX.AppCompat.Widget.AppCompatRadioButton),
+			[typeof(CheckBox)] = typeof(AndroidX.AppCompat.Widget.AppCompatCheckBox),
+			[typeof(SeekBar)] = typeof(AndroidX.AppCompat.Widget.AppCompatSeekBar),
+			[typeof(Spinner)] = typeof(AndroidX.AppCompat.Widget.AppCompatSpinner),
+		};
+
+		private static Dictionary<Type, Type> _supportTwins;
+
+		/// <summary>
+		/// The class Android really builds for a layout element: in an AppCompatActivity the plain widgets
+		/// become their AppCompat versions (AppCompatViewInflater); and an androidx/material view is built as
+		/// its Android.Support.* twin (one Java class after jetifier, a subclass here), so code that looks it
+		/// up as either type finds it.
+		/// </summary>
+		private static Type Substitute(Type type, Context context)
+		{
+			if (context.FindActivity() is AndroidX.AppCompat.App.AppCompatActivity && AppCompatWidgets.TryGetValue(type, out var compat))
+				type = compat;
+			if (_supportTwins == null)
+			{
+				var twins = new Dictionary<Type, Type>();
+				foreach (var t in Device.SafeTypes(typeof(LayoutBuilder).Assembly))
+				{
+					var b = t.BaseType;
+					if (t.Namespace == null || !t.Namespace.StartsWith("Android.Support.", StringComparison.Ordinal) || t.IsAbstract || b == null || !typeof(View).IsAssignableFrom(t))
+						continue;
+					if (b.Namespace != null && (b.Namespace.StartsWith("AndroidX.", StringComparison.Ordinal) || b.Namespace.StartsWith("Google.Android.Material.", StringComparison.Ordinal)))
+						twins[b] = twins.ContainsKey(b) ? null : t;
+				}
+				_supportTwins = twins;
+			}
+			return _supportTwins.TryGetValue(type, out var twin) && twin != null ? twin : type;
 		}
 
 		private static View Construct(Type type, Context context, IAttributeSet attrs)

@@ -103,6 +103,11 @@ namespace Android.Support.V4.View
 		public NestedScrollingChildHelper(Views.View view) : base(view) { }
 	}
 
+	public static class MotionEventCompat
+	{
+		public static int GetActionMasked(Views.MotionEvent e) => AndroidX.Core.View.MotionEventCompat.GetActionMasked(e);
+	}
+
 	public static class ViewCompat
 	{
 		public const int LayoutDirectionLtr = 0;
@@ -232,6 +237,7 @@ namespace Android.Support.V7.Widget
 	{
 		public AppCompatRadioButton(Context context) : base(context) { }
 		public AppCompatRadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
+		public AppCompatRadioButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
 		protected AppCompatRadioButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 

@@ -1,5 +1,8 @@
-// Stand-in for the Firebase Messaging/Iid bindings: no Google services on the stand-in device, so no token and no messages arrive.
+// Stand-in for the Firebase Messaging/Iid bindings: no Google services on the stand-in device, so no token; a message arrives only when the host or a test delivers one (Android.StandIn.Push.Deliver).
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -47,5 +50,47 @@ namespace Firebase.Iid
 		public static FirebaseInstanceId Instance { get; } = new FirebaseInstanceId();
 		public string Token => null;
 		public string Id => null;
+	}
+}
+
+namespace Android.StandIn
+{
+	/// <summary>A push message from the stand-in's "server": handed, on the UI loop, to the app's messaging service (a [Service] FirebaseMessagingService with the MESSAGING_EVENT intent filter; the app assembly's own one first, as the merged manifest would pick it).</summary>
+	public static class Push
+	{
+		public const string MessagingEvent = "com.google.firebase.MESSAGING_EVENT";
+
+		/// <summary>Delivers a data message; false when the app declares no messaging service.</summary>
+		public static bool Deliver(IDictionary<string, string> data, string from = null)
+		{
+			var serviceType = ServiceTypes().FirstOrDefault();
+			if (serviceType == null)
+				return false;
+			Device.Loop.Send(_ =>
+			{
+				try
+				{
+					var service = (Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(serviceType, true);
+					service.Attach(Device.EnsureApplication());
+					service.OnCreate();
+					service.OnMessageReceived(new Firebase.Messaging.RemoteMessage(new Dictionary<string, string>(data ?? new Dictionary<string, string>())) { From = from });
+				}
+				catch (Exception e)
+				{
+					Device.ReportCrash(e is TargetInvocationException t && t.InnerException != null ? t.InnerException : e);
+				}
+			}, null);
+			Device.Pump();
+			return true;
+		}
+
+		private static IEnumerable<Type> ServiceTypes()
+		{
+			var assemblies = AppDomain.CurrentDomain.GetAssemblies().OrderBy(a => a == Device.AppAssembly ? 0 : 1);
+			return assemblies.SelectMany(Device.SafeTypes).Where(t =>
+				!t.IsAbstract && typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t) &&
+				t.GetCustomAttribute<ServiceAttribute>() != null &&
+				t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions != null && f.Actions.Contains(MessagingEvent)));
+		}
 	}
 }

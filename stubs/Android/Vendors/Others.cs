@@ -6,6 +6,7 @@ using Android.Content;
 using Android.Graphics;
 using Android.Runtime;
 using Android.Util;
+using Android.Views;
 using Android.Widget;
 
 namespace Syncfusion.Android.Buttons
@@ -136,6 +137,27 @@ namespace Com.Syncfusion.SfPicker
 		public object SelectedItem { get; set; }
 		public object ItemsSource { get; set; }
 		public bool IsOpen { get; set; }
+		public string ColumnHeaderText { get; set; }
+		public double ColumnHeaderHeight { get; set; }
+		public double PickerHeight { get; set; }
+		public double PickerWidth { get; set; }
+		public Color BackgroundColor { get; set; }
+
+		/// <summary>The view under the wheels (the dialog's buttons).</summary>
+		public View FooterView
+		{
+			get => _footerView;
+			set
+			{
+				if (_footerView != null)
+					RemoveView(_footerView);
+				_footerView = value;
+				if (value != null)
+					AddView(value);
+			}
+		}
+
+		private View _footerView;
 	}
 }
 

@@ -1,4 +1,4 @@
-// Stand-in for ZXing.Mobile: the "camera" is a dialog where the host gives a picture file (BMP/PPM/PGM); ZXing.Net decodes it for real.
+// Stand-in for ZXing.Mobile and the Android build of ZXing.Net's writer: the "camera" is a dialog where the host gives a picture file (BMP/PPM/PGM); ZXing.Net decodes it for real, and codes are written into Bitmaps.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -112,6 +112,29 @@ namespace ZXing.Mobile
 					: new RGBLuminanceSource(pixels, w, h, RGBLuminanceSource.BitmapFormat.RGB24);
 			}
 			return null;
+		}
+	}
+}
+
+namespace ZXing
+{
+	/// <summary>The Android build's writer: draws the code into a Bitmap (black modules on white).</summary>
+	public class BarcodeWriter : BarcodeWriter<global::Android.Graphics.Bitmap>
+	{
+		public BarcodeWriter()
+		{
+			Renderer = new BitmapRenderer();
+		}
+
+		private sealed class BitmapRenderer : Rendering.IBarcodeRenderer<global::Android.Graphics.Bitmap>
+		{
+			public global::Android.Graphics.Bitmap Render(Common.BitMatrix matrix, BarcodeFormat format, string content) => Render(matrix, format, content, null);
+
+			public global::Android.Graphics.Bitmap Render(Common.BitMatrix matrix, BarcodeFormat format, string content, Common.EncodingOptions options)
+			{
+				var png = global::Android.Graphics.Png.Encode(matrix.Width, matrix.Height, (x, y) => matrix[x, y] ? 0xff000000u : 0xffffffffu);
+				return global::Android.Graphics.BitmapFactory.DecodeByteArray(png, 0, png.Length);
+			}
 		}
 	}
 }

@@ -42,7 +42,7 @@ public class MapElementView : LinearLayout, INativeMapElement
         // Registers this view with the element so shared code can call back into it, such as
         // InvokeJsFunction, ShowCardPanel and CloseCardPanel.
         _mapElement.NativeMapElement = this;
-        Orientation = Orientation.Vertical;
+        Orientation = Android.Widget.Orientation.Vertical;
 
         // With mapping disabled only a placeholder label is added and every other field stays
         // null, so the card panel and JavaScript methods must not be reached in that case.
@@ -84,7 +84,7 @@ public class MapElementView : LinearLayout, INativeMapElement
         _cardPanelContainer = new ScrollView(_context);
         var cardPanelLayout = new LinearLayout(_context)
         {
-            Orientation = Orientation.Vertical,
+            Orientation = Android.Widget.Orientation.Vertical,
             LayoutParameters = new LinearLayout.LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent),
         };
         // The panel starts hidden and is only shown by ShowCardPanel once a pin with a card
@@ -102,7 +102,7 @@ public class MapElementView : LinearLayout, INativeMapElement
         };
         var secondCardPanelRow = new LinearLayout(_context)
         {
-            Orientation = Orientation.Horizontal,
+            Orientation = Android.Widget.Orientation.Horizontal,
             LayoutParameters = new LinearLayout.LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent),
         };
         // The count text here is only a placeholder; ShowCardPanel replaces it or hides the label.

@@ -56,7 +56,7 @@ namespace WelriVio.Framework.UI.Elements.ProcessViewer
         }
         private void Initialize()
         {
-            Orientation = Orientation.Vertical;
+            Orientation = Android.Widget.Orientation.Vertical;
             LayoutParams mainParams = new LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent, 0.0f);
             LayoutParameters = mainParams;
             // The theme service is used right away when building the icons and text colours below,
@@ -138,7 +138,7 @@ namespace WelriVio.Framework.UI.Elements.ProcessViewer
             // With a weight sum of 1.0 the two buttons (0.5 each) share the width left over after
             // the wrap-content title.
             rowContainer.WeightSum = 1.0f;
-            rowContainer.Orientation = Orientation.Horizontal;
+            rowContainer.Orientation = Android.Widget.Orientation.Horizontal;
 
             LinearLayout.LayoutParams stageTitleParams = new LinearLayout.LayoutParams(RelativeLayout.LayoutParams.WrapContent, LayoutParams.MatchParent);
             _stageTitle.LayoutParameters = stageTitleParams;

@@ -24,7 +24,7 @@ namespace WelriVio.Framework.UI.Elements.Selectors
         public FileSelectorElementView(Context context, FileSelectorElement element)
             : base(context)
         {
-            Orientation = Orientation.Vertical;
+            Orientation = Android.Widget.Orientation.Vertical;
             SetBackgroundColor(AndroidColor.White);
 
             LayoutParams layoutParameters = new LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent);

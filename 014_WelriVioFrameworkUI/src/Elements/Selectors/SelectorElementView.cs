@@ -35,7 +35,7 @@ namespace WelriVio.Framework.UI.Elements.Selectors
 
             _element = element ?? throw new ArgumentNullException(nameof(element));
             _element = element;
-            Orientation = Orientation.Horizontal;
+            Orientation = Android.Widget.Orientation.Horizontal;
 
             LayoutParams layoutParameters = new LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent);
             LayoutParameters = layoutParameters;

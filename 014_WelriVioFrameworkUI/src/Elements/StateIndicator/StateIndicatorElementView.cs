@@ -35,7 +35,7 @@ namespace WelriVio.Framework.UI.Elements.StateIndicator
 
         private void Initialize()
         {
-            Orientation = Orientation.Vertical;
+            Orientation = Android.Widget.Orientation.Vertical;
 
             LayoutParams layoutParameters = new LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent, 0);
             LayoutParameters = layoutParameters;

@@ -165,3 +165,14 @@ namespace Android.App
 		private void Flag(ActionBarDisplayOptions flag, bool on) => DisplayOptions = on ? DisplayOptions | flag : DisplayOptions & ~flag;
 	}
 }
+
+namespace Android.App
+{
+	public enum DialogFragmentStyle
+	{
+		Normal = 0,
+		NoTitle = 1,
+		NoFrame = 2,
+		NoInput = 3,
+	}
+}

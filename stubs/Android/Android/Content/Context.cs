@@ -21,6 +21,7 @@ namespace Android.Content
 		public const string NotificationService = "notification";
 		public const string TelecomService = "telecom";
 		public const string ConnectivityService = "connectivity";
+		public const string LocationService = "location";
 		public const string AudioService = "audio";
 		public const string ActivityService = "activity";
 

@@ -36,6 +36,7 @@ namespace Android.Content
 		public const string ActionMain = "android.intent.action.MAIN";
 		public const string ActionSend = "android.intent.action.SEND";
 		public const string ActionDial = "android.intent.action.DIAL";
+		public const string ActionSendto = "android.intent.action.SENDTO";
 		public const string ActionGetContent = "android.intent.action.GET_CONTENT";
 		public const string ActionPick = "android.intent.action.PICK";
 		public const string CategoryDefault = "android.intent.category.DEFAULT";

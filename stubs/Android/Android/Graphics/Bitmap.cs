@@ -190,7 +190,10 @@ namespace Android.Graphics
 	/// <summary>A transparent PNG of a given size.</summary>
 	internal static class Png
 	{
-		public static byte[] Blank(int width, int height)
+		public static byte[] Blank(int width, int height) => Encode(width, height, (x, y) => 0);
+
+		/// <summary>An RGBA PNG of the pixels the function gives (0xAARRGGBB).</summary>
+		public static byte[] Encode(int width, int height, Func<int, int, uint> argb)
 		{
 			width = Math.Max(1, width);
 			height = Math.Max(1, height);
@@ -207,7 +210,17 @@ namespace Android.Graphics
 			{
 				var row = new byte[1 + width * 4];
 				for (var y = 0; y < height; y++)
+				{
+					for (var x = 0; x < width; x++)
+					{
+						var c = argb(x, y);
+						row[1 + x * 4] = (byte)(c >> 16);
+						row[2 + x * 4] = (byte)(c >> 8);
+						row[3 + x * 4] = (byte)c;
+						row[4 + x * 4] = (byte)(c >> 24);
+					}
 					z.Write(row, 0, row.Length);
+				}
 			}
 			Chunk(ms, "IDAT", raw.ToArray());
 			Chunk(ms, "IEND", new byte[0]);

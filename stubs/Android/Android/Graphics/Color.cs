@@ -6,17 +6,17 @@ namespace Android.Graphics
 {
 	public struct Color : IEquatable<Color>
 	{
-		private readonly int _argb;
+		private int _argb;
 
 		public Color(int argb) { _argb = argb; }
 		public Color(long argb) { _argb = unchecked((int)argb); }
 		public Color(int r, int g, int b) : this(r, g, b, 255) { }
 		public Color(int r, int g, int b, int a) { _argb = unchecked((a & 255) << 24 | (r & 255) << 16 | (g & 255) << 8 | (b & 255)); }
 
-		public byte A => (byte)(_argb >> 24);
-		public byte R => (byte)(_argb >> 16);
-		public byte G => (byte)(_argb >> 8);
-		public byte B => (byte)_argb;
+		public byte A { get => (byte)(_argb >> 24); set => _argb = unchecked((int)((uint)_argb & 0x00ffffff | (uint)value << 24)); }
+		public byte R { get => (byte)(_argb >> 16); set => _argb = unchecked((int)((uint)_argb & 0xff00ffff | (uint)value << 16)); }
+		public byte G { get => (byte)(_argb >> 8); set => _argb = unchecked((int)((uint)_argb & 0xffff00ff | (uint)value << 8)); }
+		public byte B { get => (byte)_argb; set => _argb = unchecked((int)((uint)_argb & 0xffffff00 | value)); }
 
 		public int ToArgb() => _argb;
 

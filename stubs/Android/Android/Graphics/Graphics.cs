@@ -231,6 +231,7 @@ namespace Android.Graphics
 		public void DrawRect(Rect rect, Paint paint) => Bitmap?.Touch();
 		public void DrawRect(float left, float top, float right, float bottom, Paint paint) => Bitmap?.Touch();
 		public void DrawRoundRect(RectF rect, float rx, float ry, Paint paint) => Bitmap?.Touch();
+		public void DrawRoundRect(float left, float top, float right, float bottom, float rx, float ry, Paint paint) => Bitmap?.Touch();
 		public void DrawPath(Path path, Paint paint) => Bitmap?.Touch();
 		public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) => Bitmap?.Touch();
 		public void DrawBitmap(Bitmap bitmap, Rect src, Rect dst, Paint paint) => Bitmap?.Touch();

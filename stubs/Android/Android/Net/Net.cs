@@ -12,6 +12,8 @@ namespace Android.Net
 
 		public static Uri Parse(string uriString) => new StringUri(uriString);
 
+		public static string Encode(string s) => s == null ? null : System.Uri.EscapeDataString(s);
+
 		public static Uri FromFile(Java.IO.File file) => new StringUri("file://" + file.AbsolutePath);
 
 		public static Uri FromParts(string scheme, string ssp, string fragment) => new StringUri(scheme + ":" + ssp + (fragment != null ? "#" + fragment : ""));

@@ -160,3 +160,20 @@ namespace Android.OS
 		public void Close() { }
 	}
 }
+
+namespace Android.OS
+{
+	/// <summary>Space on the storage holding a path.</summary>
+	public class StatFs : Java.Lang.Object
+	{
+		private readonly System.IO.DriveInfo _drive;
+
+		public StatFs(string path)
+		{
+			_drive = new System.IO.DriveInfo(System.IO.Path.GetPathRoot(System.IO.Path.GetFullPath(path)));
+		}
+
+		public long AvailableBytes => _drive.AvailableFreeSpace;
+		public long TotalBytes => _drive.TotalSize;
+	}
+}

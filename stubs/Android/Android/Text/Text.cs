@@ -74,6 +74,7 @@ namespace Android.Text
 		IEditable Delete(int st, int en);
 		IEditable Replace(int st, int en, Java.Lang.ICharSequence text);
 		IEditable Replace(int st, int en, string text);
+		IEditable Replace(int st, int en, string source, int start, int end);
 		void Clear();
 		void ClearSpans();
 		IInputFilter[] GetFilters();
@@ -168,6 +169,7 @@ namespace Android.Text
 		public IEditable Insert(int where, string text) => Insert(where, new Java.Lang.String(text));
 		public IEditable Delete(int st, int en) => Replace(st, en, new Java.Lang.String(""));
 		public IEditable Replace(int st, int en, string text) => Replace(st, en, new Java.Lang.String(text));
+		public IEditable Replace(int st, int en, string source, int start, int end) => Replace(st, en, source.Substring(start, end - start));
 		public void Clear() => Replace(0, Chars.Length, new Java.Lang.String(""));
 		public void ClearSpans() => Spans.Clear();
 		public IInputFilter[] GetFilters() => _filters;

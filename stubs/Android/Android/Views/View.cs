@@ -192,7 +192,7 @@ namespace Android.Views
 		protected int SuggestedMinimumWidth => Math.Max(MinimumWidth, Background?.MinimumWidth ?? 0);
 		public int MinimumWidth { get; set; }
 		public int Left { get; private set; }
-		public int Top { get; private set; }
+		public int Top { get; set; }
 		public int Right { get; private set; }
 		public int Bottom { get; private set; }
 		public int Width => Right - Left;

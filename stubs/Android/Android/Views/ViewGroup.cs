@@ -69,6 +69,7 @@ namespace Android.Views
 		{
 			if (child.Parent != null)
 				throw new Java.Lang.IllegalStateException("The specified child already has a parent. You must call removeView() on the child's parent first.");
+			@params = ConvertLayoutParams(@params);
 			if (@params != null && child.LayoutParameters != @params)
 				child.LayoutParameters = @params;
 			if (index < 0 || index > _children.Count)
@@ -83,6 +84,23 @@ namespace Android.Views
 		}
 
 		public void UpdateViewLayout(View view, LayoutParams @params) => view.LayoutParameters = @params;
+
+		/// <summary>
+		/// Android's checkLayoutParams/generateLayoutParams(p): params of another layout's kind are
+		/// copied into this layout's kind (size, margins) when the child is added.
+		/// </summary>
+		private LayoutParams ConvertLayoutParams(LayoutParams @params)
+		{
+			if (@params == null)
+				return null;
+			var kind = GenerateDefaultLayoutParams()?.GetType();
+			if (kind == null || kind.IsInstanceOfType(@params))
+				return @params;
+			var copy = kind.GetConstructor(new[] { typeof(LayoutParams) }) ?? kind.GetConstructor(new[] { typeof(MarginLayoutParams) });
+			if (copy == null || !copy.GetParameters()[0].ParameterType.IsInstanceOfType(@params))
+				return @params;
+			return (LayoutParams)copy.Invoke(new object[] { @params });
+		}
 
 		public virtual void RemoveView(View view)
 		{

@@ -395,6 +395,8 @@ namespace Android.Widget
 		public void AddFooterView(View v, Java.Lang.Object data, bool isSelectable) => AddFooterView(v);
 		public bool RemoveHeaderView(View v) { var r = _headers.Remove(v); DataChanged(); return r; }
 
+		public int HeaderViewsCount => _headers.Count;
+
 		public override void SetSelection(int position) => SelectedItemPosition = position;
 		public void SetSelectionFromTop(int position, int y) => SetSelection(position);
 		public void InvalidateViews() => DataChanged();

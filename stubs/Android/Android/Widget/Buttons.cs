@@ -131,6 +131,7 @@ namespace Android.Widget
 	{
 		public CheckedTextView(Context context) : base(context) { }
 		public CheckedTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+		public CheckedTextView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
 		protected CheckedTextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 		public bool Checked { get; set; }
 		public void Toggle() => Checked = !Checked;
@@ -225,6 +226,8 @@ namespace Android.Widget
 	public class ImageView : View
 	{
 		public ImageView(Context context) : base(context) { }
+
+		public ImageView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context, attrs) { }
 
 		public ImageView(Context context, IAttributeSet attrs) : base(context, attrs)
 		{

@@ -242,11 +242,13 @@ namespace Android.Widget
 
 		public virtual bool OnKeyPreIme(Keycode keyCode, KeyEvent e) => false;
 
-		public enum BufferType
+		/// <summary>A Java enum, so bound as a class: null passes as the default.</summary>
+		public sealed class BufferType : Java.Lang.Object
 		{
-			Normal = 0,
-			Spannable = 1,
-			Editable = 2,
+			private BufferType() { }
+			public static BufferType Normal { get; } = new BufferType();
+			public static BufferType Spannable { get; } = new BufferType();
+			public static BufferType Editable { get; } = new BufferType();
 		}
 
 		public interface IOnEditorActionListener : IJavaObject

@@ -31,7 +31,7 @@ namespace WelriVio.Framework.Services
 
         public OpenIdAuthenticator(ITouchApp app, ILogger logger, IActivityService activityService)
         {
-            _redirectUri = app.Registration.AuthenticationRedirectUri;
+            _redirectUri = app.RedirectUri;
             _logger = logger;
             _activityService = activityService;
         }
@@ -177,6 +177,11 @@ namespace WelriVio.Framework.Services
         public Task<TokenResponseInfo> GetDirectAccessToken(IdentityProvider identityProvider, string username, string password)
         {
             throw new NotImplementedException();
+        }
+
+        public Task<string> GetUserPinCodeAsync(string message)
+        {
+            return WelriVio.Framework.UI.Dialogs.OfflinePinCodeDialog.Show(message);
         }
     }
 }

@@ -177,6 +177,7 @@ namespace Android.Content.Res
 		public Orientation Orientation { get; set; } = Orientation.Portrait;
 		public Java.Util.Locale Locale { get; set; } = Java.Util.Locale.Default;
 		public int ScreenWidthDp => (int)(Device.DisplayMetrics.WidthPixels / Device.DisplayMetrics.Density);
+		public int SmallestScreenWidthDp => (int)(Math.Min(Device.DisplayMetrics.WidthPixels, Device.DisplayMetrics.HeightPixels) / Device.DisplayMetrics.Density);
 		public float FontScale { get; set; } = 1;
 		public ScreenLayout ScreenLayout { get; set; } = ScreenLayout.SizeNormal;
 		public UiMode UiMode { get; set; } = UiMode.NightNo;
