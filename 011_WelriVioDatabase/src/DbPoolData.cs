@@ -78,7 +78,8 @@ namespace WelriVio.Database
                 m_idle.Push(value);
             }
             logger.Trace(Resources.PoolRelease, GetDbPath(), Count(Interlocked.Decrement(ref m_inUse)));
-            m_slots.Release();
+            // A handle that comes back after the pool was disposed is closed by its caller.
+            m_slots?.Release();
         }
 
         /// <summary>

@@ -261,13 +261,13 @@ namespace WelriVio.Framework
         {
 
             var account = CreateTouchAppAccount(serviceUrl, systemId);
+            account.UserName = userName;
             if (string.IsNullOrEmpty(password?.Trim()))
             {
                 throw new InvalidOperationException(Properties.Resources.InvalidUsernameOrPassword);
             }
             if (account.DevScaffold)
             {
-                account.UserName = userName;
                 password = HASH_PASSWORD;
             }
             await Activate(account, password);

@@ -133,7 +133,7 @@ namespace WelriVio.Data
         }
 
         /// <summary>
-        /// One transition for the submit; one transition row per changed remote row, in tracking
+        /// One transition for the submit; one transition row per changed app or remote row, in tracking
         /// order, then one per queued call. Each row's fields are the column values the server needs:
         /// every set value of an insert, the key and the changed values of an update, the key of a
         /// delete; columns that never sync are left out, those that always sync are always in.
@@ -147,7 +147,8 @@ namespace WelriVio.Data
             var fieldHandler = CreateDbRowHandler<TransitionRowField>(command);
             foreach (var tracked in transitionData)
             {
-                var row = (RemoteRow)tracked.Current;
+                var row = (RowBase)tracked.Current;
+                var remoteRow = row as RemoteRow;
                 var transitionRow = new TransitionRow
                 {
                     TransitionId = transition.TransitionId,
@@ -155,12 +156,12 @@ namespace WelriVio.Data
                     SyncState = SyncState.Unsent,
                     ProjectionName = tracked.ProjectionName,
                     TableName = tracked.Table.TableName,
-                    EntitySetName = row.EntitySetName,
-                    ArraySource = row.ArraySourceName,
+                    EntitySetName = remoteRow?.EntitySetName,
+                    ArraySource = remoteRow?.ArraySourceName,
                     TransactionGroup = tracked.Table.GetTransactionGroup(row),
                     Operation = tracked.Action.ToOperationType(),
-                    PrimaryKeyString = row.GetRowIdentifier(Model),
-                    SessionId = row.SessionId,
+                    PrimaryKeyString = remoteRow != null ? remoteRow.GetRowIdentifier(Model) : ObjPrimaryKey.FromPrimaryKey(Model, row)?.ToKeySeparatedValues(),
+                    SessionId = remoteRow?.SessionId,
                 };
                 var fields = TransitionMembers(tracked)
                     .Select(x => Tuple.Create(x.ColumnName, x.GetValue(row), TypeHelper.GetNonNullableType(x.ColumnType).Name));

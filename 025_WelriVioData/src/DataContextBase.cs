@@ -445,9 +445,9 @@ namespace WelriVio.Data
                     }
                     var handler = rowhandler.GetHandler(row.Table);
                     row.ModifyRow(handler, rowAccessor);
-                    // Every non-null row is written, but only rows whose type derives from
-                    // RemoteRow are passed on for sync.
-                    if (typeof(RemoteRow).GetTypeInfo().IsAssignableFrom(row.Table.RowType.GetTypeInfo()))
+                    // Every non-null row is written, but only rows of tables that are not system
+                    // tables are passed on for sync.
+                    if ((row.Table.Classification & MetaTableClass.System) == 0)
                     {
                         transitionRows.Add(row);
                     }

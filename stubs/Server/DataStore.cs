@@ -31,6 +31,8 @@ namespace WeltadorServerStub
 
         public string SystemId { get; private set; }
 
+        public IEnumerable<string> Users => _userIds.Values;
+
         public static DataStore Load(string path)
         {
             var root = JsonNode.Parse(File.ReadAllText(path)).AsObject();
@@ -91,6 +93,15 @@ namespace WeltadorServerStub
                 _devices[device.Id] = device;
                 return device.Id;
             }
+        }
+
+        /// <summary>
+        /// A row added in the back office: it is not sent to the devices.
+        /// </summary>
+        public void InsertRow(string table, JsonObject values)
+        {
+            lock (_lock)
+                Insert(table, values);
         }
 
         public void Deactivate(int deviceId)

@@ -30,10 +30,12 @@ namespace WeltadorServerStub
         private readonly HttpListener _listener = new HttpListener();
         private readonly RSA _rsa = RSA.Create(2048);
         private readonly Dictionary<string, string> _sessions = new Dictionary<string, string>();
+        private readonly RemoteAssistance _remoteAssistance;
 
         public StubServer(DataStore store, int port)
         {
             Store = store;
+            _remoteAssistance = new RemoteAssistance(store);
             if (port == 0)
             {
                 var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -127,6 +129,12 @@ namespace WeltadorServerStub
                 WriteJson(request, response, new JsonObject { ["value"] = true });
                 return;
             }
+            if (path.EndsWith("/stub/insert", StringComparison.OrdinalIgnoreCase))
+            {
+                Store.InsertRow(request.QueryString["table"], JsonNode.Parse(body).AsObject());
+                WriteJson(request, response, new JsonObject { ["value"] = true });
+                return;
+            }
             if (segment.Contains("PublicKey", StringComparison.OrdinalIgnoreCase))
             {
                 WriteJson(request, response, new JsonObject { ["value"] = PublicKey });
@@ -179,6 +187,12 @@ namespace WeltadorServerStub
                         WriteJson(request, response, new JsonObject { ["value"] = new JsonArray() });
                         return;
                 }
+            }
+
+            if (path.Contains("RemoteAssistance.svc/", StringComparison.OrdinalIgnoreCase))
+            {
+                WriteJson(request, response, _remoteAssistance.Handle(user, segment, body.Length > 0 ? JsonNode.Parse(body) as JsonObject : null));
+                return;
             }
 
             if (method == "GET" && Store.TryGetFile(path, request.Url.Query, out var bytes))

@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
 using WelriVio.Utility;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.Bottom
 {
     /// <summary>
-    /// The device details ClientInfo reads; nothing else is called.
+    /// The device details ClientInfo reads and the password hash the database controller stores.
     /// </summary>
     internal sealed class TestPlatform : IPlatformServices
     {
@@ -20,7 +22,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Bottom
         public string GetAuthenticationAccessTokenAndKey(string accessToken, string publicKey, string certificationString, out string key) => throw new NotSupportedException();
         public byte[] CreateHash(HashMethod hashMethod, byte[] secretKey, byte[] buffer) => throw new NotSupportedException();
         public int NetworkToHostOrder(int network) => throw new NotSupportedException();
-        public string HashPassword(string password) => throw new NotSupportedException();
+        public string HashPassword(string password) => Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(password)));
         public string ApplicationId => "tests";
         public string PackageVersion => "1.0";
         public bool IsNetworkAvailable() => true;

@@ -38,14 +38,17 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
     /// </summary>
     internal sealed class CorePlatform : IPlatformServices, IDataSourceHelper
     {
-        private readonly string _root = Path.Combine(Path.GetTempPath(), "mwo-core-" + Guid.NewGuid().ToString("N"));
+        private static readonly CorePlatform Instance = new CorePlatform();
+        private readonly string _root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "mwo-core-" + Guid.NewGuid().ToString("N"))).FullName;
 
+        /// <summary>
+        /// The data folder can be set once per process: another test area's stays.
+        /// </summary>
         public static void Install()
         {
-            var platform = new CorePlatform();
-            Directory.CreateDirectory(platform._root);
-            PlatformServices.Provider = platform;
-            DataSourceHelper.Instance = platform;
+            PlatformServices.Provider = Instance;
+            try { _ = DataSourceHelper.Instance; }
+            catch (InvalidOperationException) { DataSourceHelper.Instance = Instance; }
         }
 
         public string GetAuthenticationToken(string systemId, string userName, string password, string publicKey, string certificationString)
@@ -154,7 +157,8 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
                 if (line.StartsWith(ListeningPrefix, StringComparison.Ordinal))
                     Url = line.Substring(ListeningPrefix.Length).Split(' ')[0].TrimEnd('/');
             }
-            Assert.True(Url != null, "stubs/Server did not start: " + _process.StandardError.ReadToEnd());
+            if (Url == null)
+                Assert.Fail("stubs/Server did not start: " + _process.StandardError.ReadToEnd());
             _process.StandardOutput.ReadToEndAsync();
         }
 
@@ -165,6 +169,15 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
             using (var client = new System.Net.Http.HttpClient())
             {
                 var response = await client.PostAsync(Url + "/stub/deactivate?deviceId=" + deviceId, null);
+                response.EnsureSuccessStatusCode();
+            }
+        }
+
+        public async Task InsertRow(string table, string json)
+        {
+            using (var client = new System.Net.Http.HttpClient())
+            {
+                var response = await client.PostAsync(Url + "/stub/insert?table=" + table, new System.Net.Http.StringContent(json));
                 response.EnsureSuccessStatusCode();
             }
         }
@@ -225,6 +238,8 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
     {
         private TaskCompletionSource<bool> _dataReady = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
         private readonly TaskCompletionSource<bool> _sessionEnded = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+        private TaskCompletionSource<bool> _syncRequested;
+        private TaskCompletionSource<bool> _syncRunning;
 
         public CoreApp(IUnityContainer container, IAppDatabaseController db, ILogger logger, ILoggerManager loggerManager, ISettings appSettings)
             : base(container, db, logger, loggerManager, appSettings)
@@ -255,12 +270,23 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
 
         public Task SessionEnded => _sessionEnded.Task;
 
+        /// <summary>
+        /// Asks for a sync on the UI thread and ends with the first sync that starts after it.
+        /// </summary>
+        public Task SyncNow()
+        {
+            _syncRequested = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            RequestSync();
+            return _syncRequested.Task;
+        }
+
         protected override void OnRegisterInitializedDependencies(IUnityContainer initializedContainer)
         {
             initializedContainer.RegisterInstance(TestDouble<IPictureHandler>.Create());
             initializedContainer.RegisterInstance(TestDouble<IDocumentHandler>.Create());
             base.OnRegisterInitializedDependencies(initializedContainer);
             initializedContainer.RegisterType<IUiController, UiController>(new ContainerControlledLifetimeManager());
+            initializedContainer.RegisterInstance(TestDouble<WelriVio.UI.Services.ILookupService>.Create());
             initializedContainer.RegisterInstance(TestDouble<IAppNavigationService>.Create());
             initializedContainer.RegisterInstance(TestDouble<IWizardDialogService>.Create());
             initializedContainer.RegisterInstance(TestDouble<IToastService>.Create());
@@ -272,6 +298,13 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
             base.OnSyncEvent(syncService, e);
             if (e.EventType == SyncEventType.SyncProcessEnded)
                 _dataReady.TrySetResult(true);
+            if (e.EventType == SyncEventType.SyncStarted && _syncRequested != null)
+            {
+                _syncRunning = _syncRequested;
+                _syncRequested = null;
+            }
+            if (e.EventType == SyncEventType.SyncEnded)
+                _syncRunning?.TrySetResult(true);
         }
 
         protected override void OnSessionEnded()

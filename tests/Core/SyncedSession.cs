@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using WelriVio.Framework;
+using WelriVio.Services.Sync;
 using WelriVio.UI.Services;
 using WelriVio.Utility;
 using Xunit;
@@ -18,6 +19,27 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
         internal UiThread Ui { get; private set; }
 
         internal CoreApp App { get; private set; }
+
+        internal StubServerProcess Server => _server;
+
+        internal Task Sync() => Ui.Run(() => App.SyncNow()).Within(60, "the sync");
+
+        /// <summary>
+        /// Runs a change with the app's sync switched off, so what it queues is seen before it goes.
+        /// </summary>
+        internal async Task WithoutSync(Func<Task> change)
+        {
+            var sync = Resolve<SyncService>();
+            await Ui.Run(() => { sync.IsSyncEnabled = false; return Task.CompletedTask; });
+            try
+            {
+                await change();
+            }
+            finally
+            {
+                await Ui.Run(() => { sync.IsSyncEnabled = true; return Task.CompletedTask; });
+            }
+        }
 
         internal IDataHandler Data => App.CurrentSession.Resolve<IDataHandler>();
 

@@ -8,7 +8,12 @@ using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
+using WelriVio.Data.Transitions;
+using WelriVio.Framework;
+using WelriVio.Framework.Data;
+using WelriVio.Services.Sync;
 using WelriVio.UI.Fields;
+using WelriVio.Utility;
 using Xunit;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.Core
@@ -35,7 +40,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
             _session.Resolve<IAppsDataContextProvider>().CreateDataContext().TransitionRows.ToArray().Select(x => x.TableName).ToArray();
 
         [Fact]
-        public async Task AcceptedWorkOrder_IsStarted_HeldAndResumed_ThenCompleted_EachChangeQueuedForTheServer()
+        public async Task AcceptedWorkOrder_IsStarted_HeldAndResumed_ThenCompleted_EachChangeTakenByTheServer()
         {
             var data = _session.Data;
             var handler = _session.Resolve<IExecutionInstanceHandler>();
@@ -43,21 +48,29 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
             Assert.Contains(ExecutionInstanceTransition.StartWork, await handler.GetSelectableTransitionsAsync(accepted));
             Assert.DoesNotContain(ExecutionInstanceTransition.Complete, await handler.GetSelectableTransitionsAsync(accepted));
 
-            Assert.True(await Transition(2, ExecutionInstanceTransition.StartWork));
+            await _session.WithoutSync(async () =>
+            {
+                Assert.True(await Transition(2, ExecutionInstanceTransition.StartWork));
+                Assert.Contains("jt_execution_instance", QueuedTables());
+            });
+            await _session.Sync();
+            Assert.DoesNotContain("jt_execution_instance", QueuedTables());
             var started = await data.GetWorkTaskDetailsAsync(2);
             Assert.Equal(JtExecutionInstanceStates.Workstarted, started.JtExecutionInstance.Objstate);
             Assert.NotNull(started.JtExecutionInstance.WorkStart);
-            Assert.Contains("jt_execution_instance", QueuedTables());
 
             Assert.True(await Transition(2, ExecutionInstanceTransition.OnHold));
+            await _session.Sync();
             var held = await data.GetWorkTaskDetailsAsync(2);
             Assert.True(held.IsOnHold);
             Assert.Equal(new[] { ExecutionInstanceTransition.OffHold }, await handler.GetSelectableTransitionsAsync(held));
 
             Assert.True(await Transition(2, ExecutionInstanceTransition.OffHold));
             Assert.True(await Transition(2, ExecutionInstanceTransition.Complete));
+            await _session.Sync();
             var completed = await data.GetWorkTaskDetailsAsync(2);
             Assert.Equal(JtExecutionInstanceStates.Completed, completed.JtExecutionInstance.Objstate);
+            Assert.DoesNotContain("jt_execution_instance", QueuedTables());
             Assert.Empty(_session.Ui.Errors);
         }
 
@@ -87,7 +100,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
             var quantity = form.Form.FindField("TaskExpense.Quantity");
             var cost = form.Form.FindField("Cost");
 
-            await _session.Ui.Run(async () =>
+            await _session.WithoutSync(() => _session.Ui.Run(async () =>
             {
                 quantity.Value = 0d;
                 cost.Value = 12.5;
@@ -96,11 +109,42 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
 
                 quantity.Value = 4d;
                 Assert.True(await form.SaveChangesAsync());
-            });
+                Assert.Contains("mobile_task_expenses", QueuedTables());
+            }));
 
             var saved = (await _session.Data.GetWorkOrderTaskExpensesAsync(3003)).Single();
             Assert.Equal(50, saved.CostAmount);
-            Assert.Contains("mobile_task_expenses", QueuedTables());
+
+            await _session.Sync();
+            Assert.DoesNotContain("mobile_task_expenses", QueuedTables());
+        }
+
+        [Fact]
+        public async Task ExpenseTheServerRefuses_ShowsAsFailedWithItsMessage_AndGoesThroughWhenResentWithAnEditedKey()
+        {
+            var taken = await _session.Data.GetNextWorkOrderExpenseRowNo(3001);
+            await _session.Server.InsertRow("mobile_task_expenses", "{\"transaction_id\": " + taken + ", \"task_seq\": 3001}");
+            await _session.Ui.Run(async () =>
+            {
+                var form = _session.Resolve<ExpensesFormData>();
+                await form.LoadNewExpense(1);
+                form.Form.FindField("TaskExpense.Quantity").Value = 1d;
+                form.Form.FindField("Cost").Value = 8.0;
+                Assert.True(await form.SaveChangesAsync());
+            });
+
+            await _session.Sync();
+            var failed = _session.Resolve<IAppsDataContextProvider>().CreateDataContext().TransitionRows.ToArray().Single(x => x.TableName == "mobile_task_expenses");
+            Assert.Equal(SyncState.Failed, failed.SyncState);
+            Assert.Contains("already exists", failed.ErrorMessage);
+            Assert.True(await _session.Resolve<ISyncDataHandler>().HasFailingMessagesOutAsync());
+
+            var transition = await TransitionData.FromTransitionRowId(_session.Resolve<IDataContextProvider>(), LoggerManager.Instance.Logger, failed.RowId);
+            var changes = transition.GetTransitionChanges().ToArray();
+            changes.Single(x => x.FieldName == "transaction_id").Value = taken - 1000;
+            await transition.Resend(changes);
+            await _session.Sync();
+            Assert.DoesNotContain("mobile_task_expenses", QueuedTables());
         }
 
         [Fact]

@@ -46,10 +46,11 @@ namespace WelriVio.Framework.Parameters
 
             _values = parameters;
 
-            var userInfoTable = sysDataContext.GetTable<UserInfo>();
+            // The app's model maps its own subclass of UserInfo.
+            var userInfoTable = sysDataContext.Model.GetTables().FirstOrDefault(x => typeof(UserInfo).IsAssignableFrom(x.RowType));
             // If the table is missing or empty, _userInfoRow is null and every user-level property
             // falls back to its default.
-            _userInfoRow = userInfoTable != null ? userInfoTable.FirstOrDefault() : null;
+            _userInfoRow = userInfoTable != null ? sysDataContext.GetTable(userInfoTable).Cast<UserInfo>().FirstOrDefault() : null;
         }
 
         public void ReloadParameters()

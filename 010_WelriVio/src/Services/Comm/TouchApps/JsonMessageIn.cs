@@ -200,7 +200,7 @@ namespace WelriVio.Services.Comm.TouchApps
 					return ( string ) value;
 				}
 			}
-			else if( dataMember.ColumnType == typeof(DateTime) )
+			else if( dataMember.ColumnType.GetNonNullableType() == typeof(DateTime) )
 			{
 				DateTime parsedValue;
 				// Timestamps must match "yyyy-MM-dd-HH.mm.ss" and are read as local time; other
