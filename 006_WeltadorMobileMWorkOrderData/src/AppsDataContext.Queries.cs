@@ -191,7 +191,7 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 				.Where(x => filter.EcLevel == null || x.EcLevel == filter.EcLevel)
 				.Where(x => filter.ActivitySeq == null || x.ActivitySeq == filter.ActivitySeq)
 				.Where(x => filter.ProjectNo == null || x.ProjectId == filter.ProjectNo);
-			if (filter.SelectedPartFilter == SelectedFilterInQuickIssue.ProjectParts || filter.SelectedPartFilter == SelectedFilterInQuickIssue.ProjectPartsFilter)
+			if (filter.SelectedPartFilter == SelectedFilterInQuickIssue.ProjectPartsFilter || filter.SelectedPartFilter == SelectedFilterInQuickIssue.ProjectPartsFilter)
 				locations = locations.Where(x => x.ProjectId != null);
 			return locations.Where(x => x.QtyOnhand.GetValueOrDefault() - (filter.ExcludeReserved ? x.QtyReserved.GetValueOrDefault() : 0) > 0).ToArray();
 		}

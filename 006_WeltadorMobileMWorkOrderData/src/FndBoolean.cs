@@ -5,12 +5,6 @@ namespace Weltador.Mobile.MWorkOrder.Data
 	/// </summary>
 	public enum FndBoolean : int {
 		False,
-		True,
-		Checked,
-		F,
-		N,
-		T,
-		WeltadorTrue,
-		Y
+		True
 	}
 }

@@ -10,7 +10,6 @@ namespace Weltador.Mobile.MWorkOrder.Data
 		[ServerValue("Y")]
 		MoveToTransit = 0,
 		[ServerValue("N")]
-		MoveToInventory = 1,
-		Warehouse
+		MoveToInventory = 1
 	}
 }

@@ -9,11 +9,6 @@ namespace Weltador.Mobile.MWorkOrder.Data
         Notdone,
         Done,
         Cancelled,
-        Completed,
-        Generated,
-        In_Progress,
-        NotDone,
-        OutForCompletion,
-        Released
+        Generated
     }
 }

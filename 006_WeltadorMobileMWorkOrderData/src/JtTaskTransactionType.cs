@@ -15,7 +15,6 @@ namespace Weltador.Mobile.MWorkOrder.Data
         WorkTaskHR,
         WorkTaskPurchase,
         WorkTaskRental,
-        Company,
         ExpenseReport
     }
 }

@@ -6,7 +6,6 @@ namespace Weltador.Mobile.MWorkOrder.Data
     public enum MaintMatReqSup
     {
         ProjectInventory,
-        InventOrder,
-        Stocked
+        InventOrder
     }
 }

@@ -11,7 +11,6 @@ namespace Weltador.Mobile.MWorkOrder.Data
         Accumulated,
         [ServerValue("L")]
         Limit,
-        Counter,
         Text
     }
 }

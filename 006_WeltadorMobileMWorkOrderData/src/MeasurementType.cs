@@ -26,14 +26,19 @@ namespace Weltador.Mobile.MWorkOrder.Data
         PreliminaryReading,
         [ServerValue("MeterSetup")]
         MeterSetup,
+        [ServerValue("AutomaticallyGenerated")]
         AutomaticallyGenerated,
+        [ServerValue("Backdated")]
         Backdated,
+        [ServerValue("Calculated")]
         Calculated,
+        [ServerValue("LastReaddingBeforeStopUser")]
         LastReaddingBeforeStopUser,
-        MarkedAsIncorrect,
+        [ServerValue("MeterChange")]
         MeterChange,
-        MeterValue,
-        Ok,
-        StopUser
+        [ServerValue("StopUser")]
+        StopUser,
+        [ServerValue("StringValue")]
+        StringValue
     }
 }

@@ -13,7 +13,6 @@ namespace Weltador.Mobile.MWorkOrder.Data
         Activity,
         Jt,
         LocalSwitch,
-        NewWork,
         RemoteSwitch
     }
 }

@@ -7,7 +7,6 @@ namespace Weltador.Mobile.MWorkOrder.Data
     {
         WorkOrder = 0,
         Home = 1,
-        DefaultScreen,
-        WorkOrderOperationExecution
+        DefaultScreen
     }
 }

@@ -8,9 +8,6 @@ namespace Weltador.Mobile.MWorkOrder.Data
         Keep,
         Return,
         ReturnNew,
-        KeepOnDevice,
-        No,
-        Requested,
-        ReturnToServer
+        No
     }
 }

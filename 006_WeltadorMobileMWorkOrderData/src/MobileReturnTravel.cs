@@ -11,8 +11,6 @@ namespace Weltador.Mobile.MWorkOrder.Data
         [ServerValue("1")]
         Start,
         [ServerValue("2")]
-        Finish,
-        Started,
-        Stopped
+        Finish
     }
 }

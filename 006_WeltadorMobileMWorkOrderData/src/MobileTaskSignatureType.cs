@@ -6,8 +6,6 @@ namespace Weltador.Mobile.MWorkOrder.Data
     public enum MobileTaskSignatureType
     {
         ExecutedBy,
-        Customer,
-        CUSTOMER_SIGNATURE,
-        ToVerify
+        Customer
     }
 }

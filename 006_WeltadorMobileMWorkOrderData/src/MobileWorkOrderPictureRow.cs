@@ -218,5 +218,10 @@ namespace Weltador.Mobile.MWorkOrder.Data
 		/// The picture taken on the device, kept in memory until it is written to its file.
 		/// </summary>
 		public object NativeImageData { get; set; }
+
+		public string GetFileName()
+		{
+			return System.IO.Path.GetFileName(FilePath);
+		}
 	}
 }

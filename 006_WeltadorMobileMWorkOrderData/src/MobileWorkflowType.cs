@@ -38,8 +38,6 @@ namespace Weltador.Mobile.MWorkOrder.Data
         ExecutionInstance,
         FormCapture,
         IncompleteCompletionSurvey,
-        McfMaterialSurvey,
-        NewAssignment,
-        Task
+        McfMaterialSurvey
     }
 }

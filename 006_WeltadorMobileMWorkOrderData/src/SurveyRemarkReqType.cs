@@ -13,15 +13,11 @@ namespace Weltador.Mobile.MWorkOrder.Data
         NA,
         Both,
         Always,
-        NO_Required,
         No,
         NoAnswer,
         NoSuggestion,
-        Optional,
         OptionalWithSuggestion,
         RequiredWithSuggestion,
-        YESNO_Required,
-        YES_Required,
         Yes
     }
 }

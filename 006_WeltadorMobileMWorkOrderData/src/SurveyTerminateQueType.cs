@@ -10,8 +10,6 @@ namespace Weltador.Mobile.MWorkOrder.Data
         OnYes,
         OnNo,
         [ServerValue("N_A")]
-        NA,
-        Hide,
-        Ignore
+        NA
     }
 }

@@ -13,7 +13,6 @@ namespace Weltador.Mobile.MWorkOrder.Data
         [ServerValue("1")]
         NotApproved,
         FALSE,
-        OK,
         TRUE
     }
 }

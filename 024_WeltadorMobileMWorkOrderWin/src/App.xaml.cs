@@ -126,6 +126,12 @@ namespace Weltador.Mobile.MWorkOrder.Win
             _loggerManager.AddLogger(RotatingLogger);
             _perfLogger = new NullPerfLogger();
             _logger = RotatingLogger;
+            if (Weltador.Mobile.MWorkOrder.Data.DevConfig.ShowDebugDisplay)
+            {
+                _debugDisplay = new DebugDisplay(RotatingLogger);
+                _logger = _debugDisplay;
+                _perfLogger = _debugDisplay;
+            }
 
             var versionInfo = Windows.ApplicationModel.Package.Current.Id.Version;
             string name = $"{versionInfo.Major}.{versionInfo.Minor}.{versionInfo.Build}.{versionInfo.Revision}";
@@ -194,8 +200,7 @@ namespace Weltador.Mobile.MWorkOrder.Win
 
                 container.Children.Add(_rootFrame);
 
-                // _debugDisplay is never assigned in this class, so this branch only runs if it is
-                // set elsewhere.
+                // The debug display overlays the frame when the development setting turns it on.
                 if (_debugDisplay != null)
                     container.Children.Add(_debugDisplay);
 

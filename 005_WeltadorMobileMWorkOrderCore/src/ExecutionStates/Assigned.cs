@@ -142,7 +142,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             {
                 dialogs.Add(new DialogParam()
                 {
-                    StepType = WizardStepType.Cancel,
+                    StepType = WizardStepType.HoldSuspendReject,
                     WorkTask = CurrentWorkTask,
                     Parameter = options
                 });
@@ -161,7 +161,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 
             dialogs.Add(new DialogParam()
             {
-                StepType = WizardStepType.ChangeState,
+                StepType = WizardStepType.Confirm,
                 WorkTask = CurrentWorkTask,
                 Parameter = options
             });

@@ -43,7 +43,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
         {
             var actions = new List<ExecutionInstanceActionType>();
             actions.Add(ExecutionInstanceActionType.SibApplication);
-            actions.Add(ExecutionInstanceActionType.Report);
+            actions.Add(ExecutionInstanceActionType.Reporting);
            
 
             return actions.Where(x => Permissions.CanUseExecutionInstanceAction(x));
@@ -71,7 +71,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             {
                 dialogs.Add(new DialogParam()
                 {
-                    StepType = WizardStepType.Keep,
+                    StepType = WizardStepType.ReportInFindKeepDialog,
                     WorkTask = CurrentWorkTask,
                     Parameter = options
                 });
@@ -129,7 +129,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 
             dialogs.Add(new DialogParam()
             {
-                StepType = WizardStepType.ChangeState,
+                StepType = WizardStepType.Confirm,
                 WorkTask = CurrentWorkTask,
                 Parameter = options
             });

@@ -27,14 +27,14 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
                 ExecutionInstanceActionType.History,
                 ExecutionInstanceActionType.Problems,
                 ExecutionInstanceActionType.Cost,
-                ExecutionInstanceActionType.Attachments,
+                ExecutionInstanceActionType.DocumentManagement,
                 ExecutionInstanceActionType.Repair
             };
             // Pool and pool-keep tasks never get Hotjob; every other action is still filtered by
             // permissions below.
             if (!CurrentWorkTask.IsPool && !CurrentWorkTask.IsPoolKeep)
                 availableactions.Add(ExecutionInstanceActionType.Hotjob);
-            availableactions.Add(ExecutionInstanceActionType.AddOperation);
+            availableactions.Add(ExecutionInstanceActionType.NewTask);
             availableactions.Add(ExecutionInstanceActionType.Register);
             availableactions.Add(ExecutionInstanceActionType.RegisterMass);
             availableactions.Add(ExecutionInstanceActionType.ItemProperties);

@@ -145,7 +145,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             var actions = GetExecutionInstanceActions().ToList();
 
             if (!IsWorkflowActionAllowed("NEW_TASK_ON_WO_ACTION"))
-                actions.Remove(ExecutionInstanceActionType.NEW_WORK);
+                actions.Remove(ExecutionInstanceActionType.NewWorkOrder);
 
             if (!IsWorkflowActionAllowed("NEW_WO_ON_WO_ACTION"))
                 actions.Remove(ExecutionInstanceActionType.ADD_INDIVIDUAL);

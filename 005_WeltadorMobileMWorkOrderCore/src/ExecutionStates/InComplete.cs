@@ -27,12 +27,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
                 ExecutionInstanceActionType.History,
                 ExecutionInstanceActionType.Problems,
                 ExecutionInstanceActionType.Cost,
-                ExecutionInstanceActionType.Attachments,
+                ExecutionInstanceActionType.DocumentManagement,
                 ExecutionInstanceActionType.Repair
             };
             if (!CurrentWorkTask.IsPool && !CurrentWorkTask.IsPoolKeep)
                 availableactions.Add(ExecutionInstanceActionType.Hotjob);
-            availableactions.Add(ExecutionInstanceActionType.AddOperation);
+            availableactions.Add(ExecutionInstanceActionType.NewTask);
             availableactions.Add(ExecutionInstanceActionType.Register);
             availableactions.Add(ExecutionInstanceActionType.RegisterMass);
             availableactions.Add(ExecutionInstanceActionType.ItemProperties);

@@ -129,23 +129,23 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 
             list.Add(ExecutionInstanceActionType.WayPoints);
             list.Add(ExecutionInstanceActionType.Details);
-            list.Add(ExecutionInstanceActionType.Documents);
+            list.Add(ExecutionInstanceActionType.DocumentManagement);
             list.Add(ExecutionInstanceActionType.Notes);     
-            list.Add(ExecutionInstanceActionType.Checklist);
+            list.Add(ExecutionInstanceActionType.TaskSteps);
 
 
             // Duration is hidden for pool and pool-keep assignments.
             if (!CurrentWorkTask.IsPool && !CurrentWorkTask.IsPoolKeep)
                 list.Add(ExecutionInstanceActionType.Duration);
 
-            list.Add(ExecutionInstanceActionType.Images);
+            list.Add(ExecutionInstanceActionType.Pictures);
             list.Add(ExecutionInstanceActionType.ServiceReports);
             list.Add(ExecutionInstanceActionType.Packages);
-            list.Add(ExecutionInstanceActionType.Eforms);
+            list.Add(ExecutionInstanceActionType.Questionnaires);
             list.Add(ExecutionInstanceActionType.Materials);
-            list.Add(ExecutionInstanceActionType.Customer);
-            list.Add(ExecutionInstanceActionType.Engineer);
-            list.Add(ExecutionInstanceActionType.Expense);
+            list.Add(ExecutionInstanceActionType.CustomerSignature);
+            list.Add(ExecutionInstanceActionType.EngineerSignature);
+            list.Add(ExecutionInstanceActionType.Expenses);
             list.Add(ExecutionInstanceActionType.Returns);
 
             // Where is lazy, so permissions are checked each time the result is enumerated, not
@@ -160,7 +160,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             // summary because dialogs open in list order.
             if (options.Transition == ExecutionInstanceTransition.OnHold || options.Transition == ExecutionInstanceTransition.Cancel)
             {
-                dialogParams.Add(new DialogParam(){StepType = WizardStepType.Reason,WorkTask = CurrentWorkTask, Parameter = options});
+                dialogParams.Add(new DialogParam(){StepType = WizardStepType.HoldSuspendReject,WorkTask = CurrentWorkTask, Parameter = options});
             }
 
             // Finish cannot be reached from on route. The user gets an error alert and the change

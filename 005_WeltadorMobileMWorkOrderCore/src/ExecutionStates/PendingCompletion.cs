@@ -85,20 +85,20 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 
             list.Add(ExecutionInstanceActionType.WayPoints);
             list.Add(ExecutionInstanceActionType.Details);
-            list.Add(ExecutionInstanceActionType.Documents);
+            list.Add(ExecutionInstanceActionType.DocumentManagement);
             list.Add(ExecutionInstanceActionType.Notes);
-            list.Add(ExecutionInstanceActionType.Checklist);
+            list.Add(ExecutionInstanceActionType.TaskSteps);
 
             if (!CurrentWorkTask.IsPool && !CurrentWorkTask.IsPoolKeep)
                 list.Add(ExecutionInstanceActionType.Duration);
 
-            list.Add(ExecutionInstanceActionType.Images);
+            list.Add(ExecutionInstanceActionType.Pictures);
             list.Add(ExecutionInstanceActionType.ServiceReports);
-            list.Add(ExecutionInstanceActionType.Eforms);
+            list.Add(ExecutionInstanceActionType.Questionnaires);
             list.Add(ExecutionInstanceActionType.Materials);
-            list.Add(ExecutionInstanceActionType.Customer);
-            list.Add(ExecutionInstanceActionType.Engineer);
-            list.Add(ExecutionInstanceActionType.Expense);
+            list.Add(ExecutionInstanceActionType.CustomerSignature);
+            list.Add(ExecutionInstanceActionType.EngineerSignature);
+            list.Add(ExecutionInstanceActionType.Expenses);
             list.Add(ExecutionInstanceActionType.Returns);
 
             return list.Where(x => Permissions.CanUseExecutionInstanceAction(x));
@@ -116,19 +116,19 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
                 dialogs.Add(new DialogParam() { StepType = WizardStepType.FormSummary, WorkTask = CurrentWorkTask, Parameter = options });
 
             if (options.Transition == ExecutionInstanceTransition.Incomplete)
-                dialogs.Add(new DialogParam() { StepType = WizardStepType.Reason, WorkTask = CurrentWorkTask, Parameter = options });
+                dialogs.Add(new DialogParam() { StepType = WizardStepType.HoldSuspendReject, WorkTask = CurrentWorkTask, Parameter = options });
 
             // The Finish wizard runs in this order: report-in (if allowed), customer signature (if
             // allowed), work summary (always), then engineer signature (if allowed).
             if (options.Transition == ExecutionInstanceTransition.Complete)
             {
                 if (IsWorkflowActionAllowed("REPORT_IN_TASK"))
-                    dialogs.Add(new DialogParam() { StepType = WizardStepType.ReportInDialog, WorkTask = CurrentWorkTask, Parameter = options });
+                    dialogs.Add(new DialogParam() { StepType = WizardStepType.ReportInStep, WorkTask = CurrentWorkTask, Parameter = options });
 
                 if (IsWorkflowActionAllowed("CUSTOMER_SIGNATURE"))
                     dialogs.Add(new DialogParam() { StepType = WizardStepType.CustomerSignature, WorkTask = CurrentWorkTask, Parameter = options });
 
-                dialogs.Add(new DialogParam() { StepType = WizardStepType.WorkSummary, WorkTask = CurrentWorkTask, Parameter = options });
+                dialogs.Add(new DialogParam() { StepType = WizardStepType.ReportView, WorkTask = CurrentWorkTask, Parameter = options });
 
                 if (IsWorkflowActionAllowed("ENGINEER_SIGNATURE"))
                     dialogs.Add(new DialogParam() { StepType = WizardStepType.EngineerSignature, WorkTask = CurrentWorkTask, Parameter = options });
@@ -151,7 +151,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
                     // expenses, materials, documents. For example, if both pictures and expenses
                     // are missing, only the expenses message appears.
                     dialogs.Clear();
-                    dialogs.Add(new DialogParam() { StepType = WizardStepType.WorkflowValidation, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationReturns });
+                    dialogs.Add(new DialogParam() { StepType = WizardStepType.ErrorMessage, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationReturns });
                 }
 
                 //  PICTURES
@@ -164,7 +164,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
                 if (isValid)
                 {
                     dialogs.Clear();
-                    dialogs.Add(new DialogParam() { StepType = WizardStepType.WorkflowValidation, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationPictures });
+                    dialogs.Add(new DialogParam() { StepType = WizardStepType.ErrorMessage, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationPictures });
                 }
 
                 //  EFORM
@@ -176,7 +176,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
                 if (isValid)
                 {
                     dialogs.Clear();
-                    dialogs.Add(new DialogParam() { StepType = WizardStepType.WorkflowValidation, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationEform });
+                    dialogs.Add(new DialogParam() { StepType = WizardStepType.ErrorMessage, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationEform });
                 }
 
                 //  EXPENSES
@@ -189,7 +189,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
                 if (isValid)
                 {
                     dialogs.Clear();
-                    dialogs.Add(new DialogParam() { StepType = WizardStepType.WorkflowValidation, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationExpenses });
+                    dialogs.Add(new DialogParam() { StepType = WizardStepType.ErrorMessage, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationExpenses });
                 }
 
                 //  MATERIALS
@@ -202,7 +202,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
                 if (isValid)
                 {
                     dialogs.Clear();
-                    dialogs.Add(new DialogParam() { StepType = WizardStepType.WorkflowValidation, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationMaterials });
+                    dialogs.Add(new DialogParam() { StepType = WizardStepType.ErrorMessage, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationMaterials });
                 }
 
                 //  DOCUMENT_ATTACHMENTS
@@ -215,7 +215,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
                 if (isValid)
                 {
                     dialogs.Clear();
-                    dialogs.Add(new DialogParam() { StepType = WizardStepType.WorkflowValidation, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationDocuments });
+                    dialogs.Add(new DialogParam() { StepType = WizardStepType.ErrorMessage, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationDocuments });
                 }
       
             }

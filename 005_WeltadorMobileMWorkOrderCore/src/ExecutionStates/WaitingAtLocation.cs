@@ -96,11 +96,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             var actions = new List<ExecutionInstanceActionType>
             {
                 // An UPDATE_EI action is always shown for a WA
-                ExecutionInstanceActionType.UPDATE_EI,
+                ExecutionInstanceActionType.EditWorkAssignment,
                 // In preview state of work we can add materials
-                ExecutionInstanceActionType.MATERIALS,
+                ExecutionInstanceActionType.Materials,
                 // In preview state of work we can record expenses
-                ExecutionInstanceActionType.EXPENSES,
+                ExecutionInstanceActionType.Expenses,
                 // In preview state of work we can view route
                 ExecutionInstanceActionType.ROUTE,
                 // In preview state of work we can add Comments
@@ -113,20 +113,20 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 
             // Time, start, movement and completion actions are always listed and are then limited
             // only by permissions.
-            actions.Add(ExecutionInstanceActionType.TIME);
+            actions.Add(ExecutionInstanceActionType.Time);
             actions.Add(ExecutionInstanceActionType.START_JOB);
             actions.Add(ExecutionInstanceActionType.START_MOVEMENT);
             actions.Add(ExecutionInstanceActionType.COMPLETE_EI);
 
             // In preview state of work we can add more work
-            actions.Add(ExecutionInstanceActionType.NEW_WORK);
+            actions.Add(ExecutionInstanceActionType.NewWorkOrder);
             // In preview state of work we can add individual
             actions.Add(ExecutionInstanceActionType.ADD_INDIVIDUAL);
             // Movement clocking either within WA or from WAL
             actions.Add(ExecutionInstanceActionType.MOVEMENT);
             // Searching labor time outside of start movement
             actions.Add(ExecutionInstanceActionType.LABOR_TIME_FOR_WORK_TASK);
-            actions.Add(ExecutionInstanceActionType.DOCUMENTS);
+            actions.Add(ExecutionInstanceActionType.DocumentManagement);
 
             // Actions the user has no permission for are dropped here, after the list is built;
             // workflow-based filtering is handled separately by

@@ -126,8 +126,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 		{
 			var list = new System.Collections.Generic.List<ExecutionInstanceActionType>();
       	list.Add(ExecutionInstanceActionType.AddNote); 
-      	list.Add(ExecutionInstanceActionType.AddReport); 
-      	list.Add(ExecutionInstanceActionType.EditWorkTask); 
+      	list.Add(ExecutionInstanceActionType.Reporting); 
+      	list.Add(ExecutionInstanceActionType.EditWorkAssignment); 
       	list.Add(ExecutionInstanceActionType.ReportArrival); 
       	list.Add(ExecutionInstanceActionType.AdHocReport); 
             // Pool jobs cannot be rejected from this state.
@@ -138,10 +138,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
       	list.Add(ExecutionInstanceActionType.ScheduleReport); 
       	list.Add(ExecutionInstanceActionType.Supervision); 
       	list.Add(ExecutionInstanceActionType.AdvancedRegistration); 
-      	list.Add(ExecutionInstanceActionType.AddTimeReport); 
+      	list.Add(ExecutionInstanceActionType.Time); 
       	list.Add(ExecutionInstanceActionType.CompleteWholeJob); 
-      	list.Add(ExecutionInstanceActionType.AddMeasurement); 
-      	list.Add(ExecutionInstanceActionType.AddDocument); 
+      	list.Add(ExecutionInstanceActionType.Measures); 
+      	list.Add(ExecutionInstanceActionType.DocumentManagement); 
       	list.Add(ExecutionInstanceActionType.EditAdvancedRegistration);
       	// The action list is filtered lazily, so permissions are checked each time the result is
       	// enumerated.
@@ -158,7 +158,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 			// Hold, reject and incomplete ask for a note before the confirm step.
 			if (options.Transition == ExecutionInstanceTransition.OnHold || options.Transition == ExecutionInstanceTransition.Cancel || options.Transition == ExecutionInstanceTransition.Incomplete)
 			{
-				dialogs.Add(new DialogParam { StepType = WizardStepType.Note, WorkTask = CurrentWorkTask, Parameter = options });
+				dialogs.Add(new DialogParam { StepType = WizardStepType.HoldSuspendReject, WorkTask = CurrentWorkTask, Parameter = options });
 			}
 
 			// Every transition except Complete ends with a plain confirm; Complete uses the
@@ -172,7 +172,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 			{
 				if (IsWorkflowActionAllowed("REPORT_IN_TASK"))
 				{
-					dialogs.Add(new DialogParam { StepType = WizardStepType.OnSite, WorkTask = CurrentWorkTask, Parameter = options });
+					dialogs.Add(new DialogParam { StepType = WizardStepType.ReportInStep, WorkTask = CurrentWorkTask, Parameter = options });
 				}
 				if (IsWorkflowActionAllowed("CUSTOMER_SIGNATURE"))
 				{
@@ -194,14 +194,14 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 				if (fieldIsMandatory && !await HasReturns())
 				{
 					dialogs.Clear();
-					dialogs.Add(new DialogParam { StepType = WizardStepType.Error, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationReturns });
+					dialogs.Add(new DialogParam { StepType = WizardStepType.ErrorMessage, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationReturns });
 				}
 
 				fieldIsMandatory = IsWorkflowActionMandatory("PICTURES");
 				if (fieldIsMandatory && !await HasPictures())
 				{
 					dialogs.Clear();
-					dialogs.Add(new DialogParam { StepType = WizardStepType.Error, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationPictures });
+					dialogs.Add(new DialogParam { StepType = WizardStepType.ErrorMessage, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationPictures });
 				}
 
 				// Time records are not required when AUTO_TIME_RECORDS is allowed, since the times
@@ -210,35 +210,35 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 				if (fieldIsMandatory && !await HasTimings())
 				{
 					dialogs.Clear();
-					dialogs.Add(new DialogParam { StepType = WizardStepType.Error, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationTimings });
+					dialogs.Add(new DialogParam { StepType = WizardStepType.ErrorMessage, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationTimings });
 				}
 
 				fieldIsMandatory = IsWorkflowActionMandatory("EFORMS");
 				if (fieldIsMandatory && !await HasEFormAnswers())
 				{
 					dialogs.Clear();
-					dialogs.Add(new DialogParam { StepType = WizardStepType.Error, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationEform });
+					dialogs.Add(new DialogParam { StepType = WizardStepType.ErrorMessage, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationEform });
 				}
 
 				fieldIsMandatory = IsWorkflowActionMandatory("EXPENSES");
 				if (fieldIsMandatory && !await HasExpenses())
 				{
 					dialogs.Clear();
-					dialogs.Add(new DialogParam { StepType = WizardStepType.Error, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationExpenses });
+					dialogs.Add(new DialogParam { StepType = WizardStepType.ErrorMessage, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationExpenses });
 				}
 
 				fieldIsMandatory = IsWorkflowActionMandatory("MATERIALS");
 				if (fieldIsMandatory && !await HasMaterials())
 				{
 					dialogs.Clear();
-					dialogs.Add(new DialogParam { StepType = WizardStepType.Error, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationMaterials });
+					dialogs.Add(new DialogParam { StepType = WizardStepType.ErrorMessage, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationMaterials });
 				}
 
 				fieldIsMandatory = IsWorkflowActionMandatory("DOCUMENT_ATTACHMENTS");
 				if (fieldIsMandatory && !await HasDocuments())
 				{
 					dialogs.Clear();
-					dialogs.Add(new DialogParam { StepType = WizardStepType.Error, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationDocuments });
+					dialogs.Add(new DialogParam { StepType = WizardStepType.ErrorMessage, WorkTask = CurrentWorkTask, Parameter = Resources.WorkflowValidationDocuments });
 				}
 			}
 			// The wizard result decides whether the state change goes ahead.

@@ -273,11 +273,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists
             base.FilterManager.AddFilter(this._priorityFilters);
             this._stateFilter = new FilterGroup<ExecutionInstanceSummary>(Resources.State);
             this._stateFilter.AddFilter(this.CreateWoFilter(WorkOrderFilter.All));
-            this._stateFilter.AddFilter(this.CreateWoFilter(WorkOrderFilter.Started));
+            this._stateFilter.AddFilter(this.CreateWoFilter(WorkOrderFilter.WorkStarted));
             this._stateFilter.AddFilter(this.CreateWoFilter(WorkOrderFilter.ReadyToStart));
             this._stateFilter.AddFilter(this.CreateWoFilter(WorkOrderFilter.NotReadyToStart));
             this._stateFilter.AddFilter(this.CreateWoFilter(WorkOrderFilter.Deviated));
-            this._stateFilter.AddFilter(this.CreateWoFilter(WorkOrderFilter.Finished));
+            this._stateFilter.AddFilter(this.CreateWoFilter(WorkOrderFilter.Completed));
             this._stateFilter.AddFilter(this.CreateWoFilter(WorkOrderFilter.Unplanned));
             this._stateFilter.AddFilter(this.CreateWoFilter(WorkOrderFilter.WorkTrainingActivity));
             this._stateFilter.AddFilter(this.CreateWoFilter(WorkOrderFilter.AdministrationActivity));
@@ -349,10 +349,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists
         {
             var sortingOptions = new ObservableCollection<SelectableItem<SortingType>>
             {              
-                new SelectableItem<SortingType>(Resources.ScheduledStartDate, SortingType.ScheduledStartDate),
+                new SelectableItem<SortingType>(Resources.ScheduledStartDate, SortingType.DueDate),
                 new SelectableItem<SortingType>(Resources.Object, SortingType.Object),
                 new SelectableItem<SortingType>(Resources.Priority, SortingType.Priority),
-                new SelectableItem<SortingType>(Resources.WorkOrderNo, SortingType.WorkOrderNo),
+                new SelectableItem<SortingType>(Resources.WorkOrderNo, SortingType.WoNumber),
                 new SelectableItem<SortingType>(Resources.WorkType, SortingType.WorkType)
             };
 
@@ -363,7 +363,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists
             // A stored "Sort" setting overrides the app parameter default; the parameter is only
             // used when nothing has been saved yet.
             if (!string.IsNullOrEmpty(_settings.Get("Sort")))
-                defaultSortingType = this._settings.GetEnum<SortingType>("Sort", SortingType.ScheduledStartDate);
+                defaultSortingType = this._settings.GetEnum<SortingType>("Sort", SortingType.DueDate);
 
             // If neither the setting nor the app parameter matches an offered option, the first
             // option (ScheduledStartDate) is used, so SortType is never left null after
@@ -379,16 +379,16 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists
         protected override int OnSortItem(ExecutionInstanceSummary x, ExecutionInstanceSummary y)
         {
             var result = 0;
-            var sortType = this.SortType?.Value ?? SortingType.ScheduledStartDate;
+            var sortType = this.SortType?.Value ?? SortingType.DueDate;
 
             switch (sortType)
             {
-                case SortingType.ScheduledStartDate:
+                case SortingType.DueDate:
                     // Comparer<DateTime?>.Default orders null before any date, so unscheduled jobs
                     // come first when ascending.
                     result = Comparer<DateTime?>.Default.Compare(x.ExecutionInstanceRow?.AllocatedStart, y.ExecutionInstanceRow?.AllocatedStart);
                     break;
-                case SortingType.WorkOrderNo:
+                case SortingType.WoNumber:
                     // Work order numbers are compared as doubles, so 9 sorts before 10, unlike a
                     // string comparison.
                     result = Compare(x, (double)x.ActiveWorkOrder.WoNo, y, (double)y.ActiveWorkOrder.WoNo);

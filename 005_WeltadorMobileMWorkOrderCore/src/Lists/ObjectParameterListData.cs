@@ -169,16 +169,16 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists
 			bool include = false;
 			switch (selectedType)
 			{
-				case MeasurementFilter.ActionTestPointOnly:
+				case MeasurementFilter.ActionTestPoint:
 					include = item.TestPoint != null;
 					break;
-				case MeasurementFilter.Previous:
+				case MeasurementFilter.NotToday:
 					// Previous and Today both require a reading with a RegDate, so a reading
 					// without a date falls into neither. Dates are compared against the local
 					// calendar day of DateTime.Now.
 					include = item.LastMeasurement != null && (item.LastMeasurement.RegDate.HasValue && item.LastMeasurement.RegDate.Value.Date != DateTime.Now.Date);
 					break;
-				case MeasurementFilter.Today:
+				case MeasurementFilter.TodayOnly:
 					include = item.LastMeasurement != null && (item.LastMeasurement.RegDate.HasValue && item.LastMeasurement.RegDate.Value.Date == DateTime.Now.Date);
 					break;
 				case MeasurementFilter.NeverEntered:
@@ -192,10 +192,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists
 			return include;
 		}
 
-		public static bool FilterNotToday(ObjectParameterSummary item) { return FilterMeasurement(item, MeasurementFilter.Previous); }
-		public static bool FilterTodayOnly(ObjectParameterSummary item) { return FilterMeasurement(item, MeasurementFilter.Today); }
+		public static bool FilterNotToday(ObjectParameterSummary item) { return FilterMeasurement(item, MeasurementFilter.NotToday); }
+		public static bool FilterTodayOnly(ObjectParameterSummary item) { return FilterMeasurement(item, MeasurementFilter.TodayOnly); }
 		public static bool FilterNeverEntered(ObjectParameterSummary item) { return FilterMeasurement(item, MeasurementFilter.NeverEntered); }
-		public static bool FilterActionTestPoint(ObjectParameterSummary item) { return FilterMeasurement(item, MeasurementFilter.ActionTestPointOnly); }
+		public static bool FilterActionTestPoint(ObjectParameterSummary item) { return FilterMeasurement(item, MeasurementFilter.ActionTestPoint); }
 
 		#region Comparers
 

@@ -177,7 +177,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists
             _technicalData = technicalData;
 
             // A missing technical object is treated as not approved.
-            Approved = _technicalData.TechnicalObject != null && _technicalData.TechnicalObject.OkYesNo == TechnicalObjRefApproved.OK;
+            Approved = _technicalData.TechnicalObject != null && _technicalData.TechnicalObject.OkYesNo == TechnicalObjRefApproved.Approved;
 
             using (Summaries.DeferRefresh())
             {

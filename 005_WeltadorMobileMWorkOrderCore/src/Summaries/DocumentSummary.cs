@@ -55,7 +55,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Summaries
         /// The field starts at NotAvailable, so assigning NotAvailable first raises no notification
         /// and leaves IsDownloading unchanged.
         /// </summary>
-        private DocState _docStatus = DocState.NotAvailable;
+        private DocState _docStatus = DocState.Request;
 
         /// <summary>
         /// The <see cref="DocState"/> for this document
@@ -81,7 +81,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Summaries
         /// <summary>
         /// This starts at Unknown, which is also the value used when DocLineState cannot be parsed.
         /// </summary>
-        private DocumentStatus _status = DocumentStatus.Unknown;
+        private DocumentStatus _status = DocumentStatus.UNKNOWN;
 
         /// <summary>
         /// This summary always shows a label of either the DocState (eg Available/Not Available etc) or
@@ -101,7 +101,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Summaries
 
                     // Ensure download spinner is shown when pending/downloading
                     // N.B. need to do this juggling to ensure the ui refresh event is fired as the summary control only updates bound items when their backing property changes. 
-                    IsDownloading = _status == DocumentStatus.Downloading || _status == DocumentStatus.Pending;
+                    IsDownloading = _status == DocumentStatus.DOWNLOADING || _status == DocumentStatus.REQUIRES_UPLOAD;
 
                     // StatusLabel has a private setter, so it is only ever refreshed here. It
                     // always follows Status, never DocStatus.
@@ -180,7 +180,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Summaries
             // This dereferences documentRevision, so a null revision throws here. Enum.TryParse is
             // case-sensitive and also accepts numeric strings. Null, empty or unknown names fall
             // back to Unknown.
-            Status = Enum.TryParse(documentRevision.DocLineState, out parsedLineState) ? parsedLineState : DocumentStatus.Unknown;
+            Status = Enum.TryParse(documentRevision.DocLineState, out parsedLineState) ? parsedLineState : DocumentStatus.UNKNOWN;
         }
 
         /// <summary>

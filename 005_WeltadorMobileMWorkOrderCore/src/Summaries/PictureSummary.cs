@@ -31,7 +31,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Summaries
             }
         }
 
-        private DocumentStatus _status = DocumentStatus.Unknown;
+        private DocumentStatus _status = DocumentStatus.UNKNOWN;
         public DocumentStatus Status
         {
             get { return _status; }
@@ -46,10 +46,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Summaries
 
                     // Queued counts as downloading so the busy indicator shows before the transfer
                     // actually starts.
-                    IsDownloading = _status == DocumentStatus.Downloading || _status == DocumentStatus.Queued;
+                    IsDownloading = _status == DocumentStatus.DOWNLOADING || _status == DocumentStatus.REQUIRES_DOWNLOAD;
                     // Completed and Unknown show no label; every other status shows its localised
                     // name.
-                    StatusLabel = _status == DocumentStatus.Completed || _status == DocumentStatus.Unknown ? String.Empty : _status.ToLocalisedString();
+                    StatusLabel = _status == DocumentStatus.Completed || _status == DocumentStatus.UNKNOWN ? String.Empty : _status.ToLocalisedString();
                 }
             }
         }

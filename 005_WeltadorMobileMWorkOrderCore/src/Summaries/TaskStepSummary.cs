@@ -132,7 +132,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Summaries
             EquipmentObject = equipmentObject;
             // A null task step counts as enabled; only a step whose state is Completed is
             // disabled.
-            IsEnabled = (TaskStep == null || TaskStep.Objstate != JtTaskStepStates.Completed);
+            IsEnabled = (TaskStep == null || TaskStep.Objstate != JtTaskStepStates.Done);
             // The null-conditional keeps both coordinates null when there is no task step.
             MapLatitude = TaskStep?.Latitude;
             MapLongitude = TaskStep?.Longitude;

@@ -159,7 +159,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
             {
                 return;
             }
-            if (question.AnswerType == SurveyAnswerType.TAKESIG || question.AnswerType == SurveyAnswerType.TAKEPIC) 
+            if (question.AnswerType == SurveyAnswerType.Signature || question.AnswerType == SurveyAnswerType.Picture) 
             {
                 if (question.IsOptional)
                 {
@@ -207,7 +207,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
                     updateHandler.Attach(mobileAnswerRow);
                     switch (question.AnswerType)
                     {
-                        case SurveyAnswerType.TAKEPIC:
+                        case SurveyAnswerType.Picture:
                             // Every picture is linked to the same answer id. Answer text is
                             // rewritten on each pass, so the last picture's description, or
                             // "Picture", is what remains.
@@ -229,7 +229,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
                                 }
                             }
                             break;
-                        case SurveyAnswerType.TAKESIG:
+                        case SurveyAnswerType.Signature:
                             answerRow.Answer = "Signature";
                             // A signature uses only the first image. Any further images are not
                             // saved.
@@ -328,8 +328,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
             //Determine what kind of image this is
             var fileType = (!String.IsNullOrEmpty(pictureRow.FilePath) &&
                             pictureRow.FilePath.EndsWith(".png", StringComparison.OrdinalIgnoreCase))
-                ? PictureFileType.Png
-                : PictureFileType.Jpg;
+                ? PictureFileType.PNG
+                : PictureFileType.JPG;
             await _pictureHandler.PrepareForUploadAsync(pictureRow, fileType);
             return pictureRow;
         }

@@ -115,7 +115,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
 
         public bool HasFreeTypingInput
         {
-            get { return AnswerType == SurveyAnswerType.Number || AnswerType == SurveyAnswerType.Text; }
+            get { return AnswerType == SurveyAnswerType.Numerical || AnswerType == SurveyAnswerType.OpenEnded; }
         }
 
         public bool ConfirmAnswer { get; private set; }
@@ -144,13 +144,13 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
             Survey = survey;
             Section = new SurveySection(survey.Name, survey.Description);
 
-            QuestionType = QuestionType.FixedPartQuestion;
+            QuestionType = QuestionType.Question;
 
             // FixedPartQuestion fields
             QuestionId = question.QuestionId;
             QuestionNo = question.QuestionNo.Value;
             // A missing answer type falls back to Meter.
-            AnswerType = question.SurveyAnswerType ?? SurveyAnswerType.Meter;
+            AnswerType = question.SurveyAnswerType ?? SurveyAnswerType.Statement;
             AlternativeId = question.AlternativeId;
             _dependentValue = question.DependentValue;
             _dependentMultipleValues = question.DependentMultipleValues;
@@ -161,7 +161,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
             MaxChoiceAnswersToSelect = question.NoOfSelectableAnswers;
             IsFinalStatement = false;
             DependentQuestionNo = question.DependentQuestion;
-            RemarkType = question.RemarkRequired ?? SurveyRemarkReqType.Optional;
+            RemarkType = question.RemarkRequired ?? SurveyRemarkReqType.NA;
             ConfirmAnswer = question.ConfirmAnswer.HasValue && question.ConfirmAnswer.Value == FndBoolean.True;
             AnswerMaskId = question.MaskId;
             AnswerMaskFormat = question.MaskFormat;
@@ -169,20 +169,20 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
 
             // Only a Yes/No question whose terminating setting is present and not Hide gets a
             // follow-up termination question.
-            if (AnswerType == SurveyAnswerType.Yes_No && 
+            if (AnswerType == SurveyAnswerType.YesNo && 
                 question.TerminatingQuestion != null && 
-                question.TerminatingQuestion != SurveyTerminateQueType.Hide)
+                question.TerminatingQuestion != SurveyTerminateQueType.NA)
             {
-                TerminatingQuestion = new QuestionData(survey, question.QuestionNo.Value, QuestionType.TerminationQuestion)
+                TerminatingQuestion = new QuestionData(survey, question.QuestionNo.Value, QuestionType.QuestionTerm)
                 {
                     Question = question.TerminatingText,
                     DependentQuestionNo = question.QuestionNo,
-                    _dependentValue = question.TerminatingQuestion == SurveyTerminateQueType.Ignore ? AnswerYes : AnswerNo
+                    _dependentValue = question.TerminatingQuestion == SurveyTerminateQueType.OnYes ? AnswerYes : AnswerNo
                 };
             }
 
 
-            if (AnswerType == SurveyAnswerType.Multi_choice)
+            if (AnswerType == SurveyAnswerType.MultiChoice)
             {
                 UpdateMultiChoiceOptions(altItems, question.DefaultMultipleAnswer);
 
@@ -208,19 +208,19 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
             Section = new SurveySection(survey.Name, survey.Description);
             QuestionType = type;
             QuestionNo = questionNo;
-            RemarkType = SurveyRemarkReqType.Optional;
+            RemarkType = SurveyRemarkReqType.NA;
 
             switch (type)
             {
-                case QuestionType.OptionalQuestion:
+                case QuestionType.Intro:
                     {
-                        AnswerType = SurveyAnswerType.Meter;
+                        AnswerType = SurveyAnswerType.Statement;
                         break;
                     }
 
-                case QuestionType.LoopQuestion:
+                case QuestionType.Loop:
                     {
-                        AnswerType = SurveyAnswerType.Yes_No;
+                        AnswerType = SurveyAnswerType.YesNo;
                         IsLoopQuestion = true;
                         Question = survey.LoopText;
                         break;
@@ -228,25 +228,25 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
 
                 // In this constructor FixedPartQuestion builds a loop question that jumps back
                 // into the same survey when the answer is YES.
-                case QuestionType.FixedPartQuestion:
+                case QuestionType.Question:
                     {
-                        AnswerType = SurveyAnswerType.JumpSurvey;
+                        AnswerType = SurveyAnswerType.Survey;
                         IsLoopQuestion = true;
                         ConnectedSurveyId = survey.SurveyId;
                         _dependentValue = AnswerYes;
                         break;
                     }
 
-                case QuestionType.TerminationQuestion:
+                case QuestionType.QuestionTerm:
                     {
-                        AnswerType = SurveyAnswerType.Meter;
+                        AnswerType = SurveyAnswerType.Statement;
                         QuestionNoPart = 1;
                         break;
                     }
 
-                case QuestionType.FinalStatementQuestion:
+                case QuestionType.Final:
                     {
-                        AnswerType = SurveyAnswerType.Meter;
+                        AnswerType = SurveyAnswerType.Statement;
                         Question = string.Empty;
                         IsFinalStatement = true;
                         break;

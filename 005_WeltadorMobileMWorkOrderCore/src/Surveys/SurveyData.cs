@@ -221,7 +221,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
             // Intro and closing pages appear only on the first pass of a loop.
             if (_showIntro && LoopId == 1)
             {
-                QuestionData question = new QuestionData(this, 0, QuestionType.Information);
+                QuestionData question = new QuestionData(this, 0, QuestionType.Intro);
                 question.Question = _introText;
                 Questions.Add(question);
             }
@@ -248,7 +248,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
 
                 questionCounter = questionCounter + 1;
                 var noQuestion = new QuestionData(this, questionCounter.Value,
-                    QuestionType.Termination)
+                    QuestionType.QuestionTerm)
                 {
                     DependentQuestionNo = _loopQuestion.QuestionNo
                 };
@@ -259,7 +259,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
             if (_showEnd && LoopId == 1)
             {
                 var finalQuestion = new QuestionData(this, questionCounter.Value + 1,
-                    QuestionType.FinalInformation)
+                    QuestionType.Final)
                 {
                     Question = _finalText
                 };
@@ -303,7 +303,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
                 if (foundAnswers.Any())
                 {
                     var answer = new AnswerData() { IsCompleted = true };
-                    if (question.SurveyAnswerType == SurveyAnswerType.MultipleChoice)
+                    if (question.SurveyAnswerType == SurveyAnswerType.MultiChoice)
                     {
                         answer.MultiChoiceSelections =
                             foundAnswers
@@ -351,7 +351,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
                 {
                     if (questionData.AnswerType == SurveyAnswerType.No)
                     {
-                        if (isNo && questionData.QuestionType != QuestionType.Information)
+                        if (isNo && questionData.QuestionType != QuestionType.Intro)
                             continue;
                         if (!PreviousAnswers.ContainsKey(questionData))
                             PreviousAnswers[questionData] = new AnswerData() { IsCompleted = true };

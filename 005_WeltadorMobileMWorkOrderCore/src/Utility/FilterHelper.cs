@@ -83,7 +83,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Utility
                         // A priority row with no id stands for the "no priority" filter rather
                         // than a priority value.
                         if (string.IsNullOrEmpty(source.PriorityId))
-                            filtersFromSource.Add(WorkOrderFilter.NoPriority);        
+                            filtersFromSource.Add(WorkOrderFilter.PriorityNone);        
                         else
                             priorityId = source.PriorityId;
                     }

@@ -6,7 +6,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
     public enum CancelCauseFilter
     {
         WorkAssignment,
-        TaskStep,
-        AvailableCauses
+        TaskStep
     }
 }

@@ -15,8 +15,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         Checkout,
         Created,
         Modified,
-        None,
-        NotAvailable,
         Pending
     }
 }

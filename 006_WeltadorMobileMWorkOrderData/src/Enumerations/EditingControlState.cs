@@ -8,21 +8,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         Empty,
         Viewing,
         Editing,
-        Add,
-        Adding,
-        Change,
-        Changed,
-        Create,
-        CreateNew,
-        CreateOrEdit,
-        Details,
-        DisplayExisting,
-        Edit,
-        EditExisting,
-        Modified,
-        New,
-        Original,
-        Update,
-        View
+        Adding
     }
 }

@@ -14,11 +14,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         Completed,
         Incompleted,
         Cancelled,
-        Other,
-        Allocated,
-        None,
-        Ready,
-        Started,
-        Waiting
+        Other
     }
 }

@@ -61,6 +61,38 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
 		}
 
 		/// <summary>
+		/// The survey workflow a transition opens; null for transitions that have none.
+		/// </summary>
+		public static MobileWorkflowType? ToMobileWorkflowType(this ExecutionInstanceTransition transition)
+		{
+			switch (transition)
+			{
+				case ExecutionInstanceTransition.Accept:
+					return MobileWorkflowType.Accept;
+				case ExecutionInstanceTransition.Travel:
+					return MobileWorkflowType.OnRoute;
+				case ExecutionInstanceTransition.Arrived:
+					return MobileWorkflowType.WaitingAtLocation;
+				case ExecutionInstanceTransition.StartWork:
+					return MobileWorkflowType.OnSite;
+				case ExecutionInstanceTransition.Pending:
+					return MobileWorkflowType.PendingCompletion;
+				case ExecutionInstanceTransition.Complete:
+					return MobileWorkflowType.CompletedBefore;
+				case ExecutionInstanceTransition.Incomplete:
+					return MobileWorkflowType.Incomplete;
+				case ExecutionInstanceTransition.OnHold:
+					return MobileWorkflowType.OnHold;
+				case ExecutionInstanceTransition.Cancel:
+				case ExecutionInstanceTransition.Abort:
+				case ExecutionInstanceTransition.Reject:
+					return MobileWorkflowType.Reject;
+				default:
+					return null;
+			}
+		}
+
+		/// <summary>
 		/// The label depends on the current state for Cancel, StartWork and Travel. A null
 		/// currentState matches none of the state checks, so those transitions fall through to
 		/// their plain label.

@@ -8,15 +8,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         Planning,
         Working,
         WorkingOnHold,
-        Reporting,
-        Active,
-        Closed,
-        Completed,
-        Idle,
-        InProgress,
-        NotStarted,
-        OnHold,
-        ReportedInAiwe,
-        Started
+        Reporting
     }
 }

@@ -19,8 +19,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         [EnumMember]
         Materials,
         [EnumMember]
-        Site,
-        EquipmentObject,
-        EquipmentParentObject
+        Site
     }
 }

@@ -11,12 +11,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         AddTransportTask,
         PlannedIncomingTasks,
         UnplannedOutgoingStock,
-        UnplannedIncomingStock,
-        AddNewTransport,
-        IncomingInventory,
-        IncomingTransport,
-        IncomingTransportTask,
-        OutgoingInventory,
-        PlannedTransport
+        UnplannedIncomingStock
     }
 }

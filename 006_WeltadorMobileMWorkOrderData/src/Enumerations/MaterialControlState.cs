@@ -8,7 +8,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         Empty,
         Viewing,
         Editing,
-        New,
-        ViewExisting
+        New
     }
 }

@@ -7,8 +7,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
     {
         All,
         Planned,
-        Reported,
-        MaterialView1,
-        MaterialView2
+        Reported
     }
 }

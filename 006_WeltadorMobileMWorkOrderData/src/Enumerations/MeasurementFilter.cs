@@ -10,9 +10,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         NotToday,
         ActionTestPoint,
         NeverEntered,
-        ActionTestPointOnly,
-        Previous,
-        Today,
         Unknown
     }
 }

@@ -14,7 +14,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         Other,
         Reserve,
         Resume,
-        Suspend,
         Unreserve
     }
 }

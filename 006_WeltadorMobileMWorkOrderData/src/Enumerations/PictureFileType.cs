@@ -7,8 +7,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
     {
         JPG,
         PNG,
-        Jpg,
-        Original,
-        Png
+        Original
     }
 }

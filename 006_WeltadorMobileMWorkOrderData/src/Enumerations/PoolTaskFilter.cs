@@ -53,14 +53,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
 
         [System.Runtime.Serialization.EnumMember]
         PreventiveMaintenance,
-        High,
-        Low,
         Material,
-        Medium,
         ScheduledStartInTheNextMonth,
         ScheduledStartInTheNextTwoWeeks,
         ScheduledStartInTheNextWeek,
-        ScheduledStartToday,
         Tool,
         VeryHigh
     }

@@ -10,16 +10,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         QuestionTerm,
         Final,
         Loop,
-        FinalInformation,
-        FinalStatement,
         Group,
-        Information,
-        Termination,
         V,
-        FinalStatementQuestion,
-        FixedPartQuestion,
-        LoopQuestion,
-        OptionalQuestion,
-        TerminationQuestion
+        FinalStatement = Final
     }
 }

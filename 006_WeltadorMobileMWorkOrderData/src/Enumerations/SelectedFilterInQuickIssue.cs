@@ -8,9 +8,9 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         None,
         AllPartsFilter,
         ProjectPartsFilter,
-        AllParts,
         BothInventoriesTracked,
         CWInventoryTracked,
-        ProjectParts
+        AllParts = AllPartsFilter,
+        ProjectParts = ProjectPartsFilter
     }
 }

@@ -12,8 +12,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         Object,
         Priority,
         WorkType,
-        START_DATE_REVERT,
-        ScheduledStartDate,
-        WorkOrderNo
+        START_DATE_REVERT
     }
 }

@@ -7,10 +7,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
     {
         Orders,
         Locations,
-        Reservations,
-        LocateInventoryPart,
-        Location,
-        ViewInventoryOrders,
-        ViewInventoryPartReservations
+        Reservations
     }
 }

@@ -88,23 +88,19 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         [System.Runtime.Serialization.EnumMember]
         Pool,
         AdministrationActivity,
-        AllMyWorkOrders,
         BudgetedTime,
         Deviated,
-        Finished,
         NavigationOverdue,
         NavigationToday,
         NavigationTomorrow,
         NavigationWeek,
-        NoPriority,
         NotReadyToStart,
-        PoolTasks,
         ReadyToStart,
         ServiceOrder,
-        Started,
         Unplanned,
         Validated,
         Week,
-        WorkTrainingActivity
+        WorkTrainingActivity,
+        AllMyWorkOrders = All
     }
 }

@@ -49,11 +49,11 @@ namespace Weltador.Mobile.MWorkOrder.Data.Models
             }
 
             var workflow = workType.Value;
-            if (workflow == MobileWorkflowType.Task || workflow == MobileWorkflowType.ExecutionInstance)
+            if (workflow == MobileWorkflowType.WorkAssignment || workflow == MobileWorkflowType.ExecutionInstance)
             {
                 workflow = MobileWorkflowType.WorkAssignment;
             }
-            else if (workflow == MobileWorkflowType.NewAssignment)
+            else if (workflow == MobileWorkflowType.NewTask)
             {
                 workflow = MobileWorkflowType.NewTask;
             }

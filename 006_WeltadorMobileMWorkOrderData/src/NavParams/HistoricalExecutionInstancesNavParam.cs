@@ -153,13 +153,13 @@ namespace Weltador.Mobile.MWorkOrder.Data.NavParams
             /// From Task
             /// </summary>
             Task,
-            SingleEi,
             showAssociatedTask,
             TaskConnectedWorkAssignments,
             SingleAppEi,
-            MultipleWorkOrder,
-            MultipleTask,
-            ConnectedWorkAssignments
+            ConnectedWorkAssignments,
+            SingleEi = ExecutionInstance,
+            MultipleWorkOrder = WorkOrder,
+            MultipleTask = Task
         }
     }
 }

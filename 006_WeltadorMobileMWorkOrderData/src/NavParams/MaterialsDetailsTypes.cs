@@ -9,8 +9,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.NavParams
     /// Planned is the first member, so it is also the default.
     /// </summary>
     Planned,
-    Reported,
-    PlannedMaterials,
-    ReportedMaterials
+    Reported
   }
 }

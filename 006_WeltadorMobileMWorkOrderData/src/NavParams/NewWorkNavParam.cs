@@ -15,16 +15,13 @@ namespace Weltador.Mobile.MWorkOrder.Data.NavParams
             WorkAssignment,
             WorkOrder,
             LinkedWorkOrder,
-            Wo,
-            WorkTask,
-            Assignment,
-            Ei,
-            newWoTask,
-            newTaskWithWo,
-            newTask,
+            FromExecutionInstance,
             TaskStepAdded,
             StepLogJournal,
-            NewWork
+            NewWork,
+            NonWorkOrder,
+            FromFeatureMenu = WorkOrder,
+            QuickWo = WorkOrder
         }
 
         public long? WoNo { get; set; }

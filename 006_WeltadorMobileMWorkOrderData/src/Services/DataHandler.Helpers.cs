@@ -204,45 +204,24 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             switch (featureType)
             {
                 case AppFeatureType.WorkOrders:
-                case AppFeatureType.EI:
-                case AppFeatureType.ExecutionInstances:
-                case AppFeatureType.ExecutionInstancesList:
-                case AppFeatureType.ExecutionList:
-                case AppFeatureType.SeeMyWork:
                     return GetWorkTaskCount(ctx, _userInfo.UserId);
                 case AppFeatureType.WorkOrdersNotPool:
                     return GetWorkTasks(ctx, _userInfo.UserId).Count(x => x != null && !x.IsPool);
                 case AppFeatureType.PoolTasks:
-                case AppFeatureType.PoolTask:
-                case AppFeatureType.PoolWorkOrder:
-                case AppFeatureType.SeeMyPool:
                     return ctx.GetPoolTasks().Count();
                 case AppFeatureType.Objects:
-                case AppFeatureType.ObjectConnection:
-                case AppFeatureType.SeeObjects:
                     return GetObjectsInUse(ctx).Length;
                 case AppFeatureType.Measurements:
-                case AppFeatureType.Measurement:
-                case AppFeatureType.Measures:
-                case AppFeatureType.Msr:
                     return GetObjectMeasurements(ctx, null).Length;
                 case AppFeatureType.Questionnaires:
-                case AppFeatureType.Surveys:
-                case AppFeatureType.SeeEForms:
-                case AppFeatureType.EForms:
                     return SurveyHelper.GetSurveyCount(ctx, SurveyEntryPoint.ForEmployee());
                 case AppFeatureType.Stock:
-                case AppFeatureType.PartStock:
-                case AppFeatureType.SeeStock:
-                case AppFeatureType.StockPage:
                     return ctx.MobileMaterialLocations.ToArray()
                         .Where(x => x.QtyOnhand.GetValueOrDefault() - x.QtyReserved.GetValueOrDefault() > 0)
                         .Select(x => new { x.Contract, x.PartNo }).Distinct().Count();
                 case AppFeatureType.PurchaseOrderReceipts:
-                case AppFeatureType.Receipts:
                     return ctx.PurchaseOrderLines.Count();
                 case AppFeatureType.StockMove:
-                case AppFeatureType.MoveStock:
                     return ctx.InventoryInTransits.Where(x => x.QtyInTransit > 0).Count() + ctx.OutgoingTransportTaskLines.Count();
                 default:
                     return null;

@@ -23,7 +23,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
             switch (filter)
             {
                 case WorkOrderFilter.All:
-                case WorkOrderFilter.AllMyWorkOrders:
                     return x => true;
                 case WorkOrderFilter.Overdue:
                 case WorkOrderFilter.NavigationOverdue:
@@ -51,7 +50,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
                     return ForTasks(ctx.JtTasks.Where(t => t.PriorityId != null).ToArray()
                         .Where(t => _priorities.MapCategory(t.PriorityId) == PriorityCategory.Low));
                 case WorkOrderFilter.PriorityNone:
-                case WorkOrderFilter.NoPriority:
                     return ForTasks(GetNoPriorityTasks(ctx).ToArray());
                 case WorkOrderFilter.Assigned:
                     return x => x.Objstate == JtExecutionInstanceStates.Assigned;
@@ -62,12 +60,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
                 case WorkOrderFilter.WaitingAtLocation:
                     return x => x.Objstate == JtExecutionInstanceStates.Waitingatlocation;
                 case WorkOrderFilter.WorkStarted:
-                case WorkOrderFilter.Started:
                     return x => x.Objstate == JtExecutionInstanceStates.Workstarted;
                 case WorkOrderFilter.PendingCompletion:
                     return x => x.Objstate == JtExecutionInstanceStates.Pendingcompletion;
                 case WorkOrderFilter.Completed:
-                case WorkOrderFilter.Finished:
                     return x => x.Objstate == JtExecutionInstanceStates.Completed;
                 case WorkOrderFilter.InCompleted:
                     return x => x.Objstate == JtExecutionInstanceStates.Incompleted;
@@ -103,7 +99,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
                 case PoolTaskFilter.Overdue:
                     return x => x.PlannedStart < today;
                 case PoolTaskFilter.Today:
-                case PoolTaskFilter.ScheduledStartToday:
                     return x => x.PlannedStart >= today && x.PlannedStart < tomorrow;
                 case PoolTaskFilter.Tomorrow:
                     return x => x.PlannedStart >= tomorrow && x.PlannedStart < dayAfterTomorrow;
@@ -116,13 +111,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
                 case PoolTaskFilter.ScheduledStartInTheNextMonth:
                     return x => x.PlannedStart >= today && x.PlannedStart < today.AddMonths(1);
                 case PoolTaskFilter.PriorityHigh:
-                case PoolTaskFilter.High:
                     return x => x.PriorityId != null && high.Contains(x.PriorityId);
                 case PoolTaskFilter.PriorityMedium:
-                case PoolTaskFilter.Medium:
                     return x => x.PriorityId != null && !high.Contains(x.PriorityId) && !low.Contains(x.PriorityId);
                 case PoolTaskFilter.PriorityLow:
-                case PoolTaskFilter.Low:
                     return x => x.PriorityId != null && low.Contains(x.PriorityId);
                 case PoolTaskFilter.PriorityNone:
                     return x => x.PriorityId == null;

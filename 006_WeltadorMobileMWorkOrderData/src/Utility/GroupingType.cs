@@ -13,10 +13,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
     Timeline_WorkOrderType,
     WorkOrderType_Priority,
     CompletionDate,
-    Resource,
     StartDate,
-    Timeline,
-    TodayTomorrowNextWeekLater,
-    WorkOrderType
+    WorkOrderType = WorkOrderType_Priority
   }
 }

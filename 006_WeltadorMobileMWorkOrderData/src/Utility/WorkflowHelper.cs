@@ -270,7 +270,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
         /// </summary>
         /// <returns>Action of a workflow.</returns>
         /// <param name="action">Execution instance action type.</param>
-        public static string GetWorkflowActionForEIActionType(ExecutionInstanceActionType action)
+        public static string GetWorkflowActionForEIActionType(this ExecutionInstanceActionType action)
         {
             // Several types share one code: ConnectedWa, LinkedWorkOrder, LinkedTasks and
             // ConnectedWorkAssignments all return "CONNECTED_WORK_ASSIGNMENTS". Mapping that code

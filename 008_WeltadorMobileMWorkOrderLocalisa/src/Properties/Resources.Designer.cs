@@ -4353,6 +4353,15 @@ namespace Weltador.Mobile.MWorkOrder.Localisation.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Part availability.
+        /// </summary>
+        public static string ViewPartAvailability {
+            get {
+                return ResourceManager.GetString("ViewPartAvailability", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to View picture.
         /// </summary>
         public static string ViewPicture {

@@ -11,7 +11,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Converters
         public object Convert(object value, Type targetType, object parameter, string language)
         {
             // Anything that is not a DocState, null included, is drawn as None.
-            var state = value is DocState ? (DocState)value : DocState.None;
+            var state = value is DocState ? (DocState)value : DocState.Unknown;
             // A new brush is made on each call, so no brush is shared between bound items.
             var solidBrush = new SolidColorBrush();
 
@@ -34,7 +34,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Converters
                     solidBrush.Color = Color.FromArgb(255, 194, 0, 105);
                     return solidBrush;
 
-                case DocState.None:
+                case DocState.Unknown:
                     solidBrush.Color = Color.FromArgb(255, 255, 255, 255);
                     return solidBrush;
 

@@ -23,7 +23,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Converters
             // A null value is read as NotDone and gives false.
             if (value == null)
             {
-                value = JtTaskStepStates.NotDone;
+                value = JtTaskStepStates.Notdone;
             }
 
             // A non-null value of any other type throws InvalidCastException at this cast.
@@ -41,7 +41,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Converters
         public object ConvertBack(object value, Type targetType, object parameter, string language)
         {
             // Only a boxed true maps to Done; false, null and any non-bool value give NotDone.
-            return ((value as bool? == true)) ? JtTaskStepStates.Done : JtTaskStepStates.NotDone;
+            return ((value as bool? == true)) ? JtTaskStepStates.Done : JtTaskStepStates.Notdone;
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Converters
             {
                 case OperationTransition.Resume:
                 case OperationTransition.Complete:
-                case OperationTransition.Suspend:
+                case OperationTransition.OnHold:
                     brush.Color = Color.FromArgb(255, 168, 120, 174);
                     return brush;
                 case OperationTransition.Reserve:

@@ -14,7 +14,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Converters
     {
         public object Convert(object value, Type targetType, object parameter, string language)
         {
-            var docType = value is DocumentStatus status ? status : DocumentStatus.Unknown;
+            var docType = value is DocumentStatus status ? status : DocumentStatus.UNKNOWN;
             // A new brush per call keeps bound elements from sharing one instance.
             var brush = new SolidColorBrush();
             switch (docType)
@@ -23,14 +23,14 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Converters
                 case DocumentStatus.Planned:
                     brush.Color = Color.FromArgb(255, 0, 128, 132);
                     return brush;
-                case DocumentStatus.Pending:
-                case DocumentStatus.None:
+                case DocumentStatus.REQUIRES_UPLOAD:
+                case DocumentStatus.UNKNOWN:
                     brush.Color = Color.FromArgb(255, 0, 192, 132);
                     return brush;
                 case DocumentStatus.Local:
                     brush.Color = Color.FromArgb(255, 255, 255, 255);
                     return brush;
-                case DocumentStatus.Downloading:
+                case DocumentStatus.DOWNLOADING:
                     brush.Color = Color.FromArgb(255, 194, 0, 105);
                     return brush;
                 default:

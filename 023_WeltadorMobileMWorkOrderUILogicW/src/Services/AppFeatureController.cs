@@ -58,7 +58,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
             var features = new List<AppFeature>();
             // Every enum value is tried. Values with no case in CreateAppFeature return null and
             // are dropped, so a new enum member needs a case there before it shows as a tile.
-            foreach (var appFeature in (AppFeatureType[])System.Enum.GetValues(typeof(AppFeatureType)))
+            foreach (var appFeature in ((AppFeatureType[])System.Enum.GetValues(typeof(AppFeatureType))).Distinct())
             {
                 // A null params array, which a caller gets by passing null explicitly, makes the
                 // null-conditional yield null, and null != true keeps the feature. An empty array
@@ -77,9 +77,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
             // CreateAppFeature has no case for IntegrationActionList and returns null for it. One
             // home screen integration becomes one tile, so this block can add several tiles where
             // the loop adds one per type.
-            if (excludeFeatureType == null || !excludeFeatureType.Contains(AppFeatureType.IntegrationActionList))
+            if (excludeFeatureType == null || !excludeFeatureType.Contains(AppFeatureType.Integration))
             {
-                if (_permissions.CanUseAppFeature(AppFeatureType.IntegrationActionList))
+                if (_permissions.CanUseAppFeature(AppFeatureType.Integration))
                 {
                     var integrationFeatures = await CreateHomeIntegrationFeatures();
                     if (integrationFeatures != null)
@@ -120,7 +120,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
                     item.Name = Resources.Objects;
                     item.IconStyle = Application.Current.Resources["ObjectsIconStyle"] as Style;
                     break;
-                case AppFeatureType.Measures:
+                case AppFeatureType.Measurements:
                     item.Name = Resources.Measurements;
                     item.IconStyle = Application.Current.Resources["MeasuresIconStyle"] as Style;
                     break;
@@ -137,7 +137,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
                         item.IconStyle = Application.Current.Resources["StockFieldServiceIconStyle"] as Style;
                     }
                     break;
-                case AppFeatureType.MoveStock:
+                case AppFeatureType.StockMove:
                     item.Name = Resources.MoveStock;
                     if (_userInfo.MobileUserType == UserType.AssetManagement)
                     {
@@ -148,7 +148,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
                         item.IconStyle = Application.Current.Resources["IncomingStockFieldServiceIconStyle"] as Style;
                     }
                     break;
-                case AppFeatureType.EForms:
+                case AppFeatureType.Questionnaires:
                     item.Name = Resources.EForms;
                     item.IconStyle = Application.Current.Resources["EFormsIconStyle"] as Style;
                     break;
@@ -157,7 +157,10 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
                     item.IconStyle = Application.Current.Resources["NewWorkOrderIconStyle"] as Style;
                     item.HasCount = false;
                     break;
-                case AppFeatureType.PoolWorkOrder:
+                case AppFeatureType.PurchaseOrderReceipts:
+                    item.Name = Resources.PoReceipts;
+                    break;
+                case AppFeatureType.PoolTasks:
                     item.Name = Resources.PoolWork;
                     item.IconStyle = Application.Current.Resources["PoolWorkOrderIconStyle"] as Style;
                     break;
@@ -190,9 +193,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
                     item.NavigateCommand = Command.FromMethod<AppFeature>(NavigateToAppFeature);
                     // The IntegrationActionList type sends taps to the integration branch of
                     // NavigateToAppFeature.
-                    item.Type = AppFeatureType.IntegrationActionList;
+                    item.Type = AppFeatureType.Integration;
                     item.Integration = value;
-                    item.Color = AppFeatureType.IntegrationActionList.ToUmaColor().ToColor();
+                    item.Color = AppFeatureType.Integration.ToUmaColor().ToColor();
                     item.Name = value.Name;
                     item.IconStyle = Application.Current.Resources["WoActionIntegrationIconStyle"] as Style;
                     item.HasCount = false;
@@ -220,7 +223,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
                     var param = NewWorkNavParam.ForNewWorkOrder();
                     _navigationService.NavigateToNewWork(param);
                 }
-                else if (appFeature.Type == AppFeatureType.IntegrationActionList)
+                else if (appFeature.Type == AppFeatureType.Integration)
                 {
                     // Integration tiles carry their own row. The user's integration parameters are
                     // read at tap time and passed along with that row.
@@ -280,7 +283,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
             {
                 // Only integrations bound to the WorkOrderOperationExecution screen become task
                 // action buttons.
-                if (value.Screen == MobileIntegrationScreen.WorkOrderOperationExecution)
+                if (value.Screen == MobileIntegrationScreen.WorkOrder)
                 {
                     // No NavigateCommand is set here, unlike the home integration tiles, so
                     // whatever handles task actions must act on Action and Integration.
@@ -288,7 +291,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
                     item.Integration = value;
                     // This is the same action type that task actions use, so integration buttons
                     // are told apart from built-in actions by their non-null Integration.
-                    item.Action = ExecutionInstanceActionType.IntegrationActionList;
+                    item.Action = ExecutionInstanceActionType.Integration;
                     item.Color = WeltadorPurple;
                     item.Name = value.Name;
                     item.IconStyle = Application.Current.Resources["WoActionIntegrationIconStyle"] as Style;
@@ -321,27 +324,27 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
             item.Color = WeltadorPurple;
             switch (action)
             {
-                case ExecutionInstanceActionType.UseMaterials:
+                case ExecutionInstanceActionType.Materials:
                     item.Name = Resources.Materials;
                     item.IconStyle = Application.Current.Resources["WoActionMaterialIconStyle"] as Style;
                     break;
-                case ExecutionInstanceActionType.UseToolsAndFacilities:
+                case ExecutionInstanceActionType.Tools:
                     item.Name = Resources.ToolsAndFacilities;
                     item.IconStyle = Application.Current.Resources["WoActionToolsAndFacilitiesIconStyle"] as Style;
                     break;
-                case ExecutionInstanceActionType.UseExpenses:
+                case ExecutionInstanceActionType.Expenses:
                     item.Name = Resources.Expenses;
                     item.IconStyle = Application.Current.Resources["WoActionExpensesIconStyle"] as Style;
                     break;
-                case ExecutionInstanceActionType.UsePictures:
+                case ExecutionInstanceActionType.Pictures:
                     item.Name = Resources.Pictures;
                     item.IconStyle = Application.Current.Resources["WoActionPicturesIconStyle"] as Style;
                     break;
-                case ExecutionInstanceActionType.UseTime:
+                case ExecutionInstanceActionType.Time:
                     item.Name = Resources.Time;
                     item.IconStyle = Application.Current.Resources["WoActionTimeIconStyle"] as Style;
                     break;
-                case ExecutionInstanceActionType.UseEForms:
+                case ExecutionInstanceActionType.Questionnaires:
                     item.Name = Resources.EForms;
                     item.IconStyle = Application.Current.Resources["WoActionEFormsIconStyle"] as Style;
                     break;
@@ -349,23 +352,23 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
                     item.Name = Resources.PurchaseRequest;
                     item.IconStyle = Application.Current.Resources["WoActionPurchaseIconStyle"] as Style;
                     break;
-                case ExecutionInstanceActionType.UseReturns:
+                case ExecutionInstanceActionType.Returns:
                     item.Name = Resources.Returns;
                     item.IconStyle = Application.Current.Resources["WoActionReturnsIconStyle"] as Style;
                     break;
-                case ExecutionInstanceActionType.RegisterJournal:
+                case ExecutionInstanceActionType.Journal:
                     item.Name = Resources.Journal;
                     item.IconStyle = Application.Current.Resources["WoActionJournalIconStyle"] as Style;
                     break;
-                case ExecutionInstanceActionType.RegisterMeasures:
+                case ExecutionInstanceActionType.Measures:
                     item.Name = Resources.Measures;
                     item.IconStyle = Application.Current.Resources["WoActionMeasuresIconStyle"] as Style;
                     break;
-                case ExecutionInstanceActionType.UseDocuments:
+                case ExecutionInstanceActionType.DocumentManagement:
                     item.Name = Resources.DocumentManagement;
                     item.IconStyle = Application.Current.Resources["WoActionDocumentsIconStyle"] as Style;
                     break;
-                case ExecutionInstanceActionType.Checklists:
+                case ExecutionInstanceActionType.TaskSteps:
                     item.Name = Resources.TaskSteps;
                     item.IconStyle = Application.Current.Resources["WoActionRouteIconStyle"] as Style;
                     break;
@@ -377,7 +380,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
                     item.Name = Resources.ConnectedWa;
                     item.IconStyle = Application.Current.Resources["WoActionReportingIconStyle"] as Style;
                     break;
-                case ExecutionInstanceActionType.AddTask:
+                case ExecutionInstanceActionType.NewTask:
                     item.Name = Resources.AddTask;
                     item.IconStyle = Application.Current.Resources["WoActionNewTaskIconStyle"] as Style;
                     break;
@@ -388,11 +391,11 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
                     item.IconStyle = Application.Current.Resources["NewWorkOrderIconStyle"] as Style;
                     item.HasCount = false;
                     break;
-                case ExecutionInstanceActionType.RelatedObjects:
+                case ExecutionInstanceActionType.LinkedTasks:
                     item.Name = Resources.LinkedTasks;
                     item.IconStyle = Application.Current.Resources["WoActionReportingIconStyle"] as Style;
                     break;
-                case ExecutionInstanceActionType.NewWork:
+                case ExecutionInstanceActionType.NewNonWork:
                     item.Name = Resources.NewWork;
                     item.IconStyle = Application.Current.Resources["WoActionNewWorkIconStyle"] as Style;
                     item.HasCount = false;
@@ -441,27 +444,27 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
             item.Action = action; item.Color = Color.FromArgb(255, 194, 0, 105);
             switch (action)
             {
-                case ObjectActionType.UseSpares:
+                case ObjectActionType.Spares:
                     item.Name = Resources.Spares;
                     item.IconStyle = Application.Current.Resources["TwoCogsIconStyle"] as Style;
                     break;
-                case ObjectActionType.UseServices:
+                case ObjectActionType.TechnicalData:
                     item.Name = Resources.TechnicalData;
                     item.IconStyle = Application.Current.Resources["ObjTechDataIconStyle"] as Style;
                     break;
-                case ObjectActionType.UseObject:
+                case ObjectActionType.TypeDesignation:
                     item.Name = Resources.TypeDesignation;
                     item.IconStyle = Application.Current.Resources["GenericListIconStyle"] as Style;
                     break;
-                case ObjectActionType.UseMeasures:
+                case ObjectActionType.Measurements:
                     item.Name = Resources.Measurements;
                     item.IconStyle = Application.Current.Resources["MeasuresIconStyle"] as Style;
                     break;
-                case ObjectActionType.UseStructure:
+                case ObjectActionType.Structure:
                     item.Name = Resources.Structure;
                     item.IconStyle = Application.Current.Resources["ObjStructureIconStyle"] as Style;
                     break;
-                case ObjectActionType.UseEForms:
+                case ObjectActionType.Questionnaires:
                     item.Name = Resources.EForms;
                     item.IconStyle = Application.Current.Resources["ObjEFormsIconStyle"] as Style;
                     break;
@@ -483,7 +486,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
         {
             // This list sets the order of the stock buttons. Actions left out of it are never
             // offered, even when a permission allows them.
-            var types = new List<StockActionType>() { StockActionType.Location, StockActionType.Orders, StockActionType.Reservations };
+            var types = new List<StockActionType>() { StockActionType.Locations, StockActionType.Orders, StockActionType.Reservations };
             var features = new List<StockActionFeature>();
             foreach (StockActionType inventory in types)
             {
@@ -514,7 +517,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
             item.Action = action; item.Color = Color.FromArgb(255, 150, 192, 58);
             switch (action)
             {
-                case StockActionType.Location:
+                case StockActionType.Locations:
                     item.Name = Resources.Location;
                     item.IconStyle = Application.Current.Resources["LocationsIconStyle"] as Style;
                     break;
@@ -542,7 +545,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
             var types = new List<InventoryActionType>()
             {
                 InventoryActionType.IncomingStock,
-                InventoryActionType.IncomingTransportTask,
+                InventoryActionType.IncomingTransportTasks,
                 InventoryActionType.OutgoingStock,
                 InventoryActionType.AddTransportTask,
                 InventoryActionType.PlannedIncomingTasks,
@@ -589,7 +592,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
                         item.IconStyle = Application.Current.Resources["IncomingStockFieldServiceIconStyle"] as Style;
                     }
                     break;
-                case InventoryActionType.IncomingTransportTask:
+                case InventoryActionType.IncomingTransportTasks:
                     item.Name = Resources.IncomingTransportTasks;
                     if (_userInfo.MobileUserType == UserType.AssetManagement)
                     {

@@ -29,7 +29,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Utility
             var navigationList = new NavigationList<NavigationOption>();
             var navigationOption = new NavigationOption();
 
-            var unplannedOutgoingStockFromMobileWarehouseDialog = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.UnplannedOutgoingStockFromMobileWarehouseDialog);
+            var unplannedOutgoingStockFromMobileWarehouseDialog = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.UnplannedOutgoingStockForReciever);
             var unplannedOutgoingStockFromMobileWarehouseViewModel =
                 _unityContainer.Resolve<UnplannedOutgoingStockFromMobileWarehouseDialogItemViewModel>();
             // Setup is awaited before DataContext is assigned, so the dialog is bound to an
@@ -51,7 +51,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Utility
             var navigationList = new NavigationList<NavigationOption>();
             var navigationOption = new NavigationOption();
 
-            var unplannedIncomingStockFromMobileWarehouseDialog = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.UnplannedIncomingStockFromMobileWarehouseDialog);
+            var unplannedIncomingStockFromMobileWarehouseDialog = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.UnplannedIncomingStockFormReciever);
             var unplannedIncomingStockFromMobileWarehouseViewModel =
                 _unityContainer.Resolve<UnplannedIncomingStockFromMobileWarehouseDialogItemViewModel>();
             // This view model gets no setup call. QRCodeData is read from this same instance after

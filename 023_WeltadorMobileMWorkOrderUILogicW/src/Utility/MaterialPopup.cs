@@ -36,7 +36,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Utility
         {
             NavigationList<NavigationOption> options = new NavigationList<NavigationOption>();
             NavigationOption opt = new NavigationOption();
-            UserControl materialIssuepopup = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.MaterialIssuePopup);
+            UserControl materialIssuepopup = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.MaterialIssue);
 
             // The view model is resolved on each call and gets the row before it becomes the
             // control's DataContext.
@@ -57,7 +57,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Utility
         {
             NavigationList<NavigationOption> options = new NavigationList<NavigationOption>();
             NavigationOption opt = new NavigationOption();
-            UserControl materialIssuepopup = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.MaterialUnIssuePopup);
+            UserControl materialIssuepopup = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.MaterialUnIssue);
 
             MaterialUnIssueDialogItemViewModel materialUnIssueDialog = _unityContainer.Resolve<MaterialUnIssueDialogItemViewModel>();
             materialUnIssueDialog.Material = material;

@@ -34,7 +34,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Utility
         {
             NavigationList<NavigationOption> options = new NavigationList<NavigationOption>();
             NavigationOption opt = new NavigationOption();
-            UserControl materialIssuepopup = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.MeasurementNotePopup);
+            UserControl materialIssuepopup = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.MeasurementNote);
 
             MeasurementNoteDialogItemViewModel materialIssueDialogVM = _unityContainer.Resolve<MeasurementNoteDialogItemViewModel>();
             materialIssueDialogVM.Measurement = measurement;

@@ -31,7 +31,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Utility
             NavigationList<NavigationOption> navigationList = new NavigationList<NavigationOption>();
             var navigationOption = new NavigationOption();
 
-            var control = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.MeterSetupMeter);
+            var control = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.MeasurementMeterSetup);
             var viewModel = _unityContainer.Resolve<MeasurementMeterSetupDialogItemViewModel>();
             // Data is loaded before the control is bound, so the view never binds to a half-filled
             // view model.
@@ -63,7 +63,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Utility
             NavigationList<NavigationOption> navigationList = new NavigationList<NavigationOption>();
             var navigationOption = new NavigationOption();
 
-            var control = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.MeterSetupRollover);
+            var control = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.MeasurementMeterRollover);
             var viewModel = _unityContainer.Resolve<MeasurementMeterRolloverDialogItemViewModel>();
             // Awaited before binding so the view sees the finished data.
             await viewModel.SetupDataAsync(lastMeasurement, equipmentObjectParam);

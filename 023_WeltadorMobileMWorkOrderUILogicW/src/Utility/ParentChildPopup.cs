@@ -31,7 +31,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Utility
             var navigationOption = new NavigationOption();
 
 
-            var control = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.ParentWorkOrder);
+            var control = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.ParentChildWorkOrder);
             var viewModel = _unityContainer.Resolve<ParentChildWorkOrderDialogItemViewModel>();
             // Both values are set before the control is bound, so the view sees them from the
             // start. A null parent is passed through unchanged.

@@ -33,6 +33,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
         private readonly IAppDatabaseController _db;
         private readonly IDialogService _dialogService;
         private readonly IEventAggregator _eventAggregator;
+        private readonly WelriVio.Framework.Parameters.IAppParameters _appParameters;
 
         public bool IsMenuEnabled
         {
@@ -65,8 +66,10 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
             IAppFeatureController appFeatureController,
             IAppDatabaseController db,
             IDialogService dialogService,
-            IEventAggregator eventAggregator)
+            IEventAggregator eventAggregator,
+            WelriVio.Framework.Parameters.IAppParameters appParameters)
         {
+            _appParameters = appParameters;
             _appFeatureController = appFeatureController;
             _navigationService = navigationService;
             _permissions = permissions;
@@ -122,10 +125,12 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
             // UpdateCountAsync queries exactly the types currently in the collection.
             await UpdateCountAsync();
 
-            SystemMenuItems.Add(new MenuItem { Symbol = Symbol.Sync, Label = Resources.Sync, AppFeature = AppFeatureType.Sync });
-            SystemMenuItems.Add(new MenuItem { Symbol = Symbol.ReportHacked, Label = Resources.DeviceLogs, AppFeature = AppFeatureType.Log });
+            SystemMenuItems.Add(new MenuItem { Symbol = Symbol.Sync, Label = Resources.Sync, AppFeature = AppFeatureType.SyncMonitor });
+            SystemMenuItems.Add(new MenuItem { Symbol = Symbol.ReportHacked, Label = Resources.DeviceLogs, AppFeature = AppFeatureType.BugReport });
             SystemMenuItems.Add(new MenuItem { Symbol = Symbol.ContactInfo, Label = Resources.About, AppFeature = AppFeatureType.About });
             SystemMenuItems.Add(new MenuItem { Symbol = Symbol.Contact, Label = Resources.Logout, AppFeature = AppFeatureType.Logout });
+            if (_appParameters.IsDatabaseViewerAllowed)
+                SystemMenuItems.Add(new MenuItem { Symbol = Symbol.ViewAll, Label = WelriVio.UI.Properties.Resources.DatabaseViewer, AppFeature = AppFeatureType.DevSupportSettings });
         }
 
         public void NavigateToInitialPage()

@@ -385,7 +385,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
         //Actions
         private void OnGoToSyncPage()
         {
-            _navigationService.NavigateToFeature(AppFeatureType.Sync);
+            _navigationService.NavigateToFeature(AppFeatureType.SyncMonitor);
         }
 
         private void GoToWorkOrderDetailPage()

@@ -17,13 +17,13 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
 		{
 			switch (type)
 			{
-				case ExecutionInstanceActionType.Material:
+				case ExecutionInstanceActionType.Materials:
 					return new Materials();
-				case ExecutionInstanceActionType.Expense:
+				case ExecutionInstanceActionType.Expenses:
 					return new Expenses();
-				case ExecutionInstanceActionType.TaskStep:
+				case ExecutionInstanceActionType.TaskSteps:
 					return new TaskStep();
-				case ExecutionInstanceActionType.Return:
+				case ExecutionInstanceActionType.Returns:
 					return new Returns();
 				case ExecutionInstanceActionType.PurchaseRequest:
 					return new PurchaseRequest();
@@ -32,17 +32,17 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
 					return new PoReceipts();
 				case ExecutionInstanceActionType.Journal:
 					return new Journal();
-				case ExecutionInstanceActionType.LinkedTask:
+				case ExecutionInstanceActionType.LinkedTasks:
 					return new LinkedTask();
-				case ExecutionInstanceActionType.TimeReport:
+				case ExecutionInstanceActionType.Time:
 					return new TimeReport();
-				case ExecutionInstanceActionType.Questionnaire:
+				case ExecutionInstanceActionType.Questionnaires:
 					return new Questionnaire();
-				case ExecutionInstanceActionType.Picture:
+				case ExecutionInstanceActionType.Pictures:
 					return new Pictures();
-				case ExecutionInstanceActionType.Report:
+				case ExecutionInstanceActionType.Reporting:
 					return new ReportView();
-				case ExecutionInstanceActionType.Measurement:
+				case ExecutionInstanceActionType.Measures:
 					return new Measurement();
 				case ExecutionInstanceActionType.DocumentManagement:
 					return new DocumentManagement();

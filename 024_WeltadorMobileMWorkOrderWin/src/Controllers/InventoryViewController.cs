@@ -15,16 +15,16 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
 		{
 			switch (type)
 			{
-				case InventoryActionType.IncomingInventory:
+				case InventoryActionType.IncomingStock:
 					return new IncomingStock();
-				case InventoryActionType.IncomingTransport:
+				case InventoryActionType.IncomingTransportTasks:
 					return new IncomingTransportTasks();
-				case InventoryActionType.OutgoingInventory:
+				case InventoryActionType.OutgoingStock:
 					return new OutgoingStock();
-				case InventoryActionType.AddNewTransport:
+				case InventoryActionType.AddTransportTask:
 					return new AddTransportTask();
 				// Planned transports use the planned incoming tasks view.
-				case InventoryActionType.PlannedTransport:
+				case InventoryActionType.PlannedIncomingTasks:
 					return new PlannedIncomingTasksUserControl();
 				case InventoryActionType.UnplannedOutgoingStock:
 					return new UnplannedOutgoingStock();

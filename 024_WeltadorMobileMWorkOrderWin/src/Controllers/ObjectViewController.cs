@@ -16,7 +16,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
         {
             switch (type)
             {
-                case ObjectActionType.Measurement:
+                case ObjectActionType.Measurements:
                     return new Measurement();
                 case ObjectActionType.Spares:
                     return new ObjectSpares();
@@ -26,7 +26,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
                     return new ObjectTypeDesignation();
                 case ObjectActionType.Structure:
                     return new ObjectStructure();
-                case ObjectActionType.Questionnaire:
+                case ObjectActionType.Questionnaires:
                     return new ObjectQuestionnaire();
                 // Unmapped action types get an empty UserControl rather than null or an exception,
                 // so the caller always has something to host.

@@ -132,7 +132,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
         /// </summary>
         private NavigationOption CreateSurveyNavigationOption(SurveyToShow survey)
         {
-            var control = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.Questionnaire);
+            var control = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.InStepQuestionnaire);
             var viewModel = _unityContainer.Resolve<QuestionaireUserControlViewModel>();
             var option = new NavigationOption();
             control.DataContext = viewModel;

@@ -18,7 +18,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
         {
             switch (type)
             {
-                case WizardStepType.Report:
+                case WizardStepType.ReportInStep:
                     return new ReportInDialogItem();
                 case WizardStepType.ReportView:
                     return new ReportViewDialogItem();
@@ -28,17 +28,17 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
                     return new EngineerSignatureDialogItem();
                 // WizardController casts this control's DataContext to the questionnaire view
                 // model, so this mapping and that cast have to stay in step.
-                case WizardStepType.Questionnaire:
+                case WizardStepType.InStepQuestionnaire:
                     return new QuestionnaireUserControl();
-                case WizardStepType.OnHold:
+                case WizardStepType.HoldSuspendReject:
                     return new OnHoldDialogItem();
                 case WizardStepType.MaterialUnIssue:
                     return new MaterialUnIssueDialogItem();
                 case WizardStepType.MaterialIssue:
                     return new MaterialIssueDialogItem();
-                case WizardStepType.ReportFindKeep:
+                case WizardStepType.ReportInFindKeepDialog:
                     return new ReportInFindKeepDialogItem();
-                case WizardStepType.Revisit:
+                case WizardStepType.SeparateRevisit:
                     return new RevisitDialogItem();
                 case WizardStepType.ParentChildWorkOrder:
                     return new ParentChildWorkOrderDialogItem();
@@ -48,11 +48,11 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
                     return new MeasurementMeterSetupDialogItem();
                 case WizardStepType.MeasurementMeterRollover:
                     return new MeasurementMeterRolloverDialogItem();
-                case WizardStepType.UnplannedOutGoingStock:
+                case WizardStepType.UnplannedOutgoingStockForReciever:
                     return new UnplannedOutgoingStockForRecieverDialogItem();
-                case WizardStepType.UnplannedIncomingStock:
+                case WizardStepType.UnplannedIncomingStockFormReciever:
                     return new UnplannedIncomingStockFormRecieverDialogItem();
-                case WizardStepType.CancelTaskStepReason:
+                case WizardStepType.CancelTaskStep:
                     return new CancelTaskStepReasonDialogItem();
                 // Unknown step types fall back to an empty UserControl, so the wizard shows a
                 // blank step instead of throwing.

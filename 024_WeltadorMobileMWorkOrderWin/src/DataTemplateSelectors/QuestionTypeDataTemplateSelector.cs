@@ -32,24 +32,24 @@ namespace Weltador.Mobile.MWorkOrder.Win.DataTemplateSelectors
                 {
                     switch (((IQuestionBase)item).QuestionItem.Question.AnswerType)
                     {
-                        case SurveyAnswerType.Multi:
+                        case SurveyAnswerType.MultiChoice:
                             return MultiDataTemplate;
                         case SurveyAnswerType.YesNo:
                             return YesNoDataTemplate;
-                        case SurveyAnswerType.Long:
+                        case SurveyAnswerType.LongText:
                             return LongDataTemplate;
-                        case SurveyAnswerType.Text:
+                        case SurveyAnswerType.OpenEnded:
                             return TextDataTemplate;
-                        case SurveyAnswerType.Button:
+                        case SurveyAnswerType.Statement:
                             return ButtonDataTemplate;
                         case SurveyAnswerType.Picture:
                             return PictureDataTemplate;
                         case SurveyAnswerType.Signature:
                             return SignatureDataTemplate;
                         // Dates, times and timestamps all share the date-time template.
-                        case SurveyAnswerType.Dates:
-                        case SurveyAnswerType.Times:
-                        case SurveyAnswerType.Timestamp:
+                        case SurveyAnswerType.Date:
+                        case SurveyAnswerType.Time:
+                        case SurveyAnswerType.DateTime:
                             return DateTimeDataTemplate;
                         default:
                             return null;

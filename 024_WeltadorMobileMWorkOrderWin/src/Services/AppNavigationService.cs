@@ -162,14 +162,11 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
 
             switch (featureType)
             {
-                case AppFeatureType.Start:
                 case AppFeatureType.Home:
                     result = _navigationService.NavigateToRoot(typeof(MainPage), null);
                     break;
 
-                case AppFeatureType.Execution:
                 case AppFeatureType.WorkOrders:
-                case AppFeatureType.ExecutionInstancesList:
                     result = _navigationService.NavigateToRoot(typeof(ExecutionInstancesListPage), null);
                     break;
 
@@ -178,35 +175,33 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
                     break;
 
                 case AppFeatureType.Measurements:
-                case AppFeatureType.Measures:
                     result = _navigationService.NavigateToRoot(typeof(MeasurementsPage), null);
                     break;
 
-                case AppFeatureType.Receipts:
+                case AppFeatureType.PurchaseOrderReceipts:
                     result = _navigationService.NavigateToRoot(typeof(PoReceiptsListPage), null);
                     break;
 
-                case AppFeatureType.StockPage:
                 case AppFeatureType.Stock:
                     result = _navigationService.NavigateToRoot(typeof(StockPage), null);
                     break;
 
-                case AppFeatureType.Inventory:
-                case AppFeatureType.MoveStock:
+                case AppFeatureType.StockMove:
                     result = _navigationService.NavigateToRoot(typeof(InventoryDetailPage), null);
                     break;
 
                 case AppFeatureType.Questionnaires:
-                case AppFeatureType.EForms:
                     result = _navigationService.NavigateToRoot(typeof(QuestionnairePage), null);
                     break;
 
                 case AppFeatureType.SyncMonitor:
-                case AppFeatureType.Sync:
                     result = _navigationService.Navigate(typeof(SyncMonitorPage), null);
                     break;
 
-                case AppFeatureType.CreateNewWork:
+                case AppFeatureType.DevSupportSettings:
+                    result = _navigationService.Navigate(typeof(WelriVio.Framework.UI.Controls.DatabaseViewerPage), null);
+                    break;
+
                 case AppFeatureType.NewWorkOrder:
                     // Opens the new work page as a root, set up for a new work order rather than
                     // for a given object.
@@ -215,20 +210,17 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
                     break;
 
                 case AppFeatureType.PoolTasks:
-                case AppFeatureType.PoolWorkOrder:
-                    var taskpoolNavParam = ExecutionInstancesNavParam.FromFilter(WorkOrderFilter.PoolTasks);
+                    var taskpoolNavParam = ExecutionInstancesNavParam.FromFilter(WorkOrderFilter.Pool);
                     result = _navigationService.NavigateToRoot(typeof(PoolTaskListPage), taskpoolNavParam);
                     break;
 
                 // The bug report, about dialog and logout show no page. They return true as soon
                 // as they are started, without waiting for them to finish.
-                case AppFeatureType.LogIssue:
-                case AppFeatureType.Log:
+                case AppFeatureType.BugReport:
                     _bugReporter.ShowDialog();
                     result = true;
                     break;
 
-                case AppFeatureType.AboutPage:
                 case AppFeatureType.About:
                     new AboutDialogItem().ShowAsync();
                     result = true;

@@ -49,11 +49,11 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
                 var options = dialog.Parameter as ExecutionInstanceTransitionOptions;
                 switch (dialog.StepType)
                 {
-                    case WizardStepType.OnHold:
+                    case WizardStepType.HoldSuspendReject:
                         // The pool-keep flag is copied from the task onto the options before the
                         // on-hold view model receives them.
                         options.IsPoolKeep = dialog.WorkTask.IsPoolKeep;
-                        var onHoldStep = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.OnHold);
+                        var onHoldStep = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.HoldSuspendReject);
                         ((ViewModels.Dialog.OnHoldDialogItemViewModel)onHoldStep.DataContext).Options = options;
                         var navigationOption = new NavigationOption()
                         {
@@ -62,7 +62,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
                         wizardSteps.Add(navigationOption);
                         break;
 
-                    case WizardStepType.ShowSurveyQuestionnaire:
+                    case WizardStepType.InStepQuestionnaire:
                         // The survey workflow type comes from the transition, unlike the labor
                         // cases, which derive it from the step type.
                         var entrypoints = SurveyEntryPoint.ForExecutionInstance(dialog.WorkTask.JtExecutionInstance.ExecutionInstanceSeq, dialog.WorkTask.TaskSeq, dialog.WorkTask.MobileWorkOrder.MobileWorkOrderSeq, options.Transition.ToMobileWorkflowType());
@@ -76,6 +76,14 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
                         var laborsurvey = await GetCompletionSurvey(dialog);
                         if (laborsurvey != null)
                             wizardSteps.Add(laborsurvey);
+                        break;
+
+                    case WizardStepType.ReportInStep:
+                    case WizardStepType.ReportView:
+                    case WizardStepType.CustomerSignature:
+                    case WizardStepType.EngineerSignature:
+                    case WizardStepType.ReportInFindKeepDialog:
+                        wizardSteps.Add(CreateNavigationOption(dialog.StepType));
                         break;
 
                     case WizardStepType.StartTask:
@@ -96,14 +104,14 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
                         break;
                     // An invalid step carries only an error message built from its parameter and
                     // has no control.
-                    case WizardStepType.Invalid:
+                    case WizardStepType.ErrorMessage:
                         wizardSteps.Add(new NavigationOption()
                         {
                             AdditionalData = new WizardError { Message = dialog.Parameter.ToString() }
                         });
                         break;
-                    case WizardStepType.CancelTask:
-                        var cancelTask = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.CancelTask);
+                    case WizardStepType.CancelTaskStep:
+                        var cancelTask = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.CancelTaskStep);
                         ((ViewModels.Dialog.CancelTaskStepDialogItemViewModel)cancelTask.DataContext).Options = (CancelTaskStepOptions)dialog.Parameter;
                         NavigationOption cancelTaskNavigationOption = new NavigationOption()
                         {
@@ -138,7 +146,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
             if (entryPoint == null || await _dataHandler.GetSurveyCountAsync(entryPoint) == 0)
                 return null;
 
-            var survey = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.ShowSurveyQuestionnaire);
+            var survey = _wizardStepViewController.GetWizardStepUserControl(WizardStepType.InStepQuestionnaire);
             // Each survey step gets its own view model from the container, replacing whatever data
             // context the control had.
             survey.DataContext = _unityContainer.Resolve<UILogic.Win.ViewModels.QuestionnaireControls.QuestionaireUserControlViewModel>();

@@ -670,7 +670,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
       {
          // The details button needs both an actual object and the equipment object feature. Access
          // to the site is checked only when it is pressed.
-         _cmdActualObjDetails.IsVisible = ActualObject != null && _permissions.CanUseAppFeature(AppFeatureType.EquipmentObjectMgt);
+         _cmdActualObjDetails.IsVisible = ActualObject != null && _permissions.CanUseAppFeature(AppFeatureType.Objects);
 
          // The actual object can only be picked when the task's connection is an equipment object
          // or not yet set. Other connection types are fixed.
@@ -688,7 +688,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
       {
          _hasAccessToContract = await _dataHandler.UserHasAccessToObjectSiteAsync(JtTask.ActualObjectSite);
 
-         if ((ActualObject != null) && _permissions.CanUseAppFeature(AppFeatureType.EquipmentObjectMgt) && _hasAccessToContract)
+         if ((ActualObject != null) && _permissions.CanUseAppFeature(AppFeatureType.Objects) && _hasAccessToContract)
          {
             _appNavigationService.NavigateToObjectDetail(ObjectNavParam.FromObject(ActualObject.Contract, ActualObject.MchCode));
          }
@@ -698,7 +698,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
       {
          _hasAccessToContract = await _dataHandler.UserHasAccessToObjectSiteAsync(JtTask.ReportedObjectSite);
 
-         if ((ReportedObject != null) && _permissions.CanUseAppFeature(AppFeatureType.EquipmentObjectMgt) && _hasAccessToContract)
+         if ((ReportedObject != null) && _permissions.CanUseAppFeature(AppFeatureType.Objects) && _hasAccessToContract)
          {
             _appNavigationService.NavigateToObjectDetail(ObjectNavParam.FromObject(ReportedObject.Contract, ReportedObject.MchCode));
          }

@@ -162,7 +162,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
 			// Read once at construction; OnSetupForm runs from the constructor and depends on it,
 			// so the layout does not follow later permission changes.
-			_hasObjectInfo = _permissions.CanUseAppFeature(AppFeatureType.ObjectInformation);
+			_hasObjectInfo = _permissions.CanUseAppFeature(AppFeatureType.Objects);
 
 			SetupForm();
 		}
@@ -198,8 +198,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 				_cmdReportedObjDetails.Command = Command.FromAsyncMethod(OnViewReportedObjDetailsCommandAsync);
 				// At setup both objects are still null, so these commands start out hidden until
 				// InitializeData sets their visibility.
-				_cmdActualObjDetails.IsVisible = ActualObject != null && _permissions.CanUseAppFeature(AppFeatureType.ObjectInformation);
-				_cmdReportedObjDetails.IsVisible = ReportedObject != null && _permissions.CanUseAppFeature(AppFeatureType.ObjectInformation);
+				_cmdActualObjDetails.IsVisible = ActualObject != null && _permissions.CanUseAppFeature(AppFeatureType.Objects);
+				_cmdReportedObjDetails.IsVisible = ReportedObject != null && _permissions.CanUseAppFeature(AppFeatureType.Objects);
 
 				builder.SetLayout(new[] {
 					new[] { headerReported.Id },
@@ -231,7 +231,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 			// the navigation happens only if the object, the feature and the access check all
 			// pass.
 			_hasAccessToContract = await _dataHandler.UserHasAccessToObjectSiteAsync(JtTask.ActualObjectSite);
-			if (ActualObject != null && _permissions.CanUseAppFeature(AppFeatureType.ObjectInformation) && _hasAccessToContract)
+			if (ActualObject != null && _permissions.CanUseAppFeature(AppFeatureType.Objects) && _hasAccessToContract)
 			{
 				_appNavigationService.NavigateToObjectDetail(ObjectNavParam.FromObject(ActualObject.Contract, ActualObject.MchCode));
 			}
@@ -240,7 +240,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 		private async Task OnViewReportedObjDetailsCommandAsync()
 		{
 			_hasAccessToContract = await _dataHandler.UserHasAccessToObjectSiteAsync(JtTask.ReportedObjectSite);
-			if (ReportedObject != null && _permissions.CanUseAppFeature(AppFeatureType.ObjectInformation) && _hasAccessToContract)
+			if (ReportedObject != null && _permissions.CanUseAppFeature(AppFeatureType.Objects) && _hasAccessToContract)
 			{
 				_appNavigationService.NavigateToObjectDetail(ObjectNavParam.FromObject(ReportedObject.Contract, ReportedObject.MchCode));
 			}

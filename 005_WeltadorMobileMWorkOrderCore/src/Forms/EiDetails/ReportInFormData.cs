@@ -753,7 +753,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
         public void Row_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            State = EditingControlState.Edit;
+            State = EditingControlState.Editing;
             HasChanges = true;
         }
 

@@ -544,7 +544,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails
 			OutgoingStock.TransportTaskId = await _data.GetNextOutgoingTransportTaskLineTransportTaskId();
 			OutgoingStock.LineNo = await _data.GetNextOutgoingTransportTaskLineNo(null);
 			OutgoingStock.TransportTaskStatusDb = "CREATED";
-			OutgoingStock.Destination = InventoryPartDestination.Warehouse;
+			OutgoingStock.Destination = InventoryPartDestination.MoveToInventory;
 			OutgoingStock.Quantity = OutgoingQuantity.GetValueOrDefault(0);
 
 			// The serial number defaults to "*" before the single-unit check below. An empty

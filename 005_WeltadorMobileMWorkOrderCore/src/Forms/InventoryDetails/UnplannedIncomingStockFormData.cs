@@ -245,7 +245,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails
         /// </summary>
         private void TransportTask_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            State = EditingControlState.Modified;
+            State = EditingControlState.Editing;
             HasChanges = true;
         }
 
@@ -286,7 +286,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails
         private void UpdateFormEditState()
         {
             var isNew = MobileIncomingStock == null || MobileIncomingStock.IsNew();
-            State = isNew ? EditingControlState.New : EditingControlState.Viewing;
+            State = isNew ? EditingControlState.Adding : EditingControlState.Viewing;
         }
 
 
@@ -561,7 +561,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails
 
                 if (await SelectIncomingInvPartOfflineMove(inventoryMove))
                 {
-                    State = EditingControlState.Modified;
+                    State = EditingControlState.Editing;
                     HasChanges = true;
                     Form.EditState = FieldEditState.ReadOnly;
                     return true;

@@ -190,17 +190,17 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             this.NewWorkType = type;
             switch (type)
             {
-                case NewWorkNavParam.NewWorkType.Assignment:
+                case NewWorkNavParam.NewWorkType.WorkAssignment:
                     this.ContactFormData = new NewWoContactFormData(_roamingProfile, _uiController, _lookupService, _data, _updateHandler);
                     this.TaskDetailFormData = new TaskDetailsFormData(_roamingProfile, _uiController, _lookupService, _data, type);
                     this.ObjectFormData = new NewWoObjectFormData(this.ContactFormData, _roamingProfile, _uiController, _lookupService, _userInfo, _data);
                     this.PlanningFormData = new NewWoPlanningFormData(_roamingProfile, _uiController);
                     break;
-                case NewWorkNavParam.NewWorkType.Ei:
+                case NewWorkNavParam.NewWorkType.FromExecutionInstance:
                     this.EiAllocationFormData = new EiAllocationFormData(_roamingProfile, _uiController, _data, type);
                     break;
-                case NewWorkNavParam.NewWorkType.Wo:
-                case NewWorkNavParam.NewWorkType.WorkTask:
+                case NewWorkNavParam.NewWorkType.WorkOrder:
+                case NewWorkNavParam.NewWorkType.Task:
                     this.ContactFormData = new NewWoContactFormData(_roamingProfile, _uiController, _lookupService, _data, _updateHandler);
                     this.TaskDetailFormData = new TaskDetailsFormData(_roamingProfile, _uiController, _lookupService, _data, type);
                     this.ObjectFormData = new NewWoObjectFormData(this.ContactFormData, _roamingProfile, _uiController, _lookupService, _userInfo, _data);
@@ -228,7 +228,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
                 {
                     _parentTask = parentTask;
                 }
-                if (this.NewWorkType == NewWorkNavParam.NewWorkType.WorkTask)
+                if (this.NewWorkType == NewWorkNavParam.NewWorkType.Task)
                 {
                     // For WorkTask, a fresh work order is created only when the parent task has no
                     // linked work orders yet. Otherwise the existing linked order becomes the
@@ -269,21 +269,21 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             }
             // For Wo, SetupWorkOrderData replaces _parentWorkOrder with the new order, so the task
             // built next belongs to it.
-            if (this.NewWorkType == NewWorkNavParam.NewWorkType.Wo)
+            if (this.NewWorkType == NewWorkNavParam.NewWorkType.WorkOrder)
             {
                 await SetupWorkOrderData();
             }
 
             // SetupTaskData needs _parentWorkOrder to be set, so it must come after the lookups
             // and after SetupWorkOrderData.
-            if (this.NewWorkType != NewWorkNavParam.NewWorkType.Ei)
+            if (this.NewWorkType != NewWorkNavParam.NewWorkType.FromExecutionInstance)
             {
                 await SetupTaskData(mchCode, mchCodeContract);
             }
 
             // Ei relies on EiAllocationFormData having been created in the switch above and on
             // _parentTask already being loaded.
-            if (this.NewWorkType == NewWorkNavParam.NewWorkType.Ei)
+            if (this.NewWorkType == NewWorkNavParam.NewWorkType.FromExecutionInstance)
             {
                 SetupWorkAssignmentData();
             }
@@ -295,7 +295,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             _jtExecutionInstance = EiAllocationFormData.JtExecutionInstance;
             JtExecutionInstance.PropertyChanged += Row_PropertyChanged;
 
-            if (NewWorkType == NewWorkNavParam.NewWorkType.Ei)
+            if (NewWorkType == NewWorkNavParam.NewWorkType.FromExecutionInstance)
             {
                 // Clears WorkStart so the new instance does not repeat the allocation dates.
                 JtExecutionInstance.WorkStart = null;  // Dates mustnt duplicate the alloc dates!
@@ -323,7 +323,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             // it.
             _updateHandler.Attach(_activeWorkOrder);
 
-            if (NewWorkType == NewWorkNavParam.NewWorkType.WorkTask)
+            if (NewWorkType == NewWorkNavParam.NewWorkType.Task)
             {
                 TaskDetailFormData.ParentWorkOrder = _parentWorkOrder;
                 TaskDetailFormData.LinkedWorkOrdersExist = false;
@@ -417,7 +417,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
                 _jtTask.ErrorSymptom = _parentWorkOrder.ErrSymptom;
             }
 
-            if (NewWorkType == NewWorkNavParam.NewWorkType.Wo)
+            if (NewWorkType == NewWorkNavParam.NewWorkType.WorkOrder)
             {
                 ObjectFormData.ActiveWorkOrder = this.ActiveWorkOrder;
                 // A Wo started from a task asks to copy that task's object. One started from
@@ -438,7 +438,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             }
 
             // Other types always offer the copy unless a subclass sets BypassCopy.
-            if (NewWorkType != NewWorkNavParam.NewWorkType.Wo && !this.BypassCopy)
+            if (NewWorkType != NewWorkNavParam.NewWorkType.WorkOrder && !this.BypassCopy)
             {
                 await CopyParentObjectDetails(_parentTask, _parentTaskStep);
             }
@@ -468,13 +468,13 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             }
 
             //Create mobileworkorder
-            if (NewWorkType == NewWorkNavParam.NewWorkType.WorkTask)
+            if (NewWorkType == NewWorkNavParam.NewWorkType.Task)
             {
                 long mobileWorkOrderSeq = await _data.GetNextClientWorkOrderSequence();
 
                 _mobileWorkOrder = new MobileWorkOrderRow
                 {
-                    AssignmentType = MobileAssignmentType.NewWork,
+                    AssignmentType = MobileAssignmentType.NewKeep,
                     UserId = _userInfo.UserId,
                     SourceTaskId = _parentTask.TaskSeqDisplay,
                     TaskSeq = JtTask.TaskSeq,
@@ -607,7 +607,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
                 // Pictures are attached and submitted before the task state is settled.
                 await this.UploadPicturesAsync(_updateHandler);
 
-                if (NewWorkType == NewWorkNavParam.NewWorkType.Assignment || NewWorkType == NewWorkNavParam.NewWorkType.WorkTask || NewWorkType == NewWorkNavParam.NewWorkType.Wo)
+                if (NewWorkType == NewWorkNavParam.NewWorkType.WorkAssignment || NewWorkType == NewWorkNavParam.NewWorkType.Task || NewWorkType == NewWorkNavParam.NewWorkType.WorkOrder)
                 {
                     // A kept task without its own allocation still needs an execution instance to
                     // appear in the work list.
@@ -619,7 +619,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
                 }
 
                 //handles transferred work orders!   
-                if (this._activeWorkOrder != null && this._activeWorkOrder.SourceId != null && (this._activeWorkOrder.InsertInStructure == true) && NewWorkType == NewWorkNavParam.NewWorkType.WorkTask)
+                if (this._activeWorkOrder != null && this._activeWorkOrder.SourceId != null && (this._activeWorkOrder.InsertInStructure == true) && NewWorkType == NewWorkNavParam.NewWorkType.Task)
                 {
                     WorkOrderConnectionRow connection = new WorkOrderConnectionRow();
                     // A negative SourceId is a client-side work order number. It is mapped to its
@@ -649,7 +649,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
 
                     if (await _eiHandler.CreateExecutionInstance(JtExecutionInstance, _createTaskKeepAssignment, _eiAllocationFormData?.KeepReturn, _eiAllocationFormData?.State))
                     {
-                        if (this.NewWorkType.IsIn(NewWorkNavParam.NewWorkType.Assignment, NewWorkNavParam.NewWorkType.Wo))
+                        if (this.NewWorkType.IsIn(NewWorkNavParam.NewWorkType.WorkAssignment, NewWorkNavParam.NewWorkType.WorkOrder))
                         {
                             var result = await OpenSurvey(this.NewWorkType);
                             if (result.Cancelled)
@@ -672,7 +672,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
                 }
                 else
                 {
-                    if (this.NewWorkType.IsIn(NewWorkNavParam.NewWorkType.Assignment, NewWorkNavParam.NewWorkType.Wo))
+                    if (this.NewWorkType.IsIn(NewWorkNavParam.NewWorkType.WorkAssignment, NewWorkNavParam.NewWorkType.WorkOrder))
                     {
                         var result = await OpenSurvey(this.NewWorkType);
                         if (result.Cancelled)
@@ -735,7 +735,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             else
             {
                 // With no page to return to, the app opens the task list.
-                _navigationService.NavigateToFeature(AppFeatureType.TasksList);
+                _navigationService.NavigateToFeature(AppFeatureType.WorkOrders);
             }
         }
 
@@ -745,7 +745,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             switch (NewWorkType)
             {
 
-                case NewWorkNavParam.NewWorkType.Assignment:
+                case NewWorkNavParam.NewWorkType.WorkAssignment:
                     validate = await TaskDetailFormData.ValidateAsync();
                     // The non-short-circuit & makes every section run its own validation even
                     // after an earlier one fails, so all sections can show their errors at once.
@@ -753,11 +753,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
                     validate = validate & await ObjectFormData.ValidateAsync();
                     validate = validate & await PlanningFormData.ValidateAsync();
                     break;
-                case NewWorkNavParam.NewWorkType.Ei:
+                case NewWorkNavParam.NewWorkType.FromExecutionInstance:
                     validate = await EiAllocationFormData.ValidateAsync();
                     break;
-                case NewWorkNavParam.NewWorkType.Wo:
-                case NewWorkNavParam.NewWorkType.WorkTask:
+                case NewWorkNavParam.NewWorkType.WorkOrder:
+                case NewWorkNavParam.NewWorkType.Task:
                     validate = await TaskDetailFormData.ValidateAsync();
                     validate = validate & await ContactFormData.ValidateAsync();
                     validate = validate & await ObjectFormData.ValidateAsync();
@@ -796,10 +796,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             SurveyEntryPoint surveyEntryPoint = null;
             switch (type)
             {
-                case NewWorkNavParam.NewWorkType.Assignment:
-                    surveyEntryPoint = SurveyEntryPoint.ForExecutionInstance(this._wtKey.ExecutionInstanceSeq, this._wtKey.TaskSeq, this._wtKey.MobileWorkOrderSeq, workType: MobileWorkflowType.NewAssignment);
+                case NewWorkNavParam.NewWorkType.WorkAssignment:
+                    surveyEntryPoint = SurveyEntryPoint.ForExecutionInstance(this._wtKey.ExecutionInstanceSeq, this._wtKey.TaskSeq, this._wtKey.MobileWorkOrderSeq, workType: MobileWorkflowType.NewTask);
                     break;
-                case NewWorkNavParam.NewWorkType.Wo:
+                case NewWorkNavParam.NewWorkType.WorkOrder:
                     surveyEntryPoint = SurveyEntryPoint.ForNewWorkOrder(this._activeWorkOrder);
                     break;
             }

@@ -136,8 +136,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
                     // Runs only when the value actually changes, so KeepReturn stays null until
                     // the user first toggles the box.
                     KeepReturn = value
-                        ? MobileKeepReturn.KeepOnDevice
-                        : MobileKeepReturn.ReturnToServer;
+                        ? MobileKeepReturn.Keep
+                        : MobileKeepReturn.Return;
                 }
             }
         }
@@ -215,7 +215,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
             _createEiField = (BoolField)builder.AddField<bool>(x => x.CreateEi);
             _createEiField.Name = Resources.AssignNewWorkToMe;
             // Assigning to self is offered only for newTask and newWoTask, not for newTaskWithWo.
-            _createEiField.IsVisible = _newWorkType == NewWorkNavParam.NewWorkType.newTask || _newWorkType == NewWorkNavParam.NewWorkType.newWoTask;
+            _createEiField.IsVisible = _newWorkType == NewWorkNavParam.NewWorkType.Task || _newWorkType == NewWorkNavParam.NewWorkType.WorkOrder;
 
             _keepReturnField = (BoolField)builder.AddField<bool>(x => x.KeepTask);
             _keepReturnField.Name = Resources.KeepWorkOnDevice;
@@ -254,9 +254,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
 
             // newWoTask allows 60 characters and newTask allows 200. For newTaskWithWo no
             // MaxLength is set here; OnValidate enforces 60 there instead.
-            if (_newWorkType == NewWorkNavParam.NewWorkType.newWoTask)
+            if (_newWorkType == NewWorkNavParam.NewWorkType.WorkOrder)
                 _description.MaxLength = 60;
-            else if (_newWorkType == NewWorkNavParam.NewWorkType.newTask)
+            else if (_newWorkType == NewWorkNavParam.NewWorkType.Task)
                 _description.MaxLength = 200;
 
             var orgField = builder.GetField(builder.Path<string>(x => x.JtTask.OrganizationId));
@@ -296,17 +296,17 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
         {
             // The parent work order and insert-in-structure fields appear only for newTaskWithWo,
             // and only when no linked work orders exist.
-            _parentWoNoField.IsVisible = _newWorkType == NewWorkNavParam.NewWorkType.newTaskWithWo && !LinkedWorkOrdersExist;
+            _parentWoNoField.IsVisible = _newWorkType == NewWorkNavParam.NewWorkType.LinkedWorkOrder && !LinkedWorkOrdersExist;
             _structureField.IsVisible = _parentWoNoField.IsVisible;
             _structureField.IsRequired = _structureField.IsVisible;
 
-            _siteLookup.Editability = _newWorkType == NewWorkNavParam.NewWorkType.newWoTask
+            _siteLookup.Editability = _newWorkType == NewWorkNavParam.NewWorkType.WorkOrder
                 ? FieldEditability.InsertingOrUpdating : FieldEditability.Never;
 
             // Keep-on-device is hidden when the work is assigned to the current user and always
             // hidden for newTaskWithWo. When hidden it is not required, so validation does not
             // block on it.
-            _keepReturnField.IsVisible = !CreateEi && !(_newWorkType == NewWorkNavParam.NewWorkType.newTaskWithWo);
+            _keepReturnField.IsVisible = !CreateEi && !(_newWorkType == NewWorkNavParam.NewWorkType.LinkedWorkOrder);
             _keepReturnField.IsRequired = _keepReturnField.IsVisible;
 
             if (CreateEi)
@@ -343,7 +343,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
 
             // For newTaskWithWo without linked work orders the description is limited to 60
             // characters. Here the limit is checked at validation time rather than by MaxLength.
-            if (_newWorkType == NewWorkNavParam.NewWorkType.newTaskWithWo && !LinkedWorkOrdersExist)
+            if (_newWorkType == NewWorkNavParam.NewWorkType.LinkedWorkOrder && !LinkedWorkOrdersExist)
             {
                 // The lifted comparison is false when JtTask or Description is null, so a missing
                 // description fails only through the required-field check.

@@ -296,7 +296,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
                 _supMchCodeField = (HyperlinkField)fb.GetField(fb.Path(x => x.EObject.EquipmentObject.SupMchCode));
                 // This replaces the command given to SupMchCode earlier in OnSetupForm. With
                 // parent objects shown, the link goes through NavigateToParentObject and carries
-                // StructureType.SupMchCode. Otherwise it keeps OnOpenParentObjectDetails, which
+                // StructureType.Function. Otherwise it keeps OnOpenParentObjectDetails, which
                 // passes no structure type.
                 _supMchCodeField.Command = Command.FromAsyncMethod(OnOpenFunctionalParentDetails);
 
@@ -466,7 +466,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
 
             switch (structureType)
             {
-                case StructureType.SupMchCode:
+                case StructureType.Function:
                     contract = equipmentObject.SupContract;
                     mchCode = equipmentObject.SupMchCode;
                     break;
@@ -486,12 +486,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
                     mchCode = equipmentObject.ToMchCode;
                     break;
 
-                case StructureType.ProcessMchCode:
+                case StructureType.Process:
                     contract = equipmentObject.ProcessContract;
                     mchCode = equipmentObject.ProcessMchCode;
                     break;
 
-                case StructureType.Pipesystem:
+                case StructureType.Pipe_System:
                     contract = equipmentObject.PipeContract;
                     mchCode = equipmentObject.PipeMchCode;
                     break;
@@ -530,7 +530,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
         {
             if (EObject.EquipmentObject != null && EObject.EquipmentObject.SupMchCode != null)
             {
-                await NavigateToParentObject(StructureType.SupMchCode, EObject.EquipmentObject);
+                await NavigateToParentObject(StructureType.Function, EObject.EquipmentObject);
             }
         }
 
@@ -562,7 +562,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
         {
             if (EObject != null && EObject.EquipmentObject != null && EObject.EquipmentObject.PipeMchCode != null)
             {
-                await NavigateToParentObject(StructureType.Pipesystem, EObject.EquipmentObject);
+                await NavigateToParentObject(StructureType.Pipe_System, EObject.EquipmentObject);
             }
         }
 
@@ -578,7 +578,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
         {
             if (EObject != null && EObject.EquipmentObject != null && EObject.EquipmentObject.ProcessMchCode != null)
             {
-                await NavigateToParentObject(StructureType.ProcessMchCode, EObject.EquipmentObject);
+                await NavigateToParentObject(StructureType.Process, EObject.EquipmentObject);
             }
         }
 

@@ -283,37 +283,37 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
 			// both null, so the check below returns without doing anything.
 			switch (structureType)
 			{
-				case Data.Enumerations.StructureType.FunctionalObject:
+				case Data.Enumerations.StructureType.Function:
 					contract = equipmentObject.SupContract;
 					mchCode = equipmentObject.SupMchCode;
 					break;
 
-				case Data.Enumerations.StructureType.EquipmentLocation:
+				case Data.Enumerations.StructureType.Location:
 					contract = equipmentObject.LocationContract;
 					mchCode = equipmentObject.LocationMchCode;
 					break;
 
-				case Data.Enumerations.StructureType.EquipmentConnectFrom:
+				case Data.Enumerations.StructureType.From:
 					contract = equipmentObject.FromContract;
 					mchCode = equipmentObject.FromMchCode;
 					break;
 
-				case Data.Enumerations.StructureType.EquipmentConnectTo:
+				case Data.Enumerations.StructureType.To:
 					contract = equipmentObject.ToContract;
 					mchCode = equipmentObject.ToMchCode;
 					break;
 
-				case Data.Enumerations.StructureType.EquipmentProcess:
+				case Data.Enumerations.StructureType.Process:
 					contract = equipmentObject.ProcessContract;
 					mchCode = equipmentObject.ProcessMchCode;
 					break;
 
-				case Data.Enumerations.StructureType.EquipmentPipe:
+				case Data.Enumerations.StructureType.Pipe_System:
 					contract = equipmentObject.PipeContract;
 					mchCode = equipmentObject.PipeMchCode;
 					break;
 
-				case Data.Enumerations.StructureType.EquipmentCircuit:
+				case Data.Enumerations.StructureType.Electrical:
 					contract = equipmentObject.CircuitContract;
 					mchCode = equipmentObject.CircuitMchCode;
 					break;
@@ -348,7 +348,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
 		{
 			if (Object != null && Object.EquipmentObject != null && Object.EquipmentObject.SupMchCode != null)
 			{
-				await NavigateToParentObject(Data.Enumerations.StructureType.FunctionalObject, Object.EquipmentObject);
+				await NavigateToParentObject(Data.Enumerations.StructureType.Function, Object.EquipmentObject);
 			}
 		}
 
@@ -356,7 +356,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
 		{
 			if (Object != null && Object.EquipmentObject != null && Object.EquipmentObject.LocationMchCode != null)
 			{
-				await NavigateToParentObject(Data.Enumerations.StructureType.EquipmentLocation, Object.EquipmentObject);
+				await NavigateToParentObject(Data.Enumerations.StructureType.Location, Object.EquipmentObject);
 			}
 		}
 
@@ -364,7 +364,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
 		{
 			if (Object != null && Object.EquipmentObject != null && Object.EquipmentObject.ToMchCode != null)
 			{
-				await NavigateToParentObject(Data.Enumerations.StructureType.EquipmentConnectTo, Object.EquipmentObject);
+				await NavigateToParentObject(Data.Enumerations.StructureType.To, Object.EquipmentObject);
 			}
 		}
 
@@ -372,7 +372,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
 		{
 			if (Object != null && Object.EquipmentObject != null && Object.EquipmentObject.FromMchCode != null)
 			{
-				await NavigateToParentObject(Data.Enumerations.StructureType.EquipmentConnectFrom, Object.EquipmentObject);
+				await NavigateToParentObject(Data.Enumerations.StructureType.From, Object.EquipmentObject);
 			}
 		}
 	
@@ -380,7 +380,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
 		{
 			if (Object != null && Object.EquipmentObject != null && Object.EquipmentObject.PipeMchCode != null)
 			{
-				await NavigateToParentObject(Data.Enumerations.StructureType.EquipmentPipe, Object.EquipmentObject);
+				await NavigateToParentObject(Data.Enumerations.StructureType.Pipe_System, Object.EquipmentObject);
 			}
 		}
 
@@ -388,7 +388,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
 		{
 			if (Object != null && Object.EquipmentObject != null && Object.EquipmentObject.CircuitMchCode != null)
 			{
-				await NavigateToParentObject(Data.Enumerations.StructureType.EquipmentCircuit, Object.EquipmentObject);
+				await NavigateToParentObject(Data.Enumerations.StructureType.Electrical, Object.EquipmentObject);
 			}
 		}
 
@@ -396,7 +396,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
 		{
 			if (Object != null && Object.EquipmentObject != null && Object.EquipmentObject.ProcessMchCode != null)
 			{
-				await NavigateToParentObject(Data.Enumerations.StructureType.EquipmentProcess, Object.EquipmentObject);
+				await NavigateToParentObject(Data.Enumerations.StructureType.Process, Object.EquipmentObject);
 			}
 		}
 	}

@@ -312,7 +312,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts
         private void UpdateFormState()
         {
             var isNew = PoReceipt == null || PoReceipt.IsNew();
-            State = isNew ? EditingControlState.Add : EditingControlState.View;
+            State = isNew ? EditingControlState.Adding : EditingControlState.Viewing;
 
             var allowed = false;
 
@@ -469,7 +469,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts
         {
             if (e.Source == ValueChangedSource.Observer)
             {
-                State = EditingControlState.Change;
+                State = EditingControlState.Editing;
                 HasChanges = true;
                 UpdateSerialNoEntries();
             }
@@ -594,7 +594,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts
         /// </summary>
         private void PoReceipt_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            State = EditingControlState.Change;
+            State = EditingControlState.Editing;
             HasChanges = true;
         }
 

@@ -121,7 +121,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
       private async Task UpdateReasonCodesAsync()
       {
-         _opts = (await _data.GetCancelTaskCausesAsync(CancelCauseFilter.AvailableCauses)).ToList();
+         _opts = (await _data.GetCancelTaskCausesAsync(CancelCauseFilter.TaskStep)).ToList();
 
          ObservableCollection<SelectableItem<string>> reasonList = new ObservableCollection<SelectableItem<string>>();
 

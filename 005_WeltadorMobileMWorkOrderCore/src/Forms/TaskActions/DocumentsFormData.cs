@@ -321,14 +321,14 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 DocumentRevision == null)
             {
                 // There is no work task or document revision, so we are viewing a blank data set
-                State = EditingControlState.Add;
+                State = EditingControlState.Adding;
                 Form.EditState = FieldEditState.ReadOnly;
             }
             else
             {
                 // There is a work task and a document revision, so we are viewing/editing/adding
                 // If the document revision has no rowid then we are adding a new one, otherwise we're viewing it
-                State = DocumentRevision.IsNew() ? EditingControlState.Add : EditingControlState.View;
+                State = DocumentRevision.IsNew() ? EditingControlState.Adding : EditingControlState.Viewing;
 
                 // Determine if we're allowed to add / edit the document and that the work task is not on hold
                 if (((DocumentRevision.IsNew() && _canAddNewDocument) ||
@@ -394,16 +394,16 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 {
                     switch (dowloadStatus)
                     {
-                        case DocumentStatus.Downloaded:
+                        case DocumentStatus.DOWNLOADED:
                             // Show the status only when we're downloading the doc
                             _fStatus.IsVisible = _downloadRequested;
                             break;
-                        case DocumentStatus.NotYetDownloaded:
-                        case DocumentStatus.DownloadFailed:
-                        case DocumentStatus.Uploading:
-                        case DocumentStatus.UploadFailed:
-                        case DocumentStatus.Uploaded:
-                        case DocumentStatus.DownloadInProgress:
+                        case DocumentStatus.REQUIRES_DOWNLOAD:
+                        case DocumentStatus.DOWNLOAD_FAILED:
+                        case DocumentStatus.UPLOADING:
+                        case DocumentStatus.UPLOAD_FAILED:
+                        case DocumentStatus.UPLOADED:
+                        case DocumentStatus.DOWNLOADING:
                             _fStatus.IsVisible = true;
                             break;
                         default:
@@ -443,15 +443,15 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             // Find out what title text to use
             switch (State)
             {
-                case EditingControlState.Add:
+                case EditingControlState.Adding:
                     FormTitleText = Resources.AddDocument;
                     break;
 
-                case EditingControlState.View:
+                case EditingControlState.Viewing:
                     FormTitleText = Resources.DocumentDetails;
                     break;
 
-                case EditingControlState.Edit:
+                case EditingControlState.Editing:
                     FormTitleText = DocumentRevision == null || DocumentRevision.IsNew() ?
                         Resources.AddDocument : Resources.ReviseDocument;
                     break;
@@ -473,7 +473,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 		        // The workflow is only queried when the state test passes.
 		        allowsAction =  !wt.IsPool &&
 		                        ((wt.JtExecutionInstance?.Objstate == JtExecutionInstanceStates.Assigned && wt.IsToPlan ||
-		                          !wt.IsOnHold && (wt.WorkState == ExecutionInstanceWorkState.Started ||
+		                          !wt.IsOnHold && (wt.WorkState == ExecutionInstanceWorkState.Working ||
 		                                           wt.IsToPlan)) && await dataHandler.IsActionAllowedByWorkflow(wt,
 			                                           "DOCUMENT_ATTACHMENTS")) &&
 		                        permission.CanAddNewDocument();
@@ -637,7 +637,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             // exists.
             if (e.PropertyName != nameof(DocumentRevision.DocLineState))
             {
-	            State = EditingControlState.Edit;
+	            State = EditingControlState.Editing;
                 CanAddNew = false;
                 HasChanges = true;
             }
@@ -916,7 +916,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                     DocumentRevision.FileType = selectedItem?.Value;
                 }
             }
-	        State = EditingControlState.Edit;
+	        State = EditingControlState.Editing;
             CanAddNew = false;
             HasChanges = true;
             UpdateFieldStates();

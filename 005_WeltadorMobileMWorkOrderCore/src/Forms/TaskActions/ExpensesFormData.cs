@@ -177,7 +177,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             _transactionType = (ComboField)builder.GetField(builder.Path(i => i.TaskExpense.TransactionType));
             // Only Company and External are offered; the null entry and every other type are
             // dropped.
-            var allowedTransactionTypes = ((IEnumerable<SelectableItem<object>>)_transactionType.ItemsSource).Where(i => i.Value!=null && ((JtTaskTransactionType) i.Value).IsIn(JtTaskTransactionType.Company,JtTaskTransactionType.External)).ToArray();
+            var allowedTransactionTypes = ((IEnumerable<SelectableItem<object>>)_transactionType.ItemsSource).Where(i => i.Value!=null && ((JtTaskTransactionType) i.Value).IsIn(JtTaskTransactionType.Expenses,JtTaskTransactionType.External)).ToArray();
             _transactionType.ItemsSource = allowedTransactionTypes;
 
             var reportedDate = (DateTimeField)builder.GetField(builder.Path(x => x.TaskExpense.TransactionDate));
@@ -260,7 +260,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                     if (TaskExpense.TransactionType == JtTaskTransactionType.External &&
                         !_permissions.CanModifyExpensesExternal()
                         ||
-                        TaskExpense.TransactionType == JtTaskTransactionType.Company &&
+                        TaskExpense.TransactionType == JtTaskTransactionType.Expenses &&
                         !_permissions.CanModifyExpenses())
                     {
                         editable = true;
@@ -354,7 +354,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             _wt = wt;
             // A missing work task, or one already reported in AIWE, gets no expense at all, which
             // leaves the form read-only.
-            if (wt == null || wt.WorkState == ExecutionInstanceWorkState.ReportedInAiwe)
+            if (wt == null || wt.WorkState == ExecutionInstanceWorkState.Reporting)
             {
                 InitializeExpense(null);
                 return;
@@ -364,7 +364,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 ExecutionInstanceSeq=wt.JtExecutionInstance.ExecutionInstanceSeq,
                 Site=wt.JtTask.Site,
                 CreatedDate =DateTime.Now,
-                TransactionType=JtTaskTransactionType.Company,
+                TransactionType=JtTaskTransactionType.Expenses,
                 TaskSeq=wt.TaskSeq,
                 Company=wt.JtTask.Company,
                 CreatedBy=_userInfo.UserId,

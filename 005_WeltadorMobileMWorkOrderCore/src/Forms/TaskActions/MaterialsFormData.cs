@@ -442,7 +442,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 // opens as ViewExisting.
                 bool isNewMaterial = MobileMaterialReqLine == null || MobileMaterialReqLine.IsNew();
 
-                State = isNewMaterial ? MaterialControlState.New : MaterialControlState.ViewExisting;
+                State = isNewMaterial ? MaterialControlState.New : MaterialControlState.Viewing;
 
                 bool disableEdit = !canShowNew;
 
@@ -480,7 +480,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 ShowNew = showNew;
                 ShowQuickIssue = showQuickIssue;
 
-                if (wt.WorkState == ExecutionInstanceWorkState.Planning || wt.WorkState == ExecutionInstanceWorkState.Completed)
+                if (wt.WorkState == ExecutionInstanceWorkState.Planning || wt.WorkState == ExecutionInstanceWorkState.Reporting)
                 {
                     ShowUnissued = false;
                 }
@@ -492,7 +492,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             // Planning is offered for a started task or one marked to plan, when the work order is
             // not on hold and the workflow allows PLAN_MATERIALS.
             return wt != null &&
-                (wt.WorkState == ExecutionInstanceWorkState.Started || wt.IsToPlan) &&
+                (wt.WorkState == ExecutionInstanceWorkState.Working || wt.IsToPlan) &&
                 wt.MobileWorkOrder?.OnHold != FndBoolean.True &&
                 await dataHandler.IsActionAllowedByWorkflow(wt, "PLAN_MATERIALS");
         }
@@ -500,7 +500,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         public static async Task<bool> CanShowQuickIssue(WorkTask wt, IDataHandler dataHandler)
         {
             return wt != null &&
-                wt.WorkState == ExecutionInstanceWorkState.Started &&
+                wt.WorkState == ExecutionInstanceWorkState.Working &&
                 wt.MobileWorkOrder?.OnHold != FndBoolean.True &&
                 await dataHandler.IsActionAllowedByWorkflow(wt, "PARTS_MY_STOCK");
         }
@@ -544,7 +544,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         public static async Task<bool> CanShowUnIssue(WorkTask wt, IDataHandler dataHandler)
         {
             return wt != null &&
-                (wt.WorkState == ExecutionInstanceWorkState.Started || wt.IsToPlan) &&
+                (wt.WorkState == ExecutionInstanceWorkState.Working || wt.IsToPlan) &&
                 wt.MobileWorkOrder?.OnHold != FndBoolean.True &&
                 await dataHandler.IsActionAllowedByWorkflow(wt, "ISSUE_MATERIALS");
         }
@@ -696,7 +696,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
         private void UpdateFormTitleText()
         {
-            if (_wt is WorkTask wt && wt.WorkState == ExecutionInstanceWorkState.NotStarted)
+            if (_wt is WorkTask wt && wt.WorkState == ExecutionInstanceWorkState.Planning)
             {
                 FormTitleText = Properties.Resources.AddNewMaterial;
                 return;
@@ -707,7 +707,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 case MaterialControlState.New:
                     FormTitleText = Properties.Resources.MaterialCreateTitle;
                     break;
-                case MaterialControlState.ViewExisting:
+                case MaterialControlState.Viewing:
                     FormTitleText = Properties.Resources.MaterialViewExistingTitle;
                     break;
                 case MaterialControlState.Editing:
@@ -898,7 +898,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 filter.SelectedPartFilter = _selectedFilterForResult;
 
                 // Stocked supply restricts locations to the work order's project.
-                if(MaintMaterialReqLine?.SupplyCode == MaintMatReqSup.Stocked)
+                if(MaintMaterialReqLine?.SupplyCode == MaintMatReqSup.InventOrder)
                 {
                     filter.ProjectNo = _wt.ActiveWorkOrder.ProjectNo;
                 }
@@ -1126,7 +1126,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
                 // Workflow rights are read once at load and used later by validation.
                 _blockMaterialOverIssue =  !await _dataHandler.IsActionAllowedByWorkflow(wt, "MATERIAL_OVER_ISSUE");
-                _allowMaterialsIssue = (wt.WorkState == ExecutionInstanceWorkState.Started || wt.WorkState == ExecutionInstanceWorkState.Planning) && await _dataHandler.IsActionAllowedByWorkflow(wt, "ISSUE_MATERIALS");
+                _allowMaterialsIssue = (wt.WorkState == ExecutionInstanceWorkState.Working || wt.WorkState == ExecutionInstanceWorkState.Planning) && await _dataHandler.IsActionAllowedByWorkflow(wt, "ISSUE_MATERIALS");
 
                 await GetExtraWoData(wt, materialRequisitionLine);
                 InitializeMaterial(materialRequisitionLine, null, null, null, null, showNew, showQuickIssue);
@@ -1155,7 +1155,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             if (wt != null)
             {
                 _blockMaterialOverIssue = !await _dataHandler.IsActionAllowedByWorkflow(wt, "MATERIAL_OVER_ISSUE");
-                _allowMaterialsIssue = (wt.WorkState == ExecutionInstanceWorkState.Started || wt.WorkState == ExecutionInstanceWorkState.Planning) && await _dataHandler.IsActionAllowedByWorkflow(wt, "ISSUE_MATERIALS");
+                _allowMaterialsIssue = (wt.WorkState == ExecutionInstanceWorkState.Working || wt.WorkState == ExecutionInstanceWorkState.Planning) && await _dataHandler.IsActionAllowedByWorkflow(wt, "ISSUE_MATERIALS");
                 showNew = await CanShowNew(wt, _dataHandler);
                 showQuickIssue = await CanShowQuickIssue(wt, _dataHandler);
             }
@@ -1425,7 +1425,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                         // always reports "added to planned list", even when it was issued.
                         if (issueQty > 0)
                         {
-                            navParam = MaterialsNavParam.FromObject(_wt.MobileWorkOrderSeq, MobileMaterialReqLine.LineItemNo, MobileMaterialReqLine.LineItemNoDetail, MobileMaterialReqLine.MaintMaterialOrderNo, true, MaterialsDetailsTypes.ReportedMaterials);
+                            navParam = MaterialsNavParam.FromObject(_wt.MobileWorkOrderSeq, MobileMaterialReqLine.LineItemNo, MobileMaterialReqLine.LineItemNoDetail, MobileMaterialReqLine.MaintMaterialOrderNo, true, MaterialsDetailsTypes.Reported);
                             _toastService.Show(Properties.Resources.MaterialSuccessfullyReported, () =>
                             {
                                 _navigation.NavigateToMaterial(navParam);
@@ -1434,7 +1434,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                         }
                         else
                         {
-                            navParam = MaterialsNavParam.FromObject(_wt.MobileWorkOrderSeq, MobileMaterialReqLine.LineItemNo, MobileMaterialReqLine.LineItemNoDetail, MobileMaterialReqLine.MaintMaterialOrderNo, true, MaterialsDetailsTypes.PlannedMaterials);
+                            navParam = MaterialsNavParam.FromObject(_wt.MobileWorkOrderSeq, MobileMaterialReqLine.LineItemNo, MobileMaterialReqLine.LineItemNoDetail, MobileMaterialReqLine.MaintMaterialOrderNo, true, MaterialsDetailsTypes.Planned);
                             _toastService.Show(Properties.Resources.MaterialSuccessfullyAddedToPlannedList, () =>
                             {
                                 _navigation.NavigateToMaterial(navParam);
@@ -1767,7 +1767,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             {
                 if (materialRequisitionLine.ActivitySeq == null)
                 {
-                    if (_materialData?.MaintMaterialReqLine != null && _materialData?.MaintMaterialReqLine?.SupplyCode == MaintMatReqSup.Stocked)
+                    if (_materialData?.MaintMaterialReqLine != null && _materialData?.MaintMaterialReqLine?.SupplyCode == MaintMatReqSup.InventOrder)
                     {
                         MobileMaterialReqLine.ActivitySeq = workTask?.ActiveWorkOrder?.ActivitySeq;
                     }
@@ -2270,7 +2270,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         {
             Saved,
             Cancelled,
-            ValidationError
+            ValidationError,
+            OperationOutsideLocalOrganization
         }
     }
 }

@@ -122,7 +122,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             get
             {
                 return _permissions.CanManageMeterRolloverValue()
-                    && Parameter?.MeasurementParamType == MeasurementParamType.Counter
+                    && Parameter?.MeasurementParamType == MeasurementParamType.Accumulated
                     && Parameter?.MeterIdRequired != MeterIdRequired.Execution;
             }
         }
@@ -413,15 +413,15 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         {
             if (Measurement == null)
             {
-                MeasurementDetailState = EditingControlState.CreateNew;
+                MeasurementDetailState = EditingControlState.Adding;
                 Form.EditState = FieldEditState.ReadOnly;
                 ShowMarkAsIncorrect = false;
             }
             else
             {
                 MeasurementDetailState = Measurement.IsNew()
-                    ? EditingControlState.CreateNew
-                    : EditingControlState.DisplayExisting;
+                    ? EditingControlState.Adding
+                    : EditingControlState.Viewing;
 
                 var canEdit = Measurement.IsNew() || IsLatestMeasurement;
                 var relatedWorkTask = RelatedWorkTask;
@@ -430,16 +430,16 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 {
                     if (relatedWorkTask != null)
                     {
-                        canEdit = relatedWorkTask.WorkState == ExecutionInstanceWorkState.Started
+                        canEdit = relatedWorkTask.WorkState == ExecutionInstanceWorkState.Working
                                   || relatedWorkTask.IsAssigned;
                     }
                 }
 
                 CanCreateNew = (relatedWorkTask == null ||
-                                relatedWorkTask.WorkState == ExecutionInstanceWorkState.Started);
+                                relatedWorkTask.WorkState == ExecutionInstanceWorkState.Working);
 
                 // Only Ok and automatic readings can be marked incorrect.
-                if (Measurement.MeasurementType == MeasurementType.Ok || Measurement.MeasurementType == MeasurementType.AutomaticallyGenerated)
+                if (Measurement.MeasurementType == MeasurementType.RecordedReading || Measurement.MeasurementType == MeasurementType.AutomaticallyGenerated)
                 {
                     ShowMarkAsIncorrect = true;
                 }
@@ -497,13 +497,13 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         {
             switch (MeasurementDetailState)
             {
-                case EditingControlState.CreateNew:
+                case EditingControlState.Adding:
                     FormTitleText = Resources.MeasurementNewTitle;
                     break;
-                case EditingControlState.DisplayExisting:
+                case EditingControlState.Viewing:
                     FormTitleText = Resources.MeasurementViewTitle;
                     break;
-                case EditingControlState.EditExisting:
+                case EditingControlState.Editing:
                     FormTitleText = (Measurement == null || Measurement.IsNew())
                         ? Resources.MeasurementNewTitle
                         : Resources.MeasurementEditTitle;
@@ -563,7 +563,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
             if (measurementData != null &&
                 (RelatedWorkTask == null ||
-                 RelatedWorkTask.WorkState == ExecutionInstanceWorkState.Started))
+                 RelatedWorkTask.WorkState == ExecutionInstanceWorkState.Working))
             {
                 var measurement = new MobileObjectMeasurementRow
                 {
@@ -669,7 +669,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         /// </summary>
         private void Measurement_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            MeasurementDetailState = EditingControlState.EditExisting;
+            MeasurementDetailState = EditingControlState.Editing;
             HasChanges = true;
         }
 
@@ -761,7 +761,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         /// </summary>
         private void SetMeasurementValue(bool isBackdated, double? meterFlipValueLatest)
         {
-            if (Parameter.MeasurementParamType == MeasurementParamType.Counter)
+            if (Parameter.MeasurementParamType == MeasurementParamType.Accumulated)
             {
                 if (Measurement.MeasurementType == MeasurementType.AutomaticallyGenerated)
                 {
@@ -776,12 +776,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                             meterFlipValueLatest);
                     }
                 }
-                else if (Measurement.MeasurementType == MeasurementType.Ok
+                else if (Measurement.MeasurementType == MeasurementType.RecordedReading
                          || Measurement.MeasurementType == MeasurementType.LastReaddingBeforeStopUser)
                 {
                     // The backdated total applies only when the backdated check set the type to
                     // Ok.
-                    if (isBackdated && Measurement.MeasurementType == MeasurementType.Ok)
+                    if (isBackdated && Measurement.MeasurementType == MeasurementType.RecordedReading)
                     {
                         Measurement.MeasuredValue = GetMeasurementRecoredReadingBackDatedMeasuredValue(Measurement,
                             _filteredMeasurements,
@@ -794,7 +794,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                     }
                 }
             }
-            else if (Measurement.MeasurementType == MeasurementType.Ok
+            else if (Measurement.MeasurementType == MeasurementType.RecordedReading
                      || Measurement.MeasurementType == MeasurementType.LastReaddingBeforeStopUser)
             {
                 Measurement.MeasuredValue = Measurement.RecordedValue;
@@ -897,7 +897,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 if (PreviousMeasurement != null &&
                     previousMeasurement.TestPntSeq == PreviousMeasurement.TestPntSeq &&
                     (previousMeasurement.ValuesSeq == PreviousMeasurement.ValuesSeq ||
-                     PreviousMeasurement.MeasurementType == MeasurementType.MarkedAsIncorrect))
+                     PreviousMeasurement.MeasurementType == MeasurementType.IncorrectReading))
                 {
                     bool backdatedReading = false;
                     if ((previousMeasurement.RecordedValue != null && Measurement.RecordedValue != null) &&
@@ -924,7 +924,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                         value = previousMeasurement.MeasuredValue + currentValue;
                     }
                     else if ((previousMeasurement.MeasurementType == MeasurementType.LastReaddingBeforeStopUser ||
-                              previousMeasurement.MeasurementType == MeasurementType.Ok)
+                              previousMeasurement.MeasurementType == MeasurementType.RecordedReading)
                              && previousMeasurement.MeasuredValue != null
                              && previousMeasurement.RecordedValue != null
                              && currentMeasurementRow.RecordedValue != null)
@@ -1045,7 +1045,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
             if (Parameter.MeasurementParamType == MeasurementParamType.Text)
             {
-                return MeasurementType.Ok;
+                return MeasurementType.RecordedReading;
             }
 
 
@@ -1065,7 +1065,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             {
                 if (Parameter.MeterIdRequired != MeterIdRequired.Execution)
                 {
-                    return MeasurementType.Ok;
+                    return MeasurementType.RecordedReading;
                 }
                 
                 return MeasurementType.AutomaticallyGenerated;
@@ -1088,7 +1088,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                         return MeasurementType.AutomaticallyGenerated;
                     }
 
-                    return MeasurementType.Ok;
+                    return MeasurementType.RecordedReading;
                 }
             }
 
@@ -1102,7 +1102,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
                 if (!measurementsFiltered.Any())
                 {
-                    return MeasurementType.Ok;
+                    return MeasurementType.RecordedReading;
                 }
             }
 
@@ -1240,7 +1240,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                      {
                          if (x.MeasurementType != null)
                          {
-                             if (x.MeasurementType != MeasurementType.MarkedAsIncorrect
+                             if (x.MeasurementType != MeasurementType.IncorrectReading
                              && x.MeasurementType != MeasurementType.AutomaticallyGenerated
                              && x.MeasurementType != MeasurementType.StopUser)
                              {
@@ -1373,7 +1373,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         private void MarkAsIncorrectInner()
         {
             Measurement.HandlerMethod = "HANDLE_MARK_READING_INCORRECT";
-            Measurement.MeasurementType = MeasurementType.MarkedAsIncorrect;
+            Measurement.MeasurementType = MeasurementType.IncorrectReading;
             Measurement.MeasuredValue = null;
         }
         protected override async Task OnCancelChangesAsync()
@@ -1448,7 +1448,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             {
                 if (Parameter.MeasurementParamType != null)
                 {
-                    if (Parameter.MeasurementParamType.Value == MeasurementParamType.Counter)
+                    if (Parameter.MeasurementParamType.Value == MeasurementParamType.Accumulated)
                     {
                         // These guards return without setting a type. Only counter parameters are
                         // classified here.
@@ -1514,9 +1514,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                                     {
                                         // Between its neighbours, the new reading takes Ok only if
                                         // the earlier neighbour is Ok.
-                                        if (firstAutoGeneratedMeasurement.Measurement.MeasurementType == MeasurementType.Ok)
+                                        if (firstAutoGeneratedMeasurement.Measurement.MeasurementType == MeasurementType.RecordedReading)
                                         {
-                                            Measurement.MeasurementType = MeasurementType.Ok;
+                                            Measurement.MeasurementType = MeasurementType.RecordedReading;
                                             return;
                                         }
                                         Measurement.MeasurementType = MeasurementType.AutomaticallyGenerated;

@@ -260,13 +260,13 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
     {
       if (_wt == null || Picture == null)
       {
-        State = EditingControlState.Add;
+        State = EditingControlState.Adding;
         Form.EditState = FieldEditState.ReadOnly;
         return;
       }
       else
       {
-        State = Picture.IsNew() ? EditingControlState.Add : EditingControlState.Update;
+        State = Picture.IsNew() ? EditingControlState.Adding : EditingControlState.Viewing;
         var addNewPic = false;
 
         // Blocks on the async workflow check so the edit state is settled before the constructor
@@ -287,7 +287,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
       // State is always Add or Update at this point, so CanAddNew ends up true only for an
       // editable existing picture.
-      if (State == EditingControlState.Update || State == EditingControlState.Add)
+      if (State == EditingControlState.Viewing || State == EditingControlState.Adding)
       {
         CanAddNew = Form.EditState == FieldEditState.Update;
       }
@@ -334,13 +334,13 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
     {
       switch (State)
       {
-        case EditingControlState.Add:
+        case EditingControlState.Adding:
           FormTitleText = Resources.AddPicture;
           break;
-        case EditingControlState.Update:
+        case EditingControlState.Viewing:
           FormTitleText = Resources.UpdatePicture;
           break;
-        case EditingControlState.Details:
+        case EditingControlState.Editing:
           FormTitleText = (Picture == null || Picture.IsNew()) ? Resources.AddPicture : Resources.UpdatePicture;
           break;
       }
@@ -576,7 +576,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
       // UpdatePictureStatusChanged and only refresh the field states.
       if (e.PropertyName != nameof(Picture.PictureFileStatus))
       {
-        State = EditingControlState.Details;
+        State = EditingControlState.Editing;
         HasChanges = true;
         CanAddNew = false;
       }
@@ -751,7 +751,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         PictureData = null;
       }
 
-      State = EditingControlState.Details;
+      State = EditingControlState.Editing;
       HasChanges = true;
       UpdateFieldStates();
     }
@@ -765,7 +765,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
       else
       {
         // When viewing is not allowed the title falls back to Add.
-        State = EditingControlState.Add;
+        State = EditingControlState.Adding;
         IsPictureBoxEnabled = false;
       }
     }
@@ -781,7 +781,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
       if (wt != null)
       {
         var isPictureActionAllowed = await dataHandler.IsActionAllowedByWorkflow(wt, "PICTURES");
-        addNewPic = (wt.WorkState == ExecutionInstanceWorkState.Active || wt.IsToPlan) && isPictureActionAllowed;
+        addNewPic = (wt.WorkState == ExecutionInstanceWorkState.Working || wt.IsToPlan) && isPictureActionAllowed;
       }
 
       return addNewPic;

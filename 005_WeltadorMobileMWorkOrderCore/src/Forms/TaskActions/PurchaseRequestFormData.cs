@@ -98,7 +98,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             _wt = wt;
             // A missing work task, or one already reported in AIWE, gets no line, which leaves the
             // form read-only.
-            if (wt == null || wt.WorkState == ExecutionInstanceWorkState.ReportedInAiwe)
+            if (wt == null || wt.WorkState == ExecutionInstanceWorkState.Reporting)
             {
                 InitializePurchaseRequest(null);
                 return;

@@ -266,13 +266,13 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         private void UpdateFormState()
         {
             bool isNew = Return == null || Return.IsNew();
-            State = isNew ? EditingControlState.Create : EditingControlState.Edit;
+            State = isNew ? EditingControlState.Adding : EditingControlState.Viewing;
 
             bool canEdit = false;
             if (_wt != null)
             {
                 // With no work task loaded, canEdit stays false and the form stays read-only.
-                canEdit = (_wt.WorkState == ExecutionInstanceWorkState.Started || _wt.IsToPlan) && _returnsAllowedByWorkflow;
+                canEdit = (_wt.WorkState == ExecutionInstanceWorkState.Working || _wt.IsToPlan) && _returnsAllowedByWorkflow;
             }
 
             if (canEdit)
@@ -307,7 +307,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 return false;
             }
 
-            if ((wt.WorkState == ExecutionInstanceWorkState.Started || wt.IsToPlan) && await dataHandler.IsActionAllowedByWorkflow(wt, "RETURNS"))
+            if ((wt.WorkState == ExecutionInstanceWorkState.Working || wt.IsToPlan) && await dataHandler.IsActionAllowedByWorkflow(wt, "RETURNS"))
             {
                 return true;
             }
@@ -389,13 +389,13 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         {
             switch (State)
             {
-                case EditingControlState.Create:
+                case EditingControlState.Adding:
                     FormTitleText = Resources.CreateReturn;
                     break;
-                case EditingControlState.Edit:
+                case EditingControlState.Viewing:
                     FormTitleText = Resources.ViewExistingReturn;
                     break;
-                case EditingControlState.CreateOrEdit:
+                case EditingControlState.Editing:
                     FormTitleText = (Return == null || Return.IsNew()) ? Resources.CreateReturn : Resources.EditExistingReturn;
                     break;
             }
@@ -784,7 +784,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         /// </summary>
         private void Return_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            State = EditingControlState.CreateOrEdit;
+            State = EditingControlState.Editing;
             HasChanges = true;
             CanAddNew = false;
         }

@@ -484,7 +484,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             LoadNextTaskStepCommand.IsEnabled = _showLoadingNext;
             LoadPreviousTaskStepCommand.IsEnabled = _showLoadingPrevious;
 
-            CancelTaskStepCommand.IsEnabled = TaskStep != null && TaskStep.Objstate == JtTaskStepStates.In_Progress;
+            CancelTaskStepCommand.IsEnabled = TaskStep != null && TaskStep.Objstate == JtTaskStepStates.Notdone;
             _cancelTaskStepField.IsVisible = true;
 
             AddNewTaskCommand.IsEnabled = _showAddTask;
@@ -503,7 +503,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             // UpdateFormState may have made the form editable from the task state. Any step that
             // is not In_Progress is forced back to ViewOnly here, so this call must run after
             // UpdateFormState.
-            if (TaskStep != null && TaskStep.Objstate != JtTaskStepStates.In_Progress)
+            if (TaskStep != null && TaskStep.Objstate != JtTaskStepStates.Notdone)
             {
                 // to make sure that the fields are readonly. If not by previous steps, by this. 
                 Form.EditState = FieldEditState.ReadOnly;
@@ -606,7 +606,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 var taskStep = TaskStep;
                 // Toggles between Completed and In_Progress. Every state other than Completed,
                 // Cancelled included, becomes Completed.
-                var state = taskStep.Objstate == JtTaskStepStates.Completed ? JtTaskStepStates.In_Progress : JtTaskStepStates.Completed;
+                var state = taskStep.Objstate == JtTaskStepStates.Done ? JtTaskStepStates.Notdone : JtTaskStepStates.Done;
 
                 // Setup the _updateHandler to capture any process deviation in the next change
                 this._updateHandler.Attach(taskStep);
@@ -614,7 +614,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 // Attach must happen before the state change so the update handler records it.
                 // HandlerMethod names the server-side operation the submit should invoke.
                 taskStep.Objstate = state;
-                ((RowBase)taskStep).HandlerMethod = taskStep.Objstate == JtTaskStepStates.Completed ? "Complete__" : "In_Complete__";
+                ((RowBase)taskStep).HandlerMethod = taskStep.Objstate == JtTaskStepStates.Done ? "Complete__" : "In_Complete__";
 
                 // Send the data to the server
                 if (HasChanges)
@@ -738,7 +738,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             var cancelTaskOptions = new CancelTaskStepOptions();
             var dialogs = new List<DialogParam>
             {
-                new DialogParam{StepType = WizardStepType.CancelStepProcessDeviation, WorkTask = null,Parameter = cancelTaskOptions},
+                new DialogParam{StepType = WizardStepType.CancelTaskStep, WorkTask = null,Parameter = cancelTaskOptions},
             };
             // Nothing is changed unless the wizard dialog returns true. cancelTaskOptions is
             // filled by the dialog and then written to the journal.

@@ -325,20 +325,20 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 			// Only a new row can be created, and only while an edit of an existing report has not
 			// been requested.
 			bool canAdd = TaskClocking != null && TaskClocking.IsNew() && !_showEditTimeReport;
-			State = canAdd ? EditingControlState.Create : EditingControlState.Edit;
+			State = canAdd ? EditingControlState.Adding : EditingControlState.Viewing;
 
 			// Any row that is not addable is treated as editable, whatever the task state.
-			bool isFormEditable = _wt!= null && (_wt.IsAssigned || _wt.IsToPlan || _wt.WorkState.IsIn(ExecutionInstanceWorkState.Completed)) || !canAdd;
+			bool isFormEditable = _wt!= null && (_wt.IsAssigned || _wt.IsToPlan || _wt.WorkState.IsIn(ExecutionInstanceWorkState.Reporting)) || !canAdd;
             if (isFormEditable)
             {
                 if (_showEditTimeReport)
                 {
-                    State = EditingControlState.EditExisting;
+                    State = EditingControlState.Editing;
                     Form.EditState = FieldEditState.Update;
                 }
                 else
                 {
-                    State = EditingControlState.Edit;
+                    State = EditingControlState.Viewing;
                     Form.EditState = FieldEditState.ReadOnly;
                 }
             }
@@ -348,7 +348,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 			if (TaskClocking == null)
 			{
 				isFormEditable = false;
-				State = EditingControlState.Create;
+				State = EditingControlState.Adding;
 				Form.EditState = FieldEditState.ReadOnly;
 				_showEditTimeReport = false;
 			}
@@ -389,13 +389,13 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 		{
 			switch (State)
 			{
-				case EditingControlState.Create:
+				case EditingControlState.Adding:
 					FormTitleText = Resources.TimeReportCreateTitle;
 					break;
-				case EditingControlState.Edit:
+				case EditingControlState.Viewing:
 					FormTitleText = Resources.SelectedTimeReport;
 					break;
-				case EditingControlState.EditExisting:
+				case EditingControlState.Editing:
 					// In EditExisting state, a row that is still new still gets the create title.
 					FormTitleText = TaskClocking == null || TaskClocking.IsNew() ? Resources.TimeReportCreateTitle : Resources.TimeReportEditExistingTitle;
 					break;
@@ -637,9 +637,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             
 			// A new report is offered only for a started, assigned or idle task; otherwise the
 			// form is emptied and the role flag cleared.
-			if (wt == null || !(wt.WorkState == ExecutionInstanceWorkState.Started || wt.IsAssigned))
+			if (wt == null || !(wt.WorkState == ExecutionInstanceWorkState.Working || wt.IsAssigned))
 			{
-                if (wt == null || !(wt.WorkState == ExecutionInstanceWorkState.Idle))
+                if (wt == null || !(wt.WorkState == ExecutionInstanceWorkState.Planning))
                 { 
 				    _hasTimeTypeUserRole = false;
 				    InitializeTaskTimeReport(null, null, null, null);
@@ -733,7 +733,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 		/// </summary>
 		private void TaskClocking_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			State = EditingControlState.EditExisting;
+			State = EditingControlState.Editing;
 			HasChanges = true;
 			CanAddNew = false;
 
@@ -832,7 +832,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 			bool show = false;
 			if (wt != null)
 			{
-				show = wt.WorkState == ExecutionInstanceWorkState.Started || wt.WorkState == ExecutionInstanceWorkState.Completed || wt.IsAssigned || wt.IsToPlan;
+				show = wt.WorkState == ExecutionInstanceWorkState.Working || wt.WorkState == ExecutionInstanceWorkState.Reporting || wt.IsAssigned || wt.IsToPlan;
 			}
 			return show;
 		}

@@ -109,7 +109,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.HistoricalTasks
                 // an empty list.
                 switch (parameters?.Intent)
                 {
-                    case HistoricalExecutionInstancesNavParam.Intentions.SingleEi:
+                    case HistoricalExecutionInstancesNavParam.Intentions.ExecutionInstance:
                          data = await _dataHandler.GetMobileObjectEiRows(
                             parameters.EiKey.ExecutionInstanceSeq,
                             parameters.EiKey.TaskSeq

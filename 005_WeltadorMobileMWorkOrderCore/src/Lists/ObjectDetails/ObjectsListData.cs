@@ -26,6 +26,13 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.ObjectDetails
 	{
 		private readonly IDataHandler _data;
 		private readonly IAppNavigationService _navigationService;
+
+        public ObjectsListData(IDataHandler data, IUiController uiController, IEventAggregator eventAggregator, IAppNavigationService navigationService)
+            : base(uiController, eventAggregator)
+        {
+            _data = data;
+            _navigationService = navigationService;
+        }
         
         public bool UseBatchLoading { get; set; }
 

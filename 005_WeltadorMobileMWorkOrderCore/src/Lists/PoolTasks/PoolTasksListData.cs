@@ -182,10 +182,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.PoolTasks
         {
             SortingOptions = new ObservableCollection<SelectableItem<SortingType>>()
             {
-                new SelectableItem<SortingType>(Resources.ScheduledStartDate, SortingType.ScheduledStartDate),
+                new SelectableItem<SortingType>(Resources.ScheduledStartDate, SortingType.DueDate),
                 new SelectableItem<SortingType>(Resources.Object, SortingType.Object),
                 new SelectableItem<SortingType>(Resources.Priority, SortingType.Priority),
-                new SelectableItem<SortingType>(Resources.WorkOrderNo, SortingType.WorkOrderNo),
+                new SelectableItem<SortingType>(Resources.WorkOrderNo, SortingType.WoNumber),
                 new SelectableItem<SortingType>(Resources.WorkType, SortingType.WorkType),
             };
 
@@ -223,9 +223,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.PoolTasks
             int results = 0;
 
             // primary sort by the user
-            switch (SortType == null ? SortingType.ScheduledStartDate : SortType.Value)
+            switch (SortType == null ? SortingType.DueDate : SortType.Value)
             {
-                case SortingType.WorkOrderNo:
+                case SortingType.WoNumber:
                     // The sequence is compared as text with ordinal rules, so "10" sorts before
                     // "9".
                     results = Compare(x, x.MobileWorkOrder.MobileWorkOrderSeq.ToString(), y, y.MobileWorkOrder.MobileWorkOrderSeq.ToString());
@@ -307,7 +307,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.PoolTasks
             // 2. Date Filters
             _dateFilters = new FilterGroup<PoolTaskSummary>(Resources.ScheduledStartDate);
             _dateFilters.AddFilter(CreateFilter(PoolTaskFilter.All));
-            _dateFilters.AddFilter(CreateFilter(PoolTaskFilter.ScheduledStartToday));
+            _dateFilters.AddFilter(CreateFilter(PoolTaskFilter.Today));
             _dateFilters.AddFilter(CreateFilter(PoolTaskFilter.ScheduledStartInTheNextWeek));
             _dateFilters.AddFilter(CreateFilter(PoolTaskFilter.ScheduledStartInTheNextTwoWeeks));
             _dateFilters.AddFilter(CreateFilter(PoolTaskFilter.ScheduledStartInTheNextMonth));
@@ -317,9 +317,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.PoolTasks
             _priorityFilters = new FilterGroup<PoolTaskSummary>(Resources.Priority);
             _priorityFilters.AddFilter(CreateFilter(PoolTaskFilter.All));
             _priorityFilters.AddFilter(CreateFilter(PoolTaskFilter.VeryHigh));
-            _priorityFilters.AddFilter(CreateFilter(PoolTaskFilter.High));
-            _priorityFilters.AddFilter(CreateFilter(PoolTaskFilter.Medium));
-            _priorityFilters.AddFilter(CreateFilter(PoolTaskFilter.Low));
+            _priorityFilters.AddFilter(CreateFilter(PoolTaskFilter.PriorityHigh));
+            _priorityFilters.AddFilter(CreateFilter(PoolTaskFilter.PriorityMedium));
+            _priorityFilters.AddFilter(CreateFilter(PoolTaskFilter.PriorityLow));
             FilterManager.AddFilter(_priorityFilters);
 
             // 4. State Filters

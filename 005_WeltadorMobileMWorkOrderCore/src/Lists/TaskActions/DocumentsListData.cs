@@ -229,7 +229,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
                     documentSummary.Status = args.Status;
 
                     // Needs to update existing thumbnail
-                    if (args.Status == DocumentStatus.Download || args.Status == DocumentStatus.Upload)
+                    if (args.Status == DocumentStatus.DOWNLOADING || args.Status == DocumentStatus.UPLOADING)
                     {
                         // Clearing the cached thumbnail forces the platform override to build a
                         // new one for a file in transit.
@@ -291,7 +291,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
                 foreach (var documentSummary in Items)
                 {
                     // Reload any previews which are marked as status downloaded - Caused by NewDocumentRevisionSaved.
-                    if (documentSummary.DocumentRevision.DocLineState == DocumentStatus.Downloaded.ToString()
+                    if (documentSummary.DocumentRevision.DocLineState == DocumentStatus.DOWNLOADED.ToString()
                         && args.ChangeSet.HasChanges(
                             typeof(MobileDocumentRevisionRow),
                             documentSummary.DocumentRevision.RowId))

@@ -186,13 +186,13 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
             {
                 case MaterialView.Planned:
                     // The list of planned materials becomes irrelevant when task is finished.
-                    if (_wt?.WorkState == ExecutionInstanceWorkState.NotStarted || _wt?.WorkState == ExecutionInstanceWorkState.InProgress ||
-                        _wt?.WorkState == ExecutionInstanceWorkState.OnHold)
+                    if (_wt?.WorkState == ExecutionInstanceWorkState.Planning || _wt?.WorkState == ExecutionInstanceWorkState.Working ||
+                        _wt?.WorkState == ExecutionInstanceWorkState.WorkingOnHold)
                     {
                         IsRelevant = true;
                     }
-                    else if (_wt?.WorkState == ExecutionInstanceWorkState.Completed ||
-                        _wt?.WorkState == ExecutionInstanceWorkState.Closed)
+                    else if (_wt?.WorkState == ExecutionInstanceWorkState.Reporting ||
+                        _wt?.WorkState == ExecutionInstanceWorkState.Reporting)
                     {
                         // Finished tasks keep the planned list only if it still has lines, e.g. 0
                         // lines gives false.

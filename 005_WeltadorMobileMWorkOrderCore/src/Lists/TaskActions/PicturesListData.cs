@@ -200,7 +200,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
                     pictureSummary.Status = args.Status;
 
                     // Needs to update existing thumbnail
-                    if (args.Status == DocumentStatus.Download || args.Status == DocumentStatus.Upload)
+                    if (args.Status == DocumentStatus.DOWNLOADING || args.Status == DocumentStatus.UPLOADING)
                     {
                         // Clearing the cached thumbnail makes the platform override build a new
                         // one for a file that is being downloaded or uploaded.
@@ -263,7 +263,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
                 foreach (var pictureSummary in Items)
                 {
                     // Reload any previews which are marked as status downloaded - Caused by NewDocumentRevisionSaved.
-                    if (pictureSummary.Picture.PictureFileStatus == DocumentStatus.Downloaded.ToString()
+                    if (pictureSummary.Picture.PictureFileStatus == DocumentStatus.DOWNLOADED.ToString()
                         && args.ChangeSet.HasChanges(
                             typeof(MobileWorkOrderPictureRow),
                             pictureSummary.Picture.RowId))

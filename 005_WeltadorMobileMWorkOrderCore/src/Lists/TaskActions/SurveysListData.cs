@@ -100,7 +100,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
             if (summary.SelectableSurvey.Survey != null && _executionInstanceSeq != null)
             {
                 param = SurveyNavParam.ForSurveyEntryPoint(SurveyEntryPoint.ForExecutionInstance(_executionInstanceSeq,
-                                                     _taskSeq, _mobileWorkOrderSeq, MobileWorkflowType.Task),
+                                                     _taskSeq, _mobileWorkOrderSeq, MobileWorkflowType.WorkAssignment),
                                                      summary.Survey.SurveyId);
             }
             else if (summary.SelectableSurvey.Survey == null)

@@ -86,8 +86,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
 
             var filterGroup = new FilterGroup<TaskStepSummary>(" ");
             filterGroup.AddFilter(Resources.All, null);
-            filterGroup.AddFilter(Resources.Done, x => x.TaskStep.Objstate == JtTaskStepStates.Completed);
-            filterGroup.AddFilter(Resources.NotDone, x => x.TaskStep.Objstate == JtTaskStepStates.OutForCompletion);
+            filterGroup.AddFilter(Resources.Done, x => x.TaskStep.Objstate == JtTaskStepStates.Done);
+            filterGroup.AddFilter(Resources.NotDone, x => x.TaskStep.Objstate == JtTaskStepStates.Notdone);
             FilterManager.AddFilter(filterGroup);
 
             // Steps without an equipment object get a null key, so they are not grouped under any
@@ -261,13 +261,13 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
             var taskStep = tsSummary.TaskStep;
             // Any state other than Completed becomes Completed, so a step in another state is
             // completed rather than reopened.
-            var newState = taskStep.Objstate == JtTaskStepStates.Completed
-                ? JtTaskStepStates.OutForCompletion
-                : JtTaskStepStates.Completed;
+            var newState = taskStep.Objstate == JtTaskStepStates.Done
+                ? JtTaskStepStates.Notdone
+                : JtTaskStepStates.Done;
             var uh = _updateHandler.CreateUpdateHandler();
             uh.Attach(taskStep);
             taskStep.Objstate = newState;
-            taskStep.HandlerMethod = taskStep.Objstate == JtTaskStepStates.Completed
+            taskStep.HandlerMethod = taskStep.Objstate == JtTaskStepStates.Done
                 ? "Complete__"
                 : "In_Complete__";
             // Set before submitting so the sync change raised by this submit finds the flag

@@ -114,7 +114,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
                 {
                     // Only reached when the pool check above returned false, so this second check
                     // repeats the same query for the same task.
-                    case JtExecutionInstanceStates.IncompleteWork:
+                    case JtExecutionInstanceStates.Cancelled:
                         var fromPoolKeep = await _executionInstanceHandler.IsFromPoolKeepTask(WorkTaskContext.WorkTask);
                         if (fromPoolKeep)
                         {
@@ -125,7 +125,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
                         // cancelled work order process.
                         Title = Localisation.Properties.Resources.CancelWorkOrderProcess;
                         break;
-                    case JtExecutionInstanceStates.IncompleteWorkOrderProcess:
+                    case JtExecutionInstanceStates.Incompleted:
                         Title = Localisation.Properties.Resources.IncompleteWorkOrderProcess;
                         break;
                     // Any state other than the two incomplete ones, and a missing state below,

@@ -1,4 +1,5 @@
 #pragma warning disable CA1416
+using Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Events;
 using Weltador.Mobile.MWorkOrder.UILogic.Win.Interfaces;

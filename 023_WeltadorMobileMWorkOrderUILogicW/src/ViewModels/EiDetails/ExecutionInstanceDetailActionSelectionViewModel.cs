@@ -83,17 +83,17 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
                         }
                         else if (value.Action == ExecutionInstanceActionType.ReceiveParts)
                         {
-                            parameter = NewWorkNavParam.FromExecutionInstance(WorkTaskContext.WorkTask, NewWorkNavParam.NewWorkType.WorkTask);
+                            parameter = NewWorkNavParam.FromExecutionInstance(WorkTaskContext.WorkTask, NewWorkNavParam.NewWorkType.Task);
                         }
-                        else if (value.Action == ExecutionInstanceActionType.NewWork)
+                        else if (value.Action == ExecutionInstanceActionType.NewNonWork)
                         {
                             parameter = NewWorkNavParam.FromTask(WorkTaskContext.WorkTask.JtTask, NewWorkNavParam.NewWorkType.Task);
                         }
-                        else if (value.Action == ExecutionInstanceActionType.TaskLog)
+                        else if (value.Action == ExecutionInstanceActionType.TaskSteps)
                         {
                             parameter = TaskStepsNavParam.FromTaskStep(WorkTaskContext.WorkTask.ToKey(), null, null);
                         }
-                        else if (value.Action == ExecutionInstanceActionType.Document)
+                        else if (value.Action == ExecutionInstanceActionType.DocumentManagement)
                         {
                             parameter = DocumentNavParam.FromTask(WorkTaskContext.WorkTask.ToKey(), null);
                         }
@@ -206,7 +206,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
             {
                 // These three actions open a separate new-work page instead of hosting a panel.
                 // ActionControl keeps its current value and no panel gets navigation callbacks.
-                if (newFeature.Action == ExecutionInstanceActionType.DynamicJsonPage || newFeature.Action == ExecutionInstanceActionType.ReceiveParts || newFeature.Action == ExecutionInstanceActionType.NewWork)
+                if (newFeature.Action == ExecutionInstanceActionType.DynamicJsonPage || newFeature.Action == ExecutionInstanceActionType.ReceiveParts || newFeature.Action == ExecutionInstanceActionType.NewNonWork)
                 {
                     _appNavigationService.NavigateToNewWork(navParam as NewWorkNavParam);
                     return;
@@ -301,7 +301,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
                 var purchaseRequestNavParam = NavigationParameter<PurchaseRequestNavParam>.FromNavigationParameter(navigationParameter);
                 if (purchaseRequestNavParam != null)
                 {
-                    return Actions.FirstOrDefault(x => x.Action == ExecutionInstanceActionType.CreatePurchaseRequest);
+                    return Actions.FirstOrDefault(x => x.Action == ExecutionInstanceActionType.PurchaseRequest);
                 }
             }
             catch
@@ -313,7 +313,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
                 var poRecieptNavParam = NavigationParameter<PoReceiptNavParam>.FromNavigationParameter(navigationParameter);
                 if (poRecieptNavParam != null)
                 {
-                    return Actions.FirstOrDefault(x => x.Action == ExecutionInstanceActionType.PoReceipt);
+                    return Actions.FirstOrDefault(x => x.Action == ExecutionInstanceActionType.PoReceipts);
                 }
             }
             catch

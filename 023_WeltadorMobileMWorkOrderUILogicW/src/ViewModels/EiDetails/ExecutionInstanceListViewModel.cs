@@ -390,7 +390,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
                     }
                     else
                     {
-                        _navigationService.NavigateToFeature(AppFeatureType.ExecutionInstancesList);
+                        _navigationService.NavigateToFeature(AppFeatureType.WorkOrders);
                     }
                 }
             }

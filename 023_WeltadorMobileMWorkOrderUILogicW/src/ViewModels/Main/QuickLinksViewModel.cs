@@ -36,8 +36,8 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
             // loads.
             WorkOrderFindByList = new List<WorkOrderFindBy>
                 {
-                    new WorkOrderFindBy(FindBy.EquipmentObject, Resources.Object), 
-                    new WorkOrderFindBy(FindBy.EquipmentParentObject, Resources.ParentObject)
+                    new WorkOrderFindBy(FindBy.Object, Resources.Object), 
+                    new WorkOrderFindBy(FindBy.ParentObject, Resources.ParentObject)
                 };
 
             QuickFilters        = new ViewableCollection<SelectableItem<WorkOrderFilter>>();

@@ -92,15 +92,15 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
 
             GroupingTypes = new ObservableCollection<SelectableItem<GroupingType>>(new List<SelectableItem<GroupingType>>()
             {
-                new SelectableItem<GroupingType>(Resources.WorkOrderType_Priority, GroupingType.WorkOrderType),
-                new SelectableItem<GroupingType>(Resources.Timeline_Priority, GroupingType.TodayTomorrowNextWeekLater),
-                new SelectableItem<GroupingType>(Resources.Timeline_WorkOrderType, GroupingType.Timeline)
+                new SelectableItem<GroupingType>(Resources.WorkOrderType_Priority, GroupingType.WorkOrderType_Priority),
+                new SelectableItem<GroupingType>(Resources.Timeline_Priority, GroupingType.Timeline_Priority),
+                new SelectableItem<GroupingType>(Resources.Timeline_WorkOrderType, GroupingType.Timeline_WorkOrderType)
             });
             _priorities = maintenancePriority;
 
             // Falls back to WorkOrderType when nothing is stored; a stored value with no matching
             // entry leaves the selection null, and then nothing is grouped.
-            var defaultSelectedItem = GroupingTypes.FirstOrDefault(x => x.Value == _settings.GetEnum<GroupingType>("WorkOrderGroupingType", GroupingType.WorkOrderType));
+            var defaultSelectedItem = GroupingTypes.FirstOrDefault(x => x.Value == _settings.GetEnum<GroupingType>("WorkOrderGroupingType", GroupingType.WorkOrderType_Priority));
             SelectedGroupingType = defaultSelectedItem;
 
             _loading = false;
@@ -128,11 +128,11 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
             // This is the number of tiles per row. Only the three listed grouping types change it
             // from 2.
             int navigationColumns = 2;
-            if (selectedGroupType == GroupingType.WorkOrderType)
+            if (selectedGroupType == GroupingType.WorkOrderType_Priority)
             {
                 navigationColumns = QuickFilterHelper.WOTypeFilter.Count;
             }
-            else if (selectedGroupType == GroupingType.TodayTomorrowNextWeekLater || selectedGroupType == GroupingType.Timeline)
+            else if (selectedGroupType == GroupingType.Timeline_Priority || selectedGroupType == GroupingType.Timeline_WorkOrderType)
             {
                 navigationColumns = QuickFilterHelper.TimeLineFilters.Count;
             }

@@ -169,7 +169,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
             }
 
             // Get Status Group for Assigned
-            if (IsHomeOptionEnabled(ExecutionInstanceState.Allocated, isPool: false, isAllocated: true))
+            if (IsHomeOptionEnabled(ExecutionInstanceState.Assigned, isPool: false, isAllocated: true))
             {
                 // This takes every assigned task regardless of its execution state, so these tasks
                 // are never counted in a state group as well.
@@ -180,7 +180,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
                 if (workTasksAssigned.Any())
                 {
                     var finalSg = new StatusGroup(
-                                ExecutionInstanceState.Allocated,
+                                ExecutionInstanceState.Assigned,
                                 workTasks: workTasksAssigned,
                                 totalWo, // Total count will always be all WorkOrders
                                 colour: new SolidColorBrush(Color.FromArgb(255, 122, 122, 148)),
@@ -197,7 +197,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
 
             }
 
-            if (IsHomeOptionEnabled(ExecutionInstanceState.Allocated, isPool: true, isAllocated: false))
+            if (IsHomeOptionEnabled(ExecutionInstanceState.Assigned, isPool: true, isAllocated: false))
             {
                 // Only pool tasks still in state 0 belong here. Pool tasks in later states appear
                 // in their state group instead.
@@ -208,7 +208,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
                 if (tasks.Any())
                 {
                     var finalSg = new StatusGroup(
-                                ExecutionInstanceState.Allocated,
+                                ExecutionInstanceState.Assigned,
                                 workTasks: tasks,
                                 totalWo, // Total count will always be all WorkOrders
                                 colour: new SolidColorBrush(Color.FromArgb(255, 92, 125, 163)),
@@ -372,15 +372,15 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
                 ExecutionInstanceState xState = xItem.State;
                 ExecutionInstanceState yState = yItem.State;
 
-                if (yState == ExecutionInstanceState.None && xState == ExecutionInstanceState.None)
+                if (yState == ExecutionInstanceState.Assigned && xState == ExecutionInstanceState.Assigned)
                 {
                     return 0;
                 }
-                else if (xState == ExecutionInstanceState.None && yState != ExecutionInstanceState.None)
+                else if (xState == ExecutionInstanceState.Assigned && yState != ExecutionInstanceState.Assigned)
                 {
                     return -1;
                 }
-                else if (yState == ExecutionInstanceState.None && xState != ExecutionInstanceState.None)
+                else if (yState == ExecutionInstanceState.Assigned && xState != ExecutionInstanceState.Assigned)
                 {
                     return 1;
                 }
@@ -411,28 +411,28 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
                     return 1;
                 }
 
-                if (yState == ExecutionInstanceState.Started && xState == ExecutionInstanceState.Started)
+                if (yState == ExecutionInstanceState.WorkStarted && xState == ExecutionInstanceState.WorkStarted)
                 {
                     return 0;
                 }
-                else if (xState == ExecutionInstanceState.Started && yState != ExecutionInstanceState.Started)
+                else if (xState == ExecutionInstanceState.WorkStarted && yState != ExecutionInstanceState.WorkStarted)
                 {
                     return -1;
                 }
-                else if (yState == ExecutionInstanceState.Started && xState != ExecutionInstanceState.Started)
+                else if (yState == ExecutionInstanceState.WorkStarted && xState != ExecutionInstanceState.WorkStarted)
                 {
                     return 1;
                 }
 
-                if (yState == ExecutionInstanceState.Waiting && xState == ExecutionInstanceState.Waiting)
+                if (yState == ExecutionInstanceState.WaitingAtLocation && xState == ExecutionInstanceState.WaitingAtLocation)
                 {
                     return 0;
                 }
-                else if (xState == ExecutionInstanceState.Waiting && yState != ExecutionInstanceState.Waiting)
+                else if (xState == ExecutionInstanceState.WaitingAtLocation && yState != ExecutionInstanceState.WaitingAtLocation)
                 {
                     return -1;
                 }
-                else if (yState == ExecutionInstanceState.Waiting && xState != ExecutionInstanceState.Waiting)
+                else if (yState == ExecutionInstanceState.WaitingAtLocation && xState != ExecutionInstanceState.WaitingAtLocation)
                 {
                     return 1;
                 }
@@ -468,11 +468,11 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
 
             switch (state)
             {
-                case ExecutionInstanceState.None: return "STATE_NEW";
+                case ExecutionInstanceState.Assigned: return "STATE_NEW";
                 case ExecutionInstanceState.Accepted: return "STATE_ACC";
                 case ExecutionInstanceState.OnRoute: return "STATE_OR";
-                case ExecutionInstanceState.Started: return "STATE_S";
-                case ExecutionInstanceState.Waiting: return "STATE_WD";
+                case ExecutionInstanceState.WorkStarted: return "STATE_S";
+                case ExecutionInstanceState.WaitingAtLocation: return "STATE_WD";
             }
 
             // States not listed above have no option. The comparer's IndexOf returns -1 for null,

@@ -216,7 +216,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.ObjectDetails
                 _view = NavigationParameter<ObjectNavParam>.FromNavigationParameter(e.Parameter);
                 // A measurement value sequence in the parameter forces the Measurement action.
                 // Without one, the earlier selection is restored by action type.
-                await UpdateActionsAsync(_view.MeasurementValueSeq != null ? ObjectActionType.Measurement : (ObjectActionType?)null);
+                await UpdateActionsAsync(_view.MeasurementValueSeq != null ? ObjectActionType.Measurements : (ObjectActionType?)null);
             }
         }
 
@@ -260,7 +260,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.ObjectDetails
                 {
                     switch (obj.Action)
                     {
-                        case ObjectActionType.Measurement:
+                        case ObjectActionType.Measurements:
                             control.DataContext = MeasurementViewModel;
                             break;
                         case ObjectActionType.Spares:
@@ -272,13 +272,13 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.ObjectDetails
                         case ObjectActionType.TechnicalData:
                             control.DataContext = TechnicalDataUserControlViewModel;
                             break;
-                        case ObjectActionType.PartBreakdownStructure:
+                        case ObjectActionType.Structure:
                             control.DataContext = ObjectStructureViewModel;
                             break;
-                        case ObjectActionType.Questionnaire:
+                        case ObjectActionType.Questionnaires:
                             control.DataContext = ObjectQuestionnaireViewModel;
                             break;
-                        case ObjectActionType.Work:
+                        case ObjectActionType.NewWorkOrder:
                             // Work opens a separate page instead of a panel. The return leaves the
                             // current panel, the event and the navigation calls untouched.
                             _appNavigationService.NavigateToNewWork(ObjectNavParam.FromObject(_view.MchContract, _view.MchCode));

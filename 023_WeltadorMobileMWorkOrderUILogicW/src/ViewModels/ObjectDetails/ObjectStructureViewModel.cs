@@ -420,19 +420,19 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.ObjectDetails
                list.Add(new SelectableItem<StructureType>(StructureType.Location.ToLocalisedString(), StructureType.Location));
 
             if (isForkliftOrCrane || !string.IsNullOrEmpty(objectItem?.EquipmentObject?.ToMchCode))
-               list.Add(new SelectableItem<StructureType>(StructureType.ConveyorTransportSystem.ToLocalisedString(), StructureType.ConveyorTransportSystem));
+               list.Add(new SelectableItem<StructureType>(StructureType.To.ToLocalisedString(), StructureType.To));
 
             if (isForkliftOrCrane || !string.IsNullOrEmpty(objectItem?.EquipmentObject?.FromMchCode))
-               list.Add(new SelectableItem<StructureType>(StructureType.ConveyorTransportSpurLine.ToLocalisedString(), StructureType.ConveyorTransportSpurLine));
+               list.Add(new SelectableItem<StructureType>(StructureType.From.ToLocalisedString(), StructureType.From));
 
             if (isForkliftOrCrane || !string.IsNullOrEmpty(objectItem?.EquipmentObject?.SupMchCode))
                list.Add(new SelectableItem<StructureType>(StructureType.Process.ToLocalisedString(), StructureType.Process));
 
             if (isForkliftOrCrane || !string.IsNullOrEmpty(objectItem?.EquipmentObject?.PipeMchCode))
-               list.Add(new SelectableItem<StructureType>(StructureType.Pipe.ToLocalisedString(), StructureType.Pipe));
+               list.Add(new SelectableItem<StructureType>(StructureType.Pipe_System.ToLocalisedString(), StructureType.Pipe_System));
 
             if (isForkliftOrCrane || !string.IsNullOrEmpty(objectItem?.EquipmentObject?.CircuitMchCode))
-               list.Add(new SelectableItem<StructureType>(StructureType.ElectricalCircuit.ToLocalisedString(), StructureType.ElectricalCircuit));
+               list.Add(new SelectableItem<StructureType>(StructureType.Electrical.ToLocalisedString(), StructureType.Electrical));
          }
          return list;
       }

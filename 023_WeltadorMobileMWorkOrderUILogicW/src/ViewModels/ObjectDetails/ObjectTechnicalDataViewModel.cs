@@ -447,7 +447,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.ObjectDetails
                 {
                     // Approval is derived only from OkYesNo equal to OK. Any other value shows as
                     // not approved.
-                    Approved = Object.TechnicalObject.OkYesNo == TechnicalObjRefApproved.OK;
+                    Approved = Object.TechnicalObject.OkYesNo == TechnicalObjRefApproved.Approved;
                 }
                 else
                 {

@@ -156,10 +156,10 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
                 case SurveyAnswerType.LongText:
                     vm = _longTextViewModel;
                     break;
-                case SurveyAnswerType.Text:
+                case SurveyAnswerType.OpenEnded:
                     vm = _textViewModel;
                     break;
-                case SurveyAnswerType.Button:
+                case SurveyAnswerType.Statement:
                     vm = _buttonViewModel;
                     // Button questions show no header; set after the earlier line that makes it
                     // visible.
@@ -171,9 +171,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
                 case SurveyAnswerType.Signature:
                     vm = _sigViewModel;
                     break;
-                case SurveyAnswerType.ShortDate:
-                case SurveyAnswerType.ShortTime:
-                case SurveyAnswerType.ShortDateTime:
+                case SurveyAnswerType.Date:
+                case SurveyAnswerType.Time:
+                case SurveyAnswerType.DateTime:
                     vm = _dateTimeViewModel;
                     break;
             }

@@ -344,7 +344,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
 
         private void Picture_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            State = EditingControlState.Changed;
+            State = EditingControlState.Editing;
             this.IsCancelVisible = Visibility.Visible;
             this.HasChanges = true;
             // During Load, change events from the row still mark the control as changed but are
@@ -359,7 +359,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
         {
             if (!_isExistingPictureLoading)
             {
-                State = EditingControlState.Changed;
+                State = EditingControlState.Editing;
                 this.IsCancelVisible = Visibility.Visible;
                 this.HasChanges = true;
             }
@@ -392,7 +392,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
             picture.WoState = "*"; 
             picture.CreatedDate = DateTime.Now;
             picture.Description = null;
-            State = EditingControlState.New;
+            State = EditingControlState.Adding;
             InitializePicture(picture);
         }
 
@@ -404,7 +404,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
                 return;
             }
 
-            State = EditingControlState.Original;
+            State = EditingControlState.Viewing;
             PictureOnDisplay = row.NativeImageData as byte[];
             InitializePicture(row);
         }

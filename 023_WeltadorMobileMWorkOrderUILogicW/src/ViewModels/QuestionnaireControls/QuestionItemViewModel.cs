@@ -100,7 +100,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
             get
             {
                 // buttons are ignored
-                if ((_question == null) || (_question.AnswerType == SurveyAnswerType.Button))
+                if ((_question == null) || (_question.AnswerType == SurveyAnswerType.Statement))
                     return String.Empty;
 
                 // answer can still be blank - this is the 'skipped' condition
@@ -145,11 +145,11 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
                 {
                     // The date format follows the answer type, so the same stored value shows as
                     // time only, date only, or date and time in the current culture.
-                    if (_question.AnswerType == SurveyAnswerType.ShortTime)
+                    if (_question.AnswerType == SurveyAnswerType.Time)
                     {
                         return _answer.DateAnswer.Value.ToString("t", System.Globalization.CultureInfo.CurrentCulture);
                     }
-                    else if (_question.AnswerType == SurveyAnswerType.ShortDate)
+                    else if (_question.AnswerType == SurveyAnswerType.Date)
                     {
                         return _answer.DateAnswer.Value.ToString("d", System.Globalization.CultureInfo.CurrentCulture);
                     }

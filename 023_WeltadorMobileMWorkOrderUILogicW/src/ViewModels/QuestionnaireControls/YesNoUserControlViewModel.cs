@@ -281,13 +281,13 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
             // Remark types not listed here, and a null selection, need no remark.
             switch (QuestionItem.Question.RemarkType)
             {
-                case SurveyRemarkReqType.YES_Required:
+                case SurveyRemarkReqType.OnYes:
                     remarkRequired = string.Equals(selectedAnswer, "YES", StringComparison.OrdinalIgnoreCase);
                     break;
-                case SurveyRemarkReqType.NO_Required:
+                case SurveyRemarkReqType.OnNo:
                     remarkRequired = string.Equals(selectedAnswer, "NO", StringComparison.OrdinalIgnoreCase);
                     break;
-                case SurveyRemarkReqType.YESNO_Required:
+                case SurveyRemarkReqType.Both:
                     remarkRequired = string.Equals(selectedAnswer, "YES", StringComparison.OrdinalIgnoreCase) || string.Equals(selectedAnswer, "NO", StringComparison.OrdinalIgnoreCase);
                     break;
             }

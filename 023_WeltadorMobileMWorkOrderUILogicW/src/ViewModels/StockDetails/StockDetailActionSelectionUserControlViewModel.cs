@@ -131,13 +131,13 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.StockDetails
                     // inherits or already has.
                     switch (newAction.Action)
                     {
-                        case StockActionType.LocateInventoryPart:
+                        case StockActionType.Locations:
                             newControl.DataContext = StockLocationUserControlViewModel;
                             break;
-                        case StockActionType.ViewInventoryOrders:
+                        case StockActionType.Orders:
                             newControl.DataContext = StockOrdersUserControlViewModel;
                             break;
-                        case StockActionType.ViewInventoryPartReservations:
+                        case StockActionType.Reservations:
                             newControl.DataContext = StockReservationsUserControlViewModel;
                             break;
                     }

@@ -42,12 +42,12 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
             FormData.PropertyChanged += FormData_PropertyChanged;
 
             PlannedListData = new MaterialsListData(data, uiController, eventAggregator);
-            PlannedListData.MaterialsToShow = MaterialView.MaterialView1;
+            PlannedListData.MaterialsToShow = MaterialView.Planned;
             PlannedListData.RelatedFormData = FormData;
             PlannedListData.SelectedItemChanged += PlannedListData_SelectedItemChanged;
 
             ReportedListData = new MaterialsListData(data, uiController, eventAggregator);
-            ReportedListData.MaterialsToShow = MaterialView.MaterialView2;
+            ReportedListData.MaterialsToShow = MaterialView.Reported;
             ReportedListData.RelatedFormData = FormData;
             ReportedListData.SelectedItemChanged += ReportedListData_SelectedItemChanged;
 

@@ -351,11 +351,11 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
         {
             // The meter in use is taken from the newest meter-value or calculated reading that
             // carries a meter id. With none, ParameterMeterId becomes null.
-            var measurement = measurements.Where(x => x.Measurement.MeterId != null && (x.Measurement.MeasurementType == MeasurementType.MeterValue || x.Measurement.MeasurementType == MeasurementType.Calculated)).OrderByDescending(x => x.Measurement.RegDate).Select(x => x.Measurement).FirstOrDefault();
+            var measurement = measurements.Where(x => x.Measurement.MeterId != null && (x.Measurement.MeasurementType == MeasurementType.RecordedReading || x.Measurement.MeasurementType == MeasurementType.Calculated)).OrderByDescending(x => x.Measurement.RegDate).Select(x => x.Measurement).FirstOrDefault();
             ParameterMeter = measurement;
             ParameterMeterId = measurement?.MeterId;
 
-            MeasurementSummary firstMeasurement = measurements.FirstOrDefault(x => x.Measurement.MeasurementType == MeasurementType.MeterValue || x.Measurement.MeterId != null);
+            MeasurementSummary firstMeasurement = measurements.FirstOrDefault(x => x.Measurement.MeasurementType == MeasurementType.RecordedReading || x.Measurement.MeterId != null);
             // The order matters: the "setup" label set below overrides "change" whenever no
             // reading is meter-related, even if editing is allowed.
             if (FormData.CanSetupEditMeter)

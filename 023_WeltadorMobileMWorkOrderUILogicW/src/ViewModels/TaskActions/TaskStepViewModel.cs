@@ -284,7 +284,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
             // Skip when the step's stored state already matches the switch position, so resetting
             // IsOn below does not trigger a second toggle. A null Objstate counts as Released.
             if (sender.DataContext is not TaskStepSummary summary ||
-                (summary.TaskStep.Objstate ?? JtTaskStepStates.Released) == (sender.IsOn ? JtTaskStepStates.Completed : JtTaskStepStates.Released))
+                (summary.TaskStep.Objstate ?? JtTaskStepStates.Notdone) == (sender.IsOn ? JtTaskStepStates.Done : JtTaskStepStates.Notdone))
                 return;
 
             // The flag keeps a second toggle from starting while the first is still awaited. It is

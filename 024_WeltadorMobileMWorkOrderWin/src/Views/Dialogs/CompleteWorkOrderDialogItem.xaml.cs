@@ -86,7 +86,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.Dialogs
             CompleteEIDialogResult result = new CompleteEIDialogResult()
             {
                 Action = CompleteEIDialogResult.ActionType.Close,
-                Transition = ExecutionInstanceTransition.ReturnTravel
+                Transition = ExecutionInstanceTransition.StartReturnTravel
             };
 
             Close(result);
