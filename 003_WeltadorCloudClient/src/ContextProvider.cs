@@ -122,7 +122,7 @@ namespace Weltador.Cloud.Client
 
             var context = CreateContext(LoggerManager.Instance.Logger, ci, baseUrl, systemId, authenticator, devMode);
             context._tfaRegistry = tfaRegistry;
-            context.IdentityProvider = identityProvider;
+            context.IdentityProvider = string.IsNullOrEmpty(identityProvider?.Ipi) ? null : identityProvider;
             _current = context;
         }
 

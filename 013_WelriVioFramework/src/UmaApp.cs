@@ -178,6 +178,7 @@ namespace WelriVio.Framework
 		{
 			var ea = new EventAggregator();
 			sessionContainer.RegisterInstance<IEventAggregator>(ea);
+			sessionContainer.RegisterType<RemoteAssistance.IRemoteAssistanceService, RemoteAssistance.RemoteAssistanceService>(new Unity.Lifetime.ContainerControlledLifetimeManager());
 		}
 
 		/// <summary>

@@ -89,6 +89,13 @@ namespace WelriVio.Framework
 			public const int sync_status = 0x7f65002e;
 			public const int sync_warnings = 0x7f65002f;
 			public const int tab_view_pager = 0x7f650030;
+			public const int assistant_cancel = 0x7f650031;
+			public const int assistant_finish = 0x7f650032;
+			public const int assistant_next = 0x7f650033;
+			public const int assistant_previous = 0x7f650034;
+			public const int assistant_step_description = 0x7f650035;
+			public const int assistant_step_label = 0x7f650036;
+			public const int assistant_step_value = 0x7f650037;
 		}
 
 		public partial class Integer

@@ -134,8 +134,8 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
         }
     }
 
-    /// <summary>A plain screen of the app to start others from.</summary>
-    [Activity(Label = "Host")]
+    /// <summary>A plain screen of the app to start others from (the one the launcher starts).</summary>
+    [Activity(Label = "Host", MainLauncher = true)]
     public class HostActivity : UmaActivity
     {
         public override bool ShowNavigationMenu => false;

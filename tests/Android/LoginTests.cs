@@ -29,6 +29,14 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
 
         public override string RedirectUri => "tests://app";
 
+        public int SyncRequests { get; private set; }
+
+        public override void RequestSync()
+        {
+            SyncRequests++;
+            base.RequestSync();
+        }
+
         /// <summary>As the app does: once the session is ready, home.</summary>
         protected override void OnSessionReady()
         {

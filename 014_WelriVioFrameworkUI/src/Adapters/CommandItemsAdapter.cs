@@ -51,7 +51,7 @@ namespace WelriVio.Framework.UI.Adapters
             if (view == null)
             {
                 view = new LinearLayout(parent.Context);
-                view.Orientation = Orientation.Vertical;
+                view.Orientation = Android.Widget.Orientation.Vertical;
                 view.AddView(new TextView(parent.Context, null, Resource.Attribute.textAppearanceListItem));
                 view.LayoutParameters = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent);
 
@@ -120,7 +120,7 @@ namespace WelriVio.Framework.UI.Adapters
 
                 // Rendered at 32 and then bounded to 24dp, so the drawn size comes from the
                 // bounds.
-                Drawable resourceDrawable = new Images.UmaImageView(Android.App.Application.Context, commandItem.Icon, iconColor).ToDrawable(32, 32);
+                Drawable resourceDrawable = new WelriVio.UI.Images.UmaImageView(Android.App.Application.Context, commandItem.Icon, iconColor).ToDrawable(32, 32);
                 var iconSize = (int)DisplayHelper.ConvertDpToPixel(24, Context);
                 resourceDrawable.SetBounds(0, 0, iconSize, iconSize);
                 textView.SetCompoundDrawablesRelative(resourceDrawable, null, null, null);

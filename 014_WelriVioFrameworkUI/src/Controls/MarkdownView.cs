@@ -12,7 +12,6 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 using WelriVio.UI.Controls;
-using WelriVio.UI.Elements;
 using WelriVio.UI.Observables;
 using WelriVio.Utility;
 using Org.Xml.Sax;

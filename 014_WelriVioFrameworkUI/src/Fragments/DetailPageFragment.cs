@@ -9,7 +9,6 @@ using WelriVio.UI.Navigation;
 using WelriVio.UI.Helpers;
 using AndroidX.Core.Content;
 using Android.OS;
-using WelriVio.Framework.Utility;
 using WelriVio.UI.Dialogs;
 using WelriVio.AppData;
 using Fragment = AndroidX.Fragment.App.Fragment;
@@ -212,7 +211,7 @@ namespace WelriVio.Framework.UI.Fragments
 
 		private void Elements_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			if (e.PropertyName == nameof(ElementManager.PrimaryElement))
+			if (e.PropertyName == nameof(ElementList.PrimaryElement))
 			{
 				UpdatePageCommandsVisibility();
 			}
@@ -220,7 +219,7 @@ namespace WelriVio.Framework.UI.Fragments
 
 		private void RelatedPages_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			if (e.PropertyName == nameof(RelatedPagesViewModel.HasRelatedPages))
+			if (e.PropertyName == nameof(RelatedPagesList.HasRelatedPages))
 			{
 				ShowActions = _page.RelatedPages.HasRelatedPages;
 			}

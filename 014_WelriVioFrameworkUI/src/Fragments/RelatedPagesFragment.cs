@@ -8,6 +8,7 @@ using WelriVio.Framework.UI.Adapters;
 using WelriVio.Framework.UI.Commands;
 using WelriVio.Framework.UI.Pages;
 using WelriVio.Framework.UI.RelatedPages;
+using WelriVio.UI.Controls;
 
 namespace WelriVio.Framework.UI.Fragments
 {

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Views;
 using Android.Widget;
-using WelriVio.Framework.Helpers;
 using WelriVio.UI.Controls;
 using WelriVio.Utility;
 using AndroidColor = Android.Graphics.Color;

@@ -9,7 +9,6 @@ using WelriVio.Framework.UI.Commands;
 using WelriVio.Metadata;
 using WelriVio.Framework.UI.Fragments;
 using WelriVio.Framework.UI.DynamicAssistants;
-using WelriVio.Framework.UI.Extensions;
 
 namespace WelriVio.Framework.UI.Pages
 {
@@ -65,7 +64,7 @@ namespace WelriVio.Framework.UI.Pages
          {
             // The page built here has no page object, only a classification derived from the
             // navigation parameter and metadata.
-            var page = CreatePageFragment(args.Parameter.FromNavigationParameter<MetadataPageNavParam>().GetPageClassification(_metadata), null);
+            var page = CreatePageFragment(NavigationParameter.FromNavigationParameter<MetadataPageNavParam>(args.Parameter).GetPageClassification(_metadata), null);
             ShowFragment(page);
          }
 
@@ -103,7 +102,7 @@ namespace WelriVio.Framework.UI.Pages
                // null page passes through.
                fragment = new DetailPageFragment((ElementPage)page);
                break;
-            case PageClassification.Command:
+            case PageClassification.CommandPage:
                fragment = new CommandPageFragment((ElementPage)page);
                break;
             case PageClassification.Assistant:

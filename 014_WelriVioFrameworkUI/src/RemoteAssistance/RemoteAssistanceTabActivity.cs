@@ -22,6 +22,7 @@ namespace WelriVio.Framework.UI.RemoteAssistance
     /// outgoing calls carry along.
     /// </summary>
     [Activity(Label = "RemoteAssistance")]
+    [Page(RemoteAssistanceCommandItem.PageName)]
     public class RemoteAssistanceTabActivity : UmaTabActivity, INavigatedTo, TabLayout.IOnTabSelectedListener
     {
         public RemoteAssistNavParam Parameter { get; private set; }

@@ -63,6 +63,8 @@ namespace WelriVio.UI.Controls
             _tabPager = FindViewById<UmaTabPager>(Resource.Id.viewPagerContainer);
             _tabLayout = FindViewById<TabLayout>(Resource.Id.tabLayout);
             _pagerAdapter = new TabsAdapter(SupportFragmentManager);
+            if (_headerButtonPanel != null)
+                ((ViewGroup)_tabPager.Parent).AddView(_headerButtonPanel, ((ViewGroup)_tabPager.Parent).IndexOfChild(_tabPager));
             SetupTabs();
             _tabPager.Adapter = _pagerAdapter;
             _tabLayout.SetupWithViewPager(_tabPager);
@@ -108,14 +110,17 @@ namespace WelriVio.UI.Controls
             return position < 0 ? null : (T)_pagerAdapter.GetItem(position);
         }
 
+        /// <summary>
+        /// Called before OnCreate, the panel is kept and shown above the pager once it exists.
+        /// </summary>
         public void SetHeaderButtonPanel<T>(HeaderButtonPanel<T> headerButtonPanel) where T : struct
         {
-            var parent = (ViewGroup)_tabPager.Parent;
+            var parent = (ViewGroup)_tabPager?.Parent;
             if (_headerButtonPanel != null)
-                parent.RemoveView(_headerButtonPanel);
+                parent?.RemoveView(_headerButtonPanel);
             _headerButtonPanel = headerButtonPanel;
             if (_headerButtonPanel != null)
-                parent.AddView(_headerButtonPanel, parent.IndexOfChild(_tabPager));
+                parent?.AddView(_headerButtonPanel, parent.IndexOfChild(_tabPager));
         }
 
         /// <summary>

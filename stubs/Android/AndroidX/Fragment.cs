@@ -562,6 +562,8 @@ namespace AndroidX.Fragment.App
 
 		internal FragmentTransaction(FragmentManager manager) { _manager = manager; }
 
+		internal FragmentManager Manager => _manager;
+
 		internal List<Op> Ops { get; } = new List<Op>();
 		internal List<Fragment> Removed { get; } = new List<Fragment>();
 		internal bool AddedToBackStack { get; private set; }
@@ -649,6 +651,7 @@ namespace AndroidX.Fragment.App
 		public const int StyleNoTitle = 1;
 		private bool _dismissed = true;
 		private bool _cancelable = true;
+		private FragmentManager _shownIn;
 
 		public DialogFragment() { }
 
@@ -684,12 +687,14 @@ namespace AndroidX.Fragment.App
 		public virtual void Show(FragmentManager manager, string tag)
 		{
 			_dismissed = false;
+			_shownIn = manager;
 			manager.BeginTransaction().Add(this, tag).Commit();
 		}
 
 		public virtual int Show(FragmentTransaction transaction, string tag)
 		{
 			_dismissed = false;
+			_shownIn = transaction.Manager;
 			transaction.Add(this, tag);
 			return transaction.Commit();
 		}
@@ -711,8 +716,8 @@ namespace AndroidX.Fragment.App
 			_dismissed = true;
 			if (Dialog != null && Dialog.IsShowing)
 				Dialog.Dismiss();
-			if (Manager != null)
-				Manager.BeginTransaction().Remove(this).CommitAllowingStateLoss();
+			// Dismissed before its show transaction ran, it is removed by a transaction queued after that one.
+			(Manager ?? _shownIn)?.BeginTransaction().Remove(this).CommitAllowingStateLoss();
 		}
 
 		public virtual void OnCancel(IDialogInterface dialog) { }
@@ -750,7 +755,7 @@ namespace AndroidX.Fragment.App
 
 		internal override void AfterStart()
 		{
-			if (Dialog != null && !_dismissed)
+			if (Dialog != null)
 				Dialog.Show();
 		}
 

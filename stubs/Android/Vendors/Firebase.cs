@@ -1,4 +1,4 @@
-// Stand-in for the Firebase Messaging/Iid bindings: no Google services on the stand-in device, so no token; a message arrives only when the host or a test delivers one (Android.StandIn.Push.Deliver).
+// Stand-in for the Firebase Messaging/Iid bindings: the device gets one push token per run; no Google services deliver to it, so a message arrives only when the host or a test delivers one (Android.StandIn.Push.Deliver).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,7 +48,8 @@ namespace Firebase.Iid
 	public class FirebaseInstanceId : Java.Lang.Object
 	{
 		public static FirebaseInstanceId Instance { get; } = new FirebaseInstanceId();
-		public string Token => null;
+		private readonly Lazy<string> _token = new Lazy<string>(() => Guid.NewGuid().ToString("N"));
+		public string Token => _token.Value;
 		public string Id => null;
 	}
 }

@@ -44,8 +44,8 @@ namespace WelriVio.Framework.UI.Elements.Charts
 
 			LayoutParams layoutParams;
 
-			if (_element.DisplayState == ElementDisplayState.Fullscreen ||
-				DeviceInfo.Orientation == Orientation.Landscape)
+			if (_element.DisplayState == ElementDisplayState.FullScreen ||
+				DeviceInfo.Orientation == WelriVio.Utility.Orientation.Landscape)
 			{
 				layoutParams = new LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 			}
@@ -78,7 +78,7 @@ namespace WelriVio.Framework.UI.Elements.Charts
 		{
 			// In fullscreen the button shows a close icon; otherwise it shows the enlarge icon.
 			// The icon is chosen once at construction.
-			var icon = _element.DisplayState == ElementDisplayState.Fullscreen
+			var icon = _element.DisplayState == ElementDisplayState.FullScreen
 				? IconUtils.Close
 				: IconUtils.BlowUp;
 

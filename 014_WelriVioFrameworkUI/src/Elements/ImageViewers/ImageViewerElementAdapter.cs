@@ -37,7 +37,6 @@ namespace WelriVio.Framework.UI.Elements.ImageViewers
           _imageHeight = (int)DisplayHelper.ConvertDpToPixel(80, _context);
           break;
         case CpiImageViewerHeight.Medium:
-        case CpiImageViewerHeight.Default:
           _imageHeight = (int)DisplayHelper.ConvertDpToPixel(160, _context);
           break;
         case CpiImageViewerHeight.Large:

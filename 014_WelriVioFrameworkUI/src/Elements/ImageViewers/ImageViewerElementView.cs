@@ -44,9 +44,6 @@ namespace WelriVio.Framework.UI.Elements.ImageViewers
         case CpiImageViewerHeight.Large:
           _textSize = 18;
           break;
-        case CpiImageViewerHeight.Default:
-          _textSize = 12;
-          break;
         default:
           _textSize = 12;
           break;

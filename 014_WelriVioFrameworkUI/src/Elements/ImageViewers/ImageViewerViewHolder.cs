@@ -112,7 +112,7 @@ namespace WelriVio.Framework.UI.Elements.ImageViewers
 					_imageLoaded = false;
 				}
 
-				_logger.HandleException(ExceptionType.Unhandled, e);
+				_logger.HandleException(WelriVio.Utility.ExceptionType.Unhandled, e);
 			}
 		}
 

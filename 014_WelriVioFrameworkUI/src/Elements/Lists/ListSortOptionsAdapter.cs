@@ -5,7 +5,7 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using WelriVio.Database;
-using WelriVio.UI.Extensions;
+using WelriVio.Framework.UI.Cards;
 using WelriVio.UI.Helpers;
 using WelriVio.UI.Images;
 using WelriVio.UI.Lists;

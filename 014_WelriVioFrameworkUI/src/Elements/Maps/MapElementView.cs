@@ -8,7 +8,6 @@ using Android.Widget;
 using WelriVio.Framework.UI.Cards;
 using WelriVio.Localization;
 using WelriVio.Services.Parameters;
-using WelriVio.UI.Extensions;
 using WelriVio.UI.Helpers;
 using WelriVio.UI.Icons;
 using WelriVio.UI.Images;

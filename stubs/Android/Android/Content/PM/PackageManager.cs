@@ -1,6 +1,8 @@
 // Stand-in for Android.Content.PM: the app's package info and permissions (all granted on the stand-in device).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace Android.Content.PM
 {
@@ -70,7 +72,15 @@ namespace Android.Content.PM
 
 		public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>();
 
-		public Intent GetLaunchIntentForPackage(string packageName) => null;
+		/// <summary>The app's MainLauncher activity (the app assembly's first, as the merged manifest has it) as the launcher starts it.</summary>
+		public Intent GetLaunchIntentForPackage(string packageName)
+		{
+			if (packageName != StandIn.Device.PackageName)
+				return null;
+			var main = AppDomain.CurrentDomain.GetAssemblies().OrderBy(a => a == StandIn.Device.AppAssembly ? 0 : 1).SelectMany(StandIn.Device.SafeTypes)
+				.FirstOrDefault(t => t.GetCustomAttribute<Android.App.ActivityAttribute>()?.MainLauncher == true);
+			return main == null ? null : new Intent(Android.App.Application.Context, main).SetAction(Intent.ActionMain).AddCategory(Intent.CategoryLauncher);
+		}
 
 	}
 

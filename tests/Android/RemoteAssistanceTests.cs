@@ -1,0 +1,128 @@
+using System;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json.Nodes;
+using Android.StandIn;
+using Unity;
+using Weltador.Mobile.MWorkOrder.Tests.Core;
+using Weltador.Mobile.MWorkOrder.Tests.Framework;
+using WelriVio.Database;
+using WelriVio.Framework;
+using WelriVio.Framework.App;
+using WelriVio.Framework.RemoteAssistance;
+using WelriVio.Framework.UI.RemoteAssistance;
+using WelriVio.RemoteAssistance;
+using WelriVio.UI.Navigation;
+using WelriVio.UI.Services;
+using WelriVio.Utility;
+using Xunit;
+
+namespace Weltador.Mobile.MWorkOrder.Tests.Android
+{
+    /// <summary>
+    /// The device activated on stubs/Server as TECH1 on this start, as the login screen's Connect does it;
+    /// the account's id (and database) follows the given one.
+    /// </summary>
+    internal sealed class ActivatedAccount : IDisposable
+    {
+        private readonly TestDatabaseController _db = new TestDatabaseController();
+
+        public ActivatedAccount(AndroidSession device, int id, string serverUrl)
+        {
+            // An account the device once started but never activated: the new one's id (and database) follows it.
+            var accounts = Settings.GetSubGroup("Accounts");
+            accounts.Set("Ids", id.ToString());
+            accounts.GetSubGroup(id.ToString()).Set("Id", id.ToString());
+            _db.DeleteDatabase(id + 1);
+            device.Container.RegisterInstance<ISettings>(Settings);
+            device.Container.RegisterInstance<IDatabaseController>(_db);
+            device.Container.RegisterInstance<IDataContextProvider>(_db);
+            device.Container.RegisterInstance<AppRegistration>(new TestRegistration());
+            device.Container.RegisterInstance<ISystemNavigator>(new RecordingNavigator());
+            App = new AndroidTouchApp(device.Container, _db, Settings);
+            Resolver.Handler = App;
+            AndroidTestHost.Await(() => App.ActivateNewAccount(serverUrl, "MWO", "TECH1", "welcome1"));
+            Id = App.CurrentAccount.AccountId;
+        }
+
+        public int Id { get; }
+
+        public AndroidTouchApp App { get; }
+
+        public InMemorySettings Settings { get; } = new InMemorySettings();
+
+        public void Dispose()
+        {
+            if (App.CurrentSession != null)
+                AndroidTestHost.Await(() => App.LogoutAsync());
+            _db.DeleteDatabase(Id);
+        }
+    }
+
+    /// <summary>Job 24: calls from another user reach the call screen; answering and declining go to the server.</summary>
+    [Collection("Android")]
+    public class RemoteAssistanceTests
+    {
+        [Fact]
+        public void AnIncomingCallIsAcceptedAndTheNextOneDeclined()
+        {
+            using var server = new StubServerProcess();
+            using var device = AndroidTestHost.Start();
+            using var account = new ActivatedAccount(device, 7306, server.Url);
+            AndroidTestHost.Launch<HostActivity>();
+            var service = (IRemoteAssistanceService)account.App.Resolve(typeof(IRemoteAssistanceService));
+            var calls = new RemoteAssistanceDialogManager(device.Container.Resolve<IActivityService>(), device.Container.Resolve<IDialogService>(), service);
+
+            var first = CallFromExpert(server);
+            AndroidTestHost.OnUi(() => calls.HandlePushNotification(Notification(first)));
+            Assert.True(Device.CurrentActivity is IncomingCallActivity, Screen.Describe());
+            Driver.Tap("accept_call_button");
+            WaitFor(() => Device.CurrentActivity is OngoingCallActivity);
+            Assert.Equal((string)first["SessionId"], ((OngoingCallActivity)Device.CurrentActivity).SessionId);
+            Assert.Equal((string)first["SessionToken"], service.Session.SessionToken);
+            Driver.Tap("end_call_button");
+            Assert.Null(service.Session);
+
+            var second = CallFromExpert(server);
+            AndroidTestHost.OnUi(() => calls.HandlePushNotification(Notification(second)));
+            Driver.Tap("decline_call_button");
+            WaitFor(() => !(Device.CurrentActivity is IncomingCallActivity));
+            var log = Send(server, HttpMethod.Get, "RecentCallLogs", null)["value"].AsArray();
+            Assert.Equal("Declined", (string)log[0]["EventTypeDb"]);
+            Assert.Equal("Accepted", (string)log[2]["EventTypeDb"]);
+            AndroidTestHost.AssertNoCrash();
+        }
+
+        private static JsonObject CallFromExpert(StubServerProcess server) => Send(server, HttpMethod.Post, "CreateSession", "{\"ToUserId\":\"TECH1\"}");
+
+        private static RemoteAssistanceNotification Notification(JsonObject call) => new RemoteAssistanceNotification
+        {
+            NotificationCategory = RemoteAssistanceNotificationCategory.VideoRequested,
+            RequestId = (string)call["RequestId"],
+            SessionId = (string)call["SessionId"],
+            SessionToken = (string)call["SessionToken"],
+            FromUserInfo = new RemoteAssistanceUserInfo { FndUserId = "EXPERT1", FndUserName = "Expert" },
+        };
+
+        /// <summary>The other side of the call: the user EXPERT1 on the server's remote-assistance service.</summary>
+        private static JsonObject Send(StubServerProcess server, HttpMethod method, string name, string body)
+        {
+            using var client = new HttpClient();
+            using var request = new HttpRequestMessage(method, server.Url + "/mob/ifsapplications/projection/v1/RemoteAssistance.svc/" + name);
+            request.Headers.Add("X-WELTADORCloud-Authorization", "authenticate:MWO^EXPERT1^welcome1");
+            if (body != null)
+                request.Content = new StringContent(body, Encoding.UTF8, "application/json");
+            using var response = client.Send(request);
+            response.EnsureSuccessStatusCode();
+            return JsonNode.Parse(response.Content.ReadAsStream()).AsObject();
+        }
+
+        internal static void WaitFor(Func<bool> condition)
+        {
+            var end = DateTime.UtcNow.AddSeconds(20);
+            while (!condition() && DateTime.UtcNow < end)
+                Device.Pump(20, 500);
+            Assert.True(condition(), Screen.Describe());
+        }
+    }
+}
