@@ -48,11 +48,11 @@ namespace Weltador.Mobile.MWorkOrder {
             base.OnCreate();
 
             // Create the core before handing it to the resolver, since the handler cast expects
-            // the created object to implement Uma.Framework.IResolver; if it does not, the cast
+            // the created object to implement WelriVio.Framework.IResolver; if it does not, the cast
             // throws and startup fails.
             _app = MWOApplication.Create(this);
             //Resolver.Handler is required for platform-specific assemblies, such as WelriVio.UI.Android, that do not have access to the UI application.
-            Uma.Framework.Resolver.Handler = (Uma.Framework.IResolver)_app;
+            WelriVio.Framework.Resolver.Handler = (WelriVio.Framework.IResolver)_app;
 
             // Set last, so it stays at its default value until OnCreate has run.
             AppVersion = Build.VERSION.SdkInt;

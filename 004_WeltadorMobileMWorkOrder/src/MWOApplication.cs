@@ -29,7 +29,9 @@ using WelriVio.UI.Dialogs;
 using WelriVio.UI.Model;
 using WelriVio.UI.Services;
 using WelriVio.Utility;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
+using IToastService = Weltador.Mobile.MWorkOrder.Core.Services.IToastService;
 
 namespace Weltador.Mobile.MWorkOrder
 {
@@ -69,7 +71,7 @@ namespace Weltador.Mobile.MWorkOrder
         {
             //Logging
 
-            var folder = LoggerManager.Instance.GetDefaultLoggingFolder();
+            var folder = WelriVio.Utility.LoggerManager.Instance.GetDefaultLoggingFolder();
             // The logger is created first and hooked to unhandled exceptions before anything else
             // is registered, so failures during the remaining setup are still logged.
             var localLogger = RotatingFileLogger.Create(folder);
@@ -86,6 +88,7 @@ namespace Weltador.Mobile.MWorkOrder
 
             ISettings settings = AppDataSettings.Current;
             appContainer.RegisterInstance(settings);
+            appContainer.RegisterInstance<WelriVio.Framework.App.AppRegistration>(new MWOAppRegistration());
 
             appContainer.RegisterType<ILocalStorage, Utils.LocalStorage>(new ContainerControlledLifetimeManager());
 
@@ -98,9 +101,10 @@ namespace Weltador.Mobile.MWorkOrder
 
             IActivityService activityService = new ActivityService(application);
             appContainer.RegisterInstance(activityService);
-            appContainer.RegisterType<IDialogService, Uma.UI.Dialogs.DialogService>(new ContainerControlledLifetimeManager());
+            appContainer.RegisterType<IDialogService, WelriVio.UI.Dialogs.DialogService>(new ContainerControlledLifetimeManager());
             INavigationService navigationService = new NavigationService(application);
             appContainer.RegisterInstance<INavigationService>(navigationService);
+            appContainer.RegisterType<WelriVio.UI.Navigation.ISystemNavigator, SystemNavigator>(new ContainerControlledLifetimeManager());
 
             // The barcode service needs the activity service to reach the current screen, so the
             // activity service is registered first.
@@ -122,9 +126,9 @@ namespace Weltador.Mobile.MWorkOrder
             initializedContainer.RegisterType<IAppNavigationService, AppNavigationService>(new ContainerControlledLifetimeManager());
             // AppUiController is mapped to three interfaces, each with its own
             // container-controlled registration.
-            initializedContainer.RegisterType<Uma.Framework.UI.IUiController, AppUiController>(new ContainerControlledLifetimeManager());
+            initializedContainer.RegisterType<WelriVio.Framework.UI.IUiController, AppUiController>(new ContainerControlledLifetimeManager());
             initializedContainer.RegisterType<IToastService, Services.ToastService>(new ContainerControlledLifetimeManager());
-            initializedContainer.RegisterType<Uma.UI.Summaries.ISummaryDefController, AppUiController>(new ContainerControlledLifetimeManager());
+            initializedContainer.RegisterType<WelriVio.UI.Summaries.ISummaryDefController, AppUiController>(new ContainerControlledLifetimeManager());
             initializedContainer.RegisterType<ILookupService, AppUiController>(new ContainerControlledLifetimeManager());
             initializedContainer.RegisterType<Core.Forms.TaskActions.IMeasurementNotePopup, Screens.Dialogs.MeasurementNoteDialog>(new PerResolveLifetimeManager());
 
@@ -224,6 +228,12 @@ namespace Weltador.Mobile.MWorkOrder
 
         protected override void OnSaveCurrentLocation(string info)
         {
+        }
+
+        public override async Task ExportDatabase()
+        {
+            var data = await Task.Run(() => _db.ExportData());
+            System.IO.File.WriteAllText(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "database_export.xml"), data);
         }
 
         protected override async Task<bool> OnHandleFailedTransition(TransitionData transition)

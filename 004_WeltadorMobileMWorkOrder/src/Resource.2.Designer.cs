@@ -8,6 +8,98 @@ namespace Weltador.Mobile.MWorkOrder {
 		
 		public partial class Id {
 			
+			public const int objectChildren = 0x7f0c0143;
+			
+			public const int objectCode = 0x7f0c0144;
+			
+			public const int objectDetail = 0x7f0c0145;
+			
+			public const int objectHeader = 0x7f0c0146;
+			
+			public const int objectName = 0x7f0c0147;
+			
+			public const int overviewContent = 0x7f0c0148;
+			
+			public const int tableForm = 0x7f0c0149;
+			
+			public const int tableRows = 0x7f0c014a;
+			
+			public const int ChildHolderframe = 0x7f0c011d;
+			
+			public const int ListToolbar = 0x7f0c011e;
+			
+			public const int NextButton = 0x7f0c011f;
+			
+			public const int ParentHolderframe = 0x7f0c0120;
+			
+			public const int PreviousButton = 0x7f0c0121;
+			
+			public const int SignDataControls = 0x7f0c0122;
+			
+			public const int SignDataView = 0x7f0c0123;
+			
+			public const int SignTitleView = 0x7f0c0124;
+			
+			public const int ToastViewMessageText = 0x7f0c0125;
+			
+			public const int actionBtnBack = 0x7f0c0126;
+			
+			public const int actionBtnNext = 0x7f0c0127;
+			
+			public const int action_unissue = 0x7f0c0128;
+			
+			public const int btnSignatureClear = 0x7f0c0129;
+			
+			public const int child_fragment = 0x7f0c012a;
+			
+			public const int containerDlgFrame = 0x7f0c012b;
+			
+			public const int detailsLayout = 0x7f0c012c;
+			
+			public const int expandParentLeftArrowButton = 0x7f0c012d;
+			
+			public const int formContent = 0x7f0c012e;
+			
+			public const int formLayout = 0x7f0c012f;
+			
+			public const int frameLayoutMain = 0x7f0c0130;
+			
+			public const int homegroupview = 0x7f0c0131;
+			
+			public const int left_btn = 0x7f0c0132;
+			
+			public const int main_container = 0x7f0c0133;
+			
+			public const int masterLinearLayout = 0x7f0c0134;
+			
+			public const int parent_fragment = 0x7f0c0135;
+			
+			public const int right_btn = 0x7f0c0136;
+			
+			public const int screenContent = 0x7f0c0137;
+			
+			public const int sigLytID = 0x7f0c0138;
+			
+			public const int signatureBtn = 0x7f0c0139;
+			
+			public const int structureOptionsSpinner = 0x7f0c013a;
+			
+			public const int tabLayout = 0x7f0c013b;
+			
+			public const int titleview = 0x7f0c013c;
+			
+			public const int toastLayout = 0x7f0c013d;
+			
+			public const int toobar = 0x7f0c013e;
+			
+			public const int txtChild = 0x7f0c013f;
+			
+			public const int viewMoreImage = 0x7f0c0140;
+			
+			public const int viewPager = 0x7f0c0141;
+			
+			public const int viewPagerContainer = 0x7f0c0142;
+			
 			// aapt resource value: 0x7f0c003d
 			public const int ALT = 2131492925;
 			
@@ -922,6 +1014,60 @@ namespace Weltador.Mobile.MWorkOrder {
 		}
 		
 		public partial class Layout {
+			
+			public const int execution_instance_edit_form = 0x7f040090;
+			
+			public const int ActivityStockList = 0x7f040076;
+			
+			public const int AddTransportTask = 0x7f040077;
+			
+			public const int AppDialogBase = 0x7f040078;
+			
+			public const int DialogForm = 0x7f040079;
+			
+			public const int FormScreen = 0x7f04007a;
+			
+			public const int FormStockDetailTab = 0x7f04007b;
+			
+			public const int FormTabLayout = 0x7f04007c;
+			
+			public const int FormWoEiStepDetail = 0x7f04007d;
+			
+			public const int FragmentSurvey = 0x7f04007e;
+			
+			public const int HomeScreenLayout = 0x7f04007f;
+			
+			public const int MeasurementForm = 0x7f040080;
+			
+			public const int Object_Overview_Hierarchy = 0x7f040081;
+			
+			public const int SignatureDialog = 0x7f040082;
+			
+			public const int SortSelectorDialog = 0x7f040083;
+			
+			public const int ToastView = 0x7f040084;
+			
+			public const int ViewContainerWithPager = 0x7f040085;
+			
+			public const int activity_execution_instance_planning = 0x7f040086;
+			
+			public const int activity_pager_newwork = 0x7f040087;
+			
+			public const int aggregate_data_layout = 0x7f040088;
+			
+			public const int default_form = 0x7f040089;
+			
+			public const int fragment_newwork = 0x7f04008a;
+			
+			public const int list_summary_layout = 0x7f04008b;
+			
+			public const int menu_header = 0x7f04008c;
+			
+			public const int signature_field = 0x7f04008d;
+			
+			public const int single_pane_formtab_layout = 0x7f04008e;
+			
+			public const int summary_list_with_empty_container = 0x7f04008f;
 			
 			// aapt resource value: 0x7f040000
 			public const int abc_action_bar_title_item = 0x7f040000;

@@ -7,6 +7,12 @@ namespace Weltador.Mobile.MWorkOrder {
 		
 		public partial class Style {
 			
+			public const int Design_Light_NoActionBar = 0x7f0d01bf;
+			
+			public const int RadioButtonStyle = 0x7f0d01c0;
+			
+			public const int w3_stroke_normal_78_20_white_ellipsize = 0x7f0d01c1;
+			
 			// aapt resource value: 0x7f0d00a1
 			public const int AlertDialog_AppCompat = 2131558561;
 			

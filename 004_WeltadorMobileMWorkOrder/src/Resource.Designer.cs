@@ -72,6 +72,22 @@ namespace Weltador.Mobile.MWorkOrder {
 		
 		public partial class Attribute {
 			
+			public const int AppTokens_DefaultScreenListHorizontalMargin = 0x7f01017d;
+			
+			public const int AppTokens_DefaultScreenPrimaryText = 0x7f01017e;
+			
+			public const int AppTokens_DefaultScreenSupportingText = 0x7f01017f;
+			
+			public const int cardViewStyle = 0x7f010180;
+			
+			public const int customButtonBarButtonStyle = 0x7f010181;
+			
+			public const int customButtonBarLayoutStyle = 0x7f010182;
+			
+			public const int customHeaderButtonBackground = 0x7f010183;
+			
+			public const int drawablePaddingWithIcon = 0x7f010184;
+			
 			public const int actionBarDivider = 2130772061;
 			
 			public const int actionBarItemBackground = 2130772062;
@@ -864,6 +880,42 @@ namespace Weltador.Mobile.MWorkOrder {
 		
 		public partial class Color {
 			
+			public const int DarkOrange = 0x7f0e007d;
+			
+			public const int DarkRed = 0x7f0e007e;
+			
+			public const int MWO_mainpage_card_Layout_background = 0x7f0e007f;
+			
+			public const int baby_blue = 0x7f0e0080;
+			
+			public const int colorPrimaryDefault = 0x7f0e0081;
+			
+			public const int colorPrimaryDefaultDisable = 0x7f0e0082;
+			
+			public const int colorPrimaryLight = 0x7f0e0083;
+			
+			public const int defaultWhite = 0x7f0e0084;
+			
+			public const int orange_main = 0x7f0e0085;
+			
+			public const int pageBackground = 0x7f0e0086;
+			
+			public const int primary = 0x7f0e0087;
+			
+			public const int primary_dark = 0x7f0e0088;
+			
+			public const int rgb557284 = 0x7f0e0089;
+			
+			public const int screenEdgeContactRed = 0x7f0e008a;
+			
+			public const int screenMyWork = 0x7f0e008b;
+			
+			public const int screenStockTransactions = 0x7f0e008c;
+			
+			public const int textColorPrimary = 0x7f0e008d;
+			
+			public const int white = 0x7f0e008e;
+			
 			public const int WeltadorBlack = 2131624025;
 			
 			public const int WeltadorBlue = 2131624015;
@@ -1120,6 +1172,132 @@ namespace Weltador.Mobile.MWorkOrder {
 			
 			private Color() {
 			}
+		}
+		
+		public partial class Drawable {
+			
+			public const int Picture = 0x7f0200a8;
+			
+			public const int AddTask = 0x7f020000;
+			
+			public const int CustomerMoveStock = 0x7f020001;
+			
+			public const int CustomerStockInventory = 0x7f020002;
+			
+			public const int Document = 0x7f020003;
+			
+			public const int EFormIcon = 0x7f020004;
+			
+			public const int Expenses = 0x7f020005;
+			
+			public const int IconWorkOrder = 0x7f020006;
+			
+			public const int Integration = 0x7f020007;
+			
+			public const int Journal = 0x7f020008;
+			
+			public const int LinkedTask = 0x7f020009;
+			
+			public const int Logo = 0x7f02000a;
+			
+			public const int Materials = 0x7f02000b;
+			
+			public const int Measurement = 0x7f02000c;
+			
+			public const int MobileWorkerMoveStock = 0x7f02000d;
+			
+			public const int MobileWorkerStockInventory = 0x7f02000e;
+			
+			public const int NewWork = 0x7f02000f;
+			
+			public const int NewWorkOrder = 0x7f020010;
+			
+			public const int Return = 0x7f020011;
+			
+			public const int TaskSteps = 0x7f020012;
+			
+			public const int TimeReport = 0x7f0200a7;
+			
+			public const int baseline_arrow_drop_down_black_18dp = 0x7f020014;
+			
+			public const int edit = 0x7f020015;
+			
+			public const int ic_action_sync = 0x7f020016;
+			
+			public const int ic_baseline_local_mall_24px = 0x7f020017;
+			
+			public const int ic_bookmark_outline_white_24dp = 0x7f020018;
+			
+			public const int ic_bookmark_white_24dp = 0x7f020019;
+			
+			public const int ic_drop_drown_triangle = 0x7f02001a;
+			
+			public const int ic_expand_less = 0x7f02001b;
+			
+			public const int ic_expand_more = 0x7f02001c;
+			
+			public const int ic_info_outline = 0x7f02001d;
+			
+			public const int ic_ryo_logo = 0x7f02001e;
+			
+			public const int ic_sorting_ascending = 0x7f02001f;
+			
+			public const int ic_sorting_descending = 0x7f020020;
+			
+			public const int ic_table = 0x7f020021;
+			
+			public const int ic_tree_bookmark_white_transparent_24dp = 0x7f020022;
+			
+			public const int iconEForm = 0x7f020023;
+			
+			public const int iconMeasurement = 0x7f020024;
+			
+			public const int icon_integration = 0x7f020025;
+			
+			public const int icon_my_work = 0x7f020026;
+			
+			public const int icon_pool_work = 0x7f020027;
+			
+			public const int icon_products = 0x7f020028;
+			
+			public const int menu_execution_details = 0x7f020029;
+			
+			public const int not_urgent_circle_icon = 0x7f02002a;
+			
+			public const int pause_circle_icon = 0x7f02002b;
+			
+			public const int ryo_about = 0x7f02002c;
+			
+			public const int ryo_bug_report = 0x7f02002d;
+			
+			public const int ryo_eform = 0x7f02002e;
+			
+			public const int ryo_home = 0x7f02002f;
+			
+			public const int ryo_logout = 0x7f020030;
+			
+			public const int ryo_measurement = 0x7f020031;
+			
+			public const int ryo_move_stock = 0x7f020032;
+			
+			public const int ryo_new_wo = 0x7f020033;
+			
+			public const int ryo_objects = 0x7f020034;
+			
+			public const int ryo_pack_move = 0x7f020035;
+			
+			public const int ryo_pool_task = 0x7f020036;
+			
+			public const int ryo_timer = 0x7f020037;
+			
+			public const int stepbystep_circle_icon = 0x7f020038;
+			
+			public const int time_circle_icon = 0x7f020039;
+			
+			public const int uma_truck = 0x7f02003a;
+			
+			public const int urgent_circle_icon = 0x7f02003b;
+			
 		}
 	}
 }

@@ -15,7 +15,7 @@ namespace WelriVio.Framework
 	/// Keeps at most one user database connected at a time, identified by ConnectedDatabaseId (-1
 	/// when none). Each id has its own file, e.g. id 7 uses database_7.db.
 	/// </summary>
-	public abstract class DatabaseController<T> : IDatabaseController, IDataContextProvider where T : DataContext
+	public abstract class DatabaseController<T> : IDatabaseController, IDataContextProvider, WelriVio.AppData.Model.IDataContextProvider where T : DataContext
 	{
 		/// <summary>
 		/// The connection string and the file name must follow the same pattern, so that
@@ -311,6 +311,14 @@ namespace WelriVio.Framework
 		DataContext IDataContextProvider.CreateDataContext()
 		{
 			return this.CreateDataContext();
+		}
+
+		/// <summary>
+		/// Null unless the app's data context holds the framework's tables.
+		/// </summary>
+		WelriVio.AppData.Model.FwDataContext WelriVio.AppData.Model.IDataContextProvider.CreateDataContext()
+		{
+			return this.CreateDataContext() as WelriVio.AppData.Model.FwDataContext;
 		}
 
 		public IMetaModel GetMetaModel()

@@ -18,6 +18,20 @@ using Unity;
 using Prism;
 using WelriVio.Framework.Properties;
 using WelriVio.Services.Sync;
+using WelriVio.AppData.Attachments.Documents;
+using WelriVio.AppData.Attachments.Media;
+using WelriVio.AppData.Expressions;
+using WelriVio.AppData.Online;
+using WelriVio.Services.Attachments.Documents;
+using WelriVio.Services.Attachments.Media;
+using WelriVio.Framework.Execution.Commands;
+using WelriVio.Framework.Services;
+using WelriVio.Framework.UI.Assistants;
+using WelriVio.Metadata;
+using WelriVio.UI.Navigation;
+using Prism.Events;
+using Unity.Injection;
+using Unity.Lifetime;
 
 namespace WelriVio.Framework
 {
@@ -84,7 +98,77 @@ namespace WelriVio.Framework
 
         #region Session
 
+        /// <summary>
+        /// Beside the app's own services, the session gets the framework's: the attachments of
+        /// records when the app's database holds the framework's tables, and, with the server, the
+        /// metadata client (the server's metadata, its online data, commands and assistants).
+        /// </summary>
+        protected override void OnRegisterInitializedDependencies(IUnityContainer initializedContainer)
+        {
+            base.OnRegisterInitializedDependencies(initializedContainer);
 
+            this.TryResolve(out IPerfLogger perfLogger);
+            var fwDb = _db as AppData.Model.IDataContextProvider;
+            if (fwDb?.CreateDataContext() != null && this.TryResolve(out ILocalStorage localStorage))
+            {
+                initializedContainer.RegisterInstance(fwDb);
+                initializedContainer.RegisterInstance<IDocumentHandler>(new DocumentHandler(fwDb, Logger, perfLogger, localStorage, CurrentAccount.AccountId));
+                initializedContainer.RegisterInstance<IMediaHandler>(new MediaHandler(fwDb, Logger, perfLogger, localStorage, CurrentAccount.AccountId));
+            }
+
+            if (_comms == null)
+                return;
+
+            var connection = new WeltadorConnection(_comms);
+            initializedContainer.RegisterType<IExpressionRunner, ExpressionRunner>(new ContainerControlledLifetimeManager(), new InjectionConstructor(Logger));
+            initializedContainer.RegisterFactory<IOnlineDataHandler>(c => new OnlineDataHandler(connection, perfLogger, Logger, c.Resolve<IMetadata>(), null, c.Resolve<IEventAggregator>()),
+                new ContainerControlledLifetimeManager());
+            initializedContainer.RegisterType<AppData.IDataHandler, AppData.DataHandler>(new ContainerControlledLifetimeManager());
+            initializedContainer.RegisterFactory<ICommandExecutor>(c => new CommandExecutor(Logger, c.Resolve<IExpressionRunner>(), c.Resolve<IMetadata>(), c.Resolve<AppData.IDataHandler>(),
+                this, Optional<INavigator>(), Optional<IDialogService>(), Optional<IToastService>(), Optional<IAssistantDialogService>()), new ContainerControlledLifetimeManager());
+            LoadMetadataAsync(initializedContainer, connection);
+        }
+
+        private T Optional<T>() where T : class => this.TryResolve(out T result) ? result : null;
+
+        /// <summary>
+        /// The server's metadata of the app (MetaData), registered once it has come; then the
+        /// files of the records' documents and media start to go both ways, and a push command
+        /// that waited for the metadata runs.
+        /// </summary>
+        private async void LoadMetadataAsync(IUnityContainer initializedContainer, IWeltadorConnection connection)
+        {
+            try
+            {
+                var resource = new MetadataResource { AppName = _comms.ClientInfo.AppName, DeviceId = _comms.DeviceId.ToString(CultureInfo.InvariantCulture) };
+                if (!(await _comms.DownloadCustomResourceAsync(resource, 0, 0) is MetadataResource reply) || string.IsNullOrEmpty(reply.Contents))
+                    return;
+
+                var metadata = ClientMetadata.CreateWithMetaModel(Logger, MetadataBlob.FromJson(reply.Contents), _db.GetMetaModel());
+                initializedContainer.RegisterInstance<IMetadata>(metadata);
+                if (initializedContainer.IsRegistered<IDocumentHandler>())
+                {
+                    var events = initializedContainer.Resolve<IEventAggregator>();
+                    var fwDb = initializedContainer.Resolve<AppData.Model.IDataContextProvider>();
+                    var comms = new AttachmentComms(connection);
+                    var settings = Optional<ISettings>();
+                    var documents = new DocumentSyncService(fwDb, events, initializedContainer.Resolve<IDocumentHandler>(), Logger, comms, metadata, LoggerManager.Insights, settings);
+                    var media = new MediaSyncService(events, Logger, fwDb, initializedContainer.Resolve<IMediaHandler>(), comms, LoggerManager.Insights, settings);
+                    initializedContainer.RegisterInstance(documents);
+                    initializedContainer.RegisterInstance(media);
+                    await documents.StartAsync();
+                    await media.StartAsync();
+                    documents.RequestSync();
+                    media.RequestSync();
+                }
+
+                await PushNotificationServiceBase.DoPushCommandAsync();
+            }
+            catch (Exception ex)
+            {
+                Logger.HandleException(ExceptionType.Recoverable, ex);
+            }
+        }
 
         protected override void OnSessionEnded()
         {

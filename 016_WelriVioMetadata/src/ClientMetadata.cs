@@ -105,6 +105,16 @@ namespace WelriVio.Metadata
             return new ClientMetadata(cpiMetaData, navigationData, null);
         }
 
+        /// <summary>
+        /// As Create from one blob, with the meta model of the projections' entities and
+        /// structures beside the tables of the app's database (CpiMetaModel).
+        /// </summary>
+        public static ClientMetadata CreateWithMetaModel(ILogger logger, MetadataBlob metadataBlob, IMetaModel databaseModel)
+        {
+            var metadata = Create(logger, metadataBlob);
+            return new ClientMetadata(metadata.CpiMetaData, metadata.NavigationData, new CpiMetaModel(metadata.CpiMetaData, databaseModel));
+        }
+
         internal ClientMetadata(
             CpiMetadata cpiMetaData,
             NavigationData navigationData,

@@ -35,10 +35,10 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
             var metadata = ClientMetadata.Create(logger, Metadata());
             var executor = new CommandExecutor(logger, new ExpressionRunner(logger), metadata, data, account.App, null, device.Container.Resolve<IDialogService>(), null,
                 new AssistantDialogService(device.Container.Resolve<IActivityService>()));
-            device.Container.RegisterInstance<IMetadata>(metadata);
-            device.Container.RegisterInstance<IDataHandler>(data);
-            device.Container.RegisterInstance<ICommandExecutor>(executor);
-            device.Container.RegisterInstance<IExpressionRunner>(new ExpressionRunner(logger));
+            var session = account.App.CurrentSession.InitializedUnityContainer;
+            session.RegisterInstance<IMetadata>(metadata);
+            session.RegisterInstance<IDataHandler>(data);
+            session.RegisterInstance<ICommandExecutor>(executor);
             var host = AndroidTestHost.Launch<HostActivity>();
             var command = new CpiCommand { Execute = new[] { new CpiExecute { Call = new CpiExecuteCall { Method = CpiExecuteCallMethod.Assistant, Args = new CpiAssistantCallArgs { Name = "NewOrder" } } } } };
 

@@ -42,13 +42,13 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
         private readonly string _root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "mwo-core-" + Guid.NewGuid().ToString("N"))).FullName;
 
         /// <summary>
-        /// The data folder can be set once per process: another test area's stays.
+        /// The data folder can be set once per process; the core tests run alone, so they put
+        /// their own in place of another test area's (whose app may still hold the same files).
         /// </summary>
         public static void Install()
         {
             PlatformServices.Provider = Instance;
-            try { _ = DataSourceHelper.Instance; }
-            catch (InvalidOperationException) { DataSourceHelper.Instance = Instance; }
+            typeof(DataSourceHelper).GetField("g_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, Instance);
         }
 
         public string GetAuthenticationToken(string systemId, string userName, string password, string publicKey, string certificationString)
@@ -113,7 +113,12 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
 
         public ConcurrentBag<Exception> Errors { get; } = new ConcurrentBag<Exception>();
 
-        public override void Post(SendOrPostCallback d, object state) => _queue.Add(() => d(state));
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            // What the app still posts after the test ended is dropped.
+            if (!_queue.IsAddingCompleted)
+                _queue.TryAdd(() => d(state));
+        }
 
         public Task<T> Run<T>(Func<Task<T>> work)
         {

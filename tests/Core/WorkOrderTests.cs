@@ -59,14 +59,17 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
             Assert.Equal(JtExecutionInstanceStates.Workstarted, started.JtExecutionInstance.Objstate);
             Assert.NotNull(started.JtExecutionInstance.WorkStart);
 
-            Assert.True(await Transition(2, ExecutionInstanceTransition.OnHold));
+            await _session.WithoutSync(async () => Assert.True(await Transition(2, ExecutionInstanceTransition.OnHold)));
             await _session.Sync();
             var held = await data.GetWorkTaskDetailsAsync(2);
             Assert.True(held.IsOnHold);
             Assert.Equal(new[] { ExecutionInstanceTransition.OffHold }, await handler.GetSelectableTransitionsAsync(held));
 
-            Assert.True(await Transition(2, ExecutionInstanceTransition.OffHold));
-            Assert.True(await Transition(2, ExecutionInstanceTransition.Complete));
+            await _session.WithoutSync(async () =>
+            {
+                Assert.True(await Transition(2, ExecutionInstanceTransition.OffHold));
+                Assert.True(await Transition(2, ExecutionInstanceTransition.Complete));
+            });
             await _session.Sync();
             var completed = await data.GetWorkTaskDetailsAsync(2);
             Assert.Equal(JtExecutionInstanceStates.Completed, completed.JtExecutionInstance.Objstate);

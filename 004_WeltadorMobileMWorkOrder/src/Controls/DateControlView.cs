@@ -8,7 +8,6 @@ using Android.Widget;
 
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Core.Utility;
-using Weltador.Mobile.MWorkOrder.UI.Controls;
 using Weltador.Mobile.MWorkOrder.Core.Surveys;
 using Android.Support.V7.Widget;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
@@ -47,19 +46,19 @@ namespace Weltador.Mobile.MWorkOrder.Controls
             switch (Question.AnswerType)
             {
                 case SurveyAnswerType.AnswerDate:
-                    labelText = Resources.NoDateSelected;
-                    buttonText = Resources.SelectDate;
+                    labelText = Localisation.Properties.Resources.NoDateSelected;
+                    buttonText = Localisation.Properties.Resources.SelectDate;
                     break;
 
                 case SurveyAnswerType.AnswerDateTime:
-                    labelText = Resources.NoDateTimeSelected;
-                    buttonText = Resources.SelectDateTime;
+                    labelText = Localisation.Properties.Resources.NoDateTimeSelected;
+                    buttonText = Localisation.Properties.Resources.SelectDateTime;
                     break;
 
                 // Time-only questions get no date button text because that button is hidden for
                 // them.
                 case SurveyAnswerType.AnswerTime:
-                    labelText = Resources.NoTimeSelected;
+                    labelText = Localisation.Properties.Resources.NoTimeSelected;
                     break;
             }
 
@@ -85,7 +84,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
                 LayoutParameters = new ViewGroup.LayoutParams(
                 ViewGroup.LayoutParams.MatchParent,
                 ViewGroup.LayoutParams.WrapContent),
-                Text = Resources.SelectTime
+                Text = Localisation.Properties.Resources.SelectTime
             };
 
             _dateButton.Click += OnDateButtonClicked;

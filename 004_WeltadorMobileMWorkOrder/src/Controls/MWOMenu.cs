@@ -4,6 +4,7 @@ using Android.Support.Graphics.Drawable;
 using Android.Support.V4.Graphics.Drawable;
 using Android.Views;
 using Android.Widget;
+using Android.Support.V4.Content;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
@@ -25,7 +26,7 @@ using WelriVio.Framework.UI.Controls;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Services;
 using Weltador.Mobile.MWorkOrder.Screens.EiDetails;
-using Resource = WelriVio.Framework.Resource;
+using Resource = Weltador.Mobile.MWorkOrder.Resource;
 using Resources = Weltador.Mobile.MWorkOrder.Localisation.Properties.Resources;
 
 namespace Weltador.Mobile.MWorkOrder.Controls
@@ -69,7 +70,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
             _menuItems.Add(new WelriVio.UI.Controls.MenuItem(Resources.Home)
                                {
                                   OnSelected = (item, menuItem) => _navigationService.NavigateToRoot<TabbedHomeScreen>(),
-                                  Icon = Resource.Drawable.ryo_home
+                                  Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ryo_home)
                                });
          }
 
@@ -91,7 +92,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
                      _menuItems.Add(new WelriVio.UI.Controls.MenuItem(Resources.MyWork)
                                         {
                                            OnSelected = (item, menuItem) => _navigationService.NavigateTo<ExecutionInstanceList>(),
-                                           Icon = Resource.Drawable.ryo_timer,
+                                           Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ryo_timer),
                                            SubText = count.ToString()
                                         });
                   }
@@ -111,7 +112,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
                      _menuItems.Add(new WelriVio.UI.Controls.MenuItem(Resources.PoolWork)
                                         {
                                            OnSelected = (item, menuItem) => _navigationService.NavigateTo<PoolTasksList>(),
-                                           Icon = Resource.Drawable.ryo_pool_task,
+                                           Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ryo_pool_task),
                                            SubText = count.ToString()
                                         });
                   }
@@ -125,7 +126,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
             _menuItems.Add(new WelriVio.UI.Controls.MenuItem(Resources.NewWorkOrder)
                                {
                                   OnSelected = (item, menuItem) => _appNavigationService.NavigateToNewWork(NewWorkNavParam.ForNewWorkOrder()),
-                                  Icon = Resource.Drawable.ryo_new_wo
+                                  Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ryo_new_wo)
                                });
          }
 
@@ -143,7 +144,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
                      _menuItems.Add(new WelriVio.UI.Controls.MenuItem(Resources.Objects)
                                         {
                                            OnSelected = (item, menuItem) => _navigationService.NavigateTo<ObjectInfoList>(),
-                                           Icon = Resource.Drawable.ryo_objects,
+                                           Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ryo_objects),
                                            SubText = count.ToString()
                                         });
                   }
@@ -157,7 +158,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
             _menuItems.Add(new WelriVio.UI.Controls.MenuItem(Resources.MoveStock)
                                {
                                   OnSelected = (item, menuItem) => _navigationService.NavigateTo<StockMoveMenu>(),
-                                  Icon = _userInfo.MobileUserType == UserType.Warehouse ? Resource.Drawable.ryo_pack_move : Resource.Drawable.ryo_move_stock
+                                  Icon = ContextCompat.GetDrawable(Android.App.Application.Context, _userInfo.MobileUserType == UserType.Warehouse ? Resource.Drawable.ryo_pack_move : Resource.Drawable.ryo_move_stock)
                                });
          }
 
@@ -173,7 +174,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
                      _menuItems.Add(new WelriVio.UI.Controls.MenuItem(Resources.Measurements)
                                         {
                                            OnSelected = (item, menuItem) => _navigationService.NavigateTo<MeasurementList>(),
-                                           Icon = Resource.Drawable.ryo_measurement,
+                                           Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ryo_measurement),
                                            SubText = count.ToString()
                                         });
                   }
@@ -193,7 +194,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
                      _menuItems.Add(new WelriVio.UI.Controls.MenuItem(Resources.EForms)
                                         {
                                            OnSelected = (item, menuItem) => _navigationService.NavigateTo<EformsList, SurveyNavParam>(SurveyNavParam.ForSurveyEntryPoint(SurveyEntryPoint.ForEmployee())),
-                                           Icon = Resource.Drawable.ryo_eform,
+                                           Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ryo_eform),
                                            SubText = count.ToString()
                                         });
                   }
@@ -213,7 +214,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
                      _menuItems.Add(new WelriVio.UI.Controls.MenuItem(Resources.Stock)
                                         {
                                            OnSelected = (item, menuItem) => _navigationService.NavigateTo<StockList>(),
-                                           Icon = _userInfo.MobileUserType == UserType.Warehouse ? Resource.Drawable.ryo_pack_move : Resource.Drawable.ryo_move_stock,
+                                           Icon = ContextCompat.GetDrawable(Android.App.Application.Context, _userInfo.MobileUserType == UserType.Warehouse ? Resource.Drawable.ryo_pack_move : Resource.Drawable.ryo_move_stock),
                                            SubText = count.ToString()
                                         });
                   }
@@ -229,7 +230,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
             _menuItems.Add(new WelriVio.UI.Controls.MenuItem(WelriVio.UI.Properties.Resources.SyncMonitor)
                                {
                                   GroupId = SecondaryGroupId,
-                                  Icon = Resource.Drawable.ic_action_sync,
+                                  Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ic_action_sync),
                                   OnSelected = (item, menuItem) => _navigationService.NavigateTo<WelriVio.Framework.UI.Activities.SyncMonitor>()
                                });
          }
@@ -238,14 +239,14 @@ namespace Weltador.Mobile.MWorkOrder.Controls
          _menuItems.Add(new WelriVio.UI.Controls.MenuItem(WelriVio.UI.Properties.Resources.About)
                             {
                                GroupId = SecondaryGroupId,
-                               Icon = Resource.Drawable.ryo_about,
+                               Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ryo_about),
                                OnSelected = (item, menuItem) => _navigationService.NavigateTo<MWOAbout>()
                             });
          //Logout
          _menuItems.Add(new WelriVio.UI.Controls.MenuItem(Resources.Logout)
                             {
                                GroupId = SecondaryGroupId,
-                               Icon = Resource.Drawable.ryo_logout,
+                               Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ryo_logout),
                                OnSelected = async (item, menuItem) => await _app.LogoutAsync()
                             });
 
@@ -255,7 +256,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
             _menuItems.Add(new WelriVio.UI.Controls.MenuItem(WelriVio.UI.Properties.Resources.DatabaseViewer)
                                {
                                   GroupId = SecondaryGroupId,
-                                  Icon = Resource.Drawable.ic_table,
+                                  Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ic_table),
                                   OnSelected = (item, menuItem) => _navigationService.NavigateTo<DatabaseTables>()
                                });
          }
@@ -266,8 +267,8 @@ namespace Weltador.Mobile.MWorkOrder.Controls
             _menuItems.Add(new WelriVio.UI.Controls.MenuItem(Resources.BugReport)
                                {
                                   GroupId = SecondaryGroupId,
-                                  Icon = Resource.Drawable.ryo_bug_report,
-                                  OnSelected = (item, menuItem) => Resolver.Resolve<BugReporter>().CallDialog()
+                                  Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ryo_bug_report),
+                                  OnSelected = (item, menuItem) => Resolver.Resolve<BugReporter>().ShowDialog()
                                });
          }
 
@@ -276,7 +277,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
          menuItems = _menuItems;
       }
 
-      [Microsoft.Practices.Unity.InjectionMethod]
+      [Unity.InjectionMethod]
       public void Initialize(IMWOApplication app, INavigationService navigationService, IAppPermissions permissions, IDataHandler dataHandler, IUser userInfo, IAppNavigationService appNavigation, IAppParameters appParameters)
       {
          _app = app;

@@ -1,5 +1,4 @@
 using WelriVio.UI.Controls;
-using WelriVio.UI.Menus;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Utils;
@@ -39,7 +38,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
             }
         }
 
-        private FragmentPagerAdapter _pagerAdapter;
+        private AndroidX.Fragment.App.FragmentPagerAdapter _pagerAdapter;
         private TabLayout _tabLayout;
         private string _title;
         private bool _initializing;
@@ -50,7 +49,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
         {
             base.OnCreate(savedInstanceState);
             var pagerContainer = FindViewById<UmaTabPager>(Resource.Id.viewPagerContainer);
-            _pagerAdapter = (FragmentPagerAdapter)pagerContainer.Adapter;
+            _pagerAdapter = (AndroidX.Fragment.App.FragmentPagerAdapter)pagerContainer.Adapter;
             _tabLayout = FindViewById<TabLayout>(Resource.Id.tabLayout);
 
             // -1 means no tab to restore.
@@ -62,7 +61,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
             _tabLayout.TabSelected += (sender, e) => OnTabSelected(e.Tab);
         }
 
-        public override void OnAttachFragment(Fragment fragment)
+        public override void OnAttachFragment(AndroidX.Fragment.App.Fragment fragment)
         {
             base.OnAttachFragment(fragment);
             // Notes that a restored tab holds unsaved edits, so tab switching can be disabled

@@ -58,7 +58,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
 				//Need a label, or the screen reader will literally say that this control is a text edit field...
 				_confirmLabel = new AppCompatTextView(this.Context)
 				{
-					Text = Resources.ConfirmYourAnswer,
+					Text = Localisation.Properties.Resources.ConfirmYourAnswer,
 					LabelFor = _confirmationNumberField.Id,
 					Visibility = ViewStates.Gone,
 				};
@@ -117,10 +117,10 @@ namespace Weltador.Mobile.MWorkOrder.Controls
 		{
 			// Input is cleaned before CanProceed runs, so validation and the stored answer both
 			// use the cleaned text.
-			_numberField.Text = DoubleField.CleanInput(_numberField.Text);
+			_numberField.Text = DoubleField.CleanInput(_numberField.Text, null, null, null);
 			if(Question.ConfirmAnswer)
 			{
-				_confirmationNumberField.Text = DoubleField.CleanInput(_confirmationNumberField.Text);
+				_confirmationNumberField.Text = DoubleField.CleanInput(_confirmationNumberField.Text, null, null, null);
 			}
 
 			if (CanProceed)
@@ -145,7 +145,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
 			if (Question.ConfirmAnswer && _confirmationNumberField.Text != _numberField.Text)
 			{
 				await WelriVio.Framework.Resolver.Resolve<IDialogService>()
-					.Alert(Resources.Confirm, Resources.ConfirmYourAnswer, false);
+					.Alert(Localisation.Properties.Resources.Confirm, Localisation.Properties.Resources.ConfirmYourAnswer, false);
 				return false;
 			}
 			return true;

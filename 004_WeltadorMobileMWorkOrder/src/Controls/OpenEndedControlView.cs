@@ -57,7 +57,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
 			{
 				// The expected format is added to the question text on an indented second line, so
 				// it is read together with the question.
-				QuestionTextView.Text += "\n    " + string.Format(Resources.AnswerFormat, Question.AnswerMaskFormat);
+				QuestionTextView.Text += "\n    " + string.Format(Localisation.Properties.Resources.AnswerFormat, Question.AnswerMaskFormat);
 			}
 
 			ContentLayout.AddView(_answerField);
@@ -78,7 +78,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
 				//Need a label, or the screen reader will literally say that this control is a text edit field...
 				_confirmLabel = new AppCompatTextView(this.Context)
 				{
-					Text = Resources.ConfirmYourAnswer,
+					Text = Localisation.Properties.Resources.ConfirmYourAnswer,
 					LabelFor = _confirmationAnswerField.Id,
 					Visibility = Question.HasMask ? ViewStates.Visible : ViewStates.Gone,
 				};
@@ -223,7 +223,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
 			if (Question.ConfirmAnswer && _answerField.Text != _confirmationAnswerField.Text)
 			{
 				await WelriVio.Framework.Resolver.Resolve<IDialogService>()
-					.Alert(Resources.Confirm, Resources.ConfirmYourAnswer, false);
+					.Alert(Localisation.Properties.Resources.Confirm, Localisation.Properties.Resources.ConfirmYourAnswer, false);
 				return false;
 			}
 			return true;

@@ -132,7 +132,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
 			LinearLayout rootLayout = new LinearLayout(materialContext)
 			{
 				LayoutParameters = new FrameLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent),
-				Orientation = Orientation.Vertical,
+				Orientation = Android.Widget.Orientation.Vertical,
 				LayoutTransition = new LayoutTransition()
 			};
 			AddView(rootLayout);
@@ -140,7 +140,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
 			LinearLayout header = new LinearLayout(materialContext)
 			{
 				LayoutParameters = new FrameLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, (int)(48 * _scaleFactor)),
-				Orientation = Orientation.Horizontal
+				Orientation = Android.Widget.Orientation.Horizontal
 			};
 			header.SetVerticalGravity(GravityFlags.Center);
 			rootLayout.AddView(header);
@@ -181,7 +181,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
 			_contentLayout = new LinearLayout(Context)
 			{
 				LayoutParameters = new FrameLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent),
-				Orientation = Orientation.Vertical
+				Orientation = Android.Widget.Orientation.Vertical
 			};
 			rootLayout.AddView(_contentLayout);
 
@@ -195,7 +195,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
 			LinearLayout footerLayout = new LinearLayout(Context, null, Resource.Attribute.customButtonBarLayoutStyle)
 			{
 				LayoutParameters = new FrameLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent),
-				Orientation = Orientation.Horizontal
+				Orientation = Android.Widget.Orientation.Horizontal
 			};
 			footerLayout.SetGravity(GravityFlags.End | GravityFlags.CenterVertical);
 

@@ -18,11 +18,9 @@ using WelriVio.UI.Services;
 using Android.Support.V7.Widget;
 using Weltador.Mobile.MWorkOrder.Core.Utility;
 using Weltador.Mobile.MWorkOrder.Core;
-using Weltador.Mobile.MWorkOrder.UI.UmaFrameworkImplementation;
-using Weltador.Mobile.MWorkOrder.UI.Comparers;
 using Android.Graphics.Drawables.Shapes;
 using Android.Graphics;
-using Microsoft.Practices.Unity;
+using Unity;
 using WelriVio.UI.Controls;
 using WelriVio.Framework;
 using WelriVio.Utility;
@@ -182,7 +180,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
                 var isAllowedKeepWAAfterReport = await _dataHandler.IsActionAllowedByWorkflow(_workTask, "KEEP_WA_AFTER_COMPLETION");
 
                 if(!isAllowedKeepWAAfterReport)
-                   await _executionInstanceHandler.ChangeMobileWorkOrderOnReturn(_workTask);
+                   await _executionInstanceHandler.ChangeMobileWorkOrderOnReturn(_workTask, true, false, false);
 
                 //Navigating to main page if workAssignment is returned or reported or WO moved to pool
                 if (_workTask.IsReturned)
@@ -218,12 +216,12 @@ namespace Weltador.Mobile.MWorkOrder.Controls
             }
 
             //Refresh the In memory Execution instance 
-            _eventAggregator.GetEvent<WorkTaskChangedEvent>().Publish(new WorkTaskChangedEventArgs(ExecutionInstanceChangeType.Changed, WorkTasKey.ExecutionInstanceSeq, WorkTasKey.TaskSeq, WorkTasKey.MobileWorkOrderSeq, WorkTasKey.WoNo));
+            _eventAggregator.GetEvent<WorkTaskChangedEvent>().Publish(new WorkTaskChangedEventArgs(ExecutionInstanceChangeType.State, WorkTasKey.ExecutionInstanceSeq, WorkTasKey.TaskSeq, WorkTasKey.MobileWorkOrderSeq, WorkTasKey.WoNo));
 
             return ButtonSelectedResult.NavigationCompleted;
         }
 
-        protected override void ButtonColorizer(AppCompatButton button, ExecutionInstanceTransition action)
+        protected override void ButtonColorizer(AndroidX.AppCompat.Widget.AppCompatButton button, ExecutionInstanceTransition action)
         {
             // Background and text colour both come from the transition's colour, so each action
             // keeps one colour wherever it is shown.

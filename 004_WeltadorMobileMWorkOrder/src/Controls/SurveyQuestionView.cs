@@ -11,7 +11,7 @@ using Weltador.Mobile.MWorkOrder.Core.Surveys;
 using Weltador.Mobile.MWorkOrder.Data;
 using WelriVio.Framework;
 using Java.Interop;
-using Microsoft.Practices.Unity;
+using Unity;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 
 namespace Weltador.Mobile.MWorkOrder.Controls

@@ -8,7 +8,7 @@ using Weltador.Mobile.MWorkOrder.Data;
 using WelriVio.Framework;
 using WelriVio.UI.Services;
 using Java.Lang;
-using Microsoft.Practices.Unity;
+using Unity;
 using Android.Support.V7.Widget;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 

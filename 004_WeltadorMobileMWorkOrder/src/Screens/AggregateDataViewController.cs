@@ -11,7 +11,6 @@ using Android.Support.Graphics.Drawable;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Weltador.Mobile.MWorkOrder.Android;
 using Weltador.Mobile.MWorkOrder.Core.Utility;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
@@ -23,7 +22,7 @@ using WelriVio.UI;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Services;
 using WelriVio.Utility;
-using Microsoft.Practices.Unity;
+using Unity;
 using PopupMenu = Android.Widget.PopupMenu;
 using Orientation = Android.Widget.Orientation;
 
@@ -69,7 +68,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
         }
 
         [InjectionMethod]
-        public void Initialise(INavigationService navigationService, IDataHandler dataHandler, IAppPermissions permissions, IUser userInfo, Uma.Framework.Profiles.ILocalProfile localProfile)
+        public void Initialise(INavigationService navigationService, IDataHandler dataHandler, IAppPermissions permissions, IUser userInfo, WelriVio.Framework.Profiles.ILocalProfile localProfile)
         {
             _navigationService = navigationService;
             _dataHandler = dataHandler;
@@ -189,7 +188,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
         {
             // Height scales from a third of the screen width; e.g. width 1080 with margin 16:
             // (360-48-16)=296, so 98 on mobile, 222 on tablet.
-            var height = (DeviceInfo.Type == DeviceType.Mobile) ? (size.X / 3 - _margin * 3 - _margin) / 3 : (size.X / 3 - _margin * 3 - _margin) * 3 / 4;
+            var height = (DeviceInfo.Type == DeviceType.Phone) ? (size.X / 3 - _margin * 3 - _margin) / 3 : (size.X / 3 - _margin * 3 - _margin) * 3 / 4;
             // Four margins are removed before splitting; e.g. (1080-64)/3 = 338 per tile.
             var actualWidth = (size.X - _margin * 4) / _buttonsPerRow;
             var width = actualWidth;
@@ -235,7 +234,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
             {
                 LayoutParameters = new LinearLayout.LayoutParams(width, height / 2),
                 Text = header,
-                TextSize = (DeviceInfo.Type == DeviceType.Mobile) ? 22 : 12,
+                TextSize = (DeviceInfo.Type == DeviceType.Phone) ? 22 : 12,
                 Top = 10
             };
             titleLayout.AddView(headerTextView);
@@ -245,7 +244,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
             var subHeaderTextView = new TextView(_groupViewButtons.Context)
             {
                 Text = subHeader,
-                TextSize = (DeviceInfo.Type == DeviceType.Mobile) ? 15 : 10,
+                TextSize = (DeviceInfo.Type == DeviceType.Phone) ? 15 : 10,
             };
             dataLayout.AddView(subHeaderTextView, 0);
             dataLayout.SetGravity(GravityFlags.Bottom);
@@ -258,7 +257,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
             var countTextView = new TextView(_groupViewButtons.Context)
             {
                 Text = string.Format("{0:#}", count),
-                TextSize = (DeviceInfo.Type == DeviceType.Mobile) ? 20 : 11
+                TextSize = (DeviceInfo.Type == DeviceType.Phone) ? 20 : 11
             };
 
             // Colour follows the column, so the same filter has the same colour in every row; rank
@@ -300,7 +299,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
             var header = new TextView(_groupViewDropDown.Context)
             {
                 Text = _selectedItem.ToLocalisedString(),
-                TextSize = (DeviceInfo.Type == DeviceType.Mobile) ? 20 : 16,
+                TextSize = (DeviceInfo.Type == DeviceType.Phone) ? 20 : 16,
                 TextAlignment = TextAlignment.Center,
                 LayoutParameters = headerLayout,
             };
@@ -361,7 +360,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
             if (button != null)
             {
                 // Tag is the index set in GetButtonLayout and maps the tile to its filter group.
-                var navParam = _groups[(int)button.Tag].MakeEiNavParam();
+                var navParam = FilterHelper.MakeEiNavParam(_groups[(int)button.Tag]);
                 _navigationService.NavigateTo<ExecutionInstanceList, ExecutionInstancesNavParam>(navParam);
             }
 

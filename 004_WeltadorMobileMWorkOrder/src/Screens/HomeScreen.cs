@@ -14,6 +14,7 @@ using Android.Support.V7.Widget;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
+using Android.Support.V4.Content;
 using Weltador.Mobile.MWorkOrder.Controls;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
@@ -36,7 +37,7 @@ using WelriVio.Framework;
 using WelriVio.Framework.Profiles;
 using WelriVio.Framework.UI;
 using WelriVio.Utility;
-using Microsoft.Practices.Unity;
+using Unity;
 using MenuItem = WelriVio.UI.Controls.MenuItem;
 using Strings = Weltador.Mobile.MWorkOrder.Localisation.Properties.Resources;
 
@@ -127,7 +128,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
             _localProfile = localProfile;
             _summaryDefController = uiController;
 
-            if (DeviceInfo.Type == DeviceType.Handheld)
+            if (DeviceInfo.Type == DeviceType.Phone)
             {
                 // Handheld devices use six tiles per row; all other devices keep three.
                 _buttonsPerRow = 6;
@@ -183,7 +184,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
                 //Start new row
                 if (i % _buttonsPerRow == 0)
                 {
-                    rowLayout = new LinearLayout(view.Context) { LayoutParameters = rowLayoutParams, Orientation = Orientation.Horizontal };
+                    rowLayout = new LinearLayout(view.Context) { LayoutParameters = rowLayoutParams, Orientation = Android.Widget.Orientation.Horizontal };
                     // The tiles in a row share its width equally, and a short last row stretches
                     // to fill it. For example, 7 items at 3 per row give weights 1/3, 1/3 and then
                     // 1 for the lone last tile.
@@ -208,11 +209,11 @@ namespace Weltador.Mobile.MWorkOrder.Screens
                 {
                     // Tag = i is read back by UpdateFeatureItems to find this tile's menu item, so
                     // it must stay in step with _menuItems.
-                    feature = new LinearLayout(view.Context) { LayoutParameters = new LinearLayout.LayoutParams(buttonLayoutParams) { Weight = rowWeight, LeftMargin = startMargin, TopMargin = endMargin, Gravity = GravityFlags.Center }, Orientation = Orientation.Vertical, Tag = i };
+                    feature = new LinearLayout(view.Context) { LayoutParameters = new LinearLayout.LayoutParams(buttonLayoutParams) { Weight = rowWeight, LeftMargin = startMargin, TopMargin = endMargin, Gravity = GravityFlags.Center }, Orientation = Android.Widget.Orientation.Vertical, Tag = i };
                 }
                 else
                 {
-                    feature = new LinearLayout(view.Context) { LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent) { Height = buttonLayoutParams.Height, Width = buttonLayoutParams.Width, TopMargin = endMargin, LeftMargin = startMargin, RightMargin = dimension, BottomMargin = dimension, Weight = rowWeight, Gravity = GravityFlags.Center }, Orientation = Orientation.Vertical, Tag = i };
+                    feature = new LinearLayout(view.Context) { LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent) { Height = buttonLayoutParams.Height, Width = buttonLayoutParams.Width, TopMargin = endMargin, LeftMargin = startMargin, RightMargin = dimension, BottomMargin = dimension, Weight = rowWeight, Gravity = GravityFlags.Center }, Orientation = Android.Widget.Orientation.Vertical, Tag = i };
                 }
 
                 feature.SetBackgroundColor(menuItem.BackgroundColor);
@@ -229,7 +230,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
 
                 if (menuItem.Icon != null)
                 {
-                    var icon = VectorDrawableCompat.Create(view.Context.Resources, menuItem.Icon.Value, view.Context.Theme);
+                    var icon = menuItem.Icon;
                     // The icon is tinted to the label's text color so the two match on any tile
                     // background.
                     DrawableCompat.SetTint(icon, textView.CurrentTextColor);
@@ -260,7 +261,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
                 menuItems.Add(new HomeScreenMenuItem(Strings.MyWork)
                 {
                     OnSelected = (item, menuItem) => _navigationService.NavigateTo<ExecutionInstanceList>(),
-                    Icon = Resource.Drawable.icon_my_work,
+                    Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.icon_my_work),
                     BackgroundColor = new Android.Graphics.Color(Android.Support.V4.Content.ContextCompat.GetColor(view.Context, Resource.Color.screenMyWork)),
                     FeatureType = AppFeatureType.ExecutionInstances
                 });
@@ -271,7 +272,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
                 menuItems.Add(new HomeScreenMenuItem(Strings.PoolWork)
                 {
                     OnSelected = (item, menuItem) => _navigationService.NavigateTo<PoolTasksList>(),
-                    Icon = Resource.Drawable.icon_pool_work,
+                    Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.icon_pool_work),
                     BackgroundColor = new Android.Graphics.Color(92, 125, 163),
                     FeatureType = AppFeatureType.SeeMyPool
                 });
@@ -282,7 +283,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
                 menuItems.Add(new HomeScreenMenuItem(Strings.NewWorkOrder)
                 {
                     OnSelected = (item, menuItem) => _appNavigationService.NavigateToNewWork(NewWorkNavParam.ForNewWorkOrder()),
-                    Icon = Resource.Drawable.IconWorkOrder,
+                    Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.IconWorkOrder),
                     BackgroundColor = new Android.Graphics.Color(Android.Support.V4.Content.ContextCompat.GetColor(view.Context, Resource.Color.screenEdgeContactRed)),
                     FeatureType = AppFeatureType.CreateWorkOrder
                 });
@@ -293,7 +294,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
                 menuItems.Add(new HomeScreenMenuItem(Strings.Objects)
                 {
                     OnSelected = (item, menuItem) => _navigationService.NavigateTo<ObjectInfoList>(),
-                    Icon = Resource.Drawable.icon_products,
+                    Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.icon_products),
                     BackgroundColor = new Android.Graphics.Color(194, 0, 105),
                     FeatureType = AppFeatureType.SeeObjects
                 });
@@ -307,7 +308,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
                 {
                     OnSelected = (item, menuItem) => _navigationService.NavigateTo<StockMoveMenu>(),
                     BackgroundColor = new Android.Graphics.Color(Android.Support.V4.Content.ContextCompat.GetColor(view.Context, Resource.Color.screenStockTransactions)),
-                    Icon = (_userInfo.MobileUserType == UserType.Supplier ? Resource.Drawable.CustomerMoveStock : Resource.Drawable.MobileWorkerMoveStock),
+                    Icon = ContextCompat.GetDrawable(Android.App.Application.Context, (_userInfo.MobileUserType == UserType.Supplier ? Resource.Drawable.CustomerMoveStock : Resource.Drawable.MobileWorkerMoveStock)),
                     FeatureType = AppFeatureType.StockTransactions
                 });
             }
@@ -317,7 +318,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
                 menuItems.Add(new HomeScreenMenuItem(Strings.Measurements)
                 {
                     OnSelected = (item, menuItem) => _navigationService.NavigateTo<Measurements.MeasurementList>(),
-                    Icon = Resource.Drawable.iconMeasurement,
+                    Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.iconMeasurement),
                     BackgroundColor = new Android.Graphics.Color(236, 103, 6),
                     FeatureType = AppFeatureType.Measurement
                 });
@@ -328,7 +329,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
                 menuItems.Add(new HomeScreenMenuItem(Strings.EForms)
                 {
                     OnSelected = (item, menuItem) => _navigationService.NavigateTo<EformsList, SurveyNavParam>(SurveyNavParam.ForSurveyEntryPoint(SurveyEntryPoint.ForEmployee())),
-                    Icon = Resource.Drawable.iconEForm,
+                    Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.iconEForm),
                     BackgroundColor = new Android.Graphics.Color(Android.Support.V4.Content.ContextCompat.GetColor(view.Context, Resource.Color.screenMyWork)),
                     FeatureType = AppFeatureType.SeeEForms
                 });
@@ -339,7 +340,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
                 menuItems.Add(new HomeScreenMenuItem(Strings.Stock)
                 {
                     OnSelected = (item, menuItem) => _navigationService.NavigateTo<StockList>(),
-                    Icon = (_userInfo.MobileUserType == UserType.Supplier ? Resource.Drawable.CustomerStockInventory : Resource.Drawable.MobileWorkerStockInventory),
+                    Icon = ContextCompat.GetDrawable(Android.App.Application.Context, (_userInfo.MobileUserType == UserType.Supplier ? Resource.Drawable.CustomerStockInventory : Resource.Drawable.MobileWorkerStockInventory)),
                     BackgroundColor = new Android.Graphics.Color(Android.Support.V4.Content.ContextCompat.GetColor(view.Context, Resource.Color.screenStockTransactions)),
                     FeatureType = AppFeatureType.SeeStock
                 });
@@ -355,7 +356,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
             _ = Task.Run(async () =>
             {
                 //Fetch recent item info.
-                _executionInstanceList = _rds.GetRecentHistoryData(mostRecentFirst: false);
+                _executionInstanceList = _rds.GetRecentHistoryData();
 
                 // An empty or null history skips the data fetch entirely, so no recent section is
                 // shown.
@@ -393,8 +394,8 @@ namespace Weltador.Mobile.MWorkOrder.Screens
                     {
                         _menuItems.Add(new HomeScreenMenuItem(mobileIntegration.Name)
                         {
-                            OnSelected = (item, menuItem) => _appNavigationService.NavigateToIntegrationAsync(mobileIntegration, inParameters: _userInfo.GetIntegrationParameters()),
-                            Icon = Resource.Drawable.icon_integration,
+                            OnSelected = (item, menuItem) => _appNavigationService.NavigateToIntegrationAsync(mobileIntegration, _userInfo.GetIntegrationParameters()),
+                            Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.icon_integration),
                             BackgroundColor = new Android.Graphics.Color(Android.Support.V4.Content.ContextCompat.GetColor(view.Context, Resource.Color.screenMyWork)),
                             FeatureType = AppFeatureType.XamarinIntegration
                         });
@@ -412,7 +413,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
             Context context,
             ViewGroup.LayoutParams rowLayoutParams)
         {
-            var recentHeaderLayout = new LinearLayout(context) { LayoutParameters = rowLayoutParams, Orientation = Orientation.Horizontal };
+            var recentHeaderLayout = new LinearLayout(context) { LayoutParameters = rowLayoutParams, Orientation = Android.Widget.Orientation.Horizontal };
 
             _dashboardButtonLayout.AddView(recentHeaderLayout);
 
@@ -422,7 +423,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
             {
                 var summary = new ExecutionInstanceSummary(executionInstance, _dataHandler);
 
-                _dashboardButtonLayout.AddView(new LinearLayout(context) { Orientation = Orientation.Vertical, LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, 2) });
+                _dashboardButtonLayout.AddView(new LinearLayout(context) { Orientation = Android.Widget.Orientation.Vertical, LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, 2) });
 
                 //Summary card
                 var common = new SummaryPanelContainer(context);
@@ -445,7 +446,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
                 common.SetBackgroundColor(headerState.Tint(UmaColors.White, 0.9).ToUIColor());
 
                 // Cards sit side by side on app version 19 and above, and are stacked below that.
-                var feature = new LinearLayout(context) { LayoutParameters = rowLayoutParams, Orientation = (((int)App.AppVersion >= 19) ? Orientation.Horizontal : Orientation.Vertical) };
+                var feature = new LinearLayout(context) { LayoutParameters = rowLayoutParams, Orientation = (((int)App.AppVersion >= 19) ? Android.Widget.Orientation.Horizontal : Android.Widget.Orientation.Vertical) };
 
                 WorkOrderSummaryView.UpdateLeadingView(common, summary, headerState, context); ;
 

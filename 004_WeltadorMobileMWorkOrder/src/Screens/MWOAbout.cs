@@ -1,7 +1,7 @@
 namespace Weltador.Mobile.MWorkOrder.Screens
 {
     using System;
-    using Uma.Framework.UI.Activities;
+    using WelriVio.Framework.UI.Activities;
 
 	/// Android AboutActivity that is derived from the AboutView base class.
 	[global::Android.App.Activity]

@@ -6,6 +6,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
     using Android.App;
     using Android.OS;
     using WelriVio.Framework.UI.Activities;
+    using Resource = Weltador.Mobile.MWorkOrder.Resource;
 
 	[Activity(Label = "Login")]
 	public class MWOLogin : Login

@@ -9,7 +9,6 @@ using WelriVio.UI;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Services;
 using WelriVio.Utility;
-using Weltador.Mobile.MWorkOrder.Android;
 using Weltador.Mobile.MWorkOrder.Core.Utility;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
@@ -17,7 +16,7 @@ using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using Weltador.Mobile.MWorkOrder.Data.Utility;
 using Weltador.Mobile.MWorkOrder.Screens.EiDetails;
-using Microsoft.Practices.Unity;
+using Unity;
 using FloatingActionButton = Android.Support.Design.Widget.FloatingActionButton;
 using WelriVio.Framework;
 
@@ -62,7 +61,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
             {
                 // The item id holds the WorkOrderFilter value, which MenuItem_OnSelected casts
                 // back; a null title shows as empty.
-                var menuItem = new Uma.UI.Controls.MenuItem(item.Title ?? "", (int)item.Filter)
+                var menuItem = new WelriVio.UI.Controls.MenuItem(item.Title ?? "", (int)item.Filter)
                 {
                     SubText = string.Format("{0:#}", item.Count),
                 };
@@ -76,7 +75,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
             }
         }
 
-        private void MenuItem_OnSelected(Uma.UI.Controls.MenuItem menuItem, IMenuItem platformMenuItem)
+        private void MenuItem_OnSelected(WelriVio.UI.Controls.MenuItem menuItem, IMenuItem platformMenuItem)
         {
             var navParam = ExecutionInstancesNavParam.FromFilter((WorkOrderFilter)menuItem.Id);
             _navigationService.NavigateTo<ExecutionInstanceList, ExecutionInstancesNavParam>(navParam);

@@ -14,16 +14,17 @@ namespace Weltador.Mobile.MWorkOrder.Screens
     using Data.Interfaces;
     using Data.Models;
     using Data.NavParams;
-    using Uma.Framework;
-    using Uma.Framework.Data;
-    using Uma.Framework.UI;
-    using Uma.UI.Controls;
-    using Uma.UI.Forms;
-    using Uma.UI.Helpers;
+    using WelriVio.Framework;
+    using WelriVio.Framework.Data;
+    using WelriVio.Framework.UI;
+    using WelriVio.UI.Controls;
+    using WelriVio.UI.Forms;
+    using WelriVio.UI.Helpers;
     using NewWork;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using Reportin;
-    using Uma.Utility;
+    using WelriVio.Utility;
+    using Resource = Weltador.Mobile.MWorkOrder.Resource;
 
     /// <summary>
     /// Hosts the report-in steps as pages of a pager that cannot be swiped, so the Next and

@@ -2,15 +2,17 @@ namespace Weltador.Mobile.MWorkOrder.Screens
 {
 	using Android.App;
 	using Android.OS;
+	using Android.Support.V4.Content;
 	using Core.Interfaces;
 	using Data.Interfaces;
 	using Data.NavParams;
-	using Uma.Framework;
-	using Uma.Framework.Data;
-	using Uma.UI.Controls;
-	using Uma.UI.Helpers;
-	using Uma.UI.Services;
-	using Uma.Utility;
+	using WelriVio.Framework;
+	using WelriVio.Framework.Data;
+	using WelriVio.UI.Controls;
+	using WelriVio.UI.Helpers;
+	using WelriVio.UI.Services;
+	using WelriVio.Utility;
+	using Resource = Weltador.Mobile.MWorkOrder.Resource;
 
     [Activity]
     public class TabbedHomeScreen : UmaTabActivity, IBookmarkedLocation
@@ -22,7 +24,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
             // The home entry has no parent, so it is the top level in the bookmark hierarchy.
             this.BookmarkMenuItem = new BookmarkItem( Localisation.Properties.Resources.Home,null                        /* no Parent id*/)
             {
-                Icon = Resource.Drawable.Logo
+                Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.Logo)
             };
         }
 

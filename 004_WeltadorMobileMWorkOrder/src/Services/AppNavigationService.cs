@@ -210,7 +210,7 @@ namespace Weltador.Mobile.MWorkOrder.Services
             {
                 return noSurveys;
             }
-            var surveys = await _dataHandler.GetSurveysAsync(navParam.EntryPoint, onlyStart: false);
+            var surveys = await _dataHandler.GetSurveysAsync(navParam.EntryPoint, false);
             if (!surveys.Any())
             {
                 return noSurveys;

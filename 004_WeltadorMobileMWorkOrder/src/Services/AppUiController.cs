@@ -11,6 +11,7 @@ using WelriVio.Framework.Profiles;
 using WelriVio.Framework.Security;
 using WelriVio.UI.Summaries;
 using WelriVio.Utility;
+using WelriVio.Framework;
 
 namespace Weltador.Mobile.MWorkOrder.Services
 {

@@ -4,9 +4,10 @@ using Android.Support.Design.Widget;
 using Android.Util;
 using Android.Widget;
 using Weltador.Mobile.MWorkOrder.Core.Services;
-using Microsoft.Practices.Unity;
+using Unity;
 using WelriVio.UI.Services;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
+using IToastService = Weltador.Mobile.MWorkOrder.Core.Services.IToastService;
 
 namespace Weltador.Mobile.MWorkOrder.Services
 {

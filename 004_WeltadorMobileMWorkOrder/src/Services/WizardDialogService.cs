@@ -24,7 +24,7 @@ using WelriVio.UI.Forms;
 using WelriVio.UI.Model;
 using WelriVio.UI.Services;
 using WelriVio.Utility;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Weltador.Mobile.MWorkOrder.Services
 {
@@ -247,7 +247,7 @@ namespace Weltador.Mobile.MWorkOrder.Services
             if (activity != null && parameters != null && parameters.Any() && activity.GetType().GetProperty("SupportFragmentManager") != null)
             {
                 var fragMgr = (FragmentManager)((_navigationService as WelriVio.UI.Services.NavigationService)?.CurrentActivity).GetType().GetProperty("SupportFragmentManager").GetValue(activity);
-                var dialog = WizardDialog.NewInstance(parameters: parameters);
+                var dialog = WizardDialog.NewInstance(null, parameters);
                 // The result of the wizard dialog becomes the result of OpenDialog.
                 return await dialog.ShowAsync(fragMgr);
             }

@@ -6,6 +6,7 @@ namespace Weltador.Mobile.MWorkOrder.Utils
     using WelriVio.UI.Controls;
     using WelriVio.UI.Model;
     using WelriVio.UI.Services;
+    using Resource = Weltador.Mobile.MWorkOrder.Resource;
 
     public static class ActivityExtensions
     {

@@ -50,5 +50,11 @@ namespace Weltador.Mobile.MWorkOrder.Utils
                 _path = Path.Combine(Path.GetDirectoryName(_path), newName);
             });
 
+        public Task<ILocalFolderInfo> GetFolderInfoAsync() =>
+            Task.FromResult<ILocalFolderInfo>(new LocalFolderInfo(Path.GetDirectoryName(_localPath), Path.GetDirectoryName(_path)));
+
+        public Task SetReadOnly() =>
+            Task.Run(() => File.SetAttributes(_localPath, File.GetAttributes(_localPath) | FileAttributes.ReadOnly));
+
     }
 }

@@ -19,6 +19,8 @@ namespace Weltador.Mobile.MWorkOrder.Utils
 
         public string FolderPath => _path;
 
+        public string FullFolderPath => _localPath;
+
         public LocalFolderInfo(string localPath, string path)
         {
             _localPath = localPath;

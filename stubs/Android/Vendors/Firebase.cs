@@ -87,7 +87,9 @@ namespace Android.StandIn
 
 		private static IEnumerable<Type> ServiceTypes()
 		{
-			var assemblies = AppDomain.CurrentDomain.GetAssemblies().OrderBy(a => a == Device.AppAssembly ? 0 : 1);
+			// The running app's own service first; another app's, loaded but not running, last.
+			var assemblies = AppDomain.CurrentDomain.GetAssemblies()
+				.OrderBy(a => a == Device.AppAssembly ? 0 : Device.SafeTypes(a).Any(t => typeof(Android.App.Application).IsAssignableFrom(t) && t != typeof(Android.App.Application)) ? 2 : 1);
 			return assemblies.SelectMany(Device.SafeTypes).Where(t =>
 				!t.IsAbstract && typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t) &&
 				t.GetCustomAttribute<ServiceAttribute>() != null &&

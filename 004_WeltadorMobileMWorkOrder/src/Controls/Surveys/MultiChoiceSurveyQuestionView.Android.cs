@@ -10,7 +10,7 @@ using Weltador.Mobile.MWorkOrder.Core.Utility;
 using Weltador.Mobile.MWorkOrder.Data;
 using WelriVio.Framework;
 using WelriVio.UI.Services;
-using Microsoft.Practices.Unity;
+using Unity;
 using Strings = Weltador.Mobile.MWorkOrder.Localisation.Properties.Resources;
 
 namespace Weltador.Mobile.MWorkOrder.Controls.Surveys

@@ -24,7 +24,7 @@ using Weltador.Mobile.MWorkOrder.Screens.EiDetails;
 using WelriVio.Framework;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Services;
-using Microsoft.Practices.Unity;
+using Unity;
 using Weltador.Mobile.MWorkOrder.Core.Forms;
 using Weltador.Mobile.MWorkOrder.Core.Forms.WoActions;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;

@@ -11,7 +11,7 @@ using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using Weltador.Mobile.MWorkOrder.Services;
 using WelriVio.Framework;
 using Weltador.Mobile.MWorkOrder.Core.Forms.WoActions;
-using Weltador.Mobile.MWorkOrder.Screens.Measurements.NewMeasurementTab;
+using static Weltador.Mobile.MWorkOrder.Screens.Measurements.NewMeasurementTab;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails;

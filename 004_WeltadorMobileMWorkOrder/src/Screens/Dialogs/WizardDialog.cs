@@ -18,7 +18,6 @@ using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using Weltador.Mobile.MWorkOrder.Events;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
-using Weltador.Mobile.MWorkOrder.Screens.NavParams;
 using Weltador.Mobile.MWorkOrder.Screens.Surveys;
 using WelriVio.Framework;
 using WelriVio.Framework.Data;
@@ -26,15 +25,9 @@ using WelriVio.Framework.UI;
 using WelriVio.UI.Dialogs;
 using WelriVio.UI.Services;
 using Prism.Events;
-using Microsoft.Practices.Unity;
-using Weltador.Mobile.MWorkOrder.Screens.Fragments;
+using Unity;
 using Weltador.Mobile.MWorkOrder.Services;
 using Weltador.Mobile.MWorkOrder.Screens.Dialogs;
-using Weltador.Mobile.MWorkOrder.Screens.Home;
-using Weltador.Mobile.MWorkOrder.Screens.WorkCenter;
-using Weltador.Mobile.MWorkOrder.Screens.WorkOrders.ExecutionInstances;
-using Weltador.Mobile.MWorkOrder.Screens.WorkOrderTypes;
-using Weltador.Mobile.MWorkOrder.Screens.Workorders.ExecutionInstances;
 using resources = Weltador.Mobile.MWorkOrder.Localisation.Properties.Resources;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.Dialogs

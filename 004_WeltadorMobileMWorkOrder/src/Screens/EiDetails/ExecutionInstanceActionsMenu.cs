@@ -1,11 +1,10 @@
 using Android.OS;
 using Android.Views;
+using Android.Support.V4.Content;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using Weltador.Mobile.MWorkOrder.Android.Helper;
-using Weltador.Mobile.MWorkOrder.Core.Constants;
 using Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Utility;
@@ -18,7 +17,6 @@ using Weltador.Mobile.MWorkOrder.Data.Utility;
 using Weltador.Mobile.MWorkOrder.Events.EventArguments;
 using Weltador.Mobile.MWorkOrder.Events.Events;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
-using Weltador.Mobile.MWorkOrder.Screens.EiTasksStep;
 using Weltador.Mobile.MWorkOrder.Screens.Measurements;
 using Weltador.Mobile.MWorkOrder.Screens.ObjectInfo;
 using Weltador.Mobile.MWorkOrder.Screens.WoActions;
@@ -30,9 +28,7 @@ using WelriVio.UI.Services;
 using WelriVio.Utility;
 using Prism.Events;
 using Weltador.Mobile.MWorkOrder.Screens.TimeReport;
-using Weltador.Mobile.MWorkOrder.Screens.TimeReport.ViewModels;
-using Weltador.Mobile.MWorkOrder.Screens.TimeReport.Views;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
 {
@@ -48,7 +44,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            this.BuildUp();
+            Resolver.BuildUp(this);
         }
 
         /// <summary>
@@ -166,7 +162,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
                 _menuItems.Add(new MenuItemActionType(mobileIntegration.Name)
                 {
                     ActionType = ExecutionInstanceActionType.Integration,
-                    Icon = Resource.Drawable.Integration,
+                    Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.Integration),
                     OnSelected = async (item, menuItem) =>
                     {
                         // Reads _wt when the item is tapped, not when the menu was built. The
@@ -218,30 +214,30 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
                     var canShowReported = MaterialsFormData.CanShowReported(workTask);
                     var canShowUnIssue = await MaterialsFormData.CanShowUnIssue(workTask, _dataHandler);
                     var param = MaterialsNavParam.FromWorkTask(workTask.MobileWorkOrderSeq, canShowNewMaterial, canShowUnIssue, canShowQuickIssue, canShowPlanned, canShowReported);
-                    _menuItems.Add(new MenuItemActionType(Resources.Materials)
+                    _menuItems.Add(new MenuItemActionType(Localisation.Properties.Resources.Materials)
                     {
                         OnSelected = (item, menuItem) => { _navigationService.NavigateTo<MaterialTabs,MaterialsNavParam>(param); },
-                        Icon = Resource.Drawable.Materials,
+                        Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.Materials),
                         ActionType = ExecutionInstanceActionType.Materials
                     });
                     break;
 
                 case ExecutionInstanceActionType.Expenses:
                     var readOnly = workTask.AreExpensesReadOnly();
-                    _menuItems.Add(new MenuItemActionType(Resources.Expenses)
+                    _menuItems.Add(new MenuItemActionType(Localisation.Properties.Resources.Expenses)
                     {
                         OnSelected = (item, menuItem) => _navigationService.NavigateTo<ExpenseTabs,ExecutionInstancesNavParam>(navParam),
-                        Icon = Resource.Drawable.Expenses,
+                        Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.Expenses),
                         ActionType = ExecutionInstanceActionType.Expenses
                     });
                     break;
 
                 case ExecutionInstanceActionType.Pictures:
                     var canShowNewPicture = await PictureFormData.CanAddNewPictureInternal(workTask, _dataHandler);
-                    _menuItems.Add(new MenuItemActionType(Resources.Pictures)
+                    _menuItems.Add(new MenuItemActionType(Localisation.Properties.Resources.Pictures)
                     {
                         OnSelected = (item, menuItem) => _navigationService.NavigateTo<PicturesTabs,ExecutionInstancesNavParam>(navParam),
-                        Icon = Weltador.Mobile.MWorkOrder.Screens.Resource.Drawable.Picture,
+                        Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Weltador.Mobile.MWorkOrder.Resource.Drawable.Picture),
                         ActionType = ExecutionInstanceActionType.Pictures
                     });
                     break;
@@ -249,25 +245,25 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
                 case ExecutionInstanceActionType.Documents:
                     // Built from the _wt field rather than the workTask argument. AddActionItems
                     // passes the same object, so the key is the same.
-                    var docNavParam = DocumentNavParam.FromTask(_wt.ToKey());
-                    _menuItems.Add(new MenuItemActionType(Resources.Documents)
+                    var docNavParam = DocumentNavParam.FromTask(_wt.ToKey(), null);
+                    _menuItems.Add(new MenuItemActionType(Localisation.Properties.Resources.Documents)
                     {
                         OnSelected = (item, menuItem) => _navigationService.NavigateTo<DocumentsTab,DocumentNavParam>(docNavParam),
-                        Icon = Resource.Drawable.Document,
+                        Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.Document),
                         ActionType = ExecutionInstanceActionType.Documents
                     });
                     break;
                 case ExecutionInstanceActionType.TimeReport:
                     var canShowNewTimeReport = TimeReportFormData.CanShowNew(workTask);
-                    _menuItems.Add(new MenuItemActionType(Resources.TimeReport)
+                    _menuItems.Add(new MenuItemActionType(Localisation.Properties.Resources.TimeReport)
                     {
                         OnSelected = (item, menuItem) => _navigationService.NavigateTo <TimeReportTabs, ExecutionInstancesNavParam>(navParam),
-                        Icon = Resource.Drawable.TimeReport,
+                        Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.TimeReport),
                         ActionType = ExecutionInstanceActionType.TimeReport
                     });
                     break;
                 case ExecutionInstanceActionType.Surveys:
-                    _menuItems.Add(new MenuItemActionType(Resources.EForms)
+                    _menuItems.Add(new MenuItemActionType(Localisation.Properties.Resources.EForms)
                     {
                         OnSelected = (item, menuItem) =>
                         {
@@ -278,41 +274,41 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
                                     MobileWorkflowType.ExecutionInstance));
                             _navigationService.NavigateTo<EformsList,SurveyNavParam>(surveyParam);
                         },
-                        Icon = Resource.Drawable.EFormIcon,
+                        Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.EFormIcon),
                         ActionType = ExecutionInstanceActionType.Surveys
                     });
                     break;
 
                 case ExecutionInstanceActionType.Journal:
-                    _menuItems.Add(new MenuItemActionType(Resources.Journal)
+                    _menuItems.Add(new MenuItemActionType(Localisation.Properties.Resources.Journal)
                     {
                         OnSelected = (item, menuItem) => _navigationService.NavigateTo<JournalList,ExecutionInstancesNavParam>(navParam),
-                        Icon = Resource.Drawable.Journal,
+                        Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.Journal),
                         ActionType = ExecutionInstanceActionType.Journal
                     });
                     break;
 
                 case ExecutionInstanceActionType.Measurements:
-                     _menuItems.Add(new MenuItemActionType(Resources.Measurement)
+                     _menuItems.Add(new MenuItemActionType(Localisation.Properties.Resources.Measurement)
                     {
                         OnSelected = (item, menuItem) => _navigationService.NavigateTo<ObjectMeasurementList,ObjectNavParam>(
                             ObjectNavParam.FromTask(_wt.JtTask.ActualObjConnLuName,
                                 _wt.JtTask.ActualObjConnRowkey)),
-                        Icon = Resource.Drawable.Measurement,
+                        Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.Measurement),
                         ActionType = ExecutionInstanceActionType.Measurements
                     });
                     break;
                         
                 case ExecutionInstanceActionType.NewWork:
-                    _menuItems.Add(new MenuItemActionType(Resources.NewWorkOrder)
+                    _menuItems.Add(new MenuItemActionType(Localisation.Properties.Resources.NewWorkOrder)
                     {
                         OnSelected = (item, menuItem) => _appNavigationService.NavigateToNewWork(NewWorkNavParam.FromExecutionInstance(workTask,NewWorkNavParam.NewWorkType.QuickWo)),
-                        Icon = Resource.Drawable.NewWorkOrder,
+                        Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.NewWorkOrder),
                         ActionType = ExecutionInstanceActionType.NewWork
                     });
                     break;
                 case ExecutionInstanceActionType.StopTime:
-                    _menuItems.Add(new MenuItemActionType(Resources.StopTime)
+                    _menuItems.Add(new MenuItemActionType(Localisation.Properties.Resources.StopTime)
                     {
                         ActionType = ExecutionInstanceActionType.StopTime
                     });
@@ -323,7 +319,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
                     // returns are allowed, the tab screen opens; otherwise only the list opens.
                     // The choice is not re-checked on tap.
                     var canShowNew = await TaskReturnFormData.CanShowNew(workTask, _dataHandler);
-                    _menuItems.Add(new MenuItemActionType(Resources.Returns)
+                    _menuItems.Add(new MenuItemActionType(Localisation.Properties.Resources.Returns)
                     {
                         OnSelected = (item, menuItem) =>
                         {
@@ -336,46 +332,46 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
                                 _navigationService.NavigateTo<ReturnsListActivity,ExecutionInstancesNavParam>(navParam);
                             }
                         },
-                        Icon = Resource.Drawable.Return,
+                        Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.Return),
                         ActionType = ExecutionInstanceActionType.Returns
                     });
                     break;
 
                 case ExecutionInstanceActionType.TaskSteps:
-                    _menuItems.Add(new MenuItemActionType(Resources.TaskSteps)
+                    _menuItems.Add(new MenuItemActionType(Localisation.Properties.Resources.TaskSteps)
                     {
                         OnSelected = (item, menuItem) => _navigationService.NavigateTo<EiTaskStepList,ExecutionInstancesNavParam>(navParam),
-                        Icon = Resource.Drawable.TaskSteps,
+                        Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.TaskSteps),
                         ActionType = ExecutionInstanceActionType.TaskSteps
                     });
                     break;
                     
                 case ExecutionInstanceActionType.AddTask:
-                    _menuItems.Add(new MenuItemActionType(Resources.AddTask)
+                    _menuItems.Add(new MenuItemActionType(Localisation.Properties.Resources.AddTask)
                     {
                         OnSelected = (item, menuItem) => _appNavigationService.NavigateToNewWork(NewWorkNavParam.FromExecutionInstance(workTask,NewWorkNavParam.NewWorkType.Task)),
-                        Icon = Resource.Drawable.AddTask,
+                        Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.AddTask),
                         ActionType = ExecutionInstanceActionType.AddTask
                     });
                     break;
                 case ExecutionInstanceActionType.NewNonWork:
-                    _menuItems.Add(new MenuItemActionType(Resources.NewWork)
+                    _menuItems.Add(new MenuItemActionType(Localisation.Properties.Resources.NewWork)
                     {
                         OnSelected = (item, menuItem) => _appNavigationService.NavigateToNewWork(NewWorkNavParam.FromExecutionInstance(workTask,NewWorkNavParam.NewWorkType.NonWorkOrder)),
-                        Icon = Resource.Drawable.NewWork,
+                        Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.NewWork),
                         ActionType = ExecutionInstanceActionType.NewNonWork
                     });
                     break;
                 case ExecutionInstanceActionType.LinkedTasks:
-                    _menuItems.Add(new MenuItemActionType(Resources.LinkedTasks)
+                    _menuItems.Add(new MenuItemActionType(Localisation.Properties.Resources.LinkedTasks)
                     {
                         OnSelected = (item, menuItem) => _navigationService.NavigateTo<LinkedTaskList,TaskNavParam>(TaskNavParam.FromTask(workTask.MobileWorkOrderSeq,workTask.WoNo,workTask.TaskSeq)),
-                        Icon = Resource.Drawable.LinkedTask,
+                        Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.LinkedTask),
                         ActionType = ExecutionInstanceActionType.LinkedTasks
                     });
                     break;
                 case ExecutionInstanceActionType.ConnectedWorkAssignments:
-                    _menuItems.Add(new MenuItemActionType(Resources.ConnectedWorkAssignments)
+                    _menuItems.Add(new MenuItemActionType(Localisation.Properties.Resources.ConnectedWorkAssignments)
                     {
                         ActionType = ExecutionInstanceActionType.ConnectedWorkAssignments
                     });
@@ -416,7 +412,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
                 if (actionMenuItem.ActionType == ExecutionInstanceActionType.TaskSteps)
                 {
                     var compltedCount = await _dataHandler.GetCompletedActiveTaskStepsCount(_wt.TaskSeq);
-                    actionMenuItem.SubText = string.Format(Resources.CompletedToTotal, compltedCount, menuItemCount);
+                    actionMenuItem.SubText = string.Format(Localisation.Properties.Resources.CompletedToTotal, compltedCount, menuItemCount);
                 }
                 else
                 {

@@ -29,7 +29,7 @@ using WelriVio.UI.Observables;
 using WelriVio.UI.Services;
 using WelriVio.UI.Summaries;
 using WelriVio.Utility;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Logging;
 using ActionMenuItem = WelriVio.UI.Controls.ActionMenuItem;
 using ItemClickEventArgs = Android.Widget.AdapterView.ItemClickEventArgs;
@@ -52,12 +52,12 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
             base.OnCreate(savedInstanceState);
 
             this.Title = Strings.MyWork;
-            this.BuildUp();
+            Resolver.BuildUp(this);
 
             _sortButton = new ActionMenuItem(Strings.Sort)
             {
                 ShowAsAction = ShowAsAction.Always,
-                Icon = Resource.Drawable.ic_sorting_descending,
+                Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ic_sorting_descending),
                 TintColor = Resource.Color.white,
                 OnSelected = (item, menuItem) => {
 
@@ -93,7 +93,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
 
             // Without a navigation parameter, ListData keeps whatever scope it had when it was
             // injected.
-            _navParam = this.Intent.GetNavigationParameter<ExecutionInstancesNavParam>();
+            _navParam = NavigationHelper.GetNavigationParameter<ExecutionInstancesNavParam>(this.Intent);
             if (_navParam != null)
             {
                 ListData.SpecifyNavParam(_navParam);

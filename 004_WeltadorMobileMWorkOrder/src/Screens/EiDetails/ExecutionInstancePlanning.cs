@@ -5,16 +5,13 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails;
-using Weltador.Mobile.MWorkOrder.Core.Helpers;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
-using Weltador.Mobile.MWorkOrder.Screens.MyClipBoard;
 using WelriVio.Framework;
-using WelriVio.UI.DataBinding;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Helpers;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
 {

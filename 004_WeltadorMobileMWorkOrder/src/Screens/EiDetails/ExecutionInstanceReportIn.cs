@@ -7,7 +7,7 @@ using WelriVio.Framework;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Helpers;
 using ReportInFormData = Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails.ReportInFormData;
-using Res = Weltador.Mobile.MWorkOrder.Android.Resource;
+using Res = Weltador.Mobile.MWorkOrder.Resource;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
 {
@@ -26,7 +26,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
       FormData = Resolver.Resolve<ReportInFormData>();
     }
 
-    [Microsoft.Practices.Unity.InjectionMethod]
+    [Unity.InjectionMethod]
     public void Initialize(IDataHandler dataHandler)
     {
       _dataHandler = dataHandler;

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using Android.App;
 using Android.OS;
+using Android.Support.V4.Content;
 using Weltador.Mobile.MWorkOrder.Controls;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
@@ -15,7 +16,7 @@ using WelriVio.Framework;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Helpers;
 using WelriVio.UI.Services;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
 using System.Threading.Tasks;
 
@@ -64,7 +65,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
 			SetHeaderButtonPanel(_statusButtonPanel);
 			Title = Localisation.Properties.Resources.WorkTask;
 			this.BookmarkMenuItem = new BookmarkItem(this.Title);
-			BookmarkMenuItem.Icon = Resource.Drawable.menu_execution_details;
+			BookmarkMenuItem.Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.menu_execution_details);
 			
 			base.OnCreate(savedInstanceState);
 		}

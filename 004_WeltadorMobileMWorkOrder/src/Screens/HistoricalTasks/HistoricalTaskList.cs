@@ -10,7 +10,7 @@ using WelriVio.Framework;
 using WelriVio.Framework.UI;
 using WelriVio.UI.Services;
 using WelriVio.UI.Summaries;
-using Microsoft.Practices.Unity;
+using Unity;
 
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
@@ -32,7 +32,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.HistoricalTasks
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            Title = Resources.HistoricalWorkOrder;
+            Title = Localisation.Properties.Resources.HistoricalWorkOrder;
             Resolver.BuildUp(this);
             Adapter = new SummaryListAdapter<HistoricalTaskSummary>
             {

@@ -7,7 +7,7 @@ using Weltador.Mobile.MWorkOrder.Screens.Graph;
 using WelriVio.Framework;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Helpers;
-using Microsoft.Practices.Unity;
+using Unity;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using Weltador.Mobile.MWorkOrder.Data;
 

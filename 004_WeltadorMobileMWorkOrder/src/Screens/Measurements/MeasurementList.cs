@@ -16,13 +16,12 @@ using WelriVio.Framework;
 using WelriVio.Framework.Profiles;
 using WelriVio.Framework.UI;
 using WelriVio.UI;
-using WelriVio.UI.Interfaces;
 using WelriVio.UI.Services;
 using WelriVio.UI.Summaries;
 using WelriVio.Utility;
 using Microsoft.Practices.ObjectBuilder2;
-using Microsoft.Practices.Unity;
-using CardInfoDef = Weltador.Mobile.MWorkOrder.Core.CardInfoDef;
+using Unity;
+using WelriVio.UI.Helpers;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
 {
@@ -42,7 +41,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            Title = Resources.Measurements;
+            Title = Localisation.Properties.Resources.Measurements;
             Resolver.BuildUp(this);
         }
 
@@ -148,24 +147,24 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
 
                 if (date == null)
                 {
-                    section.Title = Resources.NoDate;
+                    section.Title = Localisation.Properties.Resources.NoDate;
                     // 99999 places undated items after every dated section.
                     section.SectionId = 99999;
                 }
                 else if (date.Value.Date == today)
                 {
-                    section.Title = Resources.Today;
+                    section.Title = Localisation.Properties.Resources.Today;
                     section.SectionId = 0;
                 }
                 else if (date.Value.Date == yesterday)
                 {
-                    section.Title = Resources.Yesterday;
+                    section.Title = Localisation.Properties.Resources.Yesterday;
                     section.SectionId = 1;
 
                 }
                 else if (date.Value.Date >= startOfWeek && date.Value.Date < yesterday)
                 {
-                    section.Title = Resources.ThisWeek;
+                    section.Title = Localisation.Properties.Resources.ThisWeek;
                     section.SectionId = 2;
                 }
                 else

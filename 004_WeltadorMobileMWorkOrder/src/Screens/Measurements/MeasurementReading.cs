@@ -5,15 +5,13 @@ using Android.Widget;
 using Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Services;
-using Weltador.Mobile.MWorkOrder.Core.Shell;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using Weltador.Mobile.MWorkOrder.Screens.Dialogs;
 using WelriVio.Framework;
-using WelriVio.UI.Android;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Helpers;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
@@ -61,7 +59,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
         {
         _markAsIncorrectButton = new Button(parent.Context)
             {
-                Text = Resources.MarkAsIncorrect
+                Text = Localisation.Properties.Resources.MarkAsIncorrect
             };
 
             // The handler is async void, so a failure in MarkAsIncorrectMeasurement is not

@@ -1,8 +1,7 @@
 using Android.App;
 using Android.OS;
-using Weltador.Mobile.MWorkOrder.Core.Helpers.Ids;
+using Android.Support.V4.Content;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
-using Weltador.Mobile.MWorkOrder.Core.Shell;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio.UI.Controls;
@@ -25,12 +24,12 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
         {
             base.OnCreate(savedInstanceState);
 
-            Title = Resources.Measurement;
+            Title = Localisation.Properties.Resources.Measurement;
 
             // Created with a null second argument; only the title and icon are set here.
-            BookmarkMenuItem = new BookmarkItem(Resources.Measurement, null)
+            BookmarkMenuItem = new BookmarkItem(Localisation.Properties.Resources.Measurement, null)
             {
-                Icon = Resource.Drawable.uma_truck
+                Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.uma_truck)
             };
         }
 
@@ -45,9 +44,9 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
         public override void SetupTabs()
         {
             // Tab order here is the order shown: new entry, previous list, graph.
-            AddTab<NewMeasurementTab, MeasurementNavParam>(Resources.AddNew);
-            AddTab<PreviousMeasurementListTab, MeasurementNavParam>(Resources.Previous);
-            AddTab<GraphViewTab, MeasurementNavParam>(Resources.Graph);
+            AddTab<NewMeasurementTab, MeasurementNavParam>(Localisation.Properties.Resources.AddNew);
+            AddTab<PreviousMeasurementListTab, MeasurementNavParam>(Localisation.Properties.Resources.Previous);
+            AddTab<GraphViewTab, MeasurementNavParam>(Localisation.Properties.Resources.Graph);
         }
     }
 }

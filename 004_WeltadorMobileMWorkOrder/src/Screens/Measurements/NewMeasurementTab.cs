@@ -21,12 +21,13 @@ using WelriVio.UI.Controls;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Helpers;
 using WelriVio.UI.Services;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System;
+using IToastService = Weltador.Mobile.MWorkOrder.Core.Services.IToastService;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
 {
@@ -130,7 +131,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
 
             _meterRolloverButton = new Button(Context)
             {
-                Text = Resources.ChangeMeterRollover
+                Text = Localisation.Properties.Resources.ChangeMeterRollover
             };
 
             _meterRolloverButton.Click += (object sender, System.EventArgs e) =>
@@ -202,7 +203,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
             // A preliminary reading must be processed before a meter can be set up or changed.
             if (FormData.IsPreviousMeasurementPreliminary())
             {
-                await _dialogService.Alert(string.Empty, Resources.PleaseProcessPreliminaryReadingFirst, false);
+                await _dialogService.Alert(string.Empty, Localisation.Properties.Resources.PleaseProcessPreliminaryReadingFirst, false);
                 return;
             }
 
@@ -299,11 +300,11 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
                     // id; otherwise the title is "change".
                     if (_filteredMeasurements.FirstOrDefault(x => x.Measurement.MeasurementType == MeasurementType.MeterSetup || x.Measurement.MeterId != null) == null)
                     {
-                        MeterTitle = Resources.MeterSetup;
+                        MeterTitle = Localisation.Properties.Resources.MeterSetup;
                     }
                     else
                     {
-                        MeterTitle = Resources.MeterChange;
+                        MeterTitle = Localisation.Properties.Resources.MeterChange;
                     }
                 }
                 _meterRolloverButton.Visibility = FormData.CanChangeMeterRollover ? ViewStates.Visible : ViewStates.Gone;

@@ -30,6 +30,22 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
             Resolver.BuildUp(this);
         }
 
+        [Unity.InjectionMethod]
+        public void Initialize(Data.Interfaces.IDataHandler data, WelriVio.Framework.UI.IUiController uiController,
+            INavigationService navigationService, Data.Interfaces.IUser userInfo, WelriVio.Framework.Profiles.ILocalProfile localProfile,
+            IEventAggregator eventAggregator)
+        {
+            base.Initialize(uiController);
+
+            _data = data;
+            _navigationService = navigationService;
+            _user = userInfo;
+            _eventAggregator = eventAggregator;
+            _listData = new Core.Lists.ObjectParameterListData(_data, uiController, _user, localProfile);
+
+            Items.Sort = ParameterSort;
+        }
+
         /// <summary>
         /// Orders by test point id, then parameter description; a missing test point sorts as an
         /// empty id, so those rows come first.
@@ -81,7 +97,14 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
             ProgressBar.Visibility = Android.Views.ViewStates.Visible;
 
             await _listData.LoadData(mchContract, mchCode);
-            
+
+            using (Items.DeferRefresh())
+            {
+                Items.Clear();
+                foreach (var item in _listData.Parameters)
+                    Items.Add(item);
+            }
+
             ProgressBar.Visibility = Android.Views.ViewStates.Gone;
         }
         

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using WelriVio.Framework;
-using WelriVio.UI.FA.Tasks;
 using WelriVio.UI.Helpers;
 using WelriVio.UI.Services;
 using WelriVio.UI.Summaries;
@@ -47,9 +47,9 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
             return view;
         }
 
-        [Microsoft.Practices.Unity.InjectionMethod]
+        [Unity.InjectionMethod]
         public void Initialize(Data.Interfaces.IDataHandler data, WelriVio.Framework.UI.IUiController uiController, 
-            INavigationService navigationService, Data.Interfaces.IUser userInfo, Uma.Framework.Profiles.ILocalProfile localProfile,
+            INavigationService navigationService, Data.Interfaces.IUser userInfo, WelriVio.Framework.Profiles.ILocalProfile localProfile,
             IEventAggregator eventAggregator)
         {
             // Passes null as the second argument to the base initialization.
@@ -77,11 +77,17 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
         {
             var navParams = NavigationHelper.GetNavigationParameter<Data.NavParams.MeasurementNavParam>(Activity.Intent);
 
-            await _listData.LoadData(navParams);
+            var measurement = await _data.GetMeasurementData(navParams.ParameterCode, navParams.TestPntSeq, navParams.ValueSeq);
+            await _listData.LoadData(measurement.Object, navParams.TestPntSeq, navParams.ParameterCode);
 
             // Negating the comparison sorts newest first; Comparer treats a null date as smallest,
             // so readings without a date end up last.
-            _listData.SecondaryListData.Sort((a, b) => -Comparer<DateTime?>.Default.Compare(a.Measurement.RegDate, b.Measurement.RegDate));
+            using (Items.DeferRefresh())
+            {
+                Items.Clear();
+                foreach (var item in _listData.Measures.OrderBy(m => m.Measurement.RegDate, Comparer<DateTime?>.Create((a, b) => -Comparer<DateTime?>.Default.Compare(a, b))))
+                    Items.Add(item);
+            }
         }
 
         protected override void OnItemSelected(Core.Summaries.MeasurementSummary item)

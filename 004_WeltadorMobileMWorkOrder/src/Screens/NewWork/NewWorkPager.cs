@@ -8,7 +8,7 @@ using Android.Widget;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Services;
 using WelriVio.Utility;
-using Microsoft.Practices.Unity;
+using Unity;
 using Weltador.Mobile.MWorkOrder.Core.Forms.NewWork;
 using Weltador.Mobile.MWorkOrder.Core.Forms;
 using WelriVio.UI.Helpers;

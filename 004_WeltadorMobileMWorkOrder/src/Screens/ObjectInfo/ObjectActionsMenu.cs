@@ -1,3 +1,4 @@
+using System;
 using System.Collections.ObjectModel;
 using Android.OS;
 using Android.Views;
@@ -8,7 +9,7 @@ using WelriVio.Framework;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Helpers;
 using WelriVio.UI.Services;
-using Microsoft.Practices.Unity;
+using Unity;
 using Weltador.Mobile.MWorkOrder.Screens.NewWork;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
@@ -66,8 +67,8 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
             {
                 var itemText = string.Empty;
                 // No action sets an icon, so every entry is added with a null Icon.
-                var itemIcon = null as int?;
-                MenuItem.OnSelectedDelegate onSelected = null;
+                var itemIcon = null as Android.Graphics.Drawables.Drawable;
+                Action<MenuItem, IMenuItem> onSelected = null;
 
                 switch (action)
                 {

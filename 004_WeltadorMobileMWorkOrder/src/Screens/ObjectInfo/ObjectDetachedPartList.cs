@@ -1,6 +1,5 @@
 using Android.OS;
 using Android.Views;
-using Weltador.Mobile.MWorkOrder.Core.Controllers.Models;
 using Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails;
 using Weltador.Mobile.MWorkOrder.Core.Lists;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
@@ -12,7 +11,7 @@ using WelriVio.Framework;
 using WelriVio.Framework.UI;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Helpers;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
 {

@@ -7,9 +7,10 @@ using WelriVio.Framework.UI;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Helpers;
 using WelriVio.UI.Services;
-using Microsoft.Practices.Unity;
+using Unity;
 using Android.OS;
 using Android.Views;
+using Android.Support.V4.Content;
 using WelriVio.Utility;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
@@ -43,7 +44,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
             // before the form data arrives.
             Activity.Title = navParam.MchCode;
 
-            BookmarkMenuItem = new ActionMenuItem(Activity.Title) { Icon = Resource.Drawable.ic_bookmark_white_24dp, ShowAsAction = ShowAsAction.Always };
+            BookmarkMenuItem = new ActionMenuItem(Activity.Title) { Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ic_bookmark_white_24dp), ShowAsAction = ShowAsAction.Always };
             await FormData.LoadObjectAsync(navParam.MchContract, navParam.MchCode);
             // Subscribed only after the load completes, so an address activation before then does
             // not call ShowMap.
@@ -60,7 +61,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
             }
             // Null parts become empty strings, so a partial address, for example a city alone,
             // still builds text.
-            var fullAddressText = Utils.GetFullAddressText(
+            var fullAddressText = WelriVio.Utility.Utils.GetFullAddressText(
                     (null == address.Address1 ) ? string.Empty : address.Address1,
                     (null == address.Address2) ? string.Empty : address.Address2,
                     (null == address.City) ? string.Empty : address.City,

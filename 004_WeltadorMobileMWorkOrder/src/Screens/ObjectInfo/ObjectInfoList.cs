@@ -13,7 +13,7 @@ using WelriVio.Framework.Profiles;
 using WelriVio.Framework.UI;
 using WelriVio.UI.Summaries;
 using WelriVio.UI.Services;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo

@@ -1,5 +1,6 @@
 using Android.App;
 using Android.OS;
+using Android.Support.V4.Content;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio.UI.Controls;
@@ -22,7 +23,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            BookmarkMenuItem = new BookmarkItem(Localisation.Properties.Resources.Object) { Icon = Resource.Drawable.ic_tree_bookmark_white_transparent_24dp, };
+            BookmarkMenuItem = new BookmarkItem(Localisation.Properties.Resources.Object) { Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ic_tree_bookmark_white_transparent_24dp), };
         }
 
         protected override void OnStart()

@@ -10,7 +10,7 @@ using WelriVio.Framework;
 using WelriVio.Framework.UI;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Helpers;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
 {

@@ -1,8 +1,8 @@
 using Android.App;
 using Android.OS;
 using Android.Support.V4.App;
+using Android.Support.V4.Content;
 using Weltador.Mobile.MWorkOrder.Core;
-using Weltador.Mobile.MWorkOrder.Core.Controllers.Models;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
@@ -28,7 +28,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
             base.OnCreate(savedInstanceState);
             BookmarkMenuItem = new BookmarkItem(Localisation.Properties.Resources.SpareDetails)
             {
-                Icon = Resource.Drawable.ic_bookmark_outline_white_24dp
+                Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ic_bookmark_outline_white_24dp)
             };
         }
 

@@ -7,7 +7,7 @@ using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using WelriVio.Framework;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Helpers;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Threading.Tasks;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo

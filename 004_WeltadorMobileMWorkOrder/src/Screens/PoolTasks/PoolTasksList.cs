@@ -10,7 +10,7 @@ using WelriVio.Framework;
 using WelriVio.Framework.UI;
 using WelriVio.UI.Services;
 using WelriVio.UI.Summaries;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.PoolTasks
 {
@@ -26,7 +26,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.PoolTasks
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            Title = Resources.PoolWork;
+            Title = Localisation.Properties.Resources.PoolWork;
             Resolver.BuildUp(this);
 
             // SummaryDef is read after BuildUp, so the injected values are available when the

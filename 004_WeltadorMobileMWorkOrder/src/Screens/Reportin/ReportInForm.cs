@@ -6,16 +6,13 @@ using Android.Support.V4.Content;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using ActivityTask;
 using Weltador.Mobile.MWorkOrder.Controls;
 using Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
-using Weltador.Mobile.MWorkOrder.Core.Views.Models;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
-using Weltador.Mobile.MWorkOrder.Geofence;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using Weltador.Mobile.MWorkOrder.Screens;
 using WelriVio.Data;
@@ -36,7 +33,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Reportin
     {
         private ExecutionInstancesNavParam navParam;
         private Data.Interfaces.IDataHandler _dataHandler;
-        private Uma.Framework.Data.IUpdateHandler _updateHandler;
+        private WelriVio.Framework.Data.IUpdateHandler _updateHandler;
         private IUiController _uiController;
         private IAppLookupService _appLookupService;
         private IUser _userInfo;
@@ -46,7 +43,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Reportin
         private SignatureField _signatureField;
 
         public ReportInForm(ExecutionInstancesNavParam navParam, EiFormData formData, WorkTask wt, 
-            Data.Interfaces.IDataHandler dataHandler, Uma.Framework.Data.IUpdateHandler updateHandler, 
+            Data.Interfaces.IDataHandler dataHandler, WelriVio.Framework.Data.IUpdateHandler updateHandler, 
             IUiController uiController, IAppLookupService appLookupService, IUser userInfo,
             IExecutionInstanceHandler executionInstanceHandler)
         {

@@ -20,7 +20,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Reportin
     public class ReportinPagerAdapters : FragmentStatePagerAdapter
     {
         private IDataHandler _dataHandler;
-        private Uma.Framework.Data.IUpdateHandler _updateHandler;
+        private WelriVio.Framework.Data.IUpdateHandler _updateHandler;
         private IUiController _uiController;
         private Core.Interfaces.IAppLookupService _appLookupService;
         private IUser _userInfo;
@@ -34,7 +34,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Reportin
         public List<ReportInForm> currentFormData;
         private WorkTask _wt;
 
-        public ReportinPagerAdapters(FragmentManager fm, IDataHandler dataHandler, Uma.Framework.Data.IUpdateHandler updateHandler,
+        public ReportinPagerAdapters(FragmentManager fm, IDataHandler dataHandler, WelriVio.Framework.Data.IUpdateHandler updateHandler,
            IUiController uiController, Core.Interfaces.IAppLookupService appLookupService, IUser userInfo,
            IExecutionInstanceHandler executionInstanceHandler, WorkTask wt, List<EiFormData> formDataList)
            : base(fm)
@@ -66,7 +66,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Reportin
 
         public List<EiFormData> FormDataList { get; internal set; }
 
-        public override Android.Support.V4.App.Fragment GetItem(int position)
+        public override AndroidX.Fragment.App.Fragment GetItem(int position)
         {
             ReportInForm reportInForm = new ReportInForm(navParam, FormDataList[position], _wt,
                                      _dataHandler, _updateHandler, _uiController, _appLookupService,

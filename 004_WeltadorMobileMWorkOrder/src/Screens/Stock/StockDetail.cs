@@ -4,10 +4,9 @@ using WelriVio.UI.Helpers;
 using WelriVio.Framework;
 using WelriVio.UI.Controls;
 using WelriVio.Framework.UI;
-using Microsoft.Practices.Unity;
+using Unity;
 
 using Weltador.Mobile.MWorkOrder.Core.Forms.StockDetails;
-using Weltador.Mobile.MWorkOrder.R;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using WelriVio.UI.Services;

@@ -9,16 +9,15 @@ using WelriVio.UI;
 using WelriVio.UI.Services;
 using WelriVio.UI.Summaries;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
-using Weltador.Mobile.MWorkOrder._objects;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio.UI.Helpers;
 using WelriVio.Framework;
-using Weltador.Mobile.MWorkOrder.R;
+using WelriVio.Framework.UI;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.Stock
 {
@@ -36,7 +35,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Stock
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            Title = Resources.Stock;
+            Title = Localisation.Properties.Resources.Stock;
             SetContentView(Resource.Layout.ActivityStockList);
 
             // Each row is titled by part number.

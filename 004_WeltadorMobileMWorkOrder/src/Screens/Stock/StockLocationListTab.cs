@@ -12,8 +12,7 @@ using WelriVio.UI.Controls;
 using WelriVio.UI.Helpers;
 using WelriVio.UI.Services;
 
-using Microsoft.Practices.Unity;
-using Weltador.Mobile.MWorkOrder.R;
+using Unity;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.Stock
 {

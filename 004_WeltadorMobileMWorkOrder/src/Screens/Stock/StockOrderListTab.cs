@@ -16,7 +16,7 @@ using WelriVio.UI.Helpers;
 using WelriVio.UI.Services;
 using WelriVio.UI.Summaries;
 using WelriVio.Utility;
-using Microsoft.Practices.Unity;
+using Unity;
 using Orientation = WelriVio.Utility.Orientation;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.Stock
@@ -75,7 +75,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Stock
             IDialogService dialogService = Resolver.Resolve<IDialogService>();
             // The chosen index maps to the three options in this order; any other result, such as
             // a dismissed dialog, returns false.
-            int result = await dialogService.ShowAsync(string.Empty, string.Empty, new[] { Resources.PurchaseRequisition, Resources.PurchaseOrders, Resources.RequisitionLineOrders }, false);
+            int result = await dialogService.ShowAsync(string.Empty, string.Empty, new[] { Localisation.Properties.Resources.PurchaseRequisition, Localisation.Properties.Resources.PurchaseOrders, Localisation.Properties.Resources.RequisitionLineOrders }, false);
             switch (result)
             {
                 case 0:
@@ -137,14 +137,14 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Stock
             {
                 if (item is StockOrderSummary)
                 {
-                    return Resources.PurchaseRequisition;
+                    return Localisation.Properties.Resources.PurchaseRequisition;
                 }
                 else if (item is StockPurchaseOrderSummary)
                 {
-                    return Resources.PurchaseOrders;
+                    return Localisation.Properties.Resources.PurchaseOrders;
                 }
 
-                return Resources.RequisitionLineOrders;
+                return Localisation.Properties.Resources.RequisitionLineOrders;
             }
 
             /// <summary>

@@ -1,5 +1,6 @@
 using Android.App;
 using Android.OS;
+using Android.Support.V4.Content;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio.UI.Controls;
@@ -20,10 +21,10 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Stock
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            Title = Resources.Stock;
-            BookmarkMenuItem = new BookmarkItem(Resources.Stock, null)
+            Title = Localisation.Properties.Resources.Stock;
+            BookmarkMenuItem = new BookmarkItem(Localisation.Properties.Resources.Stock, null)
             {
-                Icon = Resource.Drawable.ic_baseline_local_mall_24px
+                Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ic_baseline_local_mall_24px)
             };
         }
 
@@ -41,10 +42,10 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Stock
         /// </summary>
         public override void SetupTabs()
         {
-            AddTab<StockDetail, StockNavParam>(Resources.Details, 0);
-            AddTab<StockOrderListTab, StockNavParam>(Resources.StockOrders, 0);
-            AddTab<StockLocationListTab, StockNavParam>(Resources.StockLocations, 0);
-            AddTab<StockReservationsListTab, StockNavParam>(Resources.Reservations, 0);
+            AddTab<StockDetail, StockNavParam>(Localisation.Properties.Resources.Details, 0);
+            AddTab<StockOrderListTab, StockNavParam>(Localisation.Properties.Resources.StockOrders, 0);
+            AddTab<StockLocationListTab, StockNavParam>(Localisation.Properties.Resources.StockLocations, 0);
+            AddTab<StockReservationsListTab, StockNavParam>(Localisation.Properties.Resources.Reservations, 0);
         }
     }
 }

@@ -4,7 +4,7 @@ using Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio.Framework;
 using WelriVio.UI.Forms;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.StockMove
 {
@@ -15,7 +15,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.StockMove
 		{
 			base.OnCreate(savedInstanceState);
 
-			Title = Resources.AddTransportTask;
+			Title = Localisation.Properties.Resources.AddTransportTask;
 			GoBackOnCancel = true;
 			GoBackOnSave = true;
 			

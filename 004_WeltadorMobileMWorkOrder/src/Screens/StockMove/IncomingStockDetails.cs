@@ -7,7 +7,7 @@ using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio.Framework;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Helpers;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.StockMove
 {
@@ -20,7 +20,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.StockMove
 
             // After a save, the screen returns to the previous list instead of staying open.
             GoBackOnSave = true;
-            Title = Resources.ReceiveIncomingStock;
+            Title = Localisation.Properties.Resources.ReceiveIncomingStock;
 
             SetContentView(Resource.Layout.default_form);
             // BuildUp runs the [InjectionMethod] Initialize, which sets FormData, so it must come

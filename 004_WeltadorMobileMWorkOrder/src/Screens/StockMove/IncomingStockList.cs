@@ -11,7 +11,7 @@ using WelriVio.UI.Helpers;
 using WelriVio.UI.Lists;
 using WelriVio.UI.Services;
 using WelriVio.UI.Summaries;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.StockMove
 {
@@ -23,7 +23,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.StockMove
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            Title = Resources.IncomingStock;
+            Title = Localisation.Properties.Resources.IncomingStock;
 
             // BuildUp calls Initialize, which assigns ListData and the adapter. Both are needed by
             // LoadData and by OnStart.

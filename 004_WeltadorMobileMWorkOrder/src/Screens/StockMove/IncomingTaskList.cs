@@ -15,7 +15,7 @@ using WelriVio.Framework.UI;
 using WelriVio.UI.Lists;
 using WelriVio.UI.Services;
 using WelriVio.UI.Summaries;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.StockMove
 {
@@ -28,7 +28,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.StockMove
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            Title = Resources.IncomingTransportTasks;
+            Title = Localisation.Properties.Resources.IncomingTransportTasks;
 
             Resolver.BuildUp(this);
 

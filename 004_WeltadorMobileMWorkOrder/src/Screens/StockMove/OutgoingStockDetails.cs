@@ -9,7 +9,7 @@ using WelriVio.Framework;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Helpers;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.StockMove
 {
@@ -19,14 +19,14 @@ namespace Weltador.Mobile.MWorkOrder.Screens.StockMove
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            Title = Resources.OutgoingStockDetails;
+            Title = Localisation.Properties.Resources.OutgoingStockDetails;
 
             SetContentView(Resource.Layout.default_form);
             Resolver.BuildUp(this);
             // After a save, the screen returns to the previous screen.
             GoBackOnSave = true;
 
-            AddActionMenuItem(new ActionMenuItem(Resources.Execute)
+            AddActionMenuItem(new ActionMenuItem(Localisation.Properties.Resources.Execute)
             {
                 ShowAsAction = ShowAsAction.Always,
                 OnSelected = async (item, menuItem) =>

@@ -11,9 +11,9 @@ using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using WelriVio.UI.Helpers;
 using WelriVio.UI.Services;
-using Microsoft.Practices.Unity;
+using Unity;
 using WelriVio.UI.Controls;
-using WelriVio.UI.Controls.Forms;
+using WelriVio.Framework;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.Surveys
 {

@@ -15,7 +15,7 @@ using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio.Framework;
 using WelriVio.UI.Services;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.Surveys
 {
@@ -293,7 +293,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Surveys
 					surveyQuestionView.BecameActive -= ActiveQuestionViewChanged;
 
 					// Cancel last and don't go back in changes when the current question changes (implicitly saving current view)
-					SurveyRunner.CancelLastQuestion(resetAnswer: false);
+					SurveyRunner.CancelLastQuestion(false);
 				}
 
 				_containerView.RemoveView(x.Value);

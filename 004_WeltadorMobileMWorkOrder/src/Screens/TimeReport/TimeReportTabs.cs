@@ -1,11 +1,11 @@
 using Android.App;
 using Android.OS;
-using Weltador.Mobile.MWorkOrder.Core.Initializers;
+using Android.Support.V4.Content;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using WelriVio.Framework;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Services;
-using Microsoft.Practices.Unity;
+using Unity;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.TimeReport
@@ -22,7 +22,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.TimeReport
 
             BookmarkMenuItem = new MenuItem(this.Title)
             {
-                Icon = 2130837671
+                Icon = ContextCompat.GetDrawable(Android.App.Application.Context, 2130837671)
             };
 
             // Injection runs after the bookmark item is built, so its constructor cannot depend on
@@ -34,8 +34,8 @@ namespace Weltador.Mobile.MWorkOrder.Screens.TimeReport
         {
             // Both tabs take the same ExecutionInstancesNavParam, which each one reads from its
             // Arguments.
-            AddTab<AddNewTimeReport, ExecutionInstancesNavParam>(Resources.TimeReportCreateTitle, 0);
-            AddTab<TimeReportList, ExecutionInstancesNavParam>(Resources.PreviousTimeReports, 0);
+            AddTab<AddNewTimeReport, ExecutionInstancesNavParam>(Localisation.Properties.Resources.TimeReportCreateTitle, 0);
+            AddTab<TimeReportList, ExecutionInstancesNavParam>(Localisation.Properties.Resources.PreviousTimeReports, 0);
         }
     }
 }

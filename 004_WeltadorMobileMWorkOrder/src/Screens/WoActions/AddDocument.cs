@@ -12,8 +12,9 @@ using WelriVio.Framework.UI;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Helpers;
 using WelriVio.UI.Services;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
+using IToastService = Weltador.Mobile.MWorkOrder.Core.Services.IToastService;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
 {

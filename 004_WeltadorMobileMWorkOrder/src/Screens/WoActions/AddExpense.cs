@@ -5,7 +5,7 @@ using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using WelriVio.Framework;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Helpers;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
 {

@@ -10,7 +10,7 @@ using WelriVio.Framework;
 using WelriVio.UI.Fields;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Helpers;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
@@ -80,7 +80,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
             base.OnHasChangesChanged();
             if (FormData != null && !FormData.HasChanges)
             {
-                if (FormData.Form.EditState == FieldEditState.Read)
+                if (FormData.Form.EditState == FieldEditState.ReadOnly)
                 {
                     _navigation.GoBack();
                 }

@@ -12,12 +12,12 @@ using WelriVio.Utility;
 using WelriVio.UI.Services;
 using WelriVio.UI.Helpers;
 using Android.Content;
-using Microsoft.Practices.Unity;
+using Unity;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using Weltador.Mobile.MWorkOrder.Events.Events;
-using WelriVio.Framework.Service;
+using IToastService = Weltador.Mobile.MWorkOrder.Core.Services.IToastService;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
 {

@@ -12,7 +12,7 @@ using WelriVio.Framework;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Helpers;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
@@ -149,7 +149,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
         public async void Unissue()
         {
             // Closes the screen only on Ok; any other result leaves the details open.
-            if (await FormData.UnissueAsync() == MaterialsFormData.ActionResult.Ok)
+            if (await FormData.UnissueAsync() == MaterialsFormData.ActionResult.Saved)
                 Finish();
         }
     }

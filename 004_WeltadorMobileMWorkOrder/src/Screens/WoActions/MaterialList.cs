@@ -8,7 +8,7 @@ using WelriVio.Framework.UI;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Helpers;
 using WelriVio.UI.Services;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
 {
@@ -83,8 +83,8 @@ namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
             // Anything other than Planned shows reported materials.
             if (_navParam != null)
                 ListData.MaterialsToShow = _navParam.PlannedOrReported == MaterialsDetailsTypes.Planned
-                    ? Data.Enumerations.MaterialView.PlannedMaterials
-                    : Data.Enumerations.MaterialView.ReportedMaterials;
+                    ? Data.Enumerations.MaterialView.Planned
+                    : Data.Enumerations.MaterialView.Reported;
             if (_navParam != null)
                 if (_navParam.MobileWorkOrderSeq.HasValue)
                 {

@@ -6,7 +6,7 @@ using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Models;
 using WelriVio.Framework;
 using Weltador.Mobile.MWorkOrder.Data;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
 {

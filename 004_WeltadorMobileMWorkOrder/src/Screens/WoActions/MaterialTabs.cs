@@ -10,7 +10,7 @@ using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using WelriVio.Framework;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Helpers;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Collections.Generic;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
@@ -150,7 +150,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
                 };
                 await _wizardDialogService.OpenDialog(steps);
             }
-            else if (response == MaterialsFormData.ActionResult.Ok)
+            else if (response == MaterialsFormData.ActionResult.Saved)
             {
                 _toast.Show(Localisation.Properties.Resources.MaterialSuccessfullyReported);
             }

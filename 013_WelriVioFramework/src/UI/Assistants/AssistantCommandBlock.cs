@@ -16,6 +16,8 @@ namespace WelriVio.Framework.UI.Assistants
     /// </summary>
     public sealed class AssistantCommandBlock : CommandBlock
     {
+        private (bool HasPrevious, bool HasNext, bool CanFinish)? _stepStates;
+
         public AssistantCommandItem Previous { get; }
         public AssistantCommandItem Next { get; }
         public AssistantCommandItem Finish { get; }
@@ -31,15 +33,26 @@ namespace WelriVio.Framework.UI.Assistants
         }
 
         /// <summary>
-        /// Shows and enables the step buttons for the step the assistant is on.
+        /// Shows and enables the step buttons for the step the assistant is on; they are enabled
+        /// again with these flags when an update that was running ends.
         /// </summary>
         public void UpdateStepStates(bool hasPrevious, bool hasNext, bool canFinish)
         {
+            _stepStates = (hasPrevious, hasNext, canFinish);
             var isUpdating = UpdatingState.IsAnythingUpdating;
             Previous.SetState(hasPrevious, hasPrevious && !isUpdating);
             Next.SetState(hasNext, hasNext && !isUpdating);
             Finish.SetState(true, canFinish && !isUpdating);
             Cancel.SetState(true, !isUpdating);
+        }
+
+        protected override void UpdateStates()
+        {
+            base.UpdateStates();
+            if (_stepStates is { } states)
+            {
+                UpdateStepStates(states.HasPrevious, states.HasNext, states.CanFinish);
+            }
         }
     }
 

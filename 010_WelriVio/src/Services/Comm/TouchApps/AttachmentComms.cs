@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Weltador.Cloud.Client.Entities;
-using Weltador.Cloud.Client.Types;
+using Weltador.Cloud.Client.Comm;
 using Weltador.Cloud.Client.Utils;
-using WelriVio.Comm.TouchApps;
 using WelriVio.Services.Attachments;
 
 namespace WelriVio.Services.Comm.TouchApps
@@ -14,7 +13,7 @@ namespace WelriVio.Services.Comm.TouchApps
     /// </summary>
     public sealed class AttachmentComms : IAttachmentComms
     {
-        private readonly TouchAppsComms _comms;
+        private readonly TouchAppsCommsBase _comms;
 
         public AttachmentComms(IWeltadorConnection connection)
         {
@@ -23,7 +22,7 @@ namespace WelriVio.Services.Comm.TouchApps
 
         public bool IsOnline
         {
-            get { return _comms.IsAvailable(); }
+            get { return _comms.IsAvailable().Result; }
         }
 
         public int DeviceId => _comms.DeviceId;
@@ -33,7 +32,7 @@ namespace WelriVio.Services.Comm.TouchApps
             var query = queryParams.ToParamString();
             // Only the stream is copied out of the response, so the caller owns it and must
             // dispose of it.
-            CallResponseStream response = await _comms.GetStream(resourceName, query);
+            CallResponseStream response = await _comms.GetFileAsResponseStream(resourceName, "(" + query + ")");
             ReponseStream reponseStream = new ReponseStream()
             {
                 Stream = response.Stream
@@ -45,9 +44,8 @@ namespace WelriVio.Services.Comm.TouchApps
         {
             var query = queryParams.ToParamString();
             
-            // The upload is sent as binary with the caller's eTag for concurrency, while the 1L is
-            // passed as is.
-            await _comms.PatchStream(resourceName, query, binaryColumn, stream, DataFormat.Binary, eTag, 1L, offline, fileName);
+            // The file goes as the binary column of the row the keys name.
+            await _comms.UploadDocumentFile(resourceName, "(" + query + ")/" + binaryColumn, stream);
         }
     }
 }

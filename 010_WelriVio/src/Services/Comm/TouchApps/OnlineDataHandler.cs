@@ -4,7 +4,6 @@ using WelriVio.AppData.Messages;
 using WelriVio.AppData.Online;
 using WelriVio.AppData.Execution;
 using WelriVio.Data;
-using WelriVio.Services.ServiceImpl;
 using WelriVio.Utility;
 using Prism.Events;
 using System;
@@ -33,7 +32,7 @@ namespace WelriVio.Services.Comm.TouchApps
       readonly IClientKeysMapper _clientKeysMapper;
       readonly ILogger _logger;
       readonly IEventAggregator _eventAggregator;
-      readonly TouchAppsComms _comms;
+      readonly TouchAppsCommsBase _comms;
 
       public OnlineDataHandler(IWeltadorConnection connection, IPerfLogger perfLogger, ILogger logger, IMetadata metadata,
          IClientKeysMapper clientKeysMapper, IEventAggregator eventAggregator)
@@ -61,7 +60,7 @@ namespace WelriVio.Services.Comm.TouchApps
       }
       public bool IsOnline
       {
-         get { return _comms.IsAvailable(); }
+         get { return _comms.IsAvailable().Result; }
       }
 
       public async Task<EntityQueryResult> GetRecordsAsync(EntityQuery query, CancellationToken cancelToken)
@@ -90,7 +89,7 @@ namespace WelriVio.Services.Comm.TouchApps
             // reaches the caller unchanged.
             try
             {
-               return (EntityQueryResult) await _comms.DownloadCustomResourceAsync(resource, cancelToken: cancelToken);
+               return (EntityQueryResult) await _comms.DownloadCustomResourceAsync(resource, 0, 0, cancelToken);
             }
             catch (CloudException x) when (x.InnerException is OperationCanceledException)
             {
@@ -118,7 +117,7 @@ namespace WelriVio.Services.Comm.TouchApps
                ClientKeysMapper = _clientKeysMapper,
                CrudOperation = CrudOperation.Prepare
             };
-            return (ExecuteResult) await _comms.DownloadCustomResourceAsync(resource, cancelToken: cancelToken);
+            return (ExecuteResult) await _comms.DownloadCustomResourceAsync(resource, 0, 0, cancelToken);
          });
       }
 
@@ -228,19 +227,9 @@ namespace WelriVio.Services.Comm.TouchApps
                ReturnType = _metadata.FindAction(projectionName, name)?.ReturnType
             };
 
-            ExecuteResult result;
-            // Does the call contain binary parameters?
-            CpiAction action = _metadata.FindAction(projectionName, name);
-            // Any Streamable or LargeBinary parameter sends the action through the streaming
-            // upload instead of a plain POST. A missing action or parameter list counts as false.
-            if (action?.Parameters?.Any(x=>x.DataType == CpiDataType.Streamable || x.DataType == CpiDataType.LargeBinary)==true)
-            {
-               result = await _comms.StreamLobActionCustomResourceAsync(resource, cancelToken: cancelToken);
-            }
-            else
-            {
-               result = (ExecuteResult) await _comms.PostCustomResourceAsync(resource, cancelToken: cancelToken);
-            }
+            // Binary parameters go in the body as well: the streaming upload through the temporary
+            // LOB store is not in this version's comms.
+            var result = (ExecuteResult) await _comms.PostCustomResourceAsync(resource, cancelToken: cancelToken);
 
             if (!result.Failed)
                FireDataChangeEventForCall(ActionInfo.Get(_metadata, projectionName, name));
@@ -304,7 +293,7 @@ namespace WelriVio.Services.Comm.TouchApps
                Data = MessageUtils.ParametersToJObject(parameters, true),
                ReturnType = _metadata.FindFunction(projectionName, name)?.ReturnType
             };
-            return (ExecuteResult) await _comms.DownloadCustomResourceAsync(resource, cancelToken: cancelToken);
+            return (ExecuteResult) await _comms.DownloadCustomResourceAsync(resource, 0, 0, cancelToken);
          });
       }
 
@@ -333,7 +322,7 @@ namespace WelriVio.Services.Comm.TouchApps
             MessageUtils.AddParametersToJObject(parameters, data, true);
             resource.Data = data;
 
-            return (ExecuteResult) await _comms.DownloadCustomResourceAsync(resource, cancelToken: cancelToken);
+            return (ExecuteResult) await _comms.DownloadCustomResourceAsync(resource, 0, 0, cancelToken);
          });
       }
 

@@ -558,6 +558,31 @@ namespace WelriVio.Services.Comm.TouchApps
             return result;
         }
 
+        public async Task<object> PostCustomResourceAsync<T>(T resource, CancellationToken cancelToken = default(CancellationToken), string etag = null) where T : BaseResource, ICustomResourceSerializer
+        {
+            object result = null;
+            await HandleAuthenticatedRequest(async () =>
+            {
+                result = await new CustomSerializedResourceProxy<T>(resource).ExecutePostAsync(0, 0, cancelToken, etag).ConfigureAwait(false);
+            }, false).ConfigureAwait(false);
+            return result;
+        }
+
+        public async Task<object> PatchCustomResourceAsync<T>(T resource, CancellationToken cancelToken = default(CancellationToken), string etag = null) where T : BaseResource, ICustomResourceSerializer
+        {
+            object result = null;
+            await HandleAuthenticatedRequest(async () =>
+            {
+                result = await new CustomSerializedResourceProxy<T>(resource).ExecutePatchAsync(etag, cancelToken).ConfigureAwait(false);
+            }, false).ConfigureAwait(false);
+            return result;
+        }
+
+        public Task DeleteCustomResourceAsync<T>(T resource, string etag = null) where T : BaseResource, ICustomResourceSerializer
+        {
+            return HandleAuthenticatedRequest(() => new CustomSerializedResourceProxy<T>(resource).ExecuteDeleteAsync(etag), false);
+        }
+
         public int DeviceId => _account?.DeviceId ?? -1;
 
         public string UserName => _account?.UserName;

@@ -4,7 +4,11 @@ using Android.Content;
 using Android.OS;
 using AndroidX.Core.App;
 using Firebase.Messaging;
+using WelriVio.Framework.RemoteAssistance;
 using WelriVio.Localization;
+using WelriVio.RemoteAssistance;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 
 namespace WelriVio.Framework.Services
@@ -18,6 +22,28 @@ namespace WelriVio.Framework.Services
 
         public override void OnMessageReceived(RemoteMessage message)
         {
+            // A remote-assistance push carries its notification as JSON; it goes to the call
+            // screens, and a call cancelled before it was answered is shown as a missed call.
+            if (message.Data.TryGetValue("remote_assistance", out var remoteAssistanceJson))
+            {
+                var remoteAssistance = JsonConvert.DeserializeObject<RemoteAssistanceNotification>(remoteAssistanceJson, new StringEnumConverter());
+                if (Resolver.TryResolve<IRemoteAssistanceDialogManager>(out var dialogManager))
+                    dialogManager.HandlePushNotification(remoteAssistance);
+                var missedCall = RemoteAssistanceNotifications.GetMissedCallNotification(remoteAssistance, this);
+                if (missedCall.Count > 0 && GetSystemService(NotificationService) is NotificationManager manager)
+                {
+                    SetupNotificationChannel(manager);
+                    manager.Notify((int)missedCall["NOTIFICATION_ID"], new NotificationCompat.Builder(this, NotificationChannelId)
+                        .SetContentIntent((PendingIntent)missedCall["PENDING_INTENT"])
+                        .SetContentTitle((string)missedCall["CONTENT_TITLE"])
+                        .SetContentText((string)missedCall["CONTENT_TEXT"])
+                        .SetSmallIcon(Resources.GetIdentifier("pushnotification_icon", "drawable", PackageName))
+                        .SetAutoCancel(true)
+                        .Build());
+                }
+                return;
+            }
+
             bool hasNotification = false;
             bool isBringToFrontNotification = false;
             string title = null;

@@ -1,0 +1,41 @@
+using Android.App;
+using Android.OS;
+using Weltador.Mobile.MWorkOrder.Core.Lists;
+using Weltador.Mobile.MWorkOrder.Core.Summaries;
+using Weltador.Mobile.MWorkOrder.Data.NavParams;
+using WelriVio.Framework;
+using WelriVio.Framework.UI;
+using WelriVio.UI.Helpers;
+using WelriVio.UI.Summaries;
+using Unity;
+
+namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
+{
+    /// <summary>
+    /// The type designation attributes of an object.
+    /// </summary>
+    [Activity]
+    public class TypeDesignationList : SummaryListActivity<TypeDesignationListData, ObjectTypeDesignationSummary>
+    {
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            Title = Localisation.Properties.Resources.TypeDesignation;
+            Resolver.BuildUp(this);
+        }
+
+        [InjectionMethod]
+        public void Initialize(TypeDesignationListData listData, IUiController uiController)
+        {
+            base.Initialize(uiController);
+            ListData = listData;
+        }
+
+        protected override async void OnStart()
+        {
+            base.OnStart();
+            var navParam = NavigationHelper.GetNavigationParameter<ObjectNavParam>(Intent);
+            await ListData.LoadData(navParam.MchContract, navParam.MchCode);
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using Weltador.Mobile.MWorkOrder.Data.NavParams;
+using Weltador.Mobile.MWorkOrder.Screens.EiDetails;
+using Weltador.Mobile.MWorkOrder.Screens.NewWork;
+using Weltador.Mobile.MWorkOrder.Screens.Stock;
+
+namespace Weltador.Mobile.MWorkOrder.Services
+{
+    /// <summary>
+    /// The rest of the navigation routes. Questionnaires by name, PO receipts, purchase requests
+    /// and task-step pictures have no screen in this app, so those routes report false.
+    /// </summary>
+    public partial class AppNavigationService
+    {
+        public bool NavigateToExecutionInstanceDetail(ExecutionInstancesNavParam navParam)
+        {
+            _navigationService.NavigateTo<ExecutionInstanceTabs, ExecutionInstancesNavParam>(navParam);
+            return true;
+        }
+
+        public bool NavigateToPoolTaskDetail(TaskNavParam navParam)
+        {
+            _navigationService.NavigateTo<ExecutionInstanceTabs, TaskNavParam>(navParam);
+            return true;
+        }
+
+        public bool NavigateToStockDetail(StockNavParam filter)
+        {
+            _navigationService.NavigateTo<StockTabs, StockNavParam>(filter);
+            return true;
+        }
+
+        public bool NavigateToNewWork(ObjectNavParam navParam)
+        {
+            _navigationService.NavigateTo<NewWorkPager, ObjectNavParam>(navParam);
+            return true;
+        }
+
+        public bool NavigateToQuestionnaire(string survey) => false;
+
+        public bool NavigateToPoReceipt(PoReceiptNavParam navParam) => false;
+
+        public bool NavigateToPurchaseRequest(PurchaseRequestNavParam navParam) => false;
+
+        public bool NavigateToPicturesList(TaskStepsNavParam parameter) => false;
+
+        public bool NavigateToNewPicture(TaskStepsNavParam parameter) => false;
+    }
+}
