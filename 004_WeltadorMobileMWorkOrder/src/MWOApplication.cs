@@ -105,6 +105,8 @@ namespace Weltador.Mobile.MWorkOrder
             INavigationService navigationService = new NavigationService(application);
             appContainer.RegisterInstance<INavigationService>(navigationService);
             appContainer.RegisterType<WelriVio.UI.Navigation.ISystemNavigator, SystemNavigator>(new ContainerControlledLifetimeManager());
+            appContainer.RegisterInstance<WelriVio.UI.Navigation.INavigator>(new Navigator(application));
+            appContainer.RegisterInstance<WelriVio.Framework.UI.Assistants.IAssistantDialogService>(new WelriVio.Framework.UI.DynamicAssistants.AssistantDialogService(activityService));
 
             // The barcode service needs the activity service to reach the current screen, so the
             // activity service is registered first.
@@ -121,6 +123,7 @@ namespace Weltador.Mobile.MWorkOrder
             // The two handlers above are registered before the base registrations run, and the UI
             // types after them, so the order decides which mappings end up in the container.
             base.OnRegisterInitializedDependencies(initializedContainer);
+            initializedContainer.RegisterType<WelriVio.Framework.RemoteAssistance.IRemoteAssistanceDialogManager, WelriVio.Framework.UI.RemoteAssistance.RemoteAssistanceDialogManager>(new ContainerControlledLifetimeManager());
 
             //Platform specific UI componenets
             initializedContainer.RegisterType<IAppNavigationService, AppNavigationService>(new ContainerControlledLifetimeManager());
