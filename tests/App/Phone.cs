@@ -171,10 +171,17 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             var line = _process.StandardOutput.ReadLine();
             Assert.True(line != null && line.StartsWith(ListeningPrefix, StringComparison.Ordinal), "stubs/Server did not start: " + line);
             Url = line.Substring(ListeningPrefix.Length).Split(' ')[0].TrimEnd('/');
-            _process.StandardOutput.ReadToEndAsync();
+            System.Threading.Tasks.Task.Run(() =>
+            {
+                for (var request = _process.StandardOutput.ReadLine(); request != null; request = _process.StandardOutput.ReadLine())
+                    Requests.Enqueue(request);
+            });
         }
 
         public string Url { get; }
+
+        /// <summary>The requests the server took, one line each ("POST /path -> 200").</summary>
+        public System.Collections.Concurrent.ConcurrentQueue<string> Requests { get; } = new System.Collections.Concurrent.ConcurrentQueue<string>();
 
         public void Dispose()
         {
