@@ -98,10 +98,18 @@ namespace WeltadorServerStub
         /// <summary>
         /// A row added in the back office: it is not sent to the devices.
         /// </summary>
-        public void InsertRow(string table, JsonObject values)
+        public void InsertRow(string table, JsonObject values, bool send)
         {
+            foreach (var column in values.ToArray())
+                if (column.Value is JsonValue value && value.TryGetValue(out string text) && RelativeDate.IsMatch(text))
+                    values[column.Key] = ResolveDate(text);
             lock (_lock)
-                Insert(table, values);
+            {
+                var row = Insert(table, values);
+                if (send)
+                    foreach (var device in _devices.Values.Where(x => x.Initialized && !x.Disabled))
+                        Enqueue(device, "INSERT", null, TableData(table, row));
+            }
         }
 
         public void Deactivate(int deviceId)

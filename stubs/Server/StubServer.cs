@@ -131,7 +131,7 @@ namespace WeltadorServerStub
             }
             if (path.EndsWith("/stub/insert", StringComparison.OrdinalIgnoreCase))
             {
-                Store.InsertRow(request.QueryString["table"], JsonNode.Parse(body).AsObject());
+                Store.InsertRow(request.QueryString["table"], JsonNode.Parse(body).AsObject(), request.QueryString["send"] == "true");
                 WriteJson(request, response, new JsonObject { ["value"] = true });
                 return;
             }

@@ -167,21 +167,17 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
                 dir = dir.Parent;
             var dll = Directory.GetFiles(Path.Combine(dir.FullName, "stubs", "Server", "bin"), "WeltadorServerStub.dll", SearchOption.AllDirectories)
                 .OrderByDescending(File.GetLastWriteTimeUtc).First();
+            Dll = dll;
             _process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" --port 0") { RedirectStandardOutput = true, UseShellExecute = false });
             var line = _process.StandardOutput.ReadLine();
             Assert.True(line != null && line.StartsWith(ListeningPrefix, StringComparison.Ordinal), "stubs/Server did not start: " + line);
             Url = line.Substring(ListeningPrefix.Length).Split(' ')[0].TrimEnd('/');
-            System.Threading.Tasks.Task.Run(() =>
-            {
-                for (var request = _process.StandardOutput.ReadLine(); request != null; request = _process.StandardOutput.ReadLine())
-                    Requests.Enqueue(request);
-            });
+            _process.StandardOutput.ReadToEndAsync();
         }
 
         public string Url { get; }
 
-        /// <summary>The requests the server took, one line each ("POST /path -> 200").</summary>
-        public System.Collections.Concurrent.ConcurrentQueue<string> Requests { get; } = new System.Collections.Concurrent.ConcurrentQueue<string>();
+        public string Dll { get; }
 
         public void Dispose()
         {
