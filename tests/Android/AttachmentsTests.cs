@@ -26,33 +26,27 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
         {
             using var device = AndroidTestHost.Start();
             using var account = new OfflineAccount(device, 7302);
-            var documents = new TestDocumentHandler();
-            documents.Documents.Add(new DocRevisionInfo { DocumentRevision = new DocReferenceObject { Title = "Pump manual" }, EdmFile = new EdmFile { FileName = "pump.pdf" } });
-            device.Container.RegisterInstance<IDocumentHandler>(documents);
-            device.Container.RegisterInstance<IMediaHandler>(new NoMedia());
+            device.Container.RegisterInstance<ILocalStorage>(new Weltador.Mobile.MWorkOrder.Utils.LocalStorage());
             var navigator = new Navigator((global::Android.App.Application)global::Android.App.Application.Context);
             device.Container.RegisterInstance<INavigator>(navigator);
             account.Login();
+            var ctx = account.Db.CreateDataContext();
+            ctx.MobileDocClasses.InsertOnSubmit(new MobileDocClass { DocClass = "MANUAL" });
+            ctx.ObjectConnectionConfigs.InsertOnSubmit(new ObjectConnectionConfig { Entity = "WorkOrder", ProviderName = "DocReferenceObject" });
+            ctx.SubmitChanges(false);
+            DocumentHandler.CreateAndConnectDoc(ctx, "WorkOrder", "WO_NO=1^", "Pump manual", out var issue, out _);
+            ctx.EdmFiles.InsertOnSubmit(new EdmFile { DocClass = issue.DocClass, DocNo = issue.DocNo, DocSheet = issue.DocSheet, DocRev = issue.DocRev, DocType = "ORIGINAL", FileNo = 1, FileName = "pump.pdf" });
+            ctx.SubmitChanges(false);
             AndroidTestHost.Launch<HostActivity>();
 
             AndroidTestHost.Await(() => navigator.NavigateToAsync(FrameworkLocations.Attachments, new AttachmentNavParam("Attachments", "WorkOrder", "WO_NO=1^", false).ToNavigationParameter()));
 
             Assert.IsType<AttachmentsActivity>(Device.CurrentActivity);
             var documentsTab = string.Format(WelriVio.Localization.Strings.DocumentsCount, 1);
-            Assert.Contains(documentsTab, Screen.Describe());
+            RemoteAssistanceTests.WaitFor(() => Screen.Describe().Contains(documentsTab));
             Driver.Tap(documentsTab);
             Assert.True(Driver.Find("Pump manual") != null, Screen.Describe());
             AndroidTestHost.AssertNoCrash();
-        }
-
-        private sealed class NoMedia : IMediaHandler
-        {
-            public Task<bool> IsEnabledFor(string entityName) => Task.FromResult(true);
-            public Task<int> GetMediaCountAsync(string entityName, string keyRef) => Task.FromResult(0);
-            public Task<IReadOnlyList<MediaInfo>> GetMediaAsync(string entityName, string keyRef) => Task.FromResult<IReadOnlyList<MediaInfo>>(new MediaInfo[0]);
-            public Task<ILocalFileInfo> GetLocalFileForMediaAsync(MediaLibraryItem mediaItem) => Task.FromResult<ILocalFileInfo>(null);
-            public Task CleanupOldMedia() => Task.CompletedTask;
-            public MediaInfo AddBinaryMedia(FwDataContext ctx, string luName, string keyRef, string title, string description, string fileName, Stream data) => throw new System.NotSupportedException();
         }
     }
 }

@@ -57,13 +57,13 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Framework
         }
     }
 
-    internal sealed class TestDatabaseController : DatabaseController<DataContext>
+    internal sealed class TestDatabaseController : DatabaseController<WelriVio.AppData.Model.FwDataContext>
     {
         public TestDatabaseController() : base(FrameworkTestHost.Logger, null)
         {
         }
 
-        protected override DataContext OnCreateDataContext(DbInternal dbInternal) => new DataContext(dbInternal);
+        protected override WelriVio.AppData.Model.FwDataContext OnCreateDataContext(DbInternal dbInternal) => new WelriVio.AppData.Model.FwDataContext(dbInternal);
         protected override string GetAppVersion() => "1.0";
         protected override string GetSchemaVersion() => "1";
         protected override string HashPassword(string password) => Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(password)));
