@@ -288,6 +288,7 @@ namespace Google.Android.Material.Snackbar
 			Text = text;
 			Duration = duration;
 			View = new FrameLayout(view?.Context ?? Device.EnsureApplication());
+			((FrameLayout)View).AddView(new TextView(View.Context) { Id = ResourceTable.IdOf("id", "snackbar_text"), Text = text });
 		}
 
 		public View View { get; }

@@ -12,7 +12,7 @@ namespace Android.StandIn
 	/// <summary>What the host (or a test) does to the screen. Each call runs on the UI thread and pumps it afterwards.</summary>
 	public static class Driver
 	{
-		/// <summary>A view by id name, text, content description or tab text ("name@2" for the second match), top window first.</summary>
+		/// <summary>A view by id name, text, content description, tab text or class name ("name@2" for the second match), top window first.</summary>
 		public static View Find(string target)
 		{
 			var nth = 1;
@@ -31,6 +31,7 @@ namespace Android.StandIn
 				v => string.Equals(v.ContentDescription, target, StringComparison.OrdinalIgnoreCase),
 				v => v is TextView t && string.Equals(t.Hint, target, StringComparison.OrdinalIgnoreCase),
 				v => v is TextView t && t.Text != null && t.Text.IndexOf(target, StringComparison.OrdinalIgnoreCase) >= 0,
+				v => v.GetType().Name == target,
 			})
 			{
 				var found = windows.SelectMany(w => All(w)).Where(match).Skip(nth - 1).FirstOrDefault();
@@ -126,6 +127,8 @@ namespace Android.StandIn
 		public static void Type(string target, string text)
 		{
 			var view = Require(target);
+			if (view is ViewGroup && !(view is SearchView || view is DatePicker || view is TimePicker || view is CalendarView))
+				view = view.FindView(v => v is EditText) ?? view;
 			Run(() =>
 			{
 				switch (view)

@@ -281,7 +281,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
 		private async void ResourceSeq_ValueChanged(object sender, ValueChangedEventArgs e)
 		{
-			if (e.Source == ValueChangedSource.Source)
+			if (e.Source == ValueChangedSource.Observer)
 			{
 				await LoadResourceGroupAsync();
 			}
@@ -443,7 +443,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
 		private async void TimeTypeId_ValueChanged(object sender, ValueChangedEventArgs e)
 		{
-			if (e.Source == ValueChangedSource.Source)
+			if (e.Source == ValueChangedSource.Observer)
 			{
 				await LoadTimeTypeAsync();
 			}
@@ -477,7 +477,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
 		private void TimesChanged(object sender, ValueChangedEventArgs e)
 		{
-			if (e.Source == ValueChangedSource.Source && TaskClocking != null)
+			if (e.Source == ValueChangedSource.Observer && TaskClocking != null)
 			{
 				if (TaskClocking.StartTime != null && TaskClocking.StopTime != null)
 				{
@@ -486,7 +486,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 					// can hold.
 					var totalHours = (TaskClocking.StopTime.Value - TaskClocking.StartTime.Value).TotalHours;
 					// Writes Quantity in code, not from the field, so the Quantity listener is
-					// expected to see a non-External source and not move the times back.
+					// expected to see a non-Observer source and not move the times back.
 					Quantity = Math.Round(totalHours, 4);
 
 					TaskClocking.WorkHours = Quantity;
@@ -496,7 +496,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
 		private void QtyAmountChanged(object sender, ValueChangedEventArgs e)
 		{
-			if (e.Source == ValueChangedSource.Source && TaskClocking != null)
+			if (e.Source == ValueChangedSource.Observer && TaskClocking != null)
 			{
 				// Any non-zero hours, positive or negative, counts as entered; null is treated as
 				// zero and goes to the else branch, which clears the start time.
