@@ -36,5 +36,26 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Driver.Tap("Previous time reports");
             Assert.Contains("1.5", Phone.WaitForText(now.ToString("HH:mm")));
         }
+
+        [Fact]
+        public void Expense_CostTimesQuantity_IsSaved_AndListed()
+        {
+            Driver.Tap("2003");
+            Phone.WaitFor("ExecutionInstanceTabs");
+            if (Screen.Describe().Contains("\"Pending completion\""))
+                Driver.Tap("Pending completion");
+            Phone.WaitForText("\"Complete\"");
+            Driver.Tap("Actions");
+            Phone.WaitForText("Expenses");
+            Driver.Tap("Expenses");
+            Phone.WaitFor("ExpenseTabs");
+            Driver.Type("Field_Cost", "12.5");
+            Driver.Type("Field_TaskExpense.Quantity", "4");
+            Assert.Contains("\"50\"", Screen.Describe());
+            Driver.Menu("Save");
+            Phone.WaitForText("created successfully");
+            Driver.Pick("tabLayout", 1);
+            Phone.WaitForText("Expenses | 50 |");
+        }
     }
 }

@@ -319,12 +319,15 @@ namespace Android.Widget
 		{
 			Clickable = true;
 			Focusable = true;
+			// The theme's button background.
+			Background = new StandIn.BlankDrawable("btn_default");
 		}
 
 		public Button(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 			Clickable = true;
 			Focusable = true;
+			Background = new StandIn.BlankDrawable("btn_default");
 		}
 
 		public Button(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
