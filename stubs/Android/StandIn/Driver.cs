@@ -131,12 +131,7 @@ namespace Android.StandIn
 				switch (view)
 				{
 					case EditText e:
-						e.RequestFocus();
-						Device.KeyboardShown = true;
-						if (e.EditableText is Text.SpannableStringBuilder editable)
-							editable.Replace(0, editable.Length(), new Java.Lang.String(text));
-						else
-							e.Text = text;
+						TypeInto(e, text);
 						break;
 					case SearchView s:
 						s.SetQuery(text, false);
@@ -156,10 +151,24 @@ namespace Android.StandIn
 					case SeekBar b:
 						b.Drag(int.Parse(text, CultureInfo.InvariantCulture));
 						break;
+					case ViewGroup g when All(g).OfType<EditText>().Any():
+						// A form field: its text box.
+						TypeInto(All(g).OfType<EditText>().First(), text);
+						break;
 					default:
 						throw new ArgumentException(target + " is a " + view.GetType().Name + ": nothing to type into");
 				}
 			});
+		}
+
+		private static void TypeInto(EditText e, string text)
+		{
+			e.RequestFocus();
+			Device.KeyboardShown = true;
+			if (e.EditableText is Text.SpannableStringBuilder editable)
+				editable.Replace(0, editable.Length(), new Java.Lang.String(text));
+			else
+				e.Text = text;
 		}
 
 		/// <summary>The keyboard's action key on a text field (Done, Next, Search...).</summary>

@@ -84,7 +84,9 @@ namespace Android.App
 		public bool IsDestroyed { get; private set; }
 
 
-		public bool IsTaskRoot => Device.Activities.FirstOrDefault() == this;
+		// An activity started with ClearTask roots a new task, even while the old one is still being torn down.
+		public bool IsTaskRoot => Device.Activities.FirstOrDefault() == this
+			|| Device.Activities.LastOrDefault(a => (a.Intent?.Flags & ActivityFlags.ClearTask) != 0) == this;
 
 		public Activity Parent => null;
 
