@@ -189,9 +189,15 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists
                         break;
                     default:
                         // WorkOrderFilter.All is registered once per group (type, date and state),
-                        // so FirstOrDefault enables only the one in the type group. Values with no
-                        // matching filter are ignored.
+                        // so FirstOrDefault enables only the one in the type group. A value with no
+                        // filter in the groups (a quick filter such as PriorityHigh or Assigned)
+                        // gets one in the navigation group.
                         var modelFilter = this._woFilters.Where(i => (WorkOrderFilter)i.Tag == filter).FirstOrDefault();
+                        if (modelFilter == null)
+                        {
+                            modelFilter = FilterHelper.CreateFilter(filter);
+                            this._navigationFilter.AddFilter(modelFilter);
+                        }
                         if (modelFilter != null)
                         {
                             modelFilter.IsEnabled = true;
