@@ -160,7 +160,7 @@ namespace WelriVio.Data
                     ArraySource = remoteRow?.ArraySourceName,
                     TransactionGroup = tracked.Table.GetTransactionGroup(row),
                     Operation = tracked.Action.ToOperationType(),
-                    PrimaryKeyString = remoteRow != null ? remoteRow.GetRowIdentifier(Model) : ObjPrimaryKey.FromPrimaryKey(Model, row)?.ToKeySeparatedValues(),
+                    PrimaryKeyString = remoteRow != null ? remoteRow.GetRowIdentifier(Model) : ObjPrimaryKey.FromPrimaryKey(Model, row)?.ToKeyRef(),
                     SessionId = remoteRow?.SessionId,
                 };
                 var fields = TransitionMembers(tracked)

@@ -6,6 +6,9 @@ using System.Threading.Tasks;
 using WelriVio.Data.Sync;
 using WelriVio.Data.Transitions;
 using WelriVio.Localization;
+using WelriVio.Services.Sync;
+using SyncEventType = WelriVio.Services.Transactions.SyncEventType;
+using RowSyncEventType = WelriVio.Services.Sync.SyncEventType;
 using WelriVio.Services.Transactions;
 using WelriVio.UI;
 using WelriVio.UI.Navigation;
@@ -16,7 +19,8 @@ using UiResources = WelriVio.UI.Properties.Resources;
 namespace WelriVio.Framework.UI.Activities
 {
     /// <summary>
-    /// What the sync monitor's status tab shows: the transaction sync service's state (idle,
+    /// What the sync monitor's status tab shows: the sync service's state (the transaction sync
+    /// service's, or else the session's row SyncService's) (idle,
     /// syncing, initializing, failing, offline) with its colour, the pending transactions, the
     /// last failure, and the commands to initialize, refresh the metadata (cache) and log in again.
     /// It follows the service only while IsActive; StatusChanged is raised on the thread that
@@ -26,6 +30,7 @@ namespace WelriVio.Framework.UI.Activities
     {
         private readonly IDataContextProvider _db;
         private readonly ITransactionSyncService _syncService;
+        private readonly SyncService _rowSync;
         private readonly ITouchApp _touchApp;
         private readonly ISystemNavigator _systemNavigator;
         private SynchronizationContext _context;
@@ -39,7 +44,13 @@ namespace WelriVio.Framework.UI.Activities
             _syncService = syncService;
             _touchApp = touchApp;
             _systemNavigator = systemNavigator;
-            TriggerInitialize = Command.FromMethod(() => _syncService?.RequestInitialization(!_syncService.IsInitializing));
+            if (_syncService == null)
+                Resolver.TryResolve(out _rowSync);
+            TriggerInitialize = Command.FromMethod(() =>
+            {
+                _syncService?.RequestInitialization(!_syncService.IsInitializing);
+                _rowSync?.RequestInitialization(!_rowSync.IsInitializing);
+            });
             TriggerRefreshCache = Command.FromMethod(() => _syncService?.RequestMetadataUpdate());
             TriggerRefreshLogin = Command.FromAsyncMethod(RefreshLoginAsync);
             Update();
@@ -81,6 +92,19 @@ namespace WelriVio.Framework.UI.Activities
                 if (_isActive == value)
                     return;
                 _isActive = value;
+                if (_rowSync != null)
+                {
+                    if (value)
+                    {
+                        _context = SynchronizationContext.Current;
+                        _rowSync.SyncEvent += RowSync_SyncEvent;
+                        UpdatePendingCount();
+                        Update();
+                        _rowSync.RequestSync();
+                    }
+                    else
+                        _rowSync.SyncEvent -= RowSync_SyncEvent;
+                }
                 if (_syncService == null)
                     return;
                 if (value)
@@ -104,6 +128,14 @@ namespace WelriVio.Framework.UI.Activities
         {
             // The transaction count is read again only when a sync or initialization ends.
             if (e.EventType == SyncEventType.SyncEnded || e.EventType == SyncEventType.InitializationEnded || e.EventType == SyncEventType.InitializationFailed)
+                UpdatePendingCount();
+            Changed();
+        }
+
+        private void RowSync_SyncEvent(object sender, SyncEventArgs e)
+        {
+            if (e.EventType == RowSyncEventType.SyncEnded || e.EventType == RowSyncEventType.SyncProcessEnded
+                || e.EventType == RowSyncEventType.InitializationEnded || e.EventType == RowSyncEventType.InitializationFailed)
                 UpdatePendingCount();
             Changed();
         }
@@ -141,12 +173,13 @@ namespace WelriVio.Framework.UI.Activities
         private void Update()
         {
             var online = PlatformServices.IsNetworkAvailable();
-            var status = _syncService?.LastStatus;
-            IsInitializing = _syncService?.IsInitializing ?? false;
-            IsSyncing = _syncService != null && (IsInitializing || (status?.IsSyncing ?? false));
+            var service = (ISyncingService)_syncService ?? _rowSync;
+            var status = service?.LastStatus;
+            IsInitializing = _syncService?.IsInitializing ?? _rowSync?.IsInitializing ?? false;
+            IsSyncing = service != null && (IsInitializing || (status?.IsSyncing ?? false));
             var failing = status?.IsFailing ?? false;
 
-            if (_syncService == null || !online)
+            if (service == null || !online)
             {
                 Color = UmaColors.Gray;
                 Status = UiResources.Offline;
@@ -170,9 +203,9 @@ namespace WelriVio.Framework.UI.Activities
             }
 
             WarningText = _syncService?.InitializeStatus == InitializeStatus.MetadataRefreshRequired ? Strings.AppConfigurationChangedMessage : null;
-            TriggerInitialize.IsEnabled = _syncService != null && online;
+            TriggerInitialize.IsEnabled = service != null && online;
             TriggerRefreshCache.IsEnabled = _syncService != null && online && !IsInitializing;
-            TriggerRefreshLogin.IsEnabled = _syncService != null && online && failing && _touchApp != null;
+            TriggerRefreshLogin.IsEnabled = service != null && online && failing && _touchApp != null;
         }
 
         private async Task RefreshLoginAsync()

@@ -44,10 +44,13 @@ namespace WelriVio.Services.Sync
         public IEnumerable<IEnumerable<MessageOut>> GetMessagesOutGrouped()
         {
             var ctx = GetDataContext();
+            // The rows are read before their fields: a transition written in between has both, or
+            // neither is seen.
+            var rows = ctx.GetTable<TransitionRow>().ToArray();
             var fields = ctx.GetTable<TransitionRowField>().ToArray().ToLookup(x => x.TransitionRowId);
             // A transition with a failed row waits until that row is mended, so the server gets its
             // rows in order.
-            return ctx.GetTable<TransitionRow>().ToArray()
+            return rows
                 .GroupBy(x => x.TransitionId)
                 .Where(x => x.All(row => row.SyncState != SyncState.Failed))
                 .OrderBy(x => x.Min(row => row.RowId))
@@ -60,8 +63,9 @@ namespace WelriVio.Services.Sync
         public IEnumerable<MessageOut> GetMessagesOut()
         {
             var ctx = GetDataContext();
+            var rows = ctx.GetTable<TransitionRow>().ToArray();
             var fields = ctx.GetTable<TransitionRowField>().ToArray().ToLookup(x => x.TransitionRowId);
-            return ctx.GetTable<TransitionRow>().ToArray()
+            return rows
                 .Where(x => x.SyncState == SyncState.Unsent)
                 .OrderBy(x => x.RowId)
                 .Select(x => CreateMessageOut(ctx.Model, x, fields[x.RowId]))

@@ -95,8 +95,9 @@ namespace WelriVio.UI.Controls
         {
             if (_formData?.Form != null)
                 _formData.Form.LayoutVariant = LayoutVariantHelper.GetFormLayoutVariant();
-            if (_formLayout != null)
-                _formLayout.Form = _formData?.Form;
+            // A screen without form data (one that sets the layout's form itself) keeps its form.
+            if (_formLayout != null && _formData != null)
+                _formLayout.Form = _formData.Form;
         }
 
         /// <summary>
