@@ -108,7 +108,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
         private static JsonObject Send(StubServerProcess server, HttpMethod method, string name, string body)
         {
             using var client = new HttpClient();
-            using var request = new HttpRequestMessage(method, server.Url + "/mob/ifsapplications/projection/v1/RemoteAssistance.svc/" + name);
+            using var request = new HttpRequestMessage(method, server.Url + "/mob/projection/v1/RemoteAssistance.svc/" + name);
             request.Headers.Add("X-WELTADORCloud-Authorization", "authenticate:MWO^EXPERT1^welcome1");
             if (body != null)
                 request.Content = new StringContent(body, Encoding.UTF8, "application/json");

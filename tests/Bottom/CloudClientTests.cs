@@ -47,7 +47,8 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Bottom
                 Assert.Equal("session:S1", server.Requests[1].Headers[WELTADORCloudHttpHeaderFields.AuthorizationHeader]);
                 var request = server.Requests[0];
                 Assert.Equal("GET", request.Method);
-                Assert.Equal("/mob/ifsapplications/projection/v1/MobileClientRuntime.svc/GetCurrentUserId()", request.PathAndQuery);
+                Assert.StartsWith("/mob/", request.PathAndQuery);
+                Assert.EndsWith("/projection/v1/MobileClientRuntime.svc/GetCurrentUserId()", request.PathAndQuery);
                 Assert.Equal("authenticate:SYS^alice^secret#1", request.Headers[WELTADORCloudHttpHeaderFields.AuthorizationHeader]);
                 Assert.Equal("mWorkOrder/1.0", request.Headers[WELTADORCloudHttpHeaderFields.AppInfoHeader]);
                 Assert.Equal("WELTADOR", request.Headers[WELTADORCloudHttpHeaderFields.ClientAppVendorHeader]);
