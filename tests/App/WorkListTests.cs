@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.App
 {
-    /// <summary>Jobs 2, 3, 4 and 28 on the phone, going on from the work order list the start opens.</summary>
+    /// <summary>Jobs 2, 3, 4, 20 and 28 on the phone, going on from the work order list the start opens.</summary>
     [Collection("App")]
     public class WorkListTests
     {
@@ -57,6 +57,12 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
 
             Assert.DoesNotContain("\"Offline\"", screen);
             Assert.Contains("\"Idle\"", Phone.WaitForText("Idle"));
+        }
+
+        [Fact]
+        public void TheDrawerOpensTheSettingsOfTheAccount()
+        {
+            Assert.Contains("TECH1 (http://127.0.0.1:", FromDrawer(WelriVio.UI.Properties.Resources.Settings, "Settings"));
         }
 
         [Fact]

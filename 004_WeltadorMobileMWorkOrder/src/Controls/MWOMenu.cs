@@ -242,6 +242,13 @@ namespace Weltador.Mobile.MWorkOrder.Controls
                                Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ryo_about),
                                OnSelected = (item, menuItem) => _navigationService.NavigateTo<MWOAbout>()
                             });
+         //Settings: nothing else opens the framework's settings screen
+         _menuItems.Add(new WelriVio.UI.Controls.MenuItem(WelriVio.UI.Properties.Resources.Settings)
+                            {
+                               GroupId = SecondaryGroupId,
+                               Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.ryo_about),
+                               OnSelected = (item, menuItem) => _navigationService.NavigateTo<WelriVio.Framework.UI.Activities.Settings>()
+                            });
          //Logout
          _menuItems.Add(new WelriVio.UI.Controls.MenuItem(Resources.Logout)
                             {
