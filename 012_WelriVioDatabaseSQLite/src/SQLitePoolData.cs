@@ -111,6 +111,9 @@ internal class SQLitePoolData : DbPoolData<SQLiteConnectionData>
     {
         if (disposing)
         {
+            // A command still running on another thread (a sync at logout) ends before its lock goes.
+            if (m_rwLock?.TryEnterWriteLock(m_busyMilliseconds) == true)
+                m_rwLock.ExitWriteLock();
             UsefulExtensions.ThreadSafeDispose(ref m_rwLock);
         }
         base.Dispose(disposing);
