@@ -104,6 +104,7 @@ namespace Weltador.Mobile.MWorkOrder
             appContainer.RegisterType<IDialogService, WelriVio.UI.Dialogs.DialogService>(new ContainerControlledLifetimeManager());
             INavigationService navigationService = new NavigationService(application);
             appContainer.RegisterInstance<INavigationService>(navigationService);
+            appContainer.RegisterType<IThemeService, ThemeService>(new ContainerControlledLifetimeManager());
             appContainer.RegisterType<WelriVio.UI.Navigation.ISystemNavigator, SystemNavigator>(new ContainerControlledLifetimeManager());
             appContainer.RegisterInstance<WelriVio.UI.Navigation.INavigator>(new Navigator(application));
             appContainer.RegisterInstance<WelriVio.Framework.UI.Assistants.IAssistantDialogService>(new WelriVio.Framework.UI.DynamicAssistants.AssistantDialogService(activityService));

@@ -126,6 +126,8 @@ namespace Android.StandIn
 		public static void Type(string target, string text)
 		{
 			var view = Require(target);
+			if (view is ViewGroup && !(view is SearchView || view is DatePicker || view is TimePicker || view is CalendarView))
+				view = view.FindView(v => v is EditText) ?? view;
 			Run(() =>
 			{
 				switch (view)

@@ -84,7 +84,8 @@ namespace Android.App
 		public bool IsDestroyed { get; private set; }
 
 
-		public bool IsTaskRoot => Device.Activities.FirstOrDefault() == this;
+		// An activity started with ClearTask is its task's root while the cleared ones are still closing.
+		public bool IsTaskRoot => Device.Activities.FirstOrDefault() == this || Intent != null && (Intent.Flags & ActivityFlags.ClearTask) != 0 && Device.Activities.Contains(this);
 
 		public Activity Parent => null;
 
