@@ -119,6 +119,12 @@ namespace WelriVio.UI.Controls
         public override void OnStart()
         {
             base.OnStart();
+            // A tab that inflates a layout of its own gets that layout's list bound here.
+            if (ListView == null && View != null)
+            {
+                ListView = View.FindViewById<ListView>(Resource.Id.List);
+                ListImplementation.ListToolbar ??= View.FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.FilterBar);
+            }
             ListImplementation.SetListeners();
         }
 
