@@ -126,8 +126,9 @@ namespace Android.StandIn
 		public static void Type(string target, string text)
 		{
 			var view = Require(target);
-			if (view is ViewGroup && !(view is SearchView || view is DatePicker || view is TimePicker || view is CalendarView))
-				view = view.FindView(v => v is EditText) ?? view;
+			// A form field's frame: its text box takes the typing.
+			if (view is ViewGroup && FirstEditText(view) is EditText inner)
+				view = inner;
 			Run(() =>
 			{
 				switch (view)
@@ -162,6 +163,17 @@ namespace Android.StandIn
 						throw new ArgumentException(target + " is a " + view.GetType().Name + ": nothing to type into");
 				}
 			});
+		}
+
+		private static EditText FirstEditText(View view)
+		{
+			if (view is EditText e)
+				return e;
+			if (view is ViewGroup g)
+				for (var i = 0; i < g.ChildCount; i++)
+					if (FirstEditText(g.GetChildAt(i)) is EditText found)
+						return found;
+			return null;
 		}
 
 		/// <summary>The keyboard's action key on a text field (Done, Next, Search...).</summary>
