@@ -194,9 +194,9 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
 
 			var taskData = await _dataHandler.GetTaskDataDetailAsync(wo.MobileWorkOrderSeq, TaskParam.TaskSeq);
 
-			// Only Jt and Activity assignments become a WorkTask; a null taskData also yields
-			// null. wo is not null-checked.
-			_wt = taskData?.MobileWorkOrder.AssignmentType == MobileAssignmentType.Jt || taskData?.MobileWorkOrder.AssignmentType == MobileAssignmentType.Activity ? 
+			// Only pool assignments become a WorkTask, as in the Actions tab; a null taskData also
+			// yields null. wo is not null-checked.
+			_wt = taskData?.MobileWorkOrder.IsPool == true ? 
                 new WorkTask(taskData.MobileWorkOrder, taskData.ActiveWorkOrder, taskData.JtTask, null, taskData.Priority, _userInfo.UserId) : 
                 null;
 		}
