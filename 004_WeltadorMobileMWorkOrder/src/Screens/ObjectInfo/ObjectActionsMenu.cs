@@ -141,7 +141,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
                         onSelected =
                             (menuItem, platformMenuItem) =>
                             {
-                                _navigationService.NavigateTo<HistoricalTasks.HistoricalTaskList, ObjectNavParam>(navParam);
+                                _navigationService.NavigateTo<HistoricalTasks.HistoricalTaskList, HistoricalExecutionInstancesNavParam>(HistoricalExecutionInstancesNavParam.Create(navParam.MchContract, navParam.MchCode));
                             };
                         break;
 
