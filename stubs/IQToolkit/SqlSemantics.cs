@@ -10,7 +10,8 @@ namespace IQToolkit.Data.Common
     /// <summary>
     /// Contains, StartsWith and EndsWith on text are LIKE tests, which ignore case; any other
     /// function of a null text is null instead of an error; text is ordered by code point, as the
-    /// database orders it.
+    /// database orders it; two nullable values are equal only when neither is null, as with SQL's =
+    /// (a literal null stays a null test).
     /// </summary>
     public sealed class SqlSemantics : ExpressionVisitor
     {
@@ -55,6 +56,19 @@ namespace IQToolkit.Data.Common
             }
             return call;
         }
+
+        protected override Expression VisitBinary(BinaryExpression node)
+        {
+            var binary = (BinaryExpression)base.VisitBinary(node);
+            if (binary.NodeType == ExpressionType.Equal && binary.Method == null && IsNullable(binary.Left) && IsNullable(binary.Right)
+                && !IsNullLiteral(binary.Left) && !IsNullLiteral(binary.Right))
+                return Expression.AndAlso(Expression.NotEqual(binary.Left, Expression.Constant(null, binary.Left.Type)), binary);
+            return binary;
+        }
+
+        private static bool IsNullable(Expression e) => Nullable.GetUnderlyingType(e.Type) != null;
+
+        private static bool IsNullLiteral(Expression e) => e is ConstantExpression c && c.Value == null;
 
         protected override Expression VisitMember(MemberExpression node)
         {
