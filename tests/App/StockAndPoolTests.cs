@@ -1,0 +1,137 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using Android.StandIn;
+using Xunit;
+
+namespace Weltador.Mobile.MWorkOrder.Tests.App
+{
+    /// <summary>
+    /// Jobs 12, 13, 16, 17, 18 and 23: stock, stock moves, pool tasks, historical tasks, the new work
+    /// wizard and barcode scanning, each opened from the side menu of the work order list.
+    /// </summary>
+    [Collection("App")]
+    public class StockAndPoolTests
+    {
+        public StockAndPoolTests(Phone phone)
+        {
+            phone.Use();
+        }
+
+        private static void Open(string menuItem, string activity)
+        {
+            Driver.Menu("up");
+            Driver.Menu(menuItem);
+            Phone.WaitFor(activity);
+        }
+
+        [Fact]
+        public void Stock_ShowsAPartsLocationsAndReservations()
+        {
+            Open("Stock", "StockList");
+            Phone.WaitForText("SEAL-100 | 24");
+            Driver.Tap("SEAL-100");
+            Phone.WaitFor("StockTabs");
+            Driver.Tap("Stock locations");
+            Phone.WaitForText("WH-A1 | 20 | Main warehouse A1");
+            Driver.Tap("Reservations");
+            Phone.WaitForText("2001 | 1 | VAN1");
+        }
+
+        [Fact]
+        public void StockMove_ExecutesAnOutgoingTransportTask()
+        {
+            Open("Move stock", "StockMoveMenu");
+            Driver.Tap("Outgoing stock");
+            Phone.WaitForText("802 | OIL-5L | 1");
+            Driver.DialogButton("802 | OIL-5L | 1");
+            Phone.WaitFor("OutgoingStockDetails");
+            Driver.Menu("Execute");
+            Phone.WaitFor("StockMoveMenu");
+            Phone.Home();
+            Open("Stock", "StockList");
+            Phone.WaitForText("OIL-5L | 2 | Gear oil 5 l");
+        }
+
+        [Fact]
+        public void PoolWork_OffersToTakeATask()
+        {
+            Open("Pool work", "PoolTasksList");
+            Phone.WaitForText("Grease pump bearings");
+            Driver.Tap("Grease pump bearings");
+            Phone.WaitFor("ExecutionInstanceTabs");
+            // The pool task's status panel offers to take it.
+            Assert.Contains("AppCompatButton \"Accept\"", Phone.WaitForText("3004 - Pool"));
+        }
+
+        [Fact]
+        public void HistoricalTasks_OfAnObject()
+        {
+            Open("Objects", "ObjectInfoList");
+            Phone.WaitForText("PUMP-01");
+            Driver.Tap("PUMP-01");
+            Phone.WaitFor("ObjectInfoTabs");
+            Driver.Tap("Actions");
+            Phone.WaitForText("Historical work orders");
+            Driver.Tap("Historical work orders");
+            Phone.WaitFor("HistoricalTaskList");
+            Phone.WaitForText("1902 | 2902 | Completed | Replace pump coupling");
+        }
+
+        [Fact]
+        public void NewWork_AssignedToMe_JoinsMyWork()
+        {
+            Open("New work order", "NewWorkPager");
+            Driver.Check("Yes", true);
+            Driver.Type("Field_JtTask.Description", "Leaking valve at quay");
+            Driver.Tap("right_btn");
+            Phone.WaitForText("Object *");
+            Driver.Tap("Field_ObjSummary");
+            Phone.WaitForText("STATION-1");
+            Driver.Tap("PUMP-01");
+            for (var page = 0; page < 3; page++)
+                Driver.Tap("right_btn");
+            foreach (var (field, time) in new[] { ("Field_JtExecutionInstance.AllocatedStart", "08:00"), ("Field_JtExecutionInstance.AllocatedFinish", "10:00") })
+            {
+                Driver.Tap(field);
+                Driver.Type("date_picker", "2026-12-20");
+                Driver.Type("time_picker", time);
+                Driver.DialogButton("OK");
+            }
+            Driver.Tap("Done");
+            Phone.WaitForText("New work assignment created successfully");
+            Phone.WaitForText("New work assignments are available");
+            // Both notices close, the new work one on top.
+            Driver.DialogButton("Cancel");
+            Driver.DialogButton("Ok");
+            Phone.WaitFor("ExecutionInstanceList");
+            Phone.WaitForText("Leaking valve at quay");
+        }
+
+        [Fact]
+        public void Barcode_ScannedWithTheCamera_FiltersTheStock()
+        {
+            var picture = Path.Combine(Path.GetTempPath(), "mwo-barcode-" + System.Guid.NewGuid().ToString("N") + ".pgm");
+            var code = new ZXing.OneD.Code128Writer().encode("SEAL-100", ZXing.BarcodeFormat.CODE_128, 400, 80);
+            using (var file = File.Create(picture))
+            {
+                var header = Encoding.ASCII.GetBytes("P5\n" + code.Width + " " + code.Height + "\n255\n");
+                file.Write(header, 0, header.Length);
+                for (var y = 0; y < code.Height; y++)
+                    for (var x = 0; x < code.Width; x++)
+                        file.WriteByte(code[x, y] ? (byte)0 : (byte)255);
+            }
+            Open("Stock", "StockList");
+            Phone.WaitForText("BEARING-200");
+            Driver.Menu("Scan barcode");
+            Phone.WaitForText("Camera");
+            Driver.Type("picture file to scan", picture);
+            Driver.DialogButton("Scan");
+            File.Delete(picture);
+            var deadline = System.DateTime.UtcNow.AddSeconds(20);
+            while (Screen.Describe().Contains("BEARING-200") && System.DateTime.UtcNow < deadline)
+                Device.Loop.RunFor(System.TimeSpan.FromMilliseconds(200));
+            Assert.DoesNotContain("BEARING-200", Phone.WaitForText("SEAL-100 | 24"));
+        }
+    }
+}
