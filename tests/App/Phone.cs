@@ -120,11 +120,23 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             return screen;
         }
 
-        /// <summary>Back to the work order list the start opens.</summary>
+        /// <summary>Back to the work order list the start opens (from the side menu when a test left another first screen).</summary>
         public static void Home()
         {
             while (Activity != "ExecutionInstanceList" && Device.Activities.Count > 1)
                 Driver.Back();
+            if (Activity != "ExecutionInstanceList")
+                FromDrawer("My work", "ExecutionInstanceList");
+        }
+
+        /// <summary>Opens an item of the side menu, which opens on the first screen of the task.</summary>
+        public static string FromDrawer(string item, string activity)
+        {
+            while (Device.Activities.Count > 1)
+                Driver.Back();
+            Driver.Menu("up");
+            Driver.Menu(item);
+            return WaitFor(activity);
         }
 
         public void Dispose()

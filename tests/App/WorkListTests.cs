@@ -12,21 +12,11 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             phone.Use();
         }
 
-        private static string FromDrawer(string item, string activity)
-        {
-            // The drawer opens on the first screen of the task.
-            while (Device.Activities.Count > 1)
-                Driver.Back();
-            Driver.Menu("up");
-            Driver.Menu(item);
-            return Phone.WaitFor(activity);
-        }
-
         [Fact]
         public void TheListFilterShowsOnlyThePickedPriority()
         {
             if (Phone.Activity != "ExecutionInstanceList")
-                FromDrawer("My work", "ExecutionInstanceList");
+                Phone.FromDrawer("My work", "ExecutionInstanceList");
             Driver.Menu("Filter");
             Driver.Tap("Emergency");
             var screen = Phone.WaitForText("Emergency");
@@ -39,7 +29,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         [Fact]
         public void AHomeQuickFilterOpensTheOrdersItCounts()
         {
-            FromDrawer("Hom", "TabbedHomeScreen");
+            Phone.FromDrawer("Hom", "TabbedHomeScreen");
             Driver.Tap("Quick filters");
             Assert.Contains("High priority work orders | 2", Phone.WaitForText("High priority work orders"));
 
@@ -53,7 +43,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         [Fact]
         public void TheSyncMonitorShowsTheSessionsSyncState()
         {
-            var screen = FromDrawer("Sync Monitor", "SyncMonitor");
+            var screen = Phone.FromDrawer("Sync Monitor", "SyncMonitor");
 
             Assert.DoesNotContain("\"Offline\"", screen);
             Assert.Contains("\"Idle\"", Phone.WaitForText("Idle"));
@@ -62,13 +52,13 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         [Fact]
         public void TheDrawerOpensTheSettingsOfTheAccount()
         {
-            Assert.Contains("TECH1 (http://127.0.0.1:", FromDrawer(WelriVio.UI.Properties.Resources.Settings, "Settings"));
+            Assert.Contains("TECH1 (http://127.0.0.1:", Phone.FromDrawer(WelriVio.UI.Properties.Resources.Settings, "Settings"));
         }
 
         [Fact]
         public void TheDatabaseViewerListsTheRowsOfATable()
         {
-            FromDrawer("Database Viewer", "DatabaseTables");
+            Phone.FromDrawer("Database Viewer", "DatabaseTables");
             Driver.Tap("Field_Field0");
             Driver.Pick("dialog", 0);
 

@@ -194,9 +194,9 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
 
 			var taskData = await _dataHandler.GetTaskDataDetailAsync(wo.MobileWorkOrderSeq, TaskParam.TaskSeq);
 
-			// Only Jt and Activity assignments become a WorkTask; a null taskData also yields
-			// null. wo is not null-checked.
-			_wt = taskData?.MobileWorkOrder.AssignmentType == MobileAssignmentType.Jt || taskData?.MobileWorkOrder.AssignmentType == MobileAssignmentType.Activity ? 
+			// Jt, Activity and pool assignments (as in the Actions tab) become a WorkTask; a null
+			// taskData also yields null. wo is not null-checked.
+			_wt = taskData?.MobileWorkOrder.AssignmentType == MobileAssignmentType.Jt || taskData?.MobileWorkOrder.AssignmentType == MobileAssignmentType.Activity || taskData?.MobileWorkOrder.IsPool == true ? 
                 new WorkTask(taskData.MobileWorkOrder, taskData.ActiveWorkOrder, taskData.JtTask, null, taskData.Priority, _userInfo.UserId) : 
                 null;
 		}
