@@ -102,6 +102,7 @@ namespace Weltador.Mobile.MWorkOrder
             IActivityService activityService = new ActivityService(application);
             appContainer.RegisterInstance(activityService);
             appContainer.RegisterType<IDialogService, WelriVio.UI.Dialogs.DialogService>(new ContainerControlledLifetimeManager());
+            appContainer.RegisterType<WelriVio.UI.Services.IThemeService, WelriVio.UI.Services.ThemeService>(new ContainerControlledLifetimeManager());
             INavigationService navigationService = new NavigationService(application);
             appContainer.RegisterInstance<INavigationService>(navigationService);
             appContainer.RegisterType<WelriVio.UI.Navigation.ISystemNavigator, SystemNavigator>(new ContainerControlledLifetimeManager());

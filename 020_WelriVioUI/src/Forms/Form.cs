@@ -314,10 +314,31 @@ namespace WelriVio.UI.Forms
                     field.Id ??= "Field" + AllFields.IndexOf(field);
                     field.EditState = EditState;
                     LoadFieldProfile(_profile, field);
+                    field.PropertyChanged += Field_PropertyChanged;
+                }
+            }
+
+            if (e.OldItems != null)
+            {
+                foreach (Field field in e.OldItems)
+                {
+                    field.PropertyChanged -= Field_PropertyChanged;
                 }
             }
 
             UpdateFields();
+        }
+
+        /// <summary>
+        /// A shown field that appears or goes changes the layout (the Android form layout makes
+        /// controls for the visible fields only).
+        /// </summary>
+        private void Field_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(Field.IsVisible) && Fields.Contains((Field)sender))
+            {
+                LayoutChanged?.Invoke(this, EventArgs.Empty);
+            }
         }
 
         /// <summary>

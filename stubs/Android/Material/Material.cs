@@ -287,7 +287,11 @@ namespace Google.Android.Material.Snackbar
 			Parent = view;
 			Text = text;
 			Duration = duration;
-			View = new FrameLayout(view?.Context ?? Device.EnsureApplication());
+			var layout = new FrameLayout(view?.Context ?? Device.EnsureApplication());
+			// The message and action views of the material layout, found by their id names.
+			layout.AddView(new TextView(layout.Context) { IdName = "snackbar_text", Text = text });
+			layout.AddView(new Button(layout.Context) { IdName = "snackbar_action" });
+			View = layout;
 		}
 
 		public View View { get; }

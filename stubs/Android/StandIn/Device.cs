@@ -53,8 +53,11 @@ namespace Android.StandIn
 		/// <summary>The contextual action bar, when an action mode is on.</summary>
 		internal static ActionModeState ActionMode { get; set; }
 
-		/// <summary>Intents for activities outside the app (camera, browser, share...): recorded, answered with Canceled.</summary>
+		/// <summary>Intents for activities outside the app (camera, browser, share...): recorded, answered with Canceled (or a picked file).</summary>
 		public static List<Intent> ExternalIntents { get; } = new List<Intent>();
+
+		/// <summary>Files the user picks in the next outside pickers (documents, gallery): each answers Ok with the next file's uri.</summary>
+		public static Queue<string> PickedFiles { get; } = new Queue<string>();
 
 		public static List<Notification> Notifications { get; } = new List<Notification>();
 
@@ -101,6 +104,7 @@ namespace Android.StandIn
 			Toasts.Clear();
 			Snackbars.Clear();
 			ExternalIntents.Clear();
+			PickedFiles.Clear();
 			Notifications.Clear();
 			Crashes.Clear();
 			OpenMenu = null;
@@ -227,7 +231,10 @@ namespace Android.StandIn
 			{
 				ExternalIntents.Add(intent);
 				if (caller != null && requestCode >= 0)
-					Loop.Post(() => caller.DeliverResult(requestCode, Result.Canceled, null, fragment), TimeSpan.Zero);
+				{
+					var picked = PickedFiles.Count > 0 ? new Intent().SetData(Net.Uri.FromFile(new Java.IO.File(PickedFiles.Dequeue()))) : null;
+					Loop.Post(() => caller.DeliverResult(requestCode, picked == null ? Result.Canceled : Result.Ok, picked, fragment), TimeSpan.Zero);
+				}
 				return;
 			}
 			Loop.Post(() => Launch(type, caller, intent, requestCode, fragment), TimeSpan.Zero);

@@ -126,6 +126,8 @@ namespace Android.StandIn
 		public static void Type(string target, string text)
 		{
 			var view = Require(target);
+			if (!(view is EditText) && view is ViewGroup && view.FindView(v => v is EditText) is EditText inner)
+				view = inner;
 			Run(() =>
 			{
 				switch (view)

@@ -84,7 +84,8 @@ namespace Android.App
 		public bool IsDestroyed { get; private set; }
 
 
-		public bool IsTaskRoot => Device.Activities.FirstOrDefault() == this;
+		/// <summary>The first activity of the stack, or one started with ClearTask (root from its creation on, while the old task goes).</summary>
+		public bool IsTaskRoot => (Device.Activities.LastOrDefault(a => a.Intent != null && (a.Intent.Flags & Content.ActivityFlags.ClearTask) != 0) ?? Device.Activities.FirstOrDefault()) == this;
 
 		public Activity Parent => null;
 
