@@ -61,6 +61,9 @@ namespace WelriVio.UI.Controls
             get => _adapter;
             set
             {
+                // The adapter replaced stops following the items.
+                if (_adapter != null && _adapter != value)
+                    _adapter.Items = null;
                 _adapter = value;
                 if (_adapter != null)
                 {

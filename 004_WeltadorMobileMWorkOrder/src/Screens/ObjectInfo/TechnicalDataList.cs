@@ -33,6 +33,8 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
             base.Initialize(uiController);
             _navigationService = navigationService;
             ListData = listData;
+            // The list holds numeric and alphanumeric values, each shown with the list data's definition for its kind.
+            Adapter = new ItemSummaryAdapter(listData);
         }
 
         protected override async void OnStart()
@@ -54,6 +56,18 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
                 _navigationService.NavigateTo<ObjectTechnicalAlphaSummaryDetail, ObjectTechnicalSummaryNavParam>(ObjectTechnicalSummaryNavParam.From(
                     alpha.ObjectTechnical.TechnicalSpecNo, alpha.ObjectTechnical.Attribute, alpha.Description, ListData.Approved));
             }
+        }
+
+        private sealed class ItemSummaryAdapter : SummaryListAdapter<ObjectTechnicalSummary>
+        {
+            private readonly TechnicalDataListData _listData;
+
+            public ItemSummaryAdapter(TechnicalDataListData listData)
+            {
+                _listData = listData;
+            }
+
+            protected override SummaryDef GetSummaryDefForItem(ObjectTechnicalSummary item) => _listData.GetSummaryDefForItem(item);
         }
     }
 }

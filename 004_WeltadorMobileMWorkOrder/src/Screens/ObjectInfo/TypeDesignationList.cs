@@ -29,6 +29,8 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
         {
             base.Initialize(uiController);
             ListData = listData;
+            // The list holds numeric and alphanumeric values, each shown with the list data's definition for its kind.
+            Adapter = new ItemSummaryAdapter(listData);
         }
 
         protected override async void OnStart()
@@ -36,6 +38,18 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
             base.OnStart();
             var navParam = NavigationHelper.GetNavigationParameter<ObjectNavParam>(Intent);
             await ListData.LoadData(navParam.MchContract, navParam.MchCode);
+        }
+
+        private sealed class ItemSummaryAdapter : SummaryListAdapter<ObjectTypeDesignationSummary>
+        {
+            private readonly TypeDesignationListData _listData;
+
+            public ItemSummaryAdapter(TypeDesignationListData listData)
+            {
+                _listData = listData;
+            }
+
+            protected override SummaryDef GetSummaryDefForItem(ObjectTypeDesignationSummary item) => _listData.GetSummaryDefForItem(item);
         }
     }
 }

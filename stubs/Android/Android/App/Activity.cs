@@ -58,8 +58,8 @@ namespace Android.App
 		/// <summary>The fragment managers this activity hosts; they follow its lifecycle.</summary>
 		internal virtual IEnumerable<AndroidX.Fragment.App.FragmentManager> FragmentManagers()
 		{
-			if (_fragmentManager != null)
-				yield return _fragmentManager;
+			// Made with the activity, so fragments added later find it in the activity's state.
+			yield return FragmentManager;
 		}
 
 		private void DispatchFragments(int state)
