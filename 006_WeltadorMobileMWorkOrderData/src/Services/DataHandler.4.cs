@@ -431,7 +431,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                return CreateMeasurementData(ctx, parameterCode, testPntSeq, valueSeq);
+                return CreateMeasurementData(ctx, parameterCode, testPntSeq, valueSeq, true);
             }, "GetMeasurementData");
         }
 

@@ -284,15 +284,16 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
         /// <summary>
         /// A measurement with the one taken before it on the same test point and parameter, the
-        /// object, its parameter and test point. Parts that are not found stay null.
+        /// object, its parameter and test point. Parts that are not found stay null. For a new
+        /// reading the previous one is the latest, unless the given one is the latest itself.
         /// </summary>
-        private static MeasurementData CreateMeasurementData(AppsDataContext ctx, string parameterCode, long testPntSeq, long valueSeq)
+        private static MeasurementData CreateMeasurementData(AppsDataContext ctx, string parameterCode, long testPntSeq, long valueSeq, bool forNew = false)
         {
             var data = new MeasurementData();
             var measurements = ctx.MobileObjectMeasurements.Where(x => x.TestPntSeq == testPntSeq && x.ParameterCode == parameterCode).ToArray()
                 .OrderByDescending(x => x.RegDate).ThenByDescending(x => x.ValuesSeq).ToArray();
             data.Measurement = measurements.FirstOrDefault(x => x.ValuesSeq == valueSeq);
-            data.PreviousMeasurement = data.Measurement == null
+            data.PreviousMeasurement = data.Measurement == null || (forNew && measurements.FirstOrDefault() != data.Measurement)
                 ? measurements.FirstOrDefault()
                 : measurements.Where(x => x.ValuesSeq != valueSeq && (x.RegDate < data.Measurement.RegDate || (x.RegDate == data.Measurement.RegDate && x.ValuesSeq < valueSeq))).FirstOrDefault();
             data.IsLatestMeasurement = data.Measurement != null && measurements.FirstOrDefault() == data.Measurement;

@@ -116,6 +116,21 @@ namespace WelriVio.UI.Controls
             return view;
         }
 
+        /// <summary>
+        /// A subclass that makes its own view gets its list, progress bar and filter bar found in it.
+        /// </summary>
+        public override void OnViewCreated(View view, Bundle savedInstanceState)
+        {
+            base.OnViewCreated(view, savedInstanceState);
+            var list = view.FindViewById<ListView>(Resource.Id.List);
+            if (list != null && list != ListView)
+            {
+                ListView = list;
+                ProgressBar = view.FindViewById<ProgressBar>(Resource.Id.progressbar_loading) ?? ProgressBar;
+                ListImplementation.ListToolbar = view.FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.FilterBar) ?? ListImplementation.ListToolbar;
+            }
+        }
+
         public override void OnStart()
         {
             base.OnStart();

@@ -1406,7 +1406,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         /// </summary>
         private static string DoubleToString(double value)
         {
-            return value.ToString("F16").TrimEnd('0').TrimEnd(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator.ToCharArray());
+            // Through decimal (15 significant digits), as the value was typed: on this runtime a
+            // double prints its exact binary digits, 4.1 as "4.0999999999999996".
+            return ((decimal)value).ToString("F16").TrimEnd('0').TrimEnd(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator.ToCharArray());
         }
 
         public void SetOnMeterSetupMeterId(string meterId)
