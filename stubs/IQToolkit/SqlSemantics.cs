@@ -10,7 +10,7 @@ namespace IQToolkit.Data.Common
     /// <summary>
     /// Contains, StartsWith and EndsWith on text are LIKE tests, which ignore case; any other
     /// function of a null text is null instead of an error; text is ordered by code point, as the
-    /// database orders it.
+    /// database orders it; MIN and MAX of no rows give the default of a value type.
     /// </summary>
     public sealed class SqlSemantics : ExpressionVisitor
     {
@@ -52,6 +52,19 @@ namespace IQToolkit.Data.Common
             {
                 return Expression.Call(typeof(Queryable), method.Name, method.GetGenericArguments(), call.Arguments[0], call.Arguments[1],
                     Expression.Constant(StringComparer.Ordinal, typeof(IComparer<string>)));
+            }
+            if (method.DeclaringType == typeof(Queryable) && (method.Name == "Min" || method.Name == "Max")
+                && call.Type.GetTypeInfo().IsValueType && Nullable.GetUnderlyingType(call.Type) == null)
+            {
+                // SQL's MIN and MAX of no rows are NULL, which the row reader reads as the type's default.
+                var nullable = typeof(Nullable<>).MakeGenericType(call.Type);
+                var source = call.Arguments[0];
+                var sourceType = source.Type.GetGenericArguments()[0];
+                var item = Expression.Parameter(sourceType, "x");
+                var selector = call.Arguments.Count == 2 ? (LambdaExpression)((UnaryExpression)call.Arguments[1]).Operand : Expression.Lambda(item, item);
+                var lifted = Expression.Lambda(Expression.Convert(selector.Body, nullable), selector.Parameters);
+                return Expression.Coalesce(Expression.Call(typeof(Queryable), method.Name, new[] { sourceType, nullable }, source, Expression.Quote(lifted)),
+                    Expression.Default(call.Type));
             }
             return call;
         }

@@ -11,7 +11,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         Final,
         Loop,
         Group,
-        V,
+        V = Question,
         FinalStatement = Final
     }
 }
