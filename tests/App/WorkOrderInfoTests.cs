@@ -1,0 +1,79 @@
+using System.IO;
+using Android.StandIn;
+using Xunit;
+
+namespace Weltador.Mobile.MWorkOrder.Tests.App
+{
+    /// <summary>Documents, measurements and object information, from the work order list.</summary>
+    [Collection("App")]
+    public class WorkOrderInfoTests
+    {
+        public WorkOrderInfoTests(Phone phone)
+        {
+            phone.Use();
+        }
+
+        private static void OpenObject(string mchCode, string action)
+        {
+            Driver.Menu("up");
+            Driver.Menu("Objects");
+            Phone.WaitForText(mchCode);
+            Driver.Tap(mchCode);
+            Phone.WaitFor("ObjectInfoTabs");
+            Driver.Tap("Actions");
+            Phone.WaitForText(action);
+            Driver.Tap(action);
+        }
+
+        [Fact]
+        public void ADocumentPicked_IsSavedOnTheWorkOrder_AndListed()
+        {
+            var file = Path.Combine(Path.GetTempPath(), "pump-notes.txt");
+            File.WriteAllText(file, "All seals checked.");
+            Driver.Tap("Pump station alarm");
+            Phone.WaitFor("ExecutionInstanceTabs");
+            Driver.Tap("Actions");
+            Phone.WaitForText("Documents");
+            Driver.Tap("Documents");
+            Phone.WaitForText("Select from gallery");
+            Device.PickedFiles.Enqueue(file);
+            Driver.Tap("Select from gallery");
+            Phone.WaitForText("Text file");
+            Driver.Menu("Save");
+
+            Phone.WaitForText("Document created successfully.");
+            Driver.Pick("tabLayout", 1);
+            Phone.WaitForText("pump-notes | Work order documents");
+        }
+
+        [Fact]
+        public void AReading_ShowsTheLastOne_AndIsAddedToThePreviousReadings()
+        {
+            OpenObject("PUMP-01", "Measurements");
+            Phone.WaitForText("Outlet pressure");
+            Driver.Pick("List", 0);
+            var form = Phone.WaitForText("Last measurement");
+            Assert.Contains("\"4.2\"", form);
+
+            Phone.Type("Field_Measurement.RecordedValue", "4.1");
+            Driver.Menu("Save");
+            Driver.Tap("Previous");
+            Phone.WaitForText("PUMP-01 | PRESSURE | 4.1");
+        }
+
+        [Fact]
+        public void AnObject_ShowsItsTechnicalDataAndStructure()
+        {
+            OpenObject("PUMP-01", "Technical data");
+            Phone.WaitForText("Rated flow");
+            Phone.WaitForText("Seal type");
+
+            Driver.Back();
+            Driver.Back();
+            Driver.Back();
+            OpenObject("STATION-1", "Structure");
+            Phone.WaitForText("Pump drive motor");
+            Phone.WaitForText("Main water pump");
+        }
+    }
+}
