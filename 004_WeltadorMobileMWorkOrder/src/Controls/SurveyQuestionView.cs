@@ -201,9 +201,9 @@ namespace Weltador.Mobile.MWorkOrder.Controls
 			{
 				case SurveyAnswerType.YesNo:
 					return new YesNoControlView( context, question, previousAnswer );
-				case SurveyAnswerType.Text:
+				case SurveyAnswerType.OpenEnded:
 					return new OpenEndedControlView( context, question, previousAnswer );
-				case SurveyAnswerType.Numeric:
+				case SurveyAnswerType.Numerical:
 					return new NumericControlView( context, question, previousAnswer );
 				case SurveyAnswerType.Image:
 					return new PictureControlView( context, question, previousAnswer );

@@ -173,7 +173,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
             }
 
             // multiple selection lov/ lova
-            if (question.AnswerType == SurveyAnswerType.LOVA)
+            if (question.AnswerType == SurveyAnswerType.MultiChoice)
             {
                 if (answer.MultiChoiceSelections != null)
                 {

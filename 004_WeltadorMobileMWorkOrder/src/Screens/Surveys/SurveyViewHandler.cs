@@ -139,8 +139,8 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Surveys
 			{
 				var canSave = true;
 
-				if (_currentQuestion?.Question.AnswerType == SurveyAnswerType.Text ||
-				    _currentQuestion?.Question.AnswerType == SurveyAnswerType.Integer)
+				if (_currentQuestion?.Question.AnswerType == SurveyAnswerType.OpenEnded ||
+				    _currentQuestion?.Question.AnswerType == SurveyAnswerType.Numerical)
 				{
 					canSave = await _currentQuestion.ValidateConfirmationAnswer(true);
 				}
