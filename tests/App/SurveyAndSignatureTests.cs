@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Android.StandIn;
 using SQLitePCL;
 using Xunit;
@@ -36,14 +37,40 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Assert.Contains("3||Gate locked", answers);
         }
 
-        /// <summary>The survey answers the app saved: question, alternative and answer of each row.</summary>
-        private static List<string> Answers()
+        [Fact]
+        public void CompletingAWorkOrder_SavesTheCustomerSignature()
+        {
+            Driver.Tap("2003");
+            Phone.WaitFor("ExecutionInstanceTabs");
+            if (Screen.Describe().Contains("\"Pending completion\""))
+                Driver.Tap("Pending completion");
+            Phone.WaitForText("\"Complete\"");
+            Driver.Tap("Complete");
+            Phone.WaitForText("actionBtnNext");
+            Driver.Tap("actionBtnNext");
+            Phone.WaitForText("\"Customer signature\"");
+            Driver.Tap("signatureBtn");
+            Phone.WaitForText("SignatureField");
+            Driver.Tap("SignatureField");
+            Driver.Tap("Confirm");
+            Driver.Tap("actionBtnNext");
+            Phone.WaitForText("\"My signature\"");
+            Assert.Contains("CUSTOMER|Sam Keeper|PNG", Rows("select mob_signature_type, mob_signed_by, substr(mob_signature, 2, 3) from mobile_task_signature"));
+            // Leaving the wizard keeps the work order pending completion for the other tests.
+            Driver.Back();
+            Phone.WaitForText("\"Complete\"");
+        }
+
+        private static List<string> Answers() => Rows("select question_id, alternative_id, answer from survey_answer");
+
+        /// <summary>The rows of a query on the app's database, columns joined by |.</summary>
+        private static List<string> Rows(string sql)
         {
             var rows = new List<string>();
             raw.sqlite3_open_v2(Path.Combine(Device.DataDir, "files", "database_1.db"), out var db, raw.SQLITE_OPEN_READONLY, null);
-            raw.sqlite3_prepare_v2(db, "select question_id, alternative_id, answer from survey_answer", out var stmt);
+            raw.sqlite3_prepare_v2(db, sql, out var stmt);
             while (raw.sqlite3_step(stmt) == raw.SQLITE_ROW)
-                rows.Add(raw.sqlite3_column_text(stmt, 0).utf8_to_string() + "|" + raw.sqlite3_column_text(stmt, 1).utf8_to_string() + "|" + raw.sqlite3_column_text(stmt, 2).utf8_to_string());
+                rows.Add(string.Join("|", Enumerable.Range(0, raw.sqlite3_column_count(stmt)).Select(i => raw.sqlite3_column_text(stmt, i).utf8_to_string())));
             raw.sqlite3_finalize(stmt);
             raw.sqlite3_close(db);
             return rows;
