@@ -67,7 +67,10 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         private static List<string> Rows(string sql)
         {
             var rows = new List<string>();
-            raw.sqlite3_open_v2(Path.Combine(Device.DataDir, "files", "database_1.db"), out var db, raw.SQLITE_OPEN_READONLY, null);
+            // The app's data folder; a later login (another test's) may open a new database file there.
+            var folder = Path.GetDirectoryName(WelriVio.Utility.DataSourceHelper.Instance.GetPath("database_1.db"));
+            var file = new DirectoryInfo(folder).GetFiles("database_*.db").OrderByDescending(f => f.LastWriteTimeUtc).First();
+            raw.sqlite3_open_v2(file.FullName, out var db, raw.SQLITE_OPEN_READONLY, null);
             raw.sqlite3_prepare_v2(db, sql, out var stmt);
             while (raw.sqlite3_step(stmt) == raw.SQLITE_ROW)
                 rows.Add(string.Join("|", Enumerable.Range(0, raw.sqlite3_column_count(stmt)).Select(i => raw.sqlite3_column_text(stmt, i).utf8_to_string())));
