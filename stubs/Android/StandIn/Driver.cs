@@ -134,7 +134,12 @@ namespace Android.StandIn
 				switch (view)
 				{
 					case EditText e:
-						TypeInto(e, text);
+						e.RequestFocus();
+						Device.KeyboardShown = true;
+						if (e.EditableText is Text.SpannableStringBuilder editable)
+							editable.Replace(0, editable.Length(), new Java.Lang.String(text));
+						else
+							e.Text = text;
 						break;
 					case SearchView s:
 						s.SetQuery(text, false);
@@ -158,16 +163,6 @@ namespace Android.StandIn
 						throw new ArgumentException(target + " is a " + view.GetType().Name + ": nothing to type into");
 				}
 			});
-		}
-
-		private static void TypeInto(EditText e, string text)
-		{
-			e.RequestFocus();
-			Device.KeyboardShown = true;
-			if (e.EditableText is Text.SpannableStringBuilder editable)
-				editable.Replace(0, editable.Length(), new Java.Lang.String(text));
-			else
-				e.Text = text;
 		}
 
 		/// <summary>The keyboard's action key on a text field (Done, Next, Search...).</summary>
