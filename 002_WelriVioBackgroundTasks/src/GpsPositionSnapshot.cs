@@ -4,17 +4,13 @@ using System.Runtime.InteropServices;
 using Windows.Foundation.Metadata;
 
 namespace WelriVio.BackgroundTasks {
-    [SpecialName, MarshalingBehaviorAttribute(Windows.Foundation.Metadata.MarshalingType.Agile), ThreadingAttribute(Windows.Foundation.Metadata.ThreadingModel.Both), VersionAttribute(43712512u)]
-    public sealed partial class GpsTrackingPosition {
-        public DateTimeOffset DateTime { get; }
-        public double Latitude { get; }
-        public double Longitude { get; }
-
+    [SpecialName, MarshalingBehaviorAttribute(Windows.Foundation.Metadata.MarshalingType.Agile), ThreadingAttribute(Windows.Foundation.Metadata.ThreadingModel.Both), VersionAttribute(43712512u), ActivatableAttribute(typeof(IGpsTrackingPositionFactory), 43712512u)]
+    internal sealed partial class GpsPositionSnapshot : IGpsTrackingPositionClass {
         /// <summary>
         /// DateTimeOffset is the .NET projection of Windows.Foundation.DateTime used in the public
         /// constructor.
         /// </summary>
-        public GpsTrackingPosition([In] System.DateTimeOffset dateTime, [In] double latitude, [In] double longitude) {
+        public GpsPositionSnapshot([In] System.DateTimeOffset dateTime, [In] double latitude, [In] double longitude) {
             DateTime = dateTime;
             Latitude = latitude;
             Longitude = longitude;

@@ -113,7 +113,7 @@ namespace WelriVio.BackgroundTasks
 
       private static async Task<IEnumerable<GpsTrackingPosition>> GetTrackedPositions()
       {
-         List<GpsTrackingPosition> posList = new List<GpsTrackingPosition>();
+         List<GpsPositionSnapshot> posList = new List<GpsPositionSnapshot>();
          // OpenIfExists creates an empty log when none exists yet, so reading before the first fix
          // returns an empty list.
          StorageFile file = await ApplicationData.Current.LocalFolder.CreateFileAsync(TrackingFileName, CreationCollisionOption.OpenIfExists);
@@ -127,7 +127,7 @@ namespace WelriVio.BackgroundTasks
 
             var latitude = System.Xml.XmlConvert.ToDouble(parts[1]);
             var longitude = System.Xml.XmlConvert.ToDouble(parts[2]);
-            posList.Add(new GpsTrackingPosition(timestamp, latitude, longitude));
+            posList.Add(new GpsPositionSnapshot(timestamp, latitude, longitude));
          }
          return posList;
       }
