@@ -11,6 +11,8 @@ namespace WelriVio.UI.Controls
         public ComboFieldControl()
         {
             this.InitializeComponent();
+            // With more than seven items the button opens the item picker instead of the drop-down.
+            this.CommandControl.Command = Command.FromAsyncMethod(() => this.OnOpenField());
         }
 
         public static readonly DependencyProperty FieldProperty = DependencyProperty.Register("Field", typeof(ComboField), typeof(ComboFieldControl), new PropertyMetadata(null, OnFieldChanged));

@@ -38,6 +38,12 @@ namespace WelriVio.UI.Controls
         {
             DefaultStyleKey = typeof(DateControl);
             _region = new GeographicRegion();
+
+            // Pressing the control opens a date picker, which starts at the selected date.
+            var picker = new DatePickerFlyout();
+            picker.Opening += (s, e) => picker.Date = SelectedDate ?? System.DateTime.Today;
+            picker.DatePicked += (s, e) => SelectedDate = e.NewDate.Date;
+            Flyout = picker;
         }
 
         /// <summary>

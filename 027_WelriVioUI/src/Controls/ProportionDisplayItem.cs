@@ -54,6 +54,19 @@ namespace WelriVio.UI.Controls
         /// The clip width is absolute pixels, so it must be rebuilt when layout changes the
         /// element's width.
         /// </summary>
+        protected override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+
+            if (_clipElement != null)
+                _clipElement.SizeChanged -= ClipElement_SizeChanged;
+
+            _clipElement = GetTemplateChild(ClipElementName) as FrameworkElement;
+
+            if (_clipElement != null)
+                _clipElement.SizeChanged += ClipElement_SizeChanged;
+        }
+
         private void ClipElement_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             this.UpdateClip();

@@ -215,6 +215,17 @@ namespace WelriVio.UI.Controls
         {
             DefaultStyleKey = typeof(TimeControl);
             _region = new Windows.Globalization.GeographicRegion();
+
+            // Pressing the control opens a time picker, which starts at the selected time and
+            // steps by the minute interval.
+            var picker = new TimePickerFlyout();
+            picker.Opening += (s, e) =>
+            {
+                picker.MinuteIncrement = GetIntervalValue();
+                picker.Time = (SelectedTime ?? DateTime.Now).TimeOfDay;
+            };
+            picker.TimePicked += (s, e) => SelectedTime = DateTime.Today + e.NewTime;
+            Flyout = picker;
         }
 
         /// <summary>

@@ -70,7 +70,16 @@ namespace WelriVio.UI.Designer
         internal ButtonBase ConfigureButton
         {
             get { return _configureButton; }
-            private set { _configureButton = value; }
+            private set
+            {
+                if (_configureButton != null)
+                    _configureButton.Click -= ConfigureButton_Click;
+
+                _configureButton = value;
+
+                if (_configureButton != null)
+                    _configureButton.Click += ConfigureButton_Click;
+            }
         }
 
         #region IsHidden

@@ -57,7 +57,7 @@ namespace WelriVio.UI.Forms
         public static readonly DependencyProperty ItemLabelTemplateProperty = DependencyProperty.Register("ItemLabelTemplate", typeof(DataTemplate), typeof(FormLayout), new PropertyMetadata(null));
 
         public FieldTemplateSelector FieldTemplateSelector { get { return (FieldTemplateSelector)GetValue(FieldTemplateSelectorProperty); } set { SetValue(FieldTemplateSelectorProperty, value); } }
-        public static readonly DependencyProperty FieldTemplateSelectorProperty = DependencyProperty.Register("FieldTemplateSelector", typeof(FieldTemplateSelector), typeof(FieldControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty FieldTemplateSelectorProperty = DependencyProperty.Register("FieldTemplateSelector", typeof(FieldTemplateSelector), typeof(FormLayout), new PropertyMetadata(null));
 
         public Form Form { get { return (Form)GetValue(FormProperty); } set { SetValue(FormProperty, value); } }
         public static readonly DependencyProperty FormProperty = DependencyProperty.Register("Form", typeof(Form), typeof(FormLayout), new PropertyMetadata(null, OnFormChanged));

@@ -54,6 +54,17 @@ namespace WelriVio.UI.Lists
 
 		#endregion Construction
 
+        protected override void OnApplyTemplate()
+        {
+            if (ListViewBase != null)
+                ListViewBase.SizeChanged -= ListViewBase_SizeChanged;
+
+            base.OnApplyTemplate();
+
+            if (ListViewBase != null)
+                ListViewBase.SizeChanged += ListViewBase_SizeChanged;
+        }
+
 		#region Event Handlers
 
 		#region UpdateItemSize

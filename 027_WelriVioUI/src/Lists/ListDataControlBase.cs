@@ -65,6 +65,19 @@ namespace WelriVio.UI.Lists
 
         protected ListViewBase ListViewBase { get; private set; }
 
+        protected override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+
+            if (ListViewBase != null)
+                ListViewBase.ItemClick -= ListView_ItemClick;
+
+            ListViewBase = GetTemplateChild(ListViewElementName) as ListViewBase;
+
+            if (ListViewBase != null)
+                ListViewBase.ItemClick += ListView_ItemClick;
+        }
+
         private void ListView_ItemClick(object sender, ItemClickEventArgs e)
         {
             if (ListData != null)
