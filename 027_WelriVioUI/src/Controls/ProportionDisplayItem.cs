@@ -50,10 +50,6 @@ namespace WelriVio.UI.Controls
             ((ProportionDisplayItem)d).UpdateClip();
         }
 
-        /// <summary>
-        /// The clip width is absolute pixels, so it must be rebuilt when layout changes the
-        /// element's width.
-        /// </summary>
         protected override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
@@ -67,6 +63,10 @@ namespace WelriVio.UI.Controls
                 _clipElement.SizeChanged += ClipElement_SizeChanged;
         }
 
+        /// <summary>
+        /// The clip width is absolute pixels, so it must be rebuilt when layout changes the
+        /// element's width.
+        /// </summary>
         private void ClipElement_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             this.UpdateClip();
