@@ -50,6 +50,19 @@ namespace WelriVio.UI.Controls
             ((ProportionDisplayItem)d).UpdateClip();
         }
 
+        protected override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+
+            if (_clipElement != null)
+                _clipElement.SizeChanged -= ClipElement_SizeChanged;
+
+            _clipElement = GetTemplateChild(ClipElementName) as FrameworkElement;
+
+            if (_clipElement != null)
+                _clipElement.SizeChanged += ClipElement_SizeChanged;
+        }
+
         /// <summary>
         /// The clip width is absolute pixels, so it must be rebuilt when layout changes the
         /// element's width.
