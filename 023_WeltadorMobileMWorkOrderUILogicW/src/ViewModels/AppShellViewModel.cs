@@ -164,7 +164,12 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
 
             if (item != null)
             {
-                _navigationService.NavigateToFeature(item.Type);
+                // An integration tile has no page: it opens its own row through the command the
+                // feature controller gave it.
+                if (item.Type == AppFeatureType.Integration)
+                    item.NavigateCommand.Execute(item);
+                else
+                    _navigationService.NavigateToFeature(item.Type);
                 item.IsSelected = true;
             }
         }

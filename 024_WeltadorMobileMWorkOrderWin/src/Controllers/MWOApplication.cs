@@ -253,6 +253,16 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
             NavigateToSyncMonitor();
         }
 
+        /// <summary>
+        /// After a logout the user is back on the login page, not on the ended session's shell.
+        /// </summary>
+        protected override void OnSessionEnded()
+        {
+            base.OnSessionEnded();
+
+            _navigationService.NavigateToRoot(typeof(LoginPage), null);
+        }
+
         private void NavigateToSyncMonitor()
         {
             _navigationService.Navigate(typeof(SyncMonitorPage), null);

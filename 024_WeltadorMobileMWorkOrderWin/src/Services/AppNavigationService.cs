@@ -302,10 +302,9 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
         private bool NavigateToWorkOrderAction(object navParam)
         {
             SetupNavigation();
-            // Assumes the window content is an AppContainer whose first child is a Frame hosting a
-            // Page. Any other layout throws an InvalidCastException here. A DataContext that is
-            // null or not an IHasActionSelection gives false.
-            var actionSelection = ((Page)((Frame)((AppContainer)Window.Current.Content).Children[0]).Content).DataContext as IHasActionSelection;
+            // The page shown in the shell's frame (a work order's detail page) takes the action;
+            // a page whose DataContext is not an IHasActionSelection gives false.
+            var actionSelection = (Shell.Current?.AppFrame?.Content as Page)?.DataContext as IHasActionSelection;
             return actionSelection is {} && actionSelection.NavigateToAction(navParam);
         }
 

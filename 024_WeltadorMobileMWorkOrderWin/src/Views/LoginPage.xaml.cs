@@ -10,7 +10,10 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views
     {
         public LoginPage()
         {
-            DataContext = Resolver.Resolve<LoginFormViewModel>();
+            var viewModel = Resolver.Resolve<LoginFormViewModel>();
+            // The about dialog is the app's own, so the page gives the framework's login its command.
+            viewModel.AboutCommand = WelriVio.UI.Command.FromAsyncMethod(() => new Dialogs.AboutDialogItem().ShowAsync());
+            DataContext = viewModel;
             this.InitializeComponent();
             LoginButton.Content = WelriVio.UI.Properties.Resources.Login;
             ConnectButton.Content = Strings.Connect;

@@ -320,7 +320,20 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
             {
             }
 
-            return null;
+            // The task forms hand their own parameter objects to the navigation service for the
+            // action that shows the row they saved or picked.
+            ExecutionInstanceActionType? action = navigationParameter switch
+            {
+                MaterialsNavParam => ExecutionInstanceActionType.Materials,
+                TimeReportNavParam => ExecutionInstanceActionType.Time,
+                TaskExpensesNavParam => ExecutionInstanceActionType.Expenses,
+                PictureNavParam => ExecutionInstanceActionType.Pictures,
+                DocumentNavParam => ExecutionInstanceActionType.DocumentManagement,
+                ReturnsNavParam => ExecutionInstanceActionType.Returns,
+                MeasurementNavParam => ExecutionInstanceActionType.Measures,
+                _ => null
+            };
+            return action == null ? null : Actions.FirstOrDefault(x => x.Action == action);
         }
 
         private NavigationEventArgs _currentDetailPageNavigationEventArgs;

@@ -9,6 +9,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.Dialogs
         {
             DataContext = Resolver.Resolve<UILogic.Win.ViewModels.Dialog.EngineerSignatureDialogItemViewModel>();
             this.InitializeComponent();
+            ClearButton.Content = Localisation.Properties.Resources.ClearSignature;
         }
     }
 }

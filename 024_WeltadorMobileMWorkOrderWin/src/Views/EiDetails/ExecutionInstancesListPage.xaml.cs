@@ -38,6 +38,8 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.EiDetails
             _viewModel = Resolver.Resolve<ExecutionInstancesListPageViewModel>();
             DataContext = _viewModel;
             this.InitializeComponent();
+            SortBox.Header = Localisation.Properties.Resources.SortBy;
+            OnlyNewBox.Content = Localisation.Properties.Resources.NewWorkAssignments;
             _viewModel.CenterPointOnMap += ViewModel_CenterPointOnMap;
             _viewModel.ExecutionInstances.CollectionChanged += ExecutionInstances_CollectionChanged;
         }
