@@ -128,6 +128,7 @@ namespace WelriVio.Framework.UI.Controls
          if (!await TryOpenIdAsync())
             await Login();
       }
+
       /// <summary>
       /// OpenID sign-in. An account activated through an identity provider logs in with its offline
       /// PIN when the provider uses one; with no account, a system whose server names an identity
@@ -141,6 +142,8 @@ namespace WelriVio.Framework.UI.Controls
          {
             if (account?.IdentityProvider?.Ipi != null && account.IsActivated)
             {
+               // The stored provider is rebuilt from its discovery text alone; the account keeps
+               // whether it uses a PIN.
                account.IdentityProvider.PinAuthentication = account.PinAuthentication;
                string pin = null;
                if (account.PinAuthentication == true)
@@ -165,7 +168,9 @@ namespace WelriVio.Framework.UI.Controls
                // No identity provider on this system (or no answer): the basic sign-in runs.
                return false;
             }
-            await PlatformServices.OpenIdAuthenticator.AuthenticateAndGetAccessToken(new IdentityProvider(identityProviderInformation), UserName);
+            // The offline PIN protects the account's database unless the app turns PINs off.
+            var identityProvider = new IdentityProvider(identityProviderInformation) { PinAuthentication = !_app.DisablePinCode };
+            await PlatformServices.OpenIdAuthenticator.AuthenticateAndGetAccessToken(identityProvider, UserName);
          }
          catch (Exception ex)
          {
