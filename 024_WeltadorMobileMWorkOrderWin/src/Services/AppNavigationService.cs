@@ -115,6 +115,10 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
         public bool NavigateToExecutionInstanceList(ExecutionInstancesNavParam filter)
         {
             SetupNavigation();
+            // Given work orders (a home state group) are listed by the detail page's own list,
+            // which reads the keys; the list page applies filters only.
+            if (filter?.WorkTaskKeys != null)
+                return NavigateToExecutionInstanceDetail(filter);
             // The list opens as a root page, while detail pages are pushed with Navigate.
             return _navigationService.NavigateToRoot(typeof(ExecutionInstancesListPage), filter?.ToNavigationParameter());
         }
@@ -302,10 +306,9 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
         private bool NavigateToWorkOrderAction(object navParam)
         {
             SetupNavigation();
-            // Assumes the window content is an AppContainer whose first child is a Frame hosting a
-            // Page. Any other layout throws an InvalidCastException here. A DataContext that is
-            // null or not an IHasActionSelection gives false.
-            var actionSelection = ((Page)((Frame)((AppContainer)Window.Current.Content).Children[0]).Content).DataContext as IHasActionSelection;
+            // The page shown in the shell's frame (a work order's detail page) takes the action;
+            // a page whose DataContext is not an IHasActionSelection gives false.
+            var actionSelection = (Shell.Current?.AppFrame?.Content as Page)?.DataContext as IHasActionSelection;
             return actionSelection is {} && actionSelection.NavigateToAction(navParam);
         }
 
