@@ -20,6 +20,11 @@ namespace WelriVio.UI.Dialogs
     /// </summary>
     public sealed partial class LookupDialog : Dialog
     {
+        public LookupDialog()
+        {
+            this.InitializeComponent();
+        }
+
         /// <summary>
         /// Event handler that subscribes to the acceptance of the new view model.
         /// </summary>

@@ -59,6 +59,18 @@ namespace WelriVio.UI.Summaries
 
         #endregion
 
+        /// <summary>
+        /// Styled by the default style keyed to this type (Themes/Generic.xaml); the element
+        /// collection is made once and the handlers are attached for the panel's lifetime.
+        /// </summary>
+        public SummaryPanel()
+        {
+            DefaultStyleKey = typeof(SummaryPanel);
+            _items = new ObservableCollection<FrameworkElement>();
+            SizeChanged += SummaryPanel_SizeChanged;
+            DataContextChanged += SummaryPanel_DataContextChanged;
+        }
+
         #region Properties, events and dependency properties.
 
         #region ItemTemplate Dependency Property
@@ -181,7 +193,8 @@ namespace WelriVio.UI.Summaries
                     ((SummaryItemValue)element.DataContext).Value = null;
                 }
             }
-            else
+            // A templated row can get its item before its SummaryDef binding has been applied.
+            else if (SummaryDef != null)
             {
                 ReorderSummaryDefItems();
             }
