@@ -17,7 +17,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
     /// Screen for a task's expenses: a list plus a form that shows either a new expense or the
     /// selected one.
     /// </summary>
-    public class ExpensesViewModel : FormWithListViewModel<ExpensesFormData, ExpensesListData, ExpenseSummary>, IExpensesViewModel
+    public class ExpensesViewModel : FormWithListViewModel<ExpensesFormData, ExpensesListData, ExpenseSummary>, IExpensesViewModel, IActionNavigationAware
     {
         public ExpensesViewModel(ExpensesFormData formData, ExpensesListData listData, IWorkTaskContext workTaskContext, IEventAggregator eventAggregator) :
             base(formData, listData, workTaskContext, eventAggregator)

@@ -23,7 +23,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
     /// Keeps one selection across the planned and reported material lists and loads it, or a new
     /// line, into the shared form.
     /// </summary>
-    public class MaterialsViewModel : WorkTaskContextViewModel<MaterialsFormData>, IMaterialsViewModel
+    public class MaterialsViewModel : WorkTaskContextViewModel<MaterialsFormData>, IMaterialsViewModel, IActionNavigationAware
     {
         private bool _selectingItem = false;
         private FormDataAction _unissueAction;

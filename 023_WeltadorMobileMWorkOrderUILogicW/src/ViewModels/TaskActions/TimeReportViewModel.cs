@@ -14,7 +14,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
     /// Pairs a time report list with a form that shows either a new report or the selected one.
     /// </summary>
     public class TimeReportViewModel : FormWithListViewModel<FormData, ListData, TimeReportSummary>,
-        ITimeReportViewModel
+        ITimeReportViewModel, IActionNavigationAware
     {
         public TimeReportViewModel(FormData formData,
             ListData listData, IWorkTaskContext workTaskContext, IEventAggregator eventAggregator)
