@@ -157,9 +157,6 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
                     item.IconStyle = Application.Current.Resources["NewWorkOrderIconStyle"] as Style;
                     item.HasCount = false;
                     break;
-                case AppFeatureType.PurchaseOrderReceipts:
-                    item.Name = Resources.PoReceipts;
-                    break;
                 case AppFeatureType.PoolTasks:
                     item.Name = Resources.PoolWork;
                     item.IconStyle = Application.Current.Resources["PoolWorkOrderIconStyle"] as Style;

@@ -33,7 +33,6 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
         private readonly IAppDatabaseController _db;
         private readonly IDialogService _dialogService;
         private readonly IEventAggregator _eventAggregator;
-        private readonly WelriVio.Framework.Parameters.IAppParameters _appParameters;
 
         public bool IsMenuEnabled
         {
@@ -66,10 +65,8 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
             IAppFeatureController appFeatureController,
             IAppDatabaseController db,
             IDialogService dialogService,
-            IEventAggregator eventAggregator,
-            WelriVio.Framework.Parameters.IAppParameters appParameters)
+            IEventAggregator eventAggregator)
         {
-            _appParameters = appParameters;
             _appFeatureController = appFeatureController;
             _navigationService = navigationService;
             _permissions = permissions;
@@ -129,8 +126,6 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
             SystemMenuItems.Add(new MenuItem { Symbol = Symbol.ReportHacked, Label = Resources.DeviceLogs, AppFeature = AppFeatureType.BugReport });
             SystemMenuItems.Add(new MenuItem { Symbol = Symbol.ContactInfo, Label = Resources.About, AppFeature = AppFeatureType.About });
             SystemMenuItems.Add(new MenuItem { Symbol = Symbol.Contact, Label = Resources.Logout, AppFeature = AppFeatureType.Logout });
-            if (_appParameters.IsDatabaseViewerAllowed)
-                SystemMenuItems.Add(new MenuItem { Symbol = Symbol.ViewAll, Label = WelriVio.UI.Properties.Resources.DatabaseViewer, AppFeature = AppFeatureType.DevSupportSettings });
         }
 
         public void NavigateToInitialPage()
