@@ -202,10 +202,6 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
                     result = _navigationService.Navigate(typeof(SyncMonitorPage), null);
                     break;
 
-                case AppFeatureType.DevSupportSettings:
-                    result = _navigationService.Navigate(typeof(WelriVio.Framework.UI.Controls.DatabaseViewerPage), null);
-                    break;
-
                 case AppFeatureType.NewWorkOrder:
                     // Opens the new work page as a root, set up for a new work order rather than
                     // for a given object.
