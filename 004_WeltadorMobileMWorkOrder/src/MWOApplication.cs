@@ -65,6 +65,7 @@ namespace Weltador.Mobile.MWorkOrder
             _db = db;
             _navigationService = navigationService;
             _activityService = activityService;
+            PlatformServices.OpenIdAuthenticator = new WelriVio.Framework.Services.OpenIdAuthenticator(this, logger, activityService);
         }
 
         private static void OnRegisterApplicationDependencies(Application application, IUnityContainer appContainer)

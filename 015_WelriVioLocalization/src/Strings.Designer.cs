@@ -578,6 +578,12 @@ namespace WelriVio.Localization {
             }
         }
 
+        public static string Login {
+            get {
+                return ResourceManager.GetString("Login", resourceCulture);
+            }
+        }
+
         public static string LoginAgain {
             get {
                 return ResourceManager.GetString("LoginAgain", resourceCulture);

@@ -47,22 +47,22 @@ namespace WelriVio.Utility
         public string UserInfoEndpoint { get { return _ipi.UserInfoEndpoint; } }
 
         /// <summary>
-        /// Returns whether the refresh token is expired and needs to be updated.
+        /// Returns whether the refresh token is expired and needs to be updated: set when a refresh
+        /// fails and cleared when a sign-in gives a new one (the app's own flag); no expiry time is
+        /// examined.
         /// </summary>
-        public bool RefreshTokenExpired
+        public bool RefreshTokenExpired { get; set; }
+
+        private bool? _pinAuthentication;
+
+        /// <summary>
+        /// Whether the device keeps an offline PIN: the provider's own setting (its information's pin_authentication) unless set here.
+        /// </summary>
+        public bool? PinAuthentication
         {
-            get
-            {
-                // Only checks for a stored value or a refresh the caller saw fail; no expiry time
-                // is examined.
-                return _refreshTokenExpired || string.IsNullOrEmpty(RefreshToken);
-            }
-            set { _refreshTokenExpired = value; }
+            get { return _pinAuthentication ?? _ipi?.PinAuthentication; }
+            set { _pinAuthentication = value; }
         }
-
-        private bool _refreshTokenExpired;
-
-        public bool? PinAuthentication { get; set; }
 
         public string SavedPinCode { get; set; }
 
@@ -168,6 +168,12 @@ namespace WelriVio.Utility
         /// </summary>
         [DataMember(Name = "end_session_endpoint")]
         public string LogoutEndpoint { get; set; }
+
+        /// <summary>
+        /// Whether the provider has devices keep an offline PIN
+        /// </summary>
+        [DataMember(Name = "pin_authentication")]
+        public bool? PinAuthentication { get; set; }
     }
 
     [DataContract]

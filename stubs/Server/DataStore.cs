@@ -33,10 +33,20 @@ namespace WeltadorServerStub
 
         public IEnumerable<string> Users => _userIds.Values;
 
+        /// <summary>
+        /// The data's "openId": the system also signs in with OpenID (see OpenIdProvider); null for the basic login only.
+        /// </summary>
+        public JsonObject OpenId { get; private set; }
+
+        /// <summary>
+        /// The data's "metadata": the app's client metadata (name, version, projection) as MetaData hands it to the devices.
+        /// </summary>
+        public JsonObject Metadata { get; private set; }
+
         public static DataStore Load(string path)
         {
             var root = JsonNode.Parse(File.ReadAllText(path)).AsObject();
-            var store = new DataStore { SystemId = (string)root["systemId"] ?? string.Empty };
+            var store = new DataStore { SystemId = (string)root["systemId"] ?? string.Empty, OpenId = root["openId"] as JsonObject, Metadata = root["metadata"] as JsonObject };
             foreach (JsonObject user in root["users"].AsArray())
             {
                 store._userIds[(string)user["user"]] = (string)user["user"];

@@ -12,12 +12,14 @@ using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
+using System.Web;
 
 namespace WeltadorServerStub
 {
     public sealed class StubServer : IDisposable
     {
         private const string AuthorizationHeader = "X-WELTADORCloud-Authorization";
+        private const string OpenIdTokenHeader = "X-WELTADORCloud-AuthToken";
         private const string AuthorizationErrorHeader = "X-WELTADORCloud-AuthorizationError";
         private const string ResourceErrorHeader = "X-WELTADORCloud-ResourceError";
         private const string CloudErrorHeader = "X-WELTADORCloud-CloudError";
@@ -31,11 +33,13 @@ namespace WeltadorServerStub
         private readonly RSA _rsa = RSA.Create(2048);
         private readonly Dictionary<string, string> _sessions = new Dictionary<string, string>();
         private readonly RemoteAssistance _remoteAssistance;
+        private readonly OpenIdProvider _openId;
 
         public StubServer(DataStore store, int port)
         {
             Store = store;
             _remoteAssistance = new RemoteAssistance(store);
+            _openId = new OpenIdProvider(store, _sessions);
             if (port == 0)
             {
                 var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -141,6 +145,33 @@ namespace WeltadorServerStub
                 return;
             }
 
+            // The root of the resources answers the client's question for the identity provider (404: basic login only).
+            if (method == "GET" && path.EndsWith("/projection/v1/", StringComparison.Ordinal))
+            {
+                WriteJson(request, response, _openId.Discovery(Address) ?? throw new StubError(404, ResourceErrorHeader, "RESOURCE_NOT_FOUND", "No identity provider: basic login"));
+                return;
+            }
+            if (path.StartsWith("/openid/", StringComparison.Ordinal))
+            {
+                var form = HttpUtility.ParseQueryString(Encoding.UTF8.GetString(body));
+                switch (segment)
+                {
+                    case "auth":
+                        response.Redirect(_openId.Authorize(request.QueryString));
+                        return;
+                    case "token":
+                        var tokens = _openId.Token(form);
+                        if (tokens == null)
+                            response.StatusCode = 400;
+                        WriteJson(request, response, tokens ?? new JsonObject { ["error"] = "invalid_grant" });
+                        return;
+                    case "logout":
+                        _openId.Logout(form);
+                        response.StatusCode = 204;
+                        return;
+                }
+            }
+
             var user = Authenticate(request, response, out var sessionId);
 
             if (segment == "Weltador.Cloud.BaseResources.ClientSession")
@@ -180,6 +211,10 @@ namespace WeltadorServerStub
                         var messages = Store.SignAndFetch(Store.CheckDevice(user, json), json, TopQuery(request));
                         WriteJson(request, response, new JsonObject { ["value"] = messages });
                         return;
+                    case "MetaData":
+                        Store.CheckDevice(user, json);
+                        WriteJson(request, response, Store.Metadata ?? throw new StubError(404, ResourceErrorHeader, "RESOURCE_NOT_FOUND", "No metadata"));
+                        return;
                     case "PushRegistry":
                         WriteJson(request, response, Store.RegisterPush(Store.CheckDevice(user, json), json));
                         return;
@@ -212,11 +247,12 @@ namespace WeltadorServerStub
 
         /// <summary>
         /// Returns the user of the request: a valid "authenticate:" token opens a new session (sent back in the
-        /// authorization header), a "session:" value names an open one; anything else is refused with 401.
+        /// authorization header), a "session:" value or an OpenID access token (AuthToken header) names an open one;
+        /// anything else is refused with 401.
         /// </summary>
         private string Authenticate(HttpListenerRequest request, HttpListenerResponse response, out string sessionId)
         {
-            var value = request.Headers[AuthorizationHeader] ?? string.Empty;
+            var value = request.Headers[OpenIdTokenHeader] ?? request.Headers[AuthorizationHeader] ?? string.Empty;
             if (value.StartsWith(AuthenticatePrefix, StringComparison.OrdinalIgnoreCase))
             {
                 var parts = value.Substring(AuthenticatePrefix.Length).Split('^');

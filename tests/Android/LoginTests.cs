@@ -143,6 +143,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
 
             AndroidTestHost.Launch<Login>();
             Assert.True(Driver.Find("Work Order tests") != null, Screen.Describe());
+            Assert.Equal("Log in", ((Button)Driver.Find("Proceed")).Text);
 
             TypeInField(WelriVio.Framework.Properties.Resources.Password, "wrong");
             Driver.Tap("Proceed");

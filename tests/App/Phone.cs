@@ -17,7 +17,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
 
     /// <summary>
     /// The app on the stand-in phone against stubs/Server: started once (App, Splash), logged in and
-    /// through the first sync; each test goes on from the work order list.
+    /// through the first sync to Home; each test goes on from the work order list.
     /// </summary>
     public sealed class Phone : IDisposable
     {
@@ -48,9 +48,10 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             LoginScreen = WaitFor("MWOLogin");
             Device.App.RegisterActivityLifecycleCallbacks(new Recorder());
             LogIn("welcome1");
-            WaitFor("ExecutionInstanceList");
+            WaitFor("TabbedHomeScreen");
             FirstScreen = WaitForText("New work assignments are available");
             Driver.DialogButton("Cancel");
+            Home();
         }
 
         internal Backend Server { get; }

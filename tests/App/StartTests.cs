@@ -16,12 +16,12 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         }
 
         [Fact]
-        public void TheStart_LogsIn_SyncsFirst_AndListsTheWorkOrders()
+        public void TheStart_LogsIn_SyncsFirst_OpensHome_AndListsTheWorkOrders()
         {
             Assert.Contains("Connect", _phone.LoginScreen);
-            Assert.Equal(new[] { "SyncMonitor", "ExecutionInstanceList" }, Phone.Seen.Take(2));
-            Assert.Contains("Seal leaking on main pump", _phone.FirstScreen);
+            Assert.Equal(new[] { "SyncMonitor", "TabbedHomeScreen" }, Phone.Seen.Take(2));
             Assert.Contains("New work assignments are available", _phone.FirstScreen);
+            Assert.Contains("Seal leaking on main pump", Screen.Describe());
         }
     }
 }

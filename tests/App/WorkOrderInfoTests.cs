@@ -15,8 +15,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
 
         private static void OpenObject(string mchCode, string action)
         {
-            Driver.Menu("up");
-            Driver.Menu("Objects");
+            Phone.FromDrawer("Objects", "ObjectInfoList");
             Phone.WaitForText(mchCode);
             Driver.Tap(mchCode);
             Phone.WaitFor("ObjectInfoTabs");

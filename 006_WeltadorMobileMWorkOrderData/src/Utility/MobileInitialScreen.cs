@@ -10,6 +10,9 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
     /// WorkOrders opens the work order list directly.
     /// </summary>
     WorkOrders,
-    TabbedHomeScreen
+    /// <summary>
+    /// The Home screen under the name of its activity (the app's start tests this name).
+    /// </summary>
+    TabbedHomeScreen = Home
   }
 }

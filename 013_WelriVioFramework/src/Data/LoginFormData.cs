@@ -132,6 +132,9 @@ namespace WelriVio.Framework.Data
         /// <summary>
         /// Activates the account described by the form on the server, then logs in to it. An
         /// account left from a failed activation is replaced, so the device keeps one account.
+        /// Without a password the system's identity provider signs the user in (OpenID): the
+        /// platform's authenticator gives the tokens, which the app activates the account with
+        /// (on a platform whose authenticator hands them on itself, it gives none).
         /// </summary>
         public Task Connect()
         {
@@ -140,12 +143,25 @@ namespace WelriVio.Framework.Data
                 var account = Account;
                 if (account != null && !account.IsActivated)
                     await _app.RemoveAccount(account);
-                await _app.ActivateNewAccount(ServiceUrl, SystemId, UserName, Password);
+                if (!string.IsNullOrEmpty(Password) || DevScaffold)
+                {
+                    await _app.ActivateNewAccount(ServiceUrl, SystemId, UserName, Password);
+                    return;
+                }
+
+                var identityProvider = new IdentityProvider(await _app.GetIdentityProviderInformation(ServiceUrl, SystemId, DevScaffold))
+                {
+                    ClientId = Resolver.Resolve<App.AppRegistration>().AppName,
+                };
+                var tokens = await PlatformServices.OpenIdAuthenticator.AuthenticateAndGetAccessToken(identityProvider, UserName);
+                if (tokens != null)
+                    await _app.HandlePostOpenIdAuthentication(tokens, SystemId, ServiceUrl, identityProvider);
             });
         }
 
         /// <summary>
-        /// Logs in to the activated account with the password; without one, connects first.
+        /// Logs in to the activated account with the password (the PIN of an OpenID account);
+        /// without one, connects first.
         /// </summary>
         public Task Login()
         {
@@ -153,6 +169,8 @@ namespace WelriVio.Framework.Data
             if (account == null || !account.IsActivated)
                 return Connect();
 
+            if (!string.IsNullOrEmpty(account.IdentityProvider?.Ipi))
+                return RunAsync(() => _app.LoginOpenId(account, Password, null, account.IdentityProvider));
             return RunAsync(() => _app.Login(account, Password));
         }
 
@@ -211,7 +229,7 @@ namespace WelriVio.Framework.Data
             }
 
             _serviceUrlField.IsReadOnly = _systemIdField.IsReadOnly = _userNameField.IsReadOnly = IsConnected;
-            Proceed.Text = IsConnected ? WelriVio.UI.Properties.Resources.Login : Resources.Connect;
+            Proceed.Text = IsConnected ? WelriVio.Localization.Strings.Login : Resources.Connect;
             Disconnect.IsVisible = Disconnect.IsEnabled = account != null;
             OnPropertyChanged(nameof(IsConnected));
         }

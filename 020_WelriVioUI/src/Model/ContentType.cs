@@ -24,5 +24,9 @@ namespace WelriVio.UI.Model
         Percentage,
         Currency,
         MultiEnumeration,
+        /// <summary>
+        /// A single word, such as a code: typed without suggestions.
+        /// </summary>
+        Word,
     }
 }

@@ -580,6 +580,10 @@ namespace WelriVio.UI.Fields
 
                 switch (tf.ContentType)
                 {
+                    case ContentType.Word:
+                        inputType = InputTypes.ClassText | InputTypes.TextFlagNoSuggestions;
+                        break;
+
                     case ContentType.Paragraph:
                         inputType = InputTypes.ClassText | InputTypes.TextFlagCapSentences;
                         break;
@@ -621,6 +625,12 @@ namespace WelriVio.UI.Fields
                         View.SetFilters(new IInputFilter[] { new InputFilterAllLowerCase(), new InputFilterLengthFilter(tf.MaxLength), new EntryInputFilter(this) });
                         break;
                     default:
+                        if (tf.ContentType == ContentType.Word)
+                        {
+                            // The visible-password variation is added for Word content when no
+                            // case format is set, in addition to no suggestions.
+                            inputType |= InputTypes.TextVariationVisiblePassword;
+                        }
                         InputType = inputType;
                         // Here EntryInputFilter runs before the length filter, unlike the Upper
                         // and Lower cases.

@@ -12,7 +12,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views
         {
             DataContext = Resolver.Resolve<LoginFormViewModel>();
             this.InitializeComponent();
-            LoginButton.Content = WelriVio.UI.Properties.Resources.Login;
+            LoginButton.Content = Strings.Login;
             ConnectButton.Content = Strings.Connect;
             DeactivateButton.Content = Strings.Deactivate;
             AboutButton.Content = Strings.About;

@@ -208,6 +208,17 @@ namespace Android.StandIn
 			}
 		}
 
+		/// <summary>The android:label of the application in the app's AndroidManifest.xml ("@string/x" resolved), or null.</summary>
+		public static string ApplicationLabel
+		{
+			get
+			{
+				var manifest = Folders.Select(f => Path.Combine(f, "AndroidManifest.xml")).FirstOrDefault(File.Exists);
+				var label = manifest == null ? null : (string)XDocument.Load(manifest).Root.Element("application")?.Attribute(XName.Get("label", "http://schemas.android.com/apk/res/android"));
+				return label != null && label.StartsWith("@string/", StringComparison.Ordinal) ? Value("string", label.Substring(8)) : label;
+			}
+		}
+
 		private static string Unescape(string s) => s.Replace("\\n", "\n").Replace("\\'", "'").Replace("\\\"", "\"").Trim('"');
 
 		public static string String(int id)

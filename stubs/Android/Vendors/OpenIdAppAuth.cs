@@ -1,7 +1,11 @@
-// Stand-in for the OpenId AppAuth binding (the parts 029's generated glue does not hold): requests are built for real; the browser step is an external intent that never returns here.
+// Stand-in for the OpenId AppAuth binding (the parts 029's generated glue does not hold): requests are built and sent for real over HTTP; the
+// browser step is a plain GET of the authorization request whose redirect back to the app is handed to the completed intent.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
+using System.Text.Json;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Runtime;
@@ -98,7 +102,17 @@ namespace OpenId.AppAuth
 		public string AuthorizationCode { get; set; }
 		public string State { get; set; }
 
-		public static AuthorizationResponse FromIntent(Intent dataIntent) => null;
+		/// <summary>The code of the provider's redirect to the app, with the request it answers; null when the redirect carries none.</summary>
+		public static AuthorizationResponse FromIntent(Intent dataIntent)
+		{
+			var redirect = AuthorizationService.Redirect(dataIntent);
+			var code = redirect?.GetQueryParameter("code");
+			if (code == null)
+				return null;
+			var state = redirect.GetQueryParameter("state");
+			lock (AuthorizationService.Pending)
+				return new AuthorizationResponse { Request = AuthorizationService.Pending.GetValueOrDefault(state ?? ""), AuthorizationCode = code, State = state };
+		}
 
 		public TokenRequest CreateTokenExchangeRequest() => new TokenRequest
 		{
@@ -143,7 +157,13 @@ namespace OpenId.AppAuth
 		public string Error { get; }
 		public string ErrorDescription { get; }
 
-		public static AuthorizationException FromIntent(Intent data) => null;
+		/// <summary>The error of the provider's redirect to the app (an authorization error), or null.</summary>
+		public static AuthorizationException FromIntent(Intent data)
+		{
+			var redirect = AuthorizationService.Redirect(data);
+			var error = redirect?.GetQueryParameter("error");
+			return error == null ? null : new AuthorizationException(1, 0, error, redirect.GetQueryParameter("error_description"));
+		}
 
 		public override string ToString() => "AuthorizationException " + Type + "/" + Code + ": " + Message;
 	}
@@ -174,26 +194,94 @@ namespace OpenId.AppAuth
 		}
 	}
 
-	/// <summary>Opens the provider's page in the browser: on the stand-in device that is an external intent the host lists; no answer comes back.</summary>
+	/// <summary>
+	/// The browser step: the authorization request is fetched, and the provider's redirect back to the app (its Location) goes to the
+	/// completed intent; the token request is posted to the token endpoint. Answers come back on the UI loop.
+	/// </summary>
 	public class AuthorizationService : Java.Lang.Object
 	{
+		private const string RedirectExtra = "AuthorizationRedirect";
+		private static readonly HttpClient Http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+
+		/// <summary>The requests sent, by state, for the responses that come back.</summary>
+		internal static readonly Dictionary<string, AuthorizationRequest> Pending = new Dictionary<string, AuthorizationRequest>();
+
 		private readonly Context _context;
 
 		public AuthorizationService(Context context) { _context = context; }
 
 		public CustomTabsIntent.Builder CreateCustomTabsIntentBuilder() => new CustomTabsIntent.Builder();
 
+		internal static Android.Net.Uri Redirect(Intent intent)
+		{
+			var redirect = intent?.GetStringExtra(RedirectExtra);
+			return redirect == null ? null : Android.Net.Uri.Parse(redirect);
+		}
+
 		public void PerformAuthorizationRequest(AuthorizationRequest request, PendingIntent completedIntent, PendingIntent canceledIntent, CustomTabsIntent customTabsIntent)
 		{
-			_context.StartActivity(new Intent(Intent.ActionView, request.ToUri()));
+			lock (Pending)
+				Pending[request.State] = request;
+			var back = request.RedirectUri.ToString();
+			Task.Run(async () =>
+			{
+				string redirect;
+				try
+				{
+					using (var answer = await Http.GetAsync(request.ToUri().ToString()))
+					{
+						redirect = answer.Headers.Location?.OriginalString;
+						if (redirect == null || !redirect.StartsWith(back, StringComparison.Ordinal))
+							redirect = back + "?error=server_error&error_description=" + Uri.EscapeDataString("HTTP " + (int)answer.StatusCode + " from the authorization endpoint");
+					}
+				}
+				catch (HttpRequestException e)
+				{
+					redirect = back + "?error=network_error&error_description=" + Uri.EscapeDataString(e.Message);
+				}
+				global::Android.StandIn.Device.Loop.Post(() =>
+				{
+					completedIntent.Intent.PutExtra(RedirectExtra, redirect);
+					completedIntent.Send();
+				}, TimeSpan.Zero);
+			});
 		}
 
 		public void PerformAuthorizationRequest(AuthorizationRequest request, PendingIntent completedIntent) => PerformAuthorizationRequest(request, completedIntent, null, null);
 
-		/// <summary>The token endpoint is reached only after a browser login, which cannot happen here.</summary>
+		/// <summary>Exchanges the code at the token endpoint (form post with the PKCE verifier).</summary>
 		public void PerformTokenRequest(TokenRequest request, Action<TokenResponse, AuthorizationException> callback)
 		{
-			global::Android.StandIn.Device.Loop.Post(() => callback(null, new AuthorizationException(0, 3, "network_error", "No browser on the stand-in device")), TimeSpan.Zero);
+			var form = new Dictionary<string, string>
+			{
+				["grant_type"] = request.GrantType,
+				["code"] = request.AuthorizationCode,
+				["redirect_uri"] = request.RedirectUri?.ToString(),
+				["client_id"] = request.ClientId,
+				["code_verifier"] = request.CodeVerifier,
+			};
+			Task.Run(async () =>
+			{
+				TokenResponse response = null;
+				AuthorizationException error = null;
+				try
+				{
+					using (var answer = await Http.PostAsync(request.Configuration.TokenEndpoint.ToString(), new FormUrlEncodedContent(form.Where(p => p.Value != null))))
+					{
+						var json = JsonDocument.Parse(await answer.Content.ReadAsStringAsync()).RootElement;
+						string Text(string name) => json.TryGetProperty(name, out var value) ? value.GetString() : null;
+						if (answer.IsSuccessStatusCode)
+							response = new TokenResponse { AccessToken = Text("access_token"), IdToken = Text("id_token"), RefreshToken = Text("refresh_token") };
+						else
+							error = new AuthorizationException(2, 0, Text("error"), Text("error_description"));
+					}
+				}
+				catch (Exception e) when (e is HttpRequestException || e is JsonException)
+				{
+					error = new AuthorizationException(0, 3, "network_error", e.Message);
+				}
+				global::Android.StandIn.Device.Loop.Post(() => callback(response, error), TimeSpan.Zero);
+			});
 		}
 
 		public void PerformTokenRequest(TokenRequest request, ITokenResponseCallback callback) => PerformTokenRequest(request, (r, e) => callback.OnTokenRequestCompleted(r, e));

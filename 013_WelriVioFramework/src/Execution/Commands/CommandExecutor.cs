@@ -195,10 +195,24 @@ namespace WelriVio.Framework.Execution.Commands
                     return context.ViewData?.Record == null ? ExecuteResult.None : await context.ViewData.Record.DeleteRecordAsync();
 
                 case CpiExecuteCallMethod.Refresh:
+                    await RefreshPageAsync();
                     return ExecuteResult.Ok;
 
                 default:
                     throw Fail(context, $"Call '{call.Method}' is not supported in commands");
+            }
+        }
+
+        /// <summary>
+        /// Refresh: the registered page loads its record again and its elements reload their data.
+        /// </summary>
+        private async Task RefreshPageAsync()
+        {
+            if (Page is ElementPage page)
+            {
+                if (page.Elements.PrimaryElement is UI.Elements.RecordLoaderElement loader)
+                    await loader.ReloadRecordAsync();
+                page.Elements.ReloadData();
             }
         }
 

@@ -96,7 +96,7 @@ namespace Android.App
 
 		public string Title
 		{
-			get => _title ?? GetType().GetCustomAttribute<ActivityAttribute>()?.Label ?? GetType().Name;
+			get => _title ?? GetType().GetCustomAttribute<ActivityAttribute>()?.Label ?? StandIn.ResourceTable.ApplicationLabel ?? GetType().Name;
 			set
 			{
 				_title = value;

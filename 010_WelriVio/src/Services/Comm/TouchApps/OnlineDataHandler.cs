@@ -227,9 +227,19 @@ namespace WelriVio.Services.Comm.TouchApps
                ReturnType = _metadata.FindAction(projectionName, name)?.ReturnType
             };
 
-            // Binary parameters go in the body as well: the streaming upload through the temporary
-            // LOB store is not in this version's comms.
-            var result = (ExecuteResult) await _comms.PostCustomResourceAsync(resource, cancelToken: cancelToken);
+            ExecuteResult result;
+            // Does the call contain binary parameters?
+            CpiAction action = _metadata.FindAction(projectionName, name);
+            // Any Streamable or LargeBinary parameter sends the action through the streaming
+            // upload instead of a plain POST. A missing action or parameter list counts as false.
+            if (action?.Parameters?.Any(x=>x.DataType == CpiDataType.Streamable || x.DataType == CpiDataType.LargeBinary)==true)
+            {
+               result = await _comms.StreamLobActionCustomResourceAsync(resource, cancelToken: cancelToken);
+            }
+            else
+            {
+               result = (ExecuteResult) await _comms.PostCustomResourceAsync(resource, cancelToken: cancelToken);
+            }
 
             if (!result.Failed)
                FireDataChangeEventForCall(ActionInfo.Get(_metadata, projectionName, name));

@@ -10,6 +10,7 @@ using Weltador.Cloud.Client.Entities;
 using Weltador.Cloud.Client.Exceptions;
 using Weltador.Cloud.Client.Interfaces;
 using Weltador.Cloud.Client.Internals;
+using Weltador.Cloud.Client.Types;
 using WelriVio.Comm.TouchApps;
 using WelriVio.Utility;
 using WelriVio.Database;
@@ -566,6 +567,27 @@ namespace WelriVio.Services.Comm.TouchApps
                 result = await new CustomSerializedResourceProxy<T>(resource).ExecutePostAsync(0, 0, cancelToken, etag).ConfigureAwait(false);
             }, false).ConfigureAwait(false);
             return result;
+        }
+
+        /// <summary>
+        /// Calls an action whose parameters hold large binary data: the body the resource writes
+        /// goes to the server as a stream rather than as one string; the result is what the
+        /// resource makes of the reply.
+        /// </summary>
+        public async Task<AppData.Execution.ExecuteResult> StreamLobActionCustomResourceAsync<T>(T resource, CancellationToken cancelToken = default(CancellationToken)) where T : BaseResource, ICustomResourceSerializer
+        {
+            object result = null;
+            await HandleAuthenticatedRequest(async () =>
+            {
+                using (var body = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(resource.SerializeToJsonString())))
+                using (var response = await CallRequest<T>.ForResource(ContextProvider.GetCurrent(), new RequestContent<T>(resource, body, DataFormat.Json), HttpMethodType.Post)
+                    .ExecuteRequestWithRetryAsync(cancelToken).ConfigureAwait(false))
+                {
+                    var json = await response.GetStringContent().ConfigureAwait(false);
+                    result = string.IsNullOrWhiteSpace(json) ? resource.EmptyResponseHandling(response.IsSuccess) : resource.DeserializeJsonString(json);
+                }
+            }, false).ConfigureAwait(false);
+            return (AppData.Execution.ExecuteResult)result;
         }
 
         public async Task<object> PatchCustomResourceAsync<T>(T resource, CancellationToken cancelToken = default(CancellationToken), string etag = null) where T : BaseResource, ICustomResourceSerializer
