@@ -7,7 +7,8 @@ namespace WelriVio.Framework.UI.Activities
     using WelriVio.Utility;
 
     /// <summary>
-    /// Where the identity provider's sign-in page returns to; hands its answer to the authenticator.
+    /// Where the identity provider's sign-in page returns to; hands its answer to the authenticator
+    /// once it is gone, so that what the answer shows (an error alert) goes to the screen below.
     /// </summary>
     [Activity]
     public class OpenIdAuthCallbackActivity : Activity
@@ -15,8 +16,13 @@ namespace WelriVio.Framework.UI.Activities
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            (PlatformServices.OpenIdAuthenticator as OpenIdAuthenticator)?.HandlePostOpenIdAuth(AuthorizationResponse.FromIntent(Intent), AuthorizationException.FromIntent(Intent));
             Finish();
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            (PlatformServices.OpenIdAuthenticator as OpenIdAuthenticator)?.HandlePostOpenIdAuth(AuthorizationResponse.FromIntent(Intent), AuthorizationException.FromIntent(Intent));
         }
     }
 }
