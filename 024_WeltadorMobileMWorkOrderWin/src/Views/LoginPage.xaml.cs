@@ -15,7 +15,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views
             viewModel.AboutCommand = WelriVio.UI.Command.FromAsyncMethod(() => new Dialogs.AboutDialogItem().ShowAsync());
             DataContext = viewModel;
             this.InitializeComponent();
-            LoginButton.Content = WelriVio.UI.Properties.Resources.Login;
+            LoginButton.Content = Strings.Login;
             ConnectButton.Content = Strings.Connect;
             DeactivateButton.Content = Strings.Deactivate;
             AboutButton.Content = Strings.About;
