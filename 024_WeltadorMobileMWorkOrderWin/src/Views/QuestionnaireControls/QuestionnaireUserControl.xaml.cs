@@ -11,6 +11,8 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.QuestionnaireControls
         public QuestionnaireUserControl()
         {
             this.InitializeComponent();
+            // Shown in place of the question once the last one is answered.
+            final.Text = Localisation.Properties.Resources.Completed;
         }
 
 
