@@ -1,0 +1,12 @@
+using Windows.UI.Xaml.Controls;
+
+namespace Weltador.Mobile.MWorkOrder.Win.Views.HistoricalTasks
+{
+    public sealed partial class HistoricalTasks : UserControl
+    {
+        public HistoricalTasks()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

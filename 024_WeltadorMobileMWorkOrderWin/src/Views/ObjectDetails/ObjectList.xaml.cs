@@ -1,0 +1,10 @@
+namespace Weltador.Mobile.MWorkOrder.Win.Views.ObjectDetails
+{
+    public sealed partial class ObjectList
+    {
+        public ObjectList()
+        {
+            this.InitializeComponent();
+        }
+    }
+}
