@@ -89,6 +89,14 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
                         {
                             parameter = NewWorkNavParam.FromTask(WorkTaskContext.WorkTask.JtTask, NewWorkNavParam.NewWorkType.Task);
                         }
+                        else if (value.Action == ExecutionInstanceActionType.NewTask)
+                        {
+                            parameter = NewWorkNavParam.FromExecutionInstance(WorkTaskContext.WorkTask, NewWorkNavParam.NewWorkType.Task);
+                        }
+                        else if (value.Action == ExecutionInstanceActionType.NewWorkOrder)
+                        {
+                            parameter = NewWorkNavParam.FromExecutionInstance(WorkTaskContext.WorkTask, NewWorkNavParam.NewWorkType.WorkOrder);
+                        }
                         else if (value.Action == ExecutionInstanceActionType.TaskSteps)
                         {
                             parameter = TaskStepsNavParam.FromTaskStep(WorkTaskContext.WorkTask.ToKey(), null, null);
@@ -204,9 +212,10 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
 
             if (newFeature != null)
             {
-                // These three actions open a separate new-work page instead of hosting a panel.
+                // These actions open a separate new-work page instead of hosting a panel.
                 // ActionControl keeps its current value and no panel gets navigation callbacks.
-                if (newFeature.Action == ExecutionInstanceActionType.DynamicJsonPage || newFeature.Action == ExecutionInstanceActionType.ReceiveParts || newFeature.Action == ExecutionInstanceActionType.NewNonWork)
+                if (newFeature.Action == ExecutionInstanceActionType.DynamicJsonPage || newFeature.Action == ExecutionInstanceActionType.ReceiveParts || newFeature.Action == ExecutionInstanceActionType.NewNonWork
+                    || newFeature.Action == ExecutionInstanceActionType.NewTask || newFeature.Action == ExecutionInstanceActionType.NewWorkOrder)
                 {
                     _appNavigationService.NavigateToNewWork(navParam as NewWorkNavParam);
                     return;

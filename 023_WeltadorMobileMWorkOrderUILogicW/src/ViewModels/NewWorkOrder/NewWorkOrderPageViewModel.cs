@@ -132,6 +132,13 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.NewWorkOrder
                 // order for that object and contract.
                 await LoadAsync(null, null, null, objNavParam.MchCode, objNavParam.MchContract, NewWorkNavParam.NewWorkType.WorkOrder);
             }
+
+            // LoadAsync makes these forms after the page has bound them, and they raise no change
+            // of their own, so the page is told to read them again.
+            OnPropertyChanged(() => TaskDetailFormData);
+            OnPropertyChanged(() => ObjectFormData);
+            OnPropertyChanged(() => PlanningFormData);
+            OnPropertyChanged(() => ContactFormData);
         }
 
         public void OnNavigatedFrom(NavigationEventArgs e, IDictionary<string, object> state)

@@ -9,6 +9,8 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.NewWorkOrder
         {
             DataContext = Resolver.Resolve<UILogic.Win.ViewModels.NewWorkOrder.NewWorkOrderPageViewModel>();
             this.InitializeComponent();
+            CreateButton.Label = Localisation.Properties.Resources.Save;
+            BackButton.Label = Localisation.Properties.Resources.Back;
         }
     }
 }
