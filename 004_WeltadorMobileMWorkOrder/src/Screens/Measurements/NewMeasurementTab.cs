@@ -184,6 +184,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
             // FormData is built by hand rather than resolved, so this tab holds its own instance
             // separate from MeasurementReading's.
             FormData = new MeasurementFormData(_dataHandler, _uiController, _navigation, _toast, _updateHandler, _user, _popup, _permissions, _eventAggregator);
+            FormData.ReloadOnSave = true;
 
             var param = NavigationHelper.GetNavigationParameter<MeasurementNavParam>(Arguments);
 

@@ -324,6 +324,19 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             SetupForm();
         }
 
+        /// <summary>
+        /// Nothing executes the form's two meter commands: the meter setup and rollover dialogs
+        /// need the platform's wizard, so the phone's new-reading tab and the UWP measurement view
+        /// open them with buttons and commands of their own.
+        /// </summary>
+        private void OnMeterSetupEditCommand()
+        {
+        }
+
+        private void OnChangeMeterRolloverCommand()
+        {
+        }
+
         private void SetupRemarkDefault()
         {
             var stc = new StringBuilder();
@@ -1545,18 +1558,6 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
         /// True when any filtered reading is automatic, whichever parameter the caller means by
         /// "previous".
         /// </summary>
-        /// <summary>
-        /// The meter setup and rollover dialogs need the platform's wizard arguments, so the
-        /// platform screens open them with their own commands; these two do nothing here.
-        /// </summary>
-        private void OnMeterSetupEditCommand()
-        {
-        }
-
-        private void OnChangeMeterRolloverCommand()
-        {
-        }
-
         public bool IsPreviousMeasurementPreliminary()
         {
             if (_filteredMeasurements == null)
