@@ -3,7 +3,8 @@ using WelriVio.Data;
 namespace Weltador.Mobile.MWorkOrder.Data
 {
     /// <summary>
-    /// NA maps to "N_A". The other members have no ServerValue attribute.
+    /// NA maps to "N_A". The other members have no ServerValue attribute. Yes, No and Always are
+    /// the names the phone's yes/no card reads for OnYes, OnNo and Both.
     /// </summary>
     public enum SurveyRemarkReqType
     {
@@ -12,12 +13,12 @@ namespace Weltador.Mobile.MWorkOrder.Data
         [ServerValue("N_A")]
         NA,
         Both,
-        Always,
-        No,
         NoAnswer,
         NoSuggestion,
         OptionalWithSuggestion,
         RequiredWithSuggestion,
-        Yes
+        Yes = OnYes,
+        No = OnNo,
+        Always = Both
     }
 }

@@ -22,6 +22,9 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Phone.FromDrawer("E-forms", "EformsList");
             Driver.Pick("List", 0);
             Phone.WaitForText("Is the work area isolated?");
+            // The question needs a remark on No: Continue stays off until one is typed.
+            Driver.Tap("No");
+            Assert.Contains("\"Continue\" (disabled)", Screen.Describe());
             Driver.Tap("Yes");
             Driver.Tap("Continue");
             Phone.WaitForText("Helmet");
@@ -30,6 +33,8 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             // The optional open question is asked, not passed over as a statement.
             Phone.WaitForText("OpenEndedControlView");
             Driver.Type("EditText", "Gate locked");
+            Driver.Tap("Continue");
+            Phone.WaitForText("Thank you.");
             Driver.Tap("Continue");
             Phone.WaitFor("EformsList");
             var answers = Answers();
