@@ -57,6 +57,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
 
             Phone.Type("Field_Measurement.RecordedValue", "4.1");
             Driver.Menu("Save");
+            Phone.WaitForText("Measurement created successfully.");
             Driver.Tap("Previous");
             Phone.WaitForText("PUMP-01 | PRESSURE | 4.1");
         }
@@ -74,6 +75,12 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             OpenObject("STATION-1", "Structure");
             Phone.WaitForText("Pump drive motor");
             Phone.WaitForText("Main water pump");
+            // The motor has no children: those of the station go.
+            Driver.Tap("MOTOR-01");
+            var deadline = System.DateTime.UtcNow.AddSeconds(20);
+            while (Screen.Describe().Contains("Main water pump") && System.DateTime.UtcNow < deadline)
+                Device.Loop.RunFor(System.TimeSpan.FromMilliseconds(200));
+            Assert.DoesNotContain("Main water pump", Screen.Describe());
         }
     }
 }

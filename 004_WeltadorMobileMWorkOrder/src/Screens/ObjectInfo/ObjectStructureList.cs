@@ -313,9 +313,10 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
             }
             else
             {
-                // With no children, a placeholder replaces the child frame.
+                // With no children, a placeholder replaces the children shown before, which the
+                // child handlers put in child_fragment.
                 var objectView = new ObjectView(null, ObjectViewType.DummyChild, 0);
-                FragmentManager.BeginTransaction().Replace(Resource.Id.ChildHolderframe, objectView, objectView.GetType().Name).Commit();
+                FragmentManager.BeginTransaction().Replace(Resource.Id.child_fragment, objectView, objectView.GetType().Name).Commit();
             }
         }
         #endregion
