@@ -4,6 +4,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
     using Weltador.Mobile.MWorkOrder.Data;
     using Weltador.Mobile.MWorkOrder.Data.Enumerations;
     using Weltador.Mobile.MWorkOrder.Data.Interfaces;
+    using Weltador.Mobile.MWorkOrder.Data.Models;
+    using Weltador.Mobile.MWorkOrder.Data.Utility;
     using WelriVio.Data;
     using WelriVio.Framework;
     using WelriVio.Framework.Data;
@@ -55,16 +57,111 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
         /// <returns>Colleciton of object action type</returns>
         public async Task<IEnumerable<ObjectActionType>> GetObjectActionsAsync(string contract, string code)
         {
+            var actionTypes = new List<ObjectActionType>();
+
             var queryTask = WithDataContextAsync(ctx =>
             {
-                // Every object action the user's permissions allow, in menu order; historical
-                // tasks also need the historical tasks permission.
-                var actionTypes = new[]
+                //// AddObjectActions
+                var allowed = 0;
+                // The count only matters as zero or non-zero: any one of these statuses being
+                // viewable enables opening new and planned tasks.
+                allowed += this._permissions.UserCanViewTasksByStatus(PMAction.Authorized, contract).Any() ? 1 : 0;
+                allowed += this._permissions.UserCanViewTasksByStatus(PMAction.Invoiced, contract).Any() ? 1 : 0;
+                allowed += this._permissions.UserCanViewTasksByStatus(PMAction.LockedForInvoicing, contract).Any() ? 1 : 0;
+                allowed += this._permissions.UserCanViewTasksByStatus(PMAction.Created, contract).Any() ? 1 : 0;
+                allowed += this._permissions.UserCanViewTasksByStatus(PMAction.Released, contract).Any() ? 1 : 0;
+                allowed += this._permissions.UserCanViewTasksByStatus(PMAction.Planned, contract).Any() ? 1 : 0;
+                allowed += this._permissions.UserCanViewTasksByStatus(PMAction.Started, contract).Any() ? 1 : 0;
+
+                if (allowed > 0)
                 {
-                    ObjectActionType.Spares, ObjectActionType.TypeDesignation, ObjectActionType.TechnicalData, ObjectActionType.Measurements,
-                    ObjectActionType.Structure, ObjectActionType.Questionnaires, ObjectActionType.NewWorkOrder, ObjectActionType.HistoricalTasks,
-                };
-                return actionTypes.Where(x => _permissions.CanUseObjectAction(x) && (x != ObjectActionType.HistoricalTasks || _permissions.CanUseHistoricalTasks())).ToArray();
+                    actionTypes.Add(ObjectActionType.OpenNewWorkTask);
+
+                    actionTypes.Add(ObjectActionType.OpenPlannedTasks);
+                }
+                else
+                {
+                    // This branch runs only when every status above is not viewable, Planned and
+                    // Started included, so it never adds OpenWorkTask.
+                    var nonPlanning = 0;
+                    nonPlanning += this._permissions.UserCanViewTasksByStatus(PMAction.Planned, contract).Any() ? 1 : 0;
+                    nonPlanning += this._permissions.UserCanViewTasksByStatus(PMAction.Started, contract).Any() ? 1 : 0;
+
+                    if (nonPlanning > 0)
+                    {
+                        actionTypes.Add(ObjectActionType.OpenWorkTask);
+                    }
+                }
+
+                if (HasMultipleStepTasks(code))
+                {
+                    actionTypes.Add(ObjectActionType.RegisterSteps);
+                }
+
+                if (HasRequestedAndInProgressSurvey(code))
+                {
+                    actionTypes.Add(ObjectActionType.ReportSurvey);
+                }
+
+                if (HasSurveysOutstanding(code))
+                {
+                    actionTypes.Add(ObjectActionType.OutstandingSurveys);
+                }
+
+                if (HasTechnicalInfo(code))
+                {
+                    actionTypes.Add(ObjectActionType.ViewTechnicalInfo);
+                }
+
+                // Viewing the location is always offered, whatever the permissions.
+                actionTypes.Add(ObjectActionType.ViewLocation);
+
+                if (_permissions.IsObjectInventoryAccountingAndControlEnabled(contract))
+                {
+                    actionTypes.Add(ObjectActionType.FindSparePart);
+                }
+
+                if (_permissions.IsOptimizedCommissioningEnabled(contract))
+                {
+                    // AddObjectShowCommissioningAction
+                    if (UowHelper.GetDomainForObjectInContract(code, contract) != UowGroupType.Common)
+                    {
+                        // The counter is reused here; its earlier value has already been used.
+                        allowed = 0;
+                        allowed += this._permissions.IsRelatedModuleEnabled(RelatedModuleOption.PropertyControl, contract) ? 1 : 0;
+                        allowed += this._permissions.IsRelatedModuleEnabled(RelatedModuleOption.CounterReading, contract) ? 1 : 0;
+                        allowed += this._permissions.IsRelatedModuleEnabled(RelatedModuleOption.Measurements, contract) ? 1 : 0;
+
+                        if (allowed > 0)
+                        {
+                            actionTypes.Add(ObjectActionType.ShowCommissioning);
+                        }
+                    }
+                }
+
+                // The list is filled inside the data context callback, so the result is complete
+                // only once the awaited task finishes. Rules that open the same screen give one
+                // entry.
+                return actionTypes.Distinct().ToArray();
+
+                // The object's work tasks, surveys and technical data, read with this context.
+                bool HasMultipleStepTasks(string mchCode)
+                {
+                    var taskSeqs = ctx.JtTasks.Where(x => x.ActualObjectId == mchCode && x.ActualObjectSite == contract).Select(x => x.TaskSeq).ToArray();
+                    return ctx.JtTaskSteps.Where(x => taskSeqs.Contains(x.TaskSeq)).ToArray().GroupBy(x => x.TaskSeq).Any(x => x.Count() > 1);
+                }
+
+                bool HasRequestedAndInProgressSurvey(string mchCode) =>
+                    ctx.MobileWoSurveyAnswers.Where(x => x.MchCode == mchCode && x.MchCodeContract == contract && x.TempAnswer == FndBoolean.True).Any();
+
+                bool HasSurveysOutstanding(string mchCode) =>
+                    SurveyHelper.GetSurveyCount(ctx, SurveyEntryPoint.ForObject(contract, mchCode)) > 0;
+
+                bool HasTechnicalInfo(string mchCode)
+                {
+                    var obj = ctx.EquipmentObjects.FirstOrDefault(x => x.MchCode == mchCode && x.Contract == contract);
+                    return obj != null && ctx.TechnicalObjectReferences.Where(x => x.KeyRef == obj.KeyRef || x.KeyValue == obj.TypeKeyValue).Any();
+                }
             }, "GetObjectActions");
 
             return await queryTask;

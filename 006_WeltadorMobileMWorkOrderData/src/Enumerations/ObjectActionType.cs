@@ -14,6 +14,17 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         NewWorkOrder,
         HistoricalTasks,
         EForms = Questionnaires,
-        HistoricalSummary = HistoricalTasks
+        HistoricalSummary = HistoricalTasks,
+        // The object handler's rules, each under the screen it opens.
+        OpenNewWorkTask = NewWorkOrder,
+        OpenPlannedTasks = HistoricalTasks,
+        OpenWorkTask = HistoricalTasks,
+        RegisterSteps = HistoricalTasks,
+        ReportSurvey = Questionnaires,
+        OutstandingSurveys = Questionnaires,
+        ViewTechnicalInfo = TechnicalData,
+        ViewLocation = Structure,
+        FindSparePart = Spares,
+        ShowCommissioning = Measurements
     }
 }

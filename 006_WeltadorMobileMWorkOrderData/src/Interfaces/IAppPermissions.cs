@@ -21,6 +21,17 @@ namespace Weltador.Mobile.MWorkOrder.Data.Interfaces
 
         bool CanUseObjectAction(ObjectActionType actionType);
 
+        /// <summary>
+        /// Empty when the technician may not view work tasks in this status at the site.
+        /// </summary>
+        System.Collections.Generic.IEnumerable<string> UserCanViewTasksByStatus(PMAction status, string contract);
+
+        bool IsObjectInventoryAccountingAndControlEnabled(string contract);
+
+        bool IsOptimizedCommissioningEnabled(string contract);
+
+        bool IsRelatedModuleEnabled(RelatedModuleOption module, string contract);
+
         bool CanUsePmDetails();
 
         bool CanUseStockAction(StockActionType actionType);

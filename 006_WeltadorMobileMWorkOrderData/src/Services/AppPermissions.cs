@@ -119,6 +119,40 @@ public class AppPermissions : IAppPermissions
     }
 
     /// <summary>
+    /// Work order rights are held per technician, not per status or site: the site is given back
+    /// when the work order feature is allowed.
+    /// </summary>
+    public System.Collections.Generic.IEnumerable<string> UserCanViewTasksByStatus(PMAction status, string contract)
+    {
+        return CanUseAppFeature(AppFeatureType.WorkOrders) ? new[] { contract } : new string[0];
+    }
+
+    /// <summary>
+    /// An object's spare parts come with the object information.
+    /// </summary>
+    public bool IsObjectInventoryAccountingAndControlEnabled(string contract)
+    {
+        return CanUseObjectAction(ObjectActionType.Spares);
+    }
+
+    /// <summary>
+    /// Commissioning shows the object's readings, so it follows the measurements feature.
+    /// </summary>
+    public bool IsOptimizedCommissioningEnabled(string contract)
+    {
+        return CanUseAppFeature(AppFeatureType.Measurements);
+    }
+
+    /// <summary>
+    /// Property control reads the object's characteristics; counter readings and measurements
+    /// are the object's measurements.
+    /// </summary>
+    public bool IsRelatedModuleEnabled(RelatedModuleOption module, string contract)
+    {
+        return module == RelatedModuleOption.PropertyControl ? IsPermissionActive("ObjectCharacteristics") : CanManageObjectMeasurements();
+    }
+
+    /// <summary>
     /// Every stock action is allowed whatever the permissions are.
     /// </summary>
     public bool CanUseStockAction(StockActionType actionType)
