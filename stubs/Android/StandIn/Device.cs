@@ -156,15 +156,24 @@ namespace Android.StandIn
 			{
 				var any = false;
 				foreach (var root in Windows())
-					any |= Populate(root);
+					if (Populate(root))
+					{
+						any = true;
+						root.ForceLayout();
+					}
 				var activity = CurrentActivity;
-				if (activity != null && !activity.IsFinishing && activity.Resumed)
-					any |= activity.EnsureOptionsMenu();
+				if (activity != null && !activity.IsFinishing && activity.Resumed && activity.EnsureOptionsMenu())
+				{
+					any = true;
+					activity.Window.DecorView.ForceLayout();
+				}
 				if (any || _layoutRequested)
 				{
 					_layoutRequested = false;
+					// Only the windows with a request are measured again (a popup opening leaves the activity's window as it is).
 					foreach (var root in Windows())
-						LayoutRoot(root);
+						if (root.IsLayoutRequested)
+							LayoutRoot(root);
 				}
 				if (!any)
 					break;
@@ -189,8 +198,18 @@ namespace Android.StandIn
 		{
 			var m = DisplayMetrics;
 			root.Measure(View.MeasureSpec.MakeMeasureSpec(m.WidthPixels, MeasureSpecMode.Exactly), View.MeasureSpec.MakeMeasureSpec(m.HeightPixels, MeasureSpecMode.AtMost));
+			Measured(root);
 			root.Layout(0, 0, m.WidthPixels, Math.Max(root.MeasuredHeight, 1));
 			root.ViewTreeObserver.DispatchGlobalLayout(root);
+		}
+
+		/// <summary>Requests made while measuring are met by this pass (as Android, whose requests then stop at a parent already asking).</summary>
+		private static void Measured(View view)
+		{
+			view.IsLayoutRequested = false;
+			if (view is ViewGroup g)
+				foreach (var c in g.Children)
+					Measured(c);
 		}
 
 		/// <summary>The windows on screen, bottom up: the current activity's, then open dialogs.</summary>

@@ -140,7 +140,7 @@ namespace Android.Views
 		public bool IsClickable => Clickable;
 		public bool IsAttachedToWindow { get; private set; }
 		public bool IsLaidOut => Width > 0 || Height > 0;
-		public bool IsLayoutRequested { get; private set; }
+		public bool IsLayoutRequested { get; internal set; }
 		public Java.Lang.ICharSequence ContentDescriptionFormatted { get; set; }
 
 		public string ContentDescription
@@ -490,10 +490,14 @@ namespace Android.Views
 
 		public ViewPropertyAnimator Animate() => new ViewPropertyAnimator(this);
 
+		/// <summary>As Android: the request goes up the parents until one already has one; a window's root asks the device for a pass.</summary>
 		public virtual void RequestLayout()
 		{
 			IsLayoutRequested = true;
-			Device.RequestLayout();
+			if (!(Parent is View p))
+				Device.RequestLayout();
+			else if (!p.IsLayoutRequested)
+				p.RequestLayout();
 		}
 
 		public void Measure(int widthMeasureSpec, int heightMeasureSpec)
