@@ -42,8 +42,18 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
         protected override async void OnStart()
         {
             base.OnStart();
+            ListView.ItemLongClick -= ListView_ItemLongClick;
+            ListView.ItemLongClick += ListView_ItemLongClick;
             _navParam = NavigationHelper.GetNavigationParameter<ExecutionInstancesNavParam>(Intent);
             await ListData.LoadAsync(_navParam.SelectedWorkTaskKey);
+        }
+
+        /// <summary>A long press marks the step done, or not done again (the list data's toggle, as the UWP switch).</summary>
+        private async void ListView_ItemLongClick(object sender, Android.Widget.AdapterView.ItemLongClickEventArgs e)
+        {
+            var item = Items[e.Position - ListView.HeaderViewsCount];
+            if (item.CanCompleteTaskSteps)
+                await ListData.ToggleStepCompletionAsync(item);
         }
 
         protected override void OnItemSelected(TaskStepSummary item)
