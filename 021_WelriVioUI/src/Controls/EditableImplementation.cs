@@ -168,6 +168,9 @@ namespace WelriVio.UI.Controls
 
         public void OnDestroyActionMode(ActionMode mode)
         {
+            // Closed with changes left and neither Save nor Cancel running (the back key): the changes are dropped, as Cancel.
+            if (HasChanges && !IsBusy)
+                _ = CancelAsync();
         }
     }
 }

@@ -230,16 +230,11 @@ namespace Android.StandIn
 				Run(() => Tap(view));
 		}
 
-		/// <summary>The back key: ends an action mode or popup, closes the keyboard or top dialog, else goes to the activity.</summary>
+		/// <summary>The back key: ends a popup, closes the keyboard or top dialog, ends the activity's action mode, else goes to the activity.</summary>
 		public static void Back()
 		{
 			Run(() =>
 			{
-				if (Device.ActionMode != null)
-				{
-					Device.ActionMode.Finish();
-					return;
-				}
 				if (Device.OpenMenu != null)
 				{
 					var m = Device.OpenMenu;
@@ -258,6 +253,11 @@ namespace Android.StandIn
 					var down = new KeyEvent(KeyEventActions.Down, Keycode.Back);
 					if (!dialog.DispatchKey(down))
 						dialog.OnBackPressed();
+					return;
+				}
+				if (Device.ActionMode != null)
+				{
+					Device.ActionMode.Finish();
 					return;
 				}
 				var activity = Device.CurrentActivity;
