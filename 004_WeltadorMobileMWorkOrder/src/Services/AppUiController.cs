@@ -41,6 +41,12 @@ namespace Weltador.Mobile.MWorkOrder.Services
             return LayoutVariantHelper.GetSummaryDefLayoutVariant(desiredOrientation);
         }
 
+        /// <summary>The designer edits both variants and opens on the one the current orientation shows.</summary>
+        protected override IEnumerable<string> GetDesignerLayoutVariants()
+        {
+            return new[] { GetSummaryDefLayoutVariant(Orientation.Landscape), GetSummaryDefLayoutVariant(Orientation.Portrait) };
+        }
+
         protected override async Task<bool> ShowSummaryDefDesigner(IEnumerable<SummaryDef> summaryDefVariants, IEnumerable<object> exampleItems)
         {
             var umaActivity = _activityService.CurrentActivity as UmaActivity;

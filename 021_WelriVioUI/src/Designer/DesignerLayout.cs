@@ -72,9 +72,6 @@ namespace WelriVio.UI.Designer
             // Hidden items are drawn at 55% opacity.
             view.Alpha = item.IsVisible ? 1f : 0.55f;
             view.LabelLocation = item.LabelLocation;
-            var automationId = $"{item.Row}:{item.Label.ToTitleCase()}";
-            view.SetAutomationIdentifier(automationId);
-            view.DragHandlerImageView.SetAutomationIdentifier(AutomationIdentifiers.DesignerDragHandle(item.Label.ToTitleCase()));
 
             // An item with no position goes into a new row after the highest existing one. For
             // example, with rows 0 to 2 it gets Row 3 and Column 0.
@@ -83,6 +80,9 @@ namespace WelriVio.UI.Designer
                 item.Row = _items.Count is 0 ? 0 : _items.Max(x => x.Row) + 1;
                 item.Column = 0;
             }
+            var automationId = $"{item.Row}:{item.Label.ToTitleCase()}";
+            view.SetAutomationIdentifier(automationId);
+            view.DragHandlerImageView.SetAutomationIdentifier(AutomationIdentifiers.DesignerDragHandle(item.Label.ToTitleCase()));
 
             item.View = view;
             AddView(view);
