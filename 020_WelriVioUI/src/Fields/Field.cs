@@ -441,6 +441,9 @@ namespace WelriVio.UI.Fields
                     return text;
                 case ISelectableItem item:
                     return item.Label;
+                case IEnumerable<object> items:
+                    // A multiple selection: each item's text, as the UWP's MultiSelectToStringConverter.
+                    return string.Join("; ", items.Select(FormatValue));
                 case IFormattable formattable:
                     return formattable.ToString(StringFormat, CultureInfo.CurrentCulture);
                 default:
