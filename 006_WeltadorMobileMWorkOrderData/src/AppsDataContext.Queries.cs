@@ -11,6 +11,13 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 	/// </summary>
 	public partial class AppsDataContext {
 
+		/// <summary>
+		/// The description in the user's language of a key of the given type (such as ON_HOLD_REASON), or null when the data holds none.
+		/// </summary>
+		public string GetLanguageDescription(string keyType, string key) {
+			return LanguageDescriptions.Where(x => x.KeyType == keyType && x.KeyValue == key).Select(x => x.Description).FirstOrDefault();
+		}
+
 		#region Work tasks
 
 		private WorkTask GetWorkTaskBaseInner(long mobileWorkOrderSeq, string userId) {

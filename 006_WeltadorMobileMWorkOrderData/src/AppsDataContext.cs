@@ -40,6 +40,13 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 			}
 		}
 
+		public Table<CancelWorkOrderCauseRow> CancelWorkOrderCauses {
+			get {
+			    
+				return GetTable<CancelWorkOrderCauseRow>();
+			}
+		}
+
 		public Table<CauseRow> Causes {
 			get {
 			    
@@ -166,6 +173,13 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 			}
 		}
 
+		public Table<IncompletionCauseRow> IncompletionCauses {
+			get {
+			    
+				return GetTable<IncompletionCauseRow>();
+			}
+		}
+
 		public Table<ItemClassRow> ItemClasses {
 			get {
 			    
@@ -208,6 +222,13 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 			}
 		}
 
+		public Table<JtTaskAdditionalDataRow> JtTaskAdditionalData {
+			get {
+			    
+				return GetTable<JtTaskAdditionalDataRow>();
+			}
+		}
+
 		public Table<JtTaskAddressRow> JtTaskAddresses {
 			get {
 			    
@@ -233,6 +254,13 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 			get {
 			    
 				return GetTable<JtTaskStepRow>();
+			}
+		}
+
+		public Table<LanguageDescriptionRow> LanguageDescriptions {
+			get {
+			    
+				return GetTable<LanguageDescriptionRow>();
 			}
 		}
 
@@ -527,6 +555,13 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 			get {
 			    
 				return GetTable<OnHoldCauseRow>();
+			}
+		}
+
+		public Table<OnHoldReasonRow> OnHoldReasons {
+			get {
+			    
+				return GetTable<OnHoldReasonRow>();
 			}
 		}
 

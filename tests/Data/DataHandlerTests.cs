@@ -128,5 +128,25 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Data
                 Assert.Null(await host.Handler.GetObjectDetailsWithTypeDesignationAsync("S1", "NONE"));
             }
         }
+
+        [Fact]
+        public async Task TransitionCausesAreTheTasksOnesInTheUsersLanguage()
+        {
+            using (var host = new DataTestHost())
+            {
+                host.Insert(
+                    new OnHoldReasonRow { ReasonId = "PARTS", Description = "Waiting for parts", OnHoldType = "C" },
+                    new OnHoldReasonRow { ReasonId = "AUDIT", Description = "Held for audit", OnHoldType = "W" },
+                    new LanguageDescriptionRow { KeyType = "ON_HOLD_REASON", KeyValue = "PARTS", Description = "Pieces attendues" },
+                    new IncompletionCauseRow { IncompletionCause = "TIME", Description = "Ran out of time", Method = "T" },
+                    new IncompletionCauseRow { IncompletionCause = "BUDGET", Description = "Over budget", Method = "W" },
+                    new CancelWorkOrderCauseRow { CancelWorkOrderCause = "CUST", Description = "By customer", JtExecutionInstance = FndBoolean.True, JtTaskStep = FndBoolean.False });
+
+                Assert.Equal("Pieces attendues", Assert.Single(await host.Handler.GetOnHoldTaskCausesAsync()).Description);
+                Assert.Equal("TIME", Assert.Single(await host.Handler.GetIncompletionTaskCausesAsync()).Content);
+                Assert.Equal("CUST", Assert.Single(await host.Handler.GetCancelTaskCausesAsync(CancelCauseFilter.WorkAssignment)).Content);
+                Assert.Empty(await host.Handler.GetCancelTaskCausesAsync(CancelCauseFilter.TaskStep));
+            }
+        }
     }
 }

@@ -234,11 +234,13 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             {
                 _logger.Information($"GetLinkedWorkOrder: mobileTaskNo={mobileTaskNo}, taskSeq={taskSeq}");
 
-                // Another task with the same mobile task number is linked, and so is its work
-                // order.
-                var linkedTask = ctx.JtTasks.FirstOrDefault(y => y.MobileTaskId == mobileTaskNo && y.TaskSeq != taskSeq);
+                // Other tasks sharing this mobile task number are linked through the source id;
+                // when CaseSensitive is off the work order side is lowercased, so the task's
+                // source id must already be stored lowercase to match.
+                var query = ctx.JtTaskAdditionalData.Where(y => y.MobileTaskNo == mobileTaskNo && y.TaskSeq != taskSeq).
+                    Join(ctx.ActiveWorkOrders, td => td.SourceId, waw => CaseSensitive ? waw.SourceId : waw.SourceId.ToLower(), (td, wa) => wa);
 
-                var res = linkedTask == null ? null : ctx.ActiveWorkOrders.FirstOrDefault(x => x.WoNo == linkedTask.WoNo);
+                var res = query.FirstOrDefault();
                 return res;
             }, method: "GetLinkedWorkOrder");
 
@@ -309,7 +311,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             {
                 // Uses the same join as GetLinkedWorkOrder, so both agree on what counts as a
                 // linked task.
-                var cnt = ctx.JtTasks.Where(y => y.MobileTaskId == mobileTaskNo && y.TaskSeq != taskSeq).Count();
+                var cnt = ctx.JtTaskAdditionalData.Where(y => y.MobileTaskNo == mobileTaskNo && y.TaskSeq != taskSeq).
+                    Join(ctx.ActiveWorkOrders, td => td.SourceId, waw => CaseSensitive ? waw.SourceId : waw.SourceId.ToLower(), (td, wa) => wa).Count();
 
                 return cnt > 0;
             }, method: "DoLinkedTasksExistForThisSourceIdAsync");

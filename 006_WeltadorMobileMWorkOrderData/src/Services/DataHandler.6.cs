@@ -349,19 +349,9 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                var causes = ctx.CancelTaskCauses.AsQueryable();
-                // Any filter value other than WorkAssignment or TaskStep leaves the causes
-                // unfiltered.
-                switch (filter)
-                {
-                    case CancelCauseFilter.WorkAssignment:
-                        causes = causes.Where(ct => ct.JtExecutionInstance == FndBoolean.True);
-                        break;
-                    case CancelCauseFilter.TaskStep:
-                        causes = causes.Where(ct => ct.JtTaskStep == FndBoolean.True);
-                        break;
-                }
-                var wos = causes.Select(x => Reason.Create(x.CancelTaskCause, x.CancelTaskCauseDesc)).ToArray();
+                // Each cause gets a translated description looked up by the
+                // "CANCEL_WORK_ORDER_CAUSE" key type, alongside the stored Description.
+                var wos = ctx.CancelWorkOrderCauses.ApplyFilters(filter.ToListFilter()).Select(x => Reason.Create(x.CancelWorkOrderCause, x.Description, ctx.GetLanguageDescription("CANCEL_WORK_ORDER_CAUSE", x.CancelWorkOrderCause), true)).ToArray();
                 return wos;
             }, "GetCancelTaskCausesAsync");
         }
@@ -370,7 +360,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                var wos = ctx.OnHoldCauses.Select(x => Reason.Create(x.OnHoldCause, x.OnHoldCauseDesc)).ToArray();
+                // Only on-hold reasons of type "C" are offered as task causes.
+                var wos = ctx.OnHoldReasons.Where(x => x.OnHoldType == "C").Select(x => Reason.Create(x.ReasonId, x.Description, ctx.GetLanguageDescription("ON_HOLD_REASON", x.ReasonId), true)).ToArray();
                 return wos;
             }, "GetOnHoldTaskCausesAsync");
         }
@@ -379,7 +370,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                var wos = ctx.JtIncompletionCauses.Select(x => Reason.Create(x.IncompletionCause, x.Description)).ToArray();
+                // Only incompletion causes whose Method is "T" apply to tasks.
+                var wos = ctx.IncompletionCauses.Where(x=>x.Method == "T").Select(x => Reason.Create(x.IncompletionCause, x.Description, ctx.GetLanguageDescription("INCOMPLETION_CAUSE", x.IncompletionCause), true)).ToArray();
                 return wos;
             }, "GetIncompletionTaskCausesAsync");
         }

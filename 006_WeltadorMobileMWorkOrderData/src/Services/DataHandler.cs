@@ -25,6 +25,9 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         private const string _FALSE = "FALSE";
         private bool _timeRepOpNoMandatory;
 
+        /// <summary>Source ids of linked tasks are compared as stored.</summary>
+        private static bool CaseSensitive => true;
+
         public string DocumentsFolderName { get; } = "WELTADORDocuments";
         public string DownloadPictureFolderName { get; } = "DownloadPictures";
         public string UploadPictureFolderName { get; } = "UploadPictures";
