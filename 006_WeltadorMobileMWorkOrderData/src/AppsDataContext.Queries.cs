@@ -70,10 +70,12 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 		}
 
 		/// <summary>
-		/// The tasks offered in the pool, with their mobile work order, work order and priority.
+		/// The tasks offered in the pool, with their mobile work order, work order and priority:
+		/// Pool and PoolKeep work orders without an execution instance (one with an instance is
+		/// work taken or created on a device and listed as a work task).
 		/// </summary>
 		public IEnumerable<PoolTask> GetPoolTasks() {
-			var poolWorkOrders = MobileWorkOrders.ToArray().Where(x => x.IsPool).ToArray();
+			var poolWorkOrders = MobileWorkOrders.ToArray().Where(x => x.IsPool && x.ExecutionInstanceSeq == null).ToArray();
 			var taskSeqs = poolWorkOrders.Where(x => x.TaskSeq != null).Select(x => x.TaskSeq.Value).ToArray();
 			var tasks = JtTasks.Where(x => taskSeqs.Contains(x.TaskSeq)).ToArray();
 			var workOrders = ActiveWorkOrders.ToArray();
@@ -217,8 +219,11 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 				}).ToArray();
 		}
 
+		/// <summary>
+		/// The outgoing transport task lines not yet executed.
+		/// </summary>
 		public InventoryTransit GetOutgoingTransportTasks() {
-			return new InventoryTransit { OutgoingTasks = OutgoingTransportTaskLines.ToArray() };
+			return new InventoryTransit { OutgoingTasks = OutgoingTransportTaskLines.ToArray().Where(x => x.TransportTaskStatusDb != "EXECUTED").ToArray() };
 		}
 
 		#endregion

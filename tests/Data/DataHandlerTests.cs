@@ -76,6 +76,25 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Data
             }
         }
 
+        [Fact]
+        public async Task PoolAndOutgoingStockLeaveOutWorkAlreadyTakenOrDone()
+        {
+            using (var host = new DataTestHost())
+            {
+                host.InsertWorkTask(8, DateTime.Today);
+                host.Insert(
+                    new JtTaskRow { TaskSeq = 9, WoNo = 90, Description = "Pool task" },
+                    new MobileWorkOrderRow { MobileWorkOrderSeq = 9, UserId = DataTestHost.UserId, TaskSeq = 9, WoNo = 90, AssignmentType = MobileAssignmentType.Pool },
+                    // Created on the device and kept: a work task with its execution instance.
+                    new MobileWorkOrderRow { MobileWorkOrderSeq = -1, UserId = DataTestHost.UserId, TaskSeq = 8, WoNo = 80, ExecutionInstanceSeq = 1, AssignmentType = MobileAssignmentType.PoolKeep },
+                    new OutgoingTransportTaskLineRow { TransportTaskId = 1, LineNo = 1, PartNo = "P1", TransportTaskStatusDb = "CREATED" },
+                    new OutgoingTransportTaskLineRow { TransportTaskId = 2, LineNo = 1, PartNo = "P1", TransportTaskStatusDb = "EXECUTED" });
+
+                Assert.Equal(9, Assert.Single(await host.Handler.GetPoolTasks()).JtTask.TaskSeq);
+                Assert.Equal(1, Assert.Single((await host.Handler.GetOutgoingTransportTasksAsync()).OutgoingTasks).TransportTaskId);
+            }
+        }
+
         private static MobileMaterialLocationRow Location(string locationNo, double onHand, double reserved) =>
             new MobileMaterialLocationRow
             {

@@ -222,7 +222,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                 case AppFeatureType.PurchaseOrderReceipts:
                     return ctx.PurchaseOrderLines.Count();
                 case AppFeatureType.StockMove:
-                    return ctx.InventoryInTransits.Where(x => x.QtyInTransit > 0).Count() + ctx.OutgoingTransportTaskLines.Count();
+                    return ctx.InventoryInTransits.Where(x => x.QtyInTransit > 0).Count() + ctx.GetOutgoingTransportTasks().OutgoingTasks.Count();
                 default:
                     return null;
             }

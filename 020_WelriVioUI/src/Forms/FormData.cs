@@ -114,7 +114,13 @@ namespace WelriVio.UI.Forms
             IsSaving = true;
             try
             {
-                await OnSaveChangesAsync();
+                var saving = OnSaveChangesAsync();
+                await saving;
+                // A form whose save answers with its own checks (Task<bool>) has saved only on true.
+                if (saving is Task<bool> saved && !saved.Result)
+                {
+                    return false;
+                }
             }
             finally
             {

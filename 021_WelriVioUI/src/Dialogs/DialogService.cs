@@ -142,7 +142,8 @@ namespace WelriVio.UI.Dialogs
         }
 
         /// <summary>
-        /// Shows a message with the buttons; the result is the position of the button chosen, or
+        /// Shows a message with the buttons (none, or more than three, as a list of items, which
+        /// may be empty); the result is the position of the button chosen, or
         /// -1 when a cancellable dialog was dismissed.
         /// </summary>
         private Task<int> ShowButtonsAsync(string title, string message, bool cancellable, params string[] buttons)
@@ -154,7 +155,7 @@ namespace WelriVio.UI.Dialogs
                     .SetTitle(title)
                     .SetMessage(message.FormatMessage())
                     .SetCancelable(cancellable);
-                if (buttons.Length <= 3)
+                if (buttons.Length > 0 && buttons.Length <= 3)
                 {
                     builder.SetPositiveButton(buttons[0], (s, e) => completion.TrySetResult(0));
                     if (buttons.Length > 1)
