@@ -26,6 +26,12 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 
 		#region Tables
 
+		public Table<ActiveSeparateTaskStepRow> ActiveSeparateTaskSteps {
+			get {
+				return GetTable<ActiveSeparateTaskStepRow>();
+			}
+		}
+
 		public Table<ActiveWorkOrderRow> ActiveWorkOrders {
 			get {
 			    

@@ -161,5 +161,13 @@ namespace Weltador.Mobile.MWorkOrder.Data
             set { if (_waivDevRejNo != value) SetProperty(ref this._waivDevRejNo, value, "WaivDevRejNo"); }
             get { return this._waivDevRejNo; }
         }
+
+        string _whereUsed1;
+        [Column(Storage="_whereUsed1")]
+        public string WhereUsed1
+        {
+            set { if (_whereUsed1 != value) SetProperty(ref this._whereUsed1, value, "WhereUsed1"); }
+            get { return this._whereUsed1; }
+        }
     }
 }

@@ -231,21 +231,17 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                // With a contract, rows are returned only if the user is allowed that site;
-                // otherwise InventoriesInTransit stays unset. Without a contract, every site's rows
-                // with quantity in transit are returned.
-                var transitment = new InventoryTransit();
-                if (!string.IsNullOrEmpty(contract))
+                // A WhereUsed1 of "NA" marks preceding rows and every other value marks succeeding
+                // rows. A null contract disables the contract filter.
+                var preceedingRows = ctx.InventoryInTransits.Where(x => x.WhereUsed1 == "NA" && (contract == null ? true : x.Contract == contract)).ToArray();
+                var succeedingRows = ctx.InventoryInTransits.Where(x => x.WhereUsed1 != "NA" && (contract == null ? true : x.Contract == contract)).ToArray();
+
+                var transitment = new InventoryTransit
                 {
-                    if (ctx.MobileUserAllowedSites.Any(x => x.Contract == contract))
-                    {
-                        transitment.InventoriesInTransit = ctx.InventoryInTransits.Where(x => x.Contract == contract && x.QtyInTransit > 0).ToArray();
-                    }
-                }
-                else
-                {
-                    transitment.InventoriesInTransit = ctx.InventoryInTransits.Where(x => x.QtyInTransit > 0).ToArray();
-                }
+                    PrecedingTransitments = preceedingRows,
+                    SucceedingTransitments = succeedingRows.OrderByDescending(x => x.PartDescription),
+                    TotalCount = preceedingRows.Count() + succeedingRows.Count()
+                };
                 return transitment;
             }, "GetIncomingStocksAsync");
         }
@@ -346,7 +342,13 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                return ctx.JtTaskSteps.Where(x => x.TaskSeq == taskSeq && x.Objstate == JtTaskStepStates.Done).Count();
+                // This self-join matches each step to the row describing its task. A step counts
+                // as completed when either the step or that task is in HISTORY. Distinct counts
+                // each step only once.
+                return (from step in ctx.ActiveSeparateTaskSteps
+                        join stepTask in ctx.ActiveSeparateTaskSteps on new { step.OperationNo, step.TaskOrderNo, Contract = step.TaskContract, TaskName = step.TaskId, TaskType = step.TaskTypeDb } equals new { stepTask.OperationNo, stepTask.TaskOrderNo, stepTask.Contract, stepTask.TaskName, stepTask.TaskType }
+                        where step.TaskSeq == taskSeq && (step.TaskComplete == "HISTORY" || stepTask.TaskComplete == "HISTORY")
+                        select step).Distinct().Count();
             }, "GetCompletedActiveTaskStepsCount");
         }
 
