@@ -251,7 +251,7 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 				TaskClocking = clocking,
 				ClockingSeq = clocking.ClockingSeq,
 				Employee = MaintEmployees.FirstOrDefault(x => x.Company == clocking.Company && x.EmpNo == clocking.EmployeeId),
-				ResourceGroup = clocking.ResourceGroupSeq == null ? null : MobileResourceGroups.FirstOrDefault(x => x.ResourceSeq == clocking.ResourceGroupSeq),
+				ResourceGroup = clocking.ResourceGroupSeq == null ? null : MobileResourceGroups.FirstOrDefault(x => x.ResourceParentSeq == clocking.ResourceGroupSeq && x.EmpNo == clocking.EmployeeId),
 				TimeType = clocking.TimeTypeId == null ? null : MobileTimeTypes.FirstOrDefault(x => x.Company == clocking.Company && x.TimeTypeId == clocking.TimeTypeId)
 			};
 		}

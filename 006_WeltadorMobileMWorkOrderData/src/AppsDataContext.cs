@@ -285,6 +285,12 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 			}
 		}
 
+		public Table<MaintMaterialRequisitionRow> MaintMaterialRequisitions {
+			get {
+				return GetTable<MaintMaterialRequisitionRow>();
+			}
+		}
+
 		public Table<MaintMaterialReqLineRow> MaintMaterialReqLines {
 			get {
 			    

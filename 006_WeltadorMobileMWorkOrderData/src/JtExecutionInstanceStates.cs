@@ -19,6 +19,11 @@ namespace Weltador.Mobile.MWorkOrder.Data
 		NotStarted,
 		OnHold,
 		Released,
-		Started
+		Started,
+		Reported,
+		Approved,
+		Closed,
+		CompletedWork,
+		Invoiced
 	}
 }

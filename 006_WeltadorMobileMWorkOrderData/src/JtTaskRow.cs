@@ -365,6 +365,29 @@ namespace Weltador.Mobile.MWorkOrder.Data
       }
       #endregion
 
+      #region public string AssignedWorker
+      private string _assignedWorker;
+
+      /// <summary>
+      /// The user the task is assigned to.  Null value allowed.
+      /// </summary>
+      [Column(Storage = "_assignedWorker")]
+      public string AssignedWorker
+      {
+         get
+         {
+            return _assignedWorker;
+         }
+         set
+         {
+            if (_assignedWorker != value)
+            {
+               SetProperty(ref _assignedWorker, value, "AssignedWorker");
+            }
+         }
+      }
+      #endregion
+
       #region public string AuthorizeCode
       private string _authorizeCode;
 

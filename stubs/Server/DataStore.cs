@@ -22,6 +22,7 @@ namespace WeltadorServerStub
         private readonly Dictionary<string, string> _passwords = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, string> _userIds = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, string[]> _keys = new Dictionary<string, string[]>();
+        private readonly Dictionary<string, string[]> _sequences = new Dictionary<string, string[]>();
         private readonly List<string> _tableOrder = new List<string>();
         private readonly Dictionary<string, List<JsonObject>> _tables = new Dictionary<string, List<JsonObject>>();
         private readonly Dictionary<int, Device> _devices = new Dictionary<int, Device>();
@@ -44,6 +45,8 @@ namespace WeltadorServerStub
             }
             foreach (var key in root["keys"].AsObject())
                 store._keys[key.Key] = key.Value.AsArray().Select(x => (string)x).ToArray();
+            foreach (var sequence in root["sequences"]?.AsObject() ?? new JsonObject())
+                store._sequences[sequence.Key] = sequence.Value.AsArray().Select(x => (string)x).ToArray();
             foreach (var table in root["tables"].AsObject())
             {
                 var rows = table.Value.AsArray().Select(x => x.DeepClone().AsObject()).ToList();
@@ -273,10 +276,16 @@ namespace WeltadorServerStub
             }
 
             JsonObject reply;
+            if (device.ServerKeys.TryGetValue(table + "|" + KeyValues(table, values), out var serverKey))
+                foreach (var column in serverKey)
+                    values[column.Key] = column.Value?.DeepClone();
             switch (operation)
             {
                 case "INSERT":
+                    var keyUpdate = Renumber(device, table, values);
                     reply = Insert(table, values);
+                    if (keyUpdate != null)
+                        Enqueue(device, "PRIMARY_KEY_UPDATE", null, keyUpdate.ToJsonString(StubServer.JsonOptions));
                     break;
                 case "UPDATE":
                     reply = Update(table, values);
@@ -292,7 +301,7 @@ namespace WeltadorServerStub
             }
 
             device.Applied.Add(clientMessageId);
-            Enqueue(device, operation, clientMessageId, reply == null ? null : TableData(table, reply));
+            Enqueue(device, operation, clientMessageId, reply == null ? null : TableData(table, ClientRow(device, table, reply)));
             if (reply == null)
                 return;
             foreach (var other in _devices.Values.Where(x => x != device && x.Initialized && !x.Disabled && string.Equals(x.User, device.User, StringComparison.OrdinalIgnoreCase)))
@@ -317,6 +326,53 @@ namespace WeltadorServerStub
             }
             rows.Add(values);
             return values;
+        }
+
+        /// <summary>
+        /// A new row numbered by the device (a negative value in one of the table's sequence columns) gets the
+        /// server's next numbers; the device keeps its own and learns the server's from the returned
+        /// PRIMARY_KEY_UPDATE data (key values joined by U+001F, in the data file's key order).
+        /// </summary>
+        private JsonObject Renumber(Device device, string table, JsonObject values)
+        {
+            if (!_sequences.TryGetValue(table, out var columns) || !_keys.TryGetValue(table, out var key))
+                return null;
+            var clientKey = new JsonObject(key.Select(x => KeyValuePair.Create(x, values[x]?.DeepClone())));
+            foreach (var column in columns.Where(x => Number(values[x]) < 0))
+            {
+                var next = (_tables.TryGetValue(table, out var rows) ? rows.Select(x => Number(x[column])).DefaultIfEmpty(0).Max() : 0) + 1;
+                values[column] = values[column].GetValueKind() == System.Text.Json.JsonValueKind.String ? JsonValue.Create(next.ToString(CultureInfo.InvariantCulture)) : JsonValue.Create(next);
+            }
+            var clientKeys = KeyValues(table, clientKey);
+            var serverKeys = KeyValues(table, values);
+            if (clientKeys == serverKeys)
+                return null;
+            device.ServerKeys[table + "|" + clientKeys] = new JsonObject(key.Select(x => KeyValuePair.Create(x, values[x]?.DeepClone())));
+            device.ClientKeys[table + "|" + serverKeys] = clientKey;
+            return new JsonObject { ["client_keys_map"] = new JsonObject { ["table_name"] = table, ["client_keys"] = clientKeys, ["server_keys"] = serverKeys } };
+        }
+
+        /// <summary>
+        /// The row as the device knows it: a row it numbered itself keeps the device's key values.
+        /// </summary>
+        private JsonObject ClientRow(Device device, string table, JsonObject row)
+        {
+            if (!device.ClientKeys.TryGetValue(table + "|" + KeyValues(table, row), out var clientKey))
+                return row;
+            var result = row.DeepClone().AsObject();
+            foreach (var column in clientKey)
+                result[column.Key] = column.Value?.DeepClone();
+            return result;
+        }
+
+        private string KeyValues(string table, JsonObject values)
+        {
+            return _keys.TryGetValue(table, out var key) ? string.Join("\u001F", key.Select(x => values[x]?.ToString())) : null;
+        }
+
+        private static long Number(JsonNode value)
+        {
+            return long.TryParse(value?.ToString(), NumberStyles.Integer, CultureInfo.InvariantCulture, out var number) ? number : 0;
         }
 
         private JsonObject Update(string table, JsonObject values)
@@ -430,6 +486,13 @@ namespace WeltadorServerStub
             internal HashSet<long> Unacknowledged { get; } = new HashSet<long>();
 
             internal HashSet<long> Applied { get; } = new HashSet<long>();
+
+            /// <summary>
+            /// Rows the device numbered itself: the server's key values by the device's key text, and back.
+            /// </summary>
+            internal Dictionary<string, JsonObject> ServerKeys { get; } = new Dictionary<string, JsonObject>();
+
+            internal Dictionary<string, JsonObject> ClientKeys { get; } = new Dictionary<string, JsonObject>();
         }
     }
 }

@@ -28,6 +28,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         {
             Open("2003", "Time report");
             Phone.WaitFor("TimeReportTabs");
+            Phone.WaitForText("\"Hours *\"");
             Driver.Type("Field_Quantity", "1.5");
             var now = System.DateTime.Now;
             Assert.Contains(now.AddHours(-1.5).ToString("HH:mm"), Screen.Describe());
@@ -49,13 +50,13 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Phone.WaitForText("Expenses");
             Driver.Tap("Expenses");
             Phone.WaitFor("ExpenseTabs");
-            Driver.Type("Field_Cost", "12.5");
-            Driver.Type("Field_TaskExpense.Quantity", "4");
-            Assert.Contains("\"50\"", Screen.Describe());
+            Driver.Type("Field_Cost", "15.4");
+            Driver.Type("Field_TaskExpense.Quantity", "2");
+            Assert.Contains("\"30.8\"", Screen.Describe());
             Driver.Menu("Save");
             Phone.WaitForText("created successfully");
             Driver.Pick("tabLayout", 1);
-            Phone.WaitForText("Expenses | 50 |");
+            Phone.WaitForText("Expenses | 30.8 |");
         }
     }
 }

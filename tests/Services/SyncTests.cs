@@ -95,6 +95,27 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Services
             }
         }
 
+        [Fact]
+        public async Task ServerKeysForARowNumberedOnTheDevice_AreKeptInTheClientKeysMap()
+        {
+            using (var server = new LoopbackServer())
+            {
+                var handler = new SyncTestDataHandler();
+                handler.UpdateInitializeStatus(InitializeStatus.Initialized);
+                server.Enqueue(200, "[" + Message(5, "PRIMARY_KEY_UPDATE", data: "{\"client_keys_map\":{\"table_name\":\"sync_test_item\",\"client_keys\":\"-1\",\"server_keys\":\"7\"}}") + "]");
+                server.Enqueue(200, "[]");
+                var service = new SyncService(SyncTestHost.Logger, handler, new SyncCommsProvider(new SyncTestComms(server.BaseUrl), SyncTestHost.Logger));
+                var log = new SyncEventLog(service);
+
+                service.IsSyncEnabled = true;
+                await log.WaitForSyncEnd();
+
+                var map = handler.CreateContext().ClientKeysMap.ToArray().Single();
+                Assert.Equal(("sync_test_item", "-1", "7"), (map.TableName, map.ClientKeys, map.ServerKeys));
+                service.Dispose();
+            }
+        }
+
         [Theory]
         [InlineData(400, "MOBILE_DEVICE_APP_DISABLED", BrokenReason.RequiresInitialization, true)]
         [InlineData(400, "DEVICE_APP_NOT_ACTIVATED", BrokenReason.RequiresActivation, false)]

@@ -2,12 +2,13 @@ using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using Weltador.Mobile.MWorkOrder.Screens.EiDetails;
 using Weltador.Mobile.MWorkOrder.Screens.NewWork;
 using Weltador.Mobile.MWorkOrder.Screens.Stock;
+using Weltador.Mobile.MWorkOrder.Screens.WoActions;
 
 namespace Weltador.Mobile.MWorkOrder.Services
 {
     /// <summary>
-    /// The rest of the navigation routes. Questionnaires by name, PO receipts, purchase requests
-    /// and task-step pictures have no screen in this app, so those routes report false.
+    /// The rest of the navigation routes. Questionnaires by name, PO receipts and purchase requests
+    /// have no screen in this app, so those routes report false.
     /// </summary>
     public partial class AppNavigationService
     {
@@ -41,8 +42,18 @@ namespace Weltador.Mobile.MWorkOrder.Services
 
         public bool NavigateToPurchaseRequest(PurchaseRequestNavParam navParam) => false;
 
-        public bool NavigateToPicturesList(TaskStepsNavParam parameter) => false;
+        public bool NavigateToPicturesList(TaskStepsNavParam parameter) => NavigateToPictures(parameter);
 
-        public bool NavigateToNewPicture(TaskStepsNavParam parameter) => false;
+        public bool NavigateToNewPicture(TaskStepsNavParam parameter) => NavigateToPictures(parameter);
+
+        /// <summary>
+        /// The pictures of the step's work task: the first tab adds one, the second lists them.
+        /// </summary>
+        private bool NavigateToPictures(TaskStepsNavParam parameter)
+        {
+            var key = new WorkTaskKey(parameter.WoNo, parameter.MobileWorkOrderSeq, parameter.TaskSeq, parameter.ExecutionInstanceSeq);
+            _navigationService.NavigateTo<PicturesTabs, ExecutionInstancesNavParam>(ExecutionInstancesNavParam.FromWorkTaskKey(key));
+            return true;
+        }
     }
 }

@@ -114,7 +114,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
                 IQueryable<MobileWorkOrderPictureRow> pictures;
                 if (args == null)
                 {
-                    pictures = ctx.MobileWorkOrderPictures.Where(x => PendingStatuses.Contains(x.PictureFileStatus));
+                    // Read once: the upload step gets the rows the download step has just marked
+                    // Pictured, not a new query that leaves them out.
+                    pictures = ctx.MobileWorkOrderPictures.Where(x => PendingStatuses.Contains(x.PictureFileStatus)).ToArray().AsQueryable();
                 }
                 else
                 {

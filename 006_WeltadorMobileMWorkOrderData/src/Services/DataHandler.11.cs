@@ -454,7 +454,9 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                long i = ctx.MobileMaterialReqLines.Where(x => x.TaskSeq == taskSeq).Count();
+                // Materials are counted through requisitions whose buyer is the task's assigned
+                // worker, so an unassigned task always reports none.
+                long i = ctx.JtTasks.Where(x => (x.TaskSeq.Equals(taskSeq) && (x.AssignedWorker != null))).Join(ctx.MaintMaterialRequisitions, tsk => tsk.AssignedWorker, req => req.Buyer, (tsk, req) => req).Count();
                 return i > 0;
             }, method: "WorkTaskHasMaterialsAsync");
         }

@@ -87,6 +87,14 @@ namespace WelriVio.Services.Sync
             {
                 if (message.MessageType == MessageType.INITSTARTED)
                     ctx.InitializeAppTables(command);
+                // The server's keys for rows this device numbered itself.
+                if (message.MessageType == MessageType.PRIMARY_KEY_UPDATE && data?.TableData != null)
+                    ctx.RegisterClientKeys(command, null, data.TableData.Select(x => new ClientKeysMap
+                    {
+                        TableName = Convert.ToString(x.RowData.Data["table_name"]),
+                        ClientKeys = Convert.ToString(x.RowData.Data["client_keys"]),
+                        ServerKeys = Convert.ToString(x.RowData.Data["server_keys"])
+                    }).ToArray());
                 var cache = ctx.CreateDbRowHandlerCache(command, new MessageRowDataAccessor(), KeyChoice.DefaultKey);
                 foreach (var tableData in data?.TableData ?? Enumerable.Empty<MessageTableData>())
                 {

@@ -197,7 +197,9 @@ namespace WelriVio.UI.Fields
          }
          else
          {
-            result = value.Value.ToString("F" + MaxPrecision.ToString(), CultureInfo.CurrentCulture);
+            // The device prints a double to 15 significant digits, as decimal does; this runtime prints its
+            // exact binary digits, 2 x 15.4 as "30.800000000000001".
+            result = ((decimal)value.Value).ToString("F" + MaxPrecision.ToString(), CultureInfo.CurrentCulture);
          }
 
          // Zeros are trimmed first and then a bare separator; for example "2.500" becomes "2.5",

@@ -165,7 +165,10 @@ namespace WelriVio.UI.Controls
                 return tab.Fragment;
             }
 
-            public override long GetItemId(int position) => _tabs[position].TabType.GetHashCode();
+            /// <summary>
+            /// The screen class and the position: two tabs of one class (Planned and Reported) keep their own fragments.
+            /// </summary>
+            public override long GetItemId(int position) => ((long)_tabs[position].TabType.GetHashCode() << 8) + position;
 
             public override int GetItemPosition(Java.Lang.Object @object)
             {

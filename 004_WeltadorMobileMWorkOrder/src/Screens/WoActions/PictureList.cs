@@ -1,4 +1,6 @@
+using System;
 using Android.OS;
+using Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
@@ -9,6 +11,8 @@ using WelriVio.Framework.UI;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Helpers;
 using Unity;
+using Prism.Events;
+using Weltador.Mobile.MWorkOrder.Events.Events;
 
 namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
 {
@@ -19,6 +23,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
     {
         private IDataHandler _dataHandler;
         private IAppNavigationService _appNavigationService;
+        private IEventAggregator _eventAggregator;
 
         public override void OnCreate(Bundle savedInstanceState)
         {
@@ -27,17 +32,32 @@ namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
         }
 
         [InjectionMethod]
-        public void Initialize(PicturesListData listData, IUiController uiController, IDataHandler dataHandler, IAppNavigationService appNavigationService)
+        public void Initialize(PicturesListData listData, PictureFormData formData, IUiController uiController, IDataHandler dataHandler, IAppNavigationService appNavigationService, IEventAggregator eventAggregator)
         {
+            _eventAggregator = eventAggregator;
+            listData.RelatedFormData = formData;
             base.Initialize(uiController);
             _dataHandler = dataHandler;
             _appNavigationService = appNavigationService;
             ListData = listData;
         }
 
-        public override async void OnStart()
+        public override void OnStart()
         {
             base.OnStart();
+            // A picture saved in the Add tab is announced with PictureAddedEvent.
+            _eventAggregator.GetEvent<PictureAddedEvent>().Subscribe(OnPictureAdded);
+            OnPictureAdded(null);
+        }
+
+        public override void OnStop()
+        {
+            base.OnStop();
+            _eventAggregator.GetEvent<PictureAddedEvent>().Unsubscribe(OnPictureAdded);
+        }
+
+        private async void OnPictureAdded(EventArgs args)
+        {
             var navParam = NavigationHelper.GetNavigationParameter<ExecutionInstancesNavParam>(Arguments);
             await ListData.LoadAsync(await _dataHandler.GetWorkTaskDetailsAsync(navParam.SelectedWorkTaskKey.MobileWorkOrderSeq));
         }

@@ -249,10 +249,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             else
             {
                 var jwState = _wt?.JtExecutionInstance?.Objstate;
-                // With no work task loaded, or a work task in Completed, Incompleted or Cancelled
-                // state, editing is blocked.
+                // With no work task loaded, or a work task in Reported, Approved, Closed,
+                // CompletedWork or Invoiced state, editing is blocked.
                 // Despite its name, "editable" is true when the form must become read-only.
-                editable = _wt == null || (jwState == JtExecutionInstanceStates.Completed || jwState == JtExecutionInstanceStates.Incompleted || jwState == JtExecutionInstanceStates.Cancelled || jwState == JtExecutionInstanceStates.Completed || jwState == JtExecutionInstanceStates.Cancelled);
+                editable = _wt == null || (jwState == JtExecutionInstanceStates.Reported || jwState == JtExecutionInstanceStates.Approved || jwState == JtExecutionInstanceStates.Closed || jwState == JtExecutionInstanceStates.CompletedWork || jwState == JtExecutionInstanceStates.Invoiced);
                 // The permission check only applies to an existing expense on a locked work task,
                 // and a true result keeps the read-only flag set.
                 if (!editable && !TaskExpense.IsNew())
