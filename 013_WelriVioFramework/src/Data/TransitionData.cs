@@ -194,6 +194,7 @@ namespace WelriVio.Framework.Data
                         // needless read and attach.
                         var row = GetAndAttachDataRow(ctx, table);
                         if(row != null)
+                        {
                             foreach (var change in filteredChanges)
                             {
                                 var member = change.Member;
@@ -202,6 +203,10 @@ namespace WelriVio.Framework.Data
                                 if (member != null)
                                     row[member.PropertyName] = change.Value;
                             }
+                            // The tracked update finds the record by its key, which may be the
+                            // edited one; the record is written by its row id.
+                            ctx.ExecuteInTransaction(command => ctx.CreateDbRowHandlerCache(command, new RowValueAccessor(), KeyChoice.AutoIncrementKey).GetHandler(table).Update(row));
+                        }
                     }
                 }
             }

@@ -85,6 +85,7 @@ public class TransitionEditorDialog : FormActivity
         // Finish runs only after Send completes; an exception from Send escapes this async void
         // method and the activity stays open.
         await _data.Send();
+        SetResult(Result.Ok);
         Finish();
     }
 }

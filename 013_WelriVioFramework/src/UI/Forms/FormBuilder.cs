@@ -209,12 +209,13 @@ namespace WelriVio.Framework.UI.Forms
             var doubleField = field as DoubleField;
             if (doubleField != null)
             {
-                if (metaDataMember.Scale >= 0)
+                // As in the UI meta model, a column without a precision (MaxLength) has no scale.
+                if (metaDataMember.Scale >= 0 && metaDataMember.MaxLength > 0)
                 {
                     doubleField.DecimalPlaces = metaDataMember.Scale;
                 }
                 doubleField.NumberFormat = metaDataMember.NumberFormat;
-                // This default applies only when Scale is negative and the field had no decimal
+                // This default applies only when no scale was set and the field had no decimal
                 // places already. Currency, decimal and percent formats then show two places,
                 // while other formats stay unset.
                 if (doubleField.DecimalPlaces == null)

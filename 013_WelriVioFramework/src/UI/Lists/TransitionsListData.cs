@@ -1,7 +1,9 @@
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using WelriVio.AppData;
 using WelriVio.Framework.Data;
+using WelriVio.Services.Sync;
 using WelriVio.Utility;
 using Prism.Events;
 using Unity;
@@ -17,6 +19,8 @@ namespace WelriVio.Framework.UI.Lists
         private readonly IDataContextProvider _db;
         private readonly ILogger _logger;
         private readonly IFailedTransitionHandler _failedTransitionHandler;
+        private readonly SyncService _syncService;
+        private SynchronizationContext _context;
 
         public TransitionsListData(IDataContextProvider db, ILogger logger, [OptionalDependency] IFailedTransitionHandler failedTransitionHandler, [OptionalDependency] IEventAggregator eventAggregator)
             : base(eventAggregator)
@@ -24,6 +28,7 @@ namespace WelriVio.Framework.UI.Lists
             _db = db;
             _logger = logger;
             _failedTransitionHandler = failedTransitionHandler;
+            Resolver.TryResolve(out _syncService);
         }
 
         protected override async Task OnUpdateAsync()
@@ -45,6 +50,28 @@ namespace WelriVio.Framework.UI.Lists
             {
                 _ = UpdateAsync();
             }
+            // A send the server refuses changes no data that DataChangedEvent tells of, so the
+            // list also reloads when a sync ends.
+            if (_syncService != null)
+            {
+                if (IsActive)
+                {
+                    _context = SynchronizationContext.Current;
+                    _syncService.SyncEvent += SyncService_SyncEvent;
+                }
+                else
+                    _syncService.SyncEvent -= SyncService_SyncEvent;
+            }
+        }
+
+        private void SyncService_SyncEvent(object sender, SyncEventArgs e)
+        {
+            if (e.EventType != SyncEventType.SyncEnded)
+                return;
+            if (_context != null)
+                _context.Post(_ => _ = UpdateAsync(), null);
+            else
+                _ = UpdateAsync();
         }
 
         protected override void OnDataChanged(DataChangedEventArgs args)
