@@ -28,11 +28,16 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Data
                 Assert.Equal(new long[] { 1, 2, 3 }, await List(WorkOrderFilter.All));
                 Assert.Equal(new long[] { 1 }, await List(WorkOrderFilter.Today));
                 Assert.Equal(new long[] { 2 }, await List(WorkOrderFilter.Tomorrow));
+                // The timeline's Future column starts tomorrow (after Today).
+                Assert.Equal(new long[] { 2 }, await List(WorkOrderFilter.Future));
                 Assert.Equal(new long[] { 3 }, await List(WorkOrderFilter.Overdue));
                 Assert.Equal(new long[] { 1 }, await List(WorkOrderFilter.PriorityHigh));
                 Assert.Equal(new long[] { 2 }, await List(WorkOrderFilter.PriorityMedium));
                 Assert.Equal(new long[] { 3 }, await List(WorkOrderFilter.PriorityNone));
                 Assert.Equal(new long[] { 2 }, await List(WorkOrderFilter.WorkStarted));
+                Assert.Equal(new long[] { 1, 3 }, await List(WorkOrderFilter.ReadyToStart));
+                host.InsertWorkTask(4, null, null, JtExecutionInstanceStates.Incompleted);
+                Assert.Equal(new long[] { 4 }, await List(WorkOrderFilter.Deviated));
 
                 // The home screen offers the quick filters switched on in its configuration, each
                 // with its count.

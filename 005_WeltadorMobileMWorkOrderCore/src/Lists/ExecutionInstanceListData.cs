@@ -150,6 +150,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists
             // on _navigationFilter, _priorityFilters and _woFilters already existing.
             this.PopulateFilterOptions();
             this.PopulateSortingOptions();
+            // Search matches the items by the summary the list shows.
+            this.ItemSummaryDef = this.SummaryDefController.GetSummaryDef(typeof(ExecutionInstanceSummary));
         }
 
         public void SpecifyNavParam(ExecutionInstancesNavParam navParam)

@@ -95,6 +95,20 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
 					return Resources.Reactive;
 				case WorkOrderFilter.PreventiveMaintenance:
 					return Resources.PreventiveMaintenance;
+				case WorkOrderFilter.ServiceOrder:
+					return Resources.ServiceOrder;
+				case WorkOrderFilter.BudgetedTime:
+					return Resources.BudgetedTime;
+				case WorkOrderFilter.ReadyToStart:
+					return Resources.ReadyToStart;
+				case WorkOrderFilter.NotReadyToStart:
+					return Resources.NotReadyToStart;
+				case WorkOrderFilter.Deviated:
+					return Resources.Deviated;
+				case WorkOrderFilter.WorkTrainingActivity:
+					return Resources.WorkTrainingActivity;
+				case WorkOrderFilter.AdministrationActivity:
+					return Resources.AdministrationActivity;
 				default:
 					return filter.ToString();
 			}

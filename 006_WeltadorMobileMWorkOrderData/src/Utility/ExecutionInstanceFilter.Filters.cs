@@ -35,12 +35,31 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
                 case WorkOrderFilter.NavigationTomorrow:
                     return x => x.AllocatedStart >= tomorrow && x.AllocatedStart < dayAfterTomorrow;
                 case WorkOrderFilter.Future:
-                    return x => x.AllocatedStart >= dayAfterTomorrow;
+                    return x => x.AllocatedStart >= tomorrow;
                 case WorkOrderFilter.Week:
                 case WorkOrderFilter.NavigationWeek:
                     return x => x.AllocatedStart >= today && x.AllocatedStart < nextWeek;
                 case WorkOrderFilter.Unplanned:
                     return x => x.AllocatedStart == null;
+                case WorkOrderFilter.ServiceOrder:
+                    // Work done for a customer.
+                    return ForTasks(ctx.JtTasks.Where(t => t.CustomerNo != null).ToArray());
+                case WorkOrderFilter.BudgetedTime:
+                    // A visit with hours allocated to it.
+                    return x => x.AllocatedHours > 0;
+                case WorkOrderFilter.ReadyToStart:
+                    // Accepted and not started yet.
+                    return x => x.Objstate == JtExecutionInstanceStates.Accepted || x.Objstate == JtExecutionInstanceStates.Onroute
+                                || x.Objstate == JtExecutionInstanceStates.Waitingatlocation;
+                case WorkOrderFilter.NotReadyToStart:
+                    // To be accepted before it can start.
+                    return x => x.Objstate == JtExecutionInstanceStates.Assigned;
+                case WorkOrderFilter.Deviated:
+                {
+                    // Put on hold, or ended without being completed.
+                    var onHoldTaskSeqs = ctx.MobileWorkOrders.Where(m => m.OnHold == FndBoolean.True && m.TaskSeq != null).Select(m => m.TaskSeq.Value).ToArray();
+                    return x => x.Objstate == JtExecutionInstanceStates.Incompleted || onHoldTaskSeqs.Contains(x.TaskSeq);
+                }
                 case WorkOrderFilter.PriorityHigh:
                     return ForTasks(ctx.JtTasks.Where(t => t.PriorityId != null).ToArray()
                         .Where(t => _priorities.MapCategory(t.PriorityId) == PriorityCategory.High));
@@ -79,7 +98,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
                 }
                 default:
                     // Pool tasks have no execution instance, and the other filters have no rule on
-                    // the device: they match nothing.
+                    // the device (no data here tells a work/training or administration activity):
+                    // they match nothing.
                     return x => false;
             }
         }

@@ -231,6 +231,15 @@ namespace Weltador.Mobile.MWorkOrder.Localisation.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Administration activity.
+        /// </summary>
+        public static string AdministrationActivity {
+            get {
+                return ResourceManager.GetString("AdministrationActivity", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to All.
         /// </summary>
         public static string All {
@@ -398,6 +407,15 @@ namespace Weltador.Mobile.MWorkOrder.Localisation.Properties {
         public static string BelongsTo {
             get {
                 return ResourceManager.GetString("BelongsTo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Budgeted time.
+        /// </summary>
+        public static string BudgetedTime {
+            get {
+                return ResourceManager.GetString("BudgetedTime", resourceCulture);
             }
         }
         
@@ -956,6 +974,15 @@ namespace Weltador.Mobile.MWorkOrder.Localisation.Properties {
         public static string Details {
             get {
                 return ResourceManager.GetString("Details", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Deviated.
+        /// </summary>
+        public static string Deviated {
+            get {
+                return ResourceManager.GetString("Deviated", resourceCulture);
             }
         }
         
@@ -2328,6 +2355,15 @@ namespace Weltador.Mobile.MWorkOrder.Localisation.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Not ready to start.
+        /// </summary>
+        public static string NotReadyToStart {
+            get {
+                return ResourceManager.GetString("NotReadyToStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to {0} cannot be {1}..
         /// </summary>
         public static string NotValue {
@@ -3075,6 +3111,15 @@ namespace Weltador.Mobile.MWorkOrder.Localisation.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Ready to start.
+        /// </summary>
+        public static string ReadyToStart {
+            get {
+                return ResourceManager.GetString("ReadyToStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Receive.
         /// </summary>
         public static string Receive {
@@ -3503,6 +3548,15 @@ namespace Weltador.Mobile.MWorkOrder.Localisation.Properties {
         public static string SerialTracking {
             get {
                 return ResourceManager.GetString("SerialTracking", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Service order.
+        /// </summary>
+        public static string ServiceOrder {
+            get {
+                return ResourceManager.GetString("ServiceOrder", resourceCulture);
             }
         }
         
@@ -4493,6 +4547,15 @@ namespace Weltador.Mobile.MWorkOrder.Localisation.Properties {
         public static string WorkTask {
             get {
                 return ResourceManager.GetString("WorkTask", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Work/training activity.
+        /// </summary>
+        public static string WorkTrainingActivity {
+            get {
+                return ResourceManager.GetString("WorkTrainingActivity", resourceCulture);
             }
         }
         

@@ -23,7 +23,10 @@ namespace Android.StandIn
 				target = target.Substring(0, at);
 			}
 			Device.AfterWork();
-			var windows = Device.Windows().Reverse().ToList();
+			// An expanded action view (a menu's search box) is on screen in the action bar.
+			var options = Device.CurrentActivity?.OptionsMenu;
+			var actionViews = options == null ? Enumerable.Empty<View>() : Screen.Visible(options).Where(i => i.IsActionViewExpanded).Select(i => i.ActionView);
+			var windows = Device.Windows().Reverse().Concat(actionViews).ToList();
 			foreach (var match in new Func<View, bool>[]
 			{
 				v => v.IdName == target,
@@ -344,7 +347,11 @@ namespace Android.StandIn
 					if (option.HasSubMenu)
 						Device.OpenMenu = new PopupMenuState(option.SubMenu, activity.SelectOptionsItem, null);
 					else
+					{
 						activity.SelectOptionsItem(option);
+						// A collapsible action view (a search box) opens in the action bar.
+						option.ExpandActionView();
+					}
 					return;
 				}
 				foreach (var bar in Device.Windows().Reverse().SelectMany(w => All(w)).OfType<AndroidX.AppCompat.Widget.Toolbar>())

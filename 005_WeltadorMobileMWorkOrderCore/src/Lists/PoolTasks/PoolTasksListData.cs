@@ -49,6 +49,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.PoolTasks
 
             PopulateFilterOptions();
             PopulateSortingOptions();
+            // Search matches the items by this summary (the list's own layout).
+            OnPoolTaskSummarySizeShowChanged();
         }
 
         private FilterGroup<PoolTaskSummary> _typeFilters;
