@@ -349,6 +349,39 @@ namespace Weltador.Mobile.MWorkOrder.Data
       }
 
       /// <summary>
+      /// Stores data for property <see cref="ResourceDescription"/>
+      /// </summary>
+      private string _resourceDescription;
+      /// <summary>
+      /// Gets or sets the value of Resource Description
+      /// </summary>
+      [WelriVio.Data.Column( Storage = "_resourceDescription" )]
+      public string ResourceDescription
+      {
+         get { return _resourceDescription; }
+         set { if( _resourceDescription != value ) SetProperty<string>( ref _resourceDescription, value, "ResourceDescription" ); }
+      }
+
+      /// <summary>
+      /// Stores data for property <see cref="ServiceGroup"/>
+      /// </summary>
+      private FndBoolean? _serviceGroup;
+      /// <summary>
+      /// Gets or sets whether the resource is a service group rather than a person
+      /// </summary>
+      [WelriVio.Data.Column( Storage = "_serviceGroup" )]
+      public FndBoolean? ServiceGroup
+      {
+         get { return _serviceGroup; }
+         set { if( _serviceGroup != value ) SetProperty<FndBoolean?>( ref _serviceGroup, value, "ServiceGroup" ); }
+      }
+
+      /// <summary>
+      /// True when the resource is a service group; not stored.
+      /// </summary>
+      public bool IsServiceGroup => ServiceGroup == FndBoolean.True;
+
+      /// <summary>
       /// Stores data for property <see cref="ResourceSeq"/>
       /// </summary>
       private long? _resourceSeq;

@@ -131,6 +131,16 @@ namespace WelriVio.Database
         public MappingSource MappingSource => m_mappingSource;
 
         /// <summary>
+        /// Runs a stored procedure of a context and reads its rows at once. The local database
+        /// keeps no procedures: each is a query over its context's tables.
+        /// </summary>
+        public IEnumerable<T> ExecuteProcedure<T>(Func<IEnumerable<T>> procedure)
+        {
+            if (procedure == null) throw new ArgumentNullException(nameof(procedure));
+            return procedure().ToArray();
+        }
+
+        /// <summary>
         /// Runs func on a command over a fresh open connection that is closed when func returns.
         /// Errors are logged and rethrown unchanged.
         /// </summary>

@@ -383,6 +383,11 @@ namespace WelriVio.Data
 
         protected DbInternal Db { get; private set; }
 
+        /// <summary>
+        /// The database the context reads; its stored procedures run through ExecuteProcedure.
+        /// </summary>
+        public DbInternal Database => Db;
+
         internal int NextTrackId()
         {
             if (!_transitionStart.HasValue)

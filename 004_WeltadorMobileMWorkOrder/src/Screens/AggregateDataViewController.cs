@@ -103,7 +103,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
             base.OnViewCreated(view, savedInstanceState);
 
             // Falls back to grouping by work-order type when nothing has been saved yet.
-            _selectedItem = _settings.GetEnum<GroupingType>("WorkOrderGroupingType", GroupingType.WorkOrderType);
+            _selectedItem = _settings.GetEnum<GroupingType>("WorkOrderGroupingType", GroupingType.WorkOrderType_Priority);
 
             SetupDropDown();
             await SetupButtons();
@@ -124,14 +124,14 @@ namespace Weltador.Mobile.MWorkOrder.Screens
                 _groupViewButtons.RemoveAllViews();
             }
 
-            if (_selectedItem == GroupingType.WorkOrderType)
+            if (_selectedItem == GroupingType.WorkOrderType_Priority)
             {
                 // One row per filter group: the row width equals the number of filters in the
                 // chosen grouping.
                 _buttonsPerRow = QuickFilterHelper.WOTypeFilter.Count;
             }
-            else if (_selectedItem == GroupingType.StartDate ||
-                            _selectedItem == GroupingType.CompletionDate)
+            else if (_selectedItem == GroupingType.Timeline_Priority ||
+                            _selectedItem == GroupingType.Timeline_WorkOrderType)
             {
                 _buttonsPerRow = QuickFilterHelper.TimeLineFilters.Count;
             }
@@ -328,9 +328,9 @@ namespace Weltador.Mobile.MWorkOrder.Screens
             // Menu item ids are the GroupingType values, so the click handler casts ItemId
             // straight back.
             _pm = new PopupMenu(_groupViewDropDown.Context, arrow);
-            _pm.Menu.Add(0, (int)GroupingType.WorkOrderType, 0, GroupingType.WorkOrderType.ToLocalisedString());
-            _pm.Menu.Add(0, (int)GroupingType.StartDate, 1, GroupingType.StartDate.ToLocalisedString());
-            _pm.Menu.Add(0, (int)GroupingType.CompletionDate, 2, GroupingType.CompletionDate.ToLocalisedString());
+            _pm.Menu.Add(0, (int)GroupingType.WorkOrderType_Priority, 0, GroupingType.WorkOrderType_Priority.ToLocalisedString());
+            _pm.Menu.Add(0, (int)GroupingType.Timeline_Priority, 1, GroupingType.Timeline_Priority.ToLocalisedString());
+            _pm.Menu.Add(0, (int)GroupingType.Timeline_WorkOrderType, 2, GroupingType.Timeline_WorkOrderType.ToLocalisedString());
             // Exclusive checkable group: checking one item unchecks the rest.
             _pm.Menu.SetGroupCheckable(0, true, true);
             _pm.Menu.FindItem((int)_selectedItem).SetChecked(true);

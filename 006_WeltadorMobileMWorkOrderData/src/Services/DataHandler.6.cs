@@ -247,32 +247,65 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                // One count per group of criteria, keyed by the group's display texts joined with
-                // "-". Each criterion narrows the instances: a filter through the quick filters, a
-                // priority row to the tasks with that priority.
-                var texts = QuickFilterHelper.MakeFilterDisplayTexts(criteria);
-                var instances = ctx.GetExecutionInstanceBaseQuery();
-                var tasks = ctx.JtTasks.ToArray();
-                var result = new Dictionary<string, int>();
-                for (int i = 0; i < criteria.Count; i++)
+                switch (groupType)
                 {
-                    var query = instances;
-                    foreach (var criterion in criteria[i])
-                    {
-                        if (criterion is WorkOrderFilter)
+                    case GroupingType.Resource:
+                        // criteria[1] must hold WorkOrderFilter items, and the list must have at least two
+                        // entries, otherwise indexing throws. The filters are applied before grouping, so
+                        // the counts reflect only matching instances.
+                        var filteredQuery = ApplyFilters(ctx, ctx.JtExecutionInstances, criteria[1].Cast<WorkOrderFilter>());
+
+                        // The stored procedure result is materialized, so the join below runs in
+                        // memory against filteredQuery.
+                        var query = ctx.Database.ExecuteProcedure<WorkOrderCountByAssignedContractService>(() => ctx.GetWoCountsForAssignedContractServices()).ToArray();
+
+
+                        
+                        // Only service-group instances are kept, and they are grouped by
+                        // ResourceDescription. The left join to the procedure rows does not add to
+                        // the count, because the count is taken over instances.
+                        var query2 = from instance in filteredQuery
+                                     join wr in query on instance.ResourceId equals wr.ResourceId
+                                     into joinedWos
+                                     where instance.IsServiceGroup
+                                     from wr in joinedWos.DefaultIfEmpty()
+                                     orderby instance.ResourceDescription
+                                     let categoryName = instance.ResourceDescription
+                                     group instance by categoryName into wos
+                                     let count = wos.Count()
+                                     select new { CategoryName = wos.Key, Count = count };
+                        // ToDictionary throws if two groups share a key, and also if
+                        // ResourceDescription is null.
+                        return query2.ToDictionary(a => a.CategoryName, a => a.Count);
+                    default:
+                        // The home tiles: one count per group of criteria (a row and a column
+                        // criterion), keyed by the group's display texts joined with "-", as
+                        // the tiles read them. A filter narrows the instances through the quick
+                        // filters, a priority row to the tasks with that priority.
+                        var texts = QuickFilterHelper.MakeFilterDisplayTexts(criteria);
+                        var instances = ctx.GetExecutionInstanceBaseQuery();
+                        var tasks = ctx.JtTasks.ToArray();
+                        var result = new Dictionary<string, int>();
+                        for (int i = 0; i < criteria.Count; i++)
                         {
-                            query = ApplyFilter(ctx, query, (WorkOrderFilter)criterion);
+                            var groupQuery = instances;
+                            foreach (var criterion in criteria[i])
+                            {
+                                if (criterion is WorkOrderFilter)
+                                {
+                                    groupQuery = ApplyFilter(ctx, groupQuery, (WorkOrderFilter)criterion);
+                                }
+                                var priority = criterion as MaintenancePriorityRow;
+                                if (priority != null)
+                                {
+                                    var taskSeqs = tasks.Where(x => x.PriorityId == priority.PriorityId).Select(x => x.TaskSeq).ToArray();
+                                    groupQuery = groupQuery.Where(x => taskSeqs.Contains(x.TaskSeq));
+                                }
+                            }
+                            result[string.Join("-", texts[i])] = groupQuery.Count();
                         }
-                        var priority = criterion as MaintenancePriorityRow;
-                        if (priority != null)
-                        {
-                            var taskSeqs = tasks.Where(x => x.PriorityId == priority.PriorityId).Select(x => x.TaskSeq).ToArray();
-                            query = query.Where(x => taskSeqs.Contains(x.TaskSeq));
-                        }
-                    }
-                    result[string.Join("-", texts[i])] = query.Count();
+                        return result;
                 }
-                return result;
             }, "GetWoCountsForGroupedDataAsync");
         }
 
@@ -284,6 +317,11 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         private IQueryable<JtExecutionInstanceRow> ApplyFilter(AppsDataContext ctx, IQueryable<JtExecutionInstanceRow> query, WorkOrderFilter filter)
         {
             return query.Where(_eiFilter.ApplyFilter(ctx, filter));
+        }
+
+        private IQueryable<JtExecutionInstanceRow> ApplyFilters(AppsDataContext ctx, IQueryable<JtExecutionInstanceRow> query, IEnumerable<WorkOrderFilter> filters)
+        {
+            return filters.Aggregate(query, (filtered, filter) => ApplyFilter(ctx, filtered, filter));
         }
 
         #endregion

@@ -12,8 +12,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
     Timeline_Priority,
     Timeline_WorkOrderType,
     WorkOrderType_Priority,
-    CompletionDate = Timeline_WorkOrderType,
-    StartDate = Timeline_Priority,
-    WorkOrderType = WorkOrderType_Priority
+    Resource
   }
 }

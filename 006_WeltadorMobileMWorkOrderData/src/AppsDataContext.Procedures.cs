@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using System.Linq;
+using Weltador.Mobile.MWorkOrder.Data.Models;
+
+namespace Weltador.Mobile.MWorkOrder.Data {
+	/// <summary>
+	/// The stored procedures the app runs through Database.ExecuteProcedure. The local database
+	/// keeps none, so each is the query it stands for.
+	/// </summary>
+	public partial class AppsDataContext {
+
+		/// <summary>
+		/// The number of work orders (execution instances) assigned to each resource.
+		/// </summary>
+		public IEnumerable<WorkOrderCountByAssignedContractService> GetWoCountsForAssignedContractServices() {
+			return JtExecutionInstances.ToArray().Where(x => x.ResourceId != null).GroupBy(x => x.ResourceId)
+				.Select(x => new WorkOrderCountByAssignedContractService { ResourceId = x.Key, WoCount = x.Count() }).ToArray();
+		}
+	}
+}
