@@ -111,9 +111,17 @@ internal class SQLitePoolData : DbPoolData<SQLiteConnectionData>
     {
         if (disposing)
         {
-            // A command still running on another thread (a sync at logout) ends before its lock goes.
-            if (m_rwLock?.TryEnterWriteLock(m_busyMilliseconds) == true)
-                m_rwLock.ExitWriteLock();
+            // A command still running on another thread (a sync at logout) ends before its lock goes;
+            // a second Dispose racing this one may already have taken the lock away.
+            var rwLock = m_rwLock;
+            try
+            {
+                if (rwLock?.TryEnterWriteLock(m_busyMilliseconds) == true)
+                    rwLock.ExitWriteLock();
+            }
+            catch (ObjectDisposedException)
+            {
+            }
             UsefulExtensions.ThreadSafeDispose(ref m_rwLock);
         }
         base.Dispose(disposing);
