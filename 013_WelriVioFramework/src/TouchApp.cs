@@ -505,6 +505,9 @@ namespace WelriVio.Framework
         {
             string message = string.IsNullOrEmpty(errorMessage) ? WelriVio.UI.Properties.Resources.OfflinePinCodeMessage : errorMessage;
             string pin = await OpenIdAuthenticator.GetUserPinCodeAsync(message);
+            // A cancelled PIN dialog gives no PIN: the activation stops with the invalid-PIN message.
+            if (pin == null)
+                throw new InvalidOperationException(Properties.Resources.InvalidPinCode);
             string pinVerify = await OpenIdAuthenticator.GetUserPinCodeAsync(Properties.Resources.ReEnterPinCodeMessage);
 
             if (pin.Equals(pinVerify))

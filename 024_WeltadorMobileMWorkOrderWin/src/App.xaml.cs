@@ -97,6 +97,7 @@ namespace Weltador.Mobile.MWorkOrder.Win
             _container.RegisterInstance(_loggerManager);
 
             _container.RegisterInstance(_appSettings);
+            _container.RegisterInstance<WelriVio.Framework.App.AppRegistration>(new MWOAppRegistration());
             // ContainerControlledLifetimeManager makes the container hand out one LocalStorage for
             // its whole lifetime instead of a new one per resolve.
             _container.RegisterType<ILocalStorage, LocalStorage>(new ContainerControlledLifetimeManager());

@@ -27,7 +27,7 @@ using WelriVio.UI.Navigation;
 
 namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControls
 {
-    public class QuestionaireUserControlViewModel : ViewModelBase, IQuestionnaireUserControlViewModel, INavigationAware, IWizardStep
+    public class QuestionaireUserControlViewModel : ViewModelBase, IQuestionnaireUserControlViewModel, INavigationAware, IWizardStep, IWizardNavigationAware
     {
         public ICurrentQuestionUserControlViewModel CurrentQuestionViewModel { get; set; }
 
@@ -604,17 +604,29 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
             // add duplicate handlers.
             if (e.NavigationMode == NavigationMode.New)
             {
-                _eventAggregator.GetEvent<NextQuestionChangeEvent>().Subscribe(NextQuestion);
-                _eventAggregator.GetEvent<WizardNavigationEvent>().Subscribe(OnWizardNavigationCancelEvent);
-                _eventAggregator.GetEvent<QuestionChangedEvent>().Subscribe(OnQuestionChangedEvent);
-
-                AnsweredQuestionsViewModel.Changed += OnPreviousQuestionSelected;
+                OnNavigatedTo_W(e, e.NavigationMode, state);
             }
+        }
+
+        // A survey step in a wizard is told here of each arrival (the wizard passes no
+        // NavigationEventArgs); each follows its leaving, which unsubscribed.
+        public void OnNavigatedTo_W(NavigationEventArgs e, NavigationMode navigationMode, IDictionary<string, object> state)
+        {
+            _eventAggregator.GetEvent<NextQuestionChangeEvent>().Subscribe(NextQuestion);
+            _eventAggregator.GetEvent<WizardNavigationEvent>().Subscribe(OnWizardNavigationCancelEvent);
+            _eventAggregator.GetEvent<QuestionChangedEvent>().Subscribe(OnQuestionChangedEvent);
+
+            AnsweredQuestionsViewModel.Changed += OnPreviousQuestionSelected;
+        }
+
+        public void OnNavigatedFrom_W(NavigationEventArgs e, object suspending, Dictionary<string, object> state)
+        {
+            OnNavigatedFrom(e, state);
         }
 
         public void OnNavigatedFrom(NavigationEventArgs e, IDictionary<string, object> state)
         {
-             if (e.Uri?.ToString() != "app://external")
+             if (e?.Uri?.ToString() != "app://external")
             {
                 _eventAggregator.GetEvent<NextQuestionChangeEvent>().Unsubscribe(NextQuestion);
                 _eventAggregator.GetEvent<WizardNavigationEvent>().Unsubscribe(OnWizardNavigationCancelEvent);

@@ -169,7 +169,11 @@ namespace WelriVio.Framework.UI.Controls
                return false;
             }
             // The offline PIN protects the account's database unless the app turns PINs off.
-            var identityProvider = new IdentityProvider(identityProviderInformation) { PinAuthentication = !_app.DisablePinCode };
+            var identityProvider = new IdentityProvider(identityProviderInformation)
+            {
+               PinAuthentication = !_app.DisablePinCode,
+               ClientId = Resolver.Resolve<App.AppRegistration>().AppName,
+            };
             await PlatformServices.OpenIdAuthenticator.AuthenticateAndGetAccessToken(identityProvider, UserName);
          }
          catch (Exception ex)
