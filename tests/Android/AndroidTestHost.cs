@@ -50,13 +50,12 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
         }
 
         /// <summary>Starts an activity as the launcher would (a new task) and returns it once shown.</summary>
-        public static T Launch<T>(Action<Intent> fill = null) where T : Activity
+        public static T Launch<T>() where T : Activity
         {
             OnUi(() =>
             {
                 var intent = new Intent(Application.Context, typeof(T));
                 intent.AddFlags(ActivityFlags.NewTask);
-                fill?.Invoke(intent);
                 Application.Context.StartActivity(intent);
             });
             return Assert.IsType<T>(Device.CurrentActivity);

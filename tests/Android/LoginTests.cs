@@ -29,14 +29,6 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
 
         public override string RedirectUri => "tests://app";
 
-        public int SyncRequests { get; private set; }
-
-        public override void RequestSync()
-        {
-            SyncRequests++;
-            base.RequestSync();
-        }
-
         /// <summary>As the app does: once the session is ready, home.</summary>
         protected override void OnSessionReady()
         {
@@ -75,12 +67,11 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
     internal sealed class RecordingNavigator : ISystemNavigator
     {
         public int Home { get; private set; }
-        public int About { get; private set; }
 
         public Task<bool> NavigateToLoginAsync() => Task.FromResult(true);
         public Task<bool> NavigateToSyncMonitorAsync() => Task.FromResult(true);
         public Task<bool> NavigateToAppHomeAsync() { Home++; return Task.FromResult(true); }
-        public Task<bool> NavigateToAboutAsync() { About++; return Task.FromResult(true); }
+        public Task<bool> NavigateToAboutAsync() => Task.FromResult(true);
     }
 
     /// <summary>
@@ -131,7 +122,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
         }
     }
 
-    /// <summary>Job 1: the login screen of an activated device (014 Login over 013's LoginFormData).</summary>
+    /// <summary>Job 1 on a later start: the login screen of an activated device (014 Login over 013's LoginFormData) refuses a wrong password, opens the session with the right one; logging out ends it.</summary>
     [Collection("Android")]
     public class LoginTests
     {
@@ -157,11 +148,15 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
             Assert.NotNull(account.App.CurrentSession);
             Assert.Equal("ALAIN", account.App.CurrentSession.UserName);
             Assert.Equal(1, account.Navigator.Home);
+
+            AndroidTestHost.Await(() => account.App.LogoutAsync());
+            Assert.Null(account.App.CurrentSession);
+            Assert.Null(account.App.CurrentAccount);
             AndroidTestHost.AssertNoCrash();
         }
 
         /// <summary>Types into the text box of the form field with this label.</summary>
-        internal static void TypeInField(string label, string text)
+        private static void TypeInField(string label, string text)
         {
             var field = Device.Windows().Reverse().SelectMany(AllViews).OfType<FieldControl>().FirstOrDefault(f => f.Field?.Name == label);
             Assert.True(field != null, "no field " + label + ": " + Screen.Describe());
@@ -173,7 +168,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
             });
         }
 
-        internal static System.Collections.Generic.IEnumerable<global::Android.Views.View> AllViews(global::Android.Views.View view)
+        private static System.Collections.Generic.IEnumerable<global::Android.Views.View> AllViews(global::Android.Views.View view)
         {
             yield return view;
             if (view is global::Android.Views.ViewGroup group)

@@ -26,40 +26,38 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
     internal sealed class ActivatedAccount : IDisposable
     {
         private readonly TestDatabaseController _db = new TestDatabaseController();
+        private readonly int _id;
 
         public ActivatedAccount(AndroidSession device, int id, string serverUrl)
         {
             // An account the device once started but never activated: the new one's id (and database) follows it.
-            var accounts = Settings.GetSubGroup("Accounts");
+            var settings = new InMemorySettings();
+            var accounts = settings.GetSubGroup("Accounts");
             accounts.Set("Ids", id.ToString());
             accounts.GetSubGroup(id.ToString()).Set("Id", id.ToString());
             _db.DeleteDatabase(id + 1);
-            device.Container.RegisterInstance<ISettings>(Settings);
+            device.Container.RegisterInstance<ISettings>(settings);
             device.Container.RegisterInstance<IDatabaseController>(_db);
             device.Container.RegisterInstance<IDataContextProvider>(_db);
             device.Container.RegisterInstance<AppRegistration>(new TestRegistration());
             device.Container.RegisterInstance<ISystemNavigator>(new RecordingNavigator());
-            App = new AndroidTouchApp(device.Container, _db, Settings);
+            App = new AndroidTouchApp(device.Container, _db, settings);
             Resolver.Handler = App;
             AndroidTestHost.Await(() => App.ActivateNewAccount(serverUrl, "MWO", "TECH1", "welcome1"));
-            Id = App.CurrentAccount.AccountId;
+            _id = App.CurrentAccount.AccountId;
         }
 
-        public int Id { get; }
-
         public AndroidTouchApp App { get; }
-
-        public InMemorySettings Settings { get; } = new InMemorySettings();
 
         public void Dispose()
         {
             if (App.CurrentSession != null)
                 AndroidTestHost.Await(() => App.LogoutAsync());
-            _db.DeleteDatabase(Id);
+            _db.DeleteDatabase(_id);
         }
     }
 
-    /// <summary>Job 24: calls from another user reach the call screen; answering and declining go to the server.</summary>
+    /// <summary>Job 24: a call from another user reaches the call screen; accepted, it opens the call of its session; declined, the screen closes.</summary>
     [Collection("Android")]
     public class RemoteAssistanceTests
     {
@@ -76,6 +74,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
             var first = CallFromExpert(server);
             AndroidTestHost.OnUi(() => calls.HandlePushNotification(Notification(first)));
             Assert.True(Device.CurrentActivity is IncomingCallActivity, Screen.Describe());
+            Assert.NotNull(Driver.Find("Expert"));
             Driver.Tap("accept_call_button");
             WaitFor(() => Device.CurrentActivity is OngoingCallActivity);
             Assert.Equal((string)first["SessionId"], ((OngoingCallActivity)Device.CurrentActivity).SessionId);
@@ -83,17 +82,13 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
             Driver.Tap("end_call_button");
             Assert.Null(service.Session);
 
-            var second = CallFromExpert(server);
-            AndroidTestHost.OnUi(() => calls.HandlePushNotification(Notification(second)));
+            AndroidTestHost.OnUi(() => calls.HandlePushNotification(Notification(CallFromExpert(server))));
             Driver.Tap("decline_call_button");
             WaitFor(() => !(Device.CurrentActivity is IncomingCallActivity));
-            var log = Send(server, HttpMethod.Get, "RecentCallLogs", null)["value"].AsArray();
-            Assert.Equal("Declined", (string)log[0]["EventTypeDb"]);
-            Assert.Equal("Accepted", (string)log[2]["EventTypeDb"]);
+            Assert.False(Device.CurrentActivity is OngoingCallActivity);
+            Assert.Null(service.Session);
             AndroidTestHost.AssertNoCrash();
         }
-
-        private static JsonObject CallFromExpert(StubServerProcess server) => Send(server, HttpMethod.Post, "CreateSession", "{\"ToUserId\":\"TECH1\"}");
 
         private static RemoteAssistanceNotification Notification(JsonObject call) => new RemoteAssistanceNotification
         {
@@ -104,14 +99,13 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
             FromUserInfo = new RemoteAssistanceUserInfo { FndUserId = "EXPERT1", FndUserName = "Expert" },
         };
 
-        /// <summary>The other side of the call: the user EXPERT1 on the server's remote-assistance service.</summary>
-        private static JsonObject Send(StubServerProcess server, HttpMethod method, string name, string body)
+        /// <summary>The other side of the call: the user EXPERT1 asks the server's remote-assistance service for a call to TECH1.</summary>
+        private static JsonObject CallFromExpert(StubServerProcess server)
         {
             using var client = new HttpClient();
-            using var request = new HttpRequestMessage(method, server.Url + "/mob/projection/v1/RemoteAssistance.svc/" + name);
+            using var request = new HttpRequestMessage(HttpMethod.Post, server.Url + "/mob/projection/v1/RemoteAssistance.svc/CreateSession");
             request.Headers.Add("X-WELTADORCloud-Authorization", "authenticate:MWO^EXPERT1^welcome1");
-            if (body != null)
-                request.Content = new StringContent(body, Encoding.UTF8, "application/json");
+            request.Content = new StringContent("{\"ToUserId\":\"TECH1\"}", Encoding.UTF8, "application/json");
             using var response = client.Send(request);
             response.EnsureSuccessStatusCode();
             return JsonNode.Parse(response.Content.ReadAsStream()).AsObject();

@@ -39,10 +39,15 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
                         client.PostAsync(_phone.Server.Url + "/stub/insert?table=" + table + "&send=true", new StringContent(copy.ToJsonString())).Result.EnsureSuccessStatusCode();
                     }
 
+            // The start registered the device's push handle with the server.
+            var accounts = WelriVio.Utility.AppDataSettings.Current.GetSubGroup("Accounts");
+            Assert.NotNull(accounts.GetSubGroup(accounts.Get("Ids")).GetSubGroup("PushRegistration").Get("RegistrationId"));
+
             Assert.True(Push.Deliver(new Dictionary<string, string> { ["message"] = "New work assigned" }));
 
             Phone.WaitForText("New work assignments are available");
-            Driver.DialogButton("Cancel");
+            Driver.DialogButton("New work assignments");
+            Phone.WaitForText("2009 | 3009 | Assigned");
         }
     }
 }

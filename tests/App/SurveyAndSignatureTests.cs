@@ -45,10 +45,11 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         [Fact]
         public void CompletingAWorkOrder_SavesTheCustomerSignature()
         {
+            // No other test moves work order 2003 on from work started.
             Driver.Tap("2003");
             Phone.WaitFor("ExecutionInstanceTabs");
-            if (Screen.Describe().Contains("\"Pending completion\""))
-                Driver.Tap("Pending completion");
+            Phone.WaitForText("\"Pending completion\"");
+            Driver.Tap("Pending completion");
             Phone.WaitForText("\"Complete\"");
             Driver.Tap("Complete");
             Phone.WaitForText("actionBtnNext");
@@ -61,7 +62,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Driver.Tap("actionBtnNext");
             Phone.WaitForText("\"My signature\"");
             Assert.Contains("CUSTOMER|Sam Keeper|PNG", Rows("select mob_signature_type, mob_signed_by, substr(mob_signature, 2, 3) from mobile_task_signature"));
-            // Leaving the wizard keeps the work order pending completion for the other tests.
+            // Leaving the wizard keeps the work order pending completion.
             Driver.Back();
             Phone.WaitForText("\"Complete\"");
         }

@@ -1,4 +1,5 @@
 using Android.StandIn;
+using WelriVio.Utility;
 using Xunit;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.App
@@ -15,8 +16,6 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         [Fact]
         public void TheListFilterShowsOnlyThePickedPriority()
         {
-            if (Phone.Activity != "ExecutionInstanceList")
-                Phone.FromDrawer("My work", "ExecutionInstanceList");
             Driver.Menu("Filter");
             Driver.Tap("Emergency");
             var screen = Phone.WaitForText("Emergency");
@@ -50,20 +49,28 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         }
 
         [Fact]
-        public void TheDrawerOpensTheSettingsOfTheAccount()
+        public void TheSettingsOfTheAccount_SaveTheLoggingLevel()
         {
+            var level = LoggerManager.Instance.LoggingLevel;
             Assert.Contains("TECH1 (http://127.0.0.1:", Phone.FromDrawer(WelriVio.UI.Properties.Resources.Settings, "Settings"));
+            Driver.Tap("Field_Field2");
+            Driver.Tap(WelriVio.UI.Properties.Resources.Error);
+            Driver.Menu(WelriVio.UI.Properties.Resources.Save);
+
+            Assert.Equal(MessageType.Error, LoggerManager.Instance.LoggingLevel);
+            LoggerManager.Instance.LoggingLevel = level;
         }
 
         [Fact]
-        public void TheDatabaseViewerListsTheRowsOfATable()
+        public void TheDatabaseViewerListsTheRowsOfATable_AndSearchesThem()
         {
             Phone.FromDrawer("Database Viewer", "DatabaseTables");
             Driver.Tap("Field_Field0");
-            Driver.Pick("dialog", 0);
+            Driver.Tap("jt_task");
+            Assert.Contains("Seal leaking on main pump | 1", Phone.WaitForText("Pump station alarm | 3"));
 
-            Assert.Contains("[2] ", Phone.WaitForText("RowId"));
-            Assert.DoesNotContain("crash", Screen.Describe());
+            Phone.Type("Field_Field2", "alarm");
+            Assert.DoesNotContain("Seal leaking on main pump", Phone.WaitForText("RowId | Pump station alarm | 3"));
         }
     }
 }

@@ -1,10 +1,12 @@
-using System.Linq;
 using Android.StandIn;
 using Xunit;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.App
 {
-    /// <summary>A work order's own screens, opened from the work order list: its tabs, actions and the forms they open.</summary>
+    /// <summary>
+    /// A work order's own screens, opened from the work order list: its tabs, actions and the forms they open.
+    /// Each test moves its own work order through the states its action needs (no other test moves 2001 or 2002).
+    /// </summary>
     [Collection("App")]
     public class WorkOrderActionTests
     {
@@ -13,20 +15,26 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             phone.Use();
         }
 
-        private static string Open(string workOrder, string action)
+        /// <summary>Opens the work order, taps its status buttons in turn up to the state given, then the action.</summary>
+        private static void Open(string workOrder, string state, string action, params string[] buttons)
         {
             Driver.Tap(workOrder);
             Phone.WaitFor("ExecutionInstanceTabs");
+            foreach (var button in buttons)
+            {
+                Phone.WaitForText("\"" + button + "\"");
+                Driver.Tap(button);
+            }
+            Phone.WaitForText(" - " + state + "\"");
             Driver.Tap("Actions");
             Phone.WaitForText(action);
             Driver.Tap(action);
-            return Screen.Describe();
         }
 
         [Fact]
         public void TimeReport_HoursTyped_SetTheTimes_AndTheSavedReportIsListed()
         {
-            Open("2003", "Time report");
+            Open("2002", "Work started", "Time report", "Start work");
             Phone.WaitFor("TimeReportTabs");
             Phone.WaitForText("\"Hours *\"");
             Driver.Type("Field_Quantity", "1.5");
@@ -41,14 +49,8 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         [Fact]
         public void Expense_CostTimesQuantity_IsSaved_AndListed()
         {
-            Driver.Tap("2003");
-            Phone.WaitFor("ExecutionInstanceTabs");
-            if (Screen.Describe().Contains("\"Pending completion\""))
-                Driver.Tap("Pending completion");
-            Phone.WaitForText("\"Complete\"");
-            Driver.Tap("Actions");
-            Phone.WaitForText("Expenses");
-            Driver.Tap("Expenses");
+            // Expenses are offered once the work is pending completion.
+            Open("2001", "Pending completion", "Expenses", "Accept", "Start work", "Pending completion");
             Phone.WaitFor("ExpenseTabs");
             Driver.Type("Field_Cost", "15.4");
             Driver.Type("Field_TaskExpense.Quantity", "2");

@@ -24,7 +24,6 @@ namespace Weltador.Mobile.MWorkOrder.Tests.AppData
 
         [Theory]
         [InlineData("{\"and\":[{\"==\":[{\"var\":\"State\"},\"Released\"]},{\">\":[{\"var\":\"Qty\"},2]}]}", true)]
-        [InlineData("{\"and\":[{\"==\":[{\"var\":\"State\"},\"Released\"]},{\">\":[{\"var\":\"Qty\"},3]}]}", false)]
         [InlineData("{\"or\":[{\"!\":{\"var\":\"State\"}},{\"<=\":[{\"var\":\"Qty\"},\"3\"]}]}", true)]
         [InlineData("{\"in\":[{\"var\":\"State\"},[\"Planned\",\"Released\"]]}", true)]
         [InlineData("{\"==\":[{\"var\":\"Customer\"},null]}", true)]

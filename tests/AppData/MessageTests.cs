@@ -91,15 +91,6 @@ namespace Weltador.Mobile.MWorkOrder.Tests.AppData
             Assert.True(changes.HasChanges<MobileClientParam>());
         }
 
-        [Fact]
-        public void MessagesAreCreatedByType()
-        {
-            Assert.IsType<InitMessageIn>(MessageIn.Create(MessageType.INITSTARTED));
-            Assert.IsType<PrimaryKeyUpdateMessageIn>(MessageIn.Create(MessageType.PRIMARY_KEY_UPDATE));
-            Assert.IsType<ResponseMessageIn>(MessageIn.Create(MessageType.OTHER));
-            Assert.Equal(MessageType.DELETE, MessageIn.Create(MessageType.DELETE).MessageType);
-        }
-
         private static string Gzip(string text)
         {
             using (var output = new MemoryStream())

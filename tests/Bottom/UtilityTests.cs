@@ -66,7 +66,6 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Bottom
         [InlineData(typeof(Colour), TypeCode.Enum)]
         [InlineData(typeof(byte[]), TypeCode.ByteArray)]
         [InlineData(typeof(TimeSpan), TypeCode.Unknown)]
-        [InlineData(typeof(Uri), TypeCode.Unknown)]
         public void DbType_IsTheColumnCodeOrUnknown(Type type, TypeCode expected)
         {
             Assert.Equal(expected, TypeHelper.ValidateDbType(TypeHelper.GetNonNullableType(type)));

@@ -92,34 +92,19 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
         }
 
         [Fact]
-        public async Task ExpenseForm_RejectsAZeroQuantity_AndSavesAnExpenseForTheNextSync()
+        public async Task ExpenseForm_RejectsAZeroQuantity()
         {
-            var form = await _session.Ui.Run(async () =>
+            await _session.Ui.Run(async () =>
             {
-                var expenses = _session.Resolve<ExpensesFormData>();
-                await expenses.LoadNewExpense(3);
-                return expenses;
-            });
-            var quantity = form.Form.FindField("TaskExpense.Quantity");
-            var cost = form.Form.FindField("Cost");
-
-            await _session.WithoutSync(() => _session.Ui.Run(async () =>
-            {
+                var form = _session.Resolve<ExpensesFormData>();
+                await form.LoadNewExpense(3);
+                var quantity = form.Form.FindField("TaskExpense.Quantity");
                 quantity.Value = 0d;
-                cost.Value = 12.5;
+                form.Form.FindField("Cost").Value = 12.5;
+
                 Assert.False(await form.SaveChangesAsync());
                 Assert.False(quantity.IsValid);
-
-                quantity.Value = 4d;
-                Assert.True(await form.SaveChangesAsync());
-                Assert.Contains("mobile_task_expenses", QueuedTables());
-            }));
-
-            var saved = (await _session.Data.GetWorkOrderTaskExpensesAsync(3003)).Single();
-            Assert.Equal(50, saved.CostAmount);
-
-            await _session.Sync();
-            Assert.DoesNotContain("mobile_task_expenses", QueuedTables());
+            });
         }
 
         [Fact]

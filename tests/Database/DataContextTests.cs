@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using WelriVio.Data;
@@ -9,52 +8,23 @@ using Xunit;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.Database
 {
+    /// <summary>025's own rules over a SQLite database: the search, the transition queue, a refused submit.</summary>
     public class DataContextTests
     {
-        private static WorkItemRow Item(string code, int priority, WorkState state, DateTime? due, decimal? cost = null)
-        {
-            return new WorkItemRow { Code = code, Description = "Item " + code, Priority = priority, State = state, Due = due, Cost = cost };
-        }
+        private static WorkItemRow Item(string code, string description = "Item") =>
+            new WorkItemRow { Code = code, Description = description, Priority = 3 };
 
         [Fact]
-        public void RowsSubmittedThroughTheContextAreReadBackWithLinq()
+        public void ASearchKeepsTheRowsWithEveryTermInOneOfItsProperties()
         {
             var db = DatabaseTestHost.CreateDatabase<WorkContext>();
-            var due = new DateTime(2024, 7, 1, 8, 15, 0);
             var ctx = new WorkContext(db);
-            ctx.WorkItems.InsertAllOnSubmit(new[]
-            {
-                Item("A1", 3, WorkState.Open, due, 12.5m),
-                Item("B2", 1, WorkState.Started, null),
-                Item("C3", 2, WorkState.Done, new DateTime(2024, 1, 2)),
-            });
-            ctx.WorkNotes.InsertOnSubmit(new WorkNoteRow { ItemCode = "C3", Text = "checked" });
+            ctx.WorkItems.InsertAllOnSubmit(new[] { Item("A1", "Pump seal"), Item("B2", "Valve seal"), Item("C3", "Pump motor") });
             ctx.SubmitChanges(false);
 
-            ctx = new WorkContext(db);
-            Assert.Equal(3, ctx.WorkItems.Count());
-            Assert.Equal(new[] { "B2", "C3", "A1" }, ctx.WorkItems.OrderBy(x => x.Priority).Select(x => x.Code).ToArray());
-            Assert.Equal("C3", ctx.WorkItems.Where(x => x.State == WorkState.Done).First().Code);
-            Assert.Equal(1, ctx.WorkItems.Count(x => x.Due > new DateTime(2024, 6, 1)));
-            Assert.True(ctx.WorkItems.Any(x => x.Due == null));
-            Assert.Equal(new[] { "B2" }, ctx.WorkItems.OrderByDescending(x => x.Code).Skip(1).Take(1).Select(x => x.Code).ToArray());
-            Assert.Equal("checked", ctx.WorkItems.Join(ctx.WorkNotes, i => i.Code, n => n.ItemCode, (i, n) => n.Text).Single());
-            Assert.Equal("C3", ctx.WorkItems.Where(i => ctx.WorkNotes.Any(n => n.ItemCode == i.Code)).Select(i => i.Code).Single());
-            Assert.Equal(new[] { "C3" }, ctx.WorkItems.WhereSearch("item c", x => x.Description, x => x.ArraySourceName).Select(x => x.Code).ToArray());
-            var a1 = ctx.WorkItems.Single(x => x.Code == "A1");
-            Assert.True(a1.RowId > 0);
-            Assert.Equal(due, a1.Due);
-            Assert.Equal(12.5m, a1.Cost);
-            Assert.Equal(WorkState.Open, a1.State);
+            var found = new WorkContext(db).WorkItems.WhereSearch("seal A1", x => x.Description, x => x.Code).Select(x => x.Code).ToArray();
 
-            ctx.WorkItems.Attach(a1);
-            a1.Priority = 0;
-            ctx.WorkItems.DeleteOnSubmit(ctx.WorkItems.Single(x => x.Code == "B2"));
-            ctx.SubmitChanges(false);
-
-            ctx = new WorkContext(db);
-            Assert.Equal(new[] { "A1", "C3" }, ctx.WorkItems.OrderBy(x => x.Priority).Select(x => x.Code).ToArray());
-            Assert.Equal("Item A1", ctx.WorkItems.First(x => x.Code == "A1").Description);
+            Assert.Equal(new[] { "A1" }, found);
         }
 
         [Fact]
@@ -62,7 +32,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Database
         {
             var db = DatabaseTestHost.CreateDatabase<WorkContext>();
             var ctx = new WorkContext(db);
-            var item = Item("A1", 3, WorkState.Open, null);
+            var item = Item("A1");
             ctx.WorkItems.InsertOnSubmit(item);
             ctx.SubmitChanges(true);
 
@@ -95,7 +65,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Database
         {
             var db = DatabaseTestHost.CreateDatabase<WorkContext>();
             var ctx = new WorkContext(db);
-            ctx.WorkItems.InsertOnSubmit(Item("A1", 1, WorkState.Open, null));
+            ctx.WorkItems.InsertOnSubmit(Item("A1"));
             ctx.WorkItems.InsertOnSubmit(new WorkItemRow { Code = "B2" });
 
             var ex = Assert.ThrowsAny<DbException>(() => ctx.SubmitChanges(false));

@@ -22,9 +22,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Database
         private string _code;
         private string _description;
         private int _priority;
-        private DateTime? _due;
         private WorkState _state;
-        private decimal? _cost;
 
         public WorkItemRow() : base("work_item")
         {
@@ -39,14 +37,8 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Database
         [Column(Storage = "_priority")]
         public int Priority { get => _priority; set => SetProperty(ref _priority, value); }
 
-        [Column(Storage = "_due")]
-        public DateTime? Due { get => _due; set => SetProperty(ref _due, value); }
-
         [Column(Storage = "_state")]
         public WorkState State { get => _state; set => SetProperty(ref _state, value); }
-
-        [Column(Storage = "_cost")]
-        public decimal? Cost { get => _cost; set => SetProperty(ref _cost, value); }
     }
 
     [Table]

@@ -222,14 +222,12 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Framework
 
     internal sealed class TestDialogService : IDialogService
     {
-        public List<string> Shown { get; } = new List<string>();
-
-        public Task Alert(string title, string message, bool persistAcrossAndroidActivities = false) { Shown.Add(message); return Task.CompletedTask; }
+        public Task Alert(string title, string message, bool persistAcrossAndroidActivities = false) => Task.CompletedTask;
         public Task<bool> Confirm(string title, string message, string confirmButtonText, ConfirmationType confirmationType = ConfirmationType.Normal, bool persistAcrossAndroidActivities = false) => Task.FromResult(true);
         public Task<int> ShowAsync(string title, string content, params string[] buttons) => Task.FromResult(0);
         public Task<int> ShowAsync(string title = null, string content = null, string[] buttons = null, bool cancellable = true) => Task.FromResult(0);
         public Task<CustomButtonsResult> CustomButtons(string title, string message, string positiveButtonText, string negativeButtonText = null, bool cancellable = true) => Task.FromResult(CustomButtonsResult.Positive);
-        public Task ShowException(Exception exception, bool logException, string title, string message) { Shown.Add(exception.Message); return Task.CompletedTask; }
+        public Task ShowException(Exception exception, bool logException, string title, string message) => Task.CompletedTask;
         public Task WaitForDialogsToClose(CancellationToken cancelToken) => Task.CompletedTask;
         public LoadingSession ShowLoadingDialog(string message, bool modal = true) => null;
     }

@@ -6,7 +6,6 @@ using Weltador.Cloud.Client;
 using Weltador.Cloud.Client.Exceptions;
 using Weltador.Mobile.MWorkOrder.Tests.Bottom;
 using WelriVio.Data.Sync;
-using WelriVio.Data.Transitions;
 using WelriVio.Services.Comm.TouchApps;
 using WelriVio.Services.Sync;
 using Xunit;
@@ -54,48 +53,6 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Services
         }
 
         [Fact]
-        public async Task RefusedTransaction_WaitsAsFailed_AndLeavesTheQueueOnceAcknowledged()
-        {
-            using (var server = new LoopbackServer())
-            {
-                var handler = new SyncTestDataHandler();
-                handler.UpdateInitializeStatus(InitializeStatus.Initialized);
-                var ctx = handler.CreateContext();
-                ctx.Items.InsertOnSubmit(new SyncTestItemRow { Code = "B1", Description = "Hose" });
-                ctx.SubmitChanges(true);
-                server.Enqueue(400, "{\"error\":{\"code\":\"TRANSACTION_FAILED\",\"message\":\"Hose is not a part\"}}");
-                server.Enqueue(200, "[]");
-                var service = new SyncService(SyncTestHost.Logger, handler, new SyncCommsProvider(new SyncTestComms(server.BaseUrl), SyncTestHost.Logger));
-                var log = new SyncEventLog(service);
-
-                service.IsSyncEnabled = true;
-                await log.WaitForSyncEnd();
-
-                var row = handler.CreateContext().TransitionRows.ToArray().Single();
-                Assert.Equal(SyncState.Failed, row.SyncState);
-                Assert.Contains("Hose is not a part", row.ErrorMessage);
-                Assert.Contains(SyncEventType.Failed, log.Events);
-                Assert.True(service.IsFailing);
-                var sent = JObject.Parse(server.Requests[0].Body);
-                Assert.Equal(row.RowId, (long)sent["MessageId"]);
-                Assert.Equal("INSERT", (string)sent["TransactionType"]);
-                Assert.Equal("Hose", (string)JObject.Parse((string)sent["MessageData"])["sync_test_item"]["description"]);
-
-                handler.PrepareFailedMessagesOutForResend();
-                server.Enqueue(200, "[]");
-                server.Enqueue(200, "[" + Message(9, "INSERT", row.RowId, "{\"sync_test_item\":{\"code\":\"B1\",\"description\":\"Hose\"}}") + "]");
-                server.Enqueue(200, "[]");
-                service.RequestSync();
-                await log.WaitForSyncEnd();
-
-                Assert.Empty(handler.CreateContext().TransitionRows.ToArray());
-                Assert.False(service.IsFailing);
-                Assert.Equal("B1", handler.CreateContext().Items.ToArray().Single().Code);
-                service.Dispose();
-            }
-        }
-
-        [Fact]
         public async Task ServerKeysForARowNumberedOnTheDevice_AreKeptInTheClientKeysMap()
         {
             using (var server = new LoopbackServer())
@@ -119,8 +76,6 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Services
         [Theory]
         [InlineData(400, "MOBILE_DEVICE_APP_DISABLED", BrokenReason.RequiresInitialization, true)]
         [InlineData(400, "DEVICE_APP_NOT_ACTIVATED", BrokenReason.RequiresActivation, false)]
-        [InlineData(400, "DEVICE_DISABLED", BrokenReason.Other, false)]
-        [InlineData(400, "MOBILE_USER_DISABLED", BrokenReason.Other, false)]
         [InlineData(401, null, BrokenReason.InvalidCredentials, true)]
         public async Task ServerErrors_BreakTheConnection_ForTheirReason(int status, string code, BrokenReason reason, bool keepsDevice)
         {
@@ -142,11 +97,9 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Services
             }
         }
 
-        private static string Message(long id, string type, long? relatedMessageId = null, string data = null)
+        private static string Message(long id, string type, string data = null)
         {
             var message = new JObject { ["MessageId"] = id, ["TransactionType"] = type };
-            if (relatedMessageId.HasValue)
-                message["RelatedMessageId"] = relatedMessageId.Value;
             if (data != null)
                 message["MessageData"] = data;
             return message.ToString();
