@@ -16,5 +16,15 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 			return JtExecutionInstances.ToArray().Where(x => x.ResourceId != null).GroupBy(x => x.ResourceId)
 				.Select(x => new WorkOrderCountByAssignedContractService { ResourceId = x.Key, WoCount = x.Count() }).ToArray();
 		}
+
+		/// <summary>
+		/// The measurements of the objects on the device, or of the object given, with their object.
+		/// </summary>
+		public IEnumerable<ObjectMeasurement> GetObjectMeasurements(string contract = null, string mchCode = null) {
+			return (from mom in MobileObjectMeasurements.ToArray()
+					join eo in EquipmentObjects.ToArray() on new { mom.Contract, mom.MchCode } equals new { eo.Contract, eo.MchCode }
+					where (contract == null || eo.Contract == contract) && (mchCode == null || eo.MchCode == mchCode)
+					select new ObjectMeasurement(mom, eo)).ToArray();
+		}
 	}
 }

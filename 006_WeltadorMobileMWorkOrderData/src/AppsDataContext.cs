@@ -151,6 +151,12 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 			}
 		}
 
+		public Table<ErrorAnalysisRow> ErrorAnalyses {
+			get {
+				return GetTable<ErrorAnalysisRow>();
+			}
+		}
+
 		public Table<FaultTypeRow> FaultTypes {
 			get {
 			    
@@ -553,6 +559,12 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 			get {
 			    
 				return GetTable<MobileWoSurveyAnswerRow>();
+			}
+		}
+
+		public Table<MtgSubMenuDispositionRow> MtgSubMenuDispositions {
+			get {
+				return GetTable<MtgSubMenuDispositionRow>();
 			}
 		}
 

@@ -116,6 +116,14 @@ namespace Weltador.Mobile.MWorkOrder.Data
             get { return this._partNo; }
         }
 
+        string _projectNo;
+        [Column(Storage="_projectNo")]
+        public string ProjectNo
+        {
+            set { if (_projectNo != value) SetProperty(ref this._projectNo, value, "ProjectNo"); }
+            get { return this._projectNo; }
+        }
+
         /// <summary>
         /// Each tracking column is compared and notified on its own; setting several raises one
         /// notice per changed column.

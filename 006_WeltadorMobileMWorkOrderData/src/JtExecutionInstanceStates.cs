@@ -24,6 +24,8 @@ namespace Weltador.Mobile.MWorkOrder.Data
 		Approved,
 		Closed,
 		CompletedWork,
-		Invoiced
+		Invoiced,
+		Undefined,
+		Removed
 	}
 }

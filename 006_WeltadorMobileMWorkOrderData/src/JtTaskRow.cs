@@ -2271,6 +2271,29 @@ namespace Weltador.Mobile.MWorkOrder.Data
       }
       #endregion
 
+      #region public string SourceId
+      private string _sourceId;
+
+      /// <summary>
+      /// The source the task was raised from; tasks with the same source are linked.  Null value allowed.
+      /// </summary>
+      [Column(Storage = "_sourceId")]
+      public string SourceId
+      {
+         get
+         {
+            return _sourceId;
+         }
+         set
+         {
+            if (_sourceId != value)
+            {
+               SetProperty(ref _sourceId, value, "SourceId");
+            }
+         }
+      }
+      #endregion
+
       #region public string SourceJtTaskSeq
       /// <summary>
       /// This sequence is held as a string, unlike TaskSeq, which is a long. Comparison is by text,

@@ -11,6 +11,7 @@ namespace Weltador.Mobile.MWorkOrder.Data
    [Index( Name = "ix_mobile_doc_class", Unique = true, Columns = "DocClass" )]
    public class MobileDocClassRow : RowBase
    {
+      private bool? _defaultWebClient;
       private string _docClass;
       private string _docName;
       private string _firstRevision;
@@ -35,6 +36,21 @@ namespace Weltador.Mobile.MWorkOrder.Data
       public MobileDocClassRow()
       {
       }
+
+      /// <summary>
+      /// Description: Whether documents of this class are uploaded by default; not set counts as yes.
+      /// </summary>
+      [Column( Storage = "_defaultWebClient" )]
+      public bool? DefaultWebClient
+      {
+         get { return _defaultWebClient; }
+         set
+         {
+            if (_defaultWebClient != value)
+               SetProperty( ref _defaultWebClient, value, "DefaultWebClient" );
+         }
+      }
+
       /// <summary>
       /// Description: Defines a unique identity for related Documents/objects.
       /// 

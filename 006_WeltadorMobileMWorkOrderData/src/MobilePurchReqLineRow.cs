@@ -22,11 +22,13 @@ namespace Weltador.Mobile.MWorkOrder.Data
         private string _lineNo;
         private string _lineStatus;
         private string _orderNo;
+        private double? _orderQty;
         private double? _originalQty;
         private string _partDescription;
         private string _partNo;
         private string _releaseNo;
         private string _requisitionNo;
+        private double? _requestedQty;
         private long _taskSeq;
         private DateTime? _wantedReceiptDate;
         private long _woNo;
@@ -114,6 +116,17 @@ namespace Weltador.Mobile.MWorkOrder.Data
             }
         }
 
+        [Column(Storage = "_orderQty")]
+        public double? OrderQty
+        {
+            get { return _orderQty; }
+            set
+            {
+                if (_orderQty != value)
+                    SetProperty(ref _orderQty, value, "OrderQty");
+            }
+        }
+
         [Column(Storage = "_originalQty")]
         public double? OriginalQty
         {
@@ -158,6 +171,17 @@ namespace Weltador.Mobile.MWorkOrder.Data
             {
                 if (_releaseNo != value)
                     SetProperty(ref _releaseNo, value, "ReleaseNo");
+            }
+        }
+
+        [Column(Storage = "_requestedQty")]
+        public double? RequestedQty
+        {
+            get { return _requestedQty; }
+            set
+            {
+                if (_requestedQty != value)
+                    SetProperty(ref _requestedQty, value, "RequestedQty");
             }
         }
 

@@ -26,6 +26,7 @@ namespace Weltador.Mobile.MWorkOrder.Data
 		/// </summary>
 		private Int64 _resourceParentSeq;
 		private Int64 _resourceSeq;
+		private String _timeTypeId;
 
 		/// <summary>
 		/// The five string key columns are marked Mandatory. The two numeric key columns cannot be
@@ -161,6 +162,22 @@ namespace Weltador.Mobile.MWorkOrder.Data
 				if (this._resourceSeq != value)
 				{
 					base.SetProperty(ref this._resourceSeq, value, "ResourceSeq");
+				}
+			}
+		}
+
+		/// <summary>
+		/// The time type the group is reported with; outside the key.
+		/// </summary>
+		[Column(Storage="_timeTypeId")]
+		public String TimeTypeId
+		{
+			get { return this._timeTypeId; }
+			set
+			{
+				if (this._timeTypeId != value)
+				{
+					base.SetProperty(ref this._timeTypeId, value, "TimeTypeId");
 				}
 			}
 		}

@@ -12,6 +12,7 @@ namespace Weltador.Mobile.MWorkOrder.Data
     [Index(Name = "ix_mobile_task_signature", Columns = "ExecutionInstanceSeq, MobSignatureLineNo, TaskSeq", Unique = true)]
     public class MobileTaskSignatureRow : RowBase, ITaskChild
     {
+        private string _actualSignee = null;
         private System.Nullable<System.DateTime> _created = null;
         private string _createdBy = null;
         /// <summary>
@@ -35,6 +36,25 @@ namespace Weltador.Mobile.MWorkOrder.Data
 
         public MobileTaskSignatureRow()
         {
+        }
+
+        /// <summary>
+        /// The user who signed.
+        /// </summary>
+        [Column(Storage = "_actualSignee")]
+        public string ActualSignee
+        {
+            get
+            {
+                return this._actualSignee;
+            }
+            set
+            {
+                if ((this._actualSignee != value))
+                {
+                    SetProperty(ref this._actualSignee, value, "ActualSignee");
+                }
+            }
         }
 
         [Column(Storage = "_created")]

@@ -25,6 +25,7 @@ namespace Weltador.Mobile.MWorkOrder.Data
     private string _contract;
     private string _description;
     private string _employeeId;
+    private string _warehouseLocationNo;
     #endregion
 
     #region Properties
@@ -92,6 +93,25 @@ namespace Weltador.Mobile.MWorkOrder.Data
         if (_employeeId != value)
         {
           SetProperty<String>(ref _employeeId, value, "EmployeeId");
+        }
+      }
+    }
+
+    /// <summary>
+    /// The location materials are taken from on this site by default.
+    /// </summary>
+    [Column(Storage="_warehouseLocationNo")]
+    public String WarehouseLocationNo
+    {
+      get
+      {
+        return _warehouseLocationNo;
+      }
+      set
+      {
+        if (_warehouseLocationNo != value)
+        {
+          SetProperty<String>(ref _warehouseLocationNo, value, "WarehouseLocationNo");
         }
       }
     }

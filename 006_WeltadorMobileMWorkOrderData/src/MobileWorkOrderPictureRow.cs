@@ -219,6 +219,14 @@ namespace Weltador.Mobile.MWorkOrder.Data
 		/// </summary>
 		public object NativeImageData { get; set; }
 
+		/// <summary>
+		/// The key of what the picture belongs to: its task step, or else its task, in the form
+		/// the task's documents and pictures are looked up by.
+		/// </summary>
+		public string F1KeyRef => TaskStepSeq != null
+			? string.Format("JtTaskStep:TASK_SEQ={0}^TASK_STEP_SEQ={1}^", TaskSeq, TaskStepSeq)
+			: string.Format("JtTask:TASK_SEQ={0}^", TaskSeq);
+
 		public string GetFileName()
 		{
 			return System.IO.Path.GetFileName(FilePath);

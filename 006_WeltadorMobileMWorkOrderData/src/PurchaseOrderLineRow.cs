@@ -28,6 +28,8 @@ namespace Weltador.Mobile.MWorkOrder.Data
         private string _orderNo;
         private string _partNo;
         private DateTime? _plannedDeliveryDate;
+        private double? _qty;
+        private double? _receiptsInvoiced;
         private string _receiveFlag;
         private string _releaseNo;
         private string _serialNo;
@@ -263,6 +265,32 @@ namespace Weltador.Mobile.MWorkOrder.Data
                 if (_plannedDeliveryDate != value)
                 {
                     SetProperty(ref _plannedDeliveryDate, value);
+                }
+            }
+        }
+
+        [Column(Storage = "_qty")]
+        public double? Qty
+        {
+            get { return _qty; }
+            set
+            {
+                if (_qty != value)
+                {
+                    SetProperty(ref _qty, value);
+                }
+            }
+        }
+
+        [Column(Storage = "_receiptsInvoiced")]
+        public double? ReceiptsInvoiced
+        {
+            get { return _receiptsInvoiced; }
+            set
+            {
+                if (_receiptsInvoiced != value)
+                {
+                    SetProperty(ref _receiptsInvoiced, value);
                 }
             }
         }

@@ -26,7 +26,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 
         /// <summary>
         /// False when there is no task, when the task is on hold, when the execution instance is
-        /// Completed, Incompleted or Cancelled, or when the step is still Generated.
+        /// Undefined, Removed or Cancelled, or when the step is still Generated.
         /// </summary>
         private bool CanShowButtonByState(JtTaskStepRow taskStep)
         {
@@ -38,8 +38,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 
             switch (_workTask.JtExecutionInstance.Objstate)
             {
-                case JtExecutionInstanceStates.Completed:
-                case JtExecutionInstanceStates.Incompleted:
+                case JtExecutionInstanceStates.Undefined:
+                case JtExecutionInstanceStates.Removed:
                 case JtExecutionInstanceStates.Cancelled:
                     canShow = false;
                     break;

@@ -3,7 +3,8 @@ using WelriVio.Database;
 namespace Weltador.Mobile.MWorkOrder.Data.Models
 {
     /// <summary>
-    /// A task offered in the pool, with its mobile work order, work order and priority.
+    /// A task offered in the pool, with its mobile work order, work order and priority; a linked
+    /// task comes with its additional data.
     /// </summary>
     public class PoolTask
     {
@@ -11,6 +12,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Models
         public MobileWorkOrderRow MobileWorkOrder { get; set; }
         public ActiveWorkOrderRow ActiveWorkOrder { get; set; }
         public MaintenancePriorityRow Priority { get; set; }
+        public JtTaskAdditionalDataRow TaskAdditionalData { get; set; }
 
         /// <summary>
         /// The enumeration map the pool tasks were read with, for showing their values.

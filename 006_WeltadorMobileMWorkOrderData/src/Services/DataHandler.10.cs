@@ -266,7 +266,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             return await this.WithDataContextAsync(ctx =>
                 ctx.MobileTaskSignatures.Where(
                     ss => ss.TaskSeq == taskSeq &&
-                          ss.CreatedBy == _userInfo.UserId &&
+                          ss.ActualSignee == _userInfo.UserId &&
                           ss.MobSignatureType == signatureType &&
                           ss.MobSignatureLineNo == mobSignatureLineNo)
                    .FirstOrDefault(), "GetMobileTaskSignatureRow");

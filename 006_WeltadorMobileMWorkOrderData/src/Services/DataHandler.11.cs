@@ -326,14 +326,14 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             {
                 List<PoolTask> pts2 = new List<PoolTask>();
 
-                // The user's new-keep work orders created from the task, found through their
-                // source task id (the task's mobile id or its sequence). A task without a matching
-                // mobile work order or active work order is dropped by the inner joins.
-                var query = from task in ctx.JtTasks
-                            join mwo in ctx.MobileWorkOrders on (long?)task.TaskSeq equals mwo.TaskSeq
-                            join awo in ctx.ActiveWorkOrders on task.WoNo equals (long?)awo.WoNo
-                            where mwo.UserId == userId && mwo.AssignmentType == MobileAssignmentType.NewKeep && (mwo.SourceTaskId == sourceId || mwo.SourceTaskId == taskSeq)
-                            select new { jt = task, mw = mwo, awo = awo };
+                // Tasks for the same source assigned to this user or to nobody, excluding the
+                // given task; taskSeq arrives as text and is parsed here, so a non-numeric value
+                // throws. Tasks without both a mobile work order and additional data are left out
+                // by the inner joins.
+                var query = from td in ctx.JtTasks.Where(x => x.SourceId == sourceId && (x.AssignedWorker == userId || x.AssignedWorker == null) && x.TaskSeq != long.Parse(taskSeq))
+                            join mw in ctx.MobileWorkOrders on td.WoNo equals mw.WoNo
+                            join tad in ctx.JtTaskAdditionalData on td.TaskSeq equals tad.TaskSeq
+                            select new { jt = td, mw = mw, tad = tad };
 
                 foreach (var i in query)
                 {
@@ -341,7 +341,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                     {
                         MobileWorkOrder = i.mw,
                         JtTask = i.jt,
-                        ActiveWorkOrder = i.awo
+                        TaskAdditionalData = i.tad
                     };
 
                     pts2.Add(pt);
@@ -367,8 +367,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                                       select a1).Take(2).ToList();
                 else
                     resourceGroups = (from a1 in ctx.MobileResourceGroups
-                                      join ttr in ctx.MobileTimeTypeRoles on a1.ResourceParentSeq equals ttr.ResourceSeq
-                                      where a1.EmpNo == employeeNo && a1.Company == company && ttr.TimeTypeId == timeTypeId
+                                      where a1.EmpNo == employeeNo && a1.Company == company && a1.TimeTypeId == timeTypeId
                                       select a1).Take(2).ToList();
 
                 return resourceGroups;

@@ -169,14 +169,9 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                // Only the user's default warehouse on this site is considered; a default location
-                // is given only when that warehouse holds exactly one location.
-                var warehouse = ctx.UserWarehouseConnections.FirstOrDefault(x => x.Contract == contract && x.DefaultWarehouse == FndBoolean.True && x.UserId == _userInfo.UserId);
-                if (warehouse == null)
-                    return null;
-
-                var locations = ctx.InventoryLocations.Where(x => x.Contract == contract && x.Warehouse == warehouse.WarehouseId).Select(x => x.LocationNo).Distinct().ToArray();
-                return locations.Length == 1 ? locations[0] : null;
+                var allowedSite = ctx.MobileUserAllowedSites
+                    .FirstOrDefault(i => i.Contract == contract);
+                return allowedSite == null ? null : allowedSite.WarehouseLocationNo;
             }, "GetDefaultWarehouseLocationNo");
         }
 
@@ -217,10 +212,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                // Project parts are the parts held on the project's material locations.
-                var projectPartNos = ctx.MobileMaterialLocations.Where(x => x.Contract == contract && x.ProjectId == projectNo).Select(x => x.PartNo).ToArray();
                 return ctx.InventoryParts
-                                    .Where(x => x.Contract == contract && projectPartNos.Contains(x.PartNo)).ToArray();
+                                    .Where(x => x.Contract == contract && x.ProjectNo == projectNo).ToArray();
             }, "GetInventoryPartsForProjectAsync");
         }
 

@@ -319,8 +319,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                // Without a task every picture is returned.
-                return ctx.MobileWorkOrderPictures.Where(p => taskSeq == null || p.TaskSeq == taskSeq).ToArray();
+                var lstF1KeyRefs = GetTaskF1KeyRefs(ctx, taskSeq.Value);
+                return ctx.MobileWorkOrderPictures.Where(p => lstF1KeyRefs.Contains(p.F1KeyRef)).ToArray();
             }, "GetPictureRowsAsync");
         }
 
@@ -352,8 +352,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
         public async Task<IEnumerable<MobileDocClassRow>> GetUploadMobileDocClass()
         {
-            // A class counts for uploads when new documents are allowed in mobile or that is not set.
-            return await WithDataContextAsync(ctx =>  ctx.MobileDocClasses.Where(docClass => docClass.NewInMobile == FndBoolean.True || docClass.NewInMobile == null).ToArray(),"GetUploadMobileDocClass");
+            // A class counts as an upload default when DefaultWebClient is true or not set at all.
+            return await WithDataContextAsync(ctx =>  ctx.MobileDocClasses.Where(docClass => docClass.DefaultWebClient == true || docClass.DefaultWebClient == null).ToArray(),"GetUploadMobileDocClass");
         }
 
         public async Task<MobileDocClassRow> GetDocumentClassAsync(string docClass)

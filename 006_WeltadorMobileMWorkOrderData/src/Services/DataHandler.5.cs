@@ -209,11 +209,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             {
                 var stock = new Weltador.Mobile.MWorkOrder.Data.Models.StockOrders
                 {
-                    // Open orders only: purchase orders not yet received, closed or cancelled, and
-                    // material requisitions not yet fully issued.
-                    MobilePurchReqLines = ctx.MobilePurchReqLines.Where(x => x.Contract == contract && x.PartNo == partNo).ToArray(),
-                    PurchaseOrders = ctx.PurchaseOrderLines.Where(x => x.Contract == contract && x.PartNo == partNo).ToArray()
-                        .Where(x => x.Objstate != PurchaseOrderLineStates.Received && x.Objstate != PurchaseOrderLineStates.Closed && x.Objstate != PurchaseOrderLineStates.Cancelled).ToArray(),
+                    MobilePurchReqLines = ctx.MobilePurchReqLines.Where(x => x.Contract == contract && x.PartNo == partNo && (x.RequestedQty - x.OrderQty > 0)).ToArray(),
+                    PurchaseOrders = ctx.PurchaseOrderLines.Where(x => x.Contract == contract && x.PartNo == partNo && (x.Qty - x.ReceiptsInvoiced > 0)).ToArray(),
                     MobileMaterialRequisitionLines = ctx.MobileMaterialReqLines.Where(x => x.SpareContract == contract && x.PartNo == partNo).ToArray()
                         .Where(x => x.PlanQty.GetValueOrDefault() - x.QtyIssued.GetValueOrDefault() > 0)
                         .Select(x => new StockMaterialReq

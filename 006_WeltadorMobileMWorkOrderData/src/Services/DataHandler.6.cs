@@ -226,12 +226,12 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
         public async Task<IEnumerable<ObjectMeasurement>> GetObjectMeasurementsForTaskAsync(JtTaskRow task)
         {
-            return await WithDataContextAsync(ctx => GetObjectMeasurements(ctx, task.ActualObjConnRowkey), "GetObjectMeasurementsForTaskAsync");
+            return await WithDataContextAsync(ctx => ctx.Database.ExecuteProcedure<ObjectMeasurement>(() => ctx.GetObjectMeasurements(task.ActualObjectSite, task.ActualObjectId)).ToArray(), "GetObjectMeasurementsForTaskAsync");
         }
 
         public async Task<IEnumerable<ObjectMeasurement>> GetObjectMeasurementsAsync()
         {
-            return await WithDataContextAsync(ctx => GetObjectMeasurements(ctx, null), "GetObjectMeasurementsAsync");
+            return await WithDataContextAsync(ctx => ctx.Database.ExecuteProcedure<ObjectMeasurement>(() => ctx.GetObjectMeasurements()).ToArray(), "GetObjectMeasurementsAsync");
         }
 
         public async Task<IEnumerable<MobileObjectMeasurementRow>> GetMobileObjectMeasurementsAsync(string contract, string mchCode)

@@ -299,7 +299,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         /// database query.
         /// </summary>
         public async Task<IEnumerable<string>> GetEnabledHomeOptions() => await
-            WithDataContextAsync(ctx => ctx.MobileHomeConfTypeOptions.ToArray().Where(m => m.UsedInApplication == FndBoolean.True).Select(m => m.Id).ToArray(), nameof(GetEnabledHomeOptions));
+            WithDataContextAsync(ctx => ctx.MtgSubMenuDispositions.ToArray().Where(m => m.Enabled).Select(m => m.MenuId).ToArray(), nameof(GetEnabledHomeOptions));
 
         public async Task<EiSelectableData> GetIncompletionAndCancelTaskCausesSelectableDataAsync() => await
             WithDataContextAsync(ctx => new EiSelectableData

@@ -166,9 +166,11 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             {
                 // Unlike the cause lists, the item class and error type are compared as given,
                 // with no skipping for null, and symptoms are ordered by code, not description.
-                var symans = from sym in ctx.Symptoms
-                             where sym.ItemClassId == itemClassId &&
-                             sym.ErrType == errType
+                var symans = from ean in ctx.ErrorAnalyses
+                             join sym in ctx.Symptoms
+                             on ean.ErrSymptom equals sym.ErrSymptom
+                             where ean.ItemClassId == itemClassId &&
+                             ean.ErrType == errType
                              orderby sym.ErrSymptom
                              select sym;
 

@@ -212,7 +212,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                 case AppFeatureType.Objects:
                     return GetObjectsInUse(ctx).Length;
                 case AppFeatureType.Measurements:
-                    return GetObjectMeasurements(ctx, null).Length;
+                    return ctx.GetObjectMeasurements().Count();
                 case AppFeatureType.Questionnaires:
                     return SurveyHelper.GetSurveyCount(ctx, SurveyEntryPoint.ForEmployee());
                 case AppFeatureType.Stock:
@@ -226,17 +226,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                 default:
                     return null;
             }
-        }
-
-        /// <summary>
-        /// The measurements of the objects on the device, or of the object with the given row key.
-        /// </summary>
-        private static ObjectMeasurement[] GetObjectMeasurements(AppsDataContext ctx, string objectRowKey)
-        {
-            return (from mom in ctx.MobileObjectMeasurements.ToArray()
-                    join eo in ctx.EquipmentObjects.ToArray() on new { mom.Contract, mom.MchCode } equals new { eo.Contract, eo.MchCode }
-                    where objectRowKey == null || eo.ObjectRowKey == objectRowKey
-                    select new ObjectMeasurement(mom, eo)).ToArray();
         }
 
         /// <summary>

@@ -592,7 +592,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 		{
 			if (TaskClocking != null)
 			{
-				var item = await _lookupService.LookupResourceGroup(Employee?.EmpNo, TaskClocking?.TimeTypeId, Employee?.Company, Employee?.Contract);
+				var item = await _lookupService.LookupResourceGroup(Employee?.EmpNo, TaskClocking?.TimeTypeId, Employee?.Company, Employee?.Contract, true);
 				if (!item.Canceled)
 				{
 					if (item.Item == null)
