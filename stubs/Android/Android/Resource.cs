@@ -8,20 +8,15 @@ namespace Android
 			public const int Content = 0x01020002;
 			public const int Home = 0x0102002c;
 			public const int Text1 = 0x01020014;
-			public const int Empty = 0x01020004;
 			public const int List = 0x0102000a;
 			public const int Title = 0x01020016;
-			public const int Icon = 0x01020006;
 			public const int Message = 0x0102000b;
 			public const int Button1 = 0x01020019;
 			public const int Button2 = 0x0102001a;
 			public const int Button3 = 0x0102001b;
 			public const int Cut = 0x01020020;
-			public const int Copy = 0x01020021;
 			public const int Paste = 0x01020022;
 			public const int PasteAsPlainText = 0x01020031;
-			public const int SelectAll = 0x0102001f;
-			public const int Tabs = 0x01020013;
 		}
 
 		public static class Layout
@@ -60,10 +55,6 @@ namespace Android
 			public const int ThemeNoTitleBar = 0x01030006;
 			public const int ThemeLightNoTitleBar = 0x0103000c;
 			public const int ThemeBlackNoTitleBarFullscreen = 0x01030009;
-		}
-
-		public static class Drawable
-		{
 		}
 
 		public static class String

@@ -13,7 +13,6 @@ namespace Android.Runtime
 	{
 		DoNotTransfer = 0,
 		TransferLocalRef = 1,
-		TransferGlobalRef = 2,
 	}
 
 	[AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
@@ -30,20 +29,10 @@ namespace Android.Runtime
 	[AttributeUsage(AttributeTargets.All)]
 	public sealed class GeneratedEnumAttribute : Attribute { }
 
-	[AttributeUsage(AttributeTargets.All)]
-	public sealed class PreserveAttribute : Attribute
-	{
-	}
-
-	[AttributeUsage(AttributeTargets.All)]
-	public sealed class IntDefinitionAttribute : Attribute { }
-
 	public struct JValue
 	{
 		public JValue(IntPtr value) { Value = value; }
 		public JValue(int value) { Value = (IntPtr)value; }
-		public JValue(long value) { Value = (IntPtr)value; }
-		public JValue(bool value) { Value = value ? (IntPtr)1 : IntPtr.Zero; }
 		public JValue(IJavaObject value) { Value = value?.Handle ?? IntPtr.Zero; }
 		public IntPtr Value { get; }
 	}
@@ -142,7 +131,6 @@ namespace Java.Interop
 	[AttributeUsage(AttributeTargets.Method | AttributeTargets.Constructor)]
 	public sealed class ExportAttribute : Attribute
 	{
-		public ExportAttribute() { }
 		public ExportAttribute(string name) { Name = name; }
 		public string Name { get; }
 	}

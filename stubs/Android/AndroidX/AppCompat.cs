@@ -19,7 +19,6 @@ namespace AndroidX.Core.App
 	public class ComponentActivity : Activity
 	{
 		public ComponentActivity() { }
-		protected ComponentActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 		public virtual Java.Lang.Object OnRetainCustomNonConfigurationInstance() => null;
 		public Java.Lang.Object LastCustomNonConfigurationInstance => null;
 	}
@@ -35,7 +34,6 @@ namespace AndroidX.Core.App
 		public class Builder : Java.Lang.Object
 		{
 			private readonly Notification _n = new Notification();
-			public Builder(Context context) { }
 			public Builder(Context context, string channelId) { _n.ChannelId = channelId; }
 			public Builder SetContentTitle(string title) { _n.Title = title; return this; }
 			public Builder SetContentText(string text) { _n.Text = text; return this; }
@@ -52,8 +50,6 @@ namespace AndroidX.Core.App
 	public static class ActivityCompat
 	{
 		public static void RequestPermissions(Activity activity, string[] permissions, int requestCode) => activity.RequestPermissions(permissions, requestCode);
-		public static bool ShouldShowRequestPermissionRationale(Activity activity, string permission) => false;
-		public static void FinishAffinity(Activity activity) => activity.FinishAffinity();
 	}
 }
 
@@ -70,8 +66,6 @@ namespace AndroidX.Core.Content
 	/// <summary>Hands out content: uris for files; the stand-in's content resolver opens them again as those files.</summary>
 	public class FileProvider : ContentProvider
 	{
-		public override bool OnCreate() => true;
-
 		public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
 		{
 			var uri = Android.Net.Uri.Parse("content://" + authority + "/files/" + Uri.EscapeDataString(file.Name) + "?" + Math.Abs(file.AbsolutePath.GetHashCode()));
@@ -88,7 +82,6 @@ namespace AndroidX.Core.Graphics.Drawable
 		public static Android.Graphics.Drawables.Drawable Wrap(Android.Graphics.Drawables.Drawable drawable) => drawable;
 		public static void SetTint(Android.Graphics.Drawables.Drawable drawable, int tint) => drawable.SetTint(tint);
 		public static void SetTintList(Android.Graphics.Drawables.Drawable drawable, ColorStateList tint) => drawable.SetTintList(tint);
-		public static void SetTintMode(Android.Graphics.Drawables.Drawable drawable, PorterDuff.Mode mode) => drawable.SetTintMode(mode);
 	}
 }
 
@@ -96,22 +89,13 @@ namespace AndroidX.Core.View
 {
 	public static class ViewCompat
 	{
-		public const int LayoutDirectionLtr = 0;
 		public const int LayoutDirectionRtl = 1;
 		public static int GetLayoutDirection(Android.Views.View view) => (int)view.LayoutDirection;
-		public static void SetElevation(Android.Views.View view, float elevation) => view.Elevation = elevation;
-		public static int GenerateViewId() => Android.Views.View.GenerateViewId();
 	}
 
 	public static class MotionEventCompat
 	{
 		public static int GetActionMasked(MotionEvent e) => (int)e.ActionMasked;
-	}
-
-	public static class GravityCompat
-	{
-		public const int Start = 8388611;
-		public const int End = 8388613;
 	}
 
 	public interface INestedScrollingChild : IJavaObject
@@ -146,16 +130,6 @@ namespace AndroidX.Core.Widget
 	public static class PopupWindowCompat
 	{
 		public static void ShowAsDropDown(PopupWindow popup, Android.Views.View anchor, int xoff, int yoff, int gravity) => popup.ShowAsDropDown(anchor, xoff, yoff);
-	}
-
-	public class NestedScrollView : FrameLayout
-	{
-		public NestedScrollView(Context context) : base(context) { }
-		public NestedScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected NestedScrollView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-		public bool FillViewport { get; set; }
-		public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
-		public bool FullScroll(FocusSearchDirection direction) => true;
 	}
 }
 
@@ -198,33 +172,12 @@ namespace AndroidX.AppCompat.App
 		private ActionBar _supportActionBar;
 
 		public AppCompatActivity() { }
-		protected AppCompatActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public ActionBar SupportActionBar => _supportActionBar ?? (_supportActionBar = new ActionBar(this, null));
 
 		public override Android.App.ActionBar ActionBar => SupportActionBar;
 
 		internal AndroidX.AppCompat.Widget.Toolbar SupportToolbar { get; private set; }
-
-		public void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar)
-		{
-			var title = _supportActionBar?.Title;
-			SupportToolbar = toolbar;
-			_supportActionBar = new ActionBar(this, toolbar);
-			if (toolbar != null)
-			{
-				if (string.IsNullOrEmpty(toolbar.Title))
-					toolbar.Title = title ?? Title;
-				toolbar.SupportUp = () =>
-				{
-					if (_supportActionBar.HomeAsUp && !OnSupportNavigateUp())
-						SelectOptionsItem(new Android.Views.Menu(this).Add(0, Android.Resource.Id.Home, 0, "Up"));
-				};
-			}
-			InvalidateOptionsMenu();
-		}
-
-		public void SupportInvalidateOptionsMenu() => InvalidateOptionsMenu();
 
 		internal override void ShowTitle(string title)
 		{
@@ -237,28 +190,16 @@ namespace AndroidX.AppCompat.App
 			var mode = new AndroidX.AppCompat.View.SupportActionMode(this, callback);
 			return mode.Start() ? mode : null;
 		}
-
-		public virtual bool OnSupportNavigateUp() => false;
-
-		public AppCompatDelegate Delegate { get; } = new AppCompatDelegate();
-	}
-
-	public class AppCompatDelegate : Java.Lang.Object
-	{
-		public const int ModeNightNo = 1;
 	}
 
 	public class AppCompatDialog : Dialog
 	{
-		public AppCompatDialog(Context context) : base(context) { }
 		public AppCompatDialog(Context context, int theme) : base(context, theme) { }
-		protected AppCompatDialog(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class AppCompatDialogFragment : AndroidX.Fragment.App.DialogFragment
 	{
 		public AppCompatDialogFragment() { }
-		protected AppCompatDialogFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 		public override Dialog OnCreateDialog(Bundle savedInstanceState) => new AppCompatDialog(RequireContext(), Theme);
 	}
 
@@ -275,9 +216,6 @@ namespace AndroidX.AppCompat.App
 
 		internal static AlertDialog Make(Context context) => new AlertDialog(context);
 
-		public Button GetButton(int whichButton) => Controller.GetButton(whichButton);
-		public ListView ListView => Controller.ListView;
-		public void SetMessage(string message) => Controller.UpdateMessage(message);
 		public override void SetTitle(string title)
 		{
 			base.SetTitle(title);
@@ -304,39 +242,17 @@ namespace AndroidX.AppCompat.App
 				_p = new AlertController.Params { Context = context };
 			}
 
-			public Context Context => _p.Context;
-
 			public Builder SetTitle(string title) { _p.Title = title; return this; }
-			public Builder SetTitle(int titleId) => SetTitle(_p.Context.GetString(titleId));
 			public Builder SetMessage(string message) { _p.Message = message; return this; }
-			public Builder SetMessage(int messageId) => SetMessage(_p.Context.GetString(messageId));
-			public Builder SetIcon(int iconId) => this;
 			public Builder SetView(View view) { _p.View = view; return this; }
-			public Builder SetView(int layoutResId) { _p.ViewLayout = layoutResId; return this; }
 			public Builder SetCancelable(bool cancelable) { _p.Cancelable = cancelable; return this; }
 			public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogInterface.ButtonPositive, text, handler);
-			public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogInterface.ButtonPositive, _p.Context.GetString(textId), handler);
 			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogInterface.ButtonNegative, text, handler);
-			public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogInterface.ButtonNegative, _p.Context.GetString(textId), handler);
 			public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogInterface.ButtonNeutral, text, handler);
-			public Builder SetNeutralButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogInterface.ButtonNeutral, _p.Context.GetString(textId), handler);
-			public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener l) { _p.DismissListener = l; return this; }
-			public Builder SetOnCancelListener(IDialogInterfaceOnCancelListener l) { _p.CancelListener = l; return this; }
-			public Builder SetOnKeyListener(IDialogInterfaceOnKeyListener l) { _p.KeyListener = l; return this; }
 
 			public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler)
 			{
 				_p.Items(items, Android.Resource.Layout.SimpleListItem1);
-				_p.ItemClick = w => handler?.Invoke(_dialog, new DialogClickEventArgs(w));
-				return this;
-			}
-
-			public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler)
-			{
-				_p.Items(items, Android.Resource.Layout.SimpleListItemSingleChoice);
-				_p.CheckedItem = checkedItem;
-				_p.ChoiceMode = ChoiceMode.Single;
-				_p.DismissOnItemClick = false;
 				_p.ItemClick = w => handler?.Invoke(_dialog, new DialogClickEventArgs(w));
 				return this;
 			}
@@ -377,36 +293,24 @@ namespace AndroidX.AppCompat.Widget
 		private View.IOnClickListener _navigationListener;
 		private Android.Views.Menu _menu;
 
-		public Toolbar(Context context) : base(context) { }
 		public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 			if (attrs is XmlAttributeSet set && set.Has("title"))
 				Title = LayoutBuilder.ResolveString(context, set.Get("title"));
 		}
-		public Toolbar(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
-		protected Toolbar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public event EventHandler<NavigationClickEventArgs> NavigationClick;
 		public event EventHandler<MenuItemClickEventArgs> MenuItemClick;
 
 		public string Title { get; set; }
-		public Java.Lang.ICharSequence TitleFormatted { get => Title == null ? null : new Java.Lang.String(Title); set => Title = value?.ToString(); }
 		public string Subtitle { get; set; }
-		public void SetTitle(int resId) => Title = Context.GetString(resId);
-		public void SetSubtitle(int resId) => Subtitle = Context.GetString(resId);
 		public void SetTitleTextColor(int color) { }
-		public void SetTitleTextColor(Color color) { }
 		public void SetSubtitleTextColor(int color) { }
-		public void SetSubtitleTextColor(Color color) { }
 		public Drawable NavigationIcon { get; set; }
-		public void SetNavigationIcon(int resId) => NavigationIcon = resId == 0 ? null : ResourceTable.Drawable(resId);
 		public string NavigationContentDescription { get; set; }
-		public Drawable Logo { get; set; }
 		public IMenu Menu => _menu ?? (_menu = new Android.Views.Menu(Context));
 		internal Android.Views.Menu OwnMenu => _menu;
-		public void InflateMenu(int resId) => new MenuInflater(Context).Inflate(resId, Menu);
 		public void SetOnMenuItemClickListener(IOnMenuItemClickListener listener) => _menuListener = listener;
-		public void SetNavigationOnClickListener(View.IOnClickListener listener) => _navigationListener = listener;
 
 		internal bool HasNavigation => NavigationIcon != null || _navigationListener != null || NavigationClick != null;
 
@@ -464,10 +368,7 @@ namespace AndroidX.AppCompat.Widget
 		public new class LayoutParams : ViewGroup.MarginLayoutParams
 		{
 			public LayoutParams(int width, int height) : base(width, height) { }
-			public LayoutParams(int width, int height, int gravity) : base(width, height) { Gravity = gravity; }
-			public LayoutParams(int gravity) : base(WrapContent, MatchParent) { Gravity = gravity; }
 			public LayoutParams(ViewGroup.LayoutParams source) : base(source) { }
-			public int Gravity { get; set; }
 		}
 	}
 
@@ -476,8 +377,6 @@ namespace AndroidX.AppCompat.Widget
 		public AppCompatButton(Context context) : base(context) { }
 		public AppCompatButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public AppCompatButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected AppCompatButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-		public ColorStateList SupportBackgroundTintList { get; set; }
 	}
 
 	public class AppCompatTextView : TextView
@@ -485,7 +384,6 @@ namespace AndroidX.AppCompat.Widget
 		public AppCompatTextView(Context context) : base(context) { }
 		public AppCompatTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public AppCompatTextView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected AppCompatTextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class AppCompatEditText : EditText
@@ -493,16 +391,12 @@ namespace AndroidX.AppCompat.Widget
 		public AppCompatEditText(Context context) : base(context) { }
 		public AppCompatEditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public AppCompatEditText(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected AppCompatEditText(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-		public ColorStateList SupportBackgroundTintList { get; set; }
 	}
 
 	public class AppCompatImageView : ImageView
 	{
 		public AppCompatImageView(Context context) : base(context) { }
 		public AppCompatImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public AppCompatImageView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected AppCompatImageView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class AppCompatImageButton : ImageButton
@@ -510,22 +404,16 @@ namespace AndroidX.AppCompat.Widget
 		public AppCompatImageButton(Context context) : base(context) { }
 		public AppCompatImageButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public AppCompatImageButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected AppCompatImageButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class AppCompatRadioButton : RadioButton
 	{
-		public AppCompatRadioButton(Context context) : base(context) { }
-		public AppCompatRadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public AppCompatRadioButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected AppCompatRadioButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class AppCompatCheckBox : CheckBox
 	{
 		public AppCompatCheckBox(Context context) : base(context) { }
-		public AppCompatCheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected AppCompatCheckBox(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class AppCompatSeekBar : SeekBar
@@ -533,53 +421,21 @@ namespace AndroidX.AppCompat.Widget
 		public AppCompatSeekBar(Context context) : base(context) { }
 		public AppCompatSeekBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public AppCompatSeekBar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected AppCompatSeekBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class AppCompatSpinner : Spinner
 	{
-		public AppCompatSpinner(Context context) : base(context) { }
 		public AppCompatSpinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected AppCompatSpinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class SwitchCompat : CompoundButton
 	{
 		public SwitchCompat(Context context) : base(context) { }
-		public SwitchCompat(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected SwitchCompat(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class SearchView : Android.Widget.SearchView
 	{
 		public SearchView(Context context) : base(context) { }
-		public SearchView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected SearchView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-	}
-
-	public class PopupMenu : Android.Widget.PopupMenu
-	{
-		public PopupMenu(Context context, View anchor) : base(context, anchor) { }
-		public PopupMenu(Context context, View anchor, GravityFlags gravity) : base(context, anchor, gravity) { }
-	}
-
-	/// <summary>Styled attributes read through AppCompat.</summary>
-	public class TintTypedArray : Java.Lang.Object
-	{
-		private readonly TypedArray _a;
-		private TintTypedArray(TypedArray a) { _a = a; }
-		public static TintTypedArray ObtainStyledAttributes(Context context, IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => new TintTypedArray(context.ObtainStyledAttributes(set, attrs, defStyleAttr, defStyleRes));
-		public int GetResourceId(int index, int defValue) => _a.GetResourceId(index, defValue);
-		public int GetInt(int index, int defValue) => _a.GetInt(index, defValue);
-		public string GetString(int index) => _a.GetString(index);
-		public void Recycle() => _a.Recycle();
-	}
-
-	public class LinearLayoutCompat : LinearLayout
-	{
-		public LinearLayoutCompat(Context context) : base(context) { }
-		public LinearLayoutCompat(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected LinearLayoutCompat(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 }
 
@@ -590,11 +446,6 @@ namespace AndroidX.AppCompat.View
 	public abstract class ActionMode : Java.Lang.Object
 	{
 		public abstract void Finish();
-		public abstract IMenu Menu { get; }
-		public virtual string Title { get; set; }
-		public virtual string Subtitle { get; set; }
-		public Java.Lang.Object Tag { get; set; }
-		public virtual void Invalidate() { }
 
 		public interface ICallback : IJavaObject
 		{
@@ -618,8 +469,6 @@ namespace AndroidX.AppCompat.View
 			_menu = new Android.Views.Menu(context);
 		}
 
-		public override IMenu Menu => _menu;
-
 		internal bool Start()
 		{
 			if (!_callback.OnCreateActionMode(this, _menu))
@@ -628,8 +477,6 @@ namespace AndroidX.AppCompat.View
 			Device.ActionMode = new ActionModeState(_menu, item => _callback.OnActionItemClicked(this, item), Finish);
 			return true;
 		}
-
-		public override void Invalidate() => _callback.OnPrepareActionMode(this, _menu);
 
 		public override void Finish()
 		{

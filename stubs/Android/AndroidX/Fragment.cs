@@ -22,14 +22,11 @@ namespace AndroidX.Fragment.App
 
 		public Fragment() { }
 
-		protected Fragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
 		internal int State { get; set; }
 		internal FragmentManager Manager { get; set; }
 		internal int ContainerId { get; set; }
 		internal bool Removing { get; set; }
 
-		public int Id => ContainerId;
 		public string Tag { get; internal set; }
 		public Bundle Arguments { get; set; }
 		public View View { get; internal set; }
@@ -45,22 +42,13 @@ namespace AndroidX.Fragment.App
 		public bool IsVisible => IsAdded && !IsHidden && View != null && View.IsAttachedToWindow && View.Visibility == ViewStates.Visible;
 		public bool IsResumed => State >= ResumedState;
 		public bool IsDetached { get; internal set; }
-		public bool IsRemoving => Removing;
 		public bool IsInLayout { get; internal set; }
-		public bool IsStateSaved => false;
 		public bool RetainInstance { get; set; }
 		public bool HasOptionsMenu { get => _hasOptionsMenu; set => SetHasOptionsMenu(value); }
 		public bool MenuVisibility { get; private set; } = true;
 		public virtual bool UserVisibleHint { get; set; } = true;
-		public Fragment TargetFragment { get; private set; }
-		public int TargetRequestCode { get; private set; }
 		public Resources Resources => RequireContext().Resources;
-		public LayoutInflater LayoutInflater => LayoutInflater.From(Context);
-
-		public FragmentActivity RequireActivity() => Activity ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " not attached to an activity.");
 		public Context RequireContext() => Context ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " not attached to a context.");
-		public View RequireView() => View ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " did not return a View from onCreateView() or this was called before onCreateView().");
-		public Bundle RequireArguments() => Arguments ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " does not have any arguments.");
 
 		public void SetHasOptionsMenu(bool hasMenu)
 		{
@@ -77,17 +65,7 @@ namespace AndroidX.Fragment.App
 
 		public virtual void SetUserVisibleHint(bool isVisibleToUser) => UserVisibleHint = isVisibleToUser;
 
-		public void SetTargetFragment(Fragment fragment, int requestCode)
-		{
-			TargetFragment = fragment;
-			TargetRequestCode = requestCode;
-		}
-
-		public string GetString(int resId) => RequireContext().GetString(resId);
-		public string GetString(int resId, params Java.Lang.Object[] formatArgs) => RequireContext().GetString(resId, formatArgs);
-
 		public void StartActivity(Intent intent) => ((Activity)RequireContext()).StartActivity(intent);
-		public void StartActivityForResult(Intent intent, int requestCode) => ((Activity)RequireContext()).StartActivityForResult(intent, requestCode, this);
 
 		public bool ShouldShowRequestPermissionRationale(string permission) => false;
 
@@ -113,7 +91,6 @@ namespace AndroidX.Fragment.App
 		public virtual void OnDetach() { }
 		public virtual void OnHiddenChanged(bool hidden) { }
 		public virtual void OnSaveInstanceState(Bundle outState) { }
-		public virtual void OnLowMemory() { }
 		public virtual void OnConfigurationChanged(Configuration newConfig) { }
 		public virtual void OnCreateOptionsMenu(IMenu menu, Android.Views.MenuInflater inflater) { }
 		public virtual void OnPrepareOptionsMenu(IMenu menu) { }
@@ -133,8 +110,6 @@ namespace AndroidX.Fragment.App
 					Device.OpenMenu = new PopupMenuState(menu, item => Manager?.Host?.DispatchContextItemSelected(item) ?? OnContextItemSelected(item), null);
 			};
 		}
-
-		public void UnregisterForContextMenu(View view) { }
 
 		/// <summary>The inflater given to OnCreateView; a DialogFragment makes its dialog here.</summary>
 		internal virtual LayoutInflater GetLayoutInflater() => LayoutInflater.From(Context);
@@ -169,8 +144,6 @@ namespace AndroidX.Fragment.App
 
 		internal FragmentManager(Fragment parent) { Parent = parent; }
 
-		protected FragmentManager(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
 		public event EventHandler BackStackChanged;
 
 		internal Fragment Parent { get; }
@@ -181,19 +154,12 @@ namespace AndroidX.Fragment.App
 		public IList<Fragment> Fragments => _added.ToList();
 		public int BackStackEntryCount => _backStack.Count;
 		public bool IsDestroyed { get; private set; }
-		public bool IsStateSaved => false;
-
-		public IBackStackEntry GetBackStackEntryAt(int index) => _backStack[index];
 
 		public Android.Support.V4.App.FragmentTransaction BeginTransaction() => new Android.Support.V4.App.FragmentTransaction(this);
 
 		public Fragment FindFragmentById(int id) => _added.LastOrDefault(f => f.ContainerId == id) ?? _added.Select(f => f.ChildManagerIfAny?.FindFragmentById(id)).FirstOrDefault(f => f != null);
 
 		public Fragment FindFragmentByTag(string tag) => tag == null ? null : _added.LastOrDefault(f => f.Tag == tag) ?? _backStack.SelectMany(t => t.Removed).LastOrDefault(f => f.Tag == tag);
-
-		public void AddOnBackStackChangedListener(IOnBackStackChangedListener listener) => _backStackListeners.Add(listener);
-		public void RemoveOnBackStackChangedListener(IOnBackStackChangedListener listener) => _backStackListeners.Remove(listener);
-		public void AddFragmentOnAttachListener(IFragmentOnAttachListener listener) => _attachListeners.Add(listener);
 
 		internal void Enqueue(FragmentTransaction t)
 		{
@@ -305,11 +271,7 @@ namespace AndroidX.Fragment.App
 			f.OnHiddenChanged(hidden);
 		}
 
-		public void PopBackStack() => Device.Loop.Post(() => PopBackStackImmediate(), TimeSpan.Zero, this);
-
 		public void PopBackStack(string name, int flags) => Device.Loop.Post(() => PopBackStackImmediate(name, flags), TimeSpan.Zero, this);
-
-		public void PopBackStack(int id, int flags) => PopBackStack(null, flags);
 
 		public bool PopBackStackImmediate()
 		{
@@ -522,8 +484,6 @@ namespace AndroidX.Fragment.App
 			return PopBackStackImmediate();
 		}
 
-		internal void DeliverResult(Fragment target, int requestCode, Result resultCode, Intent data) => target.OnActivityResult(requestCode, resultCode, data);
-
 		public interface IOnBackStackChangedListener : IJavaObject
 		{
 			void OnBackStackChanged();
@@ -531,8 +491,6 @@ namespace AndroidX.Fragment.App
 
 		public interface IBackStackEntry : IJavaObject
 		{
-			string Name { get; }
-			int Id { get; }
 		}
 	}
 
@@ -569,7 +527,6 @@ namespace AndroidX.Fragment.App
 		internal bool AddedToBackStack { get; private set; }
 		public string Name { get; private set; }
 		public int Id => GetHashCode();
-		public bool IsEmpty => Ops.Count == 0;
 
 		private FragmentTransaction Do(OpKind kind, Fragment f, int containerId = 0, string tag = null)
 		{
@@ -583,8 +540,6 @@ namespace AndroidX.Fragment.App
 		public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Do(OpKind.Replace, fragment, containerViewId);
 		public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) => Do(OpKind.Replace, fragment, containerViewId, tag);
 		public FragmentTransaction Remove(Fragment fragment) => Do(OpKind.Remove, fragment);
-		public FragmentTransaction Hide(Fragment fragment) => Do(OpKind.Hide, fragment);
-		public FragmentTransaction Show(Fragment fragment) => Do(OpKind.Show, fragment);
 		public FragmentTransaction Detach(Fragment fragment) => Do(OpKind.Detach, fragment);
 		public FragmentTransaction Attach(Fragment fragment) => Do(OpKind.Attach, fragment);
 
@@ -596,8 +551,6 @@ namespace AndroidX.Fragment.App
 		}
 
 		public FragmentTransaction SetCustomAnimations(int enter, int exit) => this;
-		public FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) => this;
-		public FragmentTransaction SetReorderingAllowed(bool reorderingAllowed) => this;
 
 		private void Once()
 		{
@@ -631,8 +584,6 @@ namespace AndroidX.Fragment.App
 
 		public FragmentActivity() { }
 
-		protected FragmentActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
 		public Android.Support.V4.App.FragmentManager SupportFragmentManager => _fragments ?? (_fragments = new Android.Support.V4.App.FragmentManager(this));
 
 		public virtual void OnAttachFragment(Fragment fragment) { }
@@ -654,8 +605,6 @@ namespace AndroidX.Fragment.App
 		private FragmentManager _shownIn;
 
 		public DialogFragment() { }
-
-		protected DialogFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public Dialog Dialog { get; private set; }
 		public bool ShowsDialog { get; set; } = true;
@@ -680,8 +629,6 @@ namespace AndroidX.Fragment.App
 				dialog.SetTitle((string)null);
 		}
 
-		public Dialog RequireDialog() => Dialog ?? throw new Java.Lang.IllegalStateException("DialogFragment " + this + " does not have a Dialog.");
-
 		public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(RequireContext(), Theme);
 
 		public virtual void Show(FragmentManager manager, string tag)
@@ -699,15 +646,7 @@ namespace AndroidX.Fragment.App
 			return transaction.Commit();
 		}
 
-		public void ShowNow(FragmentManager manager, string tag)
-		{
-			_dismissed = false;
-			manager.BeginTransaction().Add(this, tag).CommitNow();
-		}
-
 		public virtual void Dismiss() => DismissInternal();
-
-		public void DismissAllowingStateLoss() => DismissInternal();
 
 		private void DismissInternal()
 		{
@@ -826,8 +765,6 @@ namespace AndroidX.Fragment.App
 
 		protected FragmentPagerAdapter(FragmentManager fm, int behavior) { _manager = fm; }
 
-		protected FragmentPagerAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
 		public abstract Fragment GetItem(int position);
 
 		public virtual long GetItemId(int position) => position;
@@ -903,8 +840,6 @@ namespace AndroidX.Fragment.App
 		protected FragmentStatePagerAdapter(FragmentManager fm) : this(fm, 0) { }
 
 		protected FragmentStatePagerAdapter(FragmentManager fm, int behavior) { _manager = fm; }
-
-		protected FragmentStatePagerAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public abstract Fragment GetItem(int position);
 

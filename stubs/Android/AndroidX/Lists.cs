@@ -15,15 +15,12 @@ namespace AndroidX.RecyclerView.Widget
 	public class RecyclerView : ViewGroup
 	{
 		public const int NoPosition = -1;
-		public const int Vertical = 1;
-		public const int Horizontal = 0;
 		public const int ScrollStateIdle = 0;
 		internal const int MaxRows = 200;
 
 		private Adapter _adapter;
 		private LayoutManager _layout;
 		private readonly List<ViewHolder> _holders = new List<ViewHolder>();
-		private readonly List<ItemDecoration> _decorations = new List<ItemDecoration>();
 		private readonly List<OnScrollListener> _scrollListeners = new List<OnScrollListener>();
 		private readonly Observer _observer;
 		private bool _dirty = true;
@@ -31,14 +28,9 @@ namespace AndroidX.RecyclerView.Widget
 
 		public RecyclerView(Context context) : base(context) { _observer = new Observer(this); }
 		public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { _observer = new Observer(this); }
-		public RecyclerView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs) { _observer = new Observer(this); }
-		protected RecyclerView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { _observer = new Observer(this); }
 
 
 		public int ScrollState => ScrollStateIdle;
-		public bool HasFixedSize { get; private set; }
-		public void SetHasFixedSize(bool hasFixedSize) => HasFixedSize = hasFixedSize;
-		public void SetItemAnimator(ItemAnimator animator) { }
 		public Adapter GetAdapter() => _adapter;
 		public LayoutManager GetLayoutManager() => _layout;
 
@@ -61,22 +53,10 @@ namespace AndroidX.RecyclerView.Widget
 			Changed();
 		}
 
-		public void AddItemDecoration(ItemDecoration decor) => _decorations.Add(decor);
-		public void AddOnScrollListener(OnScrollListener listener) => _scrollListeners.Add(listener);
-		public void RemoveOnScrollListener(OnScrollListener listener) => _scrollListeners.Remove(listener);
 		public void ScrollToPosition(int position) { }
 		public void SmoothScrollToPosition(int position) { }
 
 		public ViewHolder FindViewHolderForAdapterPosition(int position) { Populate(); return _holders.FirstOrDefault(h => h.AdapterPosition == position); }
-		public ViewHolder GetChildViewHolder(View child) => _holders.FirstOrDefault(h => h.ItemView == child);
-		public ViewHolder FindContainingViewHolder(View view)
-		{
-			for (var v = view; v != null; v = v.Parent as View)
-				if (v.Parent == this)
-					return GetChildViewHolder(v);
-			return null;
-		}
-		public int GetChildAdapterPosition(View child) => GetChildViewHolder(child)?.AdapterPosition ?? NoPosition;
 
 		internal void Changed()
 		{
@@ -129,8 +109,6 @@ namespace AndroidX.RecyclerView.Widget
 			}
 		}
 
-		internal IReadOnlyList<ViewHolder> Holders => _holders;
-
 		private sealed class Observer : AdapterDataObserver
 		{
 			private readonly RecyclerView _view;
@@ -143,15 +121,12 @@ namespace AndroidX.RecyclerView.Widget
 			private readonly List<AdapterDataObserver> _observers = new List<AdapterDataObserver>();
 
 			protected Adapter() { }
-			protected Adapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 			public abstract int ItemCount { get; }
 			public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
 			public abstract void OnBindViewHolder(ViewHolder holder, int position);
 			public virtual void OnBindViewHolder(ViewHolder holder, int position, IList<Java.Lang.Object> payloads) => OnBindViewHolder(holder, position);
 			public virtual int GetItemViewType(int position) => 0;
-			public virtual long GetItemId(int position) => NoPosition;
-			public bool HasStableIds { get; set; }
 			public virtual void OnViewRecycled(Java.Lang.Object holder) { }
 			public virtual void OnViewAttachedToWindow(Java.Lang.Object holder) { }
 			public virtual void OnViewDetachedFromWindow(Java.Lang.Object holder) { }
@@ -176,13 +151,9 @@ namespace AndroidX.RecyclerView.Widget
 
 			public void NotifyDataSetChanged() => Notify();
 			public void NotifyItemChanged(int position) => Notify();
-			public void NotifyItemChanged(int position, Java.Lang.Object payload) => Notify();
 			public void NotifyItemInserted(int position) => Notify();
 			public void NotifyItemRemoved(int position) => Notify();
 			public void NotifyItemMoved(int fromPosition, int toPosition) => Notify();
-			public void NotifyItemRangeChanged(int positionStart, int itemCount) => Notify();
-			public void NotifyItemRangeInserted(int positionStart, int itemCount) => Notify();
-			public void NotifyItemRangeRemoved(int positionStart, int itemCount) => Notify();
 		}
 
 		public abstract class AdapterDataObserver : Java.Lang.Object
@@ -197,54 +168,36 @@ namespace AndroidX.RecyclerView.Widget
 				ItemView = itemView ?? throw new Java.Lang.IllegalArgumentException("itemView may not be null");
 			}
 
-			protected ViewHolder(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
 			public View ItemView { get; }
 			internal int Position { get; set; } = NoPosition;
 			internal RecyclerView Owner { get; set; }
 			public int AdapterPosition => Position;
-			public int LayoutPosition => Position;
-			public int BindingAdapterPosition => Position;
-			public long ItemId => Owner?.GetAdapter()?.GetItemId(Position) ?? NoPosition;
 			public int ItemViewType { get; internal set; }
-			public bool IsRecyclable { get; private set; } = true;
 		}
 
 		public abstract class LayoutManager : Java.Lang.Object
 		{
 			internal RecyclerView Owner { get; set; }
-			public int ChildCount => Owner?.ChildCount ?? 0;
 			public int ItemCount => Owner?.GetAdapter()?.ItemCount ?? 0;
-			public View GetChildAt(int index) => Owner?.GetChildAt(index);
-			public View FindViewByPosition(int position) => Owner?.FindViewHolderForAdapterPosition(position)?.ItemView;
 			public virtual void ScrollToPosition(int position) { }
-			public virtual bool CanScrollVertically() => false;
-			public virtual bool CanScrollHorizontally() => false;
-			public int GetPosition(View view) => Owner?.GetChildAdapterPosition(view) ?? NoPosition;
 		}
 
 		public class ItemDecoration : Java.Lang.Object
 		{
-			public virtual void GetItemOffsets(Rect outRect, View view, RecyclerView parent, State state) { }
 			public virtual void OnDraw(Canvas c, RecyclerView parent, State state) { }
 		}
-
-		public class ItemAnimator : Java.Lang.Object { }
 
 		public abstract class OnScrollListener : Java.Lang.Object
 		{
 			public virtual void OnScrolled(RecyclerView recyclerView, int dx, int dy) { }
-			public virtual void OnScrollStateChanged(RecyclerView recyclerView, int newState) { }
 		}
 
 		public class State : Java.Lang.Object
 		{
-			public int ItemCount { get; internal set; }
 		}
 
 		public new class LayoutParams : ViewGroup.MarginLayoutParams
 		{
-			public LayoutParams(int width, int height) : base(width, height) { }
 			public LayoutParams(ViewGroup.LayoutParams source) : base(source) { }
 		}
 	}
@@ -262,16 +215,6 @@ namespace AndroidX.RecyclerView.Widget
 		public bool ItemPrefetchEnabled { get; set; } = true;
 		public int FindFirstVisibleItemPosition() => ItemCount > 0 ? 0 : RecyclerView.NoPosition;
 		public int FindFirstCompletelyVisibleItemPosition() => FindFirstVisibleItemPosition();
-		public int FindLastVisibleItemPosition() => Math.Min(ItemCount, RecyclerView.MaxRows) - 1;
-		public override bool CanScrollVertically() => Orientation == Vertical;
-		public override bool CanScrollHorizontally() => Orientation == Horizontal;
-	}
-
-	public class GridLayoutManager : LinearLayoutManager
-	{
-		public GridLayoutManager(Context context, int spanCount) : base(context) { SpanCount = spanCount; }
-		public GridLayoutManager(Context context, int spanCount, int orientation, bool reverseLayout) : base(context, orientation, reverseLayout) { SpanCount = spanCount; }
-		public int SpanCount { get; set; }
 	}
 
 	public class LinearSnapHelper : Java.Lang.Object
@@ -279,36 +222,14 @@ namespace AndroidX.RecyclerView.Widget
 		public void AttachToRecyclerView(RecyclerView recyclerView) { }
 	}
 
-	public class DividerItemDecoration : RecyclerView.ItemDecoration
-	{
-		public const int Horizontal = 0;
-		public const int Vertical = 1;
-		public DividerItemDecoration(Context context, int orientation) { }
-	}
-
 	/// <summary>Swipe and drag on rows; the host cannot swipe, so callbacks are kept but never driven.</summary>
 	public class ItemTouchHelper : RecyclerView.ItemDecoration
 	{
-		public const int Left = 4;
-		public const int Right = 8;
-		public const int Up = 1;
-		public const int Down = 2;
-
 		public ItemTouchHelper(Callback callback) { TouchCallback = callback; }
 		internal Callback TouchCallback { get; }
-		public void AttachToRecyclerView(RecyclerView recyclerView) => recyclerView?.AddItemDecoration(this);
 
 		public abstract class Callback : Java.Lang.Object
 		{
-			public abstract int GetMovementFlags(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder);
-			public static int MakeMovementFlags(int dragFlags, int swipeFlags) => dragFlags << 16 | swipeFlags << 8;
-		}
-
-		public abstract class SimpleCallback : Callback
-		{
-			private readonly int _drag, _swipe;
-			protected SimpleCallback(int dragDirs, int swipeDirs) { _drag = dragDirs; _swipe = swipeDirs; }
-			public override int GetMovementFlags(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder) => MakeMovementFlags(_drag, _swipe);
 		}
 	}
 }
@@ -322,7 +243,6 @@ namespace AndroidX.ViewPager.Widget
 		private readonly List<DataSetObserver> _observers = new List<DataSetObserver>();
 
 		protected PagerAdapter() { }
-		protected PagerAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public abstract int Count { get; }
 		public abstract bool IsViewFromObject(View view, Java.Lang.Object @object);
@@ -334,7 +254,6 @@ namespace AndroidX.ViewPager.Widget
 		public virtual void SetPrimaryItem(ViewGroup container, int position, Java.Lang.Object @object) { }
 		public virtual int GetItemPosition(Java.Lang.Object @object) => PositionUnchanged;
 		public virtual Java.Lang.ICharSequence GetPageTitleFormatted(int position) => null;
-		public string GetPageTitle(int position) => GetPageTitleFormatted(position)?.ToString();
 		public virtual Android.OS.IParcelable SaveState() => null;
 		public virtual void RestoreState(Android.OS.IParcelable state, Java.Lang.ClassLoader loader) { }
 		public void RegisterDataSetObserver(DataSetObserver observer) => _observers.Add(observer);
@@ -360,11 +279,8 @@ namespace AndroidX.ViewPager.Widget
 
 		public ViewPager(Context context) : base(context) { _observer = new Observer(this); }
 		public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { _observer = new Observer(this); }
-		protected ViewPager(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { _observer = new Observer(this); }
 
 		public event EventHandler<PageSelectedEventArgs> PageSelected;
-		public event EventHandler<PageScrolledEventArgs> PageScrolled;
-		public event EventHandler<PageScrollStateChangedEventArgs> PageScrollStateChanged;
 
 		public int OffscreenPageLimit { get; set; } = 1;
 
@@ -422,10 +338,6 @@ namespace AndroidX.ViewPager.Widget
 				PageSelected?.Invoke(this, new PageSelectedEventArgs(item));
 			}
 		}
-
-		public void AddOnPageChangeListener(IOnPageChangeListener listener) => _listeners.Add(listener);
-		public void RemoveOnPageChangeListener(IOnPageChangeListener listener) => _listeners.Remove(listener);
-		public void ClearOnPageChangeListeners() => _listeners.Clear();
 
 		/// <summary>The current page's object (a fragment for fragment adapters).</summary>
 		internal Java.Lang.Object CurrentObject => _items.TryGetValue(_current, out var o) ? o : null;
@@ -496,41 +408,13 @@ namespace AndroidX.ViewPager.Widget
 
 		public interface IOnPageChangeListener : IJavaObject
 		{
-			void OnPageScrollStateChanged(int state);
-			void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels);
 			void OnPageSelected(int position);
-		}
-
-		public interface IPageTransformer : IJavaObject
-		{
-			void TransformPage(View page, float position);
-		}
-
-		public class SimpleOnPageChangeListener : Java.Lang.Object, IOnPageChangeListener
-		{
-			public virtual void OnPageScrollStateChanged(int state) { }
-			public virtual void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels) { }
-			public virtual void OnPageSelected(int position) { }
 		}
 
 		public class PageSelectedEventArgs : EventArgs
 		{
 			public PageSelectedEventArgs(int position) { Position = position; }
 			public int Position { get; }
-		}
-
-		public class PageScrolledEventArgs : EventArgs
-		{
-			public PageScrolledEventArgs(int position, float positionOffset, int positionOffsetPixels) { Position = position; PositionOffset = positionOffset; PositionOffsetPixels = positionOffsetPixels; }
-			public int Position { get; }
-			public float PositionOffset { get; }
-			public int PositionOffsetPixels { get; }
-		}
-
-		public class PageScrollStateChangedEventArgs : EventArgs
-		{
-			public PageScrollStateChangedEventArgs(int state) { State = state; }
-			public int State { get; }
 		}
 	}
 }

@@ -13,9 +13,7 @@ namespace AndroidX.CoordinatorLayout.Widget
 {
 	public class CoordinatorLayout : ViewGroup
 	{
-		public CoordinatorLayout(Context context) : base(context) { }
 		public CoordinatorLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected CoordinatorLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
 		public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => LayoutBuilder.ReadLayoutParams(attrs, new LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent));
@@ -23,8 +21,6 @@ namespace AndroidX.CoordinatorLayout.Widget
 		public abstract class Behavior : Java.Lang.Object
 		{
 			protected Behavior() { }
-			protected Behavior(Context context, IAttributeSet attrs) { }
-			protected Behavior(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 		}
 
 		public new class LayoutParams : ViewGroup.MarginLayoutParams
@@ -32,7 +28,6 @@ namespace AndroidX.CoordinatorLayout.Widget
 			public LayoutParams(int width, int height) : base(width, height) { }
 			public LayoutParams(ViewGroup.LayoutParams source) : base(source) { }
 			public Behavior Behavior { get; set; }
-			public int Gravity { get; set; }
 		}
 	}
 }
@@ -43,14 +38,10 @@ namespace AndroidX.CardView.Widget
 	{
 		public CardView(Context context) : base(context) { }
 		public CardView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public CardView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected CardView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 		public float Radius { get; set; }
 		public float CardElevation { get; set; }
-		public bool UseCompatPadding { get; set; }
 		public float MaxCardElevation { get; set; }
 		public void SetCardBackgroundColor(int color) { }
-		public void SetCardBackgroundColor(ColorStateList color) { }
 	}
 }
 
@@ -59,7 +50,6 @@ namespace AndroidX.Lifecycle
 	public abstract class ViewModel : Java.Lang.Object
 	{
 		protected ViewModel() { }
-		protected ViewModel(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 		protected virtual void OnCleared() { }
 		internal void Clear() => OnCleared();
 	}
@@ -109,7 +99,6 @@ namespace AndroidX.Lifecycle
 	public static class ViewModelProviders
 	{
 		public static ViewModelProvider Of(AndroidX.Fragment.App.FragmentActivity activity) => new ViewModelProvider(activity);
-		public static ViewModelProvider Of(AndroidX.Fragment.App.Fragment fragment) => new ViewModelProvider(fragment.Activity);
 	}
 }
 

@@ -42,17 +42,9 @@ namespace Java.Lang
 
 		public static implicit operator Object(int value) => new Integer(value);
 
-		public static implicit operator Object(long value) => new Long(value);
-
 		public static implicit operator Object(bool value) => new Boolean(value);
 
-		public static explicit operator string(Object value) => value?.ToString();
-
 		public static explicit operator int(Object value) => value is Integer i ? i.Value : value is Long l ? (int)l.Value : throw new InvalidCastException();
-
-		public static explicit operator long(Object value) => value is Long l ? l.Value : value is Integer i ? i.Value : throw new InvalidCastException();
-
-		public static explicit operator bool(Object value) => value is Boolean b ? b.Value : throw new InvalidCastException();
 	}
 
 	public interface ICharSequence : IJavaObject, IEnumerable<char>
@@ -104,16 +96,11 @@ namespace Java.Lang
 		public virtual void Run() => _action?.Invoke();
 	}
 
-	public class Thread : Object
-	{
-	}
-
 	public sealed class Integer : Object
 	{
 		public Integer(int value) { Value = value; }
 		public int Value { get; }
 		public static explicit operator int(Integer value) => value.Value;
-		public static implicit operator Integer(int value) => new Integer(value);
 		public override string ToString() => Value.ToString();
 		public override bool Equals(object obj) => obj is Integer i && i.Value == Value;
 		public override int GetHashCode() => Value;
@@ -133,7 +120,6 @@ namespace Java.Lang
 		public Boolean(bool value) { Value = value; }
 		public bool Value { get; }
 		public static implicit operator Boolean(bool value) => new Boolean(value);
-		public static explicit operator bool(Boolean value) => value.Value;
 		public static Class Type => Class.FromType(typeof(bool));
 		public override string ToString() => Value ? "true" : "false";
 		public override bool Equals(object obj) => obj is Boolean b && b.Value == Value;
@@ -162,9 +148,6 @@ namespace Java.Lang
 			}
 		}
 
-
-		public ClassLoader ClassLoader => ClassLoader.Default;
-
 		/// <summary>A field by its Java name ("mPopup" is the managed member Popup).</summary>
 		public Reflect.Field GetDeclaredField(string name)
 		{
@@ -183,57 +166,39 @@ namespace Java.Lang
 
 	public class ClassLoader : Object
 	{
-		internal static readonly ClassLoader Default = new ClassLoader();
 	}
 
 	public class Throwable : System.Exception, IJavaObject
 	{
-		public Throwable() { }
 		public Throwable(string message) : base(message) { }
-		public Throwable(string message, System.Exception inner) : base(message, inner) { }
 		public IntPtr Handle => IntPtr.Zero;
 		public void Dispose() { }
 	}
 
 	public class Exception : Throwable
 	{
-		public Exception() { }
 		public Exception(string message) : base(message) { }
 	}
 
 	public class RuntimeException : Exception
 	{
-		public RuntimeException() { }
 		public RuntimeException(string message) : base(message) { }
 	}
 
 	public class IllegalArgumentException : RuntimeException
 	{
-		public IllegalArgumentException() { }
 		public IllegalArgumentException(string message) : base(message) { }
 	}
 
 	public class IllegalStateException : RuntimeException
 	{
-		public IllegalStateException() { }
 		public IllegalStateException(string message) : base(message) { }
 	}
 
 	public static class Math
 	{
-		public static double Sqrt(double a) => System.Math.Sqrt(a);
-		public static double Pow(double a, double b) => System.Math.Pow(a, b);
-		public static int Abs(int a) => System.Math.Abs(a);
 		public static long Abs(long a) => System.Math.Abs(a);
 		public static float Abs(float a) => System.Math.Abs(a);
-		public static double Abs(double a) => System.Math.Abs(a);
-		public static int Max(int a, int b) => System.Math.Max(a, b);
-		public static int Min(int a, int b) => System.Math.Min(a, b);
-		public static float Max(float a, float b) => System.Math.Max(a, b);
-		public static float Min(float a, float b) => System.Math.Min(a, b);
-		public static double Atan2(double y, double x) => System.Math.Atan2(y, x);
-		public static long Round(double a) => (long)System.Math.Floor(a + 0.5);
-		public static int Round(float a) => (int)System.Math.Floor(a + 0.5f);
 	}
 
 	public static class Character
@@ -242,8 +207,6 @@ namespace Java.Lang
 		public const int OtherSymbol = 28;
 
 		public static bool IsLowerCase(char c) => char.IsLower(c);
-		public static bool IsLetter(char c) => char.IsLetter(c);
-		public static bool IsDigit(char c) => char.IsDigit(c);
 
 		public static int GetType(char c)
 		{
@@ -251,16 +214,6 @@ namespace Java.Lang
 				return Surrogate;
 			return char.GetUnicodeCategory(c) == System.Globalization.UnicodeCategory.OtherSymbol ? OtherSymbol : 0;
 		}
-	}
-}
-
-namespace Java.Lang
-{
-	public sealed class Float : Object
-	{
-		public Float(float value) { Value = value; }
-		public float Value { get; }
-		public override string ToString() => Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
 	}
 }
 
@@ -330,8 +283,6 @@ namespace Java.Lang.Reflect
 		private readonly MethodInfo _method;
 
 		internal Method(MethodInfo method) { _method = method; }
-
-		public bool Accessible { get; set; }
 
 		public Object Invoke(Object obj, params Object[] args) => _method.Invoke(obj, args.Select(Member.Managed).ToArray()) as Object;
 	}

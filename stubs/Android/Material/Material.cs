@@ -23,10 +23,7 @@ namespace Google.Android.Material.Tabs
 		private ViewPager _pager;
 		private Tab _selected;
 
-		public TabLayout(Context context) : base(context) { }
 		public TabLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public TabLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected TabLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public event EventHandler<TabSelectedEventArgs> TabSelected;
 		public event EventHandler<TabUnselectedEventArgs> TabUnselected;
@@ -40,22 +37,13 @@ namespace Google.Android.Material.Tabs
 
 		public Tab NewTab() => new Tab(this);
 		public Tab GetTabAt(int index) => index >= 0 && index < _tabs.Count ? _tabs[index] : null;
-		public void AddTab(Tab tab) => AddTab(tab, _tabs.Count, _tabs.Count == 0);
 		public void AddTab(Tab tab, bool setSelected) => AddTab(tab, _tabs.Count, setSelected);
-		public void AddTab(Tab tab, int position) => AddTab(tab, position, _tabs.Count == 0);
 
 		public void AddTab(Tab tab, int position, bool setSelected)
 		{
 			_tabs.Insert(position, tab);
 			if (setSelected)
 				tab.Select();
-		}
-
-		public void RemoveTab(Tab tab)
-		{
-			_tabs.Remove(tab);
-			if (_selected == tab)
-				_selected = null;
 		}
 
 
@@ -65,11 +53,6 @@ namespace Google.Android.Material.Tabs
 			_selected = null;
 		}
 
-		public void SetTabTextColors(Color normalColor, Color selectedColor) => TabTextColors = ColorStateList.ValueOf(normalColor);
-		public void SetTabTextColors(int normalColor, int selectedColor) => TabTextColors = ColorStateList.ValueOf(new Color(normalColor));
-		public void SetSelectedTabIndicatorColor(int color) { }
-		public void SetSelectedTabIndicatorColor(Color color) { }
-		public void SetSelectedTabIndicatorHeight(int height) { }
 		public void AddOnTabSelectedListener(IOnTabSelectedListener listener) => _listeners.Add(listener);
 
 		internal void SelectTab(Tab tab)
@@ -146,24 +129,14 @@ namespace Google.Android.Material.Tabs
 			}
 
 			public string Text { get; private set; }
-			public Java.Lang.ICharSequence TextFormatted => Text == null ? null : new Java.Lang.String(Text);
 			public Drawable Icon { get; private set; }
-			public Java.Lang.Object Tag { get; set; }
-			public View CustomView { get; private set; }
-			public string ContentDescription { get; private set; }
 			public TabView View { get; }
-			public TabLayout Parent => _parent;
 			public int Position => _parent._tabs.IndexOf(this);
 			public bool IsSelected => _parent._selected == this;
 
 			public Tab SetText(string text) { Text = text; return this; }
 			public Tab SetText(Java.Lang.ICharSequence text) { Text = text?.ToString(); return this; }
-			public Tab SetText(int resId) => SetText(_parent.Context.GetString(resId));
 			public Tab SetIcon(Drawable icon) { Icon = icon; return this; }
-			public Tab SetIcon(int resId) { Icon = resId == 0 ? null : ResourceTable.Drawable(resId); return this; }
-			public Tab SetTag(Java.Lang.Object tag) { Tag = tag; return this; }
-			public Tab SetCustomView(View view) { CustomView = view; return this; }
-			public Tab SetCustomView(int layoutResId) => SetCustomView(LayoutInflater.From(_parent.Context).Inflate(layoutResId, null));
 			public void Select() => _parent.SelectTab(this);
 		}
 
@@ -204,11 +177,7 @@ namespace Google.Android.Material.AppBar
 {
 	public class AppBarLayout : LinearLayout
 	{
-		public AppBarLayout(Context context) : base(context) { Orientation = global::Android.Widget.Orientation.Vertical; }
 		public AppBarLayout(Context context, IAttributeSet attrs) : base(context, attrs) { Orientation = global::Android.Widget.Orientation.Vertical; }
-		protected AppBarLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-		public void SetExpanded(bool expanded) { }
-		public void SetExpanded(bool expanded, bool animate) { }
 	}
 }
 
@@ -221,15 +190,10 @@ namespace Google.Android.Material.Navigation
 
 		public NavigationView(Context context) : base(context) { }
 		public NavigationView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected NavigationView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public event EventHandler<NavigationItemSelectedEventArgs> NavigationItemSelected;
 
 		public IMenu Menu => _menu ?? (_menu = new global::Android.Views.Menu(Context));
-		internal List<View> HeaderViews { get; } = new List<View>();
-		public void AddHeaderView(View view) { HeaderViews.Add(view); AddView(view); }
-		public void RemoveHeaderView(View view) { HeaderViews.Remove(view); RemoveView(view); }
-		public void InflateMenu(int resId) => new MenuInflater(Context).Inflate(resId, Menu);
 
 		internal bool PickItem(IMenuItem item)
 		{
@@ -262,13 +226,7 @@ namespace Google.Android.Material.FloatingActionButton
 {
 	public class FloatingActionButton : ImageButton
 	{
-		public FloatingActionButton(Context context) : base(context) { }
 		public FloatingActionButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected FloatingActionButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-		public void Show() => Visibility = ViewStates.Visible;
-		public void Hide() => Visibility = ViewStates.Gone;
-		public int Size { get; set; }
-		public bool UseCompatPadding { get; set; }
 	}
 }
 
@@ -299,19 +257,9 @@ namespace Google.Android.Material.Snackbar
 		public string Text { get; private set; }
 		public int Duration { get; set; }
 		public string ActionText { get; private set; }
-		public bool IsShown => Device.Snackbars.Contains(this);
 
 		public static Snackbar Make(View view, string text, int duration) => new Snackbar(view, text, duration);
-		public static Snackbar Make(View view, Java.Lang.ICharSequence text, int duration) => new Snackbar(view, text?.ToString(), duration);
-		public static Snackbar Make(View view, int resId, int duration) => new Snackbar(view, view.Context.GetString(resId), duration);
-
-		public Snackbar SetText(string text) { Text = text; return this; }
 		public Snackbar SetAction(string text, Action<View> clickHandler) { ActionText = text; _action = clickHandler; return this; }
-		public Snackbar SetAction(Java.Lang.ICharSequence text, Action<View> clickHandler) => SetAction(text?.ToString(), clickHandler);
-		public Snackbar SetAction(string text, View.IOnClickListener listener) => SetAction(text, v => listener?.OnClick(v));
-		public Snackbar SetActionTextColor(Color color) => this;
-		public Snackbar SetActionTextColor(ColorStateList colors) => this;
-		public Snackbar SetDuration(int duration) { Duration = duration; return this; }
 
 		public void Show()
 		{

@@ -463,53 +463,6 @@ namespace Android.StandIn
 			}
 			return a;
 		}
-
-		// ---- menus ----
-
-		internal static void InflateMenu(Context context, int menuRes, IMenu menu)
-		{
-			var file = ResourceTable.FindFile("menu", menuRes, out var name);
-			if (file == null)
-				throw new InflateException("menu resource 0x" + menuRes.ToString("x") + " (" + (name ?? "no Resource.Menu name") + ") not found under Resources/*/menu/");
-			AddMenuItems(context, XDocument.Load(file).Root, menu, 0);
-		}
-
-		private static void AddMenuItems(Context context, XElement e, IMenu menu, int groupId)
-		{
-			foreach (var item in e.Elements())
-			{
-				var attrs = new XmlAttributeSet(item);
-				var id = attrs.Get("id");
-				var itemId = id == null ? 0 : ResourceTable.IdOf("id", id.Substring(id.IndexOf('/') + 1));
-				if (item.Name.LocalName == "group")
-				{
-					AddMenuItems(context, item, menu, itemId);
-					continue;
-				}
-				var order = int.TryParse(attrs.Get("orderInCategory"), out var o) ? o : 0;
-				var title = ResolveString(context, attrs.Get("title"));
-				var sub = item.Element("menu");
-				IMenuItem added;
-				if (sub != null)
-				{
-					var subMenu = menu.AddSubMenu(groupId, itemId, order, title);
-					AddMenuItems(context, sub, subMenu, 0);
-					added = subMenu.Item;
-				}
-				else
-					added = menu.Add(groupId, itemId, order, title);
-				if (attrs.Has("visible"))
-					added.SetVisible(ParseBool(attrs.Get("visible")));
-				if (attrs.Has("enabled"))
-					added.SetEnabled(ParseBool(attrs.Get("enabled")));
-				if (attrs.Has("checkable"))
-					added.SetCheckable(ParseBool(attrs.Get("checkable")));
-				if (attrs.Has("checked"))
-					added.SetChecked(ParseBool(attrs.Get("checked")));
-				if (attrs.Has("icon"))
-					added.SetIcon(ResolveDrawable(attrs.Get("icon")));
-			}
-		}
 	}
 
 	/// <summary>The attributes of one layout element.</summary>
@@ -545,30 +498,6 @@ namespace Android.StandIn
 			return Element.Attribute(XName.Get(name, namespaceURI))?.Value;
 		}
 
-		public bool GetAttributeBooleanValue(string namespaceURI, string attribute, bool defaultValue)
-		{
-			var v = GetAttributeValue(namespaceURI, attribute);
-			return v == null ? defaultValue : v == "true";
-		}
-
-		public int GetAttributeIntValue(string namespaceURI, string attribute, int defaultValue)
-		{
-			var v = GetAttributeValue(namespaceURI, attribute);
-			return v != null && int.TryParse(v, out var i) ? i : defaultValue;
-		}
-
-		public float GetAttributeFloatValue(string namespaceURI, string attribute, float defaultValue)
-		{
-			var v = GetAttributeValue(namespaceURI, attribute);
-			return v != null && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : defaultValue;
-		}
-
-		public int GetAttributeResourceValue(string namespaceURI, string attribute, int defaultValue)
-		{
-			var v = GetAttributeValue(namespaceURI, attribute);
-			return ResourceIdOf(v) ?? defaultValue;
-		}
-
 		internal static int? ResourceIdOf(string v)
 		{
 			if (v == null || !v.StartsWith("@", StringComparison.Ordinal) || !v.Contains('/'))
@@ -577,10 +506,5 @@ namespace Android.StandIn
 			var kind = v.Substring(1, slash - 1).Replace("+", "");
 			return ResourceTable.IdOf(kind, v.Substring(slash + 1));
 		}
-
-		public int StyleAttribute => 0;
-		public string IdAttribute => Get("id");
-		public string ClassAttribute => Element.Attribute("class")?.Value;
-		public string PositionDescription => Element.Name.LocalName;
 	}
 }

@@ -169,17 +169,6 @@ namespace Android.StandIn
 			return null;
 		}
 
-		public static string FindFile(string type, string name)
-		{
-			foreach (var folder in Folders)
-			{
-				var path = Path.Combine(folder, type, name + ".xml");
-				if (File.Exists(path))
-					return path;
-			}
-			return null;
-		}
-
 		/// <summary>A value from values/*.xml: "string/name", "color/name", "dimen/name", "integer/name", "bool/name".</summary>
 		public static string Value(string kind, string name)
 		{
@@ -220,17 +209,6 @@ namespace Android.StandIn
 		}
 
 		private static string Unescape(string s) => s.Replace("\\n", "\n").Replace("\\'", "'").Replace("\\\"", "\"").Trim('"');
-
-		public static string String(int id)
-		{
-			foreach (var n in NamesOf("string", id))
-			{
-				var v = Value("string", n);
-				if (v != null)
-					return v;
-			}
-			throw new Content.Res.Resources.NotFoundException("String resource ID #0x" + id.ToString("x") + " (" + (NameOf("string", id) ?? "unknown") + ")");
-		}
 
 		public static Drawable Drawable(int id) => new BlankDrawable(NameOf("drawable", id) ?? NameOf("mipmap", id));
 	}

@@ -54,20 +54,6 @@ namespace Android.StandIn
 
 		public void Post(Action action, TimeSpan delay, object token = null) => Enqueue(_ => action(), null, delay, token);
 
-		public void RemoveCallbacks(object token)
-		{
-			lock (_gate)
-			{
-				for (var n = _items.First; n != null;)
-				{
-					var next = n.Next;
-					if (Equals(n.Value.Token, token))
-						_items.Remove(n);
-					n = next;
-				}
-			}
-		}
-
 		private void Enqueue(SendOrPostCallback d, object state, TimeSpan delay, object token)
 		{
 			lock (_gate)

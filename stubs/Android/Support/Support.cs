@@ -12,7 +12,6 @@ namespace Android.Support.V4.App
 	public class Fragment : AndroidX.Fragment.App.Fragment
 	{
 		public Fragment() { }
-		protected Fragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	/// <summary>Every fragment manager the stand-in makes is of this type, so it passes as both names.</summary>
@@ -27,34 +26,14 @@ namespace Android.Support.V4.App
 		internal FragmentTransaction(AndroidX.Fragment.App.FragmentManager manager) : base(manager) { }
 	}
 
-	public class FragmentActivity : AndroidX.Fragment.App.FragmentActivity
-	{
-		public FragmentActivity() { }
-		protected FragmentActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-	}
-
-	public class DialogFragment : AndroidX.Fragment.App.DialogFragment
-	{
-		public DialogFragment() { }
-		protected DialogFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-	}
-
 	public abstract class FragmentPagerAdapter : AndroidX.Fragment.App.FragmentPagerAdapter
 	{
 		protected FragmentPagerAdapter(AndroidX.Fragment.App.FragmentManager fm) : base(fm) { }
-		protected FragmentPagerAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public abstract class FragmentStatePagerAdapter : AndroidX.Fragment.App.FragmentStatePagerAdapter
 	{
 		protected FragmentStatePagerAdapter(AndroidX.Fragment.App.FragmentManager fm) : base(fm) { }
-		protected FragmentStatePagerAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-	}
-
-	public static class ActivityCompat
-	{
-		public static void RequestPermissions(Android.App.Activity activity, string[] permissions, int requestCode) => AndroidX.Core.App.ActivityCompat.RequestPermissions(activity, permissions, requestCode);
-		public static bool ShouldShowRequestPermissionRationale(Android.App.Activity activity, string permission) => false;
 	}
 }
 
@@ -77,7 +56,6 @@ namespace Android.Support.V4.Graphics.Drawable
 	{
 		public static Android.Graphics.Drawables.Drawable Wrap(Android.Graphics.Drawables.Drawable drawable) => AndroidX.Core.Graphics.Drawable.DrawableCompat.Wrap(drawable);
 		public static void SetTint(Android.Graphics.Drawables.Drawable drawable, int tint) => AndroidX.Core.Graphics.Drawable.DrawableCompat.SetTint(drawable, tint);
-		public static void SetTintList(Android.Graphics.Drawables.Drawable drawable, ColorStateList tint) => AndroidX.Core.Graphics.Drawable.DrawableCompat.SetTintList(drawable, tint);
 	}
 }
 
@@ -87,13 +65,6 @@ namespace Android.Support.V4.View
 	{
 		public ViewPager(Context context) : base(context) { }
 		public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected ViewPager(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-	}
-
-	public abstract class PagerAdapter : AndroidX.ViewPager.Widget.PagerAdapter
-	{
-		protected PagerAdapter() { }
-		protected PagerAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public interface INestedScrollingChild : AndroidX.Core.View.INestedScrollingChild { }
@@ -107,38 +78,20 @@ namespace Android.Support.V4.View
 	{
 		public static int GetActionMasked(Views.MotionEvent e) => AndroidX.Core.View.MotionEventCompat.GetActionMasked(e);
 	}
-
-	public static class ViewCompat
-	{
-		public const int LayoutDirectionLtr = 0;
-		public const int LayoutDirectionRtl = 1;
-		public static int GetLayoutDirection(Views.View view) => AndroidX.Core.View.ViewCompat.GetLayoutDirection(view);
-		public static void SetElevation(Views.View view, float elevation) => view.Elevation = elevation;
-	}
 }
 
 namespace Android.Support.V4.Util
 {
 	public class Pair : Java.Lang.Object
 	{
-		public Pair(Java.Lang.Object first, Java.Lang.Object second) { First = first; Second = second; }
-		public Java.Lang.Object First { get; }
-		public Java.Lang.Object Second { get; }
 	}
 }
 
 namespace Android.Support.V7.App
 {
-	public class AppCompatActivity : AndroidX.AppCompat.App.AppCompatActivity
-	{
-		public AppCompatActivity() { }
-		protected AppCompatActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-	}
-
 	public class AppCompatDialogFragment : AndroidX.AppCompat.App.AppCompatDialogFragment
 	{
 		public AppCompatDialogFragment() { }
-		protected AppCompatDialogFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class AlertDialog : AndroidX.AppCompat.App.AlertDialog
@@ -148,7 +101,6 @@ namespace Android.Support.V7.App
 		public new class Builder : AndroidX.AppCompat.App.AlertDialog.Builder
 		{
 			public Builder(Context context) : base(context) { }
-			public Builder(Context context, int themeResId) : base(context, themeResId) { }
 			internal override AndroidX.AppCompat.App.AlertDialog MakeDialog(Context context) => new AlertDialog(context);
 			public new AlertDialog Create() => (AlertDialog)base.Create();
 			public new AlertDialog Show() => (AlertDialog)base.Show();
@@ -161,7 +113,6 @@ namespace Android.Support.V7.View
 	public class ContextThemeWrapper : Android.Views.ContextThemeWrapper
 	{
 		public ContextThemeWrapper(Context @base, int themeResId) : base(@base, themeResId) { }
-		public ContextThemeWrapper(Context @base, Resources.Theme theme) : base(@base, theme) { }
 	}
 }
 
@@ -169,22 +120,12 @@ namespace Android.Support.V7.Widget
 {
 	public class Toolbar : AndroidX.AppCompat.Widget.Toolbar
 	{
-		public Toolbar(Context context) : base(context) { }
 		public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected Toolbar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class RecyclerView : AndroidX.RecyclerView.Widget.RecyclerView
 	{
-		public RecyclerView(Context context) : base(context) { }
 		public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected RecyclerView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-	}
-
-	public class LinearLayoutManager : AndroidX.RecyclerView.Widget.LinearLayoutManager
-	{
-		public LinearLayoutManager(Context context) : base(context) { }
-		public LinearLayoutManager(Context context, int orientation, bool reverseLayout) : base(context, orientation, reverseLayout) { }
 	}
 
 	public class CardView : AndroidX.CardView.Widget.CardView
@@ -192,7 +133,6 @@ namespace Android.Support.V7.Widget
 		public CardView(Context context) : base(context) { }
 		public CardView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public CardView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected CardView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class AppCompatButton : AndroidX.AppCompat.Widget.AppCompatButton
@@ -200,7 +140,6 @@ namespace Android.Support.V7.Widget
 		public AppCompatButton(Context context) : base(context) { }
 		public AppCompatButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public AppCompatButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected AppCompatButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class AppCompatTextView : AndroidX.AppCompat.Widget.AppCompatTextView
@@ -208,7 +147,6 @@ namespace Android.Support.V7.Widget
 		public AppCompatTextView(Context context) : base(context) { }
 		public AppCompatTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public AppCompatTextView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected AppCompatTextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class AppCompatEditText : AndroidX.AppCompat.Widget.AppCompatEditText
@@ -216,56 +154,28 @@ namespace Android.Support.V7.Widget
 		public AppCompatEditText(Context context) : base(context) { }
 		public AppCompatEditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public AppCompatEditText(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected AppCompatEditText(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class AppCompatImageView : AndroidX.AppCompat.Widget.AppCompatImageView
 	{
 		public AppCompatImageView(Context context) : base(context) { }
 		public AppCompatImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected AppCompatImageView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class AppCompatImageButton : AndroidX.AppCompat.Widget.AppCompatImageButton
 	{
 		public AppCompatImageButton(Context context) : base(context) { }
 		public AppCompatImageButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected AppCompatImageButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class AppCompatRadioButton : AndroidX.AppCompat.Widget.AppCompatRadioButton
 	{
-		public AppCompatRadioButton(Context context) : base(context) { }
-		public AppCompatRadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public AppCompatRadioButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-		protected AppCompatRadioButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-	}
-
-	public class AppCompatCheckBox : AndroidX.AppCompat.Widget.AppCompatCheckBox
-	{
-		public AppCompatCheckBox(Context context) : base(context) { }
-		public AppCompatCheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected AppCompatCheckBox(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-	}
-
-	public class AppCompatSeekBar : AndroidX.AppCompat.Widget.AppCompatSeekBar
-	{
-		public AppCompatSeekBar(Context context) : base(context) { }
-		public AppCompatSeekBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected AppCompatSeekBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class SwitchCompat : AndroidX.AppCompat.Widget.SwitchCompat
 	{
 		public SwitchCompat(Context context) : base(context) { }
-		public SwitchCompat(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected SwitchCompat(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-	}
-
-	public class SearchView : AndroidX.AppCompat.Widget.SearchView
-	{
-		public SearchView(Context context) : base(context) { }
-		public SearchView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 }
 
@@ -281,28 +191,21 @@ namespace Android.Support.Design.Widget
 {
 	public class TabLayout : Google.Android.Material.Tabs.TabLayout
 	{
-		public TabLayout(Context context) : base(context) { }
 		public TabLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected TabLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class FloatingActionButton : Google.Android.Material.FloatingActionButton.FloatingActionButton
 	{
-		public FloatingActionButton(Context context) : base(context) { }
 		public FloatingActionButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected FloatingActionButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class AppBarLayout : Google.Android.Material.AppBar.AppBarLayout
 	{
-		public AppBarLayout(Context context) : base(context) { }
 		public AppBarLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
 	public static class Snackbar
 	{
-		public const int LengthIndefinite = Google.Android.Material.Snackbar.Snackbar.LengthIndefinite;
-		public const int LengthShort = Google.Android.Material.Snackbar.Snackbar.LengthShort;
 		public const int LengthLong = Google.Android.Material.Snackbar.Snackbar.LengthLong;
 		public static Google.Android.Material.Snackbar.Snackbar Make(Views.View view, string text, int duration) => Google.Android.Material.Snackbar.Snackbar.Make(view, text, duration);
 	}

@@ -21,9 +21,7 @@ namespace DraveLix.Android
 	public interface IScanSession : IJavaObject
 	{
 		IList<Barcode> NewlyRecognizedCodes { get; }
-		IList<Barcode> AllRecognizedCodes { get; }
 		void StopScanning();
-		void PauseScanning();
 	}
 
 	/// <summary>The camera preview with the scanner; on the stand-in device no frames arrive, so DidScan is never called.</summary>
@@ -41,7 +39,6 @@ namespace DraveLix.Android
 		public void SetOnScanListener(IOnScanListener listener) => _listener = listener;
 		public void StartScanning() => IsScanning = true;
 		public void StopScanning() => IsScanning = false;
-		public void PauseScanning() => IsScanning = false;
 	}
 
 	public class ScanCase : Java.Lang.Object { }

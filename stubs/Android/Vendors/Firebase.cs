@@ -13,7 +13,6 @@ namespace Firebase.Messaging
 	{
 		public virtual void OnMessageReceived(RemoteMessage message) { }
 		public virtual void OnNewToken(string token) { }
-		public override IBinder OnBind(Intent intent) => null;
 	}
 
 	public class RemoteMessage : Java.Lang.Object
@@ -42,7 +41,6 @@ namespace Firebase.Iid
 	public class FirebaseInstanceIdService : Service
 	{
 		public virtual void OnTokenRefresh() { }
-		public override IBinder OnBind(Intent intent) => null;
 	}
 
 	public class FirebaseInstanceId : Java.Lang.Object
@@ -50,7 +48,6 @@ namespace Firebase.Iid
 		public static FirebaseInstanceId Instance { get; } = new FirebaseInstanceId();
 		private readonly Lazy<string> _token = new Lazy<string>(() => Guid.NewGuid().ToString("N"));
 		public string Token => _token.Value;
-		public string Id => null;
 	}
 }
 

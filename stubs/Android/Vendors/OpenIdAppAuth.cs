@@ -75,7 +75,6 @@ namespace OpenId.AppAuth
 			}
 
 			public Builder SetScope(string scope) { _r.Scope = scope; return this; }
-			public Builder SetState(string state) { _r.State = state; return this; }
 			public Builder SetAdditionalParameters(IDictionary<string, string> additionalParameters) { _r.AdditionalParameters = new Dictionary<string, string>(additionalParameters); return this; }
 			public AuthorizationRequest Build() => _r;
 		}
@@ -247,8 +246,6 @@ namespace OpenId.AppAuth
 			});
 		}
 
-		public void PerformAuthorizationRequest(AuthorizationRequest request, PendingIntent completedIntent) => PerformAuthorizationRequest(request, completedIntent, null, null);
-
 		/// <summary>Exchanges the code at the token endpoint (form post with the PKCE verifier).</summary>
 		public void PerformTokenRequest(TokenRequest request, Action<TokenResponse, AuthorizationException> callback)
 		{
@@ -283,13 +280,6 @@ namespace OpenId.AppAuth
 				global::Android.StandIn.Device.Loop.Post(() => callback(response, error), TimeSpan.Zero);
 			});
 		}
-
-		public void PerformTokenRequest(TokenRequest request, ITokenResponseCallback callback) => PerformTokenRequest(request, (r, e) => callback.OnTokenRequestCompleted(r, e));
-
-		public interface ITokenResponseCallback : IJavaObject
-		{
-			void OnTokenRequestCompleted(TokenResponse response, AuthorizationException ex);
-		}
 	}
 
 	public class CustomTabsIntent : Java.Lang.Object
@@ -314,17 +304,5 @@ namespace OpenId.AppAuth.Browser
 
 	public class BrowserDescriptor : Java.Lang.Object
 	{
-		public BrowserDescriptor(string packageName, ICollection<string> signatureHashes, string version, bool useCustomTab)
-		{
-			PackageName = packageName;
-			SignatureHashes = signatureHashes;
-			Version = version;
-			UseCustomTab = useCustomTab;
-		}
-
-		public string PackageName { get; }
-		public ICollection<string> SignatureHashes { get; }
-		public string Version { get; }
-		public bool UseCustomTab { get; }
 	}
 }

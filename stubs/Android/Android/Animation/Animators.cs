@@ -7,11 +7,6 @@ using Android.StandIn;
 
 namespace Android.Animation
 {
-	public interface ITimeInterpolator : IJavaObject
-	{
-		float GetInterpolation(float input);
-	}
-
 	public abstract class Animator : Java.Lang.Object
 	{
 		private readonly List<IAnimatorListener> _listeners = new List<IAnimatorListener>();
@@ -20,14 +15,8 @@ namespace Android.Animation
 		public event EventHandler AnimationEnd;
 		public event EventHandler AnimationCancel;
 
-		public virtual long Duration { get; set; } = 300;
 		public bool IsRunning { get; protected set; }
 		public bool IsStarted { get; protected set; }
-		public void AddListener(IAnimatorListener listener) => _listeners.Add(listener);
-		public void RemoveListener(IAnimatorListener listener) => _listeners.Remove(listener);
-		public virtual Animator SetDuration(long duration) { Duration = duration; return this; }
-		public virtual void SetInterpolator(ITimeInterpolator value) { }
-		public virtual void SetTarget(Java.Lang.Object target) { }
 
 		public virtual void Start()
 		{
@@ -51,23 +40,12 @@ namespace Android.Animation
 			AnimationCancel?.Invoke(this, EventArgs.Empty);
 		}
 
-		public virtual void End() { }
-
 		public interface IAnimatorListener : IJavaObject
 		{
 			void OnAnimationStart(Animator animation);
 			void OnAnimationEnd(Animator animation);
 			void OnAnimationCancel(Animator animation);
-			void OnAnimationRepeat(Animator animation);
 		}
-	}
-
-	public abstract class AnimatorListenerAdapter : Java.Lang.Object, Animator.IAnimatorListener
-	{
-		public virtual void OnAnimationStart(Animator animation) { }
-		public virtual void OnAnimationEnd(Animator animation) { }
-		public virtual void OnAnimationCancel(Animator animation) { }
-		public virtual void OnAnimationRepeat(Animator animation) { }
 	}
 
 	public class ValueAnimator : Animator
@@ -75,8 +53,6 @@ namespace Android.Animation
 		protected float[] Values = new float[0];
 
 		public event EventHandler<AnimatorUpdateEventArgs> Update;
-
-		public static ValueAnimator OfFloat(params float[] values) => new ValueAnimator { Values = values };
 
 
 
@@ -97,10 +73,6 @@ namespace Android.Animation
 
 		public static ObjectAnimator OfFloat(Java.Lang.Object target, string propertyName, params float[] values) => new ObjectAnimator { _target = target, _property = propertyName, Values = values };
 
-		public override void SetTarget(Java.Lang.Object target) => _target = target;
-
-		public new ObjectAnimator SetDuration(long duration) { Duration = duration; return this; }
-
 		protected override void Apply()
 		{
 			if (_target != null && Values.Length > 0)
@@ -111,16 +83,6 @@ namespace Android.Animation
 					p.SetValue(_target, Values[Values.Length - 1]);
 			}
 			base.Apply();
-		}
-	}
-
-	public sealed class AnimatorSet : Animator
-	{
-		private readonly List<Animator> _items = new List<Animator>();
-		protected override void Apply()
-		{
-			foreach (var a in _items)
-				a.Start();
 		}
 	}
 
@@ -137,6 +99,5 @@ namespace Android.Animation
 
 	public sealed class LayoutTransition : Java.Lang.Object
 	{
-		public void SetDuration(long duration) { }
 	}
 }

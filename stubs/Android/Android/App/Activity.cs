@@ -24,8 +24,6 @@ namespace Android.App
 
 		public Activity() : base(null, 0) { }
 
-		protected Activity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
 		internal Activity ResultTo { get; private set; }
 		internal AndroidX.Fragment.App.Fragment ResultToFragment { get; private set; }
 		internal int RequestCode { get; private set; } = -1;
@@ -72,10 +70,6 @@ namespace Android.App
 
 		public virtual MenuInflater MenuInflater => new MenuInflater(this);
 
-		public IWindowManager WindowManager => Device.WindowManager;
-
-		public ComponentName ComponentName => new ComponentName(this, GetType());
-
 
 		public virtual ActionBar ActionBar => _actionBar ?? (_actionBar = new ActionBar(this));
 
@@ -87,10 +81,6 @@ namespace Android.App
 		// An activity started with ClearTask roots a new task, even while the old one is still being torn down.
 		public bool IsTaskRoot => Device.Activities.FirstOrDefault() == this
 			|| Device.Activities.LastOrDefault(a => (a.Intent?.Flags & ActivityFlags.ClearTask) != 0) == this;
-
-		public Activity Parent => null;
-
-		public ScreenOrientation RequestedOrientation { get; set; }
 
 		public View CurrentFocus => Device.FocusedView != null && Device.FocusedView.RootView == _window?.DecorView ? Device.FocusedView : null;
 
@@ -105,14 +95,6 @@ namespace Android.App
 			}
 		}
 
-		public Java.Lang.ICharSequence TitleFormatted
-		{
-			get => new Java.Lang.String(Title);
-			set => Title = value?.ToString();
-		}
-
-		public void SetTitle(int titleId) => Title = GetString(titleId);
-
 		/// <summary>The action bar shows the activity's title.</summary>
 		internal virtual void ShowTitle(string title) { }
 
@@ -122,10 +104,6 @@ namespace Android.App
 
 		public virtual void SetContentView(View view) => Window.SetContentView(view);
 
-		public virtual void SetContentView(View view, ViewGroup.LayoutParams @params) => Window.SetContentView(view, @params);
-
-		public virtual void AddContentView(View view, ViewGroup.LayoutParams @params) => Window.AddContentView(view, @params);
-
 		public T FindViewById<T>(int id) where T : View => Window.FindViewById(id) as T;
 
 		public View FindViewById(int id) => Window.FindViewById(id);
@@ -133,10 +111,6 @@ namespace Android.App
 		public override void StartActivity(Intent intent) => Device.StartActivity(this, intent, -1);
 
 		public virtual void StartActivityForResult(Intent intent, int requestCode) => Device.StartActivity(this, intent, requestCode);
-
-		public virtual void StartActivityForResult(Intent intent, int requestCode, Bundle options) => StartActivityForResult(intent, requestCode);
-
-		internal void StartActivityForResult(Intent intent, int requestCode, AndroidX.Fragment.App.Fragment fragment) => Device.StartActivity(this, intent, requestCode, fragment);
 
 		public void SetResult(Result resultCode)
 		{
@@ -177,8 +151,6 @@ namespace Android.App
 				Device.Loop.Post(action, TimeSpan.Zero);
 		}
 
-		public void RunOnUiThread(Java.Lang.IRunnable action) => RunOnUiThread(action.Run);
-
 		public virtual void OnBackPressed()
 		{
 			foreach (var m in FragmentManagers().ToArray())
@@ -204,14 +176,6 @@ namespace Android.App
 		}
 
 		public virtual void InvalidateOptionsMenu() => _menuInvalid = true;
-
-		public void OpenOptionsMenu() => Device.OpenMenu = new PopupMenuState(OptionsMenu, i => OnMenuItemSelected(0, i), null);
-
-		public void CloseOptionsMenu()
-		{
-			if (Device.OpenMenu?.Menu == _optionsMenu)
-				Device.OpenMenu = null;
-		}
 
 		/// <summary>The options menu the host shows (null until built after resume).</summary>
 		public IMenu OptionsMenu
@@ -274,13 +238,6 @@ namespace Android.App
 			return false;
 		}
 
-		public void RegisterForContextMenu(View view)
-		{
-			view.LongClick += (s, e) => OpenContextMenu(view);
-		}
-
-		public void UnregisterForContextMenu(View view) { }
-
 		public virtual void OpenContextMenu(View view)
 		{
 			var menu = new ContextMenu(this);
@@ -294,8 +251,6 @@ namespace Android.App
 			Device.Loop.Post(() => OnRequestPermissionsResult(requestCode, permissions, permissions.Select(_ => Permission.Granted).ToArray()), TimeSpan.Zero);
 		}
 
-		public bool ShouldShowRequestPermissionRationale(string permission) => false;
-
 		public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
 
 		public virtual void OnConfigurationChanged(Configuration newConfig) { }
@@ -308,11 +263,7 @@ namespace Android.App
 
 		public virtual void OnWindowFocusChanged(bool hasFocus) { }
 
-		public virtual void OnUserInteraction() { }
-
 		public virtual void OnContentChanged() { }
-
-		public virtual void OnLowMemory() { }
 
 		public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e)
 		{
@@ -333,14 +284,6 @@ namespace Android.App
 				return true;
 			return e.Action == KeyEventActions.Down ? OnKeyDown(e.KeyCode, e) : OnKeyUp(e.KeyCode, e);
 		}
-
-		public virtual bool DispatchTouchEvent(MotionEvent ev)
-		{
-			OnUserInteraction();
-			return Window.DecorView.DispatchTouchEvent(ev) || OnTouchEvent(ev);
-		}
-
-		public virtual bool OnTouchEvent(MotionEvent e) => false;
 
 		// ---- lifecycle ----
 
@@ -385,13 +328,9 @@ namespace Android.App
 			Application.Dispatch(c => c.OnActivitySaveInstanceState(this, outState));
 		}
 
-		protected virtual void OnRestoreInstanceState(Bundle savedInstanceState) { }
-
 		protected virtual void OnNewIntent(Intent intent) { }
 
 		protected virtual void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data) { }
-
-		public virtual Java.Lang.Object OnRetainNonConfigurationInstance() => null;
 
 
 		internal void DeliverResult(int requestCode, Result resultCode, Intent data, AndroidX.Fragment.App.Fragment fragment)

@@ -19,15 +19,9 @@ namespace Android.App
 
 		public static new Context Context => Device.EnsureApplication();
 
-		public static Handler SynchronizationContext => new Handler(Looper.MainLooper);
-
 		public virtual void OnCreate() { }
 
 		public virtual void OnTerminate() { }
-
-		public virtual void OnLowMemory() { }
-
-		public virtual void OnTrimMemory(TrimMemory level) { }
 
 		public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => _callbacks.Add(callback);
 
@@ -51,25 +45,11 @@ namespace Android.App
 		}
 	}
 
-	public enum TrimMemory
-	{
-		Complete = 80,
-		Moderate = 60,
-		Background = 40,
-		UiHidden = 20,
-		RunningCritical = 15,
-		RunningLow = 10,
-		RunningModerate = 5,
-	}
-
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ApplicationAttribute : Attribute
 	{
 		public string Theme { get; set; }
 		public string Icon { get; set; }
-		public string Label { get; set; }
-		public bool Debuggable { get; set; }
-		public string Name { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -78,23 +58,15 @@ namespace Android.App
 		public bool MainLauncher { get; set; }
 		public string Label { get; set; }
 		public string Theme { get; set; }
-		public string Icon { get; set; }
-		public string Name { get; set; }
 		public bool NoHistory { get; set; }
-		public bool Exported { get; set; }
 		public ScreenOrientation ScreenOrientation { get; set; }
 		public ConfigChanges ConfigurationChanges { get; set; }
-		public LaunchMode LaunchMode { get; set; }
-		public bool ExcludeFromRecents { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ServiceAttribute : Attribute
 	{
 		public bool Exported { get; set; }
-		public bool Enabled { get; set; }
-		public string Name { get; set; }
-		public string Permission { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -102,8 +74,6 @@ namespace Android.App
 	{
 		public IntentFilterAttribute(string[] actions) { Actions = actions; }
 		public string[] Actions { get; }
-		public string[] Categories { get; set; }
-		public int Priority { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = true)]
@@ -111,22 +81,12 @@ namespace Android.App
 	{
 		public MetaDataAttribute(string name) { Name = name; }
 		public string Name { get; }
-		public string Value { get; set; }
 		public string Resource { get; set; }
-	}
-
-	public enum LaunchMode
-	{
-		Multiple = 0,
-		SingleTop = 1,
-		SingleTask = 2,
-		SingleInstance = 3,
 	}
 
 	public enum Result
 	{
 		Canceled = 0,
 		Ok = -1,
-		FirstUser = 1,
 	}
 }

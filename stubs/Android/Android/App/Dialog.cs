@@ -29,15 +29,6 @@ namespace Android.App
 			Context = context;
 		}
 
-		protected Dialog(Context context, bool cancelable, EventHandler cancelHandler) : this(context)
-		{
-			Cancelable = cancelable;
-			if (cancelHandler != null)
-				CancelEvent += cancelHandler;
-		}
-
-		protected Dialog(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
 		public event EventHandler DismissEvent;
 		public event EventHandler CancelEvent;
 		public event EventHandler ShowEvent;
@@ -45,34 +36,22 @@ namespace Android.App
 
 		public Context Context { get; }
 		public Window Window => _window ?? (_window = new Window(Context));
-		public LayoutInflater LayoutInflater => LayoutInflater.From(Context);
 		public bool IsShowing { get; private set; }
 		internal bool Cancelable { get; private set; } = true;
 		internal bool CanceledOnTouchOutside { get; private set; } = true;
 		public Activity OwnerActivity { get; private set; }
-		public View CurrentFocus => Window.CurrentFocus;
 		public string TitleText { get; private set; }
 
 		public void SetOwnerActivity(Activity activity) => OwnerActivity = activity;
 
 		public virtual void SetTitle(string title) => TitleText = title;
-		public virtual void SetTitle(Java.Lang.ICharSequence title) => SetTitle(title?.ToString());
-		public virtual void SetTitle(int titleId) => SetTitle(Context.GetString(titleId));
-		public void SetContentView(int layoutResID) => Window.SetContentView(layoutResID);
 		public void SetContentView(View view) => Window.SetContentView(view);
-		public void SetContentView(View view, ViewGroup.LayoutParams @params) => Window.SetContentView(view, @params);
-		public void AddContentView(View view, ViewGroup.LayoutParams @params) => Window.AddContentView(view, @params);
-		public T FindViewById<T>(int id) where T : View => Window.FindViewById(id) as T;
-		public View FindViewById(int id) => Window.FindViewById(id);
 		public void SetCancelable(bool flag) => Cancelable = flag;
 		public void SetCanceledOnTouchOutside(bool cancel) => CanceledOnTouchOutside = cancel;
 		public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => _dismissListener = listener;
 		public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => _cancelListener = listener;
-		public void SetOnShowListener(IDialogInterfaceOnShowListener listener) => _showListener = listener;
 		public void SetOnKeyListener(IDialogInterfaceOnKeyListener listener) => _keyListener = listener;
 		public void SetDismissMessage(Message msg) => _dismissMessage = msg;
-		public bool RequestWindowFeature(int featureId) => true;
-		public bool RequestWindowFeature(WindowFeatures featureId) => true;
 
 		protected virtual void OnCreate(Bundle savedInstanceState) { }
 		protected virtual void OnStart() { }
@@ -174,12 +153,6 @@ namespace Android.App
 		public KeyEvent Event { get; }
 	}
 
-	public class DialogMultiChoiceClickEventArgs : DialogClickEventArgs
-	{
-		public DialogMultiChoiceClickEventArgs(int which, bool isChecked) : base(which) { IsChecked = isChecked; }
-		public bool IsChecked { get; }
-	}
-
 	/// <summary>The views of an alert dialog: title, message, custom view, item list and three buttons.</summary>
 	internal sealed class AlertController
 	{
@@ -203,7 +176,6 @@ namespace Android.App
 		public int CheckedItem { get; set; } = -1;
 		public ChoiceMode ChoiceMode { get; set; }
 		public bool[] CheckedItems { get; set; }
-		public ListView ListView => _list;
 
 		public void SetButton(int which, string text, Action<int> click) => _buttons[which] = (text, click);
 
@@ -353,23 +325,17 @@ namespace Android.App
 			Controller = new AlertController(this);
 		}
 
-		protected AlertDialog(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
 		internal static AlertDialog Make(Context context) => new AlertDialog(context);
 
 		public Button GetButton(int whichButton) => Controller.GetButton(whichButton);
-		public ListView ListView => Controller.ListView;
 		public void SetMessage(string message) => Controller.UpdateMessage(message);
-		public void SetMessage(Java.Lang.ICharSequence message) => SetMessage(message?.ToString());
 		public override void SetTitle(string title)
 		{
 			base.SetTitle(title);
 			Controller.UpdateTitle(title);
 		}
 		public void SetView(View view) => Controller.View = view;
-		public void SetIcon(int resId) { }
 		public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => Controller.SetButton(whichButton, text, w => handler?.Invoke(this, new DialogClickEventArgs(w)));
-		public void SetButton(int whichButton, string text, IDialogInterfaceOnClickListener listener) => Controller.SetButton(whichButton, text, w => listener?.OnClick(this, w));
 
 		protected override void OnCreate(Bundle savedInstanceState)
 		{
@@ -388,81 +354,15 @@ namespace Android.App
 				_p = new AlertController.Params { Context = context };
 			}
 
-			public Context Context => _p.Context;
-
 			public Builder SetTitle(string title) { _p.Title = title; return this; }
-			public Builder SetTitle(int titleId) => SetTitle(_p.Context.GetString(titleId));
-			public Builder SetTitle(Java.Lang.ICharSequence title) => SetTitle(title?.ToString());
 			public Builder SetMessage(string message) { _p.Message = message; return this; }
-			public Builder SetMessage(int messageId) => SetMessage(_p.Context.GetString(messageId));
-			public Builder SetMessage(Java.Lang.ICharSequence message) => SetMessage(message?.ToString());
-			public Builder SetIcon(int iconId) => this;
-			public Builder SetIcon(Graphics.Drawables.Drawable icon) => this;
 			public Builder SetView(View view) { _p.View = view; return this; }
-			public Builder SetView(int layoutResId) { _p.ViewLayout = layoutResId; return this; }
-			public Builder SetCancelable(bool cancelable) { _p.Cancelable = cancelable; return this; }
 			public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogInterface.ButtonPositive, text, handler);
-			public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogInterface.ButtonPositive, _p.Context.GetString(textId), handler);
-			public Builder SetPositiveButton(string text, IDialogInterfaceOnClickListener listener) => Button(DialogInterface.ButtonPositive, text, listener);
 			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogInterface.ButtonNegative, text, handler);
-			public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogInterface.ButtonNegative, _p.Context.GetString(textId), handler);
-			public Builder SetNegativeButton(string text, IDialogInterfaceOnClickListener listener) => Button(DialogInterface.ButtonNegative, text, listener);
-			public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogInterface.ButtonNeutral, text, handler);
-			public Builder SetNeutralButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogInterface.ButtonNeutral, _p.Context.GetString(textId), handler);
-			public Builder SetNeutralButton(string text, IDialogInterfaceOnClickListener listener) => Button(DialogInterface.ButtonNeutral, text, listener);
-
-			public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler)
-			{
-				_p.Items(items, Android.Resource.Layout.SimpleListItem1);
-				_p.ItemClick = w => handler?.Invoke(_dialog, new DialogClickEventArgs(w));
-				return this;
-			}
-
-			public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler)
-			{
-				_p.Items(items, Android.Resource.Layout.SimpleListItemSingleChoice);
-				_p.CheckedItem = checkedItem;
-				_p.ChoiceMode = ChoiceMode.Single;
-				_p.DismissOnItemClick = false;
-				_p.ItemClick = w => handler?.Invoke(_dialog, new DialogClickEventArgs(w));
-				return this;
-			}
-
-			public Builder SetMultiChoiceItems(string[] items, bool[] checkedItems, EventHandler<DialogMultiChoiceClickEventArgs> handler)
-			{
-				_p.Items(items, Android.Resource.Layout.SimpleListItemMultipleChoice);
-				_p.CheckedItems = checkedItems;
-				_p.ChoiceMode = ChoiceMode.Multiple;
-				_p.DismissOnItemClick = false;
-				_p.ItemClick = w =>
-				{
-					if (checkedItems != null)
-						checkedItems[w] = !checkedItems[w];
-					handler?.Invoke(_dialog, new DialogMultiChoiceClickEventArgs(w, checkedItems?[w] ?? true));
-				};
-				return this;
-			}
-
-			public Builder SetAdapter(IListAdapter adapter, EventHandler<DialogClickEventArgs> handler)
-			{
-				_p.Adapter = adapter;
-				_p.ItemClick = w => handler?.Invoke(_dialog, new DialogClickEventArgs(w));
-				return this;
-			}
-
-			public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener l) { _p.DismissListener = l; return this; }
-			public Builder SetOnCancelListener(IDialogInterfaceOnCancelListener l) { _p.CancelListener = l; return this; }
-			public Builder SetOnKeyListener(IDialogInterfaceOnKeyListener l) { _p.KeyListener = l; return this; }
 
 			private Builder Button(int which, string text, EventHandler<DialogClickEventArgs> handler)
 			{
 				_p.Buttons[which] = (text, w => handler?.Invoke(_dialog, new DialogClickEventArgs(w)));
-				return this;
-			}
-
-			private Builder Button(int which, string text, IDialogInterfaceOnClickListener listener)
-			{
-				_p.Buttons[which] = (text, w => listener?.OnClick(_dialog, w));
 				return this;
 			}
 
@@ -487,14 +387,8 @@ namespace Android.App
 	public class ProgressDialog : AlertDialog
 	{
 		public ProgressDialog(Context context) : base(context) { }
-		public ProgressDialog(Context context, int theme) : base(context, theme) { }
 
 		public bool Indeterminate { get; set; }
-		public int Max { get; set; } = 100;
-		public int Progress { get; set; }
-		public void SetMessage(string message, bool dummy) => SetMessage(message);
-
-		public static ProgressDialog Show(Context context, string title, string message) => Show(context, title, message, false, false);
 
 		public static ProgressDialog Show(Context context, string title, string message, bool indeterminate) => Show(context, title, message, indeterminate, false);
 
@@ -507,12 +401,6 @@ namespace Android.App
 			d.Show();
 			return d;
 		}
-	}
-
-	public enum ProgressDialogStyle
-	{
-		Spinner = 0,
-		Horizontal = 1,
 	}
 
 	public class DatePickerDialog : AlertDialog
@@ -528,14 +416,6 @@ namespace Android.App
 			Init();
 		}
 
-		public DatePickerDialog(Context context, EventHandler<DateSetEventArgs> callBack, int year, int monthOfYear, int dayOfMonth) : base(context)
-		{
-			_handler = callBack;
-			DatePicker = new DatePicker(context);
-			DatePicker.UpdateDate(year, monthOfYear, dayOfMonth);
-			Init();
-		}
-
 		private void Init()
 		{
 			SetView(DatePicker);
@@ -548,7 +428,6 @@ namespace Android.App
 		}
 
 		public DatePicker DatePicker { get; }
-		public void UpdateDate(int year, int month, int dayOfMonth) => DatePicker.UpdateDate(year, month, dayOfMonth);
 
 		public interface IOnDateSetListener : IJavaObject
 		{
@@ -562,7 +441,6 @@ namespace Android.App
 			public int Year { get; }
 			public int MonthOfYear { get; }
 			public int DayOfMonth { get; }
-			public DateTime Date => new DateTime(Year, MonthOfYear + 1, DayOfMonth);
 		}
 	}
 
@@ -579,13 +457,6 @@ namespace Android.App
 			Init();
 		}
 
-		public TimePickerDialog(Context context, EventHandler<TimeSetEventArgs> callBack, int hourOfDay, int minute, bool is24HourView) : base(context)
-		{
-			_handler = callBack;
-			_picker = new TimePicker(context) { Hour = hourOfDay, Minute = minute };
-			Init();
-		}
-
 		private void Init()
 		{
 			SetView(_picker);
@@ -595,12 +466,6 @@ namespace Android.App
 				_handler?.Invoke(this, new TimeSetEventArgs(_picker, _picker.Hour, _picker.Minute));
 			});
 			SetButton(DialogInterface.ButtonNegative, Android.Resource.String.Text("Cancel"), (s, e) => Cancel());
-		}
-
-		public void UpdateTime(int hourOfDay, int minuteOfHour)
-		{
-			_picker.Hour = hourOfDay;
-			_picker.Minute = minuteOfHour;
 		}
 
 		public interface IOnTimeSetListener : IJavaObject

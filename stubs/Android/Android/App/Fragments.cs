@@ -7,17 +7,12 @@ namespace Android.App
 	public class Fragment : AndroidX.Fragment.App.Fragment
 	{
 		public Fragment() { }
-		protected Fragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-		public new Activity Activity => Manager?.Host;
-		public new FragmentManager FragmentManager => Manager as FragmentManager;
 	}
 
 	public class DialogFragment : AndroidX.Fragment.App.DialogFragment
 	{
 		public DialogFragment() { }
-		protected DialogFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 		public new Activity Activity => Manager?.Host;
-		public new FragmentManager FragmentManager => Manager as FragmentManager;
 	}
 
 	/// <summary>Also a Support fragment manager, so it passes wherever the stand-in's managers go.</summary>

@@ -9,13 +9,6 @@ namespace Android.Content
 {
 	public interface IDialogInterface : IJavaObject
 	{
-		void Cancel();
-		void Dismiss();
-	}
-
-	public interface IDialogInterfaceOnClickListener : IJavaObject
-	{
-		void OnClick(IDialogInterface dialog, int which);
 	}
 
 	public interface IDialogInterfaceOnKeyListener : IJavaObject
@@ -61,7 +54,6 @@ namespace Android.Content
 	public abstract class BroadcastReceiver : Java.Lang.Object
 	{
 		protected BroadcastReceiver() { }
-		protected BroadcastReceiver(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 		public abstract void OnReceive(Context context, Intent intent);
 	}
 
@@ -70,8 +62,6 @@ namespace Android.Content
 	{
 		public bool Enabled { get; set; }
 		public bool Exported { get; set; }
-		public string Name { get; set; }
-		public string Permission { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -82,14 +72,6 @@ namespace Android.Content
 		public bool Exported { get; set; }
 		public bool GrantUriPermissions { get; set; }
 		public string Name { get; set; }
-	}
-
-	public class IntentFilter : Java.Lang.Object
-	{
-		private readonly System.Collections.Generic.List<string> _actions = new System.Collections.Generic.List<string>();
-		public IntentFilter() { }
-		public IntentFilter(string action) { _actions.Add(action); }
-		internal bool Matches(Intent intent) => _actions.Contains(intent.Action);
 	}
 
 	/// <summary>Opens file: and content: uris as the files they stand for on the stand-in device.</summary>
@@ -114,8 +96,6 @@ namespace Android.Content
 
 		public ParcelFileDescriptor OpenFileDescriptor(Net.Uri uri, string mode) => new ParcelFileDescriptor(PathOf(uri));
 
-		public string GetType(Net.Uri uri) => Webkit.MimeTypeMap.Singleton.GetMimeTypeFromExtension(Path.GetExtension(uri.Path ?? "").TrimStart('.'));
-
 		/// <summary>The columns a file answers: _data (its path), _size, _display_name.</summary>
 		public ICursor Query(Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) => new FileCursor(PathOf(uri), projection);
 
@@ -131,11 +111,8 @@ namespace Android.Content
 				_columns = projection ?? new[] { "_data", "_size", "_display_name" };
 			}
 
-			public int Count => 1;
 			public bool MoveToFirst() { _position = 0; return true; }
-			public bool MoveToNext() => ++_position == 0;
 			public int GetColumnIndex(string columnName) => Array.IndexOf(_columns, columnName);
-			public int GetColumnIndexOrThrow(string columnName) => GetColumnIndex(columnName) is int i && i >= 0 ? i : throw new Java.Lang.IllegalArgumentException("column '" + columnName + "' does not exist");
 			public string GetString(int columnIndex)
 			{
 				switch (_columns[columnIndex])
@@ -147,15 +124,11 @@ namespace Android.Content
 				}
 			}
 			public long GetLong(int columnIndex) => long.TryParse(GetString(columnIndex), out var l) ? l : 0;
-			public int GetInt(int columnIndex) => (int)GetLong(columnIndex);
-			public bool IsNull(int columnIndex) => GetString(columnIndex) == null;
 			public void Close() { }
 		}
 	}
 
 	public abstract class ContentProvider : Java.Lang.Object
 	{
-		public Context Context => StandIn.Device.EnsureApplication();
-		public abstract bool OnCreate();
 	}
 }

@@ -23,7 +23,6 @@ namespace Android.Content
 		public const string ConnectivityService = "connectivity";
 		public const string LocationService = "location";
 		public const string AudioService = "audio";
-		public const string ActivityService = "activity";
 
 		protected Context() { }
 		protected Context(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
@@ -35,15 +34,10 @@ namespace Android.Content
 		public virtual PackageManager PackageManager => PackageManager.Instance;
 		public virtual ContentResolver ContentResolver => ContentResolver.Instance;
 		public virtual ApplicationInfo ApplicationInfo => ApplicationInfo.Instance;
-		public virtual Looper MainLooper => Looper.MainLooper;
 		public virtual Java.IO.File FilesDir => Folder("files");
 		public virtual Java.IO.File CacheDir => Folder("cache");
-		public virtual Java.IO.File DataDir => new Java.IO.File(Device.DataDir);
 
 		public virtual Java.IO.File GetExternalFilesDir(string type) => Folder(type == null ? "external/files" : "external/files/" + type);
-
-
-		public virtual Java.IO.File GetDatabasePath(string name) => new Java.IO.File(Path.Combine(Folder("databases").AbsolutePath, name));
 
 		internal static Java.IO.File Folder(string relative)
 		{
@@ -56,20 +50,6 @@ namespace Android.Content
 		public virtual Java.Lang.Object GetSystemService(string name) => Device.SystemService(name, this);
 
 		public virtual void StartActivity(Intent intent) => Device.StartActivity(null, intent, -1);
-
-		public virtual void StartActivity(Intent intent, Bundle options) => StartActivity(intent);
-
-
-
-
-
-
-
-		public string GetString(int resId) => Resources.GetString(resId);
-
-		public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
-
-		public Java.Lang.ICharSequence GetTextFormatted(int resId) => Resources.GetTextFormatted(resId);
 
 		public Drawable GetDrawable(int id) => Resources.GetDrawable(id);
 
@@ -86,23 +66,6 @@ namespace Android.Content
 		public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => new TypedArray(set, attrs);
 
 		public virtual Permission CheckSelfPermission(string permission) => Permission.Granted;
-
-
-		public virtual Stream OpenFileOutput(string name, FileCreationMode mode) =>
-			new FileStream(Path.Combine(FilesDir.AbsolutePath, name), mode == FileCreationMode.Append ? FileMode.Append : FileMode.Create);
-
-		public virtual Stream OpenFileInput(string name) => File.OpenRead(Path.Combine(FilesDir.AbsolutePath, name));
-
-		public virtual bool DeleteFile(string name)
-		{
-			var path = Path.Combine(FilesDir.AbsolutePath, name);
-			if (!File.Exists(path))
-				return false;
-			File.Delete(path);
-			return true;
-		}
-
-		public virtual void SetTheme(int resid) { }
 
 		internal Activity FindActivity()
 		{
@@ -130,12 +93,5 @@ namespace Android.Content
 		protected virtual void AttachBaseContext(Context @base) => _base = @base;
 
 		internal void Attach(Context @base) => AttachBaseContext(@base);
-	}
-
-	public enum FileCreationMode
-	{
-		Private = 0,
-		Append = 0x8000,
-		MultiProcess = 4,
 	}
 }

@@ -32,8 +32,6 @@ namespace Android.Graphics
 
 		public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap(width, height, config, null);
 
-		public static Bitmap CreateBitmap(Bitmap source) => new Bitmap(source.Width, source.Height, source._config, source._encoded);
-
 		public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height) => new Bitmap(width, height, source._config, x == 0 && y == 0 && width == source.Width && height == source.Height ? source._encoded : null);
 
 		public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter) => CreateBitmap(source, x, y, width, height);

@@ -9,7 +9,6 @@ namespace Android.Graphics
 		private int _argb;
 
 		public Color(int argb) { _argb = argb; }
-		public Color(long argb) { _argb = unchecked((int)argb); }
 		public Color(int r, int g, int b) : this(r, g, b, 255) { }
 		public Color(int r, int g, int b, int a) { _argb = unchecked((a & 255) << 24 | (r & 255) << 16 | (g & 255) << 8 | (b & 255)); }
 
@@ -54,7 +53,5 @@ namespace Android.Graphics
 		public static Color LightGreen => new Color(unchecked((int)0xff90ee90));
 		public static Color ForestGreen => new Color(unchecked((int)0xff228b22));
 		public static Color Purple => new Color(unchecked((int)0xff800080));
-		public static Color DarkRed => new Color(unchecked((int)0xff8b0000));
-		public static Color DarkOrange => new Color(unchecked((int)0xffff8c00));
 	}
 }

@@ -89,45 +89,17 @@ namespace Android.Media
 	/// <summary>Keeps its state (prepared, playing, looping); there is no sound on the stand-in device.</summary>
 	public class MediaPlayer : Java.Lang.Object
 	{
-		public event EventHandler Completion;
-		public event EventHandler Prepared;
-
 		public bool IsPlaying { get; private set; }
 		public bool Looping { get; set; }
-		public int Duration => 0;
-		public int CurrentPosition => 0;
 		public void SetDataSource(MediaDataSource dataSource) { }
-		public void SetDataSource(string path) { }
-		public void SetDataSource(Content.Context context, Net.Uri uri) { }
 		public void Prepare() { }
 		public void Start() => IsPlaying = true;
-		public void Pause() => IsPlaying = false;
 		public void Stop() => IsPlaying = false;
 		public void Reset() => IsPlaying = false;
-		public void Release() => IsPlaying = false;
 	}
-
-	public class AudioAttributes : Java.Lang.Object { }
 
 	public class AudioManager : Java.Lang.Object
 	{
 		internal static readonly AudioManager Instance = new AudioManager();
-		public Mode Mode { get; set; }
-		public RingerMode RingerMode { get; set; } = RingerMode.Normal;
-	}
-
-	public enum Mode
-	{
-		Normal = 0,
-		Ringtone = 1,
-		InCall = 2,
-		InCommunication = 3,
-	}
-
-	public enum RingerMode
-	{
-		Silent = 0,
-		Vibrate = 1,
-		Normal = 2,
 	}
 }

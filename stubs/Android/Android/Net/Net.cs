@@ -18,16 +18,11 @@ namespace Android.Net
 
 		public static Uri FromParts(string scheme, string ssp, string fragment) => new StringUri(scheme + ":" + ssp + (fragment != null ? "#" + fragment : ""));
 
-		public static readonly Uri Empty = new StringUri("");
-
 		public abstract string Scheme { get; }
-		public abstract string Host { get; }
 		public abstract string Path { get; }
 		public abstract string Query { get; }
 		public abstract string Fragment { get; }
 		public abstract string Authority { get; }
-		public abstract string SchemeSpecificPart { get; }
-		public abstract int Port { get; }
 		public string LastPathSegment => PathSegments.LastOrDefault();
 		public IList<string> PathSegments => (Path ?? "").Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Select(System.Uri.UnescapeDataString).ToList();
 
@@ -63,8 +58,6 @@ namespace Android.Net
 
 			public override string Scheme => _value.IndexOf(':') is int i && i > 0 && !_value.Substring(0, i).Contains('/') ? _value.Substring(0, i) : null;
 			public override string Authority => AuthorityAndPath?.Split('/')[0];
-			public override string Host => Authority?.Split('@').Last().Split(':')[0];
-			public override int Port => Authority != null && Authority.Split('@').Last().Split(':') is string[] p && p.Length > 1 && int.TryParse(p[1], out var port) ? port : -1;
 			public override string Path
 			{
 				get
@@ -77,7 +70,6 @@ namespace Android.Net
 			}
 			public override string Query => Hier.IndexOf('?') is int i && i >= 0 ? Hier.Substring(i + 1) : null;
 			public override string Fragment => Rest.IndexOf('#') is int i && i >= 0 ? Rest.Substring(i + 1) : null;
-			public override string SchemeSpecificPart => Hier;
 			public override string ToString() => _value;
 		}
 
@@ -85,8 +77,6 @@ namespace Android.Net
 		{
 			private string _scheme, _authority, _path = "", _fragment;
 			private readonly List<string> _query = new List<string>();
-
-			public Builder() { }
 
 			internal Builder(string uri)
 			{
@@ -99,11 +89,7 @@ namespace Android.Net
 				_fragment = u.Fragment;
 			}
 
-			public Builder Scheme(string scheme) { _scheme = scheme; return this; }
-			public Builder Authority(string authority) { _authority = authority; return this; }
-			public Builder Path(string path) { _path = path; return this; }
 			public Builder AppendQueryParameter(string key, string value) { _query.Add(System.Uri.EscapeDataString(key) + "=" + System.Uri.EscapeDataString(value ?? "")); return this; }
-			public Builder Fragment(string fragment) { _fragment = fragment; return this; }
 
 			public Uri Build() => Parse((_scheme != null ? _scheme + ":" : "") + (_authority != null ? "//" + _authority : "") + _path + (_query.Count > 0 ? "?" + string.Join("&", _query) : "") + (_fragment != null ? "#" + _fragment : ""));
 
@@ -121,7 +107,5 @@ namespace Android.Net
 	public class NetworkInfo : Java.Lang.Object
 	{
 		public bool IsConnected => true;
-		public bool IsConnectedOrConnecting => true;
-		public bool IsAvailable => true;
 	}
 }

@@ -16,12 +16,8 @@ namespace Android.OS
 			PutAll(b);
 		}
 
-		public bool IsEmpty => _values.Count == 0;
-		public int Size() => _values.Count;
-		public ICollection<string> KeySet() => _values.Keys;
 		public bool ContainsKey(string key) => _values.ContainsKey(key);
 		public void Remove(string key) => _values.Remove(key);
-		public void Clear() => _values.Clear();
 
 		public void PutAll(Bundle b)
 		{
@@ -32,8 +28,6 @@ namespace Android.OS
 		}
 
 		internal void Put(string key, object value) => _values[key] = value;
-
-		internal object Raw(string key) => _values.TryGetValue(key, out var v) ? v : null;
 
 		private T Read<T>(string key, T defaultValue) => _values.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
 
@@ -54,32 +48,17 @@ namespace Android.OS
 
 		public void PutString(string key, string value) => _values[key] = value;
 		public string GetString(string key) => Read<string>(key, null);
-		public string GetString(string key, string defaultValue) => _values.TryGetValue(key, out var v) ? v as string : defaultValue;
 		public void PutInt(string key, int value) => _values[key] = value;
 		public int GetInt(string key) => Read(key, 0);
 		public int GetInt(string key, int defaultValue) => Read(key, defaultValue);
-		public void PutLong(string key, long value) => _values[key] = value;
-		public long GetLong(string key) => Read(key, 0L);
-		public long GetLong(string key, long defaultValue) => Read(key, defaultValue);
 		public void PutBoolean(string key, bool value) => _values[key] = value;
 		public bool GetBoolean(string key) => Read(key, false);
-		public bool GetBoolean(string key, bool defaultValue) => Read(key, defaultValue);
-		public void PutDouble(string key, double value) => _values[key] = value;
-		public double GetDouble(string key) => Read(key, 0d);
-		public double GetDouble(string key, double defaultValue) => Read(key, defaultValue);
-		public void PutFloat(string key, float value) => _values[key] = value;
-		public float GetFloat(string key) => Read(key, 0f);
-		public float GetFloat(string key, float defaultValue) => Read(key, defaultValue);
 		public void PutStringArray(string key, string[] value) => _values[key] = value;
 		public string[] GetStringArray(string key) => Read<string[]>(key, null);
 		public void PutStringArrayList(string key, IList<string> value) => _values[key] = value;
 		public IList<string> GetStringArrayList(string key) => Read<IList<string>>(key, null);
-		public void PutBundle(string key, Bundle value) => _values[key] = value;
-		public Bundle GetBundle(string key) => Read<Bundle>(key, null);
 		public void PutParcelable(string key, IParcelable value) => _values[key] = value;
 		public IParcelable GetParcelable(string key) => Read<IParcelable>(key, null);
-		public void PutSerializable(string key, Java.IO.ISerializable value) => _values[key] = value;
-		public Java.IO.ISerializable GetSerializable(string key) => Read<Java.IO.ISerializable>(key, null);
 
 		public void WriteToParcel(Parcel dest, ParcelableWriteFlags flags) { }
 		public int DescribeContents() => 0;
@@ -91,17 +70,10 @@ namespace Android.OS
 		void WriteToParcel(Parcel dest, ParcelableWriteFlags flags);
 	}
 
-	public interface IParcelableCreator : IJavaObject
-	{
-		Java.Lang.Object CreateFromParcel(Parcel source);
-		Java.Lang.Object[] NewArray(int size);
-	}
-
 	[Flags]
 	public enum ParcelableWriteFlags
 	{
 		None = 0,
-		ReturnValue = 1,
 	}
 
 	/// <summary>A parcel is a queue of values written and read in order.</summary>
@@ -109,19 +81,7 @@ namespace Android.OS
 	{
 		private readonly Queue<object> _values = new Queue<object>();
 
-		public static Parcel Obtain() => new Parcel();
-		public void Recycle() => _values.Clear();
 		public void WriteString(string value) => _values.Enqueue(value);
 		public void WriteList(System.Collections.IList value) => _values.Enqueue(value);
-		public void ReadList(System.Collections.IList outVal, Java.Lang.ClassLoader loader)
-		{
-			foreach (var o in (System.Collections.IList)_values.Dequeue())
-				outVal.Add(o);
-		}
-		public void ReadStringList(IList<string> list)
-		{
-			foreach (var s in (IList<string>)_values.Dequeue())
-				list.Add(s);
-		}
 	}
 }

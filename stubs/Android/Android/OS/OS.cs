@@ -8,86 +8,39 @@ namespace Android.OS
 {
 	public enum BuildVersionCodes
 	{
-		Base = 1,
-		Kitkat = 19,
-		Lollipop = 21,
 		LollipopMr1 = 22,
 		M = 23,
-		N = 24,
-		NMr1 = 25,
-		O = 26,
-		OMr1 = 27,
-		P = 28,
 		Q = 29,
-		R = 30,
-		S = 31,
-		Tiramisu = 33,
 	}
 
 	public static class Build
 	{
 		public const string Manufacturer = "StandIn";
 		public const string Model = "StandIn Phone";
-		public const string Device = "standin";
-		public const string Id = "STANDIN";
 
 		public static class VERSION
 		{
 			public static BuildVersionCodes SdkInt => BuildVersionCodes.Q;
 			public const string Release = "10";
-			public const int Sdk = 29;
 		}
 	}
 
 	public sealed class Looper : Java.Lang.Object
 	{
 		public static Looper MainLooper { get; } = new Looper();
-
-		public static Looper MyLooper() => StandIn.Device.Loop.IsUiThread ? MainLooper : null;
-
-		public static void Prepare() { }
-
-		public Java.Lang.Thread Thread => null;
 	}
 
 	public class Handler : Java.Lang.Object
 	{
 		private readonly Action<Message> _callback;
 
-		public Handler() { }
-
 		public Handler(Looper looper) { }
-
-		public Handler(Action<Message> handler)
-		{
-			_callback = handler;
-		}
-
-		public Handler(Looper looper, Action<Message> handler) : this(handler) { }
-
-		protected Handler(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-		public Looper Looper => Looper.MainLooper;
 
 		public bool Post(Action action)
 		{
 			StandIn.Device.Loop.Post(action, TimeSpan.Zero, this);
 			return true;
 		}
-
-		public bool Post(Java.Lang.IRunnable r) => Post(r.Run);
-
-		public bool PostDelayed(Action action, long delayMillis)
-		{
-			StandIn.Device.Loop.Post(action, TimeSpan.FromMilliseconds(delayMillis), this);
-			return true;
-		}
-
-		public bool PostDelayed(Java.Lang.IRunnable r, long delayMillis) => PostDelayed(r.Run, delayMillis);
-
-		public void RemoveCallbacks(Action action) => StandIn.Device.Loop.RemoveCallbacks(this);
-
-		public void RemoveCallbacks(Java.Lang.IRunnable r) => StandIn.Device.Loop.RemoveCallbacks(this);
 
 
 		public bool SendMessage(Message msg) => SendMessageDelayed(msg, 0);
@@ -120,7 +73,6 @@ namespace Android.OS
 		public Java.Lang.Object Obj { get; set; }
 		public Handler Target { get; set; }
 		public Bundle Data { get; set; }
-		public static Message Obtain() => new Message();
 		public static Message Obtain(Message orig) => new Message { What = orig.What, Arg1 = orig.Arg1, Arg2 = orig.Arg2, Obj = orig.Obj, Target = orig.Target, Data = orig.Data };
 		public void SendToTarget() => Target?.SendMessage(this);
 	}
@@ -133,21 +85,11 @@ namespace Android.OS
 	{
 		private static readonly System.Diagnostics.Stopwatch Clock = System.Diagnostics.Stopwatch.StartNew();
 		public static long UptimeMillis() => Clock.ElapsedMilliseconds;
-		public static long ElapsedRealtime() => Clock.ElapsedMilliseconds;
 	}
 
 	public static class Environment
 	{
 		public const string DirectoryPictures = "Pictures";
-		public const string DirectoryDocuments = "Documents";
-		public const string DirectoryDownloads = "Download";
-		public const string MediaMounted = "mounted";
-
-
-		public static Java.IO.File ExternalStorageDirectory => Content.Context.Folder("sdcard");
-
-
-		public static Java.IO.File GetExternalStoragePublicDirectory(string type) => Content.Context.Folder("sdcard/" + type);
 	}
 }
 
@@ -157,7 +99,6 @@ namespace Android.OS
 	{
 		internal ParcelFileDescriptor(string path) { FileDescriptor = new Java.IO.FileDescriptor(path); }
 		public Java.IO.FileDescriptor FileDescriptor { get; }
-		public void Close() { }
 	}
 }
 
@@ -174,6 +115,5 @@ namespace Android.OS
 		}
 
 		public long AvailableBytes => _drive.AvailableFreeSpace;
-		public long TotalBytes => _drive.TotalSize;
 	}
 }

@@ -60,7 +60,6 @@ namespace Android.Telecom
 			private readonly string _label;
 			private int _capabilities;
 			public Builder(PhoneAccountHandle accountHandle, string label) { _handle = accountHandle; _label = label; }
-			public Builder(PhoneAccountHandle accountHandle, Java.Lang.ICharSequence label) : this(accountHandle, label?.ToString()) { }
 			public Builder SetCapabilities(int capabilities) { _capabilities = capabilities; return this; }
 			public PhoneAccount Build() => new PhoneAccount(_handle, _label, _capabilities);
 		}

@@ -18,14 +18,10 @@ namespace Android.Text
 		TextFlagCapCharacters = 4096,
 		TextFlagCapWords = 8192,
 		TextFlagCapSentences = 16384,
-		TextFlagAutoCorrect = 32768,
-		TextFlagAutoComplete = 65536,
 		TextFlagMultiLine = 131072,
-		TextFlagImeMultiLine = 262144,
 		TextFlagNoSuggestions = 524288,
 		TextVariationUri = 16,
 		TextVariationEmailAddress = 32,
-		TextVariationPersonName = 96,
 		TextVariationPassword = 128,
 		TextVariationVisiblePassword = 144,
 		NumberFlagSigned = 4096,
@@ -33,20 +29,11 @@ namespace Android.Text
 		NumberVariationPassword = 16,
 		DatetimeVariationDate = 16,
 		DatetimeVariationTime = 32,
-		MaskClass = 15,
-		MaskVariation = 4080,
-		MaskFlags = 16773120,
 	}
 
 	[Flags]
 	public enum SpanTypes
 	{
-		ExclusiveExclusive = 33,
-		ExclusiveInclusive = 34,
-		InclusiveExclusive = 17,
-		InclusiveInclusive = 18,
-		Paragraph = 51,
-		Composing = 256,
 	}
 
 	public interface ISpanned : Java.Lang.ICharSequence
@@ -55,30 +42,16 @@ namespace Android.Text
 		int GetSpanStart(Java.Lang.Object tag);
 		int GetSpanEnd(Java.Lang.Object tag);
 		SpanTypes GetSpanFlags(Java.Lang.Object tag);
-		int NextSpanTransition(int start, int limit, Java.Lang.Class type);
 	}
 
 	public interface ISpannable : ISpanned
 	{
 		void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags);
-		void RemoveSpan(Java.Lang.Object what);
 	}
 
 	public interface IEditable : ISpannable
 	{
-		IEditable Append(Java.Lang.ICharSequence text);
-		IEditable Append(string text);
-		IEditable Append(char text);
-		IEditable Insert(int where, Java.Lang.ICharSequence text);
-		IEditable Insert(int where, string text);
-		IEditable Delete(int st, int en);
-		IEditable Replace(int st, int en, Java.Lang.ICharSequence text);
-		IEditable Replace(int st, int en, string text);
 		IEditable Replace(int st, int en, string source, int start, int end);
-		void Clear();
-		void ClearSpans();
-		IInputFilter[] GetFilters();
-		void SetFilters(IInputFilter[] filters);
 	}
 
 	public interface INoCopySpan : IJavaObject { }
@@ -110,19 +83,6 @@ namespace Android.Text
 		public int GetSpanEnd(Java.Lang.Object tag) => Spans.FirstOrDefault(s => s.what == tag).what == null ? -1 : Spans.First(s => s.what == tag).end;
 		public SpanTypes GetSpanFlags(Java.Lang.Object tag) => Spans.FirstOrDefault(s => s.what == tag).flags;
 
-		public int NextSpanTransition(int start, int limit, Java.Lang.Class type)
-		{
-			var next = limit;
-			foreach (var s in Spans)
-			{
-				if (type != null && !type.ManagedType.IsInstanceOfType(s.what))
-					continue;
-				if (s.start > start && s.start < next) next = s.start;
-				if (s.end > start && s.end < next) next = s.end;
-			}
-			return next;
-		}
-
 		public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags)
 		{
 			RemoveSpan(what);
@@ -135,13 +95,6 @@ namespace Android.Text
 	public class SpannableString : SpannedText
 	{
 		public SpannableString(string source) : base(new Java.Lang.String(source)) { }
-		public SpannableString(Java.Lang.ICharSequence source) : base(source) { }
-		public static SpannableString ValueOf(Java.Lang.ICharSequence source) => new SpannableString(source);
-	}
-
-	public class SpannedString : SpannableString
-	{
-		public SpannedString(Java.Lang.ICharSequence source) : base(source) { }
 	}
 
 	/// <summary>Editable text; an EditText's text, whose edits go through the view's filters and watchers.</summary>
@@ -149,31 +102,13 @@ namespace Android.Text
 	{
 		private IInputFilter[] _filters = new IInputFilter[0];
 
-		public SpannableStringBuilder() : base(null) { }
 		public SpannableStringBuilder(string text) : base(new Java.Lang.String(text)) { }
 		public SpannableStringBuilder(Java.Lang.ICharSequence text) : base(text) { }
 
 		internal Widget.TextView Owner { get; set; }
 
-		public IEditable Append(Java.Lang.ICharSequence text) => Replace(Chars.Length, Chars.Length, text);
-		public IEditable Append(string text) => Append(new Java.Lang.String(text));
-		public IEditable Append(char text) => Append(text.ToString());
-		public SpannableStringBuilder Append(Java.Lang.ICharSequence text, Java.Lang.Object what, SpanTypes flags)
-		{
-			var start = Chars.Length;
-			Append(text);
-			SetSpan(what, start, Chars.Length, flags);
-			return this;
-		}
-		public IEditable Insert(int where, Java.Lang.ICharSequence text) => Replace(where, where, text);
-		public IEditable Insert(int where, string text) => Insert(where, new Java.Lang.String(text));
-		public IEditable Delete(int st, int en) => Replace(st, en, new Java.Lang.String(""));
 		public IEditable Replace(int st, int en, string text) => Replace(st, en, new Java.Lang.String(text));
 		public IEditable Replace(int st, int en, string source, int start, int end) => Replace(st, en, source.Substring(start, end - start));
-		public void Clear() => Replace(0, Chars.Length, new Java.Lang.String(""));
-		public void ClearSpans() => Spans.Clear();
-		public IInputFilter[] GetFilters() => _filters;
-		public void SetFilters(IInputFilter[] filters) => _filters = filters ?? new IInputFilter[0];
 
 		public IEditable Replace(int st, int en, Java.Lang.ICharSequence text)
 		{
@@ -270,7 +205,6 @@ namespace Android.Text
 	public static class TextUtils
 	{
 		public static bool IsEmpty(string str) => string.IsNullOrEmpty(str);
-		public static bool IsEmpty(Java.Lang.ICharSequence str) => str == null || str.Length() == 0;
 
 		public static void GetChars(Java.Lang.ICharSequence s, int start, int end, char[] dest, int destoff)
 		{
@@ -286,8 +220,6 @@ namespace Android.Text
 
 		public sealed class TruncateAt : Java.Lang.Object
 		{
-			public static readonly TruncateAt Start = new TruncateAt("START");
-			public static readonly TruncateAt Middle = new TruncateAt("MIDDLE");
 			public static readonly TruncateAt End = new TruncateAt("END");
 			private readonly string _name;
 			private TruncateAt(string name) { _name = name; }
@@ -298,190 +230,18 @@ namespace Android.Text
 	public class TextPaint : Graphics.Paint
 	{
 		public TextPaint() { }
-		public TextPaint(Graphics.PaintFlags flags) : base(flags) { }
-	}
-
-	public abstract class Layout : Java.Lang.Object
-	{
-		public sealed class Alignment : Java.Lang.Object
-		{
-			public static readonly Alignment AlignCenter = new Alignment();
-		}
-	}
-
-	/// <summary>HTML to text: tags are dropped, entities decoded, br/p/li become line breaks; unknown tags go to the tag handler.</summary>
-	public static class Html
-	{
-		public const int FromHtmlModeLegacy = 0;
-
-		public interface ITagHandler : IJavaObject
-		{
-			void HandleTag(bool opening, string tag, IEditable output, Org.Xml.Sax.IXMLReader xmlReader);
-		}
-
-		public static ISpanned FromHtml(string source) => FromHtml(source, FromHtmlModeLegacy, null, null);
-
-		public static ISpanned FromHtml(string source, FromHtmlOptions flags) => FromHtml(source, (int)flags, null, null);
-
-		public static ISpanned FromHtml(string source, int flags) => FromHtml(source, flags, null, null);
-
-		public static ISpanned FromHtml(string source, IImageGetter imageGetter, ITagHandler tagHandler) => FromHtml(source, FromHtmlModeLegacy, imageGetter, tagHandler);
-
-		public static ISpanned FromHtml(string source, FromHtmlOptions flags, IImageGetter imageGetter, ITagHandler tagHandler) => FromHtml(source, (int)flags, imageGetter, tagHandler);
-
-		public static ISpanned FromHtml(string source, int flags, IImageGetter imageGetter, ITagHandler tagHandler)
-		{
-			var output = new SpannableStringBuilder();
-			var known = new HashSet<string> { "b", "strong", "i", "em", "u", "p", "div", "span", "font", "a", "small", "big", "sub", "sup", "h1", "h2", "h3", "h4", "h5", "h6", "html", "body", "head", "tt", "blockquote", "strike", "s", "del" };
-			var i = 0;
-			source = source ?? "";
-			while (i < source.Length)
-			{
-				if (source[i] == '<')
-				{
-					var close = source.IndexOf('>', i);
-					if (close < 0)
-						break;
-					var tag = source.Substring(i + 1, close - i - 1).Trim();
-					var opening = !tag.StartsWith("/");
-					var name = tag.TrimStart('/').Split(' ', '/')[0].ToLowerInvariant();
-					if (name == "br")
-						output.Append("\n");
-					else if ((name == "p" || name == "div" || name.Length == 2 && name[0] == 'h' && char.IsDigit(name[1])) && output.Length() > 0 && !output.ToString().EndsWith("\n"))
-						output.Append("\n");
-					else if (!known.Contains(name) && name.Length > 0)
-						tagHandler?.HandleTag(opening, name, output, null);
-					i = close + 1;
-					continue;
-				}
-				var amp = source.IndexOf('<', i);
-				var text = amp < 0 ? source.Substring(i) : source.Substring(i, amp - i);
-				output.Append(System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(text, @"\s+", " ")));
-				i = amp < 0 ? source.Length : amp;
-			}
-			return output;
-		}
-
-
-		public interface IImageGetter : IJavaObject
-		{
-			Graphics.Drawables.Drawable GetDrawable(string source);
-		}
-	}
-
-	[Flags]
-	public enum FromHtmlOptions
-	{
-		ModeLegacy = 0,
-		ModeCompact = 63,
 	}
 }
 
 namespace Android.Text.Style
 {
 	public abstract class CharacterStyle : Java.Lang.Object { }
-
-	public abstract class MetricAffectingSpan : CharacterStyle { }
-
-	public class StyleSpan : MetricAffectingSpan
-	{
-		public StyleSpan(Graphics.TypefaceStyle style) { Style = style; }
-		public Graphics.TypefaceStyle Style { get; }
-	}
-
-	public class TypefaceSpan : MetricAffectingSpan
-	{
-		public TypefaceSpan(string family) { Family = family; }
-		public string Family { get; }
-	}
-
-	public class StrikethroughSpan : CharacterStyle { }
-
-	public class UnderlineSpan : CharacterStyle { }
-
-	public class ForegroundColorSpan : CharacterStyle
-	{
-		public ForegroundColorSpan(Graphics.Color color) { ForegroundColor = color; }
-		public int ForegroundColor { get; }
-	}
-
-	public class BackgroundColorSpan : CharacterStyle
-	{
-		public BackgroundColorSpan(Graphics.Color color) { BackgroundColor = color; }
-		public int BackgroundColor { get; }
-	}
-
-	public class RelativeSizeSpan : MetricAffectingSpan
-	{
-		public RelativeSizeSpan(float proportion) { SizeChange = proportion; }
-		public float SizeChange { get; }
-	}
-
-	public class BulletSpan : Java.Lang.Object
-	{
-		public BulletSpan() { }
-		public BulletSpan(int gapWidth) { GapWidth = gapWidth; }
-		public BulletSpan(int gapWidth, Graphics.Color color) { GapWidth = gapWidth; }
-		public int GapWidth { get; }
-		public int GetLeadingMargin(bool first) => 2 * 3 + GapWidth;
-	}
-
-	public class LeadingMarginSpanStandard : Java.Lang.Object
-	{
-		public LeadingMarginSpanStandard(int every) { First = Rest = every; }
-		public LeadingMarginSpanStandard(int first, int rest) { First = first; Rest = rest; }
-		public int First { get; }
-		public int Rest { get; }
-	}
-
-	public class AlignmentSpanStandard : Java.Lang.Object
-	{
-		public AlignmentSpanStandard(Layout.Alignment align) { Alignment = align; }
-		public Layout.Alignment Alignment { get; }
-	}
-
-	public abstract class ClickableSpan : CharacterStyle
-	{
-		public abstract void OnClick(Views.View widget);
-	}
-
-	public class URLSpan : ClickableSpan
-	{
-		public URLSpan(string url) { URL = url; }
-		public string URL { get; }
-		public override void OnClick(Views.View widget) => StandIn.Device.ExternalIntents.Add(new Content.Intent(Content.Intent.ActionView, Net.Uri.Parse(URL)));
-	}
 }
 
 namespace Android.Text.Method
 {
-	public interface IMovementMethod : IJavaObject { }
-
-	public interface ITransformationMethod : IJavaObject { }
-
 	public interface IKeyListener : IJavaObject
 	{
-		InputTypes InputType { get; }
-	}
-
-	public class LinkMovementMethod : Java.Lang.Object, IMovementMethod
-	{
-		public static IMovementMethod Instance { get; } = new LinkMovementMethod();
-	}
-
-	public class ScrollingMovementMethod : Java.Lang.Object, IMovementMethod
-	{
-		public static IMovementMethod Instance { get; } = new ScrollingMovementMethod();
-	}
-
-	public class PasswordTransformationMethod : Java.Lang.Object, ITransformationMethod
-	{
-		public static PasswordTransformationMethod Instance { get; } = new PasswordTransformationMethod();
-	}
-
-	public class HideReturnsTransformationMethod : Java.Lang.Object, ITransformationMethod
-	{
-		public static HideReturnsTransformationMethod Instance { get; } = new HideReturnsTransformationMethod();
 	}
 
 	public class DigitsKeyListener : Java.Lang.Object, IKeyListener, IInputFilter
@@ -490,11 +250,7 @@ namespace Android.Text.Method
 
 		private DigitsKeyListener(string accepted) { _accepted = accepted; }
 
-		public InputTypes InputType => InputTypes.ClassNumber;
-
 		public static DigitsKeyListener GetInstance(string accepted) => new DigitsKeyListener(accepted);
-
-		public static DigitsKeyListener GetInstance(bool sign, bool @decimal) => new DigitsKeyListener("0123456789" + (sign ? "-+" : "") + (@decimal ? "." : ""));
 
 		public Java.Lang.ICharSequence FilterFormatted(Java.Lang.ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend)
 		{
@@ -511,10 +267,6 @@ namespace Android.Text.Format
 	{
 		public static bool Is24HourFormat(Content.Context context) => true;
 	}
-
-	public static class DateUtils
-	{
-	}
 }
 
 namespace Android.Text.Util
@@ -524,18 +276,5 @@ namespace Android.Text.Util
 	{
 		None = 0,
 		WebUrls = 1,
-		EmailAddresses = 2,
-		PhoneNumbers = 4,
-		MapAddresses = 8,
-		All = 15,
-	}
-
-	public static class Linkify
-	{
-		public static bool AddLinks(Widget.TextView text, MatchOptions mask)
-		{
-			text.AutoLinkMask = mask;
-			return true;
-		}
 	}
 }

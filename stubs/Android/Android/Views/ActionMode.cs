@@ -7,13 +7,6 @@ namespace Android.Views
 {
 	public abstract class ActionMode : Java.Lang.Object
 	{
-		public abstract IMenu Menu { get; }
-		public virtual string Title { get; set; }
-		public virtual string Subtitle { get; set; }
-		public Java.Lang.Object Tag { get; set; }
-		public abstract void Finish();
-		public virtual void Invalidate() { }
-
 		public interface ICallback : IJavaObject
 		{
 			bool OnCreateActionMode(ActionMode mode, IMenu menu);

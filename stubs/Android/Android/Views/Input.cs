@@ -9,9 +9,6 @@ namespace Android.Views
 		Up = 1,
 		Move = 2,
 		Cancel = 3,
-		Outside = 4,
-		PointerDown = 5,
-		PointerUp = 6,
 		Mask = 255,
 	}
 
@@ -40,43 +37,25 @@ namespace Android.Views
 		public float RawY => _y;
 		public float GetX() => _x;
 		public float GetY() => _y;
-		public float GetX(int pointerIndex) => _x;
-		public float GetY(int pointerIndex) => _y;
 		public void OffsetLocation(float deltaX, float deltaY) { _x += deltaX; _y += deltaY; }
-		public void Recycle() { }
 	}
 
 	[Flags]
 	public enum MetaKeyStates
 	{
 		None = 0,
-		ShiftOn = 1,
-		AltOn = 2,
-		CtrlOn = 0x1000,
 	}
 
 	public enum KeyEventActions
 	{
 		Down = 0,
 		Up = 1,
-		Multiple = 2,
 	}
 
 	public enum Keycode
 	{
-		Unknown = 0,
 		Back = 4,
-		Del = 67,
 		Enter = 66,
-		Tab = 61,
-		Space = 62,
-		DpadUp = 19,
-		DpadDown = 20,
-		Menu = 82,
-		Search = 84,
-		VolumeUp = 24,
-		VolumeDown = 25,
-		Camera = 27,
 	}
 
 	public class KeyEvent : Java.Lang.Object
@@ -89,8 +68,6 @@ namespace Android.Views
 
 		public KeyEventActions Action { get; }
 		public Keycode KeyCode { get; }
-		public int RepeatCount => 0;
-		public long EventTime => OS.SystemClock.UptimeMillis();
 	}
 
 	[Flags]
@@ -117,90 +94,32 @@ namespace Android.Views
 	[Flags]
 	public enum ScrollAxis
 	{
-		None = 0,
-		Horizontal = 1,
 		Vertical = 2,
 	}
 
 	public enum FocusSearchDirection
 	{
-		Backward = 1,
-		Forward = 2,
-		Left = 17,
-		Up = 33,
-		Right = 66,
 		Down = 130,
 	}
 
 	public enum FeedbackConstants
 	{
 		LongPress = 0,
-		VirtualKey = 1,
-		KeyboardTap = 3,
-		ContextClick = 6,
-	}
-
-	public enum SoundEffects
-	{
-		Click = 0,
-	}
-
-	public enum LayerType
-	{
-		None = 0,
-		Software = 1,
-		Hardware = 2,
-	}
-
-	public enum ImportantForAccessibility
-	{
-		Auto = 0,
-		Yes = 1,
-		No = 2,
-		NoHideDescendants = 4,
 	}
 
 	public enum LayoutDirection
 	{
-		Ltr = 0,
-		Rtl = 1,
-		Inherit = 2,
-		Locale = 3,
 	}
 
 	public enum TextAlignment
 	{
-		Inherit = 0,
 		Gravity = 1,
-		TextStart = 2,
-		TextEnd = 3,
 		Center = 4,
-		ViewStart = 5,
-		ViewEnd = 6,
 	}
 
 	public enum TextDirection
 	{
-		Inherit = 0,
-		FirstStrong = 1,
-		AnyRtl = 2,
-		Ltr = 3,
-		Rtl = 4,
 		Locale = 5,
-	}
-
-	[Flags]
-	public enum SystemUiFlags
-	{
-		Visible = 0,
-		LowProfile = 1,
-		HideNavigation = 2,
-		Fullscreen = 4,
-		LightStatusBar = 8192,
-		LayoutStable = 256,
-		LayoutFullscreen = 1024,
-		Immersive = 2048,
-		ImmersiveSticky = 4096,
 	}
 
 	[Flags]
@@ -211,23 +130,6 @@ namespace Android.Views
 		Always = 2,
 		WithText = 4,
 		CollapseActionView = 8,
-	}
-
-	public class DragEvent : Java.Lang.Object
-	{
-		public DragAction Action { get; internal set; }
-		public float GetX() => 0;
-		public float GetY() => 0;
-	}
-
-	public enum DragAction
-	{
-		Started = 1,
-		Location = 2,
-		Drop = 3,
-		Ended = 4,
-		Entered = 5,
-		Exited = 6,
 	}
 }
 
@@ -250,9 +152,6 @@ namespace Android.Views
 		private MotionEvent _down;
 
 		public GestureDetector(IOnGestureListener listener) { _listener = listener; }
-		public GestureDetector(Content.Context context, IOnGestureListener listener) : this(listener) { }
-
-		public bool IsLongpressEnabled { get; set; } = true;
 
 		public bool OnTouchEvent(MotionEvent e)
 		{
@@ -281,16 +180,6 @@ namespace Android.Views
 			bool OnScroll(MotionEvent e1, MotionEvent e2, float distanceX, float distanceY);
 			void OnShowPress(MotionEvent e);
 			bool OnSingleTapUp(MotionEvent e);
-		}
-
-		public class SimpleOnGestureListener : Java.Lang.Object, IOnGestureListener
-		{
-			public virtual bool OnDown(MotionEvent e) => false;
-			public virtual bool OnFling(MotionEvent e1, MotionEvent e2, float velocityX, float velocityY) => false;
-			public virtual void OnLongPress(MotionEvent e) { }
-			public virtual bool OnScroll(MotionEvent e1, MotionEvent e2, float distanceX, float distanceY) => false;
-			public virtual void OnShowPress(MotionEvent e) { }
-			public virtual bool OnSingleTapUp(MotionEvent e) => false;
 		}
 	}
 }

@@ -13,8 +13,6 @@ namespace Android.Views
 			Context = context;
 		}
 
-		protected LayoutInflater(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
 		public Context Context { get; }
 
 		public static LayoutInflater From(Context context) => new LayoutInflaterImpl(context ?? Device.EnsureApplication());
@@ -24,8 +22,6 @@ namespace Android.Views
 		public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 
 		public View Inflate(int resource, ViewGroup root, bool attachToRoot) => LayoutBuilder.Inflate(Context, resource, root, attachToRoot);
-
-		public View Inflate(System.Xml.XmlReader parser, ViewGroup root) => throw new NotSupportedException();
 
 
 		private sealed class LayoutInflaterImpl : LayoutInflater
@@ -42,7 +38,5 @@ namespace Android.Views
 		{
 			_context = context;
 		}
-
-		public void Inflate(int menuRes, IMenu menu) => LayoutBuilder.InflateMenu(_context, menuRes, menu);
 	}
 }

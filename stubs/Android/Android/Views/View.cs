@@ -30,14 +30,12 @@ namespace Android.Views
 	public interface IViewParent : IJavaObject
 	{
 		IViewParent Parent { get; }
-		void RequestLayout();
 		void RequestDisallowInterceptTouchEvent(bool disallow);
 	}
 
 	public class View : Java.Lang.Object
 	{
 		private static int _nextGeneratedId = 1;
-		private readonly Dictionary<int, Java.Lang.Object> _keyedTags = new Dictionary<int, Java.Lang.Object>();
 		private ViewGroup.LayoutParams _layoutParameters;
 		private ViewStates _visibility;
 		private bool _enabled = true;
@@ -47,12 +45,6 @@ namespace Android.Views
 		public const int NoId = -1;
 		public const int MeasuredStateMask = unchecked((int)0xff000000);
 		public const int MeasuredHeightStateShift = 16;
-
-		public class Property
-		{
-			internal Property(string name) { Name = name; }
-			internal string Name { get; }
-		}
 
 		public View(Context context)
 		{
@@ -67,8 +59,6 @@ namespace Android.Views
 		public View(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
 
 		public View(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context, attrs) { }
-
-		protected View(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public Context Context { get; internal set; }
 
@@ -90,10 +80,6 @@ namespace Android.Views
 		}
 
 		public Java.Lang.Object Tag { get; set; }
-
-		public Java.Lang.Object GetTag(int key) => _keyedTags.TryGetValue(key, out var t) ? t : null;
-
-		public void SetTag(int key, Java.Lang.Object tag) => _keyedTags[key] = tag;
 
 		public virtual ViewStates Visibility
 		{
@@ -124,22 +110,15 @@ namespace Android.Views
 			set => _enabled = value;
 		}
 
-		public bool IsEnabled => Enabled;
 		public virtual bool Clickable { get; set; }
 		public virtual bool LongClickable { get; set; }
 		public virtual bool Focusable { get; set; }
 		public bool FocusableInTouchMode { get; set; }
-		public virtual bool Selected { get; set; }
-		public bool IsSelected => Selected;
 		public virtual bool Activated { get; set; }
-		public virtual bool Pressed { get; set; }
-		public bool HorizontalScrollBarEnabled { get; set; }
 		public virtual bool NestedScrollingEnabled { get; set; }
 		public bool IsFocused => Device.FocusedView == this;
 		public virtual bool HasFocus => IsFocused;
-		public bool IsClickable => Clickable;
 		public bool IsAttachedToWindow { get; private set; }
-		public bool IsLaidOut => Width > 0 || Height > 0;
 		public bool IsLayoutRequested { get; internal set; }
 		public Java.Lang.ICharSequence ContentDescriptionFormatted { get; set; }
 
@@ -149,7 +128,6 @@ namespace Android.Views
 			set => ContentDescriptionFormatted = value == null ? null : new Java.Lang.String(value);
 		}
 
-		public ImportantForAccessibility ImportantForAccessibility { get; set; }
 		public int LabelFor { get; set; } = NoId;
 		public int DrawingCacheBackgroundColor { get; set; }
 
@@ -177,9 +155,6 @@ namespace Android.Views
 		public float Alpha { get; set; } = 1;
 		public float TranslationX { get; set; }
 		public float TranslationY { get; set; }
-		public float ScaleX { get; set; } = 1;
-		public float ScaleY { get; set; } = 1;
-		public float Rotation { get; set; }
 		public float Elevation { get; set; }
 		public float GetX() => Left + TranslationX;
 		public float GetY() => Top + TranslationY;
@@ -206,7 +181,6 @@ namespace Android.Views
 		public int PaddingBottom { get; private set; }
 		public int PaddingStart => PaddingLeft;
 		public global::Android.Animation.StateListAnimator StateListAnimator { get; set; }
-		public SystemUiFlags SystemUiFlags { get; set; }
 		public ViewTreeObserver ViewTreeObserver { get; } = new ViewTreeObserver();
 		public virtual IViewParent Parent { get; internal set; }
 
@@ -220,10 +194,6 @@ namespace Android.Views
 				return v;
 			}
 		}
-
-		public Handler Handler => new Handler(Looper.MainLooper);
-
-		public IWindowManager WindowManager => Device.WindowManager;
 
 		public Display Display => Device.WindowManager.DefaultDisplay;
 
@@ -245,7 +215,6 @@ namespace Android.Views
 			set => _background = value;
 		}
 
-		public ColorStateList BackgroundTintList { get; set; }
 		public Drawable Foreground { get; set; }
 
 		public void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
@@ -261,19 +230,13 @@ namespace Android.Views
 		public void SetPaddingRelative(int start, int top, int end, int bottom) => SetPadding(start, top, end, bottom);
 		public void SetMinimumHeight(int h) => MinimumHeight = h;
 		public void SetMinimumWidth(int w) => MinimumWidth = w;
-		public void SetLayerType(LayerType type, Paint paint) { }
-		public void SetWillNotDraw(bool willNotDraw) { }
 		public void SetOnClickListener(IOnClickListener l)
 		{
 			_clickListener = l;
 			_click = null;
 			Clickable = true;
 		}
-		public void SetOnLongClickListener(IOnLongClickListener l) => _longClickListener = l;
 		public void SetOnTouchListener(IOnTouchListener l) => _touchListener = l;
-		public void SetOnFocusChangeListener(IOnFocusChangeListener l) => _focusListener = l;
-		public void SetOnKeyListener(IOnKeyListener l) => _keyListener = l;
-		public void AddOnLayoutChangeListener(IOnLayoutChangeListener l) => _layoutListeners.Add(l);
 
 		/// <summary>A long press opens the context menu the listener builds; picks go to the activity's OnContextItemSelected.</summary>
 		public void SetOnCreateContextMenuListener(IOnCreateContextMenuListener l)
@@ -294,7 +257,6 @@ namespace Android.Views
 		{
 			void OnCreateContextMenu(IContextMenu menu, View v, IContextMenuContextMenuInfo menuInfo);
 		}
-		public void RemoveOnLayoutChangeListener(IOnLayoutChangeListener l) => _layoutListeners.Remove(l);
 
 		private IOnClickListener _clickListener;
 		private IOnLongClickListener _longClickListener;
@@ -325,7 +287,6 @@ namespace Android.Views
 		public event EventHandler<ViewAttachedToWindowEventArgs> ViewAttachedToWindow;
 		public event EventHandler<ViewDetachedFromWindowEventArgs> ViewDetachedFromWindow;
 		public event EventHandler<ScrollChangeEventArgs> ScrollChange;
-		public event EventHandler<DragEventArgs> Drag;
 
 		/// <summary>True when a tap on this view does something (the host looks for these).</summary>
 		internal bool HasClickHandler => _click != null || _clickListener != null;
@@ -441,10 +402,6 @@ namespace Android.Views
 			return FindView(v => v._id == id || (v.IdName != null && names.Contains(v.IdName)));
 		}
 
-		public T FindViewWithTag<T>(Java.Lang.Object tag) where T : View => FindViewWithTag(tag) as T;
-
-		public View FindViewWithTag(Java.Lang.Object tag) => FindView(v => Equals(v.Tag, tag));
-
 		internal virtual View FindView(Predicate<View> match) => match(this) ? this : null;
 
 		public static int GenerateViewId() => 0x00F00000 + _nextGeneratedId++;
@@ -457,29 +414,11 @@ namespace Android.Views
 			return true;
 		}
 
-		public bool Post(Java.Lang.IRunnable action) => Post(action.Run);
-
-		public bool PostDelayed(Action action, long delayMillis)
-		{
-			Device.Loop.Post(action, TimeSpan.FromMilliseconds(delayMillis), this);
-			return true;
-		}
-
-		public bool PostDelayed(Java.Lang.IRunnable action, long delayMillis) => PostDelayed(action.Run, delayMillis);
-
-		public bool RemoveCallbacks(Java.Lang.IRunnable action) => true;
-
 		public void Invalidate() { }
-		public void Invalidate(Rect dirty) { }
-		public void PostInvalidate() { }
 		public void ForceLayout() => IsLayoutRequested = true;
 		public void BringToFront() { }
-		public void ScrollTo(int x, int y) { ScrollX = x; ScrollY = y; }
 		public void ScrollBy(int x, int y) { ScrollX += x; ScrollY += y; }
 		public bool PerformHapticFeedback(FeedbackConstants feedback) => true;
-		public void OnInitializeAccessibilityNodeInfo(Accessibility.AccessibilityNodeInfo info) { }
-		public bool CanScrollVertically(int direction) => false;
-		public bool CanScrollHorizontally(int direction) => false;
 		public void StartAnimation(Android.Views.Animations.Animation animation)
 		{
 			Animation = animation;
@@ -531,14 +470,6 @@ namespace Android.Views
 			MeasuredHeight = measuredHeight;
 		}
 
-		public static int GetDefaultSize(int size, int measureSpec)
-		{
-			var mode = MeasureSpec.GetMode(measureSpec);
-			return mode == MeasureSpecMode.Unspecified ? size : MeasureSpec.GetSize(measureSpec);
-		}
-
-		public static int ResolveSize(int size, int measureSpec) => ResolveSizeAndState(size, measureSpec, 0);
-
 		public static int ResolveSizeAndState(int size, int measureSpec, int childMeasuredState)
 		{
 			var specSize = MeasureSpec.GetSize(measureSpec);
@@ -571,21 +502,9 @@ namespace Android.Views
 		protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom) { }
 		protected virtual void OnSizeChanged(int w, int h, int oldw, int oldh) { }
 		protected virtual void OnDraw(Canvas canvas) { }
-		protected virtual void DispatchDraw(Canvas canvas) { }
-		public virtual void Draw(Canvas canvas)
-		{
-			OnDraw(canvas);
-			DispatchDraw(canvas);
-		}
 		protected virtual void OnFinishInflate() { }
 		internal void FinishInflate() => OnFinishInflate();
 		protected virtual void OnVisibilityChanged(View changedView, ViewStates visibility) { }
-		protected virtual void OnScrollChanged(int l, int t, int oldl, int oldt) { }
-		protected virtual IParcelable OnSaveInstanceState() => null;
-		protected virtual void OnRestoreInstanceState(IParcelable state) { }
-		public virtual void OnWindowFocusChanged(bool hasWindowFocus) { }
-		protected virtual void OnConfigurationChanged(Configuration newConfig) { }
-		protected virtual void DrawableStateChanged() { }
 
 		protected virtual void OnAttachedToWindow() { }
 		protected virtual void OnDetachedFromWindow() { }
@@ -628,8 +547,6 @@ namespace Android.Views
 			}
 		}
 
-		public void GetLocationInWindow(int[] location) => GetLocationOnScreen(location);
-
 		public bool GetGlobalVisibleRect(Rect r)
 		{
 			var loc = new int[2];
@@ -637,14 +554,6 @@ namespace Android.Views
 			r.Set(loc[0], loc[1], loc[0] + Width, loc[1] + Height);
 			return IsShown;
 		}
-
-		public bool GetLocalVisibleRect(Rect r)
-		{
-			r.Set(0, 0, Width, Height);
-			return IsShown;
-		}
-
-		public void GetHitRect(Rect r) => r.Set(Left, Top, Right, Bottom);
 
 
 		public void GetWindowVisibleDisplayFrame(Rect r)
@@ -694,11 +603,6 @@ namespace Android.Views
 			void OnViewDetachedFromWindow(View detachedView);
 		}
 
-		public interface IOnScrollChangeListener : IJavaObject
-		{
-			void OnScrollChange(View v, int scrollX, int scrollY, int oldScrollX, int oldScrollY);
-		}
-
 		public static class MeasureSpec
 		{
 			private const int ModeMask = unchecked((int)0xC0000000);
@@ -706,11 +610,6 @@ namespace Android.Views
 			public static int MakeMeasureSpec(int size, MeasureSpecMode mode) => (size & ~ModeMask) | ((int)mode & ModeMask);
 			public static int GetSize(int measureSpec) => measureSpec & ~ModeMask;
 			public static MeasureSpecMode GetMode(int measureSpec) => (MeasureSpecMode)(measureSpec & ModeMask);
-		}
-
-		public class AccessibilityDelegate : Java.Lang.Object
-		{
-			public virtual void OnInitializeAccessibilityNodeInfo(View host, Accessibility.AccessibilityNodeInfo info) { }
 		}
 
 		public class TouchEventArgs : EventArgs
@@ -771,25 +670,6 @@ namespace Android.Views
 
 		public class ScrollChangeEventArgs : EventArgs
 		{
-			public ScrollChangeEventArgs(View v, int x, int y, int ox, int oy) { V = v; ScrollX = x; ScrollY = y; OldScrollX = ox; OldScrollY = oy; }
-			public View V { get; }
-			public int ScrollX { get; }
-			public int ScrollY { get; }
-			public int OldScrollX { get; }
-			public int OldScrollY { get; }
-		}
-
-		public class DragEventArgs : EventArgs
-		{
-			public DragEventArgs(bool handled, DragEvent e) { Handled = handled; Event = e; }
-			public bool Handled { get; set; }
-			public DragEvent Event { get; }
-		}
-
-		internal void RaiseScrollChange(int x, int y, int ox, int oy)
-		{
-			OnScrollChanged(x, y, ox, oy);
-			ScrollChange?.Invoke(this, new ScrollChangeEventArgs(this, x, y, ox, oy));
 		}
 	}
 }

@@ -15,9 +15,6 @@ namespace Android.Views
 		public event EventHandler GlobalLayout;
 		public event EventHandler<PreDrawEventArgs> PreDraw;
 
-		public void AddOnGlobalLayoutListener(IOnGlobalLayoutListener l) => _listeners.Add(l);
-		public void RemoveOnGlobalLayoutListener(IOnGlobalLayoutListener l) => _listeners.Remove(l);
-
 		/// <summary>Runs after each stand-in layout pass, for every view of the window.</summary>
 		internal void DispatchGlobalLayout(View root) => Walk(root);
 
@@ -74,34 +71,10 @@ namespace Android.Views
 		public ViewPropertyAnimator X(float value) { _view.SetX(value); return this; }
 		public ViewPropertyAnimator Y(float value) { _view.SetY(value); return this; }
 		public ViewPropertyAnimator TranslationX(float value) { _view.TranslationX = value; return this; }
-		public ViewPropertyAnimator TranslationY(float value) { _view.TranslationY = value; return this; }
 		public ViewPropertyAnimator Alpha(float value) { _view.Alpha = value; return this; }
-		public ViewPropertyAnimator ScaleX(float value) { _view.ScaleX = value; return this; }
-		public ViewPropertyAnimator ScaleY(float value) { _view.ScaleY = value; return this; }
-		public ViewPropertyAnimator Rotation(float value) { _view.Rotation = value; return this; }
 		public ViewPropertyAnimator SetDuration(long duration) => this;
-		public ViewPropertyAnimator SetInterpolator(ITimeInterpolator interpolator) => this;
 		public ViewPropertyAnimator WithEndAction(Java.Lang.IRunnable runnable) { _endAction = runnable.Run; return this; }
-		public ViewPropertyAnimator WithEndAction(Action action) { _endAction = action; return this; }
 		public void Start() { }
-		public void Cancel() => _endAction = null;
-	}
-
-	public abstract class ViewOutlineProvider : Java.Lang.Object
-	{
-		public static ViewOutlineProvider Background { get; } = new Plain();
-		public static ViewOutlineProvider Bounds { get; } = new Plain();
-		public abstract void GetOutline(View view, Outline outline);
-
-		private sealed class Plain : ViewOutlineProvider
-		{
-			public override void GetOutline(View view, Outline outline) { }
-		}
-	}
-
-	public sealed class Outline : Java.Lang.Object
-	{
-		public float Alpha { get; set; }
 	}
 
 	public class InflateException : Java.Lang.RuntimeException

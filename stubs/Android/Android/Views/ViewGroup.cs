@@ -15,8 +15,6 @@ namespace Android.Views
 		protected ViewGroup(Context context) : base(context) { }
 		protected ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		protected ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs) { }
-		protected ViewGroup(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public virtual int ChildCount
 		{
@@ -52,7 +50,6 @@ namespace Android.Views
 
 		public bool ClipChildren { get; set; } = true;
 		public bool ClipToPadding { get; set; } = true;
-		public DescendantFocusability DescendantFocusability { get; set; }
 		public global::Android.Animation.LayoutTransition LayoutTransition { get; set; }
 		public void SetClipChildren(bool clip) => ClipChildren = clip;
 		public void SetClipToPadding(bool clip) => ClipToPadding = clip;
@@ -60,8 +57,6 @@ namespace Android.Views
 		public virtual void AddView(View child) => AddView(child, -1);
 
 		public virtual void AddView(View child, int index) => AddView(child, index, child.LayoutParameters ?? GenerateDefaultLayoutParams());
-
-		public virtual void AddView(View child, int width, int height) => AddView(child, -1, new LayoutParams(width, height));
 
 		public virtual void AddView(View child, LayoutParams @params) => AddView(child, -1, @params);
 
@@ -82,8 +77,6 @@ namespace Android.Views
 				child.DispatchAttached();
 			RequestLayout();
 		}
-
-		public void UpdateViewLayout(View view, LayoutParams @params) => view.LayoutParameters = @params;
 
 		/// <summary>
 		/// Android's checkLayoutParams/generateLayoutParams(p): params of another layout's kind are
@@ -119,12 +112,6 @@ namespace Android.Views
 			RequestLayout();
 		}
 
-		public void RemoveViews(int start, int count)
-		{
-			for (var i = 0; i < count; i++)
-				RemoveViewAt(start);
-		}
-
 
 		public virtual void RemoveAllViews()
 		{
@@ -143,29 +130,6 @@ namespace Android.Views
 		public void RequestDisallowInterceptTouchEvent(bool disallow) { }
 
 		public virtual void RequestChildFocus(View child, View focused) { }
-
-		public void BringChildToFront(View child)
-		{
-			if (_children.Remove(child))
-				_children.Add(child);
-		}
-
-		protected void MeasureChildren(int widthMeasureSpec, int heightMeasureSpec)
-		{
-			foreach (var c in _children)
-				if (c.Visibility != ViewStates.Gone)
-					MeasureChild(c, widthMeasureSpec, heightMeasureSpec);
-		}
-
-		protected virtual void MeasureChild(View child, int parentWidthMeasureSpec, int parentHeightMeasureSpec)
-		{
-			child.Measure(parentWidthMeasureSpec, parentHeightMeasureSpec);
-		}
-
-		protected virtual void MeasureChildWithMargins(View child, int parentWidthMeasureSpec, int widthUsed, int parentHeightMeasureSpec, int heightUsed)
-		{
-			child.Measure(parentWidthMeasureSpec, parentHeightMeasureSpec);
-		}
 
 		public static int GetChildMeasureSpec(int spec, int padding, int childDimension)
 		{
@@ -292,11 +256,6 @@ namespace Android.Views
 
 			public LayoutParams(LayoutParams source) : this(source.Width, source.Height) { }
 
-			public LayoutParams(Context context, IAttributeSet attrs) : this(WrapContent, WrapContent)
-			{
-				LayoutBuilder.ReadLayoutParams(attrs, this);
-			}
-
 			public int Width { get; set; }
 			public int Height { get; set; }
 		}
@@ -310,8 +269,6 @@ namespace Android.Views
 				if (source is MarginLayoutParams m)
 					SetMargins(m.LeftMargin, m.TopMargin, m.RightMargin, m.BottomMargin);
 			}
-
-			public MarginLayoutParams(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 			public int LeftMargin { get; set; }
 			public int TopMargin { get; set; }
@@ -342,15 +299,5 @@ namespace Android.Views
 
 	public interface IViewManager : IJavaObject
 	{
-		void AddView(View view, ViewGroup.LayoutParams @params);
-		void RemoveView(View view);
-		void UpdateViewLayout(View view, ViewGroup.LayoutParams @params);
-	}
-
-	public enum DescendantFocusability
-	{
-		BeforeDescendants = 0x20000,
-		AfterDescendants = 0x40000,
-		BlockDescendants = 0x60000,
 	}
 }

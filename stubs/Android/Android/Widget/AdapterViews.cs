@@ -26,8 +26,6 @@ namespace Android.Widget
 
 		protected AdapterView(Context context) : base(context) { _observer = new Observer(this); }
 		protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { _observer = new Observer(this); }
-		protected AdapterView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { _observer = new Observer(this); }
-		protected AdapterView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { _observer = new Observer(this); }
 
 		public event EventHandler<ItemClickEventArgs> ItemClick;
 		public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
@@ -52,11 +50,8 @@ namespace Android.Widget
 		public int Count => RawAdapter?.Count ?? 0;
 		public View EmptyView { get; set; }
 		public int FirstVisiblePosition => 0;
-		public int LastVisiblePosition => Math.Min(Count, MaxRows) - 1;
 		public virtual int SelectedItemPosition { get; protected set; } = InvalidPosition;
-		public Java.Lang.Object SelectedItem => SelectedItemPosition < 0 || SelectedItemPosition >= Count ? null : RawAdapter.GetItem(SelectedItemPosition);
 		public View SelectedView => GetChildAt(SelectedItemPosition - FirstVisiblePosition);
-		public Java.Lang.Object GetItemAtPosition(int position) => RawAdapter?.GetItem(position);
 		public long GetItemIdAtPosition(int position) => RawAdapter?.GetItemId(position) ?? InvalidRowId;
 
 		public int GetPositionForView(View view)
@@ -68,13 +63,6 @@ namespace Android.Widget
 		}
 
 		public abstract void SetSelection(int position);
-
-		public void SetOnItemClickListener(IOnItemClickListener l) => _itemClickListener = l;
-		public void SetOnItemLongClickListener(IOnItemLongClickListener l) => _itemLongClickListener = l;
-		public void SetOnItemSelectedListener(IOnItemSelectedListener l) => _itemSelectedListener = l;
-		public IOnItemClickListener OnItemClickListener { get => _itemClickListener; set => _itemClickListener = value; }
-
-		internal bool HasItemClick => ItemClick != null || _itemClickListener != null;
 
 		public virtual bool PerformItemClick(View view, int position, long id)
 		{
@@ -183,7 +171,6 @@ namespace Android.Widget
 			private readonly AdapterView _view;
 			public Observer(AdapterView view) { _view = view; }
 			public override void OnChanged() => _view.DataChanged();
-			public override void OnInvalidated() => _view.DataChanged();
 		}
 
 		public interface IOnItemClickListener : IJavaObject
@@ -241,8 +228,6 @@ namespace Android.Widget
 	{
 		protected AdapterView(Context context) : base(context) { }
 		protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected AdapterView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected AdapterView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		private T _adapter;
 
@@ -268,14 +253,6 @@ namespace Android.Widget
 		None = 0,
 		Single = 1,
 		Multiple = 2,
-		MultipleModal = 3,
-	}
-
-	public enum ScrollState
-	{
-		Idle = 0,
-		TouchScroll = 1,
-		Fling = 2,
 	}
 
 	public abstract class AbsListView : AdapterView<IListAdapter>
@@ -285,25 +262,11 @@ namespace Android.Widget
 
 		protected AbsListView(Context context) : base(context) { }
 		protected AbsListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected AbsListView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected AbsListView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public event EventHandler<ScrollEventArgs> Scroll;
-		public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged;
 
 		public ChoiceMode ChoiceMode { get; set; }
-		public int CheckedItemPosition => _checked.Count == 1 ? _checked.First() : InvalidPosition;
 		public bool IsItemChecked(int position) => _checked.Contains(position);
-		public SparseBooleanArray CheckedItemPositions
-		{
-			get
-			{
-				var a = new SparseBooleanArray();
-				foreach (var p in _checked)
-					a.Put(p, true);
-				return a;
-			}
-		}
 
 		public void SetItemChecked(int position, bool value)
 		{
@@ -317,11 +280,7 @@ namespace Android.Widget
 				c.Checked = value;
 		}
 
-		public void ClearChoices() => _checked.Clear();
-		public TranscriptMode TranscriptMode { get; set; }
 		public void SmoothScrollToPosition(int position) { }
-		public void SmoothScrollBy(int distance, int duration) { }
-		public void SetOnScrollListener(IOnScrollListener l) => _scrollListener = l;
 
 		public override bool PerformItemClick(View view, int position, long id)
 		{
@@ -345,7 +304,6 @@ namespace Android.Widget
 		public interface IOnScrollListener : IJavaObject
 		{
 			void OnScroll(AbsListView view, int firstVisibleItem, int visibleItemCount, int totalItemCount);
-			void OnScrollStateChanged(AbsListView view, ScrollState scrollState);
 		}
 
 		public class ScrollEventArgs : EventArgs
@@ -357,24 +315,10 @@ namespace Android.Widget
 			public int TotalItemCount { get; }
 		}
 
-		public class ScrollStateChangedEventArgs : EventArgs
-		{
-			public ScrollStateChangedEventArgs(AbsListView view, ScrollState state) { View = view; ScrollState = state; }
-			public AbsListView View { get; }
-			public ScrollState ScrollState { get; }
-		}
-
 		public new class LayoutParams : ViewGroup.LayoutParams
 		{
 			public LayoutParams(int width, int height) : base(width, height) { }
 		}
-	}
-
-	public enum TranscriptMode
-	{
-		Disabled = 0,
-		Normal = 1,
-		AlwaysScroll = 2,
 	}
 
 	public class ListView : AbsListView
@@ -385,15 +329,6 @@ namespace Android.Widget
 		public ListView(Context context) : base(context) { }
 		public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public ListView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected ListView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-		public Drawable Divider { get; set; }
-		public int DividerHeight { get; set; }
-		public void AddHeaderView(View v) { _headers.Add(v); DataChanged(); }
-		public void AddHeaderView(View v, Java.Lang.Object data, bool isSelectable) => AddHeaderView(v);
-		public void AddFooterView(View v) { _footers.Add(v); DataChanged(); }
-		public void AddFooterView(View v, Java.Lang.Object data, bool isSelectable) => AddFooterView(v);
-		public bool RemoveHeaderView(View v) { var r = _headers.Remove(v); DataChanged(); return r; }
 
 		public int HeaderViewsCount => _headers.Count;
 
@@ -419,36 +354,11 @@ namespace Android.Widget
 		}
 	}
 
-	public class GridView : AbsListView
-	{
-		public GridView(Context context) : base(context) { }
-		public GridView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected GridView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-		public int NumColumns { get; set; } = 1;
-		public void SetColumnWidth(int columnWidth) { }
-		public void SetHorizontalSpacing(int horizontalSpacing) { }
-		public void SetVerticalSpacing(int verticalSpacing) { }
-		public StretchMode StretchMode { get; set; }
-		public GravityFlags Gravity { get; set; }
-		public override void SetSelection(int position) => SelectedItemPosition = position;
-	}
-
-	public enum StretchMode
-	{
-		NoStretch = 0,
-		StretchSpacing = 1,
-		StretchColumnWidth = 2,
-		StretchSpacingUniform = 3,
-	}
-
 	public abstract class AbsSpinner : AdapterView<ISpinnerAdapter>
 	{
 		private int _reported = InvalidPosition;
 
-		protected AbsSpinner(Context context) : base(context) { }
 		protected AbsSpinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected AbsSpinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		internal override void AdapterChanged()
 		{
@@ -494,25 +404,12 @@ namespace Android.Widget
 
 	public class Spinner : AbsSpinner
 	{
-		public Spinner(Context context) : base(context) { }
 		public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public Spinner(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		public Spinner(Context context, SpinnerMode mode) : base(context) { }
-		protected Spinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-		public string Prompt { get; set; }
-		public GravityFlags Gravity { get; set; }
 
 		public override bool PerformClick()
 		{
 			base.PerformClick();
 			return true;
 		}
-	}
-
-	public enum SpinnerMode
-	{
-		Dialog = 0,
-		Dropdown = 1,
 	}
 }

@@ -14,7 +14,6 @@ namespace Android.Widget
 	public interface ICheckable : IJavaObject
 	{
 		bool Checked { get; set; }
-		void Toggle();
 	}
 
 	public abstract class CompoundButton : Button, ICheckable
@@ -25,8 +24,6 @@ namespace Android.Widget
 
 		protected CompoundButton(Context context) : base(context) { }
 		protected CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected CompoundButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected CompoundButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
@@ -56,8 +53,6 @@ namespace Android.Widget
 			}
 		}
 
-		public bool IsChecked => Checked;
-
 		public virtual void Toggle() => Checked = !Checked;
 
 		public override bool PerformClick()
@@ -68,12 +63,6 @@ namespace Android.Widget
 			base.PerformClick();
 			return true;
 		}
-
-		public void SetOnCheckedChangeListener(IOnCheckedChangeListener l) => _listener = l;
-
-		public Drawable ButtonDrawable { get; private set; }
-		public void SetButtonDrawable(Drawable d) => ButtonDrawable = d;
-		public void SetButtonDrawable(int resId) => ButtonDrawable = resId == 0 ? null : ResourceTable.Drawable(resId);
 
 		public interface IOnCheckedChangeListener : IJavaObject
 		{
@@ -90,17 +79,11 @@ namespace Android.Widget
 	public class CheckBox : CompoundButton
 	{
 		public CheckBox(Context context) : base(context) { }
-		public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public CheckBox(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected CheckBox(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class RadioButton : CompoundButton
 	{
-		public RadioButton(Context context) : base(context) { }
 		public RadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public RadioButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected RadioButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public override void Toggle()
 		{
@@ -109,32 +92,11 @@ namespace Android.Widget
 		}
 	}
 
-	public class Switch : CompoundButton
-	{
-		public Switch(Context context) : base(context) { }
-		public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected Switch(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-		public string TextOn { get; set; }
-		public string TextOff { get; set; }
-	}
-
-	public class ToggleButton : CompoundButton
-	{
-		public ToggleButton(Context context) : base(context) { }
-		public ToggleButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected ToggleButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-		public string TextOn { get; set; }
-		public string TextOff { get; set; }
-	}
-
 	public class CheckedTextView : TextView, ICheckable
 	{
 		public CheckedTextView(Context context) : base(context) { }
-		public CheckedTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public CheckedTextView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected CheckedTextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 		public bool Checked { get; set; }
-		public void Toggle() => Checked = !Checked;
 	}
 
 	/// <summary>Keeps one of its RadioButton children checked.</summary>
@@ -144,8 +106,6 @@ namespace Android.Widget
 		private IOnCheckedChangeListener _listener;
 
 		public RadioGroup(Context context) : base(context) { }
-		public RadioGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected RadioGroup(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
@@ -209,8 +169,6 @@ namespace Android.Widget
 			SetCheckedId(NoId);
 		}
 
-		public void SetOnCheckedChangeListener(IOnCheckedChangeListener l) => _listener = l;
-
 		public interface IOnCheckedChangeListener : IJavaObject
 		{
 			void OnCheckedChanged(RadioGroup group, int checkedId);
@@ -235,39 +193,20 @@ namespace Android.Widget
 				Drawable = LayoutBuilder.ResolveDrawable(set.Get("src"));
 		}
 
-		public ImageView(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
-
-		protected ImageView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
 		public Drawable Drawable { get; private set; }
 		private ScaleType _scaleType = ScaleType.FitCenter;
 		public void SetScaleType(ScaleType scaleType) => _scaleType = scaleType;
-		public bool AdjustViewBounds { get; private set; }
-		public void SetAdjustViewBounds(bool adjust) => AdjustViewBounds = adjust;
-		public ColorStateList ImageTintList { get; set; }
 		public ColorFilter ColorFilter { get; private set; }
-		public int ImageAlpha { get; set; } = 255;
-		public void SetMaxHeight(int maxHeight) { }
-		public void SetMaxWidth(int maxWidth) { }
 
 		public virtual void SetImageDrawable(Drawable drawable) => Drawable = drawable;
 		public virtual void SetImageResource(int resId) => Drawable = resId == 0 ? null : ResourceTable.Drawable(resId);
 		public virtual void SetImageBitmap(Bitmap bm) => Drawable = bm == null ? null : new BitmapDrawable(Resources, bm);
-		public virtual void SetImageURI(Net.Uri uri) => Drawable = uri == null ? null : new BlankDrawable(uri.ToString());
 		public void SetColorFilter(Color color) => ColorFilter = new PorterDuffColorFilter(color, PorterDuff.Mode.SrcAtop);
 		public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = new PorterDuffColorFilter(color, mode);
-		public void SetColorFilter(ColorFilter cf) => ColorFilter = cf;
-		public void ClearColorFilter() => ColorFilter = null;
 
 		public enum ScaleType
 		{
-			Matrix,
-			FitXy,
-			FitStart,
 			FitCenter,
-			FitEnd,
-			Center,
-			CenterCrop,
 			CenterInside,
 		}
 	}
@@ -285,10 +224,6 @@ namespace Android.Widget
 			Clickable = true;
 			Focusable = true;
 		}
-
-		public ImageButton(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
-
-		protected ImageButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class ProgressBar : View
@@ -298,7 +233,6 @@ namespace Android.Widget
 		public ProgressBar(Context context) : base(context) { }
 		public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public ProgressBar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-		protected ProgressBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public bool Indeterminate { get; set; }
 		public int Max { get; set; } = 100;
@@ -320,7 +254,6 @@ namespace Android.Widget
 		internal virtual void OnProgressChanged(int progress, bool fromUser) { }
 
 		public Drawable ProgressDrawable { get; set; }
-		public void SetProgress(int progress, bool animate) => Progress = progress;
 	}
 
 	public class SeekBar : ProgressBar
@@ -329,13 +262,10 @@ namespace Android.Widget
 
 		public SeekBar(Context context) : base(context) { }
 		public SeekBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected SeekBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
 		public event EventHandler<StartTrackingTouchEventArgs> StartTrackingTouch;
 		public event EventHandler<StopTrackingTouchEventArgs> StopTrackingTouch;
-
-		public void SetOnSeekBarChangeListener(IOnSeekBarChangeListener l) => _listener = l;
 
 		/// <summary>The user drags the thumb to <paramref name="progress"/> (the host's "pick").</summary>
 		internal void Drag(int progress)

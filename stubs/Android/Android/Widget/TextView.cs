@@ -32,10 +32,6 @@ namespace Android.Widget
 
 		public TextView(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
 
-		public TextView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context, attrs) { }
-
-		protected TextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
 		public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
 		public event EventHandler<TextChangedEventArgs> TextChanged;
 		public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
@@ -47,21 +43,9 @@ namespace Android.Widget
 			set => SetText(new Java.Lang.String(value ?? ""), BufferType.Normal);
 		}
 
-		public Java.Lang.ICharSequence TextFormatted
-		{
-			get => _text;
-			set => SetText(value, BufferType.Normal);
-		}
-
 		public IEditable EditableText => _text as IEditable;
 
-		public int Length() => _text?.Length() ?? 0;
-
 		public void SetText(string text, BufferType type) => SetText(new Java.Lang.String(text ?? ""), type);
-
-		public void SetText(int resid) => Text = Context.GetString(resid);
-
-		public void SetText(char[] text, int start, int len) => Text = new string(text, start, len);
 
 		public virtual void SetText(Java.Lang.ICharSequence text, BufferType type)
 		{
@@ -125,8 +109,6 @@ namespace Android.Widget
 
 		public void RemoveTextChangedListener(ITextWatcher watcher) => _watchers.Remove(watcher);
 
-		public IInputFilter[] GetFilters() => _filters;
-
 		public void SetFilters(IInputFilter[] filters) => _filters = filters ?? new IInputFilter[0];
 
 		public string Hint
@@ -137,8 +119,6 @@ namespace Android.Widget
 
 		public Java.Lang.ICharSequence HintFormatted { get; set; }
 
-		public void SetHint(int resid) => Hint = Context.GetString(resid);
-
 		public string Error
 		{
 			get => ErrorFormatted?.ToString();
@@ -147,44 +127,29 @@ namespace Android.Widget
 
 		public Java.Lang.ICharSequence ErrorFormatted { get; set; }
 
-		public void SetError(string error, Drawable icon) => Error = error;
-
 		public virtual InputTypes InputType { get; set; } = InputTypes.ClassText;
 		public void SetRawInputType(InputTypes type) => InputType = type;
 		public ImeAction ImeOptions { get; set; }
-		public void SetImeOptions(ImeAction options) => ImeOptions = options;
-		public string ImeActionLabel { get; private set; }
 		public GravityFlags Gravity { get; set; } = GravityFlags.Top | GravityFlags.Start;
-		public void SetGravity(GravityFlags gravity) => Gravity = gravity;
 		public Typeface Typeface { get; set; }
-		public void SetTypeface(Typeface tf) => Typeface = tf;
 		public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = tf;
 		public TextUtils.TruncateAt Ellipsize { get; set; }
 		public float TextSize { get; set; } = 14 * Device.DisplayMetrics.ScaledDensity;
 		public void SetTextSize(ComplexUnitType unit, float size) => TextSize = TypedValue.ApplyDimension(unit, size, Device.DisplayMetrics);
-		public void SetTextSize(float size) => SetTextSize(ComplexUnitType.Sp, size);
 		public ColorStateList TextColors { get; private set; } = ColorStateList.ValueOf(Color.Black);
 		public int CurrentTextColor => TextColors.DefaultColor;
 		public void SetTextColor(Color color) => TextColors = ColorStateList.ValueOf(color);
 		public void SetTextColor(ColorStateList colors) => TextColors = colors;
 		public ColorStateList HintTextColors { get; private set; }
 		public void SetHintTextColor(Color color) => HintTextColors = ColorStateList.ValueOf(color);
-		public void SetHintTextColor(ColorStateList colors) => HintTextColors = colors;
 		public void SetTextAppearance(int resId) { }
 		public void SetTextAppearance(Context context, int resId) { }
-		public void SetShadowLayer(float radius, float dx, float dy, Color color) { }
 		public bool AllCaps { get; private set; }
 		public void SetAllCaps(bool allCaps) => AllCaps = allCaps;
 		public int MaxLines { get; private set; } = int.MaxValue;
 		public void SetMaxLines(int maxLines) => MaxLines = maxLines;
-		public int MinLines { get; private set; }
-		public void SetLines(int lines) { MaxLines = lines; MinLines = lines; }
-		public void SetMaxWidth(int maxPixels) => MaxWidth = maxPixels;
-		public int MaxWidth { get; private set; }
-		public void SetMaxHeight(int maxPixels) { }
 		public void SetHeight(int pixels) => MinimumHeight = pixels;
 		public bool IsSingleLine { get; private set; }
-		public void SetSingleLine() => SetSingleLine(true);
 		public void SetSingleLine(bool singleLine)
 		{
 			IsSingleLine = singleLine;
@@ -194,12 +159,10 @@ namespace Android.Widget
 		public PaintFlags PaintFlags { get; set; }
 		public TextPaint Paint { get; } = new TextPaint();
 		public int LineHeight => (int)(TextSize * 1.2f);
-		public Layout Layout => null;
 		public IKeyListener KeyListener { get; set; }
 		public Text.Util.MatchOptions AutoLinkMask { get; set; }
 		public bool TextIsSelectable { get; private set; }
 		public void SetTextIsSelectable(bool selectable) => TextIsSelectable = selectable;
-		public bool IsCursorVisible { get; private set; } = true;
 		public int SelectionStart { get; internal set; }
 		public int SelectionEnd { get; internal set; }
 		public int CompoundDrawablePadding { get; set; }
@@ -209,10 +172,7 @@ namespace Android.Widget
 		public void SetCompoundDrawablesWithIntrinsicBounds(int left, int top, int right, int bottom) => SetCompoundDrawables(Res(left), Res(top), Res(right), Res(bottom));
 		public void SetCompoundDrawablesRelative(Drawable start, Drawable top, Drawable end, Drawable bottom) => SetCompoundDrawables(start, top, end, bottom);
 		public void SetCompoundDrawablesRelativeWithIntrinsicBounds(Drawable start, Drawable top, Drawable end, Drawable bottom) => SetCompoundDrawables(start, top, end, bottom);
-		public void SetCompoundDrawablesRelativeWithIntrinsicBounds(int start, int top, int end, int bottom) => SetCompoundDrawables(Res(start), Res(top), Res(end), Res(bottom));
 		private static Drawable Res(int id) => id == 0 ? null : ResourceTable.Drawable(id);
-
-		public void SetOnEditorActionListener(IOnEditorActionListener l) => _editorActionListener = l;
 
 		/// <summary>The keyboard's action key (the host's "enter").</summary>
 		public virtual void OnEditorAction(ImeAction actionCode)
@@ -247,7 +207,6 @@ namespace Android.Widget
 		{
 			private BufferType() { }
 			public static BufferType Normal { get; } = new BufferType();
-			public static BufferType Spannable { get; } = new BufferType();
 			public static BufferType Editable { get; } = new BufferType();
 		}
 
@@ -287,10 +246,6 @@ namespace Android.Widget
 			Clickable = true;
 		}
 
-		public EditText(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
-
-		protected EditText(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
 		public void SetSelection(int index)
 		{
 			SelectionStart = SelectionEnd = index;
@@ -301,8 +256,6 @@ namespace Android.Widget
 			SelectionStart = start;
 			SelectionEnd = stop;
 		}
-
-		public void SelectAll() => SetSelection(0, Length());
 
 
 		public override bool PerformClick()
@@ -329,11 +282,5 @@ namespace Android.Widget
 			Focusable = true;
 			Background = new StandIn.BlankDrawable("btn_default");
 		}
-
-		public Button(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
-
-		public Button(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context, attrs) { }
-
-		protected Button(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 }

@@ -24,18 +24,9 @@ namespace Android.Widget
 		public View View { get; set; }
 		public ToastLength Duration { get; set; }
 		public string Text { get; private set; }
-		public GravityFlags Gravity { get; private set; }
 
 		public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context) { Text = text, Duration = duration };
-		public static Toast MakeText(Context context, Java.Lang.ICharSequence text, ToastLength duration) => MakeText(context, text?.ToString(), duration);
-		public static Toast MakeText(Context context, int resId, ToastLength duration) => MakeText(context, context.GetString(resId), duration);
-
-		public void SetText(string s) => Text = s;
-		public void SetText(int resId) => Text = Context.GetString(resId);
-		public void SetGravity(GravityFlags gravity, int xOffset, int yOffset) => Gravity = gravity;
-		public void SetDuration(ToastLength duration) => Duration = duration;
 		public void Show() => Device.Toasts.Add(this);
-		public void Cancel() => Device.Toasts.Remove(this);
 	}
 
 	public class PopupMenu : Java.Lang.Object
@@ -65,11 +56,6 @@ namespace Android.Widget
 			public bool ForceShowIcon { get; private set; }
 			public void SetForceShowIcon(bool forceShowIcon) => ForceShowIcon = forceShowIcon;
 		}
-		public MenuInflater MenuInflater => new MenuInflater(_context);
-		public GravityFlags Gravity { get; set; }
-		public void Inflate(int menuRes) => MenuInflater.Inflate(menuRes, Menu);
-		public void SetOnMenuItemClickListener(IOnMenuItemClickListener listener) => _listener = listener;
-		public void SetForceShowIcon(bool forceShowIcon) { }
 
 		public void Show() => Device.OpenMenu = new PopupMenuState(Menu, Pick, Dismiss);
 
@@ -120,8 +106,6 @@ namespace Android.Widget
 	{
 		private App.Dialog _window;
 
-		public PopupWindow(Context context) { Context = context; }
-		public PopupWindow(View contentView, int width, int height) : this(contentView, width, height, false) { }
 		public PopupWindow(View contentView, int width, int height, bool focusable)
 		{
 			Context = contentView?.Context;
@@ -146,9 +130,7 @@ namespace Android.Widget
 		public void SetBackgroundDrawable(Graphics.Drawables.Drawable background) => Background = background;
 
 		public void ShowAtLocation(View parent, GravityFlags gravity, int x, int y) => Open();
-		public void ShowAsDropDown(View anchor) => Open();
 		public void ShowAsDropDown(View anchor, int xoff, int yoff) => Open();
-		public void Update() { }
 		public int GetMaxAvailableHeight(View anchor) => StandIn.Device.DisplayMetrics.HeightPixels;
 
 		private void Open()
@@ -172,20 +154,15 @@ namespace Android.Widget
 		private IOnQueryTextListener _listener;
 
 		public SearchView(Context context) : base(context) { }
-		public SearchView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected SearchView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
 		public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
-		public event EventHandler<CloseEventArgs> Close;
 
 		public string Query => _query;
 		public bool Iconified { get; set; } = true;
 		public Views.InputMethods.ImeAction ImeOptions { get; set; }
-		public int MaxWidth { get; set; }
 		public void SetIconifiedByDefault(bool iconified) => Iconified = iconified;
 		public void SetImeOptions(Views.InputMethods.ImeAction imeOptions) => ImeOptions = imeOptions;
-		public void SetOnQueryTextListener(IOnQueryTextListener listener) => _listener = listener;
 
 		public void SetQuery(string query, bool submit)
 		{
@@ -218,12 +195,6 @@ namespace Android.Widget
 			public bool Handled { get; set; }
 			public string Query { get; }
 		}
-
-		public class CloseEventArgs : EventArgs
-		{
-			public CloseEventArgs(bool handled) { Handled = handled; }
-			public bool Handled { get; set; }
-		}
 	}
 
 	public class DatePicker : FrameLayout
@@ -232,8 +203,6 @@ namespace Android.Widget
 		private IOnDateChangedListener _listener;
 
 		public DatePicker(Context context) : base(context) { }
-		public DatePicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected DatePicker(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public event EventHandler<DateChangedEventArgs> DateChanged;
 
@@ -242,14 +211,6 @@ namespace Android.Widget
 		public int Month => _date.Month - 1;
 		public int DayOfMonth => _date.Day;
 		public DateTime DateTime => _date;
-		public long MinDate { get; set; }
-		public long MaxDate { get; set; }
-
-		public void Init(int year, int monthOfYear, int dayOfMonth, IOnDateChangedListener onDateChangedListener)
-		{
-			_listener = onDateChangedListener;
-			_date = new DateTime(year, monthOfYear + 1, dayOfMonth);
-		}
 
 		public void UpdateDate(int year, int month, int dayOfMonth)
 		{
@@ -282,7 +243,6 @@ namespace Android.Widget
 
 		public TimePicker(Context context) : base(context) { }
 		public TimePicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected TimePicker(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public event EventHandler<TimeChangedEventArgs> TimeChanged;
 
@@ -314,17 +274,9 @@ namespace Android.Widget
 	{
 		private long _date = DateTimeOffset.Now.ToUnixTimeMilliseconds();
 
-		public CalendarView(Context context) : base(context) { }
 		public CalendarView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected CalendarView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public event EventHandler<DateChangeEventArgs> DateChange;
-
-		public long Date { get => _date; set => SetDate(value, false, false); }
-		public long MinDate { get; set; }
-		public long MaxDate { get; set; }
-		public int FirstDayOfWeek { get; set; }
-		public void SetDate(long date) => SetDate(date, false, false);
 
 		public void SetDate(long date, bool animate, bool center) => _date = date;
 

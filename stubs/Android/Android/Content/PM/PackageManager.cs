@@ -8,50 +8,26 @@ namespace Android.Content.PM
 {
 	public enum Permission
 	{
-		Denied = -1,
 		Granted = 0,
 	}
 
 	public enum ScreenOrientation
 	{
-		Unspecified = -1,
-		Landscape = 0,
 		Portrait = 1,
-		User = 2,
-		Sensor = 4,
-		Nosensor = 5,
-		SensorPortrait = 7,
-		SensorLandscape = 6,
-		FullSensor = 10,
-		Locked = 14,
 	}
 
 	[Flags]
 	public enum ConfigChanges
 	{
-		Mcc = 1,
-		Mnc = 2,
-		Locale = 4,
-		Touchscreen = 8,
-		Keyboard = 16,
-		KeyboardHidden = 32,
-		Navigation = 64,
 		Orientation = 128,
 		ScreenLayout = 256,
-		UiMode = 512,
 		ScreenSize = 1024,
-		SmallestScreenSize = 2048,
-		LayoutDirection = 8192,
-		FontScale = 0x40000000,
 	}
 
 	[Flags]
 	public enum PackageInfoFlags
 	{
-		Activities = 1,
-		MetaData = 128,
 		MatchDefaultOnly = 65536,
-		Signatures = 64,
 	}
 
 	public class PackageManager : Java.Lang.Object
@@ -90,23 +66,12 @@ namespace Android.Content.PM
 		public string VersionName { get; set; }
 		public int VersionCode { get; set; }
 		public long LongVersionCode { get; set; }
-		public ApplicationInfo ApplicationInfo => ApplicationInfo.Instance;
 	}
 
 	public class ApplicationInfo : Java.Lang.Object
 	{
 		internal static readonly ApplicationInfo Instance = new ApplicationInfo();
 		public string Name => StandIn.Device.App?.GetType().FullName;
-		public string PackageName => StandIn.Device.PackageName;
-		public string DataDir => StandIn.Device.DataDir;
-		public OS.Bundle MetaData { get; } = new OS.Bundle();
-		public ApplicationInfoFlags Flags => 0;
-	}
-
-	[Flags]
-	public enum ApplicationInfoFlags
-	{
-		Debuggable = 2,
 	}
 
 	public class ResolveInfo : Java.Lang.Object
@@ -118,6 +83,5 @@ namespace Android.Content.PM
 	public class ActivityInfo : Java.Lang.Object
 	{
 		public string Name { get; set; }
-		public string PackageName { get; set; }
 	}
 }

@@ -11,7 +11,6 @@ namespace Android.Graphics.Drawables
 	public abstract class Drawable : Java.Lang.Object
 	{
 		protected Drawable() { }
-		protected Drawable(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public Rect Bounds { get; set; } = new Rect();
 		public virtual int IntrinsicWidth => -1;
@@ -22,20 +21,14 @@ namespace Android.Graphics.Drawables
 		public virtual int Opacity => -3;
 		public ColorFilter ColorFilter { get; private set; }
 		public ColorStateList TintList { get; private set; }
-		public int[] State { get; private set; } = new int[0];
-		public bool IsVisible { get; private set; } = true;
 
 		public void SetBounds(int left, int top, int right, int bottom) => Bounds = new Rect(left, top, right, bottom);
 		public virtual void SetColorFilter(ColorFilter colorFilter) => ColorFilter = colorFilter;
 		public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = new PorterDuffColorFilter(color, mode);
-		public void ClearColorFilter() => ColorFilter = null;
 		public virtual void SetTint(int tintColor) => TintList = ColorStateList.ValueOf(new Color(tintColor));
 		public virtual void SetTintList(ColorStateList tint) => TintList = tint;
-		public virtual void SetTintMode(PorterDuff.Mode tintMode) { }
 		public virtual void SetAlpha(int alpha) => Alpha = alpha;
 		public virtual Drawable Mutate() => this;
-		public virtual bool SetState(int[] stateSet) { State = stateSet; return true; }
-		public bool SetVisible(bool visible, bool restart) { IsVisible = visible; return true; }
 		public virtual void Draw(Canvas canvas) { }
 		public void InvalidateSelf() { }
 
@@ -54,7 +47,6 @@ namespace Android.Graphics.Drawables
 	public class BitmapDrawable : Drawable
 	{
 		public BitmapDrawable(Resources res, Bitmap bitmap) { Bitmap = bitmap; }
-		public BitmapDrawable(Bitmap bitmap) { Bitmap = bitmap; }
 		public Bitmap Bitmap { get; }
 		public override int IntrinsicWidth => Bitmap?.Width ?? -1;
 		public override int IntrinsicHeight => Bitmap?.Height ?? -1;
@@ -63,10 +55,8 @@ namespace Android.Graphics.Drawables
 	public class GradientDrawable : Drawable
 	{
 		public GradientDrawable() { }
-		public GradientDrawable(Orientation orientation, int[] colors) { Colors = colors; }
 
 		public ColorStateList Color { get; private set; }
-		public int[] Colors { get; private set; }
 		public float CornerRadius { get; private set; }
 		public float[] CornerRadii { get; private set; }
 		public int StrokeWidth { get; private set; }
@@ -74,40 +64,15 @@ namespace Android.Graphics.Drawables
 		public ShapeType Shape { get; private set; }
 
 		public void SetColor(int argb) => Color = ColorStateList.ValueOf(new Color(argb));
-		public void SetColor(ColorStateList colorStateList) => Color = colorStateList;
 		public void SetCornerRadius(float radius) => CornerRadius = radius;
 		public void SetCornerRadii(float[] radii) => CornerRadii = radii;
 		public void SetStroke(int width, int color) { StrokeWidth = width; StrokeColor = ColorStateList.ValueOf(new Color(color)); }
-		public void SetStroke(int width, ColorStateList colorStateList) { StrokeWidth = width; StrokeColor = colorStateList; }
-		public void SetStroke(int width, int color, float dashWidth, float dashGap) => SetStroke(width, color);
 		public void SetShape(ShapeType shape) => Shape = shape;
-
-		public enum Orientation
-		{
-			TopBottom,
-			TrBl,
-			RightLeft,
-			BrTl,
-			BottomTop,
-			BlTr,
-			LeftRight,
-			TlBr,
-		}
 	}
 
 	public enum ShapeType
 	{
 		Rectangle = 0,
-		Oval = 1,
-		Line = 2,
-		Ring = 3,
-	}
-
-	public enum GradientType
-	{
-		LinearGradient = 0,
-		RadialGradient = 1,
-		SweepGradient = 2,
 	}
 
 	public class ShapeDrawable : Drawable
@@ -124,11 +89,9 @@ namespace Android.Graphics.Drawables
 
 	public class PaintDrawable : ShapeDrawable
 	{
-		public PaintDrawable() { }
 		public PaintDrawable(Color color) { Paint.Color = color; }
 		public float CornerRadius { get; private set; }
 		public void SetCornerRadius(float radius) => CornerRadius = radius;
-		public void SetCornerRadii(float[] radii) { }
 	}
 
 	public class LayerDrawable : Drawable
@@ -136,37 +99,12 @@ namespace Android.Graphics.Drawables
 		private readonly List<Drawable> _layers;
 
 		public LayerDrawable(Drawable[] layers) { _layers = new List<Drawable>(layers); }
-
-		public Drawable GetDrawable(int index) => _layers[index];
-		public void SetLayerHeight(int index, int h) { }
-		public void SetLayerGravity(int index, Views.GravityFlags gravity) { }
 	}
 
 	public class StateListDrawable : Drawable
 	{
 		private readonly List<(int[] states, Drawable drawable)> _states = new List<(int[], Drawable)>();
 		public void AddState(int[] stateSet, Drawable drawable) => _states.Add((stateSet, drawable));
-	}
-
-	public class RippleDrawable : LayerDrawable
-	{
-		public RippleDrawable(ColorStateList color, Drawable content, Drawable mask) : base(content == null ? new Drawable[0] : new[] { content }) { Color = color; }
-		public ColorStateList Color { get; private set; }
-		public void SetColor(ColorStateList color) => Color = color;
-	}
-
-	public class InsetDrawable : Drawable
-	{
-		public InsetDrawable(Drawable drawable, int inset) { Drawable = drawable; }
-		public InsetDrawable(Drawable drawable, int insetLeft, int insetTop, int insetRight, int insetBottom) { Drawable = drawable; }
-		public Drawable Drawable { get; }
-	}
-
-	public class AnimationDrawable : Drawable
-	{
-		public bool IsRunning { get; private set; }
-		public void Start() => IsRunning = true;
-		public void Stop() => IsRunning = false;
 	}
 }
 
@@ -177,17 +115,11 @@ namespace Android.Graphics.Drawables.Shapes
 		public float Width { get; private set; }
 		public float Height { get; private set; }
 		public void Resize(float width, float height) { Width = width; Height = height; }
-		public virtual void Draw(Canvas canvas, Paint paint) { }
 	}
 
 	public class RectShape : Shape { }
 
 	public class OvalShape : RectShape { }
-
-	public class RoundRectShape : RectShape
-	{
-		public RoundRectShape(float[] outerRadii, RectF inset, float[] innerRadii) { }
-	}
 
 	public class PathShape : Shape
 	{

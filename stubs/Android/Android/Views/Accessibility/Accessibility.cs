@@ -12,18 +12,4 @@ namespace Android.Views.Accessibility
 		WindowStateChanged = 32,
 		Announcement = 16384,
 	}
-
-	public class AccessibilityNodeInfo : Java.Lang.Object
-	{
-		public string ClassName { get; set; }
-		public bool Clickable { get; set; }
-		public bool Checked { get; set; }
-		public string ContentDescription { get; set; }
-		public string Text { get; set; }
-	}
-
-	public class AccessibilityEvent : Java.Lang.Object
-	{
-		public EventTypes EventType { get; set; }
-	}
 }
