@@ -1,111 +1,79 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json.Nodes;
 using Android.StandIn;
-using Unity;
-using Weltador.Mobile.MWorkOrder.Tests.Core;
-using Weltador.Mobile.MWorkOrder.Tests.Framework;
-using WelriVio.Database;
-using WelriVio.Framework;
-using WelriVio.Framework.App;
-using WelriVio.Framework.RemoteAssistance;
-using WelriVio.Framework.UI.RemoteAssistance;
+using Weltador.Mobile.MWorkOrder.Tests.App;
 using WelriVio.RemoteAssistance;
-using WelriVio.UI.Navigation;
-using WelriVio.UI.Services;
-using WelriVio.Utility;
 using Xunit;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.Android
 {
     /// <summary>
-    /// The device activated on stubs/Server as TECH1 on this start, as the login screen's Connect does it;
-    /// the account's id (and database) follows the given one.
+    /// Job 24: a call from another user reaches the app's push service and the call screen; accepted, it opens the
+    /// call of its session; declined, the screen closes; cancelled by the caller, the screen closes and a missed call shows.
     /// </summary>
-    internal sealed class ActivatedAccount : IDisposable
-    {
-        private readonly TestDatabaseController _db = new TestDatabaseController();
-        private readonly int _id;
-
-        public ActivatedAccount(AndroidSession device, int id, string serverUrl)
-        {
-            // An account the device once started but never activated: the new one's id (and database) follows it.
-            var settings = new InMemorySettings();
-            var accounts = settings.GetSubGroup("Accounts");
-            accounts.Set("Ids", id.ToString());
-            accounts.GetSubGroup(id.ToString()).Set("Id", id.ToString());
-            _db.DeleteDatabase(id + 1);
-            device.Container.RegisterInstance<ISettings>(settings);
-            device.Container.RegisterInstance<IDatabaseController>(_db);
-            device.Container.RegisterInstance<IDataContextProvider>(_db);
-            device.Container.RegisterInstance<AppRegistration>(new TestRegistration());
-            device.Container.RegisterInstance<ISystemNavigator>(new RecordingNavigator());
-            App = new AndroidTouchApp(device.Container, _db, settings);
-            Resolver.Handler = App;
-            AndroidTestHost.Await(() => App.ActivateNewAccount(serverUrl, "MWO", "TECH1", "welcome1"));
-            _id = App.CurrentAccount.AccountId;
-        }
-
-        public AndroidTouchApp App { get; }
-
-        public void Dispose()
-        {
-            if (App.CurrentSession != null)
-                AndroidTestHost.Await(() => App.LogoutAsync());
-            _db.DeleteDatabase(_id);
-        }
-    }
-
-    /// <summary>Job 24: a call from another user reaches the call screen; accepted, it opens the call of its session; declined, the screen closes.</summary>
-    [Collection("Android")]
+    [Collection("App")]
     public class RemoteAssistanceTests
     {
+        private readonly Phone _phone;
+
+        public RemoteAssistanceTests(Phone phone)
+        {
+            _phone = phone;
+            phone.Use();
+        }
+
         [Fact]
         public void AnIncomingCallIsAcceptedAndTheNextOneDeclined()
         {
-            using var server = new StubServerProcess();
-            using var device = AndroidTestHost.Start();
-            using var account = new ActivatedAccount(device, 7306, server.Url);
-            AndroidTestHost.Launch<HostActivity>();
-            var service = (IRemoteAssistanceService)account.App.Resolve(typeof(IRemoteAssistanceService));
-            var calls = new RemoteAssistanceDialogManager(device.Container.Resolve<IActivityService>(), device.Container.Resolve<IDialogService>(), service);
-
-            var first = CallFromExpert(server);
-            AndroidTestHost.OnUi(() => calls.HandlePushNotification(Notification(first)));
-            Assert.True(Device.CurrentActivity is IncomingCallActivity, Screen.Describe());
+            var first = FromExpert("CreateSession", "{\"ToUserId\":\"TECH1\"}");
+            Push(first, "VIDEO_REQUESTED");
+            Phone.WaitFor("IncomingCallActivity");
             Assert.NotNull(Driver.Find("Expert"));
             Driver.Tap("accept_call_button");
-            WaitFor(() => Device.CurrentActivity is OngoingCallActivity);
+            Phone.WaitFor("OngoingCallActivity");
             Assert.Equal((string)first["SessionId"], ((OngoingCallActivity)Device.CurrentActivity).SessionId);
-            Assert.Equal((string)first["SessionToken"], service.Session.SessionToken);
             Driver.Tap("end_call_button");
-            Assert.Null(service.Session);
 
-            AndroidTestHost.OnUi(() => calls.HandlePushNotification(Notification(CallFromExpert(server))));
+            Push(FromExpert("CreateSession", "{\"ToUserId\":\"TECH1\"}"), "VIDEO_REQUESTED");
+            Phone.WaitFor("IncomingCallActivity");
             Driver.Tap("decline_call_button");
-            WaitFor(() => !(Device.CurrentActivity is IncomingCallActivity));
-            Assert.False(Device.CurrentActivity is OngoingCallActivity);
-            Assert.Null(service.Session);
-            AndroidTestHost.AssertNoCrash();
+            Phone.WaitFor("ExecutionInstanceList");
+            var log = FromExpert("RecentCallLogs", null)["value"].AsArray().Select(x => (string)x["EventTypeDb"]);
+            Assert.Equal(new[] { "Declined", "Requested", "Accepted", "Requested" }, log);
+
+            var third = FromExpert("CreateSession", "{\"ToUserId\":\"TECH1\"}");
+            Push(third, "VIDEO_REQUESTED");
+            Phone.WaitFor("IncomingCallActivity");
+            Push(third, "VIDEO_REQUEST_CANCELLED");
+            Phone.WaitForText("notification: \"Missed call\" Expert");
+            Assert.Equal("ExecutionInstanceList", Phone.Activity);
         }
 
-        private static RemoteAssistanceNotification Notification(JsonObject call) => new RemoteAssistanceNotification
+        private static void Push(JsonObject call, string category)
         {
-            NotificationCategory = RemoteAssistanceNotificationCategory.VideoRequested,
-            RequestId = (string)call["RequestId"],
-            SessionId = (string)call["SessionId"],
-            SessionToken = (string)call["SessionToken"],
-            FromUserInfo = new RemoteAssistanceUserInfo { FndUserId = "EXPERT1", FndUserName = "Expert" },
-        };
+            var notification = new JsonObject
+            {
+                ["NotificationCategory"] = category,
+                ["RequestId"] = (string)call["RequestId"],
+                ["SessionId"] = (string)call["SessionId"],
+                ["SessionToken"] = (string)call["SessionToken"],
+                ["FromUserInfo"] = new JsonObject { ["FndUserId"] = "EXPERT1", ["FndUserName"] = "Expert" },
+            };
+            Assert.True(global::Android.StandIn.Push.Deliver(new Dictionary<string, string> { ["remote_assistance"] = notification.ToJsonString() }));
+        }
 
-        /// <summary>The other side of the call: the user EXPERT1 asks the server's remote-assistance service for a call to TECH1.</summary>
-        private static JsonObject CallFromExpert(StubServerProcess server)
+        /// <summary>The other side of the call: the user EXPERT1 at the server's remote-assistance service (a call to TECH1, the call log).</summary>
+        private JsonObject FromExpert(string name, string body)
         {
             using var client = new HttpClient();
-            using var request = new HttpRequestMessage(HttpMethod.Post, server.Url + "/mob/projection/v1/RemoteAssistance.svc/CreateSession");
+            using var request = new HttpRequestMessage(body == null ? HttpMethod.Get : HttpMethod.Post, _phone.Server.Url + "/mob/projection/v1/RemoteAssistance.svc/" + name);
             request.Headers.Add("X-WELTADORCloud-Authorization", "authenticate:MWO^EXPERT1^welcome1");
-            request.Content = new StringContent("{\"ToUserId\":\"TECH1\"}", Encoding.UTF8, "application/json");
+            if (body != null)
+                request.Content = new StringContent(body, Encoding.UTF8, "application/json");
             using var response = client.Send(request);
             response.EnsureSuccessStatusCode();
             return JsonNode.Parse(response.Content.ReadAsStream()).AsObject();

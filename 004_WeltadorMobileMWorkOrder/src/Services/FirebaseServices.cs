@@ -8,14 +8,17 @@ namespace Weltador.Mobile.MWorkOrder.Services
 {
     [Service]
     [IntentFilter(new []{ "com.google.firebase.MESSAGING_EVENT" })]
-    public class FirebaseNotificationService : FirebaseMessagingService
+    public class FirebaseNotificationService : WelriVio.Framework.Services.FirebaseMessagingService
     {
         public override void OnMessageReceived(RemoteMessage message)
         {
             try
             {
-                // Any push message only triggers a sync; its content is not read.
-                if (Resolver.Resolve<IMWOApplication>() is MWOApplication application) {
+                // A remote-assistance push goes to the framework's service (call screens, missed
+                // calls); any other push only triggers a sync, its content not read.
+                if (message.Data.ContainsKey("remote_assistance"))
+                    base.OnMessageReceived(message);
+                else if (Resolver.Resolve<IMWOApplication>() is MWOApplication application) {
 		            // Exceptions are swallowed so a failed sync request cannot crash the messaging
 		            // service.
 		            application.RequestSync(); // Background and Foreground without Notification
