@@ -130,6 +130,24 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
                 FromDrawer("My work", "ExecutionInstanceList");
         }
 
+        /// <summary>
+        /// Opens a work order from the list and taps its status buttons in turn up to the state given,
+        /// unless another test already brought it there.
+        /// </summary>
+        public static void OpenAt(string workOrder, string state, params string[] buttons)
+        {
+            Driver.Tap(workOrder);
+            WaitFor("ExecutionInstanceTabs");
+            var reached = " - " + state + "\"";
+            if (!WaitForText("\"Work task\" \"").Contains(reached))
+                foreach (var button in buttons)
+                {
+                    WaitForText("\"" + button + "\"");
+                    Driver.Tap(button);
+                }
+            WaitForText(reached);
+        }
+
         /// <summary>Opens an item of the side menu, which opens on the first screen of the task.</summary>
         public static string FromDrawer(string item, string activity)
         {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.App
 {
-    /// <summary>Jobs 14 and 22: an e-form answered from the side menu, and the customer signature when a work order is completed.</summary>
+    /// <summary>Jobs 6, 14 and 22: an e-form answered from the side menu, and the customer signature and report-in when a work order is completed.</summary>
     [Collection("App")]
     public class SurveyAndSignatureTests
     {
@@ -45,14 +45,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         [Fact]
         public void CompletingAWorkOrder_SavesTheCustomerSignature()
         {
-            // No other test moves work order 2003 on from work started.
-            Driver.Tap("2003");
-            Phone.WaitFor("ExecutionInstanceTabs");
-            Phone.WaitForText("\"Pending completion\"");
-            Driver.Tap("Pending completion");
-            Phone.WaitForText("\"Complete\"");
-            Driver.Tap("Complete");
-            Phone.WaitForText("actionBtnNext");
+            OpenCompletion();
             Driver.Tap("actionBtnNext");
             Phone.WaitForText("\"Customer signature\"");
             Driver.Tap("signatureBtn");
@@ -65,6 +58,37 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             // Leaving the wizard keeps the work order pending completion.
             Driver.Back();
             Phone.WaitForText("\"Complete\"");
+        }
+
+        [Fact]
+        public void ReportIn_TheCauseChosen_GivesFunctionAndComponent_AndIsSavedOnTheTask()
+        {
+            OpenCompletion();
+            Driver.Tap("Field_JtTask.ErrorClass");
+            Phone.WaitForText("Class A");
+            Driver.Tap("Class A");
+            foreach (var (field, code) in new[] { ("Field_ItemClassSummary", "PUMP"), ("Field_FaultTypeSummary", "MECH"), ("Field_CauseSummary", "WEAR") })
+            {
+                Driver.Tap(field);
+                Phone.WaitForText("\"" + code + " | ");
+                Driver.Tap(code);
+            }
+            // The item class and fault type give the function; the cause, the failing component.
+            Phone.WaitForText("\"Shaft sealing\"");
+            Driver.Tap("actionBtnNext");
+            Phone.WaitForText("\"Customer signature\"");
+            Assert.Contains("A|PUMP|SEAL|MECH|WEAR|SEAL", Rows("select error_class, item_class_id, item_class_function, error_type, error_cause, failing_component from jt_task where wo_no = 2003"));
+            // The wizard is left: the test ends once the app's handlers it started have.
+            Driver.Back();
+        }
+
+        /// <summary>The completion wizard of work order 2003 (the report-in first), which no test outside this class moves.</summary>
+        private static void OpenCompletion()
+        {
+            Phone.OpenAt("2003", "Pending completion", "Pending completion");
+            Phone.WaitForText("\"Complete\"");
+            Driver.Tap("Complete");
+            Phone.WaitForText("actionBtnNext");
         }
 
         private static List<string> Answers() => Rows("select question_id, alternative_id, answer from survey_answer");

@@ -5,7 +5,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
 {
     /// <summary>
     /// A work order's own screens, opened from the work order list: its tabs, actions and the forms they open.
-    /// Each test moves its own work order through the states its action needs (no other test moves 2001 or 2002).
+    /// Each test brings its work order to the state its action needs (no other test moves 2001 or 2002).
     /// </summary>
     [Collection("App")]
     public class WorkOrderActionTests
@@ -15,17 +15,10 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             phone.Use();
         }
 
-        /// <summary>Opens the work order, taps its status buttons in turn up to the state given, then the action.</summary>
+        /// <summary>Opens the work order at the state given (Phone.OpenAt), then the action.</summary>
         private static void Open(string workOrder, string state, string action, params string[] buttons)
         {
-            Driver.Tap(workOrder);
-            Phone.WaitFor("ExecutionInstanceTabs");
-            foreach (var button in buttons)
-            {
-                Phone.WaitForText("\"" + button + "\"");
-                Driver.Tap(button);
-            }
-            Phone.WaitForText(" - " + state + "\"");
+            Phone.OpenAt(workOrder, state, buttons);
             Driver.Tap("Actions");
             Phone.WaitForText(action);
             Driver.Tap(action);
@@ -59,6 +52,26 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Phone.WaitForText("created successfully");
             Driver.Pick("tabLayout", 1);
             Phone.WaitForText("Expenses | 30.8 |");
+        }
+
+        [Fact]
+        public void Material_AddedAndIssued_IsReported_AndPlannedBesideThePlannedLine()
+        {
+            // Materials are offered once the work is pending completion.
+            Open("2001", "Pending completion", "Materials", "Accept", "Start work", "Pending completion");
+            Phone.WaitFor("MaterialTabs");
+            Phone.WaitForText("Mechanical seal 100 mm | SEAL-100 | 1");
+            Driver.Pick("tabLayout", 1);
+            Driver.Tap("Field_MobileSyncPartSummary");
+            Phone.WaitForText("\"O-ring set for seal 100 | ORING-100\"");
+            Driver.Tap("ORING-100");
+            Driver.Type("Field_MobileMaterialReqLine.PlanQty", "2");
+            Driver.Type("Field_MobileMaterialReqLine.QtyToIssue", "2");
+            Driver.Menu("Save");
+            Driver.Pick("tabLayout", 2);
+            Assert.DoesNotContain("SEAL-100", Phone.WaitForText("O-ring set for seal 100 | ORING-100 | 2"));
+            Driver.Pick("tabLayout", 0);
+            Assert.Contains("Mechanical seal 100 mm | SEAL-100 | 1", Phone.WaitForText("O-ring set for seal 100 | ORING-100 | 2"));
         }
     }
 }
