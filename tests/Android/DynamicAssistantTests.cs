@@ -77,7 +77,11 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
                             ["NewOrder"] = new CpiAssistant
                             {
                                 Name = "NewOrder", Label = "New order", Entity = "Order", IsDynamic = true, DynamicSetupFunction = "OrderSteps",
-                                FinishCommand = MetadataClientTestHost.ActionCommand("Finish", "CreateOrder", new Dictionary<string, string> { ["Description"] = "${Description}", ["Site"] = "${Site}" })
+                                FinishCommand = new CpiCommand
+                                {
+                                    Name = "Finish",
+                                    Execute = new[] { new CpiExecute { Call = new CpiExecuteCall { Method = CpiExecuteCallMethod.Action, Args = new CpiActionCallArgs { Name = "CreateOrder", Params = new Dictionary<string, string> { ["Description"] = "${Description}", ["Site"] = "${Site}" } } } } }
+                                }
                             }
                         }
                     }

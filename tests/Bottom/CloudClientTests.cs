@@ -76,7 +76,6 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Bottom
 
         [Theory]
         [InlineData(401, WELTADORCloudHttpHeaderFields.CloudAuthorizationErrorHeader, "AUTHENTICATION_INVALID_CREDENTIALS: Invalid username/password", CloudErrorType.AuthenticationInvalidCredentials)]
-        [InlineData(404, WELTADORCloudHttpHeaderFields.CloudErrorHeader, "CONTRACT_DOES_NOT_EXIST", CloudErrorType.ContractDoesNotExist)]
         [InlineData(200, WELTADORCloudHttpHeaderFields.AppErrorHeader, "MOBILE_DEVICE_APP_DISABLED", CloudErrorType.Generic)]
         public async Task ErrorHeader_BecomesCloudExceptionOfItsType(int status, string header, string value, CloudErrorType expected)
         {

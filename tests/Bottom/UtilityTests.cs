@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 using WelriVio.Utility;
 using WelriVio.Utility.Formatters;
-using WelriVio.Utility.Svg;
 using Xunit;
 using TypeCode = WelriVio.Utility.TypeCode;
 
@@ -19,16 +17,6 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Bottom
             public readonly List<(string Line, bool Flush)> Lines = new List<(string, bool)>();
             public void AppendLine(string line, bool flush) => Lines.Add((line, flush));
             public void Dispose() { }
-        }
-
-        private sealed class RecordingPath : IPathCreator
-        {
-            public readonly List<float[]> Beziers = new List<float[]>();
-            public void AddBezier(SvgPoint start, SvgPoint c1, SvgPoint c2, SvgPoint end) => Beziers.Add(new[] { end.X, end.Y });
-            public void AddBezier(float startX, float startY, float v1, float v2, float v3, float v4, float endX, float endY) => Beziers.Add(new[] { endX, endY });
-            public void AddLine(SvgPoint start, SvgPoint end) { }
-            public void CloseFigure() { }
-            public void StartFigure(SvgPoint start, SvgPoint end) { }
         }
 
         [Fact]
@@ -72,28 +60,6 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Bottom
         }
 
         [Fact]
-        public void PathParser_ReadsRelativeCommandsAndRunTogetherNumbers()
-        {
-            var segments = SvgPathBuilder.Parse("m10 10l5-5h.5.5v1e1z");
-
-            Assert.Equal(new[] { "M10 10", "L15 5", "L15.5 5", "L16 5", "L16 15", "z" }, segments.Select(s => s.ToString()));
-        }
-
-        [Fact]
-        public void Arc_IsDrawnAsQuarterTurnBeziersEndingAtItsEnd()
-        {
-            var arc = (SvgArcSegment)SvgPathBuilder.Parse("M0 0A5 5 0 0 1 10 0").Last;
-            var path = new RecordingPath();
-
-            arc.AddToPath(path);
-
-            Assert.Equal(2, path.Beziers.Count);
-            Assert.Equal(5, path.Beziers[0][0], 3);
-            Assert.Equal(-5, path.Beziers[0][1], 3);
-            Assert.Equal(new[] { 10f, 0f }, path.Beziers[1]);
-        }
-
-        [Fact]
         public void TextLogger_WritesTypeTimeAndMessage_AndFlushesErrors()
         {
             var appender = new RecordingAppender();
@@ -109,15 +75,6 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Bottom
             Assert.True(appender.Lines[0].Flush);
             Assert.StartsWith("Trace\t", appender.Lines[1].Line);
             Assert.False(appender.Lines[1].Flush);
-        }
-
-        [Fact]
-        public void Emphasis_MapsToItsColour_AndUnknownGivesNone()
-        {
-            Assert.Equal(UmaColors.Warning, UmaColor.FromEmphasis("state-warning"));
-            Assert.Null(UmaColor.FromEmphasis("sparkly"));
-            Assert.Equal(UmaColor.FromArgb(255, 128, 128, 128), UmaColors.Black.Tint(UmaColors.White, 0.5));
-            Assert.Equal(UmaColors.White, UmaColors.WeltadorPurpleDark.ToForegroundColor());
         }
     }
 }

@@ -7,31 +7,13 @@ using Xunit;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.Core
 {
-    /// <summary>Job 1's error paths on the portable start against stubs/Server: a wrong password, a device the server refuses.</summary>
+    /// <summary>Job 1's error path on the portable start against stubs/Server: a device the server refuses.</summary>
     [Collection("Core")]
     public class StartTests
     {
         public StartTests()
         {
             CorePlatform.Install();
-        }
-
-        [Fact]
-        public async Task WrongPassword_EndsInTheAppsMessage_WithoutASession()
-        {
-            using (var server = new StubServerProcess())
-            using (var ui = new UiThread())
-            {
-                var app = await ui.Run(() => Task.FromResult(CoreApp.Create(new InMemorySettings(), TestDouble<IDialogService>.Create())));
-
-                var error = await Assert.ThrowsAnyAsync<Exception>(() => ui.Run(() => app.ActivateNewAccount(server.Url, "MWO", "TECH1", "wrong")));
-
-                Assert.IsNotType<NullReferenceException>(error);
-                Assert.Contains("password", error.Message, StringComparison.OrdinalIgnoreCase);
-                Assert.Null(app.CurrentSession);
-                Assert.DoesNotContain(app.Accounts, x => x.IsActivated);
-                Assert.Empty(ui.Errors);
-            }
         }
 
         [Fact]

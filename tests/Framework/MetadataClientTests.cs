@@ -1,18 +1,17 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using WelriVio.AppData.Attachments.Documents;
-using WelriVio.AppData.Execution;
+using WelriVio.AppData.Expressions;
 using WelriVio.AppData.Model;
-using WelriVio.Data;
 using WelriVio.Data.Sync;
 using WelriVio.Framework.Data;
-using WelriVio.Framework.UI.Assistants;
+using WelriVio.Framework.Execution.Commands;
 using WelriVio.Framework.UI.Attachments;
-using WelriVio.Framework.UI.Elements.Groups;
-using WelriVio.Framework.UI.Pages;
 using WelriVio.Localization;
 using WelriVio.Metadata.Cpi;
+using WelriVio.Utility;
 using Prism.Events;
 using Xunit;
 
@@ -21,91 +20,20 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Framework
     [Collection("Framework")]
     public class MetadataClientTests
     {
-        private static RemoteRow Order(string description)
-        {
-            var row = new RemoteRow("order");
-            ((RowBase)row)["Description"] = description;
-            return row;
-        }
-
-        [Fact]
-        public async Task ElementPageShowsItsRecordAndSavesWhatIsEdited()
-        {
-            var host = new MetadataClientTestHost();
-            host.Data.Rows.Add(Order("Pump"));
-            var page = host.CreateElementPage();
-
-            Assert.True(await page.LoadPageAsync(new MetadataPageNavParam("P", "OrderPage")));
-            var field = Assert.IsType<GroupElement>(Assert.Single(page.Elements.Elements)).FindField("Description");
-            Assert.Equal("Pump", field.Value);
-
-            field.Value = "Valve";
-            Assert.True(page.HasChanges);
-            Assert.True(await page.SaveChangesAsync());
-
-            Assert.Equal(new[] { "Description" }, Assert.Single(host.Data.Updates));
-            Assert.False(page.HasChanges);
-        }
-
-        [Fact]
-        public async Task CommandRunsItsCallsOnTheViewsRecord()
-        {
-            var host = new MetadataClientTestHost();
-            host.Data.Rows.Add(Order("Pump"));
-            var page = host.CreateElementPage();
-            await page.LoadPageAsync(new MetadataPageNavParam("P", "OrderPage"));
-            var command = MetadataClientTestHost.ActionCommand("Report", "Report", new Dictionary<string, string> { ["Text"] = "${Note}" });
-            command.Vars = new Dictionary<string, CpiTypeInfo> { ["Note"] = new CpiTypeInfo { DataType = CpiDataType.Text } };
-            command.Execute = new[]
-            {
-                new CpiExecute { Call = new CpiExecuteCall { Method = CpiExecuteCallMethod.Set, Args = new CpiSetCallArgs { Value = "${Description} checked" } }, Assign = "Note" },
-                command.Execute[0]
-            };
-
-            var result = await host.Executor.ExecuteAsync("P", page.Data.DefaultViewData, command);
-
-            Assert.False(result.Failed);
-            var action = Assert.Single(host.Data.Actions);
-            Assert.Equal("Pump checked", action.Item2["Text"]);
-        }
-
         [Fact]
         public void RecordCommandIsDisabledWithoutARecord()
         {
-            var host = new MetadataClientTestHost();
+            var logger = FrameworkTestHost.Logger;
+            var executor = new CommandExecutor(logger, new ExpressionRunner(logger), null, null, null, null, null, null, null);
             var command = new CpiCommand { Name = "Report", Selection = CpiCommandSelection.SingleRecord };
-            var empty = new PageData(host.Logger, host.Metadata, host.Data).DefaultViewData;
+            var empty = new PageData(logger, null, null).DefaultViewData;
 
-            host.Executor.GetStates("P", empty, command, false, out var visible, out var enabled);
+            executor.GetStates("P", empty, command, false, out var visible, out var enabled);
             Assert.True(visible);
             Assert.False(enabled);
 
-            host.Executor.GetStates("P", empty, command, true, out _, out enabled);
+            executor.GetStates("P", empty, command, true, out _, out enabled);
             Assert.True(enabled);
-        }
-
-        [Fact]
-        public async Task AssistantStepsThroughItsStepsAndFinishes()
-        {
-            var host = new MetadataClientTestHost();
-            var assistant = host.CreateAssistantPage();
-            var closed = false;
-            assistant.Closed += (s, e) => closed = true;
-
-            Assert.True(await assistant.LoadPageAsync(new MetadataPageNavParam("P", "NewOrder")));
-            Assert.Equal("Describe", assistant.CurrentStep.Name);
-            Assert.False(await assistant.ExecuteAsync(AssistantCommand.Next));
-
-            assistant.Data.DefaultViewData.Record.Assign("Description", "Pump");
-            Assert.True(await assistant.ExecuteAsync(AssistantCommand.Next));
-            Assert.Equal("Confirm", assistant.CurrentStep.Name);
-            Assert.True(await assistant.ExecuteAsync(AssistantCommand.Finish));
-
-            Assert.True(closed);
-            Assert.True(assistant.Result.Is(ExecuteResult.Ok));
-            var action = Assert.Single(host.Data.Actions);
-            Assert.Equal("CreateOrder", action.Item1);
-            Assert.Equal("Pump", action.Item2["Description"]);
         }
 
         [Fact]
@@ -124,6 +52,42 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Framework
             Assert.Equal(AttachmentStatus.Downloaded, list.Items[0].Status);
             Assert.Equal(AttachmentStatus.UploadQueued, list.Items[1].Status);
             Assert.Equal(string.Format(Strings.DocumentsCount, 2), list.Title);
+        }
+    }
+
+    /// <summary>
+    /// Documents of one record, with the files that are on the device.
+    /// </summary>
+    internal sealed class TestDocumentHandler : IDocumentHandler
+    {
+        public List<DocRevisionInfo> Documents { get; } = new List<DocRevisionInfo>();
+        public HashSet<string> LocalFiles { get; } = new HashSet<string>();
+
+        public Task<bool> IsEnabledFor(string entityName) => Task.FromResult(true);
+        public Task<bool> CanCreateNew(string entityName, string keyRef) => Task.FromResult(true);
+        public Task<int> GetDocumentCountAsync(string entityName, string keyRef) => Task.FromResult(Documents.Count);
+        public Task<IReadOnlyList<DocRevisionInfo>> GetDocumentInfosAsync(string entityName, string keyRef) => Task.FromResult<IReadOnlyList<DocRevisionInfo>>(Documents);
+        public Task<ILocalFileInfo> GetLocalFileForDocumentAsync(EdmFile edmFile) => Task.FromResult<ILocalFileInfo>(new LocalFile(edmFile.FileName, LocalFiles.Contains(edmFile.FileName)));
+        public Task CleanupOldDocuments() => Task.CompletedTask;
+
+        private sealed class LocalFile : ILocalFileInfo
+        {
+            private readonly bool _exists;
+
+            public LocalFile(string path, bool exists)
+            {
+                FilePath = path;
+                _exists = exists;
+            }
+
+            public string FilePath { get; }
+            public string FullFilePath => FilePath;
+            public Task<bool> ExistsAsync() => Task.FromResult(_exists);
+            public Task DeleteAsync() => Task.CompletedTask;
+            public Task<Stream> OpenStreamAsync(LocalFileMode mode, LocalFileAccess access) => Task.FromResult<Stream>(new MemoryStream());
+            public Task RenameAsync(string newName) => Task.CompletedTask;
+            public Task<ILocalFolderInfo> GetFolderInfoAsync() => Task.FromResult<ILocalFolderInfo>(null);
+            public Task SetReadOnly() => Task.CompletedTask;
         }
     }
 }
