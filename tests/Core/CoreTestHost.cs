@@ -5,8 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Unity;
@@ -16,6 +14,7 @@ using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Services;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Localisation;
+using Weltador.Mobile.MWorkOrder.Tests.Bottom;
 using WelriVio.Framework;
 using WelriVio.Framework.UI;
 using WelriVio.Framework.UI.Dialogs;
@@ -33,13 +32,12 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
     }
 
     /// <summary>
-    /// The phone's part for the portable start: device details, the password token the server
-    /// decrypts, a data folder.
+    /// The phone's part for the portable start: the test platform and a data folder of its own.
     /// </summary>
-    internal sealed class CorePlatform : IPlatformServices, IDataSourceHelper
+    internal static class CorePlatform
     {
-        private static readonly CorePlatform Instance = new CorePlatform();
-        private readonly string _root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "mwo-core-" + Guid.NewGuid().ToString("N"))).FullName;
+        private static readonly TestPlatform Platform = new TestPlatform();
+        private static readonly FolderDataSource DataSource = new FolderDataSource("mwo-core-");
 
         /// <summary>
         /// The data folder can be set once per process; the core tests run alone, so they put
@@ -47,47 +45,9 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
         /// </summary>
         public static void Install()
         {
-            PlatformServices.Provider = Instance;
-            typeof(DataSourceHelper).GetField("g_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, Instance);
+            PlatformServices.Provider = Platform;
+            typeof(DataSourceHelper).GetField("g_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, DataSource);
         }
-
-        public string GetAuthenticationToken(string systemId, string userName, string password, string publicKey, string certificationString)
-        {
-            using (var rsa = RSA.Create())
-            {
-                rsa.ImportRSAPublicKey(Convert.FromBase64String(publicKey), out _);
-                var encrypted = rsa.Encrypt(Encoding.UTF8.GetBytes(password), RSAEncryptionPadding.OaepSHA1);
-                return systemId + "^" + userName + "^" + Convert.ToBase64String(encrypted);
-            }
-        }
-
-        public string GetAuthenticationAccessTokenAndKey(string accessToken, string publicKey, string certificationString, out string key) => throw new NotSupportedException();
-        public byte[] CreateHash(HashMethod hashMethod, byte[] secretKey, byte[] buffer) => new HMACSHA256(secretKey).ComputeHash(buffer);
-        public int NetworkToHostOrder(int network) => System.Net.IPAddress.NetworkToHostOrder(network);
-        public string HashPassword(string password) => Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(password)));
-        public string ApplicationId => "core-tests";
-        public string PackageVersion => "4.10";
-        public bool IsNetworkAvailable() => true;
-        public bool IsReflectionEmitSupported() => true;
-        public WelriVio.Utility.OperatingSystem OperatingSystem => WelriVio.Utility.OperatingSystem.Android;
-        public string OperatingSystemVersion => "13";
-        public string Manufacturer => "tests";
-        public string Model => "tests";
-        public bool HasCamera => false;
-        public Orientation Orientation => default;
-        public Orientation PhysicalOrientation => default;
-        public DeviceType DeviceType => default;
-        public object GetSystemWebProxy() => null;
-        public IEnumerable<string> GetAssemblyNames(out Assembly appAssembly) { appAssembly = typeof(MWOApplicationBase).Assembly; return Array.Empty<string>(); }
-        public string GetStoredSalt() => string.Empty;
-        public bool IsGpsEnabledInDevice() => false;
-        public double GetFreeDiskSpace(string path) => 1e9;
-
-        public string GetTemporyDir() => _root;
-        public bool FileExists(string value) => File.Exists(GetPath(value));
-        public Task DeleteFileAsync(string value) { File.Delete(GetPath(value)); return Task.CompletedTask; }
-        public string Normalise(string value) => value;
-        public string GetPath(string value) => Path.Combine(_root, value);
     }
 
     /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.Threading;
-using System.Threading.Tasks;
 using WelriVio.Data;
 using WelriVio.Database;
 using WelriVio.Utility;
@@ -79,12 +77,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Database
 
         public static DbInternal CreateDatabase<T>() where T : DataContextBase
         {
-            try { _ = DataSourceHelper.Instance; }
-            catch (InvalidOperationException)
-            {
-                try { DataSourceHelper.Instance = new FolderDataSource(Path.Combine(Path.GetTempPath(), "mwo-db-tests-" + Guid.NewGuid().ToString("N"))); }
-                catch (InvalidOperationException) { }
-            }
+            Bottom.FolderDataSource.Ensure();
 
             var factory = DbProviderFactory.Create(ProviderName, null);
             var id = 9000 + Interlocked.Increment(ref g_next);
@@ -92,23 +85,6 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Database
             var db = new DbInternal(factory, connectionString, new AttributeMappingSource(null, null, null), null);
             db.CreateDatabase(db.MappingSource.GetModel(typeof(T)));
             return db;
-        }
-
-        private sealed class FolderDataSource : IDataSourceHelper
-        {
-            private readonly string _root;
-
-            public FolderDataSource(string root)
-            {
-                _root = root;
-                Directory.CreateDirectory(root);
-            }
-
-            public string GetTemporyDir() => _root;
-            public bool FileExists(string value) => File.Exists(GetPath(value));
-            public Task DeleteFileAsync(string value) { File.Delete(GetPath(value)); return Task.CompletedTask; }
-            public string Normalise(string value) => value;
-            public string GetPath(string value) => Path.Combine(_root, value);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
@@ -31,30 +30,12 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Framework
         {
             lock (Lock)
             {
-                try { _ = DataSourceHelper.Instance; }
-                catch (InvalidOperationException) { DataSourceHelper.Instance = new FolderDataSource(Path.Combine(Path.GetTempPath(), "mwo-tests-" + Guid.NewGuid().ToString("N"))); }
+                Bottom.FolderDataSource.Ensure();
                 Bottom.TestPlatform.Ensure();
             }
         }
 
         public static ILogger Logger => LoggerManager.Instance.Logger;
-
-        private sealed class FolderDataSource : IDataSourceHelper
-        {
-            private readonly string _root;
-
-            public FolderDataSource(string root)
-            {
-                _root = root;
-                Directory.CreateDirectory(root);
-            }
-
-            public string GetTemporyDir() => _root;
-            public bool FileExists(string value) => File.Exists(GetPath(value));
-            public Task DeleteFileAsync(string value) { File.Delete(GetPath(value)); return Task.CompletedTask; }
-            public string Normalise(string value) => value;
-            public string GetPath(string value) => Path.Combine(_root, value);
-        }
     }
 
     internal sealed class TestDatabaseController : DatabaseController<WelriVio.AppData.Model.FwDataContext>
