@@ -1,6 +1,8 @@
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Text;
+using System.Text.Json.Nodes;
 using Android.StandIn;
 using Xunit;
 
@@ -13,9 +15,31 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
     [Collection("App")]
     public class StockAndPoolTests
     {
+        private readonly Phone _phone;
+
         public StockAndPoolTests(Phone phone)
         {
+            _phone = phone;
             phone.Use();
+        }
+
+        /// <summary>The server's rows by table, as the first sync of another device of TECH1 brings them.</summary>
+        private ILookup<string, JsonObject> ServerRows()
+        {
+            using var client = new HttpClient();
+            JsonNode Call(string name, string body)
+            {
+                using var request = new HttpRequestMessage(HttpMethod.Post, _phone.Server.Url + "/mob/projection/v1/MobileClientRuntime.svc/" + name) { Content = new StringContent(body, Encoding.UTF8, "application/json") };
+                request.Headers.Add("X-WELTADORCloud-Authorization", "authenticate:MWO^TECH1^welcome1");
+                using var response = client.Send(request);
+                response.EnsureSuccessStatusCode();
+                return JsonNode.Parse(response.Content.ReadAsStream())["value"];
+            }
+            var device = (int)Call("ActivateDevice", "{}")[0]["DeviceId"];
+            return Call("SignAndFetch?$top=10000", "{\"DeviceId\":" + device + "}").AsArray()
+                .Where(x => x["MessageData"] != null)
+                .Select(x => JsonNode.Parse((string)x["MessageData"]).AsObject().Single())
+                .ToLookup(x => x.Key, x => x.Value.AsObject());
         }
 
         [Fact]
@@ -47,14 +71,24 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         }
 
         [Fact]
-        public void PoolWork_OffersToTakeATask()
+        public void PoolWork_ATaskTaken_JoinsMyWork_AndIsTheUsersAtTheServer()
         {
             Phone.FromDrawer("Pool work", "PoolTasksList");
             Phone.WaitForText("Grease pump bearings");
             Driver.Tap("Grease pump bearings");
             Phone.WaitFor("ExecutionInstanceTabs");
-            // The pool task's status panel offers to take it.
-            Assert.Contains("AppCompatButton \"Accept\"", Phone.WaitForText("3004 - Pool"));
+            Phone.WaitForText("\"Accept\"");
+            Driver.Tap("Accept");
+            Phone.WaitForText("3004 - Accepted");
+            // The sync that sends it brings the task back as the user's new work.
+            Phone.WaitForText("New work assignments are available");
+            Driver.DialogButton("New work assignments");
+            Phone.WaitFor("ExecutionInstanceList");
+            Phone.WaitForText("2004 | 3004 | Accepted");
+
+            var server = ServerRows();
+            Assert.Equal(new[] { "ASSIGNED" }, server["mobile_work_order"].Where(x => (int)x["task_seq"] == 3004).Select(x => (string)x["assignment_type"]));
+            Assert.Contains(server["jt_execution_instance"], x => (int)x["task_seq"] == 3004 && (string)x["objstate"] == "ACCEPTED" && (string)x["resource_id"] == "TECH1");
         }
 
         [Fact]
