@@ -34,9 +34,10 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
       private bool _isVisible;
       private string _actions;
       /// <summary>
-      /// Identifies this screen instance so its own lock event is not applied back to itself.
+      /// Identifies this screen instance so its own lock event is not applied back to itself: the
+      /// same id the base publishes with when HasChanges turns true.
       /// </summary>
-      private readonly Guid _screenId = Guid.NewGuid();
+      private Guid _screenId => ScreenId;
 
       public T FormData
       {

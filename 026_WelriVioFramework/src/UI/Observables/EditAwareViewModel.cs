@@ -64,6 +64,12 @@ namespace WelriVio.Framework.UI.Observables
 
         public IEventAggregator EventAggregator => _eventAggregator;
 
+        /// <summary>
+        /// The id this screen's lock messages carry, so a subclass that publishes or handles them
+        /// itself can tell its own.
+        /// </summary>
+        protected Guid ScreenId => _screenId;
+
         [OptionalDependency]
         public override ILogger Logger { get; set; }
 
