@@ -153,6 +153,10 @@ namespace WelriVio.Framework.Data
                 {
                     ClientId = Resolver.Resolve<App.AppRegistration>().AppName,
                 };
+                // The provider's information says whether the device keeps an offline PIN, unless the
+                // app turns PINs off.
+                if (_app.DisablePinCode)
+                    identityProvider.PinAuthentication = false;
                 var tokens = await PlatformServices.OpenIdAuthenticator.AuthenticateAndGetAccessToken(identityProvider, UserName);
                 if (tokens != null)
                     await _app.HandlePostOpenIdAuthentication(tokens, SystemId, ServiceUrl, identityProvider);
@@ -170,7 +174,12 @@ namespace WelriVio.Framework.Data
                 return Connect();
 
             if (!string.IsNullOrEmpty(account.IdentityProvider?.Ipi))
+            {
+                // The stored provider is rebuilt from its information alone; the account keeps
+                // whether it was activated with a PIN.
+                account.IdentityProvider.PinAuthentication = account.PinAuthentication;
                 return RunAsync(() => _app.LoginOpenId(account, Password, null, account.IdentityProvider));
+            }
             return RunAsync(() => _app.Login(account, Password));
         }
 

@@ -13,6 +13,8 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views
             var viewModel = Resolver.Resolve<LoginFormViewModel>();
             // The about dialog is the app's own, so the page gives the framework's login its command.
             viewModel.AboutCommand = WelriVio.UI.Command.FromAsyncMethod(() => new Dialogs.AboutDialogItem().ShowAsync());
+            // The app's name heads the form, as on the phone's login screen.
+            viewModel.Title = Resolver.Resolve<WelriVio.Framework.App.AppRegistration>().Name;
             DataContext = viewModel;
             this.InitializeComponent();
             LoginButton.Content = Strings.Login;

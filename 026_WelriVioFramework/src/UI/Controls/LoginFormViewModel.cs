@@ -4,7 +4,6 @@ using WelriVio.UI;
 using WelriVio.UI.Services;
 using WelriVio.Utility;
 using System;
-using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using WelriVio.Framework.Services;
@@ -20,7 +19,6 @@ namespace WelriVio.Framework.UI.Controls
       private string _title;
       private string _errorMessage;
       private IDialogService _dialogService;
-      private readonly ITouchApp _app;
 
       public ICommand DeactivateCommand { get; private set; }
       public ICommand AboutCommand { get; set; }
@@ -42,7 +40,6 @@ namespace WelriVio.Framework.UI.Controls
       public LoginFormViewModel(ITouchApp app, ILogger logger, ISettings appSettings, IDialogService dialogService)
          : base(app, logger, appSettings, dialogService)
       {
-         _app = app;
          LoginCommand = Command.FromAsyncMethod(OnLoginCommand);
          TryMeCommand = Command.FromAsyncMethod(OnTryMeCommand);
          DeactivateCommand = Command.FromAsyncMethod(OnDeactivateCommand);
@@ -125,64 +122,8 @@ namespace WelriVio.Framework.UI.Controls
          // A new authenticator is built from the current SystemId and ServiceUrl on every attempt,
          // so edits to either since the last attempt take effect.
          PlatformServices.OpenIdAuthenticator = new WindowsOpenId(SystemId, ServiceUrl);
-         if (!await TryOpenIdAsync())
-            await Login();
+         await Login();
       }
-
-      /// <summary>
-      /// OpenID sign-in. An account activated through an identity provider logs in with its offline
-      /// PIN when the provider uses one; with no account, a system whose server names an identity
-      /// provider opens its sign-in page, and WindowsOpenId.HandlePostAuth activates the account when
-      /// the browser comes back. False leaves the basic login or connect to run.
-      /// </summary>
-      private async Task<bool> TryOpenIdAsync()
-      {
-         var account = _app.Accounts.FirstOrDefault();
-         try
-         {
-            if (account?.IdentityProvider?.Ipi != null && account.IsActivated)
-            {
-               // The stored provider is rebuilt from its discovery text alone; the account keeps
-               // whether it uses a PIN.
-               account.IdentityProvider.PinAuthentication = account.PinAuthentication;
-               string pin = null;
-               if (account.PinAuthentication == true)
-               {
-                  pin = await PlatformServices.OpenIdAuthenticator.GetUserPinCodeAsync(Resources.EnterPinCodeMessage);
-                  if (pin == null)
-                     return true;
-               }
-               await _app.LoginOpenId(account, pin, null, account.IdentityProvider);
-               return true;
-            }
-            if (account != null || DevScaffold)
-               return false;
-
-            string identityProviderInformation;
-            try
-            {
-               identityProviderInformation = await _app.GetIdentityProviderInformation(ServiceUrl, SystemId, DevScaffold);
-            }
-            catch (Exception)
-            {
-               // No identity provider on this system (or no answer): the basic sign-in runs.
-               return false;
-            }
-            // The offline PIN protects the account's database unless the app turns PINs off.
-            var identityProvider = new IdentityProvider(identityProviderInformation)
-            {
-               PinAuthentication = !_app.DisablePinCode,
-               ClientId = Resolver.Resolve<App.AppRegistration>().AppName,
-            };
-            await PlatformServices.OpenIdAuthenticator.AuthenticateAndGetAccessToken(identityProvider, UserName);
-         }
-         catch (Exception ex)
-         {
-            ErrorMessage = ex.Message;
-         }
-         return true;
-      }
-
       public async Task OnTryMeCommand()
       {
          await TryMe();
@@ -198,8 +139,7 @@ namespace WelriVio.Framework.UI.Controls
       public async Task OnConnectCommand()
       {
          PlatformServices.OpenIdAuthenticator = new WindowsOpenId(SystemId, ServiceUrl);
-         if (!await TryOpenIdAsync())
-            await Connect();
+         await Connect();
          // Connecting can change IsConnected, so visibility is recomputed once the connect
          // finishes.
          SetTryMeButtonVisibility();
