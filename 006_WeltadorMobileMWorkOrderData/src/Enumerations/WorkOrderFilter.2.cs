@@ -98,9 +98,14 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         ReadyToStart,
         ServiceOrder,
         Unplanned,
-        Validated,
         Week,
         WorkTrainingActivity,
-        AllMyWorkOrders = All
+        AllMyWorkOrders = All,
+
+        /// <summary>
+        /// The UWP new-work notice opens the list with this: all of the user's work orders, as
+        /// the phone's notice does with AllMyWorkOrders.
+        /// </summary>
+        Validated = All
     }
 }

@@ -431,10 +431,15 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
 
         /// <summary>
         /// Opens the transition editor for a failed transaction; true when it was saved for resend.
+        /// A resent transaction goes at once: a sync is asked for, as the phone's sync monitor does
+        /// when it comes back from the editor.
         /// </summary>
-        protected override Task<bool> OnHandleFailedTransition(WelriVio.Framework.Data.TransitionData transition)
+        protected override async Task<bool> OnHandleFailedTransition(WelriVio.Framework.Data.TransitionData transition)
         {
-            return TransitionEditorDialog.HandleFailedTransition(transition, _db.GetMetaModel(), (WelriVio.UI.Model.IUiMetaModel)Resolve(typeof(WelriVio.UI.Model.IUiMetaModel)));
+            var resent = await TransitionEditorDialog.HandleFailedTransition(transition, _db.GetMetaModel(), (WelriVio.UI.Model.IUiMetaModel)Resolve(typeof(WelriVio.UI.Model.IUiMetaModel)));
+            if (resent)
+                RequestSync();
+            return resent;
         }
 
         protected override Task<ChangePasswordDialogResult> ShowChangePasswordDialogAsync(string message)

@@ -20,6 +20,14 @@ namespace WelriVio.UI.Controls
 		TextBlock _currentFilterText;
 		Button _filterButton;
 
+		/// <summary>
+		/// Picks up the style keyed to this type (Themes/Generic.xaml), which holds the three parts.
+		/// </summary>
+		public FilterControl()
+		{
+			this.DefaultStyleKey = typeof(FilterControl);
+		}
+
 		public IFilterManager FilterManager
 		{
 			get => GetValue(FilterManagerProperty) as IFilterManager;
