@@ -46,6 +46,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists
 
         private readonly ILogger _logger;
         private ExecutionInstancesNavParam _navParam;
+        private WorkTaskKey[] _workTaskKeys;
 
         private FilterGroup<ExecutionInstanceSummary> _typeFilters;
         private FilterGroup<ExecutionInstanceSummary> _dateFilters;
@@ -165,6 +166,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists
 
             this._hasSpecifiedNavParam = true;
             this._navParam = navParam;
+            // Given work orders (a home state group) stay the list's rows on every reload, as the
+            // detail page's list keeps them.
+            this._workTaskKeys = navParam?.WorkTaskKeys;
         }
 
         private void ApplyNavParams()
@@ -228,7 +232,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists
         {
             // This call sits outside the try, so a failure while fetching propagates to the
             // caller; only failures while building summaries are logged.
-            var executionInstanceDataModels = await _dataHandler.GetTaskObjectsAsync(_userInfo.UserId, null);
+            var executionInstanceDataModels = await _dataHandler.GetTaskObjectsAsync(_userInfo.UserId, this._workTaskKeys);
             try
             {
                 // DeferRefresh batches the clear and the adds into a single filter/sort refresh

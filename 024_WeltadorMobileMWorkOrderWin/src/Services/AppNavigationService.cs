@@ -115,10 +115,6 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
         public bool NavigateToExecutionInstanceList(ExecutionInstancesNavParam filter)
         {
             SetupNavigation();
-            // Given work orders (a home state group) are listed by the detail page's own list,
-            // which reads the keys; the list page applies filters only.
-            if (filter?.WorkTaskKeys != null)
-                return NavigateToExecutionInstanceDetail(filter);
             // The list opens as a root page, while detail pages are pushed with Navigate.
             return _navigationService.NavigateToRoot(typeof(ExecutionInstancesListPage), filter?.ToNavigationParameter());
         }
