@@ -1,6 +1,8 @@
 using System;
 using Weltador.Mobile.MWorkOrder.Core.Services;
 using WelriVio.Utility;
+using Windows.ApplicationModel.Core;
+using Windows.UI.Core;
 
 namespace Weltador.Mobile.MWorkOrder.Win.Services
 {
@@ -14,9 +16,14 @@ namespace Weltador.Mobile.MWorkOrder.Win.Services
             NotificationHelper.ShowNotification(message, null);
         }
 
+        /// <summary>
+        /// The toast is tapped on the toast's own thread, so the tap action (a navigation) is sent to
+        /// the main view's dispatcher, as MWOApplication does for its new-work toast.
+        /// </summary>
         public void Show(string message, Action onClick)
         {
-            NotificationHelper.ShowNotification(message, onClick);
+            NotificationHelper.ShowNotification(message, onClick == null ? null : (Action)(() =>
+                _ = CoreApplication.MainView.CoreWindow.Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () => onClick())));
         }
     }
 }
