@@ -260,6 +260,8 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
         {
             base.OnSessionEnded();
 
+            // Positions taken after logout would be saved into the next session's database.
+            AppGpsTrackingService.Stop();
             _navigationService.NavigateToRoot(typeof(LoginPage), null);
         }
 
