@@ -65,13 +65,14 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Driver.Tap("Field_MobileSyncPartSummary");
             Phone.WaitForText("\"O-ring set for seal 100 | ORING-100\"");
             Driver.Tap("ORING-100");
-            Driver.Type("Field_MobileMaterialReqLine.PlanQty", "2");
+            Driver.Type("Field_MobileMaterialReqLine.PlanQty", "3");
             Driver.Type("Field_MobileMaterialReqLine.QtyToIssue", "2");
             Driver.Menu("Save");
             Driver.Pick("tabLayout", 2);
-            Assert.DoesNotContain("SEAL-100", Phone.WaitForText("O-ring set for seal 100 | ORING-100 | 2"));
+            // Reported cards give the issued count against the plan, planned ones the plan.
+            Assert.DoesNotContain("SEAL-100", Phone.WaitForText("O-ring set for seal 100 | ORING-100 | 2\u00A0/\u00A03"));
             Driver.Pick("tabLayout", 0);
-            Assert.Contains("Mechanical seal 100 mm | SEAL-100 | 1", Phone.WaitForText("O-ring set for seal 100 | ORING-100 | 2"));
+            Assert.Contains("Mechanical seal 100 mm | SEAL-100 | 1", Phone.WaitForText("O-ring set for seal 100 | ORING-100 | 3"));
         }
     }
 }

@@ -1,4 +1,5 @@
 using Android.App;
+using Android.OS;
 using Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
@@ -26,6 +27,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
         private INavigationService _navigationService;
         private IUser _user;
         private MaterialsNavParam _navParam;
+        private IUiController _uiController;
 
         public MaterialList()
         {
@@ -40,10 +42,23 @@ namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
         public void Initialize(MaterialsListData listData, IDataHandler data, IUiController uiController, INavigationService navigationService, IUser userInfo)
         {
             base.Initialize(uiController);
+            _uiController = uiController;
             _data = data;
             _navigationService = navigationService;
             _user = userInfo;
             ListData = listData;
+        }
+
+        /// <summary>
+        /// The reported tab shows its cards in the Reported layout (issued count in place of the
+        /// planned quantity); the navigation value comes with the arguments, after injection.
+        /// </summary>
+        public override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            var navParam = NavigationHelper.GetNavigationParameter<MaterialsNavParam>(Arguments);
+            if (navParam != null && navParam.PlannedOrReported != MaterialsDetailsTypes.Planned)
+                base.Initialize(_uiController, MaterialSummary.ReportedLayoutName);
         }
 
         public override void OnStart()
