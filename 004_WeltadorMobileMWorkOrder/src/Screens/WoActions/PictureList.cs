@@ -5,6 +5,7 @@ using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions;
 using Weltador.Mobile.MWorkOrder.Core.Summaries;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
+using Weltador.Mobile.MWorkOrder.Data.Models;
 using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using WelriVio.Framework;
 using WelriVio.Framework.UI;
@@ -24,6 +25,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
         private IDataHandler _dataHandler;
         private IAppNavigationService _appNavigationService;
         private IEventAggregator _eventAggregator;
+        private WorkTask _workTask;
 
         public override void OnCreate(Bundle savedInstanceState)
         {
@@ -59,13 +61,14 @@ namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
         private async void OnPictureAdded(EventArgs args)
         {
             var navParam = NavigationHelper.GetNavigationParameter<ExecutionInstancesNavParam>(Arguments);
-            await ListData.LoadAsync(await _dataHandler.GetWorkTaskDetailsAsync(navParam.SelectedWorkTaskKey.MobileWorkOrderSeq));
+            _workTask = await _dataHandler.GetWorkTaskDetailsAsync(navParam.SelectedWorkTaskKey.MobileWorkOrderSeq);
+            await ListData.LoadAsync(_workTask);
         }
 
         protected override void OnItemSelected(PictureSummary item)
         {
-            var navParam = NavigationHelper.GetNavigationParameter<ExecutionInstancesNavParam>(Arguments);
-            _appNavigationService.NavigateToPicture(PictureNavParam.FromTaskStep(navParam.SelectedWorkTaskKey, item.Picture.SeqNo, item.Picture.TaskStepSeq));
+            // The picture screen loads the work task by its mobile work order, which FromWorkTask hands on.
+            _appNavigationService.NavigateToPicture(PictureNavParam.FromWorkTask(_workTask, item.Picture.SeqNo, item.Picture.TaskStepSeq));
         }
     }
 }
