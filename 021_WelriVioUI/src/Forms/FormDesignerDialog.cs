@@ -239,9 +239,9 @@ namespace WelriVio.UI.Forms
 
                     UpdateFieldAddedManually();
 
-                    // The new item gets column 0 and a row equal to the item count before it is
-                    // added.
-                    AddItem(item, new FieldLayoutData(item.Id, DesignItems.Count, 0));
+                    // The new item gets no position, so the layout puts it in a new row after the
+                    // last one (after a removal the item count can be the row of an existing item).
+                    AddItem(item, new FieldLayoutData(item.Id, -1, 0));
 
                     UpdateDesignerLayoutChanged();
 
