@@ -48,13 +48,17 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             OpenCompletion();
             Driver.Tap("actionBtnNext");
             Phone.WaitForText("\"Customer signature\"");
+            Phone.Type("Field_MobileSignedBy", "Rita Okafor");
             Driver.Tap("signatureBtn");
             Phone.WaitForText("SignatureField");
             Driver.Tap("SignatureField");
             Driver.Tap("Confirm");
             Driver.Tap("actionBtnNext");
             Phone.WaitForText("\"My signature\"");
-            Assert.Contains("CUSTOMER|Sam Keeper|PNG", Rows("select mob_signature_type, mob_signed_by, substr(mob_signature, 2, 3) from mobile_task_signature"));
+            Assert.Contains("CUSTOMER|Rita Okafor|PNG", Rows("select mob_signature_type, mob_signed_by, substr(mob_signature, 2, 3) from mobile_task_signature"));
+            // Back on the customer page, the saved signature is loaded again.
+            Driver.Tap("actionBtnBack");
+            Phone.WaitForText("\"Rita Okafor\"");
             // Leaving the wizard keeps the work order pending completion.
             Driver.Back();
             Phone.WaitForText("\"Complete\"");

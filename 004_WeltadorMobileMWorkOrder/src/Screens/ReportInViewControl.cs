@@ -92,7 +92,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
             // return. Navigation assumes the keep or return page is the last one.
             FormDataList = new List<EiFormData>();
             FormDataList.Add(new ReportInFormData(dataHandler, updateHandler, uiController, appLookupService));
-            FormDataList.Add(new CustomerSignatureFormData(dataHandler, updateHandler, uiController));
+            FormDataList.Add(new CustomerSignatureFormData(dataHandler, updateHandler, uiController, userInfo));
             FormDataList.Add(new EngineerSignatureFormData(dataHandler, updateHandler, uiController, userInfo));
             FormDataList.Add(new ReportInFindKeepFormData(dataHandler, updateHandler, uiController, _executionInstanceHandler, settings));
             

@@ -125,7 +125,7 @@ namespace Weltador.Mobile.MWorkOrder.Services
                         break;
                     case WizardStepType.Signature:
                         parameter.Title = Resources.CustomerSignature;
-                        parameter.FormData = new CustomerSignatureFormData(_dataHandler, _updateHandler, _uiController);
+                        parameter.FormData = new CustomerSignatureFormData(_dataHandler, _updateHandler, _uiController, _userInfo);
                         break;
                     case WizardStepType.EngnrSignature:
                         parameter.Title = Resources.MySignature;

@@ -262,13 +262,15 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         public async Task<MobileTaskSignatureRow> GetMobileTaskSignatureRow(long executionIndexSeq, long taskSeq, MobileTaskSignatureType signatureType, long? mobSignatureLineNo)
         {
             // The execution index argument is not part of the filter. Only signatures from the
-            // current user match.
+            // current user match. A line number left unset takes the newest line of the type
+            // (each save adds a line).
             return await this.WithDataContextAsync(ctx =>
                 ctx.MobileTaskSignatures.Where(
                     ss => ss.TaskSeq == taskSeq &&
                           ss.ActualSignee == _userInfo.UserId &&
                           ss.MobSignatureType == signatureType &&
-                          ss.MobSignatureLineNo == mobSignatureLineNo)
+                          (mobSignatureLineNo == null || ss.MobSignatureLineNo == mobSignatureLineNo))
+                   .OrderByDescending(ss => ss.RegTime)
                    .FirstOrDefault(), "GetMobileTaskSignatureRow");
         }
 

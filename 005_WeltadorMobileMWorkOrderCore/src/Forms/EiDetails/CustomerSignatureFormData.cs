@@ -26,6 +26,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
       private readonly IDataHandler _data;
       private readonly IUpdateHandler _updateHandler;
       private readonly IUiController _uiController;
+      private readonly IUser _userInfo;
       private Field _signatureField;
 
       private WorkTask _workTask;
@@ -124,9 +125,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
          }
       }
 
-      public CustomerSignatureFormData(IDataHandler data, IUpdateHandler updateHandler, IUiController uiController)
+      public CustomerSignatureFormData(IDataHandler data, IUpdateHandler updateHandler, IUiController uiController, IUser userInfo)
       {
          _data = data;
+         _userInfo = userInfo;
          _updateHandler = updateHandler;
          _uiController = uiController;
          // SetupForm runs in the constructor, so OnSetupForm must only rely on the injected
@@ -338,6 +340,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
             MobSignatureType = MobileTaskSignatureType.Customer,
             MobSignature = WoSignatureRow.MobSignature,
             RegTime = DateTime.Now,
+            // The user the signature is taken by, which the lookup on reload matches.
+            ActualSignee = _userInfo.UserId,
          };
          _updateHandler.Attach(woSignatureRow);
       }

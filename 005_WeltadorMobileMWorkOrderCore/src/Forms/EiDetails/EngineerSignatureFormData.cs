@@ -306,6 +306,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 				MobSignatureType = MobileTaskSignatureType.ExecutedBy,
 				MobSignature = WoSignatureRow.MobSignature,
 				RegTime = System.DateTime.Now,
+				ActualSignee = _userInfo.UserId,
 			};
 
 			_updateHandler.Attach(signature);

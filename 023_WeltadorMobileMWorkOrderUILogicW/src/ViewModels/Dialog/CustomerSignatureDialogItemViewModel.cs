@@ -23,10 +23,10 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
         public Command ClearSignatureCommand { get; set; }
 
         public CustomerSignatureDialogItemViewModel(IDataHandler data, IUpdateHandler updateHandler,
-            IEventAggregator eventAggregator, IUiController uiController, IWorkTaskContext workTaskContext)
+            IEventAggregator eventAggregator, IUiController uiController, IWorkTaskContext workTaskContext, IUser userInfo)
             : base(workTaskContext, eventAggregator)
         {
-            FormData = new CustomerSignatureFormData(data, updateHandler, uiController);
+            FormData = new CustomerSignatureFormData(data, updateHandler, uiController, userInfo);
 
             ClearSignatureCommand = Command.FromMethod(OnSignatureClear);
         }
