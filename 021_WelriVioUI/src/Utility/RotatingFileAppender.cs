@@ -35,8 +35,10 @@ namespace WelriVio.Utility
                 return;
             var writer = GetWriter();
             writer.WriteLine(line);
+            // Each line reaches the file at once (as 028's appender stores each line), so a bug
+            // report reads the session so far; a flush also puts it on the disk.
             if (flush)
-                writer.Flush();
+                ((FileStream)writer.BaseStream).Flush(true);
         }
 
         private StreamWriter GetWriter()
@@ -47,7 +49,7 @@ namespace WelriVio.Utility
                 _writer = null;
                 Directory.CreateDirectory(_folder);
                 var path = Path.Combine(_folder, _fileName + PrepareLogId() + ".txt");
-                _writer = new StreamWriter(new FileStream(path, FileMode.Append, FileAccess.Write, FileShare.ReadWrite), new UTF8Encoding(false));
+                _writer = new StreamWriter(new FileStream(path, FileMode.Append, FileAccess.Write, FileShare.ReadWrite), new UTF8Encoding(false)) { AutoFlush = true };
             }
             return _writer;
         }
