@@ -6,8 +6,9 @@ namespace WelriVio.Framework.Parameters
 {
     /// <summary>
     /// Parameter-backed settings. Each property falls back to a default when no value is stored.
+    /// The fullest of the two app parameter interfaces: callers of 019's resolve this one.
     /// </summary>
-    public interface IAppParameters
+    public interface IAppParameters : WelriVio.Services.Parameters.IAppParameters
     {
         IParameters Parameters { get; }
         void ReloadParameters();

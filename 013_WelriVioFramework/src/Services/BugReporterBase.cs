@@ -2,6 +2,7 @@ using WelriVio.AppData.Database;
 using WelriVio.Framework.App;
 using WelriVio.Localization;
 using WelriVio.Services.Parameters;
+using IAppParameters = WelriVio.Framework.Parameters.IAppParameters;
 using WelriVio.UI.Services;
 using System;
 using System.IO;

@@ -14,6 +14,7 @@ using Android.Content;
 using System.Collections.ObjectModel;
 using WelriVio.Framework;
 using WelriVio.Services.Parameters;
+using IAppParameters = WelriVio.Framework.Parameters.IAppParameters;
 using Android.Util;
 using Android.Text.Format;
 using WelriVio.Localization;

@@ -1,5 +1,6 @@
 using WelriVio.Framework;
 using WelriVio.Services.Parameters;
+using IAppParameters = WelriVio.Framework.Parameters.IAppParameters;
 using WelriVio.UI.Controls;
 using AndroidX.AppCompat.App;
 using AndroidX.Fragment.App;

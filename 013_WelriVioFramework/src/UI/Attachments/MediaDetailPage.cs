@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using WelriVio.AppData.Attachments.Media;
 using WelriVio.Metadata;
 using WelriVio.Services.Parameters;
+using IAppParameters = WelriVio.Framework.Parameters.IAppParameters;
 using WelriVio.UI.Navigation;
 using WelriVio.UI.Services;
 using Prism.Events;

@@ -9,6 +9,7 @@ using WelriVio.Data.Sync;
 using WelriVio.Localization;
 using WelriVio.Metadata;
 using WelriVio.Services.Parameters;
+using IAppParameters = WelriVio.Framework.Parameters.IAppParameters;
 using WelriVio.UI.Fields;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Navigation;

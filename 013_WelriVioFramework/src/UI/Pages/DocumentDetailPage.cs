@@ -6,6 +6,7 @@ using WelriVio.Framework.UI.Attachments;
 using WelriVio.Framework.UI.Lookups;
 using WelriVio.Metadata;
 using WelriVio.Services.Parameters;
+using IAppParameters = WelriVio.Framework.Parameters.IAppParameters;
 using WelriVio.UI.Navigation;
 using WelriVio.UI.Services;
 using Prism.Events;

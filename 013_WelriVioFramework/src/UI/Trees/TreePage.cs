@@ -9,6 +9,7 @@ using WelriVio.Framework.UI.Trees.Nodes;
 using WelriVio.Metadata;
 using WelriVio.Metadata.Cpi;
 using WelriVio.Services.Parameters;
+using IAppParameters = WelriVio.Framework.Parameters.IAppParameters;
 using WelriVio.UI.Navigation;
 using WelriVio.UI.Services;
 using WelriVio.Utility;

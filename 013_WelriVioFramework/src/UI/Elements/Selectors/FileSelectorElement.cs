@@ -5,6 +5,7 @@ using WelriVio.Metadata;
 using WelriVio.Metadata.Cpi;
 using WelriVio.Services.Location;
 using WelriVio.Services.Parameters;
+using IAppParameters = WelriVio.Framework.Parameters.IAppParameters;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Fields;
 using WelriVio.UI.Observables;
