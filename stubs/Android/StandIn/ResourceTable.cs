@@ -202,11 +202,17 @@ namespace Android.StandIn
 		{
 			get
 			{
-				var manifest = Folders.Select(f => Path.Combine(f, "AndroidManifest.xml")).FirstOrDefault(File.Exists);
-				var label = manifest == null ? null : (string)XDocument.Load(manifest).Root.Element("application")?.Attribute(XName.Get("label", "http://schemas.android.com/apk/res/android"));
+				var label = (string)Manifest?.Element("application")?.Attribute(XName.Get("label", AndroidNamespace));
 				return label != null && label.StartsWith("@string/", StringComparison.Ordinal) ? Value("string", label.Substring(8)) : label;
 			}
 		}
+
+		/// <summary>An android: attribute of the app's AndroidManifest.xml root (versionName, versionCode), or null.</summary>
+		public static string ManifestAttribute(string name) => (string)Manifest?.Attribute(XName.Get(name, AndroidNamespace));
+
+		private const string AndroidNamespace = "http://schemas.android.com/apk/res/android";
+
+		private static XElement Manifest => Folders.Select(f => Path.Combine(f, "AndroidManifest.xml")).Where(File.Exists).Select(f => XDocument.Load(f).Root).FirstOrDefault();
 
 		private static string Unescape(string s) => s.Replace("\\n", "\n").Replace("\\'", "'").Replace("\\\"", "\"").Trim('"');
 

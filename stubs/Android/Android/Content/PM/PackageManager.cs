@@ -36,10 +36,11 @@ namespace Android.Content.PM
 
 		public const string FeatureCamera = "android.hardware.camera";
 
+		/// <summary>The version the app's manifest gives (android:versionName, android:versionCode), as a phone reads it.</summary>
 		public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
 		{
-			var asm = StandIn.Device.AppAssembly?.GetName();
-			return new PackageInfo { PackageName = packageName, VersionName = asm?.Version?.ToString(3) ?? "1.0", VersionCode = asm?.Version?.Revision ?? 1, LongVersionCode = asm?.Version?.Revision ?? 1 };
+			int.TryParse(StandIn.ResourceTable.ManifestAttribute("versionCode"), out var code);
+			return new PackageInfo { PackageName = packageName, VersionName = StandIn.ResourceTable.ManifestAttribute("versionName"), VersionCode = code, LongVersionCode = code };
 		}
 
 		public PackageInfo GetPackageInfo(string packageName, int flags) => GetPackageInfo(packageName, (PackageInfoFlags)flags);
