@@ -30,6 +30,11 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Open("2002", "Work started", "Time report", "Start work");
             Phone.WaitFor("TimeReportTabs");
             Phone.WaitForText("\"Hours *\"");
+            // Zero hours are refused, in a plain sentence.
+            Driver.Type("Field_Quantity", "1");
+            Driver.Type("Field_Quantity", "0");
+            Driver.Menu("Save");
+            Phone.WaitForText("The value cannot be zero.");
             Driver.Type("Field_Quantity", "1.5");
             var now = System.DateTime.Now;
             Assert.Contains(now.AddHours(-1.5).ToString("HH:mm"), Screen.Describe());

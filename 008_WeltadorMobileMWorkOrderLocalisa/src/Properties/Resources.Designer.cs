@@ -4335,7 +4335,7 @@ namespace Weltador.Mobile.MWorkOrder.Localisation.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} cannot be {1}..
+        ///   Looks up a localized string similar to The value cannot be zero..
         /// </summary>
         public static string ValueCannotBeZero {
             get {
