@@ -46,6 +46,8 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Assert.True(Push.Deliver(new Dictionary<string, string> { ["message"] = "New work assigned" }));
 
             Phone.WaitForText("New work assignments are available");
+            // The work order list open behind the notice has already reloaded with it.
+            Phone.WaitForText("2009 | 3009 | Assigned");
             Driver.DialogButton("New work assignments");
             Phone.WaitForText("2009 | 3009 | Assigned");
         }

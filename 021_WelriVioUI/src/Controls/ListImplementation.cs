@@ -19,12 +19,25 @@ namespace WelriVio.UI.Controls
             {
                 if (_listData == value)
                     return;
+                if (_listData != null)
+                    _listData.IsActive = false;
                 _listData = value;
                 FilterManager = _listData?.FilterManager;
                 Items = _listData?.Items;
                 ItemTitleSelector = _listData?.TitleSelector;
                 SectionSelector = _listData?.SectionSelector;
+                OnListeningChanged();
             }
+        }
+
+        /// <summary>
+        /// The list data is active, so it reloads on data changes, while its host listens (on
+        /// Windows the navigation service sets it while the page is shown).
+        /// </summary>
+        protected override void OnListeningChanged()
+        {
+            if (_listData != null)
+                _listData.IsActive = IsListening;
         }
 
         public override string SearchText

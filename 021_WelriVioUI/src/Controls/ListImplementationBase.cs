@@ -106,6 +106,7 @@ namespace WelriVio.UI.Controls
                 _listToolbar.Click += ListToolbar_Click;
             AttachBottomToolbar();
             UpdateListToolbar();
+            OnListeningChanged();
         }
 
         public void UnsetListeners()
@@ -118,6 +119,17 @@ namespace WelriVio.UI.Controls
                 _filterManager.FilterChanged -= FilterManager_FilterChanged;
             if (_listToolbar != null)
                 _listToolbar.Click -= ListToolbar_Click;
+            OnListeningChanged();
+        }
+
+        /// <summary>
+        /// Whether the host has set the listeners: from its start until its stop (an activity's
+        /// until it is destroyed).
+        /// </summary>
+        protected bool IsListening => _listening;
+
+        protected virtual void OnListeningChanged()
+        {
         }
 
         public void OnDestroyHost()
