@@ -69,6 +69,10 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Driver.Tap("Historical work orders");
             Phone.WaitFor("HistoricalTaskList");
             Phone.WaitForText("1902 | 2902 | Completed | Replace pump coupling");
+            // Search matches the items by their summary.
+            Driver.Menu("Search");
+            Driver.Type("SearchView", "coupling");
+            Assert.DoesNotContain("Pump vibration check", Phone.WaitForText("Replace pump coupling"));
         }
 
         [Fact]
