@@ -66,6 +66,10 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         {
             OpenObject("PUMP-01", "Technical data");
             Phone.WaitForText("Rated flow");
+            // A second opening in the session shows it too.
+            Driver.Back();
+            Driver.Tap("Technical data");
+            Phone.WaitFor("TechnicalDataList");
             Phone.WaitForText("Seal type");
 
             Driver.Back();

@@ -28,12 +28,12 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
         }
 
         [InjectionMethod]
-        public void Initialize(TechnicalDataListData listData, IUiController uiController, INavigationService navigationService)
+        public void Initialize(TechnicalDataListData listData, INavigationService navigationService)
         {
-            base.Initialize(uiController);
             _navigationService = navigationService;
             ListData = listData;
-            // The list holds numeric and alphanumeric values, each shown with the list data's definition for its kind.
+            // The list holds numeric and alphanumeric values, each shown with the list data's definition for its kind
+            // (ObjectTechnicalSummary is abstract and has no summary layout of its own, so the base Initialize is not called).
             Adapter = new ItemSummaryAdapter(listData);
         }
 

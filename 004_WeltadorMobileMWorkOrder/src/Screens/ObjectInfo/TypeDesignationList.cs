@@ -25,11 +25,11 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
         }
 
         [InjectionMethod]
-        public void Initialize(TypeDesignationListData listData, IUiController uiController)
+        public void Initialize(TypeDesignationListData listData)
         {
-            base.Initialize(uiController);
             ListData = listData;
-            // The list holds numeric and alphanumeric values, each shown with the list data's definition for its kind.
+            // The list holds numeric and alphanumeric values, each shown with the list data's definition for its kind
+            // (ObjectTypeDesignationSummary is abstract and has no summary layout of its own, so the base Initialize is not called).
             Adapter = new ItemSummaryAdapter(listData);
         }
 
