@@ -118,7 +118,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
             {
                 // A link question is never shown itself; the walk descends into its connected
                 // survey, so an exhausted link falls through to the next question of the parent.
-                if (question.AnswerType == SurveyAnswerType.Link)
+                if (question.AnswerType == SurveyAnswerType.Survey)
                 {
                     if (!ShouldAskQuestion(question))
                         continue;
@@ -142,7 +142,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
         {
             foreach (var question in survey.Questions.OrderBy(x => x.QuestionNo))
             {
-                if (question.AnswerType == SurveyAnswerType.Link)
+                if (question.AnswerType == SurveyAnswerType.Survey)
                 {
                     if (!ShouldAskQuestion(question))
                         continue;
@@ -241,7 +241,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
                         _answerSet.SetAnswer(question, null);
                     }
                 }
-                if (_questionsAsked.Count > 0 && _questionsAsked.Last().AnswerType == SurveyAnswerType.Link)
+                if (_questionsAsked.Count > 0 && _questionsAsked.Last().AnswerType == SurveyAnswerType.Survey)
                 {
                     CancelLastQuestion(removeAnswer);
                 }

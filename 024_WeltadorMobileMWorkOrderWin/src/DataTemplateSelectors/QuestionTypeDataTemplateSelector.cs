@@ -36,9 +36,9 @@ namespace Weltador.Mobile.MWorkOrder.Win.DataTemplateSelectors
                             return MultiDataTemplate;
                         case SurveyAnswerType.YesNo:
                             return YesNoDataTemplate;
-                        case SurveyAnswerType.LongText:
-                            return LongDataTemplate;
                         case SurveyAnswerType.OpenEnded:
+                            return LongDataTemplate;
+                        case SurveyAnswerType.Numerical:
                             return TextDataTemplate;
                         case SurveyAnswerType.Statement:
                             return ButtonDataTemplate;

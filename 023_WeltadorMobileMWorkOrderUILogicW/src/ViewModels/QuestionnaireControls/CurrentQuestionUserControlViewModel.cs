@@ -141,8 +141,6 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
             VMQuestionType = questionType.ToString();
             HeaderVisibility = Visibility.Visible;
 
-            // Stays null for an answer type not listed below, and the following lines then throw a
-            // NullReferenceException.
             var vm = default(IQuestionBase);
 
             switch (questionVM.Question.AnswerType)
@@ -153,10 +151,10 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
                 case SurveyAnswerType.YesNo:
                     vm = _yesNoViewModel;
                     break;
-                case SurveyAnswerType.LongText:
+                case SurveyAnswerType.OpenEnded:
                     vm = _longTextViewModel;
                     break;
-                case SurveyAnswerType.OpenEnded:
+                case SurveyAnswerType.Numerical:
                     vm = _textViewModel;
                     break;
                 case SurveyAnswerType.Statement:

@@ -16,7 +16,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
     /// <summary>
     /// Lists the questionnaires of the current execution instance and opens the one the user picks.
     /// </summary>
-    public class QuestionnaireViewModel : ExecutionInstanceViewModel, IQuestionnaireViewModel
+    public class QuestionnaireViewModel : ExecutionInstanceViewModel, IQuestionnaireViewModel, IActionNavigationAware
     {
         public ICommand OpenSurveyCommand { get; private set; }
 
