@@ -206,8 +206,8 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.ObjectDetails
                 if (dataContext != null && dataContext != this)
                 {
                     // On return to the page the current panel is told it is shown again. It gets
-                    // null event args and its own cached state, not the page state.
-                    dataContext.OnNavigatedTo(null, GetState(dataContext));
+                    // the page's event args and its own cached state, not the page state.
+                    dataContext.OnNavigatedTo(e, GetState(dataContext));
                 }
             }
 

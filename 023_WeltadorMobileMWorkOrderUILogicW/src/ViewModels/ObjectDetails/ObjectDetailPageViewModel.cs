@@ -117,6 +117,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.ObjectDetails
         public override void OnNavigatedFrom(NavigationEventArgs e, IDictionary<string, object> state)
         {
             base.OnNavigatedFrom(e, state);
+            _eventAggregator.GetEvent<ObjectDetailSelectionChangedEvent>().Unsubscribe(OnObjectDetailSelectionChanged);
             // Panels are notified before the reset below, so they leave while still seeing the
             // current object.
             foreach (var navigationListener in _navigationListeners)
@@ -146,13 +147,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.ObjectDetails
             }
             _view = ObjectNavParam.FromObject(e.Contract, e.MchCode);
             Title = _view.MchCode;
-            foreach (var navigationListener in _navigationListeners)
-            {
-                // The list panel is skipped so that picking an object in the list does not make
-                // the list reload itself.
-                if (!(navigationListener is IObjectListViewModel))
-                    navigationListener.OnNavigatedTo(_navigationEventArgs, null);
-            }
+            // The panels read their object from the navigation arguments, so the picked object is
+            // opened on a page of its own (as on the phone), whose panels all load it.
+            _navigationService.NavigateToObjectDetail(_view);
         }
 
     }
