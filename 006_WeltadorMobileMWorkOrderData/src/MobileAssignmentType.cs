@@ -11,8 +11,6 @@ namespace Weltador.Mobile.MWorkOrder.Data
         PoolKeep,
         NewKeep,
         Activity,
-        Jt,
-        LocalSwitch,
-        RemoteSwitch
+        Jt
     }
 }

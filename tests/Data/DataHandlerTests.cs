@@ -96,6 +96,8 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Data
                     new OutgoingTransportTaskLineRow { TransportTaskId = 2, LineNo = 1, PartNo = "P1", TransportTaskStatusDb = "EXECUTED" });
 
                 Assert.Equal(9, Assert.Single(await host.Handler.GetPoolTasks()).JtTask.TaskSeq);
+                // A pool task opened on the detail page is read as a work task without an execution instance.
+                Assert.Null((await host.Handler.GetExecutionInstanceObjectAsync(9)).WorkTask.JtExecutionInstance);
                 Assert.Equal(1, Assert.Single((await host.Handler.GetOutgoingTransportTasksAsync()).OutgoingTasks).TransportTaskId);
             }
         }

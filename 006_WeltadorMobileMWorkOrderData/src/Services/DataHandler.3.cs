@@ -87,9 +87,9 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                     workTask.Priority.PriorityCategory = _priorities.MapCategory(workTask.Priority.PriorityId);
                 }
                 // A visit chain means more than one execution instance shares this resource
-                // activity, for example two instances give a count of 2 and a result of true. This
-                // expects JtExecutionInstance to be set on every work task returned.
-                workTask.HasVisitChain = ctx.JtExecutionInstances.Count(x => x.ResourceActivitySeq == workTask.JtExecutionInstance.ResourceActivitySeq) > 1;
+                // activity, for example two instances give a count of 2 and a result of true. A pool
+                // task, not yet taken, has no execution instance and so no visit chain.
+                workTask.HasVisitChain = workTask.JtExecutionInstance != null && ctx.JtExecutionInstances.Count(x => x.ResourceActivitySeq == workTask.JtExecutionInstance.ResourceActivitySeq) > 1;
             }
 
             return workTask;

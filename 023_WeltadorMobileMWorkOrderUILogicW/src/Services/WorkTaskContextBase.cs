@@ -322,11 +322,11 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
             var task = await _dataHandler.GetTaskDataDetailAsync(mobileWorkOrderSeq, taskSeq);
             if (task == null) return false;
 
-            // Only local and remote switch assignments get a work task, built without an execution
-            // instance. For other types the selection stays null, yet the method still returns
-            // true and raises the event with null sequence numbers.
-            if (task.MobileWorkOrder.AssignmentType == MobileAssignmentType.LocalSwitch ||
-                task.MobileWorkOrder.AssignmentType == MobileAssignmentType.RemoteSwitch)
+            // Only pool assignments get a work task, built without an execution instance. For
+            // other types the selection stays null, yet the method still returns true and raises
+            // the event with null sequence numbers.
+            if (task.MobileWorkOrder.AssignmentType == MobileAssignmentType.Pool ||
+                task.MobileWorkOrder.AssignmentType == MobileAssignmentType.PoolKeep)
             {
                 _workTask = new WorkTask(task.MobileWorkOrder, task.ActiveWorkOrder, task.JtTask, (JtExecutionInstanceRow)null, task.Priority, this._userInfo.UserId);
             }

@@ -249,6 +249,12 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
                 // because UpdateList suppresses that while it runs.
                 OnExecutionInstanceSelectionChanged(SelectedExecutionInstance);
             }
+            // A pool task (NavigateToPoolTaskDetail) comes as a TaskNavParam and has no execution
+            // instance to list: the task itself is selected, so the page shows it and its Accept.
+            else if (NavigationParameter<TaskNavParam>.FromNavigationParameter(e.Parameter) is { } task)
+            {
+                await WorkTaskContext.SelectTask(task.MobileWorkOrderSeq, task.TaskSeq);
+            }
             // The subscription is made after the first UpdateList completes. Handlers run on the
             // UI thread because they update bound properties and show dialogs.
             _eventAggregator.GetEvent<DataSyncChangesEvent>().Subscribe(OnExecutionInstancesChangedEvent, ThreadOption.UIThread);
