@@ -91,7 +91,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         Transfer,
         WarrantyClaims,
         WayPoints,
-        WeltadorActivity,
         AddTask = NewTask,
         Documents = DocumentManagement,
         Measurements = Measures,

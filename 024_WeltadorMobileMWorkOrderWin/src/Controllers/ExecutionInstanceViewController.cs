@@ -28,7 +28,6 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
 				case ExecutionInstanceActionType.PurchaseRequest:
 					return new PurchaseRequest();
 				// Reservations are shown with the PO receipts view.
-				case ExecutionInstanceActionType.PoReceipts:
 				case ExecutionInstanceActionType.Reservation:
 					return new PoReceipts();
 				case ExecutionInstanceActionType.Journal:

@@ -64,7 +64,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
                         UpdateActionControl(null);
                     }
 
-                    else if (value.Action == ExecutionInstanceActionType.WeltadorActivity)
+                    else if (value.Action == ExecutionInstanceActionType.Integration)
                     {
                         // Integration actions are never stored as the selection. OpenIntegration
                         // later re-raises PropertyChanged so the bound list snaps back to the
