@@ -189,6 +189,8 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
                     {
                         await stream.WriteAsync(result, 0, result.Length);
                     }
+                    // The image shows the written pixels only once the bitmap is told to redraw.
+                    _writeableQRCodeBitmap.Invalidate();
                 }
             }
             catch (Exception ex)
