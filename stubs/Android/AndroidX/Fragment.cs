@@ -273,6 +273,15 @@ namespace AndroidX.Fragment.App
 
 		public void PopBackStack(string name, int flags) => Device.Loop.Post(() => PopBackStackImmediate(name, flags), TimeSpan.Zero, this);
 
+		/// <summary>Pops the back stack down to this entry and the entry itself, after the transactions already queued.</summary>
+		internal void PopBackStack(FragmentTransaction entry) => Device.Loop.Post(() =>
+		{
+			ExecutePendingTransactions();
+			var index = _backStack.IndexOf(entry);
+			while (index >= 0 && _backStack.Count > index)
+				PopBackStackImmediate();
+		}, TimeSpan.Zero, this);
+
 		public bool PopBackStackImmediate()
 		{
 			ExecutePendingTransactions();
@@ -603,6 +612,7 @@ namespace AndroidX.Fragment.App
 		private bool _dismissed = true;
 		private bool _cancelable = true;
 		private FragmentManager _shownIn;
+		private FragmentTransaction _backStackEntry;
 
 		public DialogFragment() { }
 
@@ -643,6 +653,7 @@ namespace AndroidX.Fragment.App
 			_dismissed = false;
 			_shownIn = transaction.Manager;
 			transaction.Add(this, tag);
+			_backStackEntry = transaction.AddedToBackStack ? transaction : null;
 			return transaction.Commit();
 		}
 
@@ -655,8 +666,13 @@ namespace AndroidX.Fragment.App
 			_dismissed = true;
 			if (Dialog != null && Dialog.IsShowing)
 				Dialog.Dismiss();
-			// Dismissed before its show transaction ran, it is removed by a transaction queued after that one.
-			(Manager ?? _shownIn)?.BeginTransaction().Remove(this).CommitAllowingStateLoss();
+			// Dismissed before its show transaction ran, it is removed by a transaction queued after that one;
+			// shown by a transaction put on the back stack, that entry is popped instead.
+			if (_backStackEntry != null)
+				(Manager ?? _shownIn)?.PopBackStack(_backStackEntry);
+			else
+				(Manager ?? _shownIn)?.BeginTransaction().Remove(this).CommitAllowingStateLoss();
+			_backStackEntry = null;
 		}
 
 		public virtual void OnCancel(IDialogInterface dialog) { }
