@@ -28,6 +28,7 @@ namespace AndroidHost
   dialog <button>           a button of the open dialog (its text, or positive/negative/neutral), or a snackbar's action
   wait [seconds]            let the app run (until idle, or for the given seconds)
   push [key=value ...]      a push message with these data values reaches the app's messaging service
+  notification <title>      tap a shown notification (by its title or text): it opens what it was made to open
   file <path>               the next outside picker (documents, gallery) the app opens hands back this file
   quit";
 
@@ -184,6 +185,9 @@ namespace AndroidHost
 					case "push":
 						if (!Push.Deliver(words.Skip(1).Select(w => w.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "")))
 							Console.WriteLine("(the app has no messaging service)");
+						break;
+					case "notification":
+						Driver.TapNotification(string.Join(" ", words.Skip(1)));
 						break;
 					case "file":
 						Device.PickedFiles.Enqueue(Path.GetFullPath(string.Join(" ", words.Skip(1))));

@@ -38,7 +38,7 @@ namespace AndroidX.Core.App
 			public Builder SetContentTitle(string title) { _n.Title = title; return this; }
 			public Builder SetContentText(string text) { _n.Text = text; return this; }
 			public Builder SetSmallIcon(int icon) => this;
-			public Builder SetAutoCancel(bool autoCancel) => this;
+			public Builder SetAutoCancel(bool autoCancel) { _n.AutoCancel = autoCancel; return this; }
 			public Builder SetDefaults(int defaults) => this;
 			public Builder SetPriority(int priority) => this;
 			public Builder SetChannelId(string channelId) { _n.ChannelId = channelId; return this; }

@@ -367,6 +367,19 @@ namespace Android.StandIn
 			});
 		}
 
+		/// <summary>Taps a shown notification (by its title or text): its content intent is sent; one set to auto-cancel goes away.</summary>
+		public static void TapNotification(string target)
+		{
+			var n = Device.Notifications.LastOrDefault(x => string.Equals(x.Title, target, StringComparison.OrdinalIgnoreCase) || string.Equals(x.Text, target, StringComparison.OrdinalIgnoreCase))
+				?? throw new ArgumentException("no notification \"" + target + "\"");
+			Run(() =>
+			{
+				if (n.AutoCancel)
+					Device.Notifications.Remove(n);
+				n.ContentIntent?.Send();
+			});
+		}
+
 		/// <summary>Taps a button of the top dialog (by text, or positive/negative/neutral), or a snackbar's action.</summary>
 		public static void DialogButton(string button)
 		{

@@ -21,6 +21,7 @@ namespace Android.App
 		public string ChannelId { get; set; }
 		public PendingIntent ContentIntent { get; set; }
 		public int Id { get; internal set; }
+		internal bool AutoCancel { get; set; }
 	}
 
 	public enum NotificationImportance
