@@ -104,6 +104,7 @@ namespace Weltador.Mobile.MWorkOrder
             appContainer.RegisterInstance(activityService);
             appContainer.RegisterType<IDialogService, WelriVio.UI.Dialogs.DialogService>(new ContainerControlledLifetimeManager());
             appContainer.RegisterType<WelriVio.UI.Services.IThemeService, WelriVio.UI.Services.ThemeService>(new ContainerControlledLifetimeManager());
+            appContainer.RegisterType<WelriVio.UI.Services.IToastService, WelriVio.UI.Services.ToastService>(new ContainerControlledLifetimeManager());
             INavigationService navigationService = new NavigationService(application);
             appContainer.RegisterInstance<INavigationService>(navigationService);
             appContainer.RegisterType<WelriVio.UI.Navigation.ISystemNavigator, SystemNavigator>(new ContainerControlledLifetimeManager());

@@ -148,6 +148,8 @@ namespace WelriVio.RemoteAssistance
                     activity2.PutExtra("UserToken", response.UserToken);
                     activity2.PutExtra("LuName", response.MediaAttachmentLu);
                     activity2.PutExtra("KeyRef", response.MediaAttachmentKeyRef);
+                    activity2.PutExtra("FndUserId", _callerId);
+                    activity2.PutExtra("FndUserName", _callerName);
 
                     StartActivity(activity2);
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 
@@ -154,6 +155,18 @@ namespace WelriVio.Utility
         public static IEnumerable<T> Append<T>(this IEnumerable<T> source, params T[] tail)
         {
             return source.Concat(tail);
+        }
+
+        /// <summary>
+        /// Reads the stream from its current position to the end.
+        /// </summary>
+        public static byte[] ToByteArray(this Stream stream)
+        {
+            using (var ms = new MemoryStream())
+            {
+                stream.CopyTo(ms);
+                return ms.ToArray();
+            }
         }
     }
 }
