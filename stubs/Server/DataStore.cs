@@ -235,10 +235,11 @@ namespace WeltadorServerStub
 
         /// <summary>
         /// Names a stored file by its resource and key values, so the upload and the download call of one file meet:
-        /// the Upload/Download suffix, the "__" call parameters and a binary column segment after the key are left out,
-        /// and the attachment projection's stream functions stand for their entity sets.
+        /// the Upload/Download suffix, the "__" call parameters, the operation parameter and a binary column segment
+        /// after the key are left out, the attachment projection's stream functions stand for their entity sets, and
+        /// numbers the calling device (__device_id) gave rows the server renumbered are the server's.
         /// </summary>
-        private static string FileKey(string path, string query)
+        private string FileKey(string path, string query)
         {
             var keyStart = path.IndexOf('(');
             var resource = keyStart < 0 ? path.TrimEnd('/') : path.Substring(0, keyStart);
@@ -246,17 +247,28 @@ namespace WeltadorServerStub
             resource = Regex.Replace(resource, "(Upload|Download)$", string.Empty);
             resource = resource == "GetDocFileStream" ? "EdmFileSet" : resource == "GetMediaFileStream" ? "MediaItemSet" : resource;
 
-            var parameters = new SortedDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            var parameters = new JsonObject();
+            string deviceId = null;
             var keyEnd = keyStart < 0 ? -1 : path.IndexOf(')', keyStart);
             var keyText = keyEnd < 0 ? string.Empty : path.Substring(keyStart + 1, keyEnd - keyStart - 1);
             foreach (var pair in keyText.Split(',').Concat((query ?? string.Empty).TrimStart('?').Split('&')))
             {
                 var parts = pair.Split(new[] { '=' }, 2);
-                var name = Uri.UnescapeDataString(parts[0]);
-                if (parts.Length == 2 && !name.StartsWith("__", StringComparison.Ordinal))
+                var name = Uri.UnescapeDataString(parts[0]).ToLowerInvariant();
+                if (parts.Length == 2 && name == "__device_id")
+                    deviceId = parts[1];
+                else if (parts.Length == 2 && !name.StartsWith("__", StringComparison.Ordinal) && name != "operation")
                     parameters[name] = Uri.UnescapeDataString(parts[1]).Trim('\'');
             }
-            return resource + "|" + string.Join("&", parameters.Select(x => x.Key + "=" + x.Value));
+            // A document file named without its type and number is the original's first file.
+            if (parameters.ContainsKey("doc_no"))
+            {
+                parameters["doc_type"] ??= "ORIGINAL";
+                parameters["file_no"] ??= "1";
+            }
+            if (deviceId != null && int.TryParse(deviceId, NumberStyles.Integer, CultureInfo.InvariantCulture, out var id) && _devices.TryGetValue(id, out var device))
+                ToServerNumbers(device, parameters, Array.Empty<string>());
+            return resource + "|" + string.Join("&", parameters.OrderBy(x => x.Key, StringComparer.Ordinal).Select(x => x.Key + "=" + x.Value));
         }
 
         private void Apply(Device device, JsonObject body)
@@ -286,13 +298,15 @@ namespace WeltadorServerStub
             }
 
             JsonObject reply;
+            var sent = values.DeepClone().AsObject();
             if (device.ServerKeys.TryGetValue(table + "|" + KeyValues(table, values), out var serverKey))
                 foreach (var column in serverKey)
                     values[column.Key] = column.Value?.DeepClone();
+            ToServerNumbers(device, values, _sequences.TryGetValue(table, out var own) ? own : Array.Empty<string>());
             switch (operation)
             {
                 case "INSERT":
-                    var keyUpdate = Renumber(device, table, values);
+                    var keyUpdate = Renumber(device, table, sent, values);
                     reply = Insert(table, values);
                     if (keyUpdate != null)
                         Enqueue(device, "PRIMARY_KEY_UPDATE", null, keyUpdate.ToJsonString(StubServer.JsonOptions));
@@ -311,7 +325,7 @@ namespace WeltadorServerStub
             }
 
             device.Applied.Add(clientMessageId);
-            Enqueue(device, operation, clientMessageId, reply == null ? null : TableData(table, ClientRow(device, table, reply)));
+            Enqueue(device, operation, clientMessageId, reply == null ? null : TableData(table, ClientRow(device, table, reply, sent, values)));
             if (reply == null)
                 return;
             foreach (var other in _devices.Values.Where(x => x != device && x.Initialized && !x.Disabled && string.Equals(x.User, device.User, StringComparison.OrdinalIgnoreCase)))
@@ -340,14 +354,16 @@ namespace WeltadorServerStub
 
         /// <summary>
         /// A new row numbered by the device (a negative value in one of the table's sequence columns) gets the
-        /// server's next numbers; the device keeps its own and learns the server's from the returned
-        /// PRIMARY_KEY_UPDATE data (key values joined by U+001F, in the data file's key order).
+        /// server's next numbers; the device keeps its own and learns the server's, and those of a key that holds a
+        /// renumbered row's numbers, from the returned PRIMARY_KEY_UPDATE data (key values joined by U+001F, in the
+        /// data file's key order).
         /// </summary>
-        private JsonObject Renumber(Device device, string table, JsonObject values)
+        private JsonObject Renumber(Device device, string table, JsonObject sent, JsonObject values)
         {
-            if (!_sequences.TryGetValue(table, out var columns) || !_keys.TryGetValue(table, out var key))
+            if (!_keys.TryGetValue(table, out var key))
                 return null;
-            var clientKey = new JsonObject(key.Select(x => KeyValuePair.Create(x, values[x]?.DeepClone())));
+            var clientKey = new JsonObject(key.Select(x => KeyValuePair.Create(x, sent[x]?.DeepClone())));
+            var columns = _sequences.TryGetValue(table, out var sequences) ? sequences : Array.Empty<string>();
             foreach (var column in columns.Where(x => Number(values[x]) < 0))
             {
                 var next = (_tables.TryGetValue(table, out var rows) ? rows.Select(x => Number(x[column])).DefaultIfEmpty(0).Max() : 0) + 1;
@@ -357,22 +373,49 @@ namespace WeltadorServerStub
             var serverKeys = KeyValues(table, values);
             if (clientKeys == serverKeys)
                 return null;
-            device.ServerKeys[table + "|" + clientKeys] = new JsonObject(key.Select(x => KeyValuePair.Create(x, values[x]?.DeepClone())));
+            var serverKey = new JsonObject(key.Select(x => KeyValuePair.Create(x, values[x]?.DeepClone())));
+            device.ServerKeys[table + "|" + clientKeys] = serverKey;
             device.ClientKeys[table + "|" + serverKeys] = clientKey;
+            device.Renumbered.Add((clientKey, serverKey));
             return new JsonObject { ["client_keys_map"] = new JsonObject { ["table_name"] = table, ["client_keys"] = clientKeys, ["server_keys"] = serverKeys } };
         }
 
         /// <summary>
-        /// The row as the device knows it: a row it numbered itself keeps the device's key values.
+        /// The row as the device knows it: a row it numbered itself keeps the device's key values, and the columns
+        /// the server gave its own numbers in this message (applied) keep what the device sent.
         /// </summary>
-        private JsonObject ClientRow(Device device, string table, JsonObject row)
+        private JsonObject ClientRow(Device device, string table, JsonObject row, JsonObject sent, JsonObject applied)
         {
-            if (!device.ClientKeys.TryGetValue(table + "|" + KeyValues(table, row), out var clientKey))
-                return row;
             var result = row.DeepClone().AsObject();
-            foreach (var column in clientKey)
+            if (device.ClientKeys.TryGetValue(table + "|" + KeyValues(table, row), out var clientKey))
+                foreach (var column in clientKey)
+                    result[column.Key] = column.Value?.DeepClone();
+            foreach (var column in sent.Where(x => !SameValue(x.Value, applied[x.Key])))
                 result[column.Key] = column.Value?.DeepClone();
             return result;
+        }
+
+        /// <summary>
+        /// Numbers the device gave rows that the server renumbered, where a row refers to them, become the server's:
+        /// a key's renumbered columns, under their own names or with a prefix (old_doc_no for doc_no), when they and
+        /// the key's other columns hold the device's values. The row's own sequence columns are its own numbers.
+        /// </summary>
+        private static void ToServerNumbers(Device device, JsonObject values, string[] own)
+        {
+            var sent = values.DeepClone().AsObject();
+            foreach (var (client, server) in device.Renumbered)
+            {
+                var changed = client.Where(x => !SameValue(x.Value, server[x.Key])).Select(x => x.Key).ToArray();
+                var prefixes = sent.SelectMany(x => changed.Where(c => x.Key.EndsWith(c, StringComparison.Ordinal)).Select(c => x.Key.Substring(0, x.Key.Length - c.Length))).Distinct();
+                foreach (var prefix in prefixes.ToArray())
+                {
+                    if (changed.Any(c => own.Contains(prefix + c) || !SameValue(sent[prefix + c], client[c]))
+                        || client.Any(x => !changed.Contains(x.Key) && !SameValue(sent[prefix + x.Key] ?? sent[x.Key], x.Value)))
+                        continue;
+                    foreach (var column in changed)
+                        values[prefix + column] = sent[prefix + column].GetValueKind() == System.Text.Json.JsonValueKind.String ? JsonValue.Create(server[column].ToString()) : server[column].DeepClone();
+                }
+            }
         }
 
         private string KeyValues(string table, JsonObject values)
@@ -503,6 +546,11 @@ namespace WeltadorServerStub
             internal Dictionary<string, JsonObject> ServerKeys { get; } = new Dictionary<string, JsonObject>();
 
             internal Dictionary<string, JsonObject> ClientKeys { get; } = new Dictionary<string, JsonObject>();
+
+            /// <summary>
+            /// The keys of those rows, the device's and the server's, in the order the server renumbered them.
+            /// </summary>
+            internal List<(JsonObject Client, JsonObject Server)> Renumbered { get; } = new List<(JsonObject Client, JsonObject Server)>();
         }
     }
 }

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Android.StandIn;
 using Xunit;
 
@@ -99,6 +100,8 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Driver.DialogButton("Ok");
             Phone.Home();
             Phone.WaitForText("Leaking valve at quay");
+            // The server's work order and task numbers replace the phone's own.
+            Android.RemoteAssistanceTests.WaitFor(() => Regex.IsMatch(Screen.Describe(), @"\d+ \| \d+ \| Assigned \| Leaking valve at quay"));
         }
 
         [Fact]
