@@ -40,7 +40,7 @@ namespace WeltadorServerStub
         public JsonObject OpenId { get; private set; }
 
         /// <summary>
-        /// The data's "metadata": the app's client metadata (name, version, projection) as MetaData hands it to the devices.
+        /// The data's "metadata": the app's client metadata (each client's name, version, projection) as MetaData hands it to the devices.
         /// </summary>
         public JsonObject Metadata { get; private set; }
 

@@ -21,9 +21,10 @@ namespace WeltadorServerStub
 
         /// <summary>
         /// One call of the service by the user: the actions CreateSession, AcceptCall, DeclineCall and CancelCall
-        /// (POST, parameters in the body), the entity sets Contacts and RecentCallLogs (GET).
+        /// (POST, parameters in the body), the entity sets Contacts and RecentCallLogs (newest first, a page at a time
+        /// with $skip and $top).
         /// </summary>
-        public JsonNode Handle(string user, string name, JsonObject body)
+        public JsonNode Handle(string user, string name, JsonObject body, int skip, int top)
         {
             lock (_lock)
             {
@@ -39,7 +40,7 @@ namespace WeltadorServerStub
                             ["ContactType"] = "User",
                         }));
                     case "RecentCallLogs":
-                        return Values(_log.Where(x => (string)x["FromFndUserId"] == user || (string)x["ReceiverUserId"] == user).Reverse().Select(x => x.DeepClone()));
+                        return Values(_log.Where(x => (string)x["FromFndUserId"] == user || (string)x["ReceiverUserId"] == user).Reverse().Skip(skip).Take(top > 0 ? top : int.MaxValue).Select(x => x.DeepClone()));
                     case "CreateSession":
                         return CreateSession(user, body);
                     case "AcceptCall":

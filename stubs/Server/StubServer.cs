@@ -226,7 +226,8 @@ namespace WeltadorServerStub
 
             if (path.Contains("RemoteAssistance.svc/", StringComparison.OrdinalIgnoreCase))
             {
-                WriteJson(request, response, _remoteAssistance.Handle(user, segment, body.Length > 0 ? JsonNode.Parse(body) as JsonObject : null));
+                WriteJson(request, response, _remoteAssistance.Handle(user, segment, body.Length > 0 ? JsonNode.Parse(body) as JsonObject : null,
+                    int.TryParse(request.QueryString["$skip"], out var skip) ? skip : 0, TopQuery(request)));
                 return;
             }
 

@@ -12,8 +12,9 @@ using Xunit;
 namespace Weltador.Mobile.MWorkOrder.Tests.Android
 {
     /// <summary>
-    /// Job 24: a call from another user reaches the app's push service and the call screen; accepted, it opens the
-    /// call of its session; declined, the screen closes; cancelled by the caller, the screen closes and a missed call shows.
+    /// Job 24: a call from another user reaches the app's push service and the call screen; cancelled by the caller,
+    /// the screen closes and a missed call shows, whose notification opens the recent calls and the contacts to call back; accepted, a call
+    /// opens the call of its session with its caller; declined, the screen closes.
     /// </summary>
     [Collection("App")]
     public class RemoteAssistanceTests
@@ -27,31 +28,43 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
         }
 
         [Fact]
-        public void AnIncomingCallIsAcceptedAndTheNextOneDeclined()
+        public void AMissedCallIsCalledBackAndAnIncomingCallIsAcceptedAndTheNextOneDeclined()
         {
+            var missed = FromExpert("CreateSession", "{\"ToUserId\":\"TECH1\"}");
+            Push(missed, "VIDEO_REQUESTED");
+            Phone.WaitFor("IncomingCallActivity");
+            Push(missed, "VIDEO_REQUEST_CANCELLED");
+            Phone.WaitForText("notification: \"Missed call\" Expert");
+            Driver.TapNotification("Missed call");
+            Phone.WaitFor("RemoteAssistanceTabActivity");
+            Phone.WaitForText("[0] \"EXPERT1\\n");
+            Driver.Tap("Contacts");
+            Phone.WaitForText("EXPERT1");
+            Driver.Tap("EXPERT1");
+            Phone.WaitFor("OutgoingCallActivity");
+            Driver.Tap("ignore_call_button");
+            WaitFor(() => Log().FirstOrDefault() == "TECH1 Cancelled");
+            Assert.Equal(new[] { "TECH1 Cancelled", "TECH1 Requested", "EXPERT1 Requested" }, Log());
+
             var first = FromExpert("CreateSession", "{\"ToUserId\":\"TECH1\"}");
             Push(first, "VIDEO_REQUESTED");
             Phone.WaitFor("IncomingCallActivity");
             Assert.NotNull(Driver.Find("Expert"));
             Driver.Tap("accept_call_button");
             Phone.WaitFor("OngoingCallActivity");
-            Assert.Equal((string)first["SessionId"], ((OngoingCallActivity)Device.CurrentActivity).SessionId);
+            var call = (OngoingCallActivity)Device.CurrentActivity;
+            Assert.Equal(((string)first["SessionId"], "Expert"), (call.SessionId, call.CallerName));
             Driver.Tap("end_call_button");
 
             Push(FromExpert("CreateSession", "{\"ToUserId\":\"TECH1\"}"), "VIDEO_REQUESTED");
             Phone.WaitFor("IncomingCallActivity");
             Driver.Tap("decline_call_button");
-            Phone.WaitFor("ExecutionInstanceList");
-            var log = FromExpert("RecentCallLogs", null)["value"].AsArray().Select(x => (string)x["EventTypeDb"]);
-            Assert.Equal(new[] { "Declined", "Requested", "Accepted", "Requested" }, log);
-
-            var third = FromExpert("CreateSession", "{\"ToUserId\":\"TECH1\"}");
-            Push(third, "VIDEO_REQUESTED");
-            Phone.WaitFor("IncomingCallActivity");
-            Push(third, "VIDEO_REQUEST_CANCELLED");
-            Phone.WaitForText("notification: \"Missed call\" Expert");
-            Assert.Equal("ExecutionInstanceList", Phone.Activity);
+            Phone.WaitFor("RemoteAssistanceTabActivity");
+            Assert.Equal(new[] { "EXPERT1 Declined", "EXPERT1 Requested", "EXPERT1 Accepted", "EXPERT1 Requested" }, Log().Take(4));
         }
+
+        /// <summary>The server's call log as EXPERT1 sees it, newest first: caller and event.</summary>
+        private IEnumerable<string> Log() => FromExpert("RecentCallLogs", null)["value"].AsArray().Select(x => (string)x["FromFndUserId"] + " " + (string)x["EventTypeDb"]).ToList();
 
         private static void Push(JsonObject call, string category)
         {
