@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using Android.StandIn;
 using Xunit;
 
@@ -137,6 +138,8 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Driver.DialogButton("Ok");
             Phone.Home();
             Phone.WaitForText("Leaking valve at quay");
+            // The server's work order and task numbers replace the phone's own.
+            Android.RemoteAssistanceTests.WaitFor(() => Regex.IsMatch(Screen.Describe(), @"\d+ \| \d+ \| Assigned \| Leaking valve at quay"));
         }
 
         [Fact]
