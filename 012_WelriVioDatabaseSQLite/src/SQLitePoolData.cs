@@ -112,17 +112,22 @@ internal class SQLitePoolData : DbPoolData<SQLiteConnectionData>
         if (disposing)
         {
             // A command still running on another thread (a sync at logout) ends before its lock goes;
-            // a second Dispose racing this one may already have taken the lock away.
+            // a second Dispose racing this one may already have taken the lock away. A command that
+            // began to wait for the lock meanwhile (a picture sync after the last sync) keeps it: the
+            // lock is left to the collector and the command's handle is closed when it comes back.
             var rwLock = m_rwLock;
             try
             {
                 if (rwLock?.TryEnterWriteLock(m_busyMilliseconds) == true)
                     rwLock.ExitWriteLock();
+                UsefulExtensions.ThreadSafeDispose(ref m_rwLock);
             }
             catch (ObjectDisposedException)
             {
             }
-            UsefulExtensions.ThreadSafeDispose(ref m_rwLock);
+            catch (SynchronizationLockException)
+            {
+            }
         }
         base.Dispose(disposing);
     }
