@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Runtime.Serialization;
+using System.Threading;
 using System.Threading.Tasks;
 using Weltador.Cloud.Client.Comm;
 using Weltador.Cloud.Client.Entities;
@@ -28,6 +29,7 @@ namespace Weltador.Cloud.Client
 
         private static ContextProvider _current;
         private TfaRegistry _tfaRegistry;
+        private readonly SemaphoreSlim _renewal = new SemaphoreSlim(1, 1);
 
         public event EventHandler TfaRegistryChanged;
 
@@ -261,6 +263,27 @@ namespace Weltador.Cloud.Client
             else
             {
                 await ReauthenticateBasic();
+            }
+        }
+
+        /// <summary>
+        /// Renews the session a call was refused with, once: calls refused with it meanwhile wait for
+        /// that renewal and are sent again with its session (each renewing the OpenID tokens again
+        /// would save the refresh token twice at once).
+        /// </summary>
+        internal async Task Reauthenticate(string refusedSessionId)
+        {
+            await _renewal.WaitAsync().ConfigureAwait(false);
+            try
+            {
+                if (SessionId == refusedSessionId)
+                {
+                    await Reauthenticate().ConfigureAwait(false);
+                }
+            }
+            finally
+            {
+                _renewal.Release();
             }
         }
 

@@ -457,6 +457,14 @@ namespace WelriVio.Framework
                 throw new Exception(Properties.Resources.TokenResponseError);
             }
 
+            // A first sign-in has no account to sign in again: its provider takes the refresh token
+            // before the branch is chosen (as Activate does), so the account is created with it.
+            if (!_accounts.Any(x => x.IsActivated))
+            {
+                identityProvider.RefreshToken = tokenResponse.RefreshToken;
+                _identityProvider = identityProvider;
+            }
+
             TouchAppAccount account;
             if (_identityProvider.RefreshTokenExpired)
             {
@@ -615,17 +623,6 @@ namespace WelriVio.Framework
             }
 
 
-            if (_identityProvider != null && _identityProvider.RefreshTokenExpired)
-            {
-                var isValidPin = await IsPinCodeValid(dbPass, account);
-                if (isValidPin)
-                {
-                    ((IdentityProvider)_identityProvider).SavedPinCode = dbPass;
-                    OpenIdAuthenticator.AuthenticateAndGetAccessToken(_identityProvider, account.UserName);
-                }
-                return;
-            }
-
             await Task.Run(() =>
             {
                 if (!_db.Login(account.DatabaseId, account.UserName, dbPass))
@@ -643,6 +640,23 @@ namespace WelriVio.Framework
                 {
                     password = _openIdData.AccessToken;
                 }
+                // The account's provider is rebuilt without tokens at a start: the refresh token
+                // stored with the data (readable once the PIN opened it) comes before its expiry is checked.
+                if (_identityProvider != null && _identityProvider.RefreshTokenExpired)
+                {
+                    _identityProvider.RefreshToken = _openIdData.RefreshToken;
+                }
+            }
+
+            if (_identityProvider != null && _identityProvider.RefreshTokenExpired)
+            {
+                var isValidPin = await IsPinCodeValid(dbPass, account);
+                if (isValidPin)
+                {
+                    ((IdentityProvider)_identityProvider).SavedPinCode = dbPass;
+                    OpenIdAuthenticator.AuthenticateAndGetAccessToken(_identityProvider, account.UserName);
+                }
+                return;
             }
 
             await this.SaveTfaRegistryToDatabase(_tfaRegistryData);

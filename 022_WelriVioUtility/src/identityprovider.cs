@@ -47,11 +47,22 @@ namespace WelriVio.Utility
         public string UserInfoEndpoint { get { return _ipi.UserInfoEndpoint; } }
 
         /// <summary>
-        /// Returns whether the refresh token is expired and needs to be updated: set when a refresh
-        /// fails and cleared when a sign-in gives a new one (the app's own flag); no expiry time is
-        /// examined.
+        /// Returns whether the refresh token is expired and needs to be updated.
         /// </summary>
-        public bool RefreshTokenExpired { get; set; }
+        public bool RefreshTokenExpired
+        {
+            get
+            {
+                // Only checks for a stored value; no expiry time is examined.
+                return string.IsNullOrEmpty(RefreshToken);
+            }
+            // Expiring drops the refresh token (a refresh that failed); only a new one clears it.
+            set
+            {
+                if (value)
+                    RefreshToken = null;
+            }
+        }
 
         private bool? _pinAuthentication;
 

@@ -60,17 +60,19 @@ namespace Weltador.Cloud.Client.Comm
         public bool StreamResponse { get; set; }
 
         /// <summary>
-        /// A refused session is renewed once through the context and the call sent again.
+        /// A refused session is renewed once through the context (one renewal for all the calls it
+        /// refused) and the call sent again.
         /// </summary>
         public async Task<CallResponse> ExecuteRequestWithRetryAsync(CancellationToken cancellationToken = default(CancellationToken))
         {
+            var sessionId = _context.SessionId;
             try
             {
                 return await ExecuteRequestAsync(cancellationToken).ConfigureAwait(false);
             }
             catch (CloudException ex) when (ex.ShouldRetryAfterReauthentication && CanResend())
             {
-                await _context.Reauthenticate().ConfigureAwait(false);
+                await _context.Reauthenticate(sessionId).ConfigureAwait(false);
                 if (_content.Stream != null)
                 {
                     _content.Stream.Position = 0;
