@@ -40,18 +40,24 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
                 Home();
                 return;
             }
-            Device.Loop.Send(_ => Device.Reset(), null);
-            Device.DataDir = _data;
-            Device.AppDirectory = Path.GetDirectoryName(typeof(Weltador.Mobile.MWorkOrder.App).Assembly.Location);
-            Device.Loop.Post(() => Device.Start(typeof(Weltador.Mobile.MWorkOrder.App).Assembly), TimeSpan.Zero);
-            Device.Pump();
-            LoginScreen = WaitFor("MWOLogin");
+            LoginScreen = Start();
             Device.App.RegisterActivityLifecycleCallbacks(new Recorder());
             LogIn("welcome1");
             WaitFor("TabbedHomeScreen");
             FirstScreen = WaitForText("New work assignments are available");
             Driver.DialogButton("Cancel");
             Home();
+        }
+
+        /// <summary>Starts the app (App, Splash) on the phone's data, as after it was closed, and returns the login screen.</summary>
+        public string Start()
+        {
+            Device.Loop.Send(_ => Device.Reset(), null);
+            Device.DataDir = _data;
+            Device.AppDirectory = Path.GetDirectoryName(typeof(Weltador.Mobile.MWorkOrder.App).Assembly.Location);
+            Device.Loop.Post(() => Device.Start(typeof(Weltador.Mobile.MWorkOrder.App).Assembly), TimeSpan.Zero);
+            Device.Pump();
+            return WaitFor("MWOLogin");
         }
 
         internal Backend Server { get; }
@@ -190,6 +196,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
     {
         private const string ListeningPrefix = "Backend stand-in listening on ";
         private readonly Process _process;
+        private readonly List<string> _requests = new List<string>();
 
         public Backend()
         {
@@ -203,10 +210,22 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             var line = _process.StandardOutput.ReadLine();
             Assert.True(line != null && line.StartsWith(ListeningPrefix, StringComparison.Ordinal), "stubs/Server did not start: " + line);
             Url = line.Substring(ListeningPrefix.Length).Split(' ')[0].TrimEnd('/');
-            _process.StandardOutput.ReadToEndAsync();
+            System.Threading.Tasks.Task.Run(() =>
+            {
+                for (var request = _process.StandardOutput.ReadLine(); request != null; request = _process.StandardOutput.ReadLine())
+                    lock (_requests)
+                        _requests.Add(request);
+            });
         }
 
         public string Url { get; }
+
+        /// <summary>How many requests the server has answered that start so (it prints "POST /openid/token -> 200").</summary>
+        public int Count(string request)
+        {
+            lock (_requests)
+                return _requests.Count(x => x.StartsWith(request, StringComparison.Ordinal));
+        }
 
         public string Dll { get; }
 
