@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using System.Text.Json.Nodes;
 using Android.StandIn;
 using Weltador.Mobile.MWorkOrder.Tests.App;
@@ -80,17 +78,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
         }
 
         /// <summary>The other side of the call: the user EXPERT1 at the server's remote-assistance service (a call to TECH1, the call log).</summary>
-        private JsonObject FromExpert(string name, string body)
-        {
-            using var client = new HttpClient();
-            using var request = new HttpRequestMessage(body == null ? HttpMethod.Get : HttpMethod.Post, _phone.Server.Url + "/mob/projection/v1/RemoteAssistance.svc/" + name);
-            request.Headers.Add("X-WELTADORCloud-Authorization", "authenticate:MWO^EXPERT1^welcome1");
-            if (body != null)
-                request.Content = new StringContent(body, Encoding.UTF8, "application/json");
-            using var response = client.Send(request);
-            response.EnsureSuccessStatusCode();
-            return JsonNode.Parse(response.Content.ReadAsStream()).AsObject();
-        }
+        private JsonObject FromExpert(string name, string body) => _phone.Server.Call("EXPERT1", "RemoteAssistance.svc/" + name, body).AsObject();
 
         internal static void WaitFor(Func<bool> condition)
         {

@@ -6,6 +6,9 @@ using Android.Widget;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.App
@@ -219,6 +222,19 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         }
 
         public string Url { get; }
+
+        /// <summary>A call to one of the server's services as another device of the user makes it (basic sign-in): GET without a body, else POST.</summary>
+        public JsonNode Call(string user, string service, string body)
+        {
+            using var client = new HttpClient();
+            using var request = new HttpRequestMessage(body == null ? HttpMethod.Get : HttpMethod.Post, Url + "/mob/projection/v1/" + service);
+            request.Headers.Add("X-WELTADORCloud-Authorization", "authenticate:MWO^" + user + "^welcome1");
+            if (body != null)
+                request.Content = new StringContent(body, Encoding.UTF8, "application/json");
+            using var response = client.Send(request);
+            response.EnsureSuccessStatusCode();
+            return JsonNode.Parse(response.Content.ReadAsStream());
+        }
 
         /// <summary>How many requests the server has answered that start so (it prints "POST /openid/token -> 200").</summary>
         public int Count(string request)

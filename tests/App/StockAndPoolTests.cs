@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -27,15 +26,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         /// <summary>The server's rows by table, as the first sync of another device of TECH1 brings them.</summary>
         private ILookup<string, JsonObject> ServerRows()
         {
-            using var client = new HttpClient();
-            JsonNode Call(string name, string body)
-            {
-                using var request = new HttpRequestMessage(HttpMethod.Post, _phone.Server.Url + "/mob/projection/v1/MobileClientRuntime.svc/" + name) { Content = new StringContent(body, Encoding.UTF8, "application/json") };
-                request.Headers.Add("X-WELTADORCloud-Authorization", "authenticate:MWO^TECH1^welcome1");
-                using var response = client.Send(request);
-                response.EnsureSuccessStatusCode();
-                return JsonNode.Parse(response.Content.ReadAsStream())["value"];
-            }
+            JsonNode Call(string name, string body) => _phone.Server.Call("TECH1", "MobileClientRuntime.svc/" + name, body)["value"];
             var device = (int)Call("ActivateDevice", "{}")[0]["DeviceId"];
             return Call("SignAndFetch?$top=10000", "{\"DeviceId\":" + device + "}").AsArray()
                 .Where(x => x["MessageData"] != null)
