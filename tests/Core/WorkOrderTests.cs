@@ -2,11 +2,13 @@ using System.Linq;
 using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Core.ExecutionStates;
 using Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions;
+using Weltador.Mobile.MWorkOrder.Core.Lists.HistoricalTasks;
 using Weltador.Mobile.MWorkOrder.Core.Reporting;
 using Weltador.Mobile.MWorkOrder.Data;
 using Weltador.Mobile.MWorkOrder.Data.Enumerations;
 using Weltador.Mobile.MWorkOrder.Data.Interfaces;
 using Weltador.Mobile.MWorkOrder.Data.Models;
+using Weltador.Mobile.MWorkOrder.Data.NavParams;
 using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 using WelriVio.Data.Transitions;
 using WelriVio.Framework;
@@ -133,6 +135,21 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
             await transition.Resend(changes);
             await _session.Sync();
             Assert.DoesNotContain("mobile_task_expenses", QueuedTables());
+        }
+
+        [Fact]
+        public async Task ConnectedWorkAssignmentLinks_ListTheWorkOrdersAndTheTasksHistoricalTasks()
+        {
+            // The detail panel's two links, as the page receives their parameter.
+            Task<string[]> Listed(long number, HistoricalExecutionInstancesNavParam.Intentions intent) => _session.Ui.Run(async () =>
+            {
+                var list = _session.Resolve<HistoricalTaskListData>();
+                await list.LoadData(HistoricalExecutionInstancesNavParam.FromNavigationParameter(HistoricalExecutionInstancesNavParam.Create(number, intent).ToNavigationParameter()));
+                return list.Items.Select(x => x.HistoricalTask.Description).ToArray();
+            });
+
+            Assert.Equal(new[] { "Replace pump coupling" }, await Listed(1902, HistoricalExecutionInstancesNavParam.Intentions.ConnectedWorkAssignments));
+            Assert.Equal(new[] { "Tighten motor terminals" }, await Listed(2904, HistoricalExecutionInstancesNavParam.Intentions.TaskConnectedWorkAssignments));
         }
 
         [Fact]

@@ -154,12 +154,12 @@ namespace Weltador.Mobile.MWorkOrder.Data.NavParams
             /// </summary>
             Task,
             showAssociatedTask,
-            TaskConnectedWorkAssignments,
             SingleAppEi,
-            ConnectedWorkAssignments,
             SingleEi = ExecutionInstance,
             MultipleWorkOrder = WorkOrder,
-            MultipleTask = Task
+            MultipleTask = Task,
+            ConnectedWorkAssignments = WorkOrder,
+            TaskConnectedWorkAssignments = Task
         }
     }
 }
