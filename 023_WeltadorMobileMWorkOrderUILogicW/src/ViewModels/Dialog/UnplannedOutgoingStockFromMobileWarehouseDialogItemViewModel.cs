@@ -145,6 +145,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
                         Width = QRCodeWidth
                     };
                     var data = barcodeWriter.Write(qrStr).Pixels;
+                    // The writer's pixels are B, G, R, A; DrawQRCodeBlock reads A, R, G, B.
+                    for (int i = 0; i < data.Length; i += 4)
+                        Array.Reverse(data, i, 4);
                     // Not awaited: the pixel copy runs on the thread pool and may finish after
                     // this method returns, so the bitmap can fill in after the dialog is shown.
                     LoadQRCodeImageAsync(data, QRCodeWidth, QRCodeHeight);
