@@ -236,6 +236,25 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             return JsonNode.Parse(response.Content.ReadAsStream());
         }
 
+        /// <summary>
+        /// The back office assigns a copy of work order 2002 (future; without its task steps not PM) as work order 2000 + n,
+        /// task 3000 + n, sent to every active device on its next sync.
+        /// </summary>
+        public void AssignCopyOf2002(int n)
+        {
+            var data = JsonNode.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(Dll), "..", "..", "..", "data.json")))["tables"];
+            using var client = new HttpClient();
+            foreach (var table in new[] { "active_work_order", "jt_task", "jt_task_resource", "mobile_work_order", "jt_execution_instance" })
+                foreach (var row in data[table].AsArray().Select(x => x.AsObject()).Where(x => (int?)x["wo_no"] == 2002 || (int?)x["task_seq"] == 3002))
+                {
+                    var copy = JsonNode.Parse(row.ToJsonString()).AsObject();
+                    foreach (var (key, value) in new Dictionary<string, JsonNode> { ["wo_no"] = 2000 + n, ["task_seq"] = 3000 + n, ["task_resource_seq"] = 30000 + n * 10, ["mobile_work_order_seq"] = n, ["resource_activity_seq"] = 4000 + n, ["objstate"] = "ASSIGNED", ["state"] = "Assigned" })
+                        if (copy.ContainsKey(key))
+                            copy[key] = value;
+                    client.PostAsync(Url + "/stub/insert?table=" + table + "&send=true", new StringContent(copy.ToJsonString())).Result.EnsureSuccessStatusCode();
+                }
+        }
+
         /// <summary>How many requests the server has answered that start so (it prints "POST /openid/token -> 200").</summary>
         public int Count(string request)
         {

@@ -1,8 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using System.Net.Http;
-using System.Text.Json.Nodes;
 using Android.StandIn;
 using Xunit;
 
@@ -27,17 +23,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         public void APush_BringsTheNewlyAssignedWork()
         {
             // The back office assigns a copy of work order 2002 as work order 2009 (task 3009).
-            var data = JsonNode.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(_phone.Server.Dll), "..", "..", "..", "data.json")))["tables"];
-            using (var client = new HttpClient())
-                foreach (var table in new[] { "active_work_order", "jt_task", "jt_task_resource", "mobile_work_order", "jt_execution_instance" })
-                    foreach (var row in data[table].AsArray().Select(x => x.AsObject()).Where(x => (int?)x["wo_no"] == 2002 || (int?)x["task_seq"] == 3002))
-                    {
-                        var copy = JsonNode.Parse(row.ToJsonString()).AsObject();
-                        foreach (var (key, value) in new Dictionary<string, JsonNode> { ["wo_no"] = 2009, ["task_seq"] = 3009, ["task_resource_seq"] = 30090, ["mobile_work_order_seq"] = 9, ["resource_activity_seq"] = 4009, ["objstate"] = "ASSIGNED", ["state"] = "Assigned" })
-                            if (copy.ContainsKey(key))
-                                copy[key] = value;
-                        client.PostAsync(_phone.Server.Url + "/stub/insert?table=" + table + "&send=true", new StringContent(copy.ToJsonString())).Result.EnsureSuccessStatusCode();
-                    }
+            _phone.Server.AssignCopyOf2002(9);
 
             // The start registered the device's push handle with the server.
             var accounts = WelriVio.Utility.AppDataSettings.Current.GetSubGroup("Accounts");

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Android.StandIn;
 using WelriVio.Utility;
 using Xunit;
@@ -8,8 +10,11 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
     [Collection("App")]
     public class WorkListTests
     {
+        private readonly Phone _phone;
+
         public WorkListTests(Phone phone)
         {
+            _phone = phone;
             phone.Use();
         }
 
@@ -37,6 +42,25 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
 
             Assert.Contains("Seal leaking on main pump", list);
             Assert.DoesNotContain("Quarterly motor inspection", list);
+
+            // A grouped view tile crosses two filters and opens the orders it counts, those that match both:
+            // Future x Reactive counts a reactive copy of future 2002, not 2002 (PM) nor 2001 and 2003 (not future).
+            _phone.Server.AssignCopyOf2002(10);
+            Assert.True(Push.Deliver(new Dictionary<string, string> { ["message"] = "New work assigned" }));
+            Phone.WaitForText("New work assignments are available");
+            Driver.DialogButton("Cancel");
+            Phone.FromDrawer("Hom", "TabbedHomeScreen");
+            Driver.Tap("Grouped view");
+            Driver.Tap("RelativeLayout");
+            Driver.Menu("Timeline / work order type");
+            var tile = new Regex("\"Future\"\\s+TextView \"Reactive\"\\s+TextView \"(\\d+)\"");
+            Android.RemoteAssistanceTests.WaitFor(() => tile.IsMatch(Screen.Describe()));
+            var count = tile.Match(Screen.Describe()).Groups[1].Value;
+            Driver.Tap("Future");
+            var rows = Regex.Matches(Phone.WaitFor("ExecutionInstanceList"), @"\[\d+\] ").Count;
+            Driver.Back();
+
+            Assert.Equal(count, rows.ToString());
         }
 
         [Fact]

@@ -10,7 +10,7 @@ namespace WelriVio.UI.Filters
     /// Filters offered together under one name. Unless several may be enabled, enabling one
     /// filter disables the others, and disabling the last one enables the "all" filter. The group
     /// is enabled while a filter other than "all" is enabled, and then lets through items that
-    /// match any enabled filter.
+    /// match every enabled filter.
     /// </summary>
     public class FilterGroup<T> : Filter<T>, IFilterGroup
     {
@@ -78,7 +78,7 @@ namespace WelriVio.UI.Filters
         private bool MatchEnabledFilters(T item)
         {
             var enabled = _filters.Where(x => x.IsEnabled).ToArray();
-            return enabled.Length == 0 || enabled.Any(x => x.IsAllFilter || x.Predicate == null || x.Predicate(item));
+            return enabled.Length == 0 || enabled.All(x => x.IsAllFilter || x.Predicate == null || x.Predicate(item));
         }
 
         private void Filter_PropertyChanged(object sender, PropertyChangedEventArgs e)
