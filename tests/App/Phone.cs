@@ -72,6 +72,9 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
 
         public string FirstScreen { get; private set; }
 
+        /// <summary>The password (or OpenID PIN) of the last login, which a later start logs in with.</summary>
+        public string Password { get; private set; }
+
         public static string Activity => Device.CurrentActivity?.GetType().Name;
 
         public void LogIn(string password)
@@ -80,6 +83,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Type("Field_Field1", "MWO");
             Type("Field_Field2", "TECH1");
             Type("Field_Field3", password);
+            Password = password;
             Driver.Tap("Proceed");
         }
 

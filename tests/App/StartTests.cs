@@ -50,8 +50,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             var tokens = _phone.Server.Count("POST /openid/token");
 
             _phone.Start();
-            Driver.Type("Field_Field3", "1234");
-            Driver.Tap("Proceed");
+            _phone.LogIn("1234");
             Phone.WaitForText("New work assignments");
             Driver.DialogButton("Cancel");
             Assert.Equal(tokens + 1, _phone.Server.Count("POST /openid/token"));

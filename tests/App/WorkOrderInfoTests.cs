@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Android.StandIn;
 using Xunit;
@@ -8,8 +9,11 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
     [Collection("App")]
     public class WorkOrderInfoTests
     {
+        private readonly Phone _phone;
+
         public WorkOrderInfoTests(Phone phone)
         {
+            _phone = phone;
             phone.Use();
         }
 
@@ -43,6 +47,24 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Phone.WaitForText("Document created successfully.");
             Driver.Pick("tabLayout", 1);
             Phone.WaitForText("pump-notes | Work order documents");
+
+            // After a new start the start-up cleanup (5 s after the login) keeps the work order's files;
+            // it goes through the work order folders, then deletes a picture that no row owns.
+            var root = Path.Combine(Device.DataDir, "external", "files", "Pictures");
+            var unowned = Path.Combine(root, "Other", "Pictures", "unowned.jpg");
+            Device.Loop.Attach();
+            Phone.FromDrawer("Logout", "MWOLogin");
+            _phone.Start();
+            Directory.CreateDirectory(Path.GetDirectoryName(unowned));
+            File.WriteAllText(unowned, "");
+            _phone.LogIn(_phone.Password);
+            Phone.WaitForText("New work assignments");
+            Driver.DialogButton("Cancel");
+            var deadline = DateTime.UtcNow.AddSeconds(30);
+            while (File.Exists(unowned) && DateTime.UtcNow < deadline)
+                Device.Loop.RunFor(TimeSpan.FromMilliseconds(200));
+            Assert.False(File.Exists(unowned));
+            Assert.NotEmpty(Directory.GetFiles(Path.Combine(root, "WO"), "pump-notes*", SearchOption.AllDirectories));
         }
 
         [Fact]
