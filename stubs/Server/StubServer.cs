@@ -99,6 +99,8 @@ namespace WeltadorServerStub
             var request = context.Request;
             var response = context.Response;
             var path = Uri.UnescapeDataString(request.Url.AbsolutePath);
+            // Each connection is closed after its answer: HttpListener drops one idle for about 15 s, which cut the phone's pooled connection under its next request.
+            response.KeepAlive = false;
             try
             {
                 var body = ReadBody(request);
