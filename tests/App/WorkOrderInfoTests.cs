@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using Android.StandIn;
 using Xunit;
@@ -60,10 +59,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             _phone.LogIn(_phone.Password);
             Phone.WaitForText("New work assignments");
             Driver.DialogButton("Cancel");
-            var deadline = DateTime.UtcNow.AddSeconds(30);
-            while (File.Exists(unowned) && DateTime.UtcNow < deadline)
-                Device.Loop.RunFor(TimeSpan.FromMilliseconds(200));
-            Assert.False(File.Exists(unowned));
+            Android.RemoteAssistanceTests.WaitFor(() => !File.Exists(unowned));
             Assert.NotEmpty(Directory.GetFiles(Path.Combine(root, "WO"), "pump-notes*", SearchOption.AllDirectories));
         }
 
