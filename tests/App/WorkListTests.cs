@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Android.StandIn;
 using WelriVio.Utility;
@@ -81,8 +84,16 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Driver.Tap(WelriVio.UI.Properties.Resources.Error);
             Driver.Menu(WelriVio.UI.Properties.Resources.Save);
 
-            Assert.Equal(MessageType.Error, LoggerManager.Instance.LoggingLevel);
+            // The app's own logger, as its services write: below Error stays out of the log file, an error goes in.
+            var mark = Guid.NewGuid().ToString("N");
+            var logger = WelriVio.Framework.Resolver.Resolve<ILogger>();
+            logger.Log("Warning " + mark, MessageType.Warning);
+            logger.Log("Error " + mark, MessageType.Error);
             LoggerManager.Instance.LoggingLevel = level;
+            var log = string.Concat(Directory.GetFiles(LoggerManager.Instance.GetDefaultLoggingFolder()).Select(File.ReadAllText));
+
+            Assert.DoesNotContain("Warning " + mark, log);
+            Assert.Contains("Error " + mark, log);
         }
 
         [Fact]

@@ -27,6 +27,17 @@ namespace WelriVio.Utility
         public void Log(string message) => Log(message, MessageType.Information);
 
         /// <summary>
+        /// Writes a message only when the manager's level lets it through, by the rule of the
+        /// manager's own logger (Debug only with IncludeDebugMessages).
+        /// </summary>
+        public override void Log(string message, MessageType messageType)
+        {
+            var manager = LoggerManager.Instance;
+            if (messageType == MessageType.Debug ? manager.IncludeDebugMessages : messageType >= manager.LoggingLevel)
+                base.Log(message, messageType);
+        }
+
+        /// <summary>
         /// Writes an unhandled exception (flushed at once, as every error line is).
         /// </summary>
         public void HandleUnhandledException(UnhandledExceptionEventArgs args)
