@@ -139,7 +139,7 @@ namespace WelriVio.BackgroundTasks
 
       private static async Task ClearTrackingData()
       {
-         var file = await ApplicationData.Current.LocalFolder.GetFileAsync(TrackingFileName);
+         var file = await ApplicationData.Current.LocalFolder.TryGetItemAsync(TrackingFileName);
          if (file != null)
          {
             await file.DeleteAsync();
