@@ -79,9 +79,9 @@ namespace Weltador.Cloud.Client
 
             // The literal "#DEV#" as the base URL turns on dev mode even when the flag is false.
             DevMode = devMode || "#DEV#".Equals(baseUrl);
-            // In dev mode an empty URL falls back to the local port; otherwise an empty URL keeps
+            // In dev mode an empty URL or the dev marker falls back to the local port; otherwise an empty URL keeps
             // DefaultUrl.
-            if (devMode && string.IsNullOrEmpty(baseUrl))
+            if (DevMode && (string.IsNullOrEmpty(baseUrl) || "#DEV#".Equals(baseUrl)))
             {
                 baseUrl = "http://localhost:48080";
             }
