@@ -74,7 +74,7 @@ namespace Weltador.Cloud.Client.Utils
                 return string.Empty;
             }
 
-            return date.Value.ToString(InvariantShortDateFormat);
+            return date.Value.ToString(InvariantShortDateFormat, CultureInfo.InvariantCulture);
         }
 
         public static DateTime ParseInvariantShortDate(string shortDate)
