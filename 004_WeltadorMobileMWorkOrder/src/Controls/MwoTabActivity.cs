@@ -55,9 +55,9 @@ namespace Weltador.Mobile.MWorkOrder.Controls
             // -1 means no tab to restore.
             var previousSelectedTab = savedInstanceState?.GetInt("SELECTED_TAB_INDEX", -1) ?? -1;
 
-            // Tab setup runs off the UI thread. Errors surface through PropagateErrors rather than
+            // Tab setup starts on the UI thread. Errors surface through PropagateErrors rather than
             // being lost in the discarded task.
-            Task.Run(() => InitializeTabs(previousSelectedTab)).PropagateErrors();
+            InitializeTabs(previousSelectedTab).PropagateErrors();
             _tabLayout.TabSelected += (sender, e) => OnTabSelected(e.Tab);
         }
 
@@ -131,18 +131,15 @@ namespace Weltador.Mobile.MWorkOrder.Controls
         public new void AddTab<T, TP>(string title, int icon = 0) where T : UmaTabView, new()
             where TP : WelriVio.UI.NavigationParameter<TP>
         {
-            // Runs on the UI thread, so when called during setup the tab may be added after the
-            // batched refresh in InitializeTabs has already happened.
-            RunOnUiThread(() =>
+            // Added immediately, so when called during setup the tab is included in the
+            // batched refresh in InitializeTabs.
+            base.AddTab<T, TP>(title, icon);
+            _tabTitles.Add(title);
+            if (!_initializing)
             {
-                base.AddTab<T, TP>(title, icon);
-                _tabTitles.Add(title);
-                if (!_initializing)
-                {
-                    _pagerAdapter.NotifyDataSetChanged();
-                    UpdateHeader();
-                }
-            });
+                _pagerAdapter.NotifyDataSetChanged();
+                UpdateHeader();
+            }
         }
 
         protected void UpdateHeader()
