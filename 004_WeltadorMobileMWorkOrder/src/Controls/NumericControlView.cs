@@ -166,7 +166,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
 			{
 				// Without confirmation, any non-empty text enables the button, even text that does
 				// not parse as a number.
-				ContinueButton.Enabled = (_numberField.Text.Length > 0) ? true : false;
+				ContinueButton.Enabled = (_numberField.Text.Length > 0 || Question.IsOptional) ? true : false;
 				return;
 			}
 			// Once the confirmation field is visible the button is not updated here; editing the
