@@ -257,6 +257,8 @@ namespace Weltador.Mobile.MWorkOrder.Controls
 				return;
 			}
 
+			_expandContentButton.Visibility = ViewStates.Visible;
+
 			// Expanded or collapsed state is stored per form in its profile and defaults to
 			// expanded.
 			if (Form.Profile.GetBoolean("IsVisible", true)) // default open
@@ -312,8 +314,8 @@ namespace Weltador.Mobile.MWorkOrder.Controls
 			BeforeLayoutChange?.Invoke(this, EventArgs.Empty);
 			_contentLayout.Visibility = ViewStates.Gone;
 			_expandContentButton.SetImageDrawable(_expandIconMore);
-			// Unlike ShowForm, this call is not guarded, so it requires a non-null Form.
-			Form.Profile.Set("IsVisible", false);
+			// The state is only stored when a form is present.
+			Form?.Profile.Set("IsVisible", false);
 		}
 
 		/// <summary>
