@@ -151,6 +151,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
             // ignored; a different transition, or any tap after a failed one, goes through.
             if (_onChangeButtonCalledOnce && _previousSelectedAction == selectedTransition) { return ButtonSelectedResult.NavigationCancelled; }
             _onChangeButtonCalledOnce = true;
+            _previousSelectedAction = selectedTransition;
             _workTask = await _executionInstanceHandler.PreparePoolTask(selectedTransition, _workTask);
 
             var options = new ExecutionInstanceTransitionOptions() { Transition = selectedTransition };
