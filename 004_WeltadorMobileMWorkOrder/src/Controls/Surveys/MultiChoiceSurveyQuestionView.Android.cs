@@ -71,7 +71,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls.Surveys
             this.Answer = new AnswerData
             {
                 IsCompleted = true,
-                MultiChoiceSelections = _selectedChoices.Select(x => x.ItemNo)
+                MultiChoiceSelections = _selectedChoices.Select(x => x.ItemNo).ToList()
             };
         }
 
@@ -95,7 +95,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls.Surveys
             return new AnswerData
             {
                 IsCompleted = true,
-                MultiChoiceSelections = _selectedChoices.Select(x => x.ItemNo)
+                MultiChoiceSelections = _selectedChoices.Select(x => x.ItemNo).ToList()
             };
         }
 
@@ -131,7 +131,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls.Surveys
             var choiceMargin = (int)(6 * Resources.DisplayMetrics.Density);
             var textSideMargin = (int)(8 * Resources.DisplayMetrics.Density);
             var textTopBottomMargin = (int)(8 * Resources.DisplayMetrics.Density);
-            var attrs = new int[] { 2130772092 };
+            var attrs = new int[] { Resource.Attribute.selectableItemBackgroundBorderless };
             var ta = Context.ObtainStyledAttributes(attrs);
             var selectableBackgroundResource = ta.GetResourceId(0, 0);
             ta.Recycle();
