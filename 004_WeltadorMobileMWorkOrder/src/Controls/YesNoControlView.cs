@@ -103,7 +103,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
 			{
 				Answer = new AnswerData
 				             {
-				                 Answer = _radioGroup.CheckedRadioButtonId == _yesButton.Id ? "YES" : "NO",
+				                 Answer = _radioGroup.CheckedRadioButtonId < 0 ? null : _radioGroup.CheckedRadioButtonId == _yesButton.Id ? "YES" : "NO",
 				                 Remark = _remarkText?.Text,
 				                 IsCompleted = true
 				             };
@@ -164,10 +164,10 @@ namespace Weltador.Mobile.MWorkOrder.Controls
 
 		public override AnswerData GetPreSavedAnswer()
 		{
-			// With nothing checked this still returns "NO".
+			// With nothing checked the answer is left empty.
 			return new AnswerData
 			{
-			    Answer = _radioGroup.CheckedRadioButtonId == _yesButton.Id ? "YES" : "NO",
+			    Answer = _radioGroup.CheckedRadioButtonId < 0 ? null : _radioGroup.CheckedRadioButtonId == _yesButton.Id ? "YES" : "NO",
 			    Remark = _remarkText?.Text,
 			    IsCompleted = true
 			};
