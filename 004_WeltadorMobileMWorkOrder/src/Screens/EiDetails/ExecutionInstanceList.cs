@@ -167,9 +167,10 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
             // Records the task and execution-instance sequence numbers in the recent-items history
             // before navigating to the detail tabs.
             _rds = new RecentDataStore(_localProfile.Settings);
-            _rds.SaveExecutionInstanceToHistory((double)item.ExecutionInstanceRow.TaskSeq, (double)item.ExecutionInstanceRow.ExecutionInstanceSeq);
-            // The execution-instance sequence can be null here, even though the history call above
-            // reads it without a null check.
+            if (item.ExecutionInstanceRow != null)
+                _rds.SaveExecutionInstanceToHistory((double)item.ExecutionInstanceRow.TaskSeq, (double)item.ExecutionInstanceRow.ExecutionInstanceSeq);
+            // The execution-instance row can be null here, so the history call above is skipped in
+            // that case.
             var navParam = ExecutionInstancesNavParam.FromWorkTaskKey(new WorkTaskKey(item.ActiveWorkOrder.WoNo, item.MobileWorkOrder.MobileWorkOrderSeq, item.JtTask.TaskSeq, item.ExecutionInstanceRow?.ExecutionInstanceSeq));
             _navigationService.NavigateTo<ExecutionInstanceTabs, ExecutionInstancesNavParam>(navParam);
         }
@@ -241,11 +242,18 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
                 return view;
             }
 
+            public override void OnStart()
+            {
+                base.OnStart();
+                ListView.ItemClick -= ListView_ItemClick;
+                ListView.ItemClick += ListView_ItemClick;
+            }
+
             public override void OnStop()
             {
                 base.OnStop();
                 // Unsubscribed in OnStop because the handler is attached again every time
-                // OnCreateView runs.
+                // OnStart runs.
                 ListView.ItemClick -= ListView_ItemClick;
             }
 
