@@ -83,10 +83,11 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
 				.GetEvent<WorkTaskChangedEvent>()
 				.Subscribe(async (args) =>
 				{
-					// Runs on every WorkTaskChangedEvent, including events for other tasks; the
-					// subtitle takes its state label from the event's task but its number from
-					// _wt.
+					// Runs on every WorkTaskChangedEvent; events for other tasks, or arriving
+					// before _wt is loaded, are ignored.
 					var workTask = await _dataHandler.GetWorkTaskDetailsAsync(args.MobileWorkOrderSeq);
+					if (_wt == null || workTask == null || workTask.TaskSeq != _wt.TaskSeq)
+						return;
 					TaskSeqDisplay = await DisplayTaskSeq();
 					SupportActionBar.Subtitle = string.Format(CultureInfo.CurrentCulture,
 						Localisation.Properties.Resources.ExecutionInstanceStateHeader,
