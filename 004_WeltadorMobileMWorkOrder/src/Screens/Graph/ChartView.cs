@@ -135,7 +135,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Graph
                 _maxLabelY = _data.Data.OrderByDescending(row => row.ValueY).Select(row => string.IsNullOrEmpty(row.LabelY) ? row.ValueY.ToString() : row.LabelY).First();
 
                 // With a single point or all equal Y values the range is zero, so padding is zero
-                // and the proportional Y below divides by zero.
+                // and the proportional Y below is centred instead.
                 double padding = (_maxY - _minY) / 10;
                 // A minimum within float epsilon of zero keeps its value so a zero baseline stays
                 // at the bottom; otherwise both ends widen by a tenth of the range, e.g. Y from 10
@@ -181,8 +181,8 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Graph
                 foreach (ChartViewDataRow pVal in _data.Data)
                 {
                     //Calculate x and y with the values and graphWidth and graphHeight
-                    double x = (pVal.ValueX - _minX) / (_maxX - _minX) * graphWidth;
-                    double proportionalY = (pVal.ValueY - _minY) / (_maxY - _minY);
+                    double x = _maxX > _minX ? (pVal.ValueX - _minX) / (_maxX - _minX) * graphWidth : graphWidth / 2.0;
+                    double proportionalY = _maxY > _minY ? (pVal.ValueY - _minY) / (_maxY - _minY) : 0.5;
                     // Screen Y grows downward, so the proportion is flipped to put larger values
                     // higher.
                     double y = graphHeight - proportionalY * graphHeight;
