@@ -50,8 +50,8 @@ namespace Weltador.Mobile.MWorkOrder.Screens.HistoricalTasks
         }
 
         /// <summary>
-        /// Async void; reloads on every start with the progress bar shown, and it stays visible if
-        /// loading throws.
+        /// Async void; reloads on every start with the progress bar shown, and hides it again
+        /// once loading ends.
         /// </summary>
         protected override async void OnStart()
         {
@@ -62,8 +62,14 @@ namespace Weltador.Mobile.MWorkOrder.Screens.HistoricalTasks
         private async Task LoadData()
         {
             ProgressBar.Visibility = ViewStates.Visible;
-            await ListData.LoadData(_navParam);
-            ProgressBar.Visibility = ViewStates.Gone;
+            try
+            {
+                await ListData.LoadData(_navParam);
+            }
+            finally
+            {
+                ProgressBar.Visibility = ViewStates.Gone;
+            }
         }
     }
 }
