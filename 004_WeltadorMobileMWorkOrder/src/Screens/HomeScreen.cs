@@ -141,9 +141,9 @@ namespace Weltador.Mobile.MWorkOrder.Screens
             // this list as its Tag.
             _menuItems = GetMenuItems(view);//construct menu item list
 
-            // Runs on a worker thread and appends to the same list that the layout loop and the
-            // count lookup read.
-            GetMobileIntegrations(view);//add menu items for mobile integrations - will be done asynchronously but list is referenced elsewhere
+            // Fetches on a worker thread and waits for it, so the integration items are in the list
+            // before the layout loop and the count lookup read it.
+            GetMobileIntegrations(view);//add menu items for mobile integrations before the tiles are laid out
 
             //construct layout fields
             var outValue = new TypedValue();
@@ -382,7 +382,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
         /// </summary>
         private void GetMobileIntegrations(View view)
         {
-            _ = Task.Run(async () =>
+            Task.Run(async () =>
             {
                 // Only integrations of the two application types that target the Home screen
                 // become tiles.
@@ -401,7 +401,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
                         });
                     }
                 }
-            });
+            }).ContinueWith(t => t.Exception).Wait(); // A failed fetch adds no tiles.
         }
 
         /// <summary>
