@@ -51,10 +51,10 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
             // point and parameter.
             var measurements = await _dataHandler.GetMobileObjectMeasurementsAsync(obj.Contract, obj.MchCode);
             var viewData = new ChartViewData() { LabelX = Localisation.Properties.Resources.Date, LabelY = Localisation.Properties.Resources.Measurement };
-            // Rows with no value or with string values are dropped, because they cannot be plotted
-            // as numbers.
+            // Rows with no value, no date or with string values are dropped, because they cannot be
+            // plotted as numbers.
             viewData.Data = measurements
-                .Where(row => row.TestPntSeq == navParam.TestPntSeq && row.ParameterCode == navParam.ParameterCode && row.RecordedValue != null && row.MeasurementType != Data.MeasurementType.StringValue)
+                .Where(row => row.TestPntSeq == navParam.TestPntSeq && row.ParameterCode == navParam.ParameterCode && row.RecordedValue != null && row.RegDate != null && row.MeasurementType != Data.MeasurementType.StringValue)
                 .OrderBy(row => row.RegDate)
                 .Select(row => new ChartViewDataRow()
                 {
