@@ -293,7 +293,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
 
                 ParameterMeterId = ParameterMeter?.MeterId;
 
-                if (FormData.CanSetupEditMeter)
+                if (_changeMeterButton != null && FormData.CanSetupEditMeter)
                 {
                     _changeMeterButton.Visibility = ViewStates.Visible;
 
@@ -308,7 +308,10 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
                         MeterTitle = Localisation.Properties.Resources.MeterChange;
                     }
                 }
-                _meterRolloverButton.Visibility = FormData.CanChangeMeterRollover ? ViewStates.Visible : ViewStates.Gone;
+                if (_meterRolloverButton != null)
+                {
+                    _meterRolloverButton.Visibility = FormData.CanChangeMeterRollover ? ViewStates.Visible : ViewStates.Gone;
+                }
             }
         }
 
