@@ -80,6 +80,29 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         }
 
         [Fact]
+        public void AReading_OfAParameterWithoutItsMeasurementParameter_Opens()
+        {
+            // The back office gives the motor a test point and on it a vibration parameter that has no
+            // measurement parameter row, sent on the next sync.
+            using (var client = new System.Net.Http.HttpClient())
+                foreach (var (table, row) in new[]
+                {
+                    ("equipment_object_test_pnt", "{\"test_pnt_seq\": 81, \"test_point_id\": \"TP2\", \"contract\": \"MAIN\", \"mch_code\": \"MOTOR-01\", \"description\": \"Drive end\", \"lu_name\": \"EquipmentObject\"}"),
+                    ("equipment_object_param", "{\"test_pnt_seq\": 81, \"test_point_id\": \"TP2\", \"parameter_code\": \"VIBRATION\", \"parameter_description\": \"Bearing vibration\", \"contract\": \"MAIN\", \"mch_code\": \"MOTOR-01\", \"unit_code\": \"mm/s\", \"lu_name\": \"EquipmentObject\"}"),
+                })
+                    client.PostAsync(_phone.Server.Url + "/stub/insert?table=" + table + "&send=true", new System.Net.Http.StringContent(row)).Result.EnsureSuccessStatusCode();
+            Assert.True(Push.Deliver(new System.Collections.Generic.Dictionary<string, string> { ["message"] = "Objects changed" }));
+            var data = WelriVio.Framework.Resolver.Resolve<Weltador.Mobile.MWorkOrder.Data.Interfaces.IDataHandler>();
+            Android.RemoteAssistanceTests.WaitFor(() => System.Linq.Enumerable.Any(System.Threading.Tasks.Task.Run(() => data.GetObjectsParametersAsync("MAIN", "MOTOR-01", null)).Result));
+
+            OpenObject("MOTOR-01", "Measurements");
+            Phone.WaitForText("Drive end");
+            Driver.Pick("List", 0);
+            Phone.WaitFor("MeasurementsTabs");
+            Phone.WaitForText("Field_Measurement.RecordedValue");
+        }
+
+        [Fact]
         public void AnObject_ShowsItsTechnicalDataAndStructure()
         {
             OpenObject("PUMP-01", "Technical data");

@@ -115,9 +115,11 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
             var lastMeasurement = item.LastMeasurement?.ValuesSeq - 1 ?? -1;
             // Carries over the meter from the newest reading of the same parameter and test point
             // that has a meter; null when no such reading exists.
-            var meterId = _listData.Measurements.Where(x => x.ParameterCode == item.Parameter.ParameterCode && x.TestPntSeq == item.TestPoint.TestPntSeq && x.MeterId != null).OrderByDescending(x => x.RegDate).Select(x => x.MeterId).FirstOrDefault();
+            var parameterCode = item.Parameter?.ParameterCode ?? item.ObjParameter.ParameterCode;
+            var testPntSeq = item.TestPoint?.TestPntSeq ?? item.ObjParameter.TestPntSeq;
+            var meterId = _listData.Measurements.Where(x => x.ParameterCode == parameterCode && x.TestPntSeq == testPntSeq && x.MeterId != null).OrderByDescending(x => x.RegDate).Select(x => x.MeterId).FirstOrDefault();
 
-            var navParams = Data.NavParams.MeasurementNavParam.ForNewMeasurement(item.Parameter.ParameterCode, item.TestPoint.TestPntSeq, lastMeasurement, meterId, item.ObjParameter.ParameterCode, item.ObjParameter.TestPntSeq, item.ObjParameter.MeterFlipValue);
+            var navParams = Data.NavParams.MeasurementNavParam.ForNewMeasurement(parameterCode, testPntSeq, lastMeasurement, meterId, item.ObjParameter.ParameterCode, item.ObjParameter.TestPntSeq, item.ObjParameter.MeterFlipValue);
             _navigationService.NavigateTo<MeasurementsTabs, Data.NavParams.MeasurementNavParam>(navParams);
         }
     }

@@ -303,17 +303,19 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
             if (ListData.SelectedItem != null)
             {
                 // Logic to change selected parameter, also reloads meter setup data based on selected one, incase there are changes happened in meter setup form.
+                var parameterCode = ListData.SelectedItem.Parameter?.ParameterCode ?? ListData.SelectedItem.ObjParameter.ParameterCode;
+                var testPntSeq = ListData.SelectedItem.TestPoint?.TestPntSeq ?? ListData.SelectedItem.ObjParameter.TestPntSeq;
                 List<MeasurementSummary> measurements = ListData2.Measurements
-                    .Where(m => m.Measurement.ParameterCode == ListData.SelectedItem.Parameter.ParameterCode
-                                && m.Measurement.TestPntSeq == ListData.SelectedItem.TestPoint.TestPntSeq
+                    .Where(m => m.Measurement.ParameterCode == parameterCode
+                                && m.Measurement.TestPntSeq == testPntSeq
                                 && m.Measurement.ValuesSeq < 0)
                     .OrderByDescending(m => m.Measurement.RegDate)
                     .ThenBy(m => m.Measurement.ValuesSeq)
                     .ToList();
 
                 List<MeasurementSummary> measurements1 = ListData2.Measurements
-                    .Where(m => m.Measurement.ParameterCode == ListData.SelectedItem.Parameter.ParameterCode
-                                && m.Measurement.TestPntSeq == ListData.SelectedItem.TestPoint.TestPntSeq
+                    .Where(m => m.Measurement.ParameterCode == parameterCode
+                                && m.Measurement.TestPntSeq == testPntSeq
                                 && m.Measurement.ValuesSeq > 0)
                     .OrderByDescending(m => m.Measurement.RegDate)
                     .ThenByDescending(m => m.Measurement.ValuesSeq)
