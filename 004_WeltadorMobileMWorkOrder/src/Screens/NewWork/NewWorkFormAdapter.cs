@@ -37,7 +37,11 @@ namespace Weltador.Mobile.MWorkOrder.Screens.NewWork
                 _newWorkForms.ContactFormData,
                 _newWorkForms.PlanningFormData,
                 });
-
+                if (_newWorkForms.EiAllocationFormData != null)
+                {
+                    _formList.Add(_newWorkForms.EiAllocationFormData);
+                    _addedEiAllocationFormData = _newWorkForms.EiAllocationFormData;
+                }
             }
         }
 
