@@ -165,6 +165,10 @@ namespace Weltador.Mobile.MWorkOrder.Screens.NewWork
 
         private async void LeftButton_Click(object sender, EventArgs e)
         {
+            if (_leftButton == null)
+            {
+                return;
+            }
             if (_leftButton.Text == AppResources.Back)
             {
                 _viewPager.SetCurrentItem(_viewPager.CurrentItem - 1, true);
