@@ -360,7 +360,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
             tempAdapterItems.RemoveAll(x => adapterItems.Contains(x));
             if (tempAdapterItems.Count > 0 || adapterItems.Count == 0)
             {
-                adapterItems = tempAdapterItems;
+                adapterItems.AddRange(tempAdapterItems);
                 var adapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerDropDownItem, adapterItems);
                 _structureOptionsSpinner.Adapter = adapter;
             }
