@@ -169,7 +169,10 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo.ObjectStructureView
             // order in which each fragment is attached only after its container has loaded.
             ObjectView.ViewLoad_Finished += () =>
             {
-                ConstructChildObjects();
+                if (ViewType != ObjectViewType.ChildCount)
+                {
+                    ConstructChildObjects();
+                }
                 if (Next != null)
                 {
                     Next.AddObject();
@@ -178,8 +181,8 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo.ObjectStructureView
         }
 
         /// <summary>
-        /// The order of the checks matters: any item with children is a Child even past MaxDepth,
-        /// and only leaves deeper than MaxDepth collapse to ChildCount.
+        /// The order of the checks matters: any item deeper than MaxDepth collapses to ChildCount,
+        /// even when it has children; shallower items with children are a Child.
         /// </summary>
         private ObjectViewType ViewType
         {
@@ -189,13 +192,13 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo.ObjectStructureView
                 {
                     return ObjectViewType.DummyChild;
                 }
-                else if (_objectStructureItem.CountAllChildren() > 0)
-                {
-                    return ObjectViewType.Child;
-                }
                 else if (_objectStructureItem.Level > MaxDepth)
                 {
                     return ObjectViewType.ChildCount;
+                }
+                else if (_objectStructureItem.CountAllChildren() > 0)
+                {
+                    return ObjectViewType.Child;
                 }
                 else
                 {
