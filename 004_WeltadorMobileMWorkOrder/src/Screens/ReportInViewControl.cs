@@ -166,7 +166,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
                     break;
 
                 case Resource.Id.NextButton:
-                    if (mDemoCollectionPagerAdapter.currentPosition + 1 <= mDemoCollectionPagerAdapter.Count)
+                    if (mDemoCollectionPagerAdapter.currentPosition + 1 < mDemoCollectionPagerAdapter.Count)
                     {
                         // The page moves forward only when validation passes and the changes have
                         // been saved. A failed validation leaves the user on the same page.
