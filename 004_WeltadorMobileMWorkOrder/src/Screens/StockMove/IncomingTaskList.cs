@@ -67,7 +67,17 @@ namespace Weltador.Mobile.MWorkOrder.Screens.StockMove
             // itemIndex is the position stored in the switch's Tag when the row was last bound. It
             // indexes Items as it is at click time.
             var item = Items[itemIndex];
-            await _stockMoveHandler.UpdateIncomingTaskStockAsync(item.IncomingTransportTasks);
+            try
+            {
+                await _stockMoveHandler.UpdateIncomingTaskStockAsync(item.IncomingTransportTasks);
+            }
+            catch (Exception ex)
+            {
+                if (o is SwitchCompat swtch)
+                    swtch.Checked = false;
+                Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
+                return;
+            }
             Items.Remove(item);
         }
 

@@ -70,7 +70,16 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.InventoryDetails
             // a task summary; switching it off does nothing.
             if (toggleSwitch.IsOn == true && selectedItem != null)
             {
-                bool isUpdated = await _stockmoveHandler.UpdateIncomingTaskStockAsync(selectedItem.IncomingTransportTasks);
+                try
+                {
+                    bool isUpdated = await _stockmoveHandler.UpdateIncomingTaskStockAsync(selectedItem.IncomingTransportTasks);
+                }
+                catch (Exception)
+                {
+                    // A failed update resets the toggle and keeps the row.
+                    toggleSwitch.IsOn = false;
+                    return;
+                }
                 // The toggle is reset and the row removed after the await completes, whatever the
                 // returned result.
                 toggleSwitch.IsOn = false;
