@@ -62,7 +62,10 @@ namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
                     await FormData.LoadExistingMaterialAsync(workOrder, _navParam.LineItemNo, _navParam.LineItemNoDetail, _navParam.MainMaterialOrderNo);                       
 
                     if (_eventAggregator != null)
+                    {
+                        _eventAggregator.GetEvent<WorkOrderObjectFormStateEvent>().Unsubscribe(OnSaveComplete);
                         _eventAggregator.GetEvent<WorkOrderObjectFormStateEvent>().Subscribe(OnSaveComplete);
+                    }
 
                     // Saving closes this screen through OnSaveComplete rather than reloading the
                     // form.
