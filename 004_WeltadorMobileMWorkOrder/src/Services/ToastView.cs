@@ -44,10 +44,15 @@ namespace Weltador.Mobile.MWorkOrder.Services
             shape.SetCornerRadius(8);
             toastLayout.Background = shape;
 
-            // Runs on every touch event, so a single tap can invoke OnClick more than once (down,
-            // up and any move events all land here).
+            // Runs on every touch event (down, up and any move events all land here); OnClick is
+            // only invoked on the up event, so a single tap invokes it once.
             toastLayout.Touch += (sender, e) =>
             {
+                if (e.Event.Action != MotionEventActions.Up)
+                {
+                    return;
+                }
+
                 int x = (int)e.Event.GetX();
                 int y = (int)e.Event.GetY();
 
