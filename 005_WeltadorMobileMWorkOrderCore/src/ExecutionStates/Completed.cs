@@ -130,11 +130,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
 
             var keepWaAfterCompletion = IsWorkflowActionAllowed("KEEP_WA_AFTER_COMPLETION");
             var dialogs = new List<DialogParam>();
-            // When keeping is not allowed the work order is changed and the dialog list stays
-            // empty.
+            // When keeping is not allowed the work order is changed; the signature step is added
+            // when keeping is allowed or a visit chain follows on.
             if (!keepWaAfterCompletion)
                 await ExecutionInstanceHandler.ChangeMobileWorkOrderOnReturn(CurrentWorkTask, true, false, false);
-            else if (keepWaAfterCompletion || (CurrentWorkTask.HasVisitChain && CurrentWorkTask.JtExecutionInstance.FollowOn.IsTrue()))
+            if (keepWaAfterCompletion || (CurrentWorkTask.HasVisitChain && CurrentWorkTask.JtExecutionInstance.FollowOn.IsTrue()))
                 dialogs.Add(new DialogParam() { StepType = WizardStepType.CustomerSignature, WorkTask = CurrentWorkTask, Parameter = options, CantStepBack = true });
 
             return await WizardDialogService.OpenDialog(dialogs);

@@ -111,7 +111,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.ExecutionStates
             var dialogs = new List<DialogParam>();
             if (!keepWaAfterCompletion)
                 await ExecutionInstanceHandler.ChangeMobileWorkOrderOnReturn(CurrentWorkTask, true, false, false);
-            else if (keepWaAfterCompletion || (CurrentWorkTask.HasVisitChain && CurrentWorkTask.JtExecutionInstance.FollowOn.IsTrue()))
+            if (keepWaAfterCompletion || (CurrentWorkTask.HasVisitChain && CurrentWorkTask.JtExecutionInstance.FollowOn.IsTrue()))
                 dialogs.Add(new DialogParam() { StepType = WizardStepType.CustomerSignature, WorkTask = CurrentWorkTask, Parameter = options });
             // An empty dialog list is still passed, so its result is returned even when no
             // signature step was added.
