@@ -238,6 +238,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 		{
 			WorkOrder = woContact?.WorkTask?.ActiveWorkOrder;
 			Customer = woContact?.Customer;
+			JtTask = woContact?.JtTask;
 			Address = woContact?.JtTaskAddress;
 			ServiceContract = woContact?.ServiceContract;
 			ContactAddresses = woContact?.CustomerInfoAddresses == null ? new ObservableCollection<CustomerInfoAddressRow>() : new ObservableCollection<CustomerInfoAddressRow>(woContact.CustomerInfoAddresses);
