@@ -565,8 +565,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
             // A positive task sequence and work order number are shown as they are. Negative
             // numbers are taken to be local keys and are shown through their server key when one
-            // exists. Otherwise TaskNo and DisplayWoNo keep their earlier values, because neither
-            // branch clears them.
+            // exists. Otherwise TaskNo and DisplayWoNo are cleared.
             if (JtTask?.TaskSeq > 0 && JtTask?.WoNo > 0)
             {
                 TaskNo = jtTask?.TaskSeqDisplay;
@@ -578,6 +577,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
                 // Only a negative work order number is mapped to a server key. A positive one is
                 // shown as it is.
                 DisplayWoNo = JtTask?.WoNo < 0 ? await _dataHandler.GetWoNoServerKey(Convert.ToInt64(JtTask?.WoNo)) : $"{jtTask?.WoNo}"; 
+            }
+            else
+            {
+                TaskNo = null;
+                DisplayWoNo = null;
             }
   
             ViewTaskConnectedExecutionInstances = $"{Resources.TaskConnectedWorkAssignments} ({taskConnectedEI})";
