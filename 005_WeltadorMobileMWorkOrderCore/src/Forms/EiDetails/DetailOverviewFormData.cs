@@ -80,6 +80,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
             {
                _jtTask = value;
                OnPropertyChanged(() => JtTask);
+               OnPropertyChanged(() => Scheduled);
             }
          }
       }
@@ -93,10 +94,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
       {
          get
          {
-            if (WorkTask?.JtTask != null)
+            if (WorkTask?.JtTask != null && JtTask != null)
             {
-               // This checks WorkTask.JtTask, but reads the separately set JtTask property. That
-               // property is assigned after WorkTask during loads.
+               // The separately set JtTask property is assigned after WorkTask during loads, so
+               // both are checked before it is read.
                var scheduleStart = WorkTask.JtExecutionInstance.AllocatedStart ?? JtTask.PlannedStart ?? JtTask.EarliestStart;
                var scheduleFinish = WorkTask.JtExecutionInstance.AllocatedFinish ?? JtTask.PlannedFinish ?? JtTask.LatestFinish;
                if (scheduleStart.HasValue && scheduleFinish.HasValue)
@@ -208,6 +209,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
       public override void Clear()
       {
+         WorkTask = null;
          InitializeWorkOrder(null);
       }
       public override async Task LoadTaskAsync(long mobileWorkOrderSeq, long taskSeq)
