@@ -300,9 +300,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
     private void UpdateFieldStates()
     {
-      // The map link shows only when there is an address or coordinates to open, replacing the
-      // permission-based visibility set in OnSetupForm after the first data load.
-      _locationMapLinkField.IsVisible = (Address != null && Address.HasAddressEntered()) || (JtTask != null && JtTask.HasLatLng);
+      // The map link shows only when map use is permitted and there is an address or coordinates
+      // to open.
+      _locationMapLinkField.IsVisible = _permissions.CanUseMap() && ((Address != null && Address.HasAddressEntered()) || (JtTask != null && JtTask.HasLatLng));
     }
 
     protected override async Task OnSaveChangesAsync()
@@ -367,6 +367,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
       var result = await _lookupController.LookupCustomerNewWorkOrder(JtTask.CustomerNo, JtTask.Site, null, false);
       if (!result.Canceled)
       {
+        _customerNoChanged = true;
         if (result.Item == null)
         {
           JtTask.CustomerNo = null;
@@ -418,6 +419,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
       // as the baseline and HasChanges is false.
       _updateHandler.ForgetChanges();
       HasChanges = false;
+      _customerNoChanged = false;
 
       UpdateFormEditState();
       UpdateFieldStates();
