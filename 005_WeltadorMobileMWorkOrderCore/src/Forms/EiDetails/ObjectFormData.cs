@@ -735,15 +735,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
          {
             var equipObj = result.Item.Item1;
 
-            // An existing actual object is updated in place with the picked code and name instead
-            // of being replaced.
-            if (ActualObject != null)
-            {
-               ActualObject.MchCode = equipObj?.MchCode;
-               ActualObject.MchName = equipObj?.MchName;
-            }
-            else
-               ActualObject = equipObj;
+            // The picked object replaces any existing actual object, so its summary and site
+            // follow the new row.
+            ActualObject = equipObj;
 
             _actualObjConnRowkeyField.Value = equipObj.ObjectRowKey;
          }
@@ -781,7 +775,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
             ItemClassFunctionRow itemClassFunction = await _dataHandler.GetItemClassFunctionAsync(jtTask?.ItemClassId, jtTask?.ItemClassFunction);
             FaultTypeRow faultType = await _dataHandler.GetFaultType(jtTask?.ItemClassId, jtTask?.ErrorType, jtTask?.ItemClassFunction);
             CauseRow causes = await _dataHandler.GetCauseDetailAsync(jtTask?.ItemClassId, jtTask?.ErrorCause, jtTask?.ErrorType, jtTask?.ItemClassFunction, jtTask?.FailingComponent);
-            SymptomRow symptomRow = await _dataHandler.GetErrSymptomAsync(jtTask?.ItemClassId, jtTask?.ErrorType, jtTask?.ErrorSymptom, jtTask?.FailingComponent);
+            SymptomRow symptomRow = await _dataHandler.GetErrSymptomAsync(jtTask?.ItemClassId, jtTask?.ErrorType, jtTask?.ErrorSymptom, jtTask?.ItemClassFunction);
 
             InitializeData(taskObj, selectableData, causes, itemClassRow, itemClassFunction, faultType, symptomRow);
          }
