@@ -839,7 +839,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
             if (ExecutionInstance.WorkFinish == null || ExecutionInstance.WorkFinish == DateTime.MaxValue)
             {
                 //Set Work Finish DateTime when still "…" in the User Interface
-                if (ExecutionInstance?.Objstate >= JtExecutionInstanceStates.Completed)
+                if (ExecutionInstance?.Objstate == JtExecutionInstanceStates.Workstarted || ExecutionInstance?.Objstate >= JtExecutionInstanceStates.Completed)
                 {
                     ExecutionInstance.WorkFinish = DateTime.Now;
                 }
@@ -967,11 +967,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
         protected override async Task OnCancelChangesAsync()
         {
-            if (JtTask == null)
+            if (JtTask == null || _workTask == null)
                 return;
 
             // Cancelling reloads from the database, and InitializeData then discards tracked
-            // changes. Cancelling does nothing when no task is loaded.
+            // changes. Cancelling does nothing when no task or no work task is loaded.
             await LoadExecutionInstanceAsync(_workTask.MobileWorkOrder.MobileWorkOrderSeq);
         }
 
