@@ -319,10 +319,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails
 						}
 						else
 						{
-							// Parts with no serial tracking are stored with "*" in both the
-							// lot/batch and serial fields. This gives UpdateFieldStates a filled
+							// Parts with no serial tracking are stored with "*" in the serial
+							// field, and in the lot/batch field when not lot/batch tracked. This gives UpdateFieldStates a filled
 							// value and OnSaveChangesAsync a value it will not overwrite.
-							OutgoingStock.LotBatchNo = "*";
+							if (!InventoryPart.LotBatchTracking.HasValueCloseToNumber(1))
+								OutgoingStock.LotBatchNo = "*";
 							OutgoingStock.SerialNo = "*";
 						}
 
