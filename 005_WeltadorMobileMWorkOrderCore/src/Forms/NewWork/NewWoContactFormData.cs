@@ -61,6 +61,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
                _updateHandler.Attach( _address );
                _address.PropertyChanged += Address_PropertyChanged;
             }
+
+            _addressLine1.IsRequired = _address != null && ( !_address.IsNew() || _address.HasAddressEntered() );
          }
       }
 
