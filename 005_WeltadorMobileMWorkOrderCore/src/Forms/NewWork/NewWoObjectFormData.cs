@@ -751,8 +751,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
                 // pick the single party, this will get the customer  number
                 var identity = party.First().Identity;
                 Customer = await _dataHandler.GetCustomerAsync(identity);
-                // GetCustomerAsync may return null, in which case reading CustomerId would throw.
-                JtTask.CustomerNo = Customer.CustomerId;
+                // GetCustomerAsync may return null, in which case the customer number is cleared.
+                JtTask.CustomerNo = Customer?.CustomerId;
             }
         }
 
