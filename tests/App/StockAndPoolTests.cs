@@ -134,6 +134,31 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         }
 
         [Fact]
+        public void NewWork_KeptOnDevice_StaysKeptWhenAssignToMeIsUndone()
+        {
+            Phone.FromDrawer("New work order", "NewWorkPager");
+            // Keep on the device, then assign to me and take it back: the keep choice still shows and holds.
+            Driver.Check("Yes@2", true);
+            Driver.Check("Yes", true);
+            Driver.Check("No", true);
+            Driver.Type("Field_JtTask.Description", "Loose flange on outlet");
+            Driver.Tap("right_btn");
+            Phone.WaitForText("Object *");
+            Driver.Tap("Field_ObjSummary");
+            Phone.WaitForText("STATION-1");
+            Driver.Tap("PUMP-01");
+            for (var page = 0; page < 2; page++)
+                Driver.Tap("right_btn");
+            Driver.Tap("Done");
+            Phone.WaitForText("New work assignment created successfully");
+            Phone.WaitForText("New work assignments are available");
+            Driver.DialogButton("Cancel");
+            Driver.DialogButton("Ok");
+            Phone.Home();
+            Phone.WaitForText("Loose flange on outlet");
+        }
+
+        [Fact]
         public void Barcode_ScannedWithTheCamera_FiltersTheStock()
         {
             var picture = Path.Combine(Path.GetTempPath(), "mwo-barcode-" + System.Guid.NewGuid().ToString("N") + ".pgm");

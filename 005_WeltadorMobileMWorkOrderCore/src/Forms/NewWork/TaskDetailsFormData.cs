@@ -120,8 +120,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
 
         /// <summary>
         /// Only this flag is bound to the visible checkbox; its setter keeps KeepReturn in step
-        /// with it. The first change from false to true gives KeepOnDevice, and the change back to
-        /// false gives ReturnToServer.
+        /// with it. The first change from false to true gives Keep, and the change back to false
+        /// gives Return.
         /// </summary>
         public bool KeepTask
         {
@@ -311,6 +311,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.NewWork
 
             if (CreateEi)
                 KeepReturn = null;
+            else if (KeepTask)
+                KeepReturn = MobileKeepReturn.Keep;
         }
 
         /// <summary>
