@@ -336,7 +336,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts
             var isLotTracking = isInventoryPart && PurchasePart != null && PurchasePart.LotTracking == "LOT TRACKING";
             var includesCondition = isInventoryPart && PurchasePart != null && PurchasePart.ConditionCodeUsage == "ALLOW_COND_CODE";
 
-            _qtyToReceiveField.IsVisible = false;
+            _qtyToReceiveField.IsVisible = true;
 
             // Location and condition code are required exactly when visible, and each lookup field
             // mirrors its text field. Hidden fields are then never required.
@@ -368,7 +368,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts
 
             if (isSerialTracking && QtyToReceive.HasValue)
             {
-                var qty = 0;
+                var qty = (int)QtyToReceive.Value;
                 var rows = Math.Min((int)QtyToReceive.Value, qty);
                 rows = Math.Max(rows, 0);
 
