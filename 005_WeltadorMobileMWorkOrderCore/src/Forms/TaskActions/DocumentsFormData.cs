@@ -702,10 +702,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                         // Captured before the reload below replaces DocumentRevision, so the
                         // toast's navigation opens the record just created.
                         var revision = DocumentRevision;
+                        var taskStepSeq = _taskStepSeq;
                         _toastService.Show(string.Format(Resources.CreatedSuccessfully, Resources.Document),
-                            () => _navigation.NavigateToDocument(DocumentNavParam.FromDocumentRevision(_wt.MobileWorkOrderSeq, _taskStepSeq, revision)));
+                            () => _navigation.NavigateToDocument(DocumentNavParam.FromDocumentRevision(_wt.MobileWorkOrderSeq, taskStepSeq, revision)));
                     }
-                    await LoadNewDocumentRevisionAsync(_wt);
+                    await LoadNewDocumentRevisionAsync(_wt, _taskStepSeq);
                 }
                 else
                 {
