@@ -752,10 +752,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                     MobileMaterialReqLine.ActivitySeq = activitySeq;
                     // A part counts as project inventory only when it is in the project's parts
                     // and the activity is positive. Otherwise the activity and supply are cleared.
-                    // This branch reads result.Item, so it assumes the part is known.
+                    // An unknown part never counts as a project part.
                     if (activitySeq != null)
                     {
-                        bool isProjectPart = (await _dataHandler.GetInventoryPartsForProjectAsync(result.Item.Contract, _wt.ActiveWorkOrder.ProjectNo)).Where(x => x.PartNo == result.Item.PartNo).Any();
+                        bool isProjectPart = result.Item != null && (await _dataHandler.GetInventoryPartsForProjectAsync(result.Item.Contract, _wt.ActiveWorkOrder.ProjectNo)).Where(x => x.PartNo == result.Item.PartNo).Any();
                         if (activitySeq > 0 && isProjectPart)
                         {
                             MobileMaterialReqLine.ActivitySeq = activitySeq;
@@ -1160,6 +1160,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 showQuickIssue = await CanShowQuickIssue(wt, _dataHandler);
             }
 
+            _materialData = taskMaterial;
             await GetExtraWoData(wt, taskMaterial.Material);
             InitializeMaterial(taskMaterial.Material, taskMaterial.SyncPart, taskMaterial.ConditionCode, taskMaterial.MaterialLocation, taskMaterial, showNew, showQuickIssue);
         }
@@ -1296,7 +1297,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             // each with PlanQty 1, so that every unit can carry its own serial number. With
             // PlanQty 3 this keeps the edited line and adds two clones, then sets the edited
             // line's PlanQty to 1.
-            if (MobileMaterialReqLine.PlanQty > 1 && MobileSyncPart.SerialTracking == 1)
+            if (MobileMaterialReqLine.PlanQty > 1 && MobileSyncPart?.SerialTracking == 1)
             {
                 long nextMaintMaterialOrderNo;
                 long nextLineItemNo;
@@ -1769,7 +1770,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 {
                     if (_materialData?.MaintMaterialReqLine != null && _materialData?.MaintMaterialReqLine?.SupplyCode == MaintMatReqSup.InventOrder)
                     {
-                        MobileMaterialReqLine.ActivitySeq = workTask?.ActiveWorkOrder?.ActivitySeq;
+                        materialRequisitionLine.ActivitySeq = workTask?.ActiveWorkOrder?.ActivitySeq;
                     }
                 }
 
@@ -1960,8 +1961,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 if (!partResult.Canceled)
                 {
                     MobileMaterialReqLine.PartNo = partResult.IsUnknown ? partResult.UnknownItem : partResult.Item.PartNo;
-                    // An unknown part typed in by the user also supplies the site value.
-                    MobileMaterialReqLine.SpareContract = partResult.IsUnknown ? partResult.UnknownItem : partResult.Item.Contract;
+                    // An unknown part typed in by the user keeps the line's current site.
+                    MobileMaterialReqLine.SpareContract = partResult.IsUnknown ? MobileMaterialReqLine.SpareContract : partResult.Item.Contract;
                     syncPart = await _dataHandler.GetMobileSyncPartAsync(MobileMaterialReqLine.SpareContract, MobileMaterialReqLine.PartNo);
                     MobileSyncPart = syncPart;
 
@@ -2052,7 +2053,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                                 // Serial-tracked parts always issue exactly one unit.
                                 MobileMaterialReqLine.QtyToIssue = 1;
                                 MobileMaterialReqLine.SerialNo = mobileMatLocationResult.IsUnknown ? mobileMatLocationResult.UnknownItem : mobileMatLocationResult.Item.Value;
-                                SetSupplyCodeForSerial(mobileMatLocationResult.Item);
+                                if (mobileMatLocationResult.Item != null)
+                                {
+                                    SetSupplyCodeForSerial(mobileMatLocationResult.Item);
+                                }
                             }
                             else
                             {
