@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Android.StandIn;
 using Xunit;
 
@@ -77,6 +78,29 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Phone.WaitForText("Measurement created successfully.");
             Driver.Tap("Previous");
             Phone.WaitForText("PUMP-01 | PRESSURE | 4.1");
+        }
+
+        [Fact]
+        public void AReadingDatedBeforeTheLastOne_KeepsTheLastReadingOnTheObject()
+        {
+            OpenObject("PUMP-01", "Measurements");
+            Phone.WaitForText("Running hours");
+            Driver.Pick("List", 1);
+            Phone.WaitForText("Last measurement");
+            Driver.Tap("Field_Measurement.RegDate");
+            Phone.WaitForText("date_picker");
+            Driver.Type("date_picker", System.DateTime.Today.AddDays(-10).ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture));
+            Driver.Type("time_picker", "09:00");
+            Driver.DialogButton("OK");
+            Phone.Type("Field_Measurement.RecordedValue", "15100");
+            Driver.Menu("Save");
+            Phone.WaitForText("Measurement created successfully.");
+
+            // The object's last reading stays the one of a week ago (10:00), not the earlier-dated one.
+            Driver.Back();
+            Phone.WaitFor("ObjectMeasurementList");
+            var row = Phone.WaitForText("Running hours |").Split('\n').First(x => x.Contains("Running hours |"));
+            Assert.Contains(" 10:00 |", row);
         }
 
         [Fact]

@@ -707,8 +707,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             SetMeasurementValue(isBackdated, meterFlipValueLatest);
 
             // The object parameter is attached before its last value and date change, so they are
-            // submitted together with the reading.
-            if (ObjParameter != null)
+            // submitted together with the reading. A reading dated before the previous one, or an
+            // incorrect one, leaves them unchanged.
+            if (ObjParameter != null && !(PreviousMeasurement != null && Measurement.RegDate < PreviousMeasurement.RegDate) &&
+                Measurement.MeasurementType != MeasurementType.IncorrectReading)
             {
                 _updateHandler.Attach(ObjParameter);
                 ObjParameter.LastValue = Measurement.RecordedValue;
@@ -754,6 +756,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 }
             }
             else if (PreviousMeasurement != null &&
+                     Parameter.MeasurementParamType == MeasurementParamType.Accumulated &&
                      (Measurement.RegDate < PreviousMeasurement.RegDate))
             {
                 BackdatedReadingCheck(_filteredMeasurements);
@@ -919,11 +922,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                         backdatedReading = true;
                     }
 
-                    // Rollover case: flip 100, earlier recorded 90, new 5, gives 100 - 90 + 5 =
-                    // 15. A null flip value gives null.
+                    // Rollover case: flip 100, earlier recorded 90 with total 1090, new 5, gives
+                    // 1090 + 100 - 90 + 5 = 1105. A null flip value gives null.
                     if (backdatedReading)
                     {
-                        value = meterFlipValue - previousMeasurement.RecordedValue.Value +
+                        value = previousMeasurement.MeasuredValue + meterFlipValue - previousMeasurement.RecordedValue.Value +
                                 currentMeasurementRow.RecordedValue.Value;
                     }
                     else if (previousMeasurement.MeasuredValue != null &&
