@@ -92,9 +92,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.WoActions
 			}
 
 			// Valid range is 0 < QtyToIssue <= QtyIssued, e.g. with 5 issued, 1 to 5 pass and 0 or
-			// 6 fail. A null on either side makes the lifted comparisons false, so a null
-			// QtyToIssue passes this check.
-			if (Material.QtyToIssue > Material.QtyIssued || (Material.QtyToIssue <= 0))
+			// 6 fail. A null on either side makes the lifted comparisons false, so nulls
+			// are rejected explicitly.
+			if (Material.QtyToIssue == null || Material.QtyIssued == null || Material.QtyToIssue > Material.QtyIssued || (Material.QtyToIssue <= 0))
 			{
 				Form.SetFieldInvalid("Material.QtyToIssue", Resources.UnIssueQuantityError);
 				Form.FocusOnField(Form.FindField(WelriVio.UI.Observables.ObservableBase.Path(() => Material.QtyToIssue)));
