@@ -304,7 +304,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.WoActions
          else if (!string.IsNullOrEmpty(OldMeterId))
          {
             //no measurements found for old meter, use old meter's flip value. this could be the first measurement we record on this meter. 
-            return _oldMeter.MeterFlipValue;
+            return _oldMeter?.MeterFlipValue;
          }
 
          return null;
