@@ -83,6 +83,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.HistoricalTasks
             _userInfo = userInfo;
             _navigationService = navigationService;
             _settings = localProfile.Settings.GetSubGroup("Views/WorkOrderList");
+            Items.CollectionChanged += HistoricalWo_CollectionChanged;
             // Search matches the items by the summary the list shows.
             ItemSummaryDef = SummaryDefController.GetSummaryDef(typeof(HistoricalTaskSummary));
         }
