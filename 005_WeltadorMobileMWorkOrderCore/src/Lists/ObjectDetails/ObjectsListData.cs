@@ -26,6 +26,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.ObjectDetails
 	{
 		private readonly IDataHandler _data;
 		private readonly IAppNavigationService _navigationService;
+        private bool _restoringSelection;
 
         public ObjectsListData(IDataHandler data, IUiController uiController, IEventAggregator eventAggregator, IAppNavigationService navigationService)
             : base(uiController, eventAggregator)
@@ -127,17 +128,25 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.ObjectDetails
             }
 
             // Set after DeferRefresh is disposed so the list has been refreshed before selection
-            // fires navigation; it becomes null when the old row is gone.
-            SelectedItem = matchingSelectedItem;
+            // is restored without navigating; it becomes null when the old row is gone.
+            _restoringSelection = true;
+            try
+            {
+                SelectedItem = matchingSelectedItem;
+            }
+            finally
+            {
+                _restoringSelection = false;
+            }
         }
 
         /// <summary>
-        /// Every non-null selection navigates, including the re-selection made after a reload.
+        /// Every non-null selection navigates, except the re-selection made by OnUpdateAsync after a reload.
         /// </summary>
         protected override void OnSelectedItemChanged()
 		{
             base.OnSelectedItemChanged();
-			if (SelectedItem != null)
+			if (SelectedItem != null && !_restoringSelection)
 			{
                 var param = ObjectNavParam.FromObject(SelectedItem.Object.Contract, SelectedItem.Object.MchCode);
                 _navigationService.NavigateToObjectDetail(param);
