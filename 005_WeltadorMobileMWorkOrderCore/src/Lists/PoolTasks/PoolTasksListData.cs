@@ -38,6 +38,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.PoolTasks
 
         private readonly PriorityComparer _priorityComparer = new PriorityComparer();
 
+        private bool _isReselecting;
+
         public PoolTasksListData(IDataHandler data, IUiController uiController, IEventAggregator eventAggregator, IAppNavigationService navigationService, ISettings settings, IAppParameters appParams, IPriorities priorities)
             : base(uiController, eventAggregator)
         {
@@ -176,8 +178,17 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.PoolTasks
                 }
             }
 
-            // Set after the refill so OnSelectedItemChanged runs once for the reselected task.
-            SelectedItem = reselect;
+            // Set after the refill so OnSelectedItemChanged runs once for the reselected task,
+            // without navigating.
+            _isReselecting = true;
+            try
+            {
+                SelectedItem = reselect;
+            }
+            finally
+            {
+                _isReselecting = false;
+            }
         }
 
         private void PopulateSortingOptions()
@@ -338,8 +349,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.PoolTasks
         {
             base.OnSelectedItemChanged();
 
-            // Clearing the selection, as a reload can, never triggers navigation.
-            if (SelectedItem != null)
+            // Clearing or restoring the selection, as a reload can, never triggers navigation.
+            if (SelectedItem != null && !_isReselecting)
             {
                 // The parameter carries the work order sequence, order number and task sequence of
                 // the picked task.
