@@ -138,7 +138,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
             }
 
             // If we had a previous picture, select it.
-            SelectedItem = pictures.Where(i =>
+            SelectedItem = newArr.Where(i =>
                 {
                     if (previousRowId.HasValue)
                     {
@@ -147,7 +147,6 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
 
                     return false;
                 })
-                .Select(i => new PictureSummary(i.Picture))
                 .FirstOrDefault();
 
             // The guard is released before the thumbnails are requested, so a thumbnail callback
