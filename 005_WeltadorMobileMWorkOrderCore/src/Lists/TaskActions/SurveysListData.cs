@@ -52,8 +52,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
         /// </summary>
         public Task LoadAsync(SurveyEntryPoint entryPoint)
         {
-            // The entry point is always replaced, but the sequence fields change only when it
-            // names an execution instance; otherwise the previous values remain and affect
+            // The entry point is always replaced; the sequence fields are taken from it when it
+            // names an execution instance and are cleared otherwise, as they affect
             // OpenSurveyAsync.
             _entryPoint = entryPoint;
             // Dereferences entryPoint, so a null entry point throws here rather than emptying the
@@ -63,6 +63,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
                 _executionInstanceSeq = _entryPoint.ExecutionInstanceSeq;
                 _taskSeq = _entryPoint.TaskSeq;
                 _mobileWorkOrderSeq = entryPoint.MobileWorkOrderSeq;
+            }
+            else
+            {
+                _executionInstanceSeq = null;
+                _taskSeq = null;
+                _mobileWorkOrderSeq = null;
             }
 
             return UpdateAsync();
