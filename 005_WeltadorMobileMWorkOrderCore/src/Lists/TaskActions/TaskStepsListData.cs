@@ -127,6 +127,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
             }
 
             _updatingList = true;
+            try
+            {
             
             TaskStepSummary reselect = null;
             if (_taskSeq.HasValue)
@@ -170,8 +172,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
                 Items.Clear();
             }
 
-            // Not reset if a data call throws, in which case every later update returns early.
-            _updatingList = false;
+            }
+            finally
+            {
+                // Reset even if a data call throws, so later updates can run.
+                _updatingList = false;
+            }
         }
 
         protected override async void OnDataChanged(DataChangedEventArgs args)
@@ -189,9 +195,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
                     return;
                 }
 
-                // Assumes RelatedFormData is set on this path; an edit made by the user in the
+                // When a form is attached, an edit made by the user in the
                 // form skips one reload and clears the flag.
-                if (Behaviours.ForWindowsOSSpecific && RelatedFormData.IsFormUpdatedByUser)
+                if (Behaviours.ForWindowsOSSpecific && RelatedFormData?.IsFormUpdatedByUser == true)
                 {
                     RelatedFormData.IsFormUpdatedByUser = false;
                     return;
