@@ -167,11 +167,14 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists
         private async Task GetData(string contract, string mchCode)
         {
             var technicalData = await _dataHandler.GetObjectTechnicalData(contract, mchCode);
-            // On a null result the previous summaries, Approved value and loaded flag are all left
-            // unchanged.
+            // On a null result the summaries, Approved value and loaded flag are all reset.
             if (technicalData == null)
             {
                 // Got no technical data
+                _isLoaded = false;
+                _technicalData = null;
+                Approved = false;
+                Summaries.Clear();
                 return;
             }
             _technicalData = technicalData;
@@ -181,7 +184,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists
 
             using (Summaries.DeferRefresh())
             {
-                Summaries = new ViewableCollection<ObjectTechnicalSummary>();
+                Summaries.Clear();
 
                 var tempList = new List<PreSort>();
 
