@@ -605,16 +605,15 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
       {
          var materialRows = await _data.GetAvailableMaterialLocationsAsync(filter);
          var outgoingTaskLineRowsWithCurrentContract = await _data.GetOutgoingTransportTasksAsync();
-         // Serials already on outgoing transport tasks from this site are left out. The null check
-         // sits inside the Where, so if the outgoing task data is null the list comes out empty
-         // rather than unfiltered.
+         // Serials already on outgoing transport tasks from this site are left out. If the
+         // outgoing task data is null, the list comes out unfiltered.
          var serialsInOutingState = outgoingTaskLineRowsWithCurrentContract?.OutgoingTasks.Where(x =>
              x.FromContract == filter.Contract)
             .Select(x => x.SerialNo);
          
          
          var items = materialRows.Where(x =>
-                x.SerialNo != "*" && (serialsInOutingState != null && !serialsInOutingState.Contains(x.SerialNo))).GroupBy(x => x.SerialNo)
+                x.SerialNo != "*" && (serialsInOutingState == null || !serialsInOutingState.Contains(x.SerialNo))).GroupBy(x => x.SerialNo)
             .Select(x => new MaterialLocationLookupItem(x.Key, x))
             .OrderBy(x => x.Value)
             .ToArray();
