@@ -176,14 +176,18 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 					// Stream from Mobile DB or Filesystem
 					using (var contentStream = await _documentHandler.GetStreamForDocumentUploadAsync(docRev))
 					{
-						// With no content stream nothing is sent, yet the row is still marked
-						// POST_COMPLETED.
+						// With no content stream nothing is sent and the row is marked
+						// UPLOAD_ERROR.
 						if (contentStream != null)
 						{
 							_logger.Information("[DocumentSyncService] Uploading file: {0} [{1} KB]", Path.GetFileName(file.FullFilePath),
 								(contentStream.Length / 1024d).ToString("0.00"));
 
 							await _comms.UploadDocumentFile(ResourceName, uri, contentStream);
+						}
+						else
+						{
+							throw new InvalidOperationException("No content stream available for document upload.");
 						}
 					}
 
@@ -263,11 +267,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 		{
 			// START - CLIENT / SERVER KEYS TRANSLATOR
 			var serverKeys = new ServerKeys();
-			// Stays "0" throughout because the result of GetDocTaskSequenceFromKeyRef is
-			// discarded, so the work-order key lookup always receives "0" and the separate branch
-			// below is never taken.
-			var docTaskSeqRaw = "0";
-			docRevision.GetDocTaskSequenceFromKeyRef();
+			// Taken from GetDocTaskSequenceFromKeyRef, falling back to "0" when it yields none.
+			var docTaskSeqRaw = docRevision.GetDocTaskSequenceFromKeyRef()?.StrTaskSeq ?? "0";
 			// Document no is 2 significant pieces of information
 			// If negative it is a hack version for document text ids
 			var tempDocNo = docRevision.OldDocNo ?? docRevision.DocNo;
@@ -322,25 +323,25 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 			if (!string.IsNullOrEmpty(docRevision.KeyRef))
 			{
 				request.Append("&key_ref=");
-				request.Append(serverKeys.KeyRef);
+				request.Append(EscapeQueryValue(serverKeys.KeyRef));
 			}
 
 			if (!string.IsNullOrEmpty(docRevision.DocClass))
 			{
 				request.Append("&doc_class=");
-				request.Append(docRevision.DocClass);
+				request.Append(EscapeQueryValue(docRevision.DocClass));
 			}
 
 			if (!string.IsNullOrEmpty(docRevision.DocNo))
 			{
 				request.Append("&doc_no=");
-				request.Append(serverKeys.DocNo);
+				request.Append(EscapeQueryValue(serverKeys.DocNo));
 			}
 
 			if (!string.IsNullOrEmpty(docRevision.DocSheet))
 			{
 				request.Append("&doc_sheet=");
-				request.Append(serverKeys.DocSheet);
+				request.Append(EscapeQueryValue(serverKeys.DocSheet));
 			}
 
 			if (!string.IsNullOrEmpty(docRevision.DocRev))
@@ -352,7 +353,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 			if (!string.IsNullOrEmpty(docRevision.FileName))
 			{
 				request.Append("&file_name=");
-				request.Append(docRevision.FileName);
+				request.Append(EscapeQueryValue(docRevision.FileName));
 				// A file name with no dot gets its extension from the EdmApplications entry for
 				// the row's FileType; if none matches, the name is sent without one.
 				if (!docRevision.FileName.Contains("."))
@@ -409,6 +410,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 			}
 
 			return request.ToString();
+		}
+
+		private static string EscapeQueryValue(string value)
+		{
+			return value == null ? null : Uri.EscapeDataString(value);
 		}
 
 		[NotNull]
