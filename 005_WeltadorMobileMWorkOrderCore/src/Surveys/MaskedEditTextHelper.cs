@@ -146,7 +146,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
 
             // The replacement must be exactly as long as the replaced range so Text keeps the mask
             // length. It may not contain markers.
-            if (replacement.Length != length || TextContainsSpecialChars(replacement) || !IsValidPosition(position))
+            if (replacement.Length != length || TextContainsSpecialChars(replacement) || !IsValidPosition(position) ||
+                position + length > Text.Length)
                 return false;
 
             // Paste by replacing input'ed text otherwise we might get 

@@ -93,6 +93,7 @@ namespace WelriVio.UI.Helpers
 			// paste could smuggle placeholders into the text.
 			if (TextContainsSpecialChars(replacement)) { return false; }
 			if (!IsValidPosition(position)) { return false; }
+			if (position + length > Text.Length) { return false; }
 
 			var x = Text.Substring(0, position) + replacement + Text.Substring(position + length);
 
