@@ -999,7 +999,7 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 			// serial number is used, with "*" when that is null.
 			parameters["serial_no"] = serial != null ? serial.SerialNo : poReceipt.SerialNo ?? "*";
 			parameters["eng_chg_level"] = poReceipt.EngChgLevel;
-			parameters["issue_material"] = poReceipt.PartNo;
+			parameters["part_no"] = poReceipt.PartNo;
 
 			var conditionCode = serial == null ? poReceipt.ConditionCode : serial.ConditionCode;
 			if (!String.IsNullOrEmpty(conditionCode))
