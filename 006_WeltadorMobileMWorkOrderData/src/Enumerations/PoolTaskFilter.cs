@@ -14,18 +14,18 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         All = (int)WorkOrderPriorityFilter.All,
 
         /// <summary>
-        /// PriorityCategory.Low is also 0, so None equals All. Any switch or dictionary on this
-        /// enum cannot tell the two apart.
+        /// None is kept apart from All, so a switch or dictionary on this enum can tell the two
+        /// apart.
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        None = (int)PriorityCategory.Low,
+        None = (int)PriorityCategory.Low - 1,
 
         /// <summary>
-        /// The values continue from None: Overdue is 1, Today 2, and so on up to
+        /// The values continue from Overdue: Overdue is 1, Today 2, and so on up to
         /// PreventiveMaintenance 11.
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        Overdue,
+        Overdue = (int)PriorityCategory.Low + 1,
 
         [System.Runtime.Serialization.EnumMember]
         Today,

@@ -2,7 +2,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
 {
     /// <summary>
     /// The DataContract serializer writes members by name. The numeric values come from the first
-    /// two members.
+    /// three members.
     /// </summary>
     [System.Runtime.Serialization.DataContract]
     public enum WorkOrderFilter
@@ -14,16 +14,17 @@ namespace Weltador.Mobile.MWorkOrder.Data.Enumerations
         All = (int)WorkOrderPriorityFilter.All,
 
         /// <summary>
-        /// None takes PriorityCategory.Low, which is 0, so None and All share a value.
+        /// None is kept apart from All, so a switch or dictionary on this enum can tell the two
+        /// apart.
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        None = (int)PriorityCategory.Low,
+        None = (int)PriorityCategory.Low - 1,
 
         /// <summary>
-        /// The values continue from 0: Overdue is 1, Today 2, up to PriorityNone 7 and Pool 19.
+        /// The values continue from Overdue: Overdue is 1, Today 2, up to PriorityNone 7 and Pool 19.
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        Overdue,
+        Overdue = (int)PriorityCategory.Low + 1,
 
         [System.Runtime.Serialization.EnumMember]
         Today,
