@@ -68,7 +68,7 @@ namespace Weltador.Mobile.MWorkOrder.Data
                     WaivDevRejNo = IsParseValueNull(qrCodeDataArray[10]) ? null : qrCodeDataArray[10],
                     ActivitySeq = IsParseValueNull(qrCodeDataArray[11]) ? null : (long?)Convert.ToInt64(qrCodeDataArray[11]),
                     ConfigurationId = IsParseValueNull(qrCodeDataArray[12]) ? null : qrCodeDataArray[12],
-                    Quantity = IsParseValueNull(qrCodeDataArray[13]) ? null : (long?)Convert.ToInt64(qrCodeDataArray[13]),
+                    Quantity = IsParseValueNull(qrCodeDataArray[13]) ? null : (double?)Convert.ToDouble(qrCodeDataArray[13]),
                 };
                 return mobileInvPartOfflineMoveRow;
             }
