@@ -52,9 +52,9 @@ namespace Weltador.Mobile.MWorkOrder.Data.NavParams
         /// <returns>TaskSeq and ExecutionInstanceSeq as string</returns>
         public string GetKeyString()
         {
-            // Plain concatenation without a separator: TaskSeq 1 with ExecutionInstanceSeq 23 and
-            // TaskSeq 12 with 3 both give "123".
-            return $"{TaskSeq}{ExecutionInstanceSeq}";
+            // A separator keeps the two values apart, so TaskSeq 1 with ExecutionInstanceSeq 23 and
+            // TaskSeq 12 with 3 give different strings.
+            return $"{TaskSeq}_{ExecutionInstanceSeq}";
         }
     }
 }
