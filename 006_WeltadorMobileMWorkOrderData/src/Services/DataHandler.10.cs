@@ -286,10 +286,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                 var taskSignatures = ctx.MobileTaskSignatures.ForTask(ctx, taskSeq).OrderBy(x => x.MobSignatureLineNo).FirstOrDefault();
 
                 // The result is one below the task's smallest signature line number, so if that
-                // number is -3 the result is -4. Unlike the transport counters, a positive minimum
-                // is not clamped, so a smallest line number of 2 gives 1. A task with no
+                // number is -3 the result is -4. As with the transport counters, a non-negative
+                // minimum gives -1, so a smallest line number of 2 gives -1. A task with no
                 // signatures gets -1.
-                return taskSignatures != null ? (taskSignatures.MobSignatureLineNo - 1) : -1;
+                return taskSignatures != null ? (taskSignatures.MobSignatureLineNo >= 0 ? -1 : taskSignatures.MobSignatureLineNo - 1) : -1;
             }, "GetNextTaskSignatureLineNo");
         }
 
