@@ -359,16 +359,16 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             {
                 List<MobileResourceGroupRow> resourceGroups = new List<MobileResourceGroupRow>();
 
-                // At most two rows are read: GetResourceGroupAsync only needs to know whether
-                // exactly one group matches. The contract argument is not part of the filter.
+                // All matching rows are read so GetResourceGroupAsync can pick among them.
+                // The contract argument is not part of the filter.
                 if (string.IsNullOrEmpty(timeTypeId))
                     resourceGroups = (from a1 in ctx.MobileResourceGroups
                                       where a1.EmpNo == employeeNo && a1.Company == company
-                                      select a1).Take(2).ToList();
+                                      select a1).ToList();
                 else
                     resourceGroups = (from a1 in ctx.MobileResourceGroups
                                       where a1.EmpNo == employeeNo && a1.Company == company && a1.TimeTypeId == timeTypeId
-                                      select a1).Take(2).ToList();
+                                      select a1).ToList();
 
                 return resourceGroups;
             }, method: "GetResourceGroupsAsync");
@@ -402,8 +402,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                 {
                     // Get the maint_person detail from the employee no
                     var employee = ctx.MaintPersonEmployees.FirstOrDefault(x => x.EmpNo == employeeNo);
+                    if (employee == null)
+                        return null;
 
-                    // Only the at most two groups already loaded are searched.
+                    // Only the groups already loaded are searched.
                     return resourceGroups.FirstOrDefault(a => a.ResourceParentSeq == employee.TravelResourceGroupSeq);
                 }, method: "GetResourceGroupAsync"));
 
