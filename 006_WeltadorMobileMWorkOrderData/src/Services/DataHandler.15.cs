@@ -144,7 +144,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
                 // Objects above are tagged with a positive level, e.g. one step above gives "1".
                 resultData.AddRange(objsAbove.Select(row => new EquipmentObjectInfo(row, j.ToString())));
-                bufferObjs = eqObjsAbove;
+                bufferObjs = objsAbove;
                 eqObjsAbove = eqObjsAbove.Union(objsAbove).ToList();
             }
             return resultData;
