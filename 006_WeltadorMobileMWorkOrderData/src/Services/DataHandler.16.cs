@@ -58,10 +58,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 		{
 			return this.OfflineContext(ctx =>
 				{
-					// Spec fields are attached before the equipment check, so the lookups below
-					// run even when EquipmentObject turns out null and the result is discarded.
+					// An object without an equipment row is returned as null before the spec
+					// fields are attached.
 					Obj obj = this.GetObject(ctx, contract, objectNumber);
-					if (obj == null)
+					if (obj == null || obj.EquipmentObject == null)
 					{
 						return null;
 					}
