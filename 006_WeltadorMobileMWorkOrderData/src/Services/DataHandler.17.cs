@@ -22,9 +22,9 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             return GetDataContext((AppsDataContext ctx) =>
 
             {
-                // If no task has this sequence, task is null and reading task.ActualObjConnRowkey
-                // in the query throws instead of returning an empty array.
+                // If no task has this sequence, an empty array is returned.
                 var task = ctx.JtTasks.FirstOrDefault(p => p.JtTaskSeq == taskSeq);
+                if (task == null) return new ObjectMeasurement[0];
                 return ((from mom in ctx.MobileObjectMeasurements
                     join eo in ctx.EquipmentObjects on new { mom.Contract, mom.MchCode } equals
                         new { eo.Contract, eo.MchCode }
