@@ -173,7 +173,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                     // Quantity stays null when the part has no material location rows for this
                     // contract. Otherwise it is the sum over those locations.
                     stock.Quantity = (stock.Quantity ?? 0) + availableQty;
-                    stock.SerialTracking = stock.MobileSyncPart.RecIssSerialTracking == 1 || stock.MobileSyncPart.SerialTracking == 1;
+                    stock.SerialTracking = stock.MobileSyncPart != null && (stock.MobileSyncPart.RecIssSerialTracking == 1 || stock.MobileSyncPart.SerialTracking == 1);
                 }
 
                 // A part that is not in InventoryParts for this contract yields null, even if
