@@ -173,10 +173,18 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
         /// <summary>
         /// Builds the subtree in place. Each child sits one level deeper than its parent, and the
-        /// same tree instance is returned.
+        /// same tree instance is returned. The whole subtree is built: the structure screen shows
+        /// the levels past its limit as counts of all children.
         /// </summary>
         private ObjStructureItem GetObjectStructureChildren(IEnumerable<EquipmentObjectRow> allObjects,
             StructureType structureType, ObjStructureItem tree, int maxLevel)
+        {
+            return GetObjectStructureChildren(allObjects, structureType, tree, maxLevel,
+                new HashSet<EquipmentObjectRow> { tree.Object });
+        }
+
+        private ObjStructureItem GetObjectStructureChildren(IEnumerable<EquipmentObjectRow> allObjects,
+            StructureType structureType, ObjStructureItem tree, int maxLevel, HashSet<EquipmentObjectRow> path)
         {
             var childrenObjs = new List<ObjStructureItem>();
             var children = GetStructureTypeChildObjects(structureType, tree.Object.Contract, tree.Object.MchCode,
@@ -184,13 +192,15 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
             foreach (var cObject in children)
             {
-                // An object that lists itself as its own child is skipped so it does not appear
-                // under itself.
-                if (cObject != tree.Object)
+                // An object that lists itself or an object above it in this branch as its child
+                // is skipped so it does not appear under itself and a loop in the links ends.
+                if (cObject != tree.Object && !path.Contains(cObject))
                 {
                     var child = new ObjStructureItem(cObject, tree.Level + 1);
                     childrenObjs.Add(child);
-                    GetObjectStructureChildren(allObjects, structureType, child, maxLevel);
+                    path.Add(cObject);
+                    GetObjectStructureChildren(allObjects, structureType, child, maxLevel, path);
+                    path.Remove(cObject);
                 }
             }
 
