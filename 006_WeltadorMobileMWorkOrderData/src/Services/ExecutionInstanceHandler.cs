@@ -956,7 +956,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         /// <summary>
         /// Steps through Accept, StartWork and Complete until the target state is reached,
         /// reloading after each step. If a step is refused, or the target lies outside that path,
-        /// the state never matches and the loop does not end.
+        /// progression stops at the state reached so far.
         /// </summary>
         async Task ProgressEiState(long mobileWorkOrderSeq, JtExecutionInstanceStates? finalState, MobileKeepReturn? keepReturn, DateTime? savedAssignmentStart = null, DateTime? savedWorkStart = null, DateTime? savedAssignmentFinish = null, DateTime? savedWorkFinish = null)
         {
@@ -965,6 +965,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
             while (state.Objstate != finalState)
             {
+                var previousState = state.Objstate;
                 ExecutionInstanceTransition transition = ExecutionInstanceTransition.Accept;
                 switch (state.Objstate)
                 {
@@ -977,6 +978,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                     case JtExecutionInstanceStates.Workstarted:
                         transition = ExecutionInstanceTransition.Complete;
                         break;
+                    default:
+                        return;
 
                 }
 
@@ -984,6 +987,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                     false,savedAssignmentStart,savedWorkStart,savedAssignmentFinish,savedWorkFinish);
                 wo = await WithDataContextAsync(ctx => GetWorkTask(ctx, mobileWorkOrderSeq, _userInfo.UserId), "ProgressEiState");
                 state = wo.JtExecutionInstance;
+                if (state.Objstate == previousState)
+                {
+                    break;
+                }
 
             }
 
