@@ -75,9 +75,9 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
 				//Function call for the measurement of Meter setup
 				MobileObjectMeasurementRow meterSetup = ctx.CloneRow(measurement, true);
-				measurement.ValuesSeq = GetNextWorkOrderMeasurementValueSeq(ctx);
-				measurement.MeterId = meterId;
-				measurement.Remark = "MS";
+				meterSetup.ValuesSeq = GetNextWorkOrderMeasurementValueSeq(ctx);
+				meterSetup.MeterId = meterId;
+				meterSetup.Remark = "MS";
 
 				meterSetup.HandlerMethod = "METER_SETUP_OR_CHANGE";
 				ctx.MobileObjectMeasurements.InsertOnSubmit(meterSetup);
@@ -104,12 +104,12 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 				// and nextSeq - 2, which are below it. Example: nextSeq -4 gives -4, -5 and -6.
 				var nextSeq = GetNextWorkOrderMeasurementValueSeq(ctx);
 
-				//Make a clone of the measurement for the active work order
-				var measurement = ctx.CloneRow(meterChangeRow, true);
-
 				meterChangeRow.ValuesSeq = nextSeq;
 				meterChangeRow.MeasuredValue = oldMeterLastReading;
 				meterChangeRow.Remark = "MC";
+
+				//Make a clone of the measurement for the active work order
+				var measurement = ctx.CloneRow(meterChangeRow, true);
 
 				ctx.MobileObjectMeasurements.InsertOnSubmit(measurement);
 				ctx.SubmitChanges(true);
