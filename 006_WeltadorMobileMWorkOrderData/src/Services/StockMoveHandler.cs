@@ -79,10 +79,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                         rows.Add(row);
                         ctx.InventoryInTransits.Attach(row);
 
-                        // QtyReceived is set to the whole in-transit amount, not added to it, and
-                        // a null amount counts as 0. Example: QtyInTransit 5 gives QtyReceived 5
+                        // The whole in-transit amount is added to QtyReceived, and a null amount
+                        // counts as 0. Example: QtyReceived 2 and QtyInTransit 5 give QtyReceived 7
                         // and QtyInTransit 0.
-                        row.QtyReceived = row.QtyInTransit.GetValueOrDefault(0);
+                        row.QtyReceived = row.QtyReceived.GetValueOrDefault(0) + row.QtyInTransit.GetValueOrDefault(0);
                         row.QtyInTransit = 0;
                     }
 
