@@ -31,11 +31,16 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
 
                 foreach (var item in recentIds)
                 {
+                    double itemSeq;
+                    // Entries that do not parse as numbers are skipped, for example task and
+                    // instance keys saved by the other save method.
+                    if (!double.TryParse(item, out itemSeq))
+                    {
+                        continue;
+                    }
                     foreach (var recentItem in possibleRecents)
                     {
-                        // Entries that do not parse as numbers throw here, for example task and
-                        // instance keys saved by the other save method.
-                        if (System.Convert.ToDouble(item) == recentItem.JtExecutionInstance.ExecutionInstanceSeq)
+                        if (itemSeq == recentItem.JtExecutionInstance.ExecutionInstanceSeq)
                         {
                             recentItems.Add(recentItem);
                             break;
