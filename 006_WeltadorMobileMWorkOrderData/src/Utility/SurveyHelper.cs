@@ -185,15 +185,15 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
             }
 
             // workaround to handle object whose type is derived from parent object.
-            EquipmentObjectRow childWithParentInfo = ctx.EquipmentObjects.SingleOrDefault(x =>
-                                                        wt.JtTask != null && x.Contract == wt.JtTask.ContractId
-                                         && (x.MchCode == reportedObject.MchCode || x.MchCode == actualObject.MchCode));
+            EquipmentObjectRow childWithParentInfo = ctx.EquipmentObjects.FirstOrDefault(x =>
+                                                        wt.JtTask != null && x.Contract == wt.JtTask.Site
+                                         && (x.MchCode == reportedObject.MchCode || x.MchCode == actualObject.MchCode)
+                                         && (md.MchType == null || x.MchType == md.MchType));
 
             // Even after the code pattern matches, the result rests on the object type: it is true
-            // only when the single object on the task's contract with the reported or actual code
-            // has the survey's MchType, or when none is found and MchType is null. SingleOrDefault
-            // throws if more than one such object exists.
-            return childWithParentInfo?.MchType == md.MchType;
+            // only when an object on the task's site with the reported or actual code has the
+            // survey's MchType, or when MchType is null.
+            return md.MchType == null || childWithParentInfo?.MchType == md.MchType;
         }
 
         private static bool IsWorkTaskAndSurveyDetailObjectTypeMatched(WorkTask wt, SurveyMobileDetailsRow md, AppsDataContext ctx)
@@ -213,12 +213,13 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
 
                 string workTaskContract = wt.JtTask.Site;
 
-                // SingleOrDefault throws when both the reported and actual codes resolve to
-                // distinct objects on the same site; a null result only matches when MchType is
-                // also null, which cannot happen inside this branch.
-                string checkMchType = ctx.EquipmentObjects.SingleOrDefault(x =>
+                // Either the reported or the actual object on the site having the survey's type is
+                // enough; a null result only matches when MchType is also null, which cannot
+                // happen inside this branch.
+                string checkMchType = ctx.EquipmentObjects.FirstOrDefault(x =>
                                           x.Contract == workTaskContract
-                                           && (x.MchCode == reportedObjectMchCode || x.MchCode == actualObjectMchCode))?.MchType;
+                                           && (x.MchCode == reportedObjectMchCode || x.MchCode == actualObjectMchCode)
+                                           && x.MchType == md.MchType)?.MchType;
 
 
                 if (md.MchType != checkMchType)
