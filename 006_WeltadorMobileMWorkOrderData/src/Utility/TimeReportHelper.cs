@@ -359,7 +359,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
                              && (x.EmpNo == userAllowedSite.EmployeeId));
                 // A resource group is preselected only when exactly one matches. When there are
                 // several, the choice is left open.
-                if (resourceGroups.Count() == 1)
+                if (userAllowedSite != null && resourceGroups.Count() == 1)
                 {
                     taskTimeReport.ResourceGroup = resourceGroups.FirstOrDefault();
                 }
@@ -436,7 +436,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
                 // The user's resource groups are matched to roles through their parent resource. A
                 // group marked primary makes its role the default one.
                 var timeTypeUserRoles = resourceGroups.Join(timeTypeRoles, resourceGroup => resourceGroup.ResourceParentSeq, timeTypeRole => timeTypeRole.ResourceSeq, (resourceGroup, timeTypeRole) => new { resourceGroup, timeTypeRole })
-                                            .Where(a => (a.resourceGroup.EmpNo == userRow.EmpNo))
+                                            .Where(a => userRow != null && (a.resourceGroup.EmpNo == userRow.EmpNo))
                                             .Select(a => new TimeTypeUserRole
                                             {
                                                 MobileTimeTypeRole = a.timeTypeRole,
@@ -475,7 +475,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
                 // a chosen time type is never paired with an unrelated group.
                 if ((!resourceGroupFound) && (taskTimeReport.TaskClocking.TimeTypeId == null))
                 {
-                    var resourceGroup = resourceGroups.Where(x => ((x.EmpNo == userRow.EmpNo) && (x.IsPrimaryParentResource == "TRUE"))).FirstOrDefault();
+                    var resourceGroup = resourceGroups.Where(x => (userRow != null && (x.EmpNo == userRow.EmpNo) && (x.IsPrimaryParentResource == "TRUE"))).FirstOrDefault();
                     if (resourceGroup != null)
                     {
                         taskTimeReport.ResourceGroup = resourceGroup;
