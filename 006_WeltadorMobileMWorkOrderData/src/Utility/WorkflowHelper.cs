@@ -258,7 +258,9 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
                     return ExecutionInstanceActionType.CustomerSignature;
                 case "ENGINEER_SIGNATURE":
                     return ExecutionInstanceActionType.EngineerSignature;
-                // Unrecognised codes, including "MEASUREMENTS", map to Unknown, so this mapping
+                case "MEASUREMENTS":
+                    return ExecutionInstanceActionType.Measures;
+                // Unrecognised codes map to Unknown, so this mapping
                 // and the reverse one below are not symmetric.
                 default:
                     return ExecutionInstanceActionType.Unknown;
