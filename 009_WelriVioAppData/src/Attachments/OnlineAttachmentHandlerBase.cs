@@ -117,9 +117,8 @@ namespace WelriVio.AppData.Attachments
                 EdmFile[] edmFiles = response.Result.Documents.Select(x => x.EdmFile).Where(x => x != null).ToArray();
                 DocReferenceObject[] docRefs = response.Result.Documents.Select(x => x.DocumentRevision).ToArray();
                 // An empty document list from the server is treated as "none remain". The else
-                // branch then deletes the cached references and their files for this record. This
-                // happens even when documents were not requested, so the local copies are cleared
-                // in that case too.
+                // branch then deletes the cached references and their files for this record, but
+                // only when documents were requested.
                 if (edmFiles.Length > 0 || docRefs.Length > 0)
                 {
                     List<RemoteRow> changed = new List<RemoteRow>();
@@ -137,7 +136,7 @@ namespace WelriVio.AppData.Attachments
 
                     FireDataChangeEvent(this._eventAggregator, changed);
                 }
-                else
+                else if (includeDocuments)
                 {
                     await WithDataContextAsync(ctx =>
                     {
@@ -165,7 +164,7 @@ namespace WelriVio.AppData.Attachments
                 MediaLibraryItem[] mediaItems = response.Result.Media.Select(x => x.MediaItem).ToArray();
                 MediaLibrary[] libaries = response.Result.Media.Select(x => x.Library).ToArray();
                 // This mirrors the document branch. An empty media list deletes the record's
-                // cached libraries and their items.
+                // cached libraries and their items, but only when media was requested.
                 if (mediaItems.Length > 0 || libaries.Length > 0)
                 {
                     List<RemoteRow> changed = new List<RemoteRow>();
@@ -185,7 +184,7 @@ namespace WelriVio.AppData.Attachments
 
                     FireDataChangeEvent(this._eventAggregator, changed);
                 }
-                else
+                else if (includeMedia)
                 {
                     await WithDataContextAsync(ctx =>
                     {
