@@ -169,8 +169,8 @@ namespace WelriVio.AppData.AttributeExpressions
                var operation = json.Properties().FirstOrDefault();
                if (operation != null)
                {
-                  // For both compare and logical operators this value is cast to an array of
-                  // exactly two operands.
+                  // For compare operators this value is cast to an array of exactly two operands;
+                  // logical operators take an array of two or more.
                   var operationArray = json[operation.Name];
 
                   if (_compareOperations.TryGetValue(operation.Name, out var compOperator))
@@ -246,18 +246,22 @@ namespace WelriVio.AppData.AttributeExpressions
          private AttributeExpression ConvertLogic(AttributeLogicalOperator op, JToken json)
          {
             var jArray = (JArray)json;
-            // Both operands are converted before combining; an operand that converts to null makes
+            // Operands are converted and folded left; an operand that converts to null makes
             // And/Or throw.
             var confLeft = ConvertJsonOperation((JObject)jArray[0]);
-            var confRight = ConvertJsonOperation((JObject)jArray[1]);
-            if (op == AttributeLogicalOperator.And)
+            for (int i = 1; i < jArray.Count; i++)
             {
-               return AttributeExpression.And(confLeft, confRight);
+               var confRight = ConvertJsonOperation((JObject)jArray[i]);
+               if (op == AttributeLogicalOperator.And)
+               {
+                  confLeft = AttributeExpression.And(confLeft, confRight);
+               }
+               else
+               {
+                  confLeft = AttributeExpression.Or(confLeft, confRight);
+               }
             }
-            else
-            {
-               return AttributeExpression.Or(confLeft, confRight);
-            }
+            return confLeft;
          }
 
          /// <summary>
