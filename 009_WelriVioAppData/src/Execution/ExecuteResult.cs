@@ -56,9 +56,9 @@ namespace WelriVio.AppData.Execution
         {
             if (Failed)
             {
-                // For Offline, Exception is null, so the thrown AggregateException has an inner
-                // null.
-                throw new AggregateException(Exception);
+                // For Offline, Exception is null, so the thrown AggregateException has no inner
+                // exception.
+                throw Exception != null ? new AggregateException(Exception) : new AggregateException();
             }
         }
 
