@@ -18,10 +18,11 @@ namespace WelriVio.AppData.Execution.Procedures.Functions.String
 			var stringIdex = parameters[2].GetInteger();
 			var stringRegexOptions = parameters[3].GetString();
 
-			// Unlike the three-argument form, no upper bound is checked here, so a start past the
-			// end is left to Regex.Matches.
+			// As in the three-argument form, a start past the end counts no matches.
 			if (!string.IsNullOrEmpty(matchToCount) && stringIdex.HasValue && stringIdex.Value >= 0L)
 			{
+				if (stringIdex.Value > stringToModify.Length)
+					return 0;
 				var regexOptions = StringToRegexOptions(stringRegexOptions);
 				Regex regEx = new Regex(matchToCount, regexOptions, TimeSpan.FromSeconds(10));
 				var matches = regEx.Matches(stringToModify, (int)stringIdex.Value);
