@@ -21,7 +21,7 @@ namespace WelriVio.AppData.Execution.Procedures.Functions.String
 			}
 
 			var stringIndex = parameters[2].GetInteger();
-			if (!stringIndex.HasValue || stringIndex.Value < 0L)
+			if (!stringIndex.HasValue || stringIndex.Value < 0L || stringIndex.Value > stringToModify.Length)
 			{
 				return null;
 			}
