@@ -21,6 +21,10 @@ namespace WelriVio.AppData.Execution.Procedures.Functions.String
 			}
 
 			string strFind = parameters[1].GetString();
+			if (string.IsNullOrEmpty(strFind))
+			{
+				return stringToModify;
+			}
 			string strReplace = parameters[2].GetString() ?? string.Empty;
 
 			return stringToModify.Replace(strFind, strReplace);
