@@ -34,6 +34,11 @@ namespace WelriVio.AppData.Execution.Procedures.Functions.String
 				return null;
 			}
 
+			if (startInd.Value > stringToModify.Length)
+			{
+				return string.Empty;
+			}
+
 			return stringToModify.Substring(startInd.Value - 1, endInd.Value - startInd.Value + 1);
 		}
 	}
