@@ -21,7 +21,7 @@ namespace WelriVio.AppData.Execution.Procedures.Functions.String
 			if (string.IsNullOrEmpty(stringToModify) || string.IsNullOrEmpty(delimiter))
 				return returnValue;
 
-			if(stringToModify.Contains(delimiter))
+			if(stringToModify.IndexOfAny(delimiter.ToCharArray()) >= 0)
 			{
 				// Each delimiter character is a separator on its own, not the whole string, and
 				// empty pieces are dropped.
