@@ -259,6 +259,7 @@ public sealed class ProcedureContext : ExecutionContext
         
         public void WithTransaction(Action action)
         {
+            var counterReleased = false;
             try
             {
                 // The counter goes up before the change set is created, so nested calls reuse the
@@ -271,8 +272,9 @@ public sealed class ProcedureContext : ExecutionContext
 
                 DbDataContext.ExecuteInTransaction(action);
                 TransactionCounter--;
+                counterReleased = true;
                 // Only the outermost level publishes changes and runs queued actions. An exception
-                // from a post action skips the reset below and leaves TransactionChangeSet set.
+                // from a post action skips the reset below; the catch then clears the pending state.
                 if (TransactionCounter == 0)
                 {
                     DataChangeSet.AddChangeSet(TransactionChangeSet);
@@ -286,7 +288,10 @@ public sealed class ProcedureContext : ExecutionContext
             {
                 // On failure only the outermost level throws away pending changes and queued
                 // actions; inner levels rethrow and let the outer level decide.
-                TransactionCounter--;
+                if (!counterReleased)
+                {
+                    TransactionCounter--;
+                }
                 if (TransactionCounter == 0)
                 {
                     TransactionChangeSet = null;
