@@ -30,7 +30,7 @@ namespace WelriVio.AppData.Expressions
         {
             // NewArrayInit needs every argument already typed DynamicValue; an argument of another
             // type makes this throw.
-            Expression argsArrayExpr = Expression.NewArrayInit(typeof(DynamicValue), exp.Arguments);
+            Expression argsArrayExpr = Expression.NewArrayInit(typeof(DynamicValue), this.Visit(exp.Arguments));
 
             return Expression.Call(CallMethodMethod, _methodRunnerParam, Expression.Constant(exp.MethodName), argsArrayExpr);
         }
