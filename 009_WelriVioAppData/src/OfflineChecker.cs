@@ -114,18 +114,23 @@ namespace WelriVio.AppData
             usedOnlineCall = false;
             if (elementContent.Arrange != null)
             {
-                // Nested arranged elements are handled first. The function lookup below can
-                // overwrite usedOnlineCall, so an online call found in a child can be lost when
-                // this element has its own function.
+                // Nested arranged elements are handled first. An online call found in a child
+                // is kept even when this element has its own function.
                 GatherEntitiesFromElements(dataSource, elementContent.Arrange, into, out usedOnlineCall);
             }
 
             string entityName = null;
             if (!string.IsNullOrEmpty(elementContent.DatasourceFunction))
             {
-                foreach (string entity in EntityFinder.FindInFunction(_metadata, dataSource.ProjectionName, elementContent.DatasourceFunction, out usedOnlineCall))
+                bool usedOnlineCallFn;
+                foreach (string entity in EntityFinder.FindInFunction(_metadata, dataSource.ProjectionName, elementContent.DatasourceFunction, out usedOnlineCallFn))
                 {
                     into.Add(entity);
+                }
+
+                if (usedOnlineCallFn)
+                {
+                    usedOnlineCall = true;
                 }
 
                 CpiFunction function = _metadata.FindFunction(dataSource.ProjectionName, elementContent.DatasourceFunction);
