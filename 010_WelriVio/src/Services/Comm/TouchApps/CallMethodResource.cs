@@ -111,19 +111,20 @@ namespace WelriVio.Services.Comm.TouchApps
                 if (!string.IsNullOrEmpty(EntitySetName))
                     resourceUrl += "\\" + EntitySetName;
 
-                // This rewrites PrimaryKeyString in place, so reading ResourceName twice changes
-                // the key again each time.
+                // This works on a copy of PrimaryKeyString, so reading ResourceName again gives
+                // the same key each time.
                 if (!string.IsNullOrEmpty(PrimaryKeyString))
                 {
+                    string keyString = PrimaryKeyString;
                     // Converts a client key like "A^B^" into "A,B": each '^' becomes a comma, the
                     // trailing separator is cut off, and the quotes are removed.
-                    PrimaryKeyString = PrimaryKeyString.Replace('^', ',');
-                    PrimaryKeyString = PrimaryKeyString.Remove(PrimaryKeyString.Length - 1);
-                    PrimaryKeyString = PrimaryKeyString.Replace("'", string.Empty);
-                    PrimaryKeyString = PrimaryKeyString.UnderscoreToCamelCase();
-                    PrimaryKeyString = RemoteNaming.ToServerColumnName(PrimaryKeyString);
-                    if (!string.IsNullOrEmpty(PrimaryKeyString))
-                        resourceUrl += $"({PrimaryKeyString})";
+                    keyString = keyString.Replace('^', ',');
+                    keyString = keyString.Remove(keyString.Length - 1);
+                    keyString = keyString.Replace("'", string.Empty);
+                    keyString = keyString.UnderscoreToCamelCase();
+                    keyString = RemoteNaming.ToServerColumnName(keyString);
+                    if (!string.IsNullOrEmpty(keyString))
+                        resourceUrl += $"({keyString})";
                 }
 
                 if (!string.IsNullOrEmpty(MethodName))
@@ -169,7 +170,7 @@ namespace WelriVio.Services.Comm.TouchApps
                 // null.
                 if (param == null || param.DataType != CpiDataType.Integer)
                 {
-                    val = $"'{item.Value}'";
+                    val = $"'{item.Value?.Replace("'", "''")}'";
                 }
 
                 if (param?.DataType == CpiDataType.Integer)

@@ -109,8 +109,8 @@ namespace WelriVio.Services.Comm.TouchApps
         }
 
         /// <summary>
-        /// Assigns the normalised key back into PrimaryKeyString, so reading ResourceName a second
-        /// time processes the key again.
+        /// Works on a copy of PrimaryKeyString, so reading ResourceName again gives the same key
+        /// each time.
         /// </summary>
         private string GetResourceUrl()
         {
@@ -121,16 +121,16 @@ namespace WelriVio.Services.Comm.TouchApps
             //Add primary keys.
             if (!string.IsNullOrEmpty(PrimaryKeyString))
             {
-                PrimaryKeyString = PrimaryKeyString.Replace("^", ",");
-                PrimaryKeyString = PrimaryKeyString.Remove(PrimaryKeyString.Length - 1);
+                string keyString = PrimaryKeyString.Replace("^", ",");
+                keyString = keyString.Remove(keyString.Length - 1);
 
-                PrimaryKeyString = PrimaryKeyString.UnderscoreToCamelCase();
-                PrimaryKeyString = Char.ToUpper(PrimaryKeyString[0]) + PrimaryKeyString.Substring(1);
+                keyString = keyString.UnderscoreToCamelCase();
+                keyString = Char.ToUpper(keyString[0]) + keyString.Substring(1);
 
                 //If no key, perform update on entity or function
-                if (!string.IsNullOrEmpty(PrimaryKeyString))
+                if (!string.IsNullOrEmpty(keyString))
                 {
-                    url = url + "(" + PrimaryKeyString + ")";
+                    url = url + "(" + keyString + ")";
                 }
             }
             return url;
