@@ -279,7 +279,7 @@ namespace WelriVio.Services.Comm.TouchApps
             // has not changed since it was read.
             var result = (ExecuteResult) await _comms.PostCustomResourceAsync(resource, cancelToken: cancelToken, etag: row.ETag);
             if (!result.Failed)
-               FireDataChangeEventForCall(ActionInfo.Get(_metadata, entityName, name));
+               FireDataChangeEventForCall(ActionInfo.Get(_metadata, projectionName, entityName, name));
 
             return result;
          });
