@@ -50,6 +50,7 @@ namespace WelriVio.Database
                 // A transaction that was created but failed to start is disposed before
                 // rethrowing. If NewTransaction itself threw, there is nothing to dispose.
                 transaction?.Dispose();
+                Interlocked.Exchange(ref m_transactionDepth, TRANSACTION_INACTIVE);
                 throw;
             }
 
