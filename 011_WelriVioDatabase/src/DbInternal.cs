@@ -47,7 +47,7 @@ namespace WelriVio.Database
 
             // We need to do an update + conditional insert when upserting.
             // Upsert cannot be used when iserting with identity.
-            var useUpsert = builder.SupportsUpsert;
+            var useUpsert = builder.SupportsUpsert && string.IsNullOrEmpty(spec.IdentityColumn);
             if (!useUpsert)
             {
                 // A null update sends the spec straight to the insert.
