@@ -459,9 +459,9 @@ namespace WelriVio.Database
                 SetParameterValues(row, ColumnChoice.Keys, false);
             }
 
-            // The direct cast to long assumes the provider returns COUNT as a 64-bit integer. Any
-            // other boxed numeric type throws InvalidCastException.
-            return (((long) Command.ExecuteScalar()) > 0);
+            // The count is converted to long, so providers that return COUNT as any integer type
+            // are accepted.
+            return (ObjectConverter.ToLong(Command.ExecuteScalar()) > 0);
         }
 
         #endregion Public Methods
