@@ -50,7 +50,7 @@ namespace WelriVio.Database
 		{
 			// The exchange marks the commit as begun before DoCommit runs; a transaction already
 			// done is not committed again.
-			if (Interlocked.Exchange(ref m_status, TRANSACTION_START_COMMIT) != TRANSACTION_DONE)
+			if (Interlocked.CompareExchange(ref m_status, TRANSACTION_START_COMMIT, TRANSACTION_STARTED) == TRANSACTION_STARTED)
 			{
 				try
 				{
