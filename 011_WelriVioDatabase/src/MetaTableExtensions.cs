@@ -82,7 +82,7 @@ namespace WelriVio.Database
 
             // Row types that only have parameterised constructors are assumed to take the table
             // name as their single argument.
-            if (table.RowType.GetTypeInfo().DeclaredConstructors.All(x => x.GetParameters().Length > 0))
+            if (table.RowType.GetTypeInfo().DeclaredConstructors.Where(x => !x.IsStatic).All(x => x.GetParameters().Length > 0))
             {
                 return Activator.CreateInstance(table.RowType, table.TableName);
             }
@@ -102,7 +102,7 @@ namespace WelriVio.Database
                 throw new ArgumentNullException(nameof(table));
             }
 
-            var ctors = table.RowType.GetTypeInfo().DeclaredConstructors;
+            var ctors = table.RowType.GetTypeInfo().DeclaredConstructors.Where(x => !x.IsStatic);
 
             if (ctors.All(x => x.GetParameters().Length > 0))
             {
