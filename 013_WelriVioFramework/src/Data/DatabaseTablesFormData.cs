@@ -40,10 +40,11 @@ namespace WelriVio.Framework.Data
         private readonly EventHandler<ValueChangedEventArgs> _columnsSelectionChangedEventHandler;
         private readonly EventHandler<ValueChangedEventArgs> _filterByColumnChangedEventHandler;
         /// <summary>
-        /// The last filter text; GetRowAtPosition applies it to AllColumns so row positions match
-        /// the filtered list shown to the user.
+        /// The last filter text; GetRowAtPosition applies it to ColumnsToDisplay so row positions
+        /// match the filtered list shown to the user.
         /// </summary>
         private string _filterQuery;
+        private int _loadVersion;
         
         //Implemented fields
         public IEnumerable<SelectableItem<IMetaDataMember>> SelectableColumnMeta
@@ -306,7 +307,7 @@ namespace WelriVio.Framework.Data
             comboMultiSelectField = comboMultiSelectField ?? _columnsComboMultiSelectField;
             
             ClearPreviousData();
-            
+            var loadVersion = ++_loadVersion;
             
             var selectedColumns = comboMultiSelectField?.Value as IEnumerable;
             
@@ -319,17 +320,21 @@ namespace WelriVio.Framework.Data
                 return;
             }
             
-            // The rows are read on a worker thread, and ColumnsToDisplay and AllColumns are filled
-            // from there.
+            // The rows are read on a worker thread into local lists, which are copied into
+            // ColumnsToDisplay and AllColumns after the await.
+            var table = _selectedTable;
+            var dataMembers = _selectedTableDataMembers;
+            var displayRows = new List<SortedDictionary<string, string>>();
+            var allRows = new List<Dictionary<string, string>>();
             var loadColumnDataTask = Task.Run(() =>
             {
-                foreach (var item in _selectedTable)
+                foreach (var item in table)
                 {
                     if (item != null)
                     {
                         var selectedColumnSortedDict = new SortedDictionary<string, string>();
                         var allColumnDict = new Dictionary<string, string>();
-                        foreach (var x in _selectedTableDataMembers)
+                        foreach (var x in dataMembers)
                         {
                             // Null values are stored as the text "null", so the keyword search can
                             // match it.
@@ -349,18 +354,26 @@ namespace WelriVio.Framework.Data
                         // lists keep the same order.
                         if (selectedColumnSortedDict.Any())
                         {
-                            ColumnsToDisplay.Add(selectedColumnSortedDict);
-                            AllColumns.Add(allColumnDict);
+                            displayRows.Add(selectedColumnSortedDict);
+                            allRows.Add(allColumnDict);
                         }
                         else if (allColumnDict.Any())
                         {
-                            AllColumns.Add(allColumnDict);
+                            allRows.Add(allColumnDict);
                         }
                     }
                 }
             });
             
             await loadColumnDataTask;
+            
+            if (loadVersion != _loadVersion)
+            {
+                return;
+            }
+            
+            ColumnsToDisplay.AddRange(displayRows);
+            AllColumns.AddRange(allRows);
             
             if (loadColumnDataTask.IsCompleted && !loadColumnDataTask.IsFaulted)
             {
@@ -373,6 +386,7 @@ namespace WelriVio.Framework.Data
         private void ResetForm()
         {
             ColumnsSelectedCount = 0;
+            _loadVersion++;
             AllColumns.Clear();
             ColumnsToDisplay.Clear();
             DisplayNoDataMessage(false);
@@ -422,7 +436,9 @@ namespace WelriVio.Framework.Data
             Dictionary<string, string> rowData = null;
             if (!string.IsNullOrEmpty(FilterQuery))
             {
-                var data = AllColumns.Where(item => item.Any(i => i.Value.ToLower().Contains(FilterQuery.ToLower())))
+                var data = ColumnsToDisplay.Select((item, index) => new { item, index })
+                    .Where(x => x.item.Any(i => i.Value.ToLower().Contains(FilterQuery.ToLower())))
+                    .Select(x => AllColumns[x.index])
                     .ToList()[position];
                 return data;
             }
