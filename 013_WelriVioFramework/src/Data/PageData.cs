@@ -224,7 +224,7 @@ namespace WelriVio.Framework.Data
         {
             // Snapshot of the values so a view-data added while awaiting does not break the
             // enumeration; records are awaited one after another.
-            foreach (var viewData in _viewDatas.Values.ToArray())
+            foreach (var viewData in _viewDatas.Values.Where(x => x.Record != null).ToArray())
                 await viewData.Record.BackgroundTasks.WaitForCompletion();
 
             // Page-level tasks are awaited last, after every record's tasks have completed.
