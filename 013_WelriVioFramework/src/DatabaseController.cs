@@ -194,6 +194,8 @@ namespace WelriVio.Framework
 
 			if (!keepLoggedIn)
 				this.Disconnect();
+			else
+				this.ReloadMetaModel();
 
 			return true;
 		}
