@@ -61,7 +61,7 @@ namespace WelriVio.Framework.Profiles
       var table = context.GetTable<RoamingProfileValue>();
 
       // The setting is replaced by delete plus insert. The inserted row is always an owner row.
-      var existingValue = table.FirstOrDefault(x => x.ProfileSection == path && x.ProfileEntry == name);
+      var existingValue = table.FirstOrDefault(x => x.ProfileSection == path && x.ProfileEntry == name && x.Owner);
       if (existingValue != null) table.DeleteOnSubmit(existingValue);
 
       var newValue = new RoamingProfileValue();
