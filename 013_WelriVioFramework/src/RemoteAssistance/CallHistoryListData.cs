@@ -55,8 +55,7 @@ namespace WelriVio.Framework.RemoteAssistance
             // Cleared before paging so that Items.Count can serve as the offset of the next page.
             Items.Clear();
 
-            // Stops on an empty page, a failed request, or a result with null Records on the
-            // following request attempt; a null Records result does not end the loop by itself.
+            // Stops on an empty page, a failed request, or a result with null Records.
             while (true)
             {
                 try
@@ -94,6 +93,10 @@ namespace WelriVio.Framework.RemoteAssistance
                             {
                                 break /*while*/;
                             }
+                        }
+                        else
+                        {
+                            break /*while*/;
                         }
                     }
                 }
