@@ -167,9 +167,9 @@ namespace WelriVio.Framework
 				this.IdentityProvider = new IdentityProvider(_settings.Get(TouchAppAccount.IpiSettingsName));
 				this.PinAuthentication = _settings.GetBoolean(TouchAppAccount.PinAuthenticationSettingsName, false);
 
-				// A missing device id reads as -1 and is stored as 0.
+				// A missing device id reads as -1 and is cleared.
 				if (this.DeviceId == -1)
-					this.DeviceId = 0;
+					this.DeviceId = null;
 
 				var pushRegistrationSettings = _settings.GetSubGroup(PushRegistrationSettingsName);
 				this.PushRegistration = PushRegistration.Load(pushRegistrationSettings);

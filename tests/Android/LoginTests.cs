@@ -77,13 +77,13 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
     /// <summary>
     /// An account activated on an earlier start (the device id the server gave is in the settings),
     /// with its database on the device and "secret" as its password; the app object is the
-    /// Resolver's handler, as in the app.
+    /// Resolver's handler, as in the app. A null device id leaves none in the settings.
     /// </summary>
     internal sealed class OfflineAccount : System.IDisposable
     {
         private readonly int _id;
 
-        public OfflineAccount(AndroidSession device, int id)
+        public OfflineAccount(AndroidSession device, int id, string deviceId = "42")
         {
             _id = id;
             var settings = new InMemorySettings();
@@ -94,7 +94,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
             stored.Set("ServiceUrl", "http://localhost:9");
             stored.Set("SystemId", "SYS1");
             stored.Set("UserName", "ALAIN");
-            stored.Set("DeviceId", "42");
+            stored.Set("DeviceId", deviceId);
             Db = new TestDatabaseController();
             Db.DeleteDatabase(id);
             Db.CreateDatabaseForUser(id, "ALAIN", "secret");
@@ -152,6 +152,19 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
             AndroidTestHost.Await(() => account.App.LogoutAsync());
             Assert.Null(account.App.CurrentSession);
             Assert.Null(account.App.CurrentAccount);
+            AndroidTestHost.AssertNoCrash();
+        }
+
+        /// <summary>Job 1 on a later start of a device whose id was taken back (its database stays): the login screen connects again, it does not log in.</summary>
+        [Fact]
+        public void AnAccountWithoutADeviceIdIsNotLoggedInTo()
+        {
+            using var device = AndroidTestHost.Start();
+            using var account = new OfflineAccount(device, 7321, deviceId: null);
+
+            AndroidTestHost.Launch<Login>();
+            Assert.False(account.App.Accounts.Single().IsActivated);
+            Assert.Equal(WelriVio.Framework.Properties.Resources.Connect, ((Button)Driver.Find("Proceed")).Text);
             AndroidTestHost.AssertNoCrash();
         }
 
