@@ -86,7 +86,7 @@ namespace WelriVio.Framework.UI.Attachments
 
         private void PageData_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(PageData.HasChanges))
+            if (e.PropertyName == nameof(PageData.HasChanges) && ViewData?.Record != null)
             {
                 UpdateIsEnabled();
             }
