@@ -183,6 +183,7 @@ namespace WelriVio.Framework.UI.Charts
                     // reaches the view only after the next load.
                     chart.ChartHeight = ChartHeight;
                     chart.AxisLabels = CreateAxisLabels();
+                    chart.IsFullscreen = DisplayState == ElementDisplayState.FullScreen;
 
                     LineChartModel = chart;
                 }
@@ -293,7 +294,7 @@ namespace WelriVio.Framework.UI.Charts
         protected override void OnDisplayStateChanged()
         {
             // The header is hidden while in full screen. IsFullscreen is pushed into an existing
-            // model, because a model loaded later starts from its own default.
+            // model; a model loaded later takes the flag from DisplayState at load time.
             FullscreenButtonText = DisplayState == ElementDisplayState.FullScreen ? Strings.ExitFullscreen : Strings.Fullscreen;
             HasHeader = DisplayState == ElementDisplayState.Normal;
             if (LineChartModel != null)
