@@ -231,6 +231,7 @@ namespace WelriVio.Framework.UI.Commands
                 {
                     if (ViewData != null)
                     {
+                        command.PageData = null;
                         command.ViewData = ViewData;
                     }
                     else
@@ -243,6 +244,7 @@ namespace WelriVio.Framework.UI.Commands
                 {
                     if (ViewData != null)
                     {
+                        AttachmentCommand.PageData = null;
                         AttachmentCommand.ViewData = ViewData;
                     }
                     else
