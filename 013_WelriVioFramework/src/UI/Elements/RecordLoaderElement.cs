@@ -96,7 +96,7 @@ namespace WelriVio.Framework.UI.Elements
 
             // If the loader name is null, it's possible 
             // OnInitialize hasn't been called yet. Ignore the call
-            var newViewData = _cpiRecordLoader.Name == null ? null : PageData.GetViewData(_cpiRecordLoader.Name);
+            var newViewData = _cpiRecordLoader?.Name == null ? null : PageData.GetViewData(_cpiRecordLoader.Name);
 
             // If it hasn't changed, just return
             if (newViewData == oldViewData)
