@@ -130,9 +130,9 @@ namespace WelriVio.Framework.UI.Elements.Selectors
                 ExecuteBackgroundTask(GetFileExtensions());
         }
 
-        private void Field_ValueChanged(object sender, ValueChangedEventArgs e)
+        private async void Field_ValueChanged(object sender, ValueChangedEventArgs e)
         {
-            UpdateState();
+            await UpdateState();
 
             if (_cpiFileSelector?.OnFileSelectCommand != null)
             {
