@@ -27,6 +27,7 @@ namespace WelriVio.Framework.UI.Images
     private CpiImageViewer _cpiImageViewer;
     private ObjPrimaryKey _objPrimaryKey;
     private bool _hasItems;
+    private int _loadVersion;
 
     #endregion Fields
 
@@ -149,6 +150,7 @@ namespace WelriVio.Framework.UI.Images
         HasItems = false;
         // Clearing before starting the loads keeps items from a previous record out of the list;
         // both loaders then append to the same collection.
+        _loadVersion++;
         Items.Clear();
 
         // Documents and media load as separate background tasks, so their items can arrive
@@ -168,6 +170,7 @@ namespace WelriVio.Framework.UI.Images
       {
         try
         {
+          var version = _loadVersion;
           var media = await _mediaHandler.GetMediaAsync(ViewData?.Record?.EntityName, _objPrimaryKey.ToKeyRef());
 
           foreach (var mediaInfo in media)
@@ -178,7 +181,7 @@ namespace WelriVio.Framework.UI.Images
               var localFile = await _mediaHandler.GetLocalFileForMediaAsync(mediaInfo.MediaItem);
 
               // Attachments with no local file are not listed.
-              if (await localFile.ExistsAsync())
+              if (await localFile.ExistsAsync() && version == _loadVersion)
               {
                 var pickedFile = new PickedFile
                 {
@@ -209,6 +212,7 @@ namespace WelriVio.Framework.UI.Images
       {
         try
         {
+          var version = _loadVersion;
           var documents = await _documentHandler.GetDocumentInfosAsync(ViewData?.Record?.EntityName, _objPrimaryKey.ToKeyRef());
 
           foreach (var documentInfo in documents)
@@ -217,7 +221,7 @@ namespace WelriVio.Framework.UI.Images
             {
               var localFile = await _documentHandler.GetLocalFileForDocumentAsync(documentInfo.EdmFile);
 
-              if (await localFile.ExistsAsync())
+              if (await localFile.ExistsAsync() && version == _loadVersion)
               {
                 var pickedFile = new PickedFile
                 {
