@@ -29,7 +29,7 @@ namespace WelriVio.UI.Services
 
         public new T SelectedItem
         {
-            get { return (T)base.SelectedItem; }
+            get { return base.SelectedItem == null ? default(T) : (T)base.SelectedItem; }
             set { base.SelectedItem = value; }
         }
 
@@ -39,13 +39,13 @@ namespace WelriVio.UI.Services
             // was set.
             get => base.GroupSelector == null ? null : new Func<T, string>(x => base.GroupSelector(x));
             // Items that are not a T get a null group instead of reaching the typed selector.
-            set => base.GroupSelector = x => x is T y ? value(y) : null;
+            set => base.GroupSelector = value == null ? null : new Func<object, string>(x => x is T y ? value(y) : null);
         }
 
         public new Func<LookupQuery, IDataLoader<T>> DataProvider
         {
             get => base.DataProvider == null ? null : new Func<LookupQuery, IDataLoader<T>>(x => (IDataLoader<T>)base.DataProvider(x));
-            set => base.DataProvider = query => value(query);
+            set => base.DataProvider = value == null ? null : new Func<LookupQuery, IDataLoader>(query => value(query));
         }
 
         public new Predicate<T> SelectedItemPredicate

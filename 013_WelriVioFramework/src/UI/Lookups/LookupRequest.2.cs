@@ -35,7 +35,7 @@ namespace WelriVio.Framework.UI.Lookups
 
         public new T SelectedItem
         {
-            get => (T)base.SelectedItem;
+            get => base.SelectedItem == null ? default(T) : (T)base.SelectedItem;
             set => base.SelectedItem = value;
         }
 
@@ -44,13 +44,13 @@ namespace WelriVio.Framework.UI.Lookups
             get => base.GroupSelector == null ? null : (x => base.GroupSelector(x));
             // The base selector is handed objects; anything that is not a T is given a null group
             // rather than reaching the typed selector.
-            set => base.GroupSelector = x => x is T v ? value(v) : null;
+            set { if (value == null) base.GroupSelector = null; else base.GroupSelector = x => x is T v ? value(v) : null; }
         }
 
         public new Func<LookupQuery, IDataLoader<T>> DataProvider
         {
             get => base.DataProvider == null ? null : x => (IDataLoader<T>)base.DataProvider(x);
-            set => base.DataProvider = query => value(query);
+            set { if (value == null) base.DataProvider = null; else base.DataProvider = query => value(query); }
         }
 
         public new Predicate<T> SelectedItemPredicate
