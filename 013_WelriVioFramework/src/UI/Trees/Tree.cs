@@ -61,14 +61,20 @@ namespace WelriVio.Framework.UI.Trees
             if (!LoadMoreLock)
             {
                 LoadMoreLock = true;
-                using (LoadingState.BeginUpdating())
+                try
                 {
-                    result = await _rootNode.LoadChildren(PageSize);
+                    using (LoadingState.BeginUpdating())
+                    {
+                        result = await _rootNode.LoadChildren(PageSize);
+                    }
+                    // The event fires and the lock is released only after the load ends; if
+                    // LoadChildren throws, the lock is still released.
+                    LoadedMoreItems?.Invoke(this, EventArgs.Empty);
                 }
-                // The event fires and the lock is released only after the load ends; if
-                // LoadChildren throws, the lock stays set.
-                LoadedMoreItems?.Invoke(this, EventArgs.Empty);
-                LoadMoreLock = false;
+                finally
+                {
+                    LoadMoreLock = false;
+                }
             }
             return result;
         }
