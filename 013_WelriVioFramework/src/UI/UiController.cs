@@ -88,7 +88,7 @@ namespace WelriVio.Framework.UI
       SummaryDef summaryDef;
       var key = Tuple.Create(type, layoutName);
 
-      if (_summaryDefCache.TryGetValue(key, out summaryDef))
+      if (_summaryDefCache.TryGetValue(key, out summaryDef) && summaryDef != null)
       {
         var desiredVariant = GetSummaryDefLayoutVariant(desiredOrientation);
 
