@@ -49,10 +49,10 @@ public static class SyncFusionPickerHelper
 			selectedCollection.Add(DateTime.Now.Date.Year.ToString());
 		}
 
-		// Hour and minute are not zero-padded here, unlike the column values, so 9:05 gives "9"
-		// and "5" while the columns hold "09" and "05".
-		selectedCollection.Add(DateTime.Now.Hour.ToString());
-		selectedCollection.Add(DateTime.Now.Minute.ToString());
+		// Hour and minute are zero-padded to two digits like the column values, so 9:05 gives "09"
+		// and "05".
+		selectedCollection.Add(DateTime.Now.Hour.ToString("00"));
+		selectedCollection.Add(DateTime.Now.Minute.ToString("00"));
 		return selectedCollection;
 	}
 
@@ -64,16 +64,19 @@ public static class SyncFusionPickerHelper
 	public static ObservableCollection<string> GetHeaders(SyncFusionPickerType pickerType)
 	{
 		var headerValues = new ObservableCollection<string>();
-		// Month, day and year headers are added only for DateTime, so a Date picker still gets
-		// hour and minute headers with no date headers.
-		if (pickerType == SyncFusionPickerType.DateTime)
+		// Month, day and year headers are added for Date and DateTime, hour and minute for Time and
+		// DateTime, so they line up with the columns.
+		if (pickerType == SyncFusionPickerType.Date || pickerType == SyncFusionPickerType.DateTime)
 		{
 			headerValues.Add(Strings.Month);
 			headerValues.Add(Strings.Day);
 			headerValues.Add(Strings.Year);
 		}
-		headerValues.Add(Strings.Hour);
-		headerValues.Add(Strings.Minute);
+		if (pickerType != SyncFusionPickerType.Date)
+		{
+			headerValues.Add(Strings.Hour);
+			headerValues.Add(Strings.Minute);
+		}
 
 		return headerValues;
 	}
