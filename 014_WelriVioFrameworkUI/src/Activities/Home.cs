@@ -96,6 +96,11 @@ namespace WelriVio.Framework.UI.Activities
         {
             // Position comes from the holder's AdapterPosition. It is -1 if the tile was clicked
             // while no longer bound, which is outside the list.
+            if (e.Position < 0)
+            {
+                return;
+            }
+
             _homePageItems.DashboardItems[e.Position].NavigateToAsync(_navigator);
         }
 
