@@ -46,9 +46,9 @@ namespace WelriVio.Framework.UI.Adapters
          tvColumnName.Text = columnName;
          tvColumnValue.Text = columnValue;
 
-         // Inserts before the last existing child, so after the first row each new row lands ahead
-         // of the final one; an empty table inserts at 0.
-         var index = ContainerLayout.ChildCount - 1;
+         // Inserts after the last existing child, so rows keep their insertion order; an empty
+         // table inserts at 0.
+         var index = ContainerLayout.ChildCount;
 
          if (index < 0)
          {
