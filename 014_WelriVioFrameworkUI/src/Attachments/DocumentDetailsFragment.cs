@@ -38,7 +38,10 @@ namespace WelriVio.Framework.UI.Attachments
         {
             if (e.PropertyName == nameof(FormData.FormTitleText))
             {
-                Activity.Title = FormData.FormTitleText;
+                if (Activity != null)
+                {
+                    Activity.Title = FormData.FormTitleText;
+                }
             }
         }
 
@@ -87,8 +90,11 @@ namespace WelriVio.Framework.UI.Attachments
             if (!_hasLoaded || args.NavigationMode == WelriVio.UI.Navigation.NavigationMode.New)
             {
                 var param = NavigationParameter.FromNavigationParameter<DocumentNavParam>(args.Parameter);
-                // With null FormData the conditional yields a null task, and awaiting it throws.
-                await FormData?.Load(param);
+                // With null FormData there is nothing to load.
+                if (FormData != null)
+                {
+                    await FormData.Load(param);
+                }
             }
             _hasLoaded = true;
         }
