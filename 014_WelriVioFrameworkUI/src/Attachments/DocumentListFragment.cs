@@ -47,7 +47,7 @@ namespace WelriVio.Framework.UI.Attachments
             if (e.PropertyName == nameof(PageBase.Title))
             {
                 // Activity is null while detached, and this event can arrive then.
-                Activity.Title = _page?.Title;
+                if (Activity != null) Activity.Title = _page?.Title;
             }
         }
 
