@@ -33,7 +33,7 @@ namespace WelriVio.Framework.UI.Attachments
 
         private void FormData_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(FormData.FormTitleText))
+            if (e.PropertyName == nameof(FormData.FormTitleText) && Activity != null)
             {
                 Activity.Title = FormData.FormTitleText;
             }
@@ -83,8 +83,11 @@ namespace WelriVio.Framework.UI.Attachments
             if (!_hasLoaded || args.NavigationMode == WelriVio.UI.Navigation.NavigationMode.New)
             {
                 var param = NavigationParameter.FromNavigationParameter<MediaNavParam>(args.Parameter);
-                // The null-conditional await throws when FormData is null.
-                await FormData?.Load(param);
+                // Skipped when FormData is null.
+                if (FormData != null)
+                {
+                    await FormData.Load(param);
+                }
             }
             _hasLoaded = true;
         }
