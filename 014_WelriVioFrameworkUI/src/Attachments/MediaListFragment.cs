@@ -45,7 +45,7 @@ namespace WelriVio.Framework.UI.Attachments
         private void Page_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Activity can be null between detach and destroy.
-            if (e.PropertyName == nameof(PageBase.Title))
+            if (e.PropertyName == nameof(PageBase.Title) && Activity != null)
             {
                 Activity.Title = _page?.Title;
             }
