@@ -60,11 +60,11 @@ namespace WelriVio.Framework.UI.Cards
                 card.CardData = null;
             }
 
-            _cardDef = GetCardDefForItem(item);
+            var cardDef = GetCardDefForItem(item);
 
-            // Records that are not list element items leave the card without data.
-            card.CardData = item as ListElementItem;
-            card.CardDef = _cardDef;
+            // Card items that are not list element items leave the card without data.
+            card.CardData = GetCardItemForItem(item) as ListElementItem;
+            card.CardDef = cardDef;
             
             return card;
         }
