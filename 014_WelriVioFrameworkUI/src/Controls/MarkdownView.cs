@@ -120,11 +120,13 @@ public partial class MarkdownView : FrameLayout
 
     private void UpdateView()
     {
-        // Blank text clears only the TextView and returns; views already added, such as the
-        // WebView, and the background stay as they were.
+        // Blank text clears the TextView, removes any child views, such as the WebView, and the
+        // background, and returns.
         if (string.IsNullOrWhiteSpace(_markdownData?.Text))
         {
             _text.TextFormatted = null;
+            RemoveAllViews();
+            Background = null;
             return;
         }
 
