@@ -20,7 +20,7 @@ namespace WelriVio.Framework.UI.Activities
 
         protected virtual int? AppIcon => null;
 
-        protected virtual string AppName => ApplicationInfo.Name;
+        protected virtual string AppName => ApplicationInfo.LoadLabel(PackageManager);
 
         protected virtual string ProtocolVersion => UiResources.ProtocolVersionNumber;
 

@@ -96,7 +96,7 @@ public class NavigationMenu : INavigationMenu
     {
         PackageInfo info = headerView.Context.PackageManager.GetPackageInfo(headerView.Context.PackageName, 0);
 
-        headerView.FindViewById<TextView>(Resource.Id.header_app_name).Text = headerView.Context.ApplicationInfo.Name;
+        headerView.FindViewById<TextView>(Resource.Id.header_app_name).Text = headerView.Context.ApplicationInfo.LoadLabel(headerView.Context.PackageManager);
         headerView.FindViewById<TextView>(Resource.Id.header_app_version).Text = info.VersionName;
 
         var imageView = headerView.FindViewById<UmaImageView>(Resource.Id.header_icon);

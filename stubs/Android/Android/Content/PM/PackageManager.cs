@@ -73,6 +73,7 @@ namespace Android.Content.PM
 	{
 		internal static readonly ApplicationInfo Instance = new ApplicationInfo();
 		public string Name => StandIn.Device.App?.GetType().FullName;
+		public string LoadLabel(PackageManager pm) => StandIn.ResourceTable.ApplicationLabel;
 	}
 
 	public class ResolveInfo : Java.Lang.Object
