@@ -158,8 +158,8 @@ namespace WelriVio.Framework.UI.Elements
                     _elementParent.Visibility = Element.IsCollapsed ? ViewStates.Gone : ViewStates.Visible;
                     // A collapsed block with a header stays visible so the header can be used to
                     // expand it; without a header nothing would show, so the container is hidden.
-                    // This runs after IsVisible and can override it.
-                    Visibility = Element.IsCollapsed && !Element.HasHeader ? ViewStates.Gone : ViewStates.Visible;
+                    // An element whose IsVisible is false stays hidden either way.
+                    Visibility = !Element.IsVisible || (Element.IsCollapsed && !Element.HasHeader) ? ViewStates.Gone : ViewStates.Visible;
                     break;
                 
                 case "HasHeader":
