@@ -54,8 +54,9 @@ namespace WelriVio.Framework.UI.Elements.ImageViewers
     public override void OnViewAttachedToWindow(Java.Lang.Object holder)
     {
       base.OnViewAttachedToWindow(holder);
-      // The subscription follows item views, not the adapter, so the same handler can be added
-      // once per attached view.
+      // The subscription follows item views, not the adapter; removing first keeps the handler
+      // added at most once.
+      _imageViewerElement.Items.CollectionChanged -= Items_CollectionChanged;
       _imageViewerElement.Items.CollectionChanged += Items_CollectionChanged;
     }
 
@@ -130,8 +131,10 @@ namespace WelriVio.Framework.UI.Elements.ImageViewers
     /// </summary>
     private async void ImageViewer_Click(object sender, int position)
     {
-      // Looks up the item at click time, so the position must still be valid in Items when the tap
-      // arrives.
+      // Looks up the item at click time; a cell tapped while no longer bound reports -1, which is
+      // outside Items.
+      if (position < 0)
+        return;
       ImageViewerItem item = Items[position];
       await _imageViewerElement?.OpenItemAsync(item);
     }
