@@ -59,6 +59,13 @@ namespace WelriVio.Framework.UI.Elements.ImageViewers
     {
       base.OnAttachedToWindow();
       _imageViewerElement.PropertyChanged += ImageViewerElement_PropertyChanged;
+      if (!_itemsPopulatedLayoutAdded && !_noItemsLayoutAdded)
+      {
+        if (_imageViewerElement.HasItems)
+          AddItemsPopulatedLayout();
+        else
+          AddNoItemsLayout();
+      }
     }
 
     private void AddItemsPopulatedLayout()
@@ -202,8 +209,7 @@ namespace WelriVio.Framework.UI.Elements.ImageViewers
       // becomes 0 when no strip exists.
       _imageViewerElement.CurrentPosition = _imageViewerRecyclerView?.CurrentPosition ?? 0;
       _imageViewerElement.PropertyChanged -= ImageViewerElement_PropertyChanged;
-      // Both layouts are torn down; building happens again only through the constructor or a
-      // HasItems change.
+      // Both layouts are torn down; attaching again rebuilds the one that HasItems calls for.
       RemoveItemsPopulatedLayout();
       RemoveNoItemsLayout();
       base.OnDetachedFromWindow();
