@@ -25,6 +25,7 @@ namespace WelriVio.Framework.UI.Elements.ImageViewers
 		private TextView _imageTitleTextView;
 		private ImageView _imageView;
 		private bool _imageLoaded;
+		private int _loadVersion;
 		private ILogger _logger;
 
 		public ImageViewerItem ImageViewerItem { get; set; }
@@ -75,7 +76,15 @@ namespace WelriVio.Framework.UI.Elements.ImageViewers
 				{
 					// A width of 0 is passed with the fixed height, so only the height bounds the
 					// scaled bitmap.
+					var version = _loadVersion;
 					var bitmap = await ImageHelper.LoadScaledDownBitmapForDisplayAsync(ImageViewerItem.PickedFile, 0, _height);
+
+					if (version != _loadVersion)
+					{
+						if (bitmap != null)
+							ImageHelper.DisposeBitmap(ref bitmap);
+						return;
+					}
 
 					if (bitmap != null)
 					{
@@ -144,6 +153,7 @@ namespace WelriVio.Framework.UI.Elements.ImageViewers
 			}
 			_imageView.SetImageBitmap(default);
 			_imageLoaded = false;
+			_loadVersion++;
 		}
 
 		protected override void Dispose(bool disposing)
