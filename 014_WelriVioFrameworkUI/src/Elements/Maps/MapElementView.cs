@@ -126,7 +126,7 @@ public class MapElementView : LinearLayout, INativeMapElement
         firstCardPanelRow.AddView(_cardPanelCloseButton);
         
         _cardPanelBackButton = new ImageButton(_context);
-        _cardPanelBackButton.LayoutParameters = new LinearLayout.LayoutParams(barHeight, LayoutParams.MatchParent, 1f);
+        _cardPanelBackButton.LayoutParameters = new LinearLayout.LayoutParams(barHeight, LayoutParams.MatchParent);
         _cardPanelBackButton.SetBackgroundColor(Color.Transparent);
         _cardPanelBackButton.SetImageDrawable(new UmaImageView(_context, IconUtils.CaretLeft, UmaColors.WeltadorGrayDark.ToUIColor()).ToDrawable(32, 32));
         _cardPanelBackButton.Click += BackCardPanelButtonClick;
@@ -137,7 +137,7 @@ public class MapElementView : LinearLayout, INativeMapElement
         secondCardPanelRow.AddView(_cardPanel);
         
         _cardPanelForwardButton = new ImageButton(_context);
-        _cardPanelForwardButton.LayoutParameters = new LinearLayout.LayoutParams(barHeight, LayoutParams.MatchParent, 1f);
+        _cardPanelForwardButton.LayoutParameters = new LinearLayout.LayoutParams(barHeight, LayoutParams.MatchParent);
         _cardPanelForwardButton.SetBackgroundColor(Color.Transparent);
         _cardPanelForwardButton.SetImageDrawable(new UmaImageView(_context, IconUtils.CaretRight, UmaColors.WeltadorGrayDark.ToUIColor()).ToDrawable(32, 32));
         _cardPanelForwardButton.Click += ForwardCardPanelButtonClick;
