@@ -41,6 +41,7 @@ namespace WelriVio.Framework.UI.Elements.Markdown
         {
             base.OnAttachedToWindow();
             _element.PropertyChanged += Element_PropertyChanged;
+            MarkdownData = _element.Markdown;
         }
 
         protected override void OnDetachedFromWindow()
