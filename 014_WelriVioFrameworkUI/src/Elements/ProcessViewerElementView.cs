@@ -171,11 +171,13 @@ namespace WelriVio.Framework.UI.Elements
         }
 
         /// <summary>
-        /// Mirror of the next handler: the button is disabled on stage 0, so the index does not go
-        /// below zero through this path.
+        /// Mirror of the next handler: the index is lowered unless it is already the first stage, so
+        /// it does not go below zero through this path.
         /// </summary>
         private async void PreviousButton_Click(object sender, System.EventArgs e)
         {
+            if (_processViewerElement.StageIndex <= 0)
+                return;
             _processViewerElement.StageIndex--;
             await _processViewerElement.LoadStage(_processViewerElement.StageIndex);
             UpdateNavigator();

@@ -174,6 +174,8 @@ namespace WelriVio.Framework.UI.Elements.ProcessViewer
         /// </summary>
         private async void NextButton_Click(object sender, EventArgs e)
         {
+            // Disabled until UpdateNavigator runs, so a second tap cannot move past the last stage.
+            _nextButton.Enabled = false;
             _processViewerElement.StageIndex += 1;
             await _processViewerElement.LoadStage(_processViewerElement.StageIndex);
             UpdateNavigator();
@@ -184,6 +186,8 @@ namespace WelriVio.Framework.UI.Elements.ProcessViewer
         /// </summary>
         private async void PreviousButton_Click(object sender, EventArgs e)
         {
+            // Disabled until UpdateNavigator runs, so a second tap cannot move before the first stage.
+            _previousButton.Enabled = false;
             _processViewerElement.StageIndex -= 1;
             await _processViewerElement.LoadStage(_processViewerElement.StageIndex);
             UpdateNavigator();
