@@ -159,12 +159,14 @@ namespace WelriVio.Framework.UI.Elements
         }
 
         /// <summary>
-        /// StageIndex is raised before loading with no bound check. The button is only enabled when
+        /// StageIndex is raised before loading unless it is already the last stage. The button is only enabled when
         /// a next stage exists, so the index stays below StageNames.Count while clicks follow
         /// UpdateNavigator.
         /// </summary>
         private async void NextButton_Click(object sender, System.EventArgs e)
         {
+            if (_processViewerElement.StageIndex >= _processViewerElement.StageNames.Count - 1)
+                return;
             _processViewerElement.StageIndex++;
             await _processViewerElement.LoadStage(_processViewerElement.StageIndex);
             UpdateNavigator();
