@@ -83,7 +83,10 @@ namespace WelriVio.Framework.UI.Fragments
 			var adapter = (CommandItemsAdapter<RelatedPage>)ListAdapter;
 			// The list is rebuilt in full on every change instead of changed item by item.
 			adapter?.Clear();
-			adapter?.AddAll(Page.RelatedPages.Items);
+			if (Page != null)
+			{
+				adapter?.AddAll(Page.RelatedPages.Items);
+			}
 			adapter?.NotifyDataSetChanged();
 			ListView?.InvalidateViews();
 		}
