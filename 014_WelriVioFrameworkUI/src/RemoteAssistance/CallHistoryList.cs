@@ -136,10 +136,9 @@ namespace WelriVio.Framework.UI.RemoteAssistance
                                 intent.PutExtra("KeyRef", activity.Parameter.KeyRef);
                             }
 
-                            // The group flag is tested again on every selected entry. A received
-                            // call whose ToFndUserName contains "GroupCall" is therefore also
-                            // started as a group call.
-                            if (item.ToFndUserName.Contains("GroupCall"))
+                            // The group flag is set only for a placed group call. A received call
+                            // is always returned to its single caller.
+                            if (item.ReceiverUserId != _currentUser && item.FromFndUserId == _currentUser && item.ToFndUserName.Contains("GroupCall"))
                             {
                                 intent.PutExtra("GroupCall", true);
                                 intent.PutExtra("ActiveUserCount", item.ActiveGroupUserCount);
