@@ -34,13 +34,14 @@ namespace WelriVio.Framework.UI.RemoteAssistance
         /// <summary>
         /// async void: exceptions thrown after an await are not returned to the caller. Nothing
         /// happens while the service is offline. _context is taken from the current activity on
-        /// each call, and the Connect helpers read it.
+        /// each call, or from the application when no activity is current, and the Connect
+        /// helpers read it.
         /// </summary>
         public async void HandlePushNotification(RemoteAssistanceNotification notification)
         {
             if (!_remoteAssistanceService.IsOnline)
                 return;
-            _context = _activityService?.CurrentActivity?.BaseContext;
+            _context = _activityService?.CurrentActivity?.BaseContext ?? Application.Context;
             Activity currentActivity = _activityService?.CurrentActivity;
             switch (notification.NotificationCategory)
             {
@@ -116,7 +117,7 @@ namespace WelriVio.Framework.UI.RemoteAssistance
                 case RemoteAssistanceNotificationCategory.VideoRequestCancelled:
                     // Only the incoming-call screen is closed, and only for the session it was
                     // opened for. An EndSession for a different session ID leaves it open.
-                    if ((currentActivity.GetType() == typeof(IncomingCallActivity)) && Object.Equals(_remoteAssistanceService.CurrentSessionID, notification.SessionId))
+                    if ((currentActivity?.GetType() == typeof(IncomingCallActivity)) && Object.Equals(_remoteAssistanceService.CurrentSessionID, notification.SessionId))
                     {
                         currentActivity.Finish();
                         _remoteAssistanceService.CurrentSessionID = "";
@@ -125,7 +126,7 @@ namespace WelriVio.Framework.UI.RemoteAssistance
                 case RemoteAssistanceNotificationCategory.VideoRequestDeclined:
                     // A decline closes the outgoing-call screen and clears session state. The busy
                     // reason gets a localized text; any other reason shows the server's message.
-                    if (currentActivity.GetType() == typeof(OutgoingCallActivity))
+                    if (currentActivity?.GetType() == typeof(OutgoingCallActivity))
                     {
                         _remoteAssistanceService.Session = null;
                         _remoteAssistanceService.CurrentSessionID = "";
