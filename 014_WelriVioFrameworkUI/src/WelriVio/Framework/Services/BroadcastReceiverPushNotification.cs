@@ -67,7 +67,7 @@ namespace WelriVio.Framework.Services
 				PushNotificationServiceBase.PushNotificationData.CommandName = cmdName;
 			}
 
-			if (touchApp.CurrentSession != null)
+			if (touchApp?.CurrentSession != null)
             {
                 // The command runs immediately only when a session is active; otherwise it stays
                 // pending.
