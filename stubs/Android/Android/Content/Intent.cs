@@ -72,6 +72,7 @@ namespace Android.Content
 		public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
 		public Intent AddCategory(string category) { _categories.Add(category); return this; }
 		public Intent SetPackage(string package) { Package = package; return this; }
+		public Intent SetComponent(ComponentName component) { Component = component; return this; }
 
 		public Intent PutExtra(string name, string value) { Bag.PutString(name, value); return this; }
 		public Intent PutExtra(string name, int value) { Bag.PutInt(name, value); return this; }

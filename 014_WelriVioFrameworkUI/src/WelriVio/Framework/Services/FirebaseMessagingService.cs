@@ -122,9 +122,10 @@ namespace WelriVio.Framework.Services
 
                 if (isBringToFrontNotification)
                 {
-                    // Replaces the default launch intent entirely; the command name and variables
-                    // travel as extras with keys and values in matching order.
-                    launchIntent = new Intent("android.intent.action.MAIN");
+                    // Replaces the default launch intent with a bare one for the same launch
+                    // activity; the command name and variables travel as extras with keys and
+                    // values in matching order.
+                    launchIntent = new Intent("android.intent.action.MAIN").SetComponent(launchIntent.Component);
                     launchIntent.PutExtra("cmdName", commandName);
 
                     IList<string> keys = new List<string>();
@@ -147,7 +148,7 @@ namespace WelriVio.Framework.Services
                 int notificationId = System.Guid.NewGuid().GetHashCode(); //Unique id for this notification
                 // Request code 0 is shared, so CancelCurrent drops any earlier pending command
                 // intent and only the newest command's extras survive.
-                var pendingIntent = PendingIntent.GetActivity(this, 0, launchIntent, isBringToFrontNotification ? PendingIntentFlags.CancelCurrent : PendingIntentFlags.Immutable);
+                var pendingIntent = PendingIntent.GetActivity(this, 0, launchIntent, isBringToFrontNotification ? PendingIntentFlags.CancelCurrent | PendingIntentFlags.Immutable : PendingIntentFlags.Immutable);
 
                 var notificationBuilder = new NotificationCompat.Builder(this, "AURENA_NATIVE")
                     .SetContentIntent(pendingIntent)
