@@ -56,9 +56,13 @@ namespace WelriVio.Framework.Services
                 {
                     MakeAuthRequest(serviceConfig, loginHint, _identityProvider.Scope);
                 }
+                else
+                {
+                    _authTcs.TrySetResult(null);
+                }
 
-                // Completes only when HandlePostOpenIdAuth or ReceivedTokenResponse sets the
-                // result; when ClientId is null no request is made, so this await never finishes.
+                // Completes when HandlePostOpenIdAuth or ReceivedTokenResponse sets the
+                // result; when ClientId is null no request is made and the result is null.
                 return await _authTcs.Task;
             }
             catch (AuthorizationException ex)
