@@ -26,13 +26,13 @@ namespace WelriVio.Metadata
         /// </summary>
         private readonly ConcurrentDictionary<string, RecordType> _recordTypes = new ConcurrentDictionary<string, RecordType>();
         /// <summary>
-        /// Keyed by the full function name only, without the projection, so the first projection to
-        /// ask for a name decides the cached result for all later callers.
+        /// Keyed by "projection.functionFullName", so the same function name in two projections
+        /// gets two entries.
         /// </summary>
         private readonly ConcurrentDictionary<string, FunctionInfo> _functions = new ConcurrentDictionary<string, FunctionInfo>();
         /// <summary>
-        /// Keyed by the full action name only, like _functions, so the projection of the first
-        /// request fixes the cached entry.
+        /// Keyed by "projection.actionFullName", like _functions, so each projection gets its own
+        /// entry.
         /// </summary>
         private readonly ConcurrentDictionary<string, ActionInfo> _actions = new ConcurrentDictionary<string, ActionInfo>();
         
@@ -235,7 +235,7 @@ namespace WelriVio.Metadata
 
             // The candidate value is built before GetOrAdd runs, and the cache may hold a null
             // when the function was not found.
-            return _functions.GetOrAdd(functionFullName, CreateFunctionInfo(projectionName, functionFullName));
+            return _functions.GetOrAdd(projectionName + "." + functionFullName, CreateFunctionInfo(projectionName, functionFullName));
         }
 
         /// <summary>
@@ -256,7 +256,7 @@ namespace WelriVio.Metadata
             if (string.IsNullOrEmpty(actionFullName))
                 return null;
 
-            return _actions.GetOrAdd(actionFullName, CreateActionInfo(projectionName, actionFullName));
+            return _actions.GetOrAdd(projectionName + "." + actionFullName, CreateActionInfo(projectionName, actionFullName));
         }
 
         /// <summary>
