@@ -190,9 +190,16 @@ namespace WelriVio.RemoteAssistance
             base.Finish();
             // Stopping after base.Finish() is what silences the looping ringtone, so every way out
             // of this screen (accept, decline, missing permissions) ends the sound by going
-            // through Finish; destroying the activity without calling Finish leaves the player
-            // running.
-            _player.Stop();
+            // through Finish; destroying the activity without calling Finish is covered by
+            // OnDestroy, which releases the player.
+            _player?.Stop();
+        }
+
+        protected override void OnDestroy()
+        {
+            _player?.Release();
+            _player = null;
+            base.OnDestroy();
         }
     }
 }

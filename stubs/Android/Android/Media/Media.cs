@@ -96,6 +96,7 @@ namespace Android.Media
 		public void Start() => IsPlaying = true;
 		public void Stop() => IsPlaying = false;
 		public void Reset() => IsPlaying = false;
+		public void Release() => IsPlaying = false;
 	}
 
 	public class AudioManager : Java.Lang.Object
