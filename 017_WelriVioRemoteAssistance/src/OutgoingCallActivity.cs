@@ -45,6 +45,7 @@ namespace WelriVio.RemoteAssistance
 
         private Timer _timer;
         private bool _callCancelled = false;
+        private bool _sessionRequested = false;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -124,6 +125,11 @@ namespace WelriVio.RemoteAssistance
         protected override async void OnResume()
         {
             base.OnResume();
+            if (_sessionRequested)
+            {
+                return;
+            }
+            _sessionRequested = true;
             // The same "Id" extra is a user id for a direct call and a group id for a group call;
             // the unused slot is passed as null.
             var isGroupCall = _callIntent?.GetBoolean("GroupCall") ?? false;
@@ -189,7 +195,7 @@ namespace WelriVio.RemoteAssistance
             }
             else
             {
-                var exceptionMessage = result.Exception.Message;
+                var exceptionMessage = result.Exception?.Message ?? Strings.CallFailed;
                 // Only the text after the last colon is shown; with no colon LastIndexOf gives -1
                 // and the whole message is kept.
                 var lastIndex = exceptionMessage.LastIndexOf(":");
@@ -222,17 +228,24 @@ namespace WelriVio.RemoteAssistance
 
         /// <summary>
         /// Every exit path comes through here, so the tone and the timeout timer are stopped in one
-        /// place.
+        /// place; OnDestroy releases the player.
         /// </summary>
         public override void Finish()
         {
             base.Finish();
-            _player.Stop();
+            _player?.Stop();
             if (_timer != null)
             {
                 _timer.Stop();
                 _timer.Enabled = false;
             }
+        }
+
+        protected override void OnDestroy()
+        {
+            _player?.Release();
+            _player = null;
+            base.OnDestroy();
         }
     }
 }
