@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using Android.App;
+using WelriVio.Utility;
 using ZXing.Mobile;
 
 namespace WelriVio.Scanning.Android.Services
@@ -29,11 +30,21 @@ namespace WelriVio.Scanning.Android.Services
 
             CurrentActivity.RunOnUiThread(async () =>
             {
-                var scanner = new MobileBarcodeScanner();
-                var result = await scanner.Scan(CurrentActivity, MobileBarcodeScanningOptions.Default);
-                // A null result, meaning no code was read, completes the task with null. This
-                // matches the Evsanix path when the user cancels.
-                _scanResultTaskCompletionSource.SetResult(result?.Text);
+                try
+                {
+                    var scanner = new MobileBarcodeScanner();
+                    var result = await scanner.Scan(CurrentActivity, MobileBarcodeScanningOptions.Default);
+                    // A null result, meaning no code was read, completes the task with null. This
+                    // matches the Evsanix path when the user cancels.
+                    _scanResultTaskCompletionSource.SetResult(result?.Text);
+                }
+                catch (System.Exception ex)
+                {
+                    // A failed scan, e.g. with camera permission denied, is logged and completes
+                    // with null like a cancelled one; the callers await it in async void handlers.
+                    Logger.Current.Error(ex.Message);
+                    _scanResultTaskCompletionSource.TrySetResult(null);
+                }
             });
 
             return _scanResultTaskCompletionSource.Task;
