@@ -20,7 +20,7 @@ namespace WelriVio.Services.Permissions
         private readonly IMetadata _metadata;
 
         // Holds the permission for the commands. True: allowed, False: not allowed.
-        private readonly ConcurrentDictionary<CpiCommand, bool> _commandsCallsAllowed = new ConcurrentDictionary<CpiCommand, bool>();
+        private readonly ConcurrentDictionary<(string, CpiCommand), bool> _commandsCallsAllowed = new ConcurrentDictionary<(string, CpiCommand), bool>();
 
         // Holds the Actions/Functions. True: allowed, False: not allowed.
         private Dictionary<string, bool> _calls = new Dictionary<string, bool>();
@@ -155,9 +155,8 @@ namespace WelriVio.Services.Permissions
                 isAllowed = !_commands.TryGetValue(permissionName, out var result) || result;
             }
 
-            // The cache is keyed by the command alone, so the first projection's result is reused
-            // for later projections of the same command.
-            return isAllowed && _commandsCallsAllowed.GetOrAdd(command, GetIsCommandCallsAllowed(projectionName, command));
+            // The cache is keyed by projection and command, so each projection keeps its own result.
+            return isAllowed && _commandsCallsAllowed.GetOrAdd((projectionName, command), key => GetIsCommandCallsAllowed(key.Item1, key.Item2));
         }
 
         /// <inheritdoc />
