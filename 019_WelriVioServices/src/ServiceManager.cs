@@ -195,16 +195,16 @@ namespace WelriVio.Services
         /// Stops every created service of any layer in registration order and logs failures, then
         /// drops all registrations.
         /// </summary>
-        public async void Dispose()
+        public void Dispose()
         {
-            foreach (var reg in _services)
+            foreach (var reg in _services.ToArray())
             {
                 try
                 {
                     if (reg.Service != null)
                     {
                         var sw = Stopwatch.StartNew();
-                        await reg.Service.StopAsync();
+                        Task.Run(() => reg.Service.StopAsync()).GetAwaiter().GetResult();
                         sw.Stop();
                         _perfLogger.Log(nameof(ServiceManager), "Stop-" + reg.Service.GetType().Name,
                             (int)sw.ElapsedMilliseconds);
