@@ -340,13 +340,13 @@ namespace WelriVio.Services.Transactions
 			// COMMENT: this is to prevent attempt to upload messages in sync process because any messages sent prior to client registration will be lost,
 			await Task.WhenAny(Task.Delay(TransactionSyncParams.InitializeWait), initTask);
 
-			if (!_comms.IsSyncNowFailed)
+			_didSyncNowFail = _comms.IsSyncNowFailed;
+			if (_didSyncNowFail)
 			{
 				if (_syncCounter == 3)
 				{
 					_syncCounter = 0;
 				}
-				_didSyncNowFail = true;
 				_syncCounter++;
 			}
 
