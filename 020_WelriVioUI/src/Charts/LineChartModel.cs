@@ -210,9 +210,9 @@ namespace WelriVio.UI.Charts
             // 3. Sets
             this.ActualMinX = minX;
             this.ActualMaxX = maxX;
-            // Y is widened or rounded to whole numbers. For example, 2.7 to 9.4 becomes 2 to 9.
+            // Y is widened to whole numbers. For example, 2.7 to 9.4 becomes 2 to 10.
             this.ActualMinY = Math.Floor(minY);
-            this.ActualMaxY = Math.Round(maxY);
+            this.ActualMaxY = Math.Ceiling(maxY);
             this.Changed?.Invoke(this, EventArgs.Empty);
         }
 
