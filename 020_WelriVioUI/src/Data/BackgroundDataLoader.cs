@@ -135,12 +135,22 @@ namespace WelriVio.UI.Data
             {
                 // A source task that has not been started yet is started here, so loading begins
                 // only on Begin.
-                if (_source.Status == TaskStatus.Created)
+                try
                 {
-                    _source.Start();
-                }
+                    if (_source.Status == TaskStatus.Created)
+                    {
+                        _source.Start();
+                    }
 
-                source = await _source;
+                    source = await _source;
+                }
+                catch (Exception ex)
+                {
+                    _finished = true;
+                    _completed.SetException(ex);
+                    _resultsCheck.Set();
+                    return;
+                }
             }
 
             if (!this.ShouldCancel())
