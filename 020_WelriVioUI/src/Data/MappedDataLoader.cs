@@ -41,7 +41,20 @@ namespace WelriVio.UI.Data
             return new DataLoadResult<M>(result.Items.Select(x => _map(x)), result.IsComplete);
         }
 
-        async Task<IDataLoadResult<object>> IDataLoader.ReadAsync(int minimumItems) => (IDataLoadResult<object>)(object)await ReadAsync(minimumItems);
+        async Task<IDataLoadResult<object>> IDataLoader.ReadAsync(int minimumItems)
+        {
+            var result = await ReadAsync(minimumItems);
+            if (result is IDataLoadResult<object> same)
+                return same;
+            if (result.IsCancelled)
+            {
+                if (result.IsOffline)
+                    return DataLoadResult<object>.Offline;
+                return DataLoadResult<object>.Cancelled;
+            }
+
+            return new DataLoadResult<object>(result.Items.Cast<object>(), result.IsComplete);
+        }
 
         public bool IsLoading => _parent.IsLoading;
 
@@ -89,7 +102,20 @@ namespace WelriVio.UI.Data
             return new DataLoadResult<M>(result.Items.Select(x => _map(x)), result.IsComplete);
         }
 
-        async Task<IDataLoadResult<object>> IDataLoader.ReadAsync(int minimumItems) => (IDataLoadResult<object>)(object)await ReadAsync(minimumItems);
+        async Task<IDataLoadResult<object>> IDataLoader.ReadAsync(int minimumItems)
+        {
+            var result = await ReadAsync(minimumItems);
+            if (result is IDataLoadResult<object> same)
+                return same;
+            if (result.IsCancelled)
+            {
+                if (result.IsOffline)
+                    return DataLoadResult<object>.Offline;
+                return DataLoadResult<object>.Cancelled;
+            }
+
+            return new DataLoadResult<object>(result.Items.Cast<object>(), result.IsComplete);
+        }
 
         public bool IsLoading => _parent.IsLoading;
 
