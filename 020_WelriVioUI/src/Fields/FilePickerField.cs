@@ -81,7 +81,7 @@ namespace WelriVio.UI.Fields
                 {
                     // A copy of the array is stored, so later changes to the PickedFiles array do
                     // not alter Value.
-                    Value = _pickedFiles.ToArray();
+                    Value = _pickedFiles?.ToArray();
                 }
             }
         }
