@@ -38,7 +38,7 @@ namespace WelriVio.UI.Fields
             {
                 return string.Join("; ", enumerable);
             }
-            return value.ToString();
+            return value?.ToString() ?? string.Empty;
         }
         // ********** overrides FormatValue, Field end **********
     }
