@@ -100,11 +100,11 @@ namespace WelriVio.UI.Forms
 				}
 				
 				var w = row.Arrange(ref columnInfo, y);
-				// The space left over to the right of the row is handed to PositionEmpty.
+				// The space left over at the end of the row is handed to PositionEmpty.
 				// Subclasses can fill it after ClearEmpties has reset them.
 				if (w < columnInfo.TotalWidth)
 				{
-					PositionEmpty(w, y, columnInfo.TotalWidth - w, row.MeasuredHeight);
+					PositionEmpty(RightToLeft ? 0 : w, y, columnInfo.TotalWidth - w, row.MeasuredHeight);
 				}
 
 				y = y + row.MeasuredHeight;
