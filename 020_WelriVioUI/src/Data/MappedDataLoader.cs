@@ -41,20 +41,7 @@ namespace WelriVio.UI.Data
             return new DataLoadResult<M>(result.Items.Select(x => _map(x)), result.IsComplete);
         }
 
-        async Task<IDataLoadResult<object>> IDataLoader.ReadAsync(int minimumItems)
-        {
-            var result = await ReadAsync(minimumItems);
-            if (result is IDataLoadResult<object> same)
-                return same;
-            if (result.IsCancelled)
-            {
-                if (result.IsOffline)
-                    return DataLoadResult<object>.Offline;
-                return DataLoadResult<object>.Cancelled;
-            }
-
-            return new DataLoadResult<object>(result.Items.Cast<object>(), result.IsComplete);
-        }
+        async Task<IDataLoadResult<object>> IDataLoader.ReadAsync(int minimumItems) => MappedDataLoader<M>.AsObjectResult(await ReadAsync(minimumItems));
 
         public bool IsLoading => _parent.IsLoading;
 
@@ -102,9 +89,14 @@ namespace WelriVio.UI.Data
             return new DataLoadResult<M>(result.Items.Select(x => _map(x)), result.IsComplete);
         }
 
-        async Task<IDataLoadResult<object>> IDataLoader.ReadAsync(int minimumItems)
+        async Task<IDataLoadResult<object>> IDataLoader.ReadAsync(int minimumItems) => AsObjectResult(await ReadAsync(minimumItems));
+
+        /// <summary>
+        /// A result of reference items is returned as it is; value items are boxed into a new
+        /// result, and the shared cancelled and offline results map to their object twins.
+        /// </summary>
+        internal static IDataLoadResult<object> AsObjectResult(IDataLoadResult<M> result)
         {
-            var result = await ReadAsync(minimumItems);
             if (result is IDataLoadResult<object> same)
                 return same;
             if (result.IsCancelled)
