@@ -107,11 +107,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Phone.FromDrawer("New work order", "NewWorkPager");
             Driver.Check("Yes", true);
             Driver.Type("Field_JtTask.Description", "Leaking valve at quay");
-            Driver.Tap("right_btn");
-            Phone.WaitForText("Object *");
-            Driver.Tap("Field_ObjSummary");
-            Phone.WaitForText("STATION-1");
-            Driver.Tap("PUMP-01");
+            ChoosePump01OnTheObjectPage();
             for (var page = 0; page < 3; page++)
                 Driver.Tap("right_btn");
             foreach (var (field, time) in new[] { ("Field_JtExecutionInstance.AllocatedStart", "08:00"), ("Field_JtExecutionInstance.AllocatedFinish", "10:00") })
@@ -121,14 +117,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
                 Driver.Type("time_picker", time);
                 Driver.DialogButton("OK");
             }
-            Driver.Tap("Done");
-            Phone.WaitForText("New work assignment created successfully");
-            Phone.WaitForText("New work assignments are available");
-            // Both notices close, the new work one on top.
-            Driver.DialogButton("Cancel");
-            Driver.DialogButton("Ok");
-            Phone.Home();
-            Phone.WaitForText("Leaking valve at quay");
+            FinishNewWork("Leaking valve at quay");
             // The server's work order and task numbers replace the phone's own.
             Android.RemoteAssistanceTests.WaitFor(() => Regex.IsMatch(Screen.Describe(), @"\d+ \| \d+ \| Assigned \| Leaking valve at quay"));
         }
@@ -142,20 +131,31 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Driver.Check("Yes", true);
             Driver.Check("No", true);
             Driver.Type("Field_JtTask.Description", "Loose flange on outlet");
+            ChoosePump01OnTheObjectPage();
+            for (var page = 0; page < 2; page++)
+                Driver.Tap("right_btn");
+            FinishNewWork("Loose flange on outlet");
+        }
+
+        private static void ChoosePump01OnTheObjectPage()
+        {
             Driver.Tap("right_btn");
             Phone.WaitForText("Object *");
             Driver.Tap("Field_ObjSummary");
             Phone.WaitForText("STATION-1");
             Driver.Tap("PUMP-01");
-            for (var page = 0; page < 2; page++)
-                Driver.Tap("right_btn");
+        }
+
+        /// <summary>Saves the new work, closes both notices (the new work one on top) and finds it on Home.</summary>
+        private static void FinishNewWork(string description)
+        {
             Driver.Tap("Done");
             Phone.WaitForText("New work assignment created successfully");
             Phone.WaitForText("New work assignments are available");
             Driver.DialogButton("Cancel");
             Driver.DialogButton("Ok");
             Phone.Home();
-            Phone.WaitForText("Loose flange on outlet");
+            Phone.WaitForText(description);
         }
 
         [Fact]
