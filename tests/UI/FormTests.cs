@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using WelriVio.UI.Fields;
 using WelriVio.UI.Forms;
+using WelriVio.UI.Helpers;
 using WelriVio.UI.Observables;
 using Xunit;
 
@@ -119,6 +120,16 @@ namespace Weltador.Mobile.MWorkOrder.Tests.UI
 
             Assert.Equal("P-100", display.Value);
             Assert.Throws<InvalidOperationException>(() => display.Value = "P-200");
+        }
+
+        [Fact]
+        public void TypingIntoALaterSlotOfAMaskedFieldLeavesNoError()
+        {
+            var helper = new MaskedEditTextHelper("##-##", null);
+
+            Assert.True(helper.ChangeCharacter(3, '5'));
+            Assert.Equal("\u2022\u2022-5\u2022", helper.Text);
+            Assert.Empty(helper.ErrorMessage);
         }
     }
 }

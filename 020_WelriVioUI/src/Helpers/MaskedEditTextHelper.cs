@@ -298,10 +298,10 @@ namespace WelriVio.UI.Helpers
 
 			for (var i = 0; i < text.Length; i++)
 			{
-				// A character equal to the wildcard is accepted, but ValidateCharacter still runs
-				// first and may record an error message.
+				// A character equal to the wildcard is accepted without calling ValidateCharacter,
+				// so it records no error message.
 				var cond1 = text[i] != wildCard;
-				var cond2 = !ValidateCharacter(Mask[i], text[i], i);
+				var cond2 = cond1 && !ValidateCharacter(Mask[i], text[i], i);
 				if (cond1 && cond2) { return false; }
 			}
 
