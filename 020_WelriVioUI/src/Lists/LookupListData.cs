@@ -123,7 +123,7 @@ namespace WelriVio.UI.Lists
             {
                 // A request-supplied group selector takes priority. Quick-item sections are used
                 // only when no group selector is given and quick items are enabled.
-                TitleSelector = x => request.GroupSelector(x.Item);
+                SectionSelector = x => (object)request.GroupSelector(x.Item);
             }
             else if (request.QuickItemSettings != null && request.QuickItemSettings.Options != QuickItemOptions.None)
             {
