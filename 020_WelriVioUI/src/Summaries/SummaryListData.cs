@@ -28,6 +28,7 @@ namespace WelriVio.UI.Summaries
         if (_itemSummaryDef != value)
         {
           _itemSummaryDef = value;
+          _searchIndex = null;
           OnPropertyChanged(() => ItemSummaryDef);
         }
       }
