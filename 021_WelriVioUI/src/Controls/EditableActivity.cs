@@ -154,10 +154,14 @@ namespace WelriVio.UI.Controls
         {
             base.OnStart();
 
-            // The flag is never cleared, so every later OnStart starts the action mode again.
+            // The flag is cleared once used, and the action mode starts only if changes remain.
             if (_restartActionModeOnStart)
             {
-                _actionMode = StartSupportActionMode(_editable);
+                _restartActionModeOnStart = false;
+                if (HasChanges)
+                {
+                    _actionMode = StartSupportActionMode(_editable);
+                }
             }
         }
 
