@@ -85,7 +85,7 @@ namespace WelriVio.UI.Controls
         public override void OnResume()
         {
             base.OnResume();
-            FormImplementation.UpdateFormLayout();
+            UpdateFormLayout();
         }
 
         /// <summary>

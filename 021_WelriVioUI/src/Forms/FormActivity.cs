@@ -176,7 +176,7 @@ namespace WelriVio.UI.Forms
         protected override void OnResume()
         {
             base.OnResume();
-            FormImplementation.UpdateFormLayout();
+            UpdateFormLayout();
         }
 
         #endregion
