@@ -78,7 +78,7 @@ namespace WelriVio.UI.Controls
         public override void OnResume()
         {
             base.OnResume();
-            FormImplementation.UpdateFormLayout();
+            UpdateFormLayout();
         }
 
         /// <summary>
