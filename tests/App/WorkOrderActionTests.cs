@@ -45,6 +45,18 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         }
 
         [Fact]
+        public void OnHold_WhileItsReasonIsAsked_KeepsTheOtherStatusButtonDisabled()
+        {
+            Phone.OpenAt("2002", "Work started", "Start work");
+            Driver.Tap("AppCompatImageButton");
+            Phone.WaitForText("\"On hold\"");
+            Driver.Tap("On hold");
+            Assert.Contains("\"Pending completion\" (disabled)", Phone.WaitForText("On hold reason"));
+            // Left without a reason: the work stays started.
+            Driver.Back();
+        }
+
+        [Fact]
         public void Expense_CostTimesQuantity_IsSaved_AndListed()
         {
             // Expenses are offered once the work is pending completion.

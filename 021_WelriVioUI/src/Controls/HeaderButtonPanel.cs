@@ -399,9 +399,10 @@ namespace WelriVio.UI.Controls
 
         protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
         {
-            // Rebuilds the whole button row on every measure pass, before the base measure, so the
-            // children just added are measured too.
-            UpdateActionItems();
+            // Rebuilds the whole button row on every measure pass while no action is running,
+            // before the base measure, so the children just added are measured too.
+            if (!_preventUpdate)
+                UpdateActionItems();
             base.OnMeasure(widthMeasureSpec, heightMeasureSpec);
         }
 
@@ -410,6 +411,11 @@ namespace WelriVio.UI.Controls
         /// </summary>
         private void UpdateActionItems()
         {
+            if (_hiddenActionsButton == null)
+            {
+                _hiddenActionsButton = new AppCompatImageButton(Context);
+                _hiddenActionsButton.Click += (sender, args) => HiddenActionButtonSelected();
+            }
             // Overflow button layout: wrap content with the panel margins, centered.
             LinearLayout.LayoutParams btnLayoutParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
             btnLayoutParams.SetMargins(_paddingWidthSize, _paddingHeightSize, _paddingWidthSize, _paddingHeightSize);  //for ButtonLogOff and ButtonFrequentReferencing
@@ -632,16 +638,13 @@ namespace WelriVio.UI.Controls
                 {
                     row.Text = _actionStringGenerator((T)actionAtPosition);
                     _buttonColorizer(row, (T)actionAtPosition);
-                    // Recycled cells keep earlier handlers, so a reused row can fire the action
-                    // and the dismissal more than once.
+                    // Recycled cells keep earlier handlers, so they are removed before being added again.
+                    row.Click -= ActionButton_Click;
                     row.Click += ActionButton_Click;
+                    row.Click -= OnItemClicked;
                     row.Click += OnItemClicked; // this is for the dismissal of the parent popup.
-                    // A recycled button keeps its first mapped action, so after reuse it may still
-                    // report the old action.
-                    if (!_dicActionLookup.ContainsKey(row))
-                    {
-                        _dicActionLookup.Add(row, (T) actionAtPosition);
-                    }
+                    // A recycled button is remapped to the action at its current position.
+                    _dicActionLookup[row] = (T) actionAtPosition;
                 }
                 else
                 {
