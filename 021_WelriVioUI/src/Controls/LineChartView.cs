@@ -92,9 +92,8 @@ public class LineChartView : View
 
         if (Model.IsFullscreen)
         {
-            // The raw measure specs are passed as sizes here, so mode bits are included in the
-            // values.
-            SetMeasuredDimension(widthMeasureSpec, heightMeasureSpec);
+            // The sizes are taken from the measure specs, without the mode bits.
+            SetMeasuredDimension(MeasureSpec.GetSize(widthMeasureSpec), MeasureSpec.GetSize(heightMeasureSpec));
             return;
         }
 
@@ -103,7 +102,7 @@ public class LineChartView : View
 
         if (DeviceInfo.Orientation == Utility.Orientation.Portrait)
         {
-            SetMeasuredDimension(widthMeasureSpec, (int)(size.Y * 0.5));
+            SetMeasuredDimension(MeasureSpec.GetSize(widthMeasureSpec), (int)(size.Y * 0.5));
             return;
         }
 
@@ -124,7 +123,7 @@ public class LineChartView : View
                 break;
         }
 
-        SetMeasuredDimension(widthMeasureSpec, widthMeasurement);
+        SetMeasuredDimension(MeasureSpec.GetSize(widthMeasureSpec), widthMeasurement);
     }
 
     private void SetupPaint()
@@ -199,6 +198,7 @@ public class LineChartView : View
     {
         _chartPoints = new List<LineChartLinePoint>();
         _seriesLines = new List<ShapeDrawable>();
+        _highlightedChartPoints = new List<LineChartLinePoint>();
 
         // The left gutter is wide enough for the wider of two sample Y labels plus three text
         // heights, so tick labels drawn at _graphStartX fit before the plot area.
@@ -262,10 +262,8 @@ public class LineChartView : View
                     }
                 }
 
-                // This is called once per series over all points gathered so far, so earlier
-                // series are scanned again each time. A matching point can be added more than
-                // once.
-                CheckForHighlightedPoints(_chartPoints);
+                // This is called once per series over that series' points only.
+                CheckForHighlightedPoints(orderedList);
 
                 var line = new ShapeDrawable(new PathShape(path, width, height));
                 line.Paint.Set(GetLinePaint(series.Color));
@@ -304,7 +302,7 @@ public class LineChartView : View
         //Ensures that this view does not disturb vertical scrolling gestures from parent carousel
         var dx = Math.Abs(e.GetX() - _mX);
         var dy = Math.Abs(e.GetY() - _mY);
-        if (dx < dy)
+        if (e.Action != MotionEventActions.Down && dx < dy)
         {
             return true;
         }
