@@ -89,10 +89,12 @@ namespace WelriVio.UI.Controls
                // start NestedScroll
                StartNestedScroll(ScrollAxis.Vertical);
                break;
-            // Up does not stop the nested scroll; only Cancel does.
+            // Up and Cancel both stop the nested scroll.
             case MotionEventActions.Up:
                controlTaken = base.OnTouchEvent(mEvent);
 
+               // end NestedScroll
+               StopNestedScroll();
                break;
             case MotionEventActions.Cancel:
                controlTaken = base.OnTouchEvent(mEvent);
