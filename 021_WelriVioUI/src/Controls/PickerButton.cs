@@ -42,7 +42,7 @@ namespace WelriVio.UI.Controls
                 imageView.SetPadding(0, padding, 0, 0);
 
                 var textView = new TextView(Context);
-                textView.SetTextIsSelectable(true);
+                textView.SetTextIsSelectable(false);
                 textView.SetPadding(0, padding, 0, padding);
                 textView.LayoutParameters = new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent) { Gravity = GravityFlags.Center }; ;
                 textView.SetTextColor(Color.Rgb(34, 34, 34));
