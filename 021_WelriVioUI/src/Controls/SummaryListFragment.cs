@@ -76,11 +76,10 @@ namespace WelriVio.UI.Controls
       /// <param name="e"></param>
       private void ListData_PropertyChanged(object sender, PropertyChangedEventArgs e)
       {
-         // Every property change of the list data jumps the list back to the saved index, not only
-         // a change of IsUpdating.
-         ListView?.SetSelection(_currentListItemIndex);
+         // Only a change of IsUpdating jumps the list back to the saved index.
          if (e.PropertyName == nameof(ListImplementation.ListData.IsUpdating))
          {
+            ListView?.SetSelection(_currentListItemIndex);
             ProgressBar.Visibility = ListData.IsUpdating ? ViewStates.Visible : ViewStates.Gone;
          }
       }
@@ -106,12 +105,14 @@ namespace WelriVio.UI.Controls
       /// <param name="outState"></param>
       public override void OnSaveInstanceState(Bundle outState)
       {
-         // Reads ListView without a null check, unlike the tab version, so this needs a created
-         // list view.
-         outState.PutInt("CurrentListItem", ListView.FirstVisiblePosition);
+         // Reads ListView only when the list view is created; otherwise the last known index is saved.
          // Kept in the field too, so the position is also restored while the fragment instance
          // survives without a new OnCreate.
-         _currentListItemIndex = ListView.FirstVisiblePosition;
+         if (ListView != null)
+         {
+            _currentListItemIndex = ListView.FirstVisiblePosition;
+         }
+         outState.PutInt("CurrentListItem", _currentListItemIndex);
          base.OnSaveInstanceState(outState);
       }
 

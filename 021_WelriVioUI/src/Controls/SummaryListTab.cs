@@ -63,11 +63,11 @@ namespace WelriVio.UI.Controls
       /// <param name="e"></param>
       private void ListData_PropertyChanged(object sender, PropertyChangedEventArgs e)
       {
-         // Any change of the list data scrolls back to the stored index before the progress bar is
+         // Only a change of IsUpdating scrolls back to the stored index, before the progress bar is
          // updated.
-         ListView?.SetSelection(_currentListItemIndex);
          if (e.PropertyName == nameof(_listImplementation.ListData.IsUpdating))
          {
+            ListView?.SetSelection(_currentListItemIndex);
             ProgressBar.Visibility = ListData.IsUpdating ? ViewStates.Visible : ViewStates.Gone;
          }
       }
