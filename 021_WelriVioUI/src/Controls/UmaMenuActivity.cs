@@ -173,7 +173,9 @@ namespace WelriVio.UI.Controls
             {
                 // Previous is added to the back stack with the left-to-right animation. Back still
                 // returns to the menu list, because OnBackPressed pops inclusively.
+                var shownFragment = _currentFragment;
                 await NavigateToFragment(type, NavigationDirection.Previous, addToBackStack: true);
+                if (_currentFragment == shownFragment) return;
             }
             UpdateIndices(_previousFragmentIndex);
         }
@@ -187,11 +189,11 @@ namespace WelriVio.UI.Controls
             if (FragmentHelper.IsOfSupportFragmentType(type))
             {
                 // Next uses the default addToBackStack of true, so both directions push an entry.
+                var shownFragment = _currentFragment;
                 await NavigateToFragment(type, NavigationDirection.Next);
+                if (_currentFragment == shownFragment) return;
             }
             
-            // The index advances even if the page declined to be left and navigation returned
-            // early.
             UpdateIndices(_nextFragmentIndex);
         }
 

@@ -206,7 +206,12 @@ namespace WelriVio.UI.Controls
             var nextFragmentType = FragmentItems[_previousFragmentIndex].Tag as Type;
             if (FragmentHelper.IsOfSupportFragmentType(nextFragmentType))
             {
+                var shownFragment = _currentFragment;
                 await NavigateToFragment(nextFragmentType, NavigationDirection.Previous);
+                if (_currentFragment == shownFragment)
+                {
+                    return;
+                }
             }
 
             // Indices advance even if the type check failed and nothing was navigated.
@@ -218,7 +223,12 @@ namespace WelriVio.UI.Controls
             var nextFragmentType = FragmentItems[_nextFragmentIndex].Tag as Type;
             if (FragmentHelper.IsOfSupportFragmentType(nextFragmentType))
             {
+                var shownFragment = _currentFragment;
                 await NavigateToFragment(nextFragmentType, NavigationDirection.Next);
+                if (_currentFragment == shownFragment)
+                {
+                    return;
+                }
             }
 
             UpdateIndices(_nextFragmentIndex);
