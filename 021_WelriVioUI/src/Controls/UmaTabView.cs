@@ -40,7 +40,7 @@ namespace WelriVio.UI.Controls
             {
                 // The subclass may have already added its view to the container it was given, so
                 // it is added only when it is not already the first child.
-                if (fragmentView.ChildCount == 0 || fragmentView.GetChildAt(0) != tabView)
+                if (tabView != fragmentView && (fragmentView.ChildCount == 0 || fragmentView.GetChildAt(0) != tabView))
                 {
                     fragmentView.AddView(tabView);
                 }
