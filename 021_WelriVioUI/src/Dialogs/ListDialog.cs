@@ -304,9 +304,10 @@ namespace WelriVio.UI.Dialogs
         {
             if (RecyclerListImplementation != null)
             {
-                // For the recycler backend this stores ScrollState, and RestoreScrollPosition uses
-                // only the pixel offset for that backend.
-                _scrollIndex = RecyclerView.ScrollState;
+                // For the recycler backend this stores the first visible adapter position, and
+                // RestoreScrollPosition scrolls back to it with the pixel offset.
+                var layoutManager = RecyclerView.GetLayoutManager() as LinearLayoutManager;
+                _scrollIndex = Math.Max(0, layoutManager?.FindFirstVisibleItemPosition() ?? 0);
                 var v = RecyclerView.GetChildAt(0);
                 // The top of the first visible child is the pixel offset inside that row; it is
                 // zero when the list has no children.
@@ -329,7 +330,7 @@ namespace WelriVio.UI.Dialogs
                 {
                     // Posting defers the scroll until after layout, because scrolling an
                     // unlaid-out list has no effect.
-                    RecyclerView.Post(() => { RecyclerView.ScrollBy(0, _scrollTop); });
+                    RecyclerView.Post(() => { (RecyclerView.GetLayoutManager() as LinearLayoutManager)?.ScrollToPositionWithOffset(_scrollIndex, _scrollTop); });
                 }
                 else { ListView.Post(() => { ListView.SetSelectionFromTop(_scrollIndex, _scrollTop); }); }
             }

@@ -215,6 +215,7 @@ namespace AndroidX.RecyclerView.Widget
 		public bool ItemPrefetchEnabled { get; set; } = true;
 		public int FindFirstVisibleItemPosition() => ItemCount > 0 ? 0 : RecyclerView.NoPosition;
 		public int FindFirstCompletelyVisibleItemPosition() => FindFirstVisibleItemPosition();
+		public void ScrollToPositionWithOffset(int position, int offset) { }
 	}
 
 	public class LinearSnapHelper : Java.Lang.Object
