@@ -402,6 +402,12 @@ namespace WelriVio.UI.Dialogs
 			// Returning true claims the whole touch sequence, so the rest of the gesture arrives
 			// here.
 			_gestureDetector.OnTouchEvent(e);
+			// A drag that ends without a fling leaves the row shifted, so it snaps back here.
+			if ((e.ActionMasked == MotionEventActions.Up || e.ActionMasked == MotionEventActions.Cancel) && _mSwiping)
+			{
+				_mSwiping = false;
+				CancelWithSwipeRight();
+			}
 			return true;
 		}
 
