@@ -18,6 +18,9 @@ namespace WelriVio.UI.Dialogs
         private Bitmap _image;
         private PhotoView _photoView;
 
+        // Holds the bitmap across recreation within the same process, outside the saved state.
+        private static Bitmap _savedImage;
+
         public Bitmap Image
         {
             // The image can be set before or after the view exists; setting it afterwards updates
@@ -38,9 +41,10 @@ namespace WelriVio.UI.Dialogs
 
             if (savedInstanceState != null)
             {
-                // The bitmap is put into the saved state as a Parcelable so it survives
+                // The bitmap is kept in a static field rather than the saved state so it survives
                 // recreation.
-                _image = savedInstanceState.GetParcelable("image") as Bitmap;
+                _image = _savedImage;
+                _savedImage = null;
             }
 
             // The PhotoView is created only once per instance and reused when OnCreateView runs
@@ -75,7 +79,7 @@ namespace WelriVio.UI.Dialogs
 
         public override void OnSaveInstanceState(Bundle outState)
         {
-            outState.PutParcelable("image", _image);
+            _savedImage = _image;
             base.OnSaveInstanceState(outState);
         }
 
@@ -87,6 +91,11 @@ namespace WelriVio.UI.Dialogs
             // required before the dialog is reused.
             if (_image != null)
             {
+                if (_savedImage == _image)
+                {
+                    _savedImage = null;
+                }
+
                 _image.Recycle();
                 _image.Dispose();
                 _image = null;
