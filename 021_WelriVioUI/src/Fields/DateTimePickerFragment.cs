@@ -174,6 +174,8 @@ namespace WelriVio.UI.Fields
 			// Follows the device's 12/24-hour setting.
 			timePicker.SetIs24HourView(DateFormat.Is24HourFormat(Activity));
 			timePicker.SetTime(date.TimeOfDay);
+			_hour = date.Hour;
+			_minute = date.Minute;
 
 			timePicker.TimeChanged += TimePicker_TimeChanged;
 
@@ -232,7 +234,9 @@ namespace WelriVio.UI.Fields
 				datePicker.SetDate(resdate, false, false);
 				_dateLoaded = true;
 
-				timePicker.SetTime(new TimeSpan(savedInstanceState.GetInt(HourKey), savedInstanceState.GetInt(MinuteKey), 0));
+				_hour = savedInstanceState.GetInt(HourKey);
+				_minute = savedInstanceState.GetInt(MinuteKey);
+				timePicker.SetTime(new TimeSpan(_hour, _minute, 0));
 			}
 
 			// Clear is offered only when the field already has a value.
