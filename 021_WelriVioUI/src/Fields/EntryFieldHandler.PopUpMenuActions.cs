@@ -57,7 +57,7 @@ namespace WelriVio.UI.Fields
             {
                 try
                 {
-                    var textToFilter = source.ToString();
+                    var textToFilter = source.ToString().Substring(start, end - start);
                     var newText = _handler.ParseInput(textToFilter);
 
                     newText = newText.RemoveEmoji();
