@@ -266,6 +266,12 @@ namespace WelriVio.UI.Fields
 
             Field.FocusRequested += Field_FocusRequested;
 
+            if (_actionButton is not null)
+            {
+                _actionButton.Click -= ActionButtonClick;
+                _actionButton.Click += ActionButtonClick;
+            }
+
             if (_field is not null)
             {
                 // Weak subscription so the handler does not keep the field, or the field the
