@@ -201,9 +201,8 @@ namespace WelriVio.UI.Fields
             var textIn = Field.Value;
             if (LargeEditText != null)
             {
-                // Field.Value is dereferenced without a null check, so this relies on the value
-                // being non-null whenever the handler is built or notified.
-                LargeEditText.Text = textIn.ToString();
+                // A null Field.Value shows as empty text.
+                LargeEditText.Text = textIn?.ToString() ?? string.Empty;
             }
         }
 
@@ -248,7 +247,7 @@ namespace WelriVio.UI.Fields
                 Android.Views.View view = Activity.LayoutInflater.Inflate(Resource.Layout.large_text_edit, null);
 
                 _largeTextBox = view.FindViewById<EditText>(Resource.Id.large_edittext);
-                _largeTextBox.Text = _field.Value.ToString();
+                _largeTextBox.Text = _field.Value?.ToString() ?? string.Empty;
                 // Puts the cursor after the last character so typing appends to the existing text.
                 _largeTextBox.SetSelection(_largeTextBox.Text.Length);
 
