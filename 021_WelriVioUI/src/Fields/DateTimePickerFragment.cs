@@ -273,7 +273,6 @@ namespace WelriVio.UI.Fields
 			}
 			dateTimePickerDialog.SetCanceledOnTouchOutside(false);
 			dateTimePickerDialog.SetView(dialog);
-			dateTimePickerDialog.Show();
 			return dateTimePickerDialog;
 		}
 

@@ -118,11 +118,15 @@ namespace WelriVio.UI.Fields
 		private void PickerControl_OkButtonClicked(object sender, EventArgs e)
 		{
 			var date = DateTime.Now;
+			if (_field.HasValue && _field.Value is DateTime)
+			{
+				date = (DateTime)_field.Value;
+			}
 			_hour = Int32.Parse((_picker.SelectedItem as IList)![0].ToString());
 			_minute = Int32.Parse((_picker.SelectedItem as IList)![1].ToString());
 
-			// The wheel path stamps the picked time onto today's date and drops the field's
-			// previous date.
+			// The wheel path stamps the picked time onto the field's existing date when there is
+			// one, otherwise onto today.
 			_field.Value = new DateTime(date.Year, date.Month, date.Day, _hour, _minute, 0);
 			Dismiss(); // close the picker.
 		}
@@ -149,7 +153,7 @@ namespace WelriVio.UI.Fields
 			timePicker = dialog.FindViewById<TimePicker>(Resource.Id.time_pickerSpinner);
 			timePicker.SetIs24HourView(DateFormat.Is24HourFormat(Activity));
 			// A restored dialog shows the time the user had picked, not the field's time or now.
-			// If the time was not changed before saving, hour and minute are 0.
+			// If the time was not changed before saving, hour and minute hold the initial time.
 			if (savedInstanceState != null)
 			{
 				timePicker.SetTime(new TimeSpan(savedInstanceState.GetInt(HourKey), savedInstanceState.GetInt(MinuteKey), 0));
@@ -157,6 +161,8 @@ namespace WelriVio.UI.Fields
 			else
 			{
 				timePicker.SetTime(date.TimeOfDay);
+				_hour = date.Hour;
+				_minute = date.Minute;
 			}
 			
 
@@ -187,7 +193,6 @@ namespace WelriVio.UI.Fields
 			}
 			timePickerDialog.SetCanceledOnTouchOutside(false);
 			timePickerDialog.SetView(dialog);
-			timePickerDialog.Show();
 			return timePickerDialog;
 		}
 
