@@ -163,6 +163,10 @@ namespace WelriVio.UI.Forms
         /// </summary>
         private void OnFormChanged()
         {
+            if (_isRotating)
+            {
+                StoreCurrentLayout();
+            }
             ClearItems();
 
             // Handle changing of forms
@@ -171,6 +175,7 @@ namespace WelriVio.UI.Forms
                 if (_isRotating)
                 {
                     _isRotating = false;
+                    UpdateItems();
                 }
             }
             else
