@@ -104,7 +104,7 @@ namespace WelriVio.UI.Forms
                 FieldControl c;
                 if (_controls.TryGetValue(e.FieldToFocusOn, out c))
                 {
-                    RequestChildFocus(c, c);
+                    c.RequestFocus();
                 }
             }
         }
@@ -253,6 +253,10 @@ namespace WelriVio.UI.Forms
                 int resolvedWidth = ResolveSizeAndState(widthMeasureSpec, widthMeasureSpec, childState);
                 int totalHeight = ResolveSizeAndState(measuredHeight, heightMeasureSpec, childState << 16);
                 SetMeasuredDimension(resolvedWidth, totalHeight);
+            }
+            else
+            {
+                SetMeasuredDimension(ResolveSizeAndState(widthMeasureSpec, widthMeasureSpec, 0), ResolveSizeAndState(0, heightMeasureSpec, 0));
             }
         }
 
