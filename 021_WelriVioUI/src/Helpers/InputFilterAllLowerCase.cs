@@ -24,7 +24,7 @@ namespace WelriVio.UI.Helpers
 
 					// Spans are copied only in the spanned branch, so styling carries over there
 					// alone.
-					if (source.GetType() == typeof(ISpanned))
+					if (source is ISpanned)
 					{
 						var sp = new SpannableString(s);
 						TextUtils.CopySpansFrom((ISpanned)source, start, end, null, sp, 0);
