@@ -28,6 +28,8 @@ namespace WelriVio.UI.Helpers
         /// </summary>
         public override int ReadAt(long position, byte[] buffer, int offset, int size)
         {
+            if (position >= _data.Length)
+                return -1;
             _data.Seek(position, System.IO.SeekOrigin.Begin);
             return _data.Read(buffer, offset, size);
         }
