@@ -180,7 +180,7 @@ namespace WelriVio.UI.Images
             set
             {
                 _path = value;
-                UpdatePath();
+                Invalidate();
             }
         }
 
@@ -389,7 +389,7 @@ namespace WelriVio.UI.Images
 
         private void UpdatePath()
         {
-            // Every change of image, colour, path or size discards the current path, including one
+            // Every change of image, colour or size discards the current path, including one
             // assigned through the Path setter.
             _path = RecreatePath();
 
@@ -438,8 +438,8 @@ namespace WelriVio.UI.Images
                 //Apply scaling if needed
                 if (svgData.Width.HasValue && svgData.Height.HasValue)
                 {
-                    // Scaling uses one uniform factor: the height ratio when the target is wider
-                    // than tall, otherwise the width ratio. For a 48x24 target on a 24x24 SVG,
+                    // Scaling uses one uniform factor: the height ratio when the width ratio is
+                    // bigger, otherwise the width ratio. For a 48x24 target on a 24x24 SVG,
                     // both axes scale by 1.
                     var isWidthRatioBigger = false;
 
@@ -451,14 +451,14 @@ namespace WelriVio.UI.Images
                         xRatio = ((float)size.Width / (float)svgData.Width.Value);
                         yRatio = ((float)size.Height / (float)svgData.Height.Value);
 
-                        isWidthRatioBigger = size.Width > size.Height ? true : false;
+                        isWidthRatioBigger = xRatio > yRatio ? true : false;
                     }
                     else if (Width > 0 && Height > 0)
                     {
                         xRatio = ((float)Width / (float)svgData.Width.Value);
                         yRatio = ((float)Height / (float)svgData.Height.Value);
 
-                        isWidthRatioBigger = Width > Height ? true : false;
+                        isWidthRatioBigger = xRatio > yRatio ? true : false;
                     }
                     else
                     {
