@@ -363,13 +363,13 @@ namespace WelriVio.UI.Summaries
                             {
                                 itemWidth = c.MeasuredWidth;
                                 // The last item is right-aligned to the content width, measured
-                                // from the left padding edge.
-                                x = width - itemWidth;
+                                // to the right padding edge.
+                                x = right - itemWidth;
                             }
                             else if (num == itemList.Count - 2)
                             {
                                 var nextWidth = itemList[num + 1].MeasuredWidth;
-                                itemWidth = width - x - nextWidth - this.ItemPadding;
+                                itemWidth = right - x - nextWidth - this.ItemPadding;
                             }
 
                             if (itemWidth < 0)
