@@ -235,9 +235,8 @@ namespace WelriVio.UI.Summaries
 				{
 					unchecked
 					{
-                        // The raw width and height specs are wrapped again as sizes; unchecked
-                        // keeps this from throwing on overflow.
-                        _label.Measure(MeasureSpec.MakeMeasureSpec(widthMeasureSpec, MeasureSpecMode.AtMost), MeasureSpec.MakeMeasureSpec(heightMeasureSpec, MeasureSpecMode.AtMost));
+                        // The label is limited to the parent's sizes; an unspecified height stays unspecified.
+                        _label.Measure(MeasureSpec.MakeMeasureSpec(MeasureSpec.GetSize(widthMeasureSpec), MeasureSpecMode.AtMost), MeasureSpec.MakeMeasureSpec(MeasureSpec.GetSize(heightMeasureSpec), MeasureSpec.GetMode(heightMeasureSpec) == MeasureSpecMode.Unspecified ? MeasureSpecMode.Unspecified : MeasureSpecMode.AtMost));
                     }
                     // Value width is what remains after label and gap, never below 0.
                     int availableWidth = Math.Max(0, MeasureSpec.GetSize(widthMeasureSpec) - _label.MeasuredWidth - LabelPadding);
