@@ -9,10 +9,12 @@ namespace WelriVio.Utility
     {
         private const string TempFolderName = "Temp";
         /// <summary>
-        /// Static for the process. It is set only after a successful delete, so a failed delete is
-        /// tried again on the next request.
+        /// Static for the process. It is set only after a successful delete.
         /// </summary>
         private static bool _hasEmptiedTempFolder = false;
+        // The first request's delete, started once per process and awaited by every request.
+        private static readonly object TempFolderLock = new object();
+        private static Task _emptyTempFolderTask;
 
         public static async Task WriteStreamAsync(this ILocalFileInfo file, Stream stream)
         {
@@ -30,11 +32,20 @@ namespace WelriVio.Utility
 
         public static async Task<ILocalFolderInfo> GetTemporaryFolder(this ILocalStorage storage)
         {
-            if (!_hasEmptiedTempFolder)
+            Task emptyTask;
+            lock (TempFolderLock)
             {
-                // The first request in a process deletes the whole Temp folder, dropping files
-                // left by earlier runs.
-                await storage.EmptyTemporaryFolder();
+                if (_emptyTempFolderTask == null && !_hasEmptiedTempFolder)
+                {
+                    // The first request in a process deletes the whole Temp folder, dropping files
+                    // left by earlier runs.
+                    _emptyTempFolderTask = storage.EmptyTemporaryFolder();
+                }
+                emptyTask = _emptyTempFolderTask;
+            }
+            if (emptyTask != null)
+            {
+                await emptyTask;
             }
             return await storage.PrivateStorage.GetFolderInfoAsync(TempFolderName);
         }
