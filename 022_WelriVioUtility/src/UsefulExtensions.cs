@@ -102,14 +102,14 @@ namespace WelriVio.Utility
                 {
                     if (counter == 0)
                     {
-                        batch = new List<T>(batchSize);
+                        batch = new List<T>(Math.Max(batchSize, 0));
                         // The batch goes into the results before it is filled, because Add works
                         // on the same list instance.
                         results.Add(batch.AsEnumerable());
                     }
                     batch?.Add(t);
                     counter++;
-                    if (counter >= batchSize)
+                    if (batchSize > 0 && counter >= batchSize)
                     {
                         counter = 0;
                     }
