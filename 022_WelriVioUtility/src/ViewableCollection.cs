@@ -143,6 +143,24 @@ namespace WelriVio.Utility
         }
 
         /// <summary>
+        /// Removes the item at the specified visible index, keeping the master list in step when the caller has not already done so
+        /// </summary>
+        protected override void RemoveItem(int index)
+        {
+            T item = Items[index];
+            int itemIndex;
+            if (!_refreshingFilter && _indexes.TryGetValue(item, out itemIndex)
+                && itemIndex < _allItems.Count && EqualityComparer<T>.Default.Equals(_allItems[itemIndex], item))
+            {
+                _allItems.RemoveAt(itemIndex);
+                _indexes.Remove(item);
+                ReindexItemsFromPosition(itemIndex);
+            }
+
+            base.RemoveItem(index);
+        }
+
+        /// <summary>
         /// Removes an item from the collection
         /// </summary>
         public new bool Remove(T item)
