@@ -66,9 +66,9 @@ namespace WelriVio.Utility
                break;
 
             default:
-               // Both bounds are exclusive, so a step of exactly 120 falls to the else branch and
-               // becomes MinimumStep, as does any negative step.
-               if (step > MinimumStep && step < MaximumStep)
+               // Both bounds are inclusive, so a step of exactly 120 is kept as is, while any
+               // negative step falls to the else branch and becomes MinimumStep.
+               if (step >= MinimumStep && step <= MaximumStep)
                   _step = step;
                else if (step > MaximumStep)
                   _step = MaximumStep;
