@@ -51,8 +51,8 @@ namespace WelriVio.Utility
         }
 
         /// <summary>
-        /// Order matters: WMV comes before WMA and AVI before WAV with identical signatures, so WMA
-        /// and WAV are never returned by GetFileType. The short two-byte BMP and JPEG checks can
+        /// Order matters: WMV comes before WMA with an identical signature, so WMA is never
+        /// returned by GetFileType. The short two-byte BMP and JPEG checks can
         /// also claim unrelated data.
         /// </summary>
         private static IList<FileType> _knownFileTypes = new List<FileType>
@@ -70,7 +70,7 @@ namespace WelriVio.Utility
             new FileType("MP4", ".mp4", new ExactFileTypeMatcher(new byte[] { 0x66, 0x74, 0x79, 0x70, 0x4D, 0x53, 0x4E, 0x56 }), 4),
             new FileType("MP4", ".mp4", new ExactFileTypeMatcher(new byte[] { 0x66, 0x74, 0x79, 0x70, 0x69, 0x73, 0x6F, 0x6D }), 4),
             new FileType("flv", ".flv", new ExactFileTypeMatcher(new byte[] { 0x46, 0x4C, 0x56, 0x01 })),
-            new FileType("avi", ".avi", new ExactFileTypeMatcher(new byte[] { 0x52, 0x49, 0x46, 0x46 })),
+            new FileType("avi", ".avi", new ExactFileTypeMatcher(new byte[] { 0x41, 0x56, 0x49, 0x20 }), 8),
             new FileType("mkv", ".mkv", new ExactFileTypeMatcher(new byte[] { 0x1A, 0x45, 0xDF, 0xA3 })),
             new FileType("mpeg", ".mpeg", new ExactFileTypeMatcher(new byte[] { 0x00, 0x00, 0x01, 0xB3 })),
             new FileType("vob", ".vob", new ExactFileTypeMatcher(new byte[] { 0x00, 0x00, 0x01, 0xBA })),
@@ -81,7 +81,7 @@ namespace WelriVio.Utility
             new FileType("WMA", ".wma", new ExactFileTypeMatcher(new byte[] { 0x30, 0x26, 0xB2, 0x75, 0x8E, 0x66, 0xCF, 0x11 })),
             new FileType("ogg", ".ogg", new ExactFileTypeMatcher(new byte[] { 0x4F, 0x67, 0x67, 0x53, 0x00, 0x02, 0x00, 0x00 })),
             new FileType("mid", ".mid", new ExactFileTypeMatcher(new byte[] { 0x4D, 0x54, 0x68, 0x64 })),
-            new FileType("wav", ".wav", new ExactFileTypeMatcher(new byte[] { 0x52, 0x49, 0x46, 0x46 })),
+            new FileType("wav", ".wav", new ExactFileTypeMatcher(new byte[] { 0x57, 0x41, 0x56, 0x45 }), 8),
         };
     }
 }
