@@ -349,6 +349,16 @@ public class AppDocumentHandler : DocumentHandler
                     var decoder = await Windows.Graphics.Imaging.BitmapDecoder.CreateAsync(sourceStream);
                     var newTransform = new Windows.Graphics.Imaging.BitmapTransform();
 
+                    // Scaling happens in the stored (unrotated) frame, so the target size must
+                    // follow the stored aspect before orientation is applied.
+                    if ((newWidth > newHeight) != (decoder.PixelWidth > decoder.PixelHeight))
+                    {
+                        var swap = newWidth;
+                        newWidth = newHeight;
+                        newHeight = swap;
+                    }
+                    bool rotated = decoder.OrientedPixelWidth != decoder.PixelWidth;
+
                     newTransform.ScaledHeight = newHeight;
                     newTransform.ScaledWidth = newWidth;
 
@@ -373,8 +383,8 @@ public class AppDocumentHandler : DocumentHandler
                         encoder.SetPixelData(
                             Windows.Graphics.Imaging.BitmapPixelFormat.Rgba8,
                             Windows.Graphics.Imaging.BitmapAlphaMode.Premultiplied,
-                            newWidth,
-                            newHeight,
+                            rotated ? newHeight : newWidth,
+                            rotated ? newWidth : newHeight,
                             96.0d,
                             96.0d,
                             pixelData.DetachPixelData());

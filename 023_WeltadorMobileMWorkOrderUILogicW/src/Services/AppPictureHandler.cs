@@ -113,6 +113,15 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
 
             var inputStream = sourceStream.AsRandomAccessStream();
             var decoder = await BitmapDecoder.CreateAsync(inputStream);
+            // Scaling happens in the stored (unrotated) frame, so the target size must follow the
+            // stored aspect before orientation is applied.
+            if ((width > height) != (decoder.PixelWidth > decoder.PixelHeight))
+            {
+                var swap = width;
+                width = height;
+                height = swap;
+            }
+            bool rotated = decoder.OrientedPixelWidth != decoder.PixelWidth;
             BitmapTransform transform = new BitmapTransform();
             transform.ScaledHeight = height;
             transform.ScaledWidth = width;
@@ -121,7 +130,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
             var encoder = await BitmapEncoder.CreateAsync(BitmapEncoder.JpegEncoderId, outputStream);
             // Pixels were read with straight alpha but are written as premultiplied; JPEG stores
             // no alpha, so this only matters for the colour values passed in.
-            encoder.SetPixelData(BitmapPixelFormat.Rgba8, BitmapAlphaMode.Premultiplied, width, height, 96.0, 96.0, pixelData.DetachPixelData());
+            encoder.SetPixelData(BitmapPixelFormat.Rgba8, BitmapAlphaMode.Premultiplied, rotated ? height : width, rotated ? width : height, 96.0, 96.0, pixelData.DetachPixelData());
             await encoder.FlushAsync();
             return outputStream?.AsStream();
         }
