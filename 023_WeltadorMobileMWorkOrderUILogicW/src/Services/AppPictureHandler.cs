@@ -111,6 +111,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
                 width = (uint)size?.Width;
             }
 
+            sourceStream.Position = 0;
             var inputStream = sourceStream.AsRandomAccessStream();
             var decoder = await BitmapDecoder.CreateAsync(inputStream);
             // Scaling happens in the stored (unrotated) frame, so the target size must follow the
