@@ -23,6 +23,8 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
             // Pictures are looked up in the download folder under the current user's documents
             // folder, keyed by file name and task sequence.
             var storageFile = await _fileHelper.GetSavedFileFromLocalDrive(UILogic.Win.Interfaces.OperationType.Download, pictureRow.GetFileName(), pictureRow.TaskSeq.Value);
+            if (storageFile == null)
+                return null;
             using (IRandomAccessStreamWithContentType stream = await storageFile.OpenReadAsync())
             using (DataReader dataReader = new DataReader(stream))
             {
