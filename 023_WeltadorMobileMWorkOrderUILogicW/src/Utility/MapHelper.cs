@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 using Weltador.Mobile.MWorkOrder.Data;
 using System.Collections.Generic;
@@ -203,9 +204,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Utility
                     }
 
                     sQuery.Append("point.");
-                    sQuery.Append(locations[i].Latitude);
+                    sQuery.Append(locations[i].Latitude.ToString(CultureInfo.InvariantCulture));
                     sQuery.Append("_");
-                    sQuery.Append(locations[i].Longitude);
+                    sQuery.Append(locations[i].Longitude.ToString(CultureInfo.InvariantCulture));
                     if (!string.IsNullOrEmpty(locations[i].Description))
                     {
                         sQuery.Append("_");
