@@ -110,8 +110,10 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
                     AppFeatureType.DevSupportSettings
                 }).ConfigureAwait(true);
 
-            // The menu is rebuilt by appending, so calling this twice on the same instance adds
-            // the features and the four system entries a second time.
+            // The menu is rebuilt from empty, so calling this twice on the same instance does not
+            // add the features and the four system entries a second time.
+            AppFeatures.Clear();
+            SystemMenuItems.Clear();
             foreach (var item in features.ToList())
             {
                 item.Color = Windows.UI.Colors.White;
