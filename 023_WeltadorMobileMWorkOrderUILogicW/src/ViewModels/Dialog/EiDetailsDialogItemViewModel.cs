@@ -49,13 +49,23 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
 
             //moving forward
             var nextCommand = WizardCommand.FromWizardAction(WizardAction.Next);
-            // Only Next gets a custom action; Previous and Cancel keep their default wizard
+            // Next and Cancel get custom actions; Previous keeps its default wizard
             // behaviour.
             nextCommand.Action = OnNext;
 
             _commands.Add(nextCommand);
 
-            _commands.Add(WizardCommand.FromWizardAction(WizardAction.Cancel));
+            var cancelCommand = WizardCommand.FromWizardAction(WizardAction.Cancel);
+            cancelCommand.Action = OnCancel;
+            _commands.Add(cancelCommand);
+        }
+
+        private async Task OnCancel(WizardCommandArgs arg)
+        {
+            if (HasChanges)
+            {
+                await CancelChangesAsync();
+            }
         }
 
         private void OnWizardNavigationCancelEvent(WizardNavigationEventArgs obj)
