@@ -35,6 +35,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
         private MobileObjectMeasurementRow _measurement;
         private double _note;
         private Field _measurementNoteField;
+        private string _measurementNotePath;
         private Form _measurementNoteDialogForm;
         private string _formTitleText;
 
@@ -144,7 +145,8 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
 
             // The field is kept so that TrySaveAsync and OnNext can read the entered value
             // directly.
-            _measurementNoteField = formBuilder.GetField(formBuilder.Path(x => x.MeasurementNote));
+            _measurementNotePath = formBuilder.Path(x => x.MeasurementNote);
+            _measurementNoteField = formBuilder.GetField(_measurementNotePath);
 
             var fieldLayout = new[]
             {
@@ -216,7 +218,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
             // tasks, and nothing here awaits anything.
             if (_measurementNoteField == null || string.IsNullOrWhiteSpace(Convert.ToString(_measurementNoteField.Value)))
             {
-                MeasurementNoteDialogForm.SetFieldInvalid("Measurement.MeasurementNote",
+                MeasurementNoteDialogForm.SetFieldInvalid(_measurementNotePath,
                     new[] { Resources.YouMustEnterReasonForIncorrectReading });
                 return Task.FromResult(false);
             }
