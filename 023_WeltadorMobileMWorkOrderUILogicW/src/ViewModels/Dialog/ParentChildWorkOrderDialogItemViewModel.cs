@@ -243,12 +243,12 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
         }
 
         /// <summary>
-        /// Always completes with true, so Next always advances; _wt must already be loaded or
-        /// reading ActiveWorkOrder throws.
+        /// Always completes with true, so Next always advances; ActiveWorkOrder is read only
+        /// once _wt has been loaded.
         /// </summary>
         public Task<bool> TrySaveAsync()
         {
-            if (_wt.ActiveWorkOrder == null)
+            if (_wt != null && _wt.ActiveWorkOrder == null)
             {
                 var state = _wt.ActiveWorkOrder;
             }
