@@ -77,6 +77,12 @@ public class ReportInDialogItemViewModel : ExecutionInstanceViewModel, IWizardSt
         IDictionary<string, object> state)
     {
         base.OnNavigatedTo(e, state);
+        EventAggregator.GetEvent<WizardNavigationEvent>()
+            .Unsubscribe(OnWizardNavigationCancelEvent);
+        EventAggregator.GetEvent<WizardNavigationEvent>()
+            .Subscribe(OnWizardNavigationCancelEvent);
+        FormData.PropertyChanged -= FormData_PropertyChanged;
+        FormData.PropertyChanged += FormData_PropertyChanged;
         if (navigationMode == NavigationMode.New || navigationMode == NavigationMode.Refresh)
         {
             LoadWorkOrder();
