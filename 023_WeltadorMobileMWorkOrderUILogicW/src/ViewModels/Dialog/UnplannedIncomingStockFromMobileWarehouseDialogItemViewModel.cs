@@ -217,6 +217,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
             try
             {
                 IsVideoVisible = true;
+                _bExit = false;
                 // Stays default only on the no-camera path, where it is never used.
                 MediaCaptureInitializationSettings mediaInitSettings = default;
                 var
@@ -277,6 +278,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
 
                         writeableBmp.SetSource(stream);
                         _result = ScanBitmapWithBarcodeReader(writeableBmp);
+                        stream.Dispose();
 
                         await myPictures.DeleteAsync(StorageDeleteOption.PermanentDelete);
                     }
@@ -288,7 +290,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
                     QRCodeData = _result.Text;
                     // Shows the first 30 characters of the decoded text, with the move row
                     // separator turned into commas. QRCodeData keeps the full text.
-                    DisplayMessage = _result.Text.Substring(0, 30).Replace(MobileInvPartOfflineMoveRow.SEPARATOR, ", ");
+                    DisplayMessage = _result.Text.Substring(0, Math.Min(30, _result.Text.Length)).Replace(MobileInvPartOfflineMoveRow.SEPARATOR, ", ");
                     _bExit = true;
                 }
             }
@@ -368,6 +370,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
             {
                 // Clearing these makes the lazy getters build a new MediaCapture and
                 // CaptureElement on the next navigation, instead of reusing a disposed capture.
+                _mediaCapture?.Dispose();
                 MediaCapture = null;
                 CaptureElement = null;
                 WriteableQRCodeBitmap = null;
