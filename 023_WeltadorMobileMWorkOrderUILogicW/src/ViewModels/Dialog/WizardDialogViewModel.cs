@@ -87,7 +87,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
 						// A new step list replaces the current step with its first entry only
 						// while the dialog is on screen; otherwise OnNavigatedTo picks up
 						// Steps.Current.
-						Task.Run(() => ChangeCurrentStep(Steps?.First, NavigationMode.New));
+						_ = ChangeCurrentStep(Steps?.First, NavigationMode.New);
 					}
 				}
 			}
