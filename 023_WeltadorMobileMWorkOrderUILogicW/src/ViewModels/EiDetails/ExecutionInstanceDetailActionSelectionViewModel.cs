@@ -120,7 +120,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
 
         private IMeasurementViewModel _measurementViewModel;
 
-        public IMeasurementViewModel MeasurementViewModel { get => _measurementViewModel; set { if (_measurementViewModel != value) { _measurementViewModel = value; SetProperty(ref _measurementViewModel, value); } } }
+        public IMeasurementViewModel MeasurementViewModel { get => _measurementViewModel; set { if (_measurementViewModel != value) { _measurementViewModel = value; OnPropertyChanged(() => MeasurementViewModel); } } }
 
         private Dictionary<string, Dictionary<string, object>> _state = new Dictionary<string, Dictionary<string, object>>();
 
