@@ -101,10 +101,14 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
 
             WorkTaskKey currentKey = null;
 
-            // When the selection is cleared, navigation still happens, with a null current key.
+            // When the selection is cleared, no navigation takes place.
             if (SelectedItem != null)
             {
                 currentKey = new WorkTaskKey(SelectedItem.ActiveWorkOrder.WoNo, SelectedItem.MobileWorkOrder.MobileWorkOrderSeq, SelectedItem.ExecutionInstanceRow.TaskSeq, SelectedItem.ExecutionInstanceRow.ExecutionInstanceSeq);
+            }
+            else
+            {
+                return;
             }
 
             var navParam = ExecutionInstancesNavParam.FromList(keys, currentKey);
