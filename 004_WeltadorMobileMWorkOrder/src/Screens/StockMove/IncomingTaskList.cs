@@ -60,16 +60,17 @@ namespace Weltador.Mobile.MWorkOrder.Screens.StockMove
 
         /// <summary>
         /// This is async void because it is an event handler. The row is removed only after the
-        /// update completes, so if the update throws, the item stays in the list.
+        /// update succeeds, so if the update throws or returns false, the item stays in the list.
         /// </summary>
         private async void QuickReceive(object o, int itemIndex)
         {
             // itemIndex is the position stored in the switch's Tag when the row was last bound. It
             // indexes Items as it is at click time.
             var item = Items[itemIndex];
+            bool isUpdated;
             try
             {
-                await _stockMoveHandler.UpdateIncomingTaskStockAsync(item.IncomingTransportTasks);
+                isUpdated = await _stockMoveHandler.UpdateIncomingTaskStockAsync(item.IncomingTransportTasks);
             }
             catch (Exception ex)
             {
@@ -78,7 +79,10 @@ namespace Weltador.Mobile.MWorkOrder.Screens.StockMove
                 Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
                 return;
             }
-            Items.Remove(item);
+            if (isUpdated)
+                Items.Remove(item);
+            else if (o is SwitchCompat swtch)
+                swtch.Checked = false;
         }
 
         private async Task LoadData()

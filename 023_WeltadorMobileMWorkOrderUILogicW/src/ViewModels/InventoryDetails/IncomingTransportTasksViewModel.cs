@@ -70,9 +70,10 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.InventoryDetails
             // a task summary; switching it off does nothing.
             if (toggleSwitch.IsOn == true && selectedItem != null)
             {
+                bool isUpdated;
                 try
                 {
-                    bool isUpdated = await _stockmoveHandler.UpdateIncomingTaskStockAsync(selectedItem.IncomingTransportTasks);
+                    isUpdated = await _stockmoveHandler.UpdateIncomingTaskStockAsync(selectedItem.IncomingTransportTasks);
                 }
                 catch (Exception)
                 {
@@ -80,10 +81,13 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.InventoryDetails
                     toggleSwitch.IsOn = false;
                     return;
                 }
-                // The toggle is reset and the row removed after the await completes, whatever the
-                // returned result.
+                // The toggle is reset after the await completes; the row is removed only when the
+                // update reports success.
                 toggleSwitch.IsOn = false;
-                ListData2.Items.Remove(selectedItem);
+                if (isUpdated)
+                {
+                    ListData2.Items.Remove(selectedItem);
+                }
             }
         }
 
