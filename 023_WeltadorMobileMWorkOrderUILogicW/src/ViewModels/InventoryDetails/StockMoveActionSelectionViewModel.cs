@@ -293,10 +293,10 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.InventoryDetails
                                 GetState(oldNavigationAware));
                         }
 
-                        // Passes null instead of the saved state, so a panel reached by switching
-                        // starts without its stored dictionary; only OnNavigatedTo of the page
-                        // hands it over.
-                        newNavigationAware.OnNavigatedTo(_navigationEventArgs, null);
+                        // A panel reached by switching gets its stored dictionary, the same one
+                        // it saved into when last left.
+                        newNavigationAware.OnNavigatedTo(_navigationEventArgs,
+                            GetState(newNavigationAware));
                     }
                 }
             }
@@ -401,9 +401,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.InventoryDetails
                 var dataContextNavigationAware = SelectedInventoryActionControl.DataContext as INavigationAware;
                 if (dataContextNavigationAware != null && dataContextNavigationAware != this)
                 {
-                    // Forwards the page's own state dictionary, not the one from GetState, so the
-                    // panel's saved state here is not the one OnNavigatedTo later hands back.
-                    dataContextNavigationAware.OnNavigatedFrom(e, state);
+                    // Forwards the panel's dictionary from GetState, the same one OnNavigatedTo
+                    // later hands back.
+                    dataContextNavigationAware.OnNavigatedFrom(e, GetState(dataContextNavigationAware));
                 }
             }
         }
