@@ -160,7 +160,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
 
         /// <summary>
         /// The message is considered only when all five panels are collapsed. If any panel is
-        /// visible, ControlVisibility keeps its current value, which starts as Collapsed.
+        /// visible, ControlVisibility is set to Collapsed.
         /// </summary>
         private void ShowMessage(TaskObject[] executionInstances)
         {
@@ -172,6 +172,10 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
                 // panels hidden shows the message, while two tasks with all panels hidden keeps it
                 // collapsed.
                 ControlVisibility = executionInstances == null || !executionInstances.Any() ? Visibility.Visible : Visibility.Collapsed;
+            }
+            else
+            {
+                ControlVisibility = Visibility.Collapsed;
             }
         }
 
