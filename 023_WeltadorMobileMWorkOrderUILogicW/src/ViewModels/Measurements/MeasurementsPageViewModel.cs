@@ -118,7 +118,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Measurements
             // group; dates after today also fall into none.
             var lastGroup = new GroupItems
             {
-                Measurements = new ObservableCollection<MeasurementSummary>(Items.Where(a => a.Measurement.RegDate?.Date < startOfWeek)),
+                Measurements = new ObservableCollection<MeasurementSummary>(Items.Where(a => a.Measurement.RegDate?.Date < startOfWeek && a.Measurement.RegDate?.Date < yesterDay)),
                 Name = Weltador.Mobile.MWorkOrder.Localisation.Properties.Resources.Previous
             };
             groupItemsList.Add(lastGroup);
