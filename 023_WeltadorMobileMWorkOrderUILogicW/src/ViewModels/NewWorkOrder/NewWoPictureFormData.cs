@@ -257,6 +257,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.NewWorkOrder
             if (deletePicture != null)
             {
                 PreviousPictures.Remove(deletePicture);
+                _eventAggregator.GetEvent<NewWorkOrderChangedEvent>().Publish(new EventArgs());
             }
                       
             // The form is reset even when no list entry matched.
