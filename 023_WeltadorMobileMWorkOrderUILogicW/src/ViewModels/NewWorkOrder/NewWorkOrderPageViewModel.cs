@@ -98,6 +98,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.NewWorkOrder
             IDictionary<string, object> state
         )
         {
+            _eventAggregator.GetEvent<NewWorkOrderChangedEvent>().Subscribe(OnNewWorkOrderChangedEvent);
             NewWorkNavParam navParam = null;
             ObjectNavParam objNavParam = null;
             if (e.Parameter != null)
