@@ -131,7 +131,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.ObjectDetails
             if (selectedObject != null && _updatingList == false)
             {
                 _eventAggregator.GetEvent<ObjectDetailSelectionChangedEvent>().Publish(new ObjectDetailChangedEventArgs(selectedObject.Object.Contract, selectedObject.Object.MchCode));
-                _view = ObjectNavParam.FromObject(selectedObject.Object.Contract, selectedObject.Object.MchCode);
+                _view = ObjectNavParam.FromObject(selectedObject.Object.Contract, selectedObject.Object.MchCode, _view.StructureType);
 
                 await UpdateList();
             }
