@@ -127,11 +127,15 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.ObjectDetails
             // Spare id comes before contract here, the reverse of the form load above.
             await DetachedPartListData.LoadData(selectedObjectSpare.ObjectSpare.SpareId, selectedObjectSpare.ObjectSpare.SpareContract);
 
-            // Only ever collapses the form; nothing here makes it visible again once parts are
-            // found.
+            // Collapses the form when the spare has no detached parts, and shows it again once
+            // parts are found.
             if (DetachedPartListData.Items.Count == 0)
             {
                 DetachedPartFormVisibility = Visibility.Collapsed;
+            }
+            else
+            {
+                DetachedPartFormVisibility = Visibility.Visible;
             }
         }
     }
