@@ -413,7 +413,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.ObjectDetails
          list.Add(new SelectableItem<StructureType>(StructureType.Equipment.ToLocalisedString(), StructureType.Equipment));
 
          // Each further type is offered only when the object carries the matching link code;
-         // Process is tied to SupMchCode.
+         // Process is tied to ProcessMchCode.
          if (!isTool)
          {
             if (isForkliftOrCrane || !string.IsNullOrEmpty(objectItem?.EquipmentObject?.LocationMchCode))
@@ -425,7 +425,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.ObjectDetails
             if (isForkliftOrCrane || !string.IsNullOrEmpty(objectItem?.EquipmentObject?.FromMchCode))
                list.Add(new SelectableItem<StructureType>(StructureType.From.ToLocalisedString(), StructureType.From));
 
-            if (isForkliftOrCrane || !string.IsNullOrEmpty(objectItem?.EquipmentObject?.SupMchCode))
+            if (isForkliftOrCrane || !string.IsNullOrEmpty(objectItem?.EquipmentObject?.ProcessMchCode))
                list.Add(new SelectableItem<StructureType>(StructureType.Process.ToLocalisedString(), StructureType.Process));
 
             if (isForkliftOrCrane || !string.IsNullOrEmpty(objectItem?.EquipmentObject?.PipeMchCode))
