@@ -474,7 +474,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.ObjectDetails
                             {
                                 AttributeNumber = alphanum.AttribNumber == null ? new double?() : alphanum.AttribNumber.GetValueOrDefault(),
                                 Data = new ObjectTechnicalAlphaSummary(alphanum,
-                                    Object.TechnicalAttribStd.Where(a => a.Attribute == alphanum.Attribute).FirstOrDefault().AttribDesc),
+                                    Object.TechnicalAttribStd.Where(a => a.Attribute == alphanum.Attribute).FirstOrDefault()?.AttribDesc),
                                 Attribute = alphanum.Attribute
                             });
                         }
@@ -491,7 +491,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.ObjectDetails
                             {
                                 AttributeNumber = num.AttribNumber == null ? new double?() : num.AttribNumber.GetValueOrDefault(),
                                 Data = new ObjectTechnicalNumericSummary(num,
-                                    Object.TechnicalAttribStd.Where(a => a.Attribute == num.Attribute).FirstOrDefault().AttribDesc),
+                                    Object.TechnicalAttribStd.Where(a => a.Attribute == num.Attribute).FirstOrDefault()?.AttribDesc),
                                 Attribute = num.Attribute
                             });
                         }
