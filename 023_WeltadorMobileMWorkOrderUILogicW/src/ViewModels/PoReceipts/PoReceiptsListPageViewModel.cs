@@ -36,6 +36,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.PoReceipts
                 {
                     _canIssue = value;
                     OnPropertyChanged(() => CanIssue);
+                    ((Command)ReceiveAndIssueCommand).RaiseCanExecuteChanged();
                 }
             }
         }
@@ -98,7 +99,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.PoReceipts
 
             // All three commands are disabled while a save runs or when nothing is ticked.
             ReceiveCommand = Command.FromAsyncMethod(ReceiveAsync, () => !IsSaving && HasChanges);
-            ReceiveAndIssueCommand = Command.FromAsyncMethod(ReceiveAndIssueAsync, () => !IsSaving && HasChanges);
+            ReceiveAndIssueCommand = Command.FromAsyncMethod(ReceiveAndIssueAsync, () => !IsSaving && HasChanges && CanIssue);
             CancelCommand = Command.FromMethod(CancelChanges, () => !IsSaving && HasChanges);
         }
 

@@ -48,7 +48,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.WoActions
             PoReceiptViewModel = poReceiptViewModel;
             // Both commands stay disabled while a save runs or when no line is ready to receive.
             ReceiveCommand = Command.FromAsyncMethod(ReceiveAsync, () => !IsSaving && HasChanges);
-            ReceiveAndIssueCommand = Command.FromAsyncMethod(ReceiveAndIssueAsync, () => !IsSaving && HasChanges);
+            ReceiveAndIssueCommand = Command.FromAsyncMethod(ReceiveAndIssueAsync, () => !IsSaving && HasChanges && ListData.CanReceiveAndIssue);
             ListData = listData;
             ListData.SelectedItemChanged += ListData_SelectedItemChanged;
             ListData.PropertyChanged += ListData_PropertyChanged;
@@ -61,6 +61,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.WoActions
             if (e.PropertyName == nameof(ListData.CanReceive) || e.PropertyName == nameof(ListData.CanReceiveAndIssue))
             {
                 HasChanges = ListData.CanReceive || ListData.CanReceiveAndIssue;
+                ((Command)ReceiveAndIssueCommand).RaiseCanExecuteChanged();
             }
         }
 
