@@ -145,15 +145,15 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
                     return false;
                 }
 
-                // The stored answer is the untrimmed text while the re-entry is trimmed, so
-                // surrounding spaces in the answer cause a mismatch.
-                if(answerData is not null && !answerData.Answer.Equals(reconfirmText)) {
+                // The stored answer and the re-entry are both compared trimmed, so surrounding
+                // spaces in either do not cause a mismatch.
+                if(answerData is not null && !answerData.Answer.Trim().Equals(reconfirmText)) {
                     if(prompt) {
                         await this.ShowDialog(Resources.TheseAnswersDontMatchTryAgain);
                     }
                     return false;
                 }
-                else if(this.Text.Equals(reconfirmText)) {
+                else if(this.Text.Trim().Equals(reconfirmText)) {
                     reconfirmText = null;
                 }
                 else {

@@ -122,9 +122,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
                         return false;
                     }
 
-                    // The comparison is exact and case-sensitive against the trimmed confirm text;
-                    // Text itself is not trimmed.
-                    if (!this.Text.Equals(text))
+                    // The comparison is exact and case-sensitive, with both Text and the confirm
+                    // text trimmed.
+                    if (!this.Text.Trim().Equals(text))
                     {
                         if (prompt)
                         {
