@@ -136,9 +136,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
             {
                 if (_previousPictures != value)
                 {
-                    _previousPictures = value;
-                    // The field is assigned before SetProperty is called, so SetProperty sees an
-                    // equal value and may not raise the change notification.
+                    // SetProperty assigns the field and raises the change notification.
                     // UpdatePreviousPictures relies on this setter to swap the collection.
                     SetProperty(ref _previousPictures, value);
                 }
@@ -506,8 +504,17 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
             }
 
             // The first entry is selected, or a new blank picture when the list is empty, because
-            // the setter passes null to LoadSelectedPicture.
-            SelectedPreviousPicture = PreviousPictures.FirstOrDefault();
+            // the setter passes null to LoadSelectedPicture, or LoadNewPicture is called directly
+            // when nothing was selected.
+            var firstPicture = PreviousPictures.FirstOrDefault();
+            if (firstPicture == null && SelectedPreviousPicture == null)
+            {
+                LoadNewPicture();
+            }
+            else
+            {
+                SelectedPreviousPicture = firstPicture;
+            }
 
             _isPopulating = false;
             return true;
