@@ -410,13 +410,14 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
         private async void GoToPreviousQuestion()
         {
             // The answer is accepted without requiring it to be valid. If it fails, the view still
-            // goes back to the last answered question; if the runner also saves the answer,
-            // RevertToQuestion runs a second time with the same item.
+            // goes back to the last answered question without saving; otherwise the runner saves
+            // the answer before reverting.
             var validated = await CurrentQuestionViewModel.TryAcceptAnswer(false, false);
             var question = AnsweredQuestionsViewModel.AnsweredQuestions.LastOrDefault();
             if (!validated)
             {
                 RevertToQuestion(question);  
+                return;
             }
 
             if (_runner.SaveAnswer(CurrentQuestionViewModel.QuestionItem.Question, CurrentQuestionViewModel.QuestionItem.Answer))
