@@ -40,6 +40,10 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
                 {
                     this.IsNumericInputErrorVisible = true;
                 }
+                else
+                {
+                    this.IsNumericInputErrorVisible = false;
+                }
 
                 // in the case of confirm input, if second question is already typed down and user is already back to confirm input, then restore the state
                 if (this.ConfirmInputValue && !string.IsNullOrEmpty(this._text))
