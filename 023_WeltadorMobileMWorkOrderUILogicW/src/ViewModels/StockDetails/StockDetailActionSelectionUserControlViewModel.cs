@@ -167,9 +167,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.StockDetails
                             prevControlVm.OnNavigatedFrom(_navigationEventArgs, GetState(prevControlVm));
                         }
 
-                        // The incoming panel gets a null state here, unlike OnNavigatedTo below,
-                        // which passes its saved state.
-                        navControl.OnNavigatedTo(_navigationEventArgs, null);
+                        // The incoming panel gets its stored dictionary, the same one it saved
+                        // into when last left.
+                        navControl.OnNavigatedTo(_navigationEventArgs, GetState(navControl));
                     }
                 }
             }
@@ -281,9 +281,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.StockDetails
                 var controlFe = currentControlFe.DataContext as INavigationAware;
                 if (controlFe != null && controlFe != this)
                 {
-                    // The page's state dictionary is passed through here, not the per-type bucket
-                    // from GetState.
-                    controlFe.OnNavigatedFrom(e, state);
+                    // The panel's state goes into its per-type bucket from GetState, the one
+                    // OnNavigatedTo later hands back.
+                    controlFe.OnNavigatedFrom(e, GetState(controlFe));
                 }
             }
         }
