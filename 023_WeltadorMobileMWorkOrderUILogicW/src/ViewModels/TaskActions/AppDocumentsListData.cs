@@ -33,15 +33,20 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
         }
 
         /// <summary>
-        /// Async void, so the icon arrives after the call returns. Unlike the pictures list,
-        /// nothing here catches exceptions, so a failure in the file lookup ends in the async void
-        /// method.
+        /// Async void, so the icon arrives after the call returns. A failure in the file lookup
+        /// is caught here and leaves the icon unset.
         /// </summary>
         public override async void UpdateDocumentThumbnail(DocumentSummary docDetail)
         {
-            if (docDetail.FileThumnail == null)
+            try
             {
-                docDetail.FileThumnail = await GetDocumentIconAsync(docDetail.DocumentRevision);
+                if (docDetail.FileThumnail == null)
+                {
+                    docDetail.FileThumnail = await GetDocumentIconAsync(docDetail.DocumentRevision);
+                }
+            }
+            catch (Exception)
+            {
             }
         }
 
