@@ -132,7 +132,14 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
         {
             // Clearing both selections first puts the form on a new line, so the quick issue never
             // acts on a line that was picked earlier.
+            bool hadSelection = PlannedListData.SelectedItem != null || ReportedListData.SelectedItem != null;
+            _selectingItem = true;
             CreateNewMaterial();
+            _selectingItem = false;
+            if (hadSelection)
+            {
+                await FormData.LoadNewMaterialAsync(WorkTaskContext.MobileWorkOrderSeq.Value);
+            }
 
             await FormData.QuickIssueAsync();
         }
