@@ -49,9 +49,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
       public async override void OnNavigatedTo(NavigationEventArgs e, IDictionary<string, object> state)
       {
          base.OnNavigatedTo(e, state);
-         // The handler runs on a background thread, so both status updates below run off the UI
+         // The handler runs on the UI thread, so both status updates below run on the UI
          // thread.
-         EventAggregator.GetEvent<PictureStatusChangedEvent>().Subscribe(OnPictureStatusChanged, ThreadOption.BackgroundThread);
+         EventAggregator.GetEvent<PictureStatusChangedEvent>().Subscribe(OnPictureStatusChanged, ThreadOption.UIThread);
          await LoadPictureAndList().ConfigureAwait(true);
       }
 
@@ -130,7 +130,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
       protected async override Task OnSaveChangesAsync()
       {
          // The list and form are refreshed only when the save reports success.
-         if (await FormData.SaveChangesAsync().ConfigureAwait(false))
+         if (await FormData.SaveChangesAsync().ConfigureAwait(true))
          {
             await LoadPictureAndList().ConfigureAwait(true);
          }
