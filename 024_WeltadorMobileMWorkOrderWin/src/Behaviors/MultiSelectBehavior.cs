@@ -15,7 +15,12 @@ namespace Weltador.Mobile.MWorkOrder.Win.Behaviors
     public class MultiSelectBehavior : UILogic.Win.BaseClasses.BehaviorBase<ListViewBase>
     {
         public static readonly DependencyProperty SelectedItemsProperty =
-            DependencyProperty.Register("SelectedItems", typeof(ObservableCollection<object>), typeof(MultiSelectBehavior), new PropertyMetadata(new ObservableCollection<object>(), OnSelectedItemsChanged));
+            DependencyProperty.Register("SelectedItems", typeof(ObservableCollection<object>), typeof(MultiSelectBehavior), new PropertyMetadata(null, OnSelectedItemsChanged));
+
+        public MultiSelectBehavior()
+        {
+            SelectedItems = new ObservableCollection<object>();
+        }
 
         public ObservableCollection<object> SelectedItems
         {
@@ -98,14 +103,14 @@ namespace Weltador.Mobile.MWorkOrder.Win.Behaviors
             if (listViewBase.SelectionMode == ListViewSelectionMode.Single)
             {
                 // An empty collection yields null, which clears the list's selection.
-                listViewBase.SelectedItem = SelectedItems.FirstOrDefault();
+                listViewBase.SelectedItem = SelectedItems?.FirstOrDefault();
             }
             else
             {
                 // A new collection replaces the whole selection, so the list is rebuilt rather
                 // than patched.
                 listViewBase.SelectedItems.Clear();
-                foreach (var item in SelectedItems)
+                foreach (var item in SelectedItems ?? Enumerable.Empty<object>())
                 {
                     listViewBase.SelectedItems.Add(item);
                 }
@@ -126,6 +131,11 @@ namespace Weltador.Mobile.MWorkOrder.Win.Behaviors
             }
             else
             {
+                if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
+                {
+                    listViewBase.SelectedItems.Clear();
+                }
+
                 if (e.OldItems != null)
                 {
                     foreach (var item in e.OldItems)
