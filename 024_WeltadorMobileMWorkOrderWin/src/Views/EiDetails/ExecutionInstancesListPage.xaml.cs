@@ -173,6 +173,8 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.EiDetails
             var distanceResourceString = this._viewModel.DisplayUnits == DistanceUnits.Kilometers
             ? Weltador.Mobile.MWorkOrder.Localisation.Properties.Resources.Distance_X_km
             : Weltador.Mobile.MWorkOrder.Localisation.Properties.Resources.Distance_X_miles;
+            places.Clear();
+            clustersForZoomLevel.Clear();
             foreach (var workOrder in this._viewModel.ExecutionInstances.ToArray())
             {
 
