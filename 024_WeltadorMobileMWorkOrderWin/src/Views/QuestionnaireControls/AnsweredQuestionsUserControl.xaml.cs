@@ -20,7 +20,11 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.QuestionnaireControls
         /// </summary>
         private void MoveToEnd(object sender, EventArgs e)
         {
-            this.lstView.ScrollIntoView(lstView.Items.LastOrDefault());
+            var last = lstView.Items.LastOrDefault();
+            if (last != null)
+            {
+                this.lstView.ScrollIntoView(last);
+            }
         }
 
         private void AnsweredControl_Loaded(object sender, RoutedEventArgs e)
