@@ -1,3 +1,4 @@
+using System;
 using Windows.UI;
 using Windows.UI.ViewManagement;
 using Windows.UI.Xaml;
@@ -18,9 +19,17 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.QuestionnaireControls
 
         private void QuestionnaireUserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            // The handler is attached on each Loaded and never detached, so a control loaded again
-            // adds one more handler.
+            // The handler is attached on each Loaded and detached on Unloaded, so a control loaded again
+            // keeps a single handler.
+            Window.Current.SizeChanged -= Window_SizeChanged;
             Window.Current.SizeChanged += Window_SizeChanged;
+            Unloaded -= QuestionnaireUserControl_Unloaded;
+            Unloaded += QuestionnaireUserControl_Unloaded;
+        }
+
+        private void QuestionnaireUserControl_Unloaded(object sender, RoutedEventArgs e)
+        {
+            Window.Current.SizeChanged -= Window_SizeChanged;
         }
 
         private void Window_SizeChanged(object sender, Windows.UI.Core.WindowSizeChangedEventArgs e)
@@ -37,10 +46,10 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.QuestionnaireControls
             Windows.Foundation.Size newSize = new Windows.Foundation.Size(bounds.Width, bounds.Height);
 
             // Resize the Grid for the visible portion of the screen.
-            holder.Width = bounds.Width - 140;
+            holder.Width = Math.Max(0, bounds.Width - 140);
             // Window bounds minus fixed margins; a 1280x800 window gives a 1140x460 grid. Below
-            // 340 pixels of height this goes negative.
-            holder.Height = bounds.Height - 340;
+            // 340 pixels of height this is held at zero.
+            holder.Height = Math.Max(0, bounds.Height - 340);
 
             // Update UI elements based on the view orientation.
             if (view.Orientation == ApplicationViewOrientation.Landscape)
