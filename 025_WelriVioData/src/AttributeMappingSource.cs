@@ -354,8 +354,9 @@ namespace WelriVio.Data
          FieldInfo fi = ValidateStorage(rowType, ca.Storage, propertyName, propertyType);
          // Throws rather than logs: a server column whose type the client cannot hold is treated
          // as fatal, while most other attribute problems only produce warnings. If ValidateStorage
-         // returned null because the storage field is missing or mistyped, this dereferences it.
-         ValidateClientTypeMatchesServerType(rowType, fi, propertyName, existingMember.ColumnType);
+         // returned null because the storage field is missing or mistyped, the check is skipped.
+         if (fi != null)
+            ValidateClientTypeMatchesServerType(rowType, fi, propertyName, existingMember.ColumnType);
          // Enumerations are not well-handled by the server, so we want to take the client representation if given.
          IMetaEnumeration originalEnum = existingMember.Enumeration;
          IMetaEnumeration enumeration = nonNullType.GetTypeInfo().IsEnum ? UpdateEnumeration(nonNullType, originalEnum) : originalEnum;
