@@ -160,7 +160,8 @@ namespace WelriVio.Data
                     object row = metaTable.CreateRow();
                     // Reads this row's column elements until the row's end element; unknown
                     // columns are skipped.
-                    while (reader.Read())
+                    bool read = !reader.IsEmptyElement && reader.Read();
+                    while (read)
                     {
                         if (reader.NodeType == XmlNodeType.Element)
                         {
@@ -183,10 +184,18 @@ namespace WelriVio.Data
                                     member.SetValue(row, value);
                                 }
                             }
+                            else
+                            {
+                                reader.Skip();
+                            }
                         }
                         else if (reader.NodeType == XmlNodeType.EndElement)
                         {
                             break;
+                        }
+                        else
+                        {
+                            read = reader.Read();
                         }
                     }
                     // Rows are only queued; nothing reaches the database until the context's
