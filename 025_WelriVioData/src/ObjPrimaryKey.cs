@@ -177,8 +177,8 @@ namespace WelriVio.Data
       /// <returns> primary key string compatible with query params.</returns>
       public static String FromPrimaryKeyQueryParams(IMetaModel metaModel, Object row, string projection)
       {
-        // FromPrimaryKey can return null, which would throw here before any formatting.
-        String queryPrimaryKey = ObjPrimaryKey.FromPrimaryKey(metaModel, row).ToFormattedKeyRef(projection, false);
+        // FromPrimaryKey can return null, in which case no key string is produced.
+        String queryPrimaryKey = ObjPrimaryKey.FromPrimaryKey(metaModel, row)?.ToFormattedKeyRef(projection, false);
         if (!String.IsNullOrEmpty(queryPrimaryKey))
         {
           // Turns "OrderNo='A'^LineNo=2^" into "OrderNo='A',LineNo=2," for a query parameter list.
