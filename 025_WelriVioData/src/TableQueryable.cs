@@ -22,9 +22,9 @@ namespace WelriVio.Data
 		 {
 			throw new ArgumentNullException("source");
 		 }
-		 // Picks the IEnumerable overload, because source.ToStream() on a local IQueryable binds
-		 // there; the provider receives a call to that method wrapped around the query expression.
-		 var methodInfo = GetMethodInfoOf((Expression<Func<IEnumerable<TSource>>>)( () => source.ToStream() ));
+		 // Picks the IEnumerable overload, closed over TSource; the provider receives a call to
+		 // that method wrapped around the query expression.
+		 var methodInfo = ToStreamEnumerable.MakeGenericMethod(typeof(TSource));
 		 var expression = Expression.Call(null, methodInfo, new Expression[1]
 		 {
 			source.Expression
