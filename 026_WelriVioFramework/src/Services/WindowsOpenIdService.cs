@@ -108,7 +108,9 @@ namespace WelriVio.Framework.Services
             if (IsCancelled(result)) return;
             try
             {
-                _tokenResponse = await GetTokenResponse(GetCode(result));
+                var code = GetCode(result);
+                if (string.IsNullOrEmpty(code)) throw new InvalidOperationException("No authorization code was returned.");
+                _tokenResponse = await GetTokenResponse(code);
                 await _app.HandlePostOpenIdAuthentication(_tokenResponse, _systemId, _serviceUrl, _identityProvider);
             }
             catch (Exception ex)
