@@ -186,11 +186,14 @@ namespace WelriVio.UI.Charts
                     if (pt.X < minX) minX = pt.X;
                     if (pt.X > maxX) maxX = pt.X;
                     if (pt.Y < minY) minY = pt.Y;
-                    // The new maximum is 20% above the point, so 50 becomes 60. Later points are
-                    // still compared against that padded value.
-                    if (pt.Y > maxY) maxY = pt.Y+pt.Y*0.2;
+                    // The maximum is padded by 20% of its size after all points are seen, so 50
+                    // becomes 60.
+                    if (pt.Y > maxY) maxY = pt.Y;
                 }
             }
+
+            if (this.HasData)
+                maxY = maxY + Math.Abs(maxY) * 0.2;
 
             if (this.MinX.HasValue)
                 minX = this.MinX.Value;
