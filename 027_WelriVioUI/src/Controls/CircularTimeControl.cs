@@ -278,7 +278,7 @@ namespace WelriVio.UI.Controls
 
         public static readonly DependencyProperty RingBackgroundProperty =
             DependencyProperty.Register(nameof(RingBackground), typeof(SolidColorBrush), typeof(CircularTimeControl),
-            new PropertyMetadata(Colors.WhiteSmoke));
+            new PropertyMetadata(new SolidColorBrush(Colors.WhiteSmoke)));
 
         /// <summary>
         /// 12 hour ring
@@ -291,7 +291,7 @@ namespace WelriVio.UI.Controls
 
         public static readonly DependencyProperty HourRingForegroundProperty =
             DependencyProperty.Register(nameof(HourRingForeground), typeof(SolidColorBrush), typeof(CircularTimeControl),
-            new PropertyMetadata(Colors.PowderBlue));
+            new PropertyMetadata(new SolidColorBrush(Colors.PowderBlue)));
 
         /// <summary>
         /// 24 hour ring
@@ -304,7 +304,7 @@ namespace WelriVio.UI.Controls
 
         public static readonly DependencyProperty HourRingForeground24Property =
             DependencyProperty.Register(nameof(HourRingForeground24), typeof(SolidColorBrush), typeof(CircularTimeControl),
-            new PropertyMetadata(Colors.RoyalBlue));
+            new PropertyMetadata(new SolidColorBrush(Colors.RoyalBlue)));
 
         public SolidColorBrush MinuteRingForeground
         {
@@ -314,7 +314,7 @@ namespace WelriVio.UI.Controls
 
         public static readonly DependencyProperty MinuteRingForegroundProperty =
             DependencyProperty.Register(nameof(MinuteRingForeground), typeof(SolidColorBrush), typeof(CircularTimeControl),
-            new PropertyMetadata(Colors.HotPink));
+            new PropertyMetadata(new SolidColorBrush(Colors.HotPink)));
 
         //field for the angle calculated
         private bool _bInitialHourAngleAdded;
