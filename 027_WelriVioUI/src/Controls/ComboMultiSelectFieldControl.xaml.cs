@@ -54,7 +54,17 @@ namespace WelriVio.UI.Controls
         {
             var mult = d as ComboMultiSelectFieldControl;
 
+            if (e.OldValue is ComboMultiSelectField oldField)
+            {
+                oldField.ValueChanged -= mult.Field_ValueChanged;
+            }
+
             mult.DataContext = mult.Field;
+            if (mult.Field == null)
+            {
+                return;
+            }
+
             mult.Field.ValueChanged += mult.Field_ValueChanged;
 
             // Shows the current value at once, not only after the next change.
