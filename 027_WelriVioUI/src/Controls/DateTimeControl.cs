@@ -461,12 +461,12 @@ namespace WelriVio.UI.Controls
                     return;
                 }
                 
-                // When the time moves to exactly midnight the date is shifted: from a later
-                // previous time it goes a day forward, otherwise a day back. Date events are off
+                // When the time moves to exactly midnight the date may be shifted: from a previous
+                // time after noon it goes a day forward, otherwise the date stays. Date events are off
                 // so the shift does not write the value twice.
                 if (timePick.TimeOfDay == System.TimeSpan.Zero && previousValue != null)
                 {
-                    if (previousValue.Value.TimeOfDay > timePick.TimeOfDay)
+                    if (previousValue.Value.TimeOfDay > System.TimeSpan.FromHours(12))
                     {
                         if (DatePart.SelectedDate != null)
                         {
