@@ -72,14 +72,17 @@ namespace WelriVio.UI.Controls
         private void Dialog_Loaded(object sender, RoutedEventArgs e)
         {
             // Update zoom values when window size changes
+            Window.Current.SizeChanged -= Window_SizeChanged;
             Window.Current.SizeChanged += Window_SizeChanged;
 
             // Update position and size when keyboard animates in or out
             InputPane pane = InputPane.GetForCurrentView();
-            // These lambdas can't be unsubscribed, so each Loaded event adds another pair of
-            // handlers to the shared input pane.
-            pane.Showing += (s, a) => UpdateSizes();
-            pane.Hiding += (s, a) => UpdateSizes();
+            // Named handlers are removed first so repeated Loaded events keep a single pair on
+            // the shared input pane; OnClose removes them.
+            pane.Showing -= InputPane_Changed;
+            pane.Hiding -= InputPane_Changed;
+            pane.Showing += InputPane_Changed;
+            pane.Hiding += InputPane_Changed;
             UpdateSizes();
         }
 
@@ -218,6 +221,11 @@ namespace WelriVio.UI.Controls
             {
                 container.Children.Remove(this);
             }
+
+            Window.Current.SizeChanged -= Window_SizeChanged;
+            InputPane closingPane = InputPane.GetForCurrentView();
+            closingPane.Showing -= InputPane_Changed;
+            closingPane.Hiding -= InputPane_Changed;
 
             g_openDialogs.Remove(this);
             IsOpen = false;
