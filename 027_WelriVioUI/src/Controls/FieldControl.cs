@@ -235,9 +235,8 @@ namespace WelriVio.UI.Controls
 
         private void LauncherButton_Click(object sender, RoutedEventArgs e)
         {
-            // Only text fields launch anything. Field.Value must be non-null here, or ToString
-            // throws.
-            if (this.Field is TextField)
+            // Only text fields with a value launch anything.
+            if (this.Field is TextField && this.Field.Value != null)
             {
                 switch (((TextField)this.Field).ContentType)
                 {
