@@ -234,6 +234,7 @@ namespace WelriVio.UI.Controls
 			if (_currentFilterText == null)
 			{
 				_currentFilterText = GetTemplateChild("CurrentFilterText") as TextBlock;
+				UpdateCurrentFilterText();
 			}
 
 			if (_filterButton == null)
