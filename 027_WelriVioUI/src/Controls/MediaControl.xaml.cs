@@ -283,10 +283,18 @@ namespace WelriVio.UI.Controls
             if (this._microphone_recording == RecordingMode.STOPPED)
             {
                 this._microphone_recording = RecordingMode.RECORDING;
-                await InitializeAudioCapture();
-                await this.StartRecording();
-                UpdateAudioControlIcons(RecordingMode.RECORDING);
-                ShowAudioControls();
+                try
+                {
+                    await InitializeAudioCapture();
+                    await this.StartRecording();
+                    UpdateAudioControlIcons(RecordingMode.RECORDING);
+                    ShowAudioControls();
+                }
+                catch (Exception)
+                {
+                    this._microphone_recording = RecordingMode.STOPPED;
+                    btnMicrophone.IsEnabled = true;
+                }
             }
         }
 
@@ -295,7 +303,7 @@ namespace WelriVio.UI.Controls
             if (!this._initializedAudioCapture)
             {
                 // The flag is set before InitializeAsync is awaited, so overlapping calls create
-                // only one MediaCapture. If initialisation throws, the flag stays set.
+                // only one MediaCapture. If initialisation throws, the flag is cleared again.
                 this._initializedAudioCapture = true;
 
                 this._mediaCapture = new MediaCapture();
@@ -305,7 +313,15 @@ namespace WelriVio.UI.Controls
                     MediaCategory = MediaCategory.Other,
                     AudioProcessing = Windows.Media.AudioProcessing.Default
                 };
-                await this._mediaCapture.InitializeAsync(settings);
+                try
+                {
+                    await this._mediaCapture.InitializeAsync(settings);
+                }
+                catch (Exception)
+                {
+                    this._initializedAudioCapture = false;
+                    throw;
+                }
 
                 // The handlers are attached only once, together with the single MediaCapture
                 // instance.
@@ -338,7 +354,17 @@ namespace WelriVio.UI.Controls
             // are marshalled onto the dispatcher.
             await this.Dispatcher.RunAsync(CoreDispatcherPriority.Normal, async () =>
             {
-                await sender.StopRecordAsync();
+                try
+                {
+                    await sender.StopRecordAsync();
+                }
+                catch (Exception)
+                {
+                }
+                UpdateAudioControlIcons(RecordingMode.STOPPED);
+                this._timer.Stop();
+                this._microphone_recording = RecordingMode.STOPPED;
+                btnMicrophone.IsEnabled = true;
                 await new MessageDialog("The recording has stopped because you exceeded the maximum recording length. (MT)", LocalisedStrings.RecordingStopped).ShowAsync();
             });
         }
@@ -416,9 +442,17 @@ namespace WelriVio.UI.Controls
         {
             // The timer stops only after the capture has stopped, so the displayed duration
             // includes the stop time.
-            await this._mediaCapture.StopRecordAsync();
+            try
+            {
+                await this._mediaCapture.StopRecordAsync();
+            }
+            catch (Exception)
+            {
+            }
             UpdateAudioControlIcons(RecordingMode.STOPPED);
             this._timer.Stop();
+            this._microphone_recording = RecordingMode.STOPPED;
+            btnMicrophone.IsEnabled = true;
         }
 
         private async void SaveAudioFile_XX(object sender, RoutedEventArgs e)
@@ -496,7 +530,16 @@ namespace WelriVio.UI.Controls
                 }
 
                 var source = new BitmapImage();
-                await source.SetSourceAsync(bitmapStream);
+                try
+                {
+                    await source.SetSourceAsync(bitmapStream);
+                }
+                catch (Exception)
+                {
+                    if (_imageVersion == version)
+                        OnImageSourceChanged(null);
+                    return;
+                }
 
                 // Apply the decoded bitmap only if no later LoadImage call has started since this
                 // one began.
