@@ -53,20 +53,10 @@ namespace WelriVio.UI.Controls
 
             foreach (UIElement child in base.Children)
             {
-                FrameworkElement element = child as FrameworkElement;
-
-                if (element != null)
-                {
-                    var m = element.Margin;
-                    // The extra height is also added to the bottom margin, so the margin keeps
-                    // growing on every arrange pass in which space remains.
-                    element.Margin = new Thickness(m.Left, m.Top, m.Right, m.Bottom + extraSpacePerChild);
-                }
-
                 double height = child.DesiredSize.Height + extraSpacePerChild;
-                // Children are placed at their desired width from the left edge, not stretched
-                // across the panel.
-                child.Arrange(new Rect(0, heightSoFar, child.DesiredSize.Width, height));
+                // Children are placed at their desired width and height from the left edge, not
+                // stretched across the panel; the extra height is left as space below each child.
+                child.Arrange(new Rect(0, heightSoFar, child.DesiredSize.Width, child.DesiredSize.Height));
                 heightSoFar += height;
             }
 
