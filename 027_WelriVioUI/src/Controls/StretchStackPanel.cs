@@ -42,9 +42,8 @@ namespace WelriVio.UI.Controls
             if (base.Orientation == Orientation.Vertical)
             {
                 var totalHeight = base.Children.Sum(i => i.DesiredSize.Height);
-                // A total desired height of 0 makes the factor infinite or NaN, which Math.Max
-                // does not remove.
-                factor = finalSize.Height / totalHeight;
+                // A total desired height of 0 leaves the factor at 1, so no child is stretched.
+                factor = totalHeight > 0 ? finalSize.Height / totalHeight : 1;
 
                 // Children are only ever stretched, never shrunk: with a factor below 1 they keep
                 // their desired size and may run past the panel.
@@ -73,7 +72,7 @@ namespace WelriVio.UI.Controls
             var totalWidth = base.Children.Sum(i => i.DesiredSize.Width);
             // Same stretching as the vertical case, across the width, with every child filling the
             // full height.
-            factor = finalSize.Width / totalWidth;
+            factor = totalWidth > 0 ? finalSize.Width / totalWidth : 1;
 
             factor = Math.Max(1, factor);
 
