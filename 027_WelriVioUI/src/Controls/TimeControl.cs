@@ -435,6 +435,13 @@ namespace WelriVio.UI.Controls
         /// <param name="isNull"> A value indicating whether is null or not. </param>
         private void UpdateValueDisplay(DateTime? timeValue, bool isNull = false)
         {
+            // Before the template is applied there is nothing to show; OnApplyTemplate refreshes
+            // the display once the formatter is built.
+            if (ValueDisplay == null || _dtfFormatterTimeOnly == null)
+            {
+                return;
+            }
+
             // The non-short-circuit "|" evaluates both sides; with either a missing time or isNull
             // set, the text is cleared.
             if (!timeValue.HasValue | isNull)
