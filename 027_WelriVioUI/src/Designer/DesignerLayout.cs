@@ -183,10 +183,13 @@ namespace WelriVio.UI.Designer
                     // Wrappers are matched to items by reference through their tag, so two equal
                     // but distinct item objects get separate wrappers.
                     DesignerItem designerItem = _designerItems.FirstOrDefault(x => x.Tag == item);
-                    _ = _designerItems.Remove(designerItem);
 
-                    // If no wrapper matched, a null is removed and a null is cleared.
-                    ClearDesignerItem(designerItem, item);
+                    // If no wrapper matched, there is nothing to remove or clear.
+                    if (designerItem != null)
+                    {
+                        _ = _designerItems.Remove(designerItem);
+                        ClearDesignerItem(designerItem, item);
+                    }
                 }
             }
 
