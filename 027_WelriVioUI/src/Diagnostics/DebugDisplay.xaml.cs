@@ -170,12 +170,12 @@ namespace WelriVio.UI.Diagnostics
         }
 
         /// <summary>
-        /// Disposing this control disposes the parent logger it was given; the cast throws if that
-        /// logger is not IDisposable.
+        /// Disposing this control disposes the parent logger it was given, if that logger is
+        /// IDisposable.
         /// </summary>
         public void Dispose()
         {
-            ((IDisposable)_parentLogger)?.Dispose();
+            (_parentLogger as IDisposable)?.Dispose();
         }
 
         private void LogItem_PointerPressed(object sender, PointerRoutedEventArgs e)
