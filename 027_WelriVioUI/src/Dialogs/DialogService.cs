@@ -26,8 +26,8 @@ namespace WelriVio.UI.Dialogs
 
         public async Task<bool> Confirm(string title, string message, string confirmButtonText, ConfirmationType confirmationType, bool persistAcrossAndroidActivities = false)
         {
-            // Stays true if the dialog closes without either command firing.
-            var result = true;
+            // Stays false if the dialog closes without either command firing.
+            var result = false;
 
             var msgDialog = new MessageDialog(message ?? String.Empty, title ?? String.Empty);
             msgDialog.Commands.Add(new UICommand(confirmButtonText ?? Properties.Resources.Ok, cmd => result = true)
