@@ -81,6 +81,7 @@ namespace WelriVio.UI.Dragging
                 return;
 
             _lastEvent = e;
+            _position = e.GetCurrentPoint(_window).Position;
 
             // Get all elements under the current pointer
             // Note: Actually elements that have the event command set
@@ -214,7 +215,7 @@ namespace WelriVio.UI.Dragging
         /// </summary>
         private bool TryScroll(ScrollViewer scrollViewer)
         {
-            var position = _position;
+            var position = _window.TransformToVisual(scrollViewer).TransformPoint(_position);
             // Edge bands are 48 pixels wide; a viewport under 96 pixels wide or high has the bands
             // overlap, and the lower checks then win.
             double minX = 48;
@@ -225,8 +226,8 @@ namespace WelriVio.UI.Dragging
             double? scrollHorizontalDelta = null;
             double? scrollVerticalDelta = null;
 
-            // Compares _position against viewport-relative bounds without converting it into the
-            // scroll viewer's own coordinates.
+            // Compares the position, converted into the scroll viewer's own coordinates, against
+            // viewport-relative bounds.
             if (position.Y > maxY)
                 scrollVerticalDelta = 10;
             if (position.Y < minY)
