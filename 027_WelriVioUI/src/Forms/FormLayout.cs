@@ -121,6 +121,7 @@ namespace WelriVio.UI.Forms
                 // not start a session.
                 if (!Form.IsDesignerAllowed)
                     IsDesignerActive = false;
+                UpdateDesignerState();
             }
         }
 
@@ -316,6 +317,7 @@ namespace WelriVio.UI.Forms
             {
                 _savedDesignProfile = null;
                 IsDesignerActive = false;
+                return;
             }
             else if (isActive)
             {
