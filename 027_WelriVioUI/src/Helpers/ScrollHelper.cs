@@ -15,7 +15,7 @@ namespace WelriVio.UI.Helpers
 			DependencyProperty.RegisterAttached("LastScrollSuccess", typeof(DateTime), typeof(ScrollHelper), new PropertyMetadata(DateTime.MinValue));
 
 		public static readonly DependencyProperty IsScrollIndicatorProperty =
-			DependencyProperty.RegisterAttached("IsScrollIndicator", typeof(bool), typeof(UIElement), new PropertyMetadata(null, IsScrollIndicatorChangedCallback));
+			DependencyProperty.RegisterAttached("IsScrollIndicator", typeof(bool), typeof(UIElement), new PropertyMetadata(false, IsScrollIndicatorChangedCallback));
 
 		public static bool GetPassThroughScroll(DependencyObject obj)
 		{
