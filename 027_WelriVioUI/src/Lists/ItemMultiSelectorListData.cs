@@ -17,8 +17,8 @@ namespace WelriVio.UI.Lists
 			// this object.
 			ListData = this;
 			this.SelectedItemChanged += ListData_SelectedItemChanged;
-			// Selection always starts empty, whatever was passed in.
-			SelectedItems = new List<ISelectableItem>();
+			// Selection starts with the selectable items that were passed in.
+			SelectedItems = selectedItems?.OfType<ISelectableItem>().ToList() ?? new List<ISelectableItem>();
 
 			SelectableItems = new ObservableCollection<ISelectableItem>( );
 
