@@ -284,10 +284,9 @@ namespace WelriVio.UI.Summaries
         /// </summary>
         protected override void UpdateItems()
         {
-            // Sorts by Column alone, and OrderBy is stable, so items that share a column keep
-            // their current relative order (for example rows 2 and 0 in column 1 stay in that
-            // order). Row plays no part in the sort.
-            var newList = new System.Collections.ObjectModel.ObservableCollection<SummaryDefItem>(this.SummaryDef.Items.OrderBy(p => p.Column));
+            // Sorts by Column and then by Row, so items that share a column are ordered by row
+            // (for example rows 2 and 0 in column 1 become rows 0 then 2).
+            var newList = new System.Collections.ObjectModel.ObservableCollection<SummaryDefItem>(this.SummaryDef.Items.OrderBy(p => p.Column).ThenBy(p => p.Row));
             // The collection is rewritten only when the sorted order differs, because each Clear
             // and Add raises CollectionChanged, which rebuilds the designer tiles through
             // SummaryDefItems_CollectionChanged.
