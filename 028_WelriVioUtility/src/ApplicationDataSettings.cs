@@ -54,7 +54,9 @@ namespace WelriVio.Utility
             {
                 // Always disposition opens an existing container or creates it, so asking for a
                 // group never fails for a missing name.
-                _container = parentContainer.CreateContainer(containerName, Windows.Storage.ApplicationDataCreateDisposition.Always);
+                _container = containerName == null
+                    ? parentContainer
+                    : parentContainer.CreateContainer(containerName, Windows.Storage.ApplicationDataCreateDisposition.Always);
             }
         }
 
