@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Threading;
+using WelriVio.Localization;
 using Windows.Storage;
 
 namespace WelriVio.Utility
@@ -57,16 +59,37 @@ namespace WelriVio.Utility
             {
                 // Lets only one append run at a time, so lines are written whole and in the order
                 // they get the lock.
-                await mutex.WaitAsync();
+                try
+                {
+                    await mutex.WaitAsync();
+                }
+                catch (ObjectDisposedException)
+                {
+                    // The logger was disposed while this append was waiting; the line is dropped.
+                    return;
+                }
                 try
                 {
                     // The wait blocks for up to 5000 ms. On timeout the lock is released while the
                     // write may still be in progress, and the line may be lost.
                     FileIO.AppendLinesAsync(logFile, new[] { line }).AsTask().Wait(WriteWaitTimeoutMs);
                 }
+                catch (Exception ex)
+                {
+                    // A failed write loses the line and becomes an error item in the display list,
+                    // as FileLogger.Log does for a write that fails before returning.
+                    AddItem(String.Format(CultureInfo.CurrentCulture, Strings.LogFileError, ex.FormatXml(false, false)), MessageType.Error);
+                }
                 finally
                 {
-                    mutex.Release();
+                    try
+                    {
+                        mutex.Release();
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                        // The logger was disposed while this append held the lock.
+                    }
                 }
             }
         }
