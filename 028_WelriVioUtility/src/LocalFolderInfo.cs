@@ -101,6 +101,10 @@ namespace WelriVio.Utility
 
         private async Task<StorageFolder> GetFolderAsync()
         {
+            if (string.IsNullOrEmpty(_path))
+            {
+                return _rootFolder;
+            }
             try
             {
                 // Asks the root folder for the item at the relative path; if no item is there, the
