@@ -537,12 +537,10 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
 
             await LoadData(_view);
 
-            // Subscribes to data changes on new navigations only. OnNavigatedFrom unsubscribes.
+            // Subscribes to data changes on every navigation to the page. OnNavigatedFrom unsubscribes.
             // Handlers run on the UI thread because they touch bound lists.
-            if (e.NavigationMode == NavigationMode.New)
-            {
-                EventAggregator.GetEvent<DataChangedEvent>().Subscribe(OnDataChanged, ThreadOption.UIThread);
-            }
+            EventAggregator.GetEvent<DataChangedEvent>().Unsubscribe(OnDataChanged);
+            EventAggregator.GetEvent<DataChangedEvent>().Subscribe(OnDataChanged, ThreadOption.UIThread);
         }
 
         protected override async void OnExecutionInstanceChanged(WorkTaskChangedEventArgs e)
@@ -585,6 +583,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
                 string sourceConnectionLuName = objectNavParam.SourceConnectionLuName;
                 string sourceObjConnRowkey = objectNavParam.SourceObjConnRowkey;
                 string testPointId = objectNavParam.TestPointId;
+                _equipmentObject = null;
 
                 // If the MchCode is not empty, we can show the data quicker
                 if (!string.IsNullOrEmpty(objectNavParam.MchContract) && !string.IsNullOrEmpty(objectNavParam.MchCode))
@@ -599,9 +598,10 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
                     _equipmentObject = await _data.GetObjectViaLuRowKeyAsync(sourceConnectionLuName, sourceObjConnRowkey);
                 }
 
-                // Measurements and filters load concurrently. Setting the test-point filter in
+                // Measurements load before the filters. Setting the test-point filter in
                 // LoadFilters rebuilds the parameter list from ListData2.Measurements.
-                await Task.WhenAll(SetupMeasurements(), LoadFilters(testPointId));
+                await SetupMeasurements();
+                await LoadFilters(testPointId);
 
                 if (ListData.Items?.Count > 0)
                 {
