@@ -354,17 +354,7 @@ namespace WelriVio.UI.Controls
             // are marshalled onto the dispatcher.
             await this.Dispatcher.RunAsync(CoreDispatcherPriority.Normal, async () =>
             {
-                try
-                {
-                    await sender.StopRecordAsync();
-                }
-                catch (Exception)
-                {
-                }
-                UpdateAudioControlIcons(RecordingMode.STOPPED);
-                this._timer.Stop();
-                this._microphone_recording = RecordingMode.STOPPED;
-                btnMicrophone.IsEnabled = true;
+                await StopAudioRecording();
                 await new MessageDialog("The recording has stopped because you exceeded the maximum recording length. (MT)", LocalisedStrings.RecordingStopped).ShowAsync();
             });
         }
@@ -438,7 +428,7 @@ namespace WelriVio.UI.Controls
             }
         }
 
-        private async void StopAudioRecording()
+        private async Task StopAudioRecording()
         {
             // The timer stops only after the capture has stopped, so the displayed duration
             // includes the stop time.
