@@ -1,7 +1,7 @@
 namespace Weltador.Mobile.MWorkOrder.Data.Utility
 {
     /// <summary>
-    /// Source ids of work orders and tasks are work order numbers (005 NewWorkForms sets them so).
+    /// Source ids of work orders and tasks are work order numbers (NewWorkForms in Weltador.Mobile.MWorkOrder.Core sets them so).
     /// </summary>
     public static class SourceIdExtensions
     {
