@@ -264,7 +264,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                         // Only service-group instances are kept, and they are grouped by
                         // ResourceDescription. The left join to the procedure rows does not add to
                         // the count, because the count is taken over instances.
-                        var query2 = from instance in filteredQuery
+                        var serviceGroupCounts = from instance in filteredQuery
                                      join wr in query on instance.ResourceId equals wr.ResourceId
                                      into joinedWos
                                      where instance.IsServiceGroup
@@ -276,7 +276,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                                      select new { CategoryName = wos.Key, Count = count };
                         // ToDictionary throws if two groups share a key, and also if
                         // ResourceDescription is null.
-                        return query2.ToDictionary(a => a.CategoryName, a => a.Count);
+                        return serviceGroupCounts.ToDictionary(a => a.CategoryName, a => a.Count);
                     default:
                         // The home tiles: one count per group of criteria (a row and a column
                         // criterion), keyed by the group's display texts joined with "-", as

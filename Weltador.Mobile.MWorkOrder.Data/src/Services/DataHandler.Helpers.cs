@@ -24,7 +24,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             return base.WithDataContextAsync(action, method);
         }
 
-        private async Task<IEnumerable<PoolTask>> GetPoolTasks2()
+        private async Task<IEnumerable<PoolTask>> GetPoolTasksWithPriorityCategories()
         {
             return await WithDataContextAsync(ctx =>
             {

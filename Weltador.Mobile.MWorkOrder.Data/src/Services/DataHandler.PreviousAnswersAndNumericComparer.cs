@@ -55,9 +55,9 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
             // Pictures are loaded with one query per answer, after the answers have been
             // materialised by ToArray.
-            foreach (var answer2 in subAnswerResults)
+            foreach (var subAnswer in subAnswerResults)
             {
-                answer2.Pictures = ctx.MobileWorkOrderPictures.Where(x => x.SurveyAnswerId == answer2.MobileWoSurveyAnswer.AnswerId).ToList();
+                subAnswer.Pictures = ctx.MobileWorkOrderPictures.Where(x => x.SurveyAnswerId == subAnswer.MobileWoSurveyAnswer.AnswerId).ToList();
             }
 
             return subAnswerResults;
@@ -82,10 +82,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                         // This overload takes the child answers of a single previous answer. The
                         // resulting answers are then searched with the child survey's own
                         // questions to reach further levels.
-                        var items = GetPreviousChildAnswers(ctx, prevAnswer, employeeId);
-                        list.AddRange(items);
-                        var items2 = GetPreviousChildAnswers(ctx, childSurvey.Questions, items, childSurveys, employeeId);
-                        list.AddRange(items2);
+                        var childAnswers = GetPreviousChildAnswers(ctx, prevAnswer, employeeId);
+                        list.AddRange(childAnswers);
+                        var deeperAnswers = GetPreviousChildAnswers(ctx, childSurvey.Questions, childAnswers, childSurveys, employeeId);
+                        list.AddRange(deeperAnswers);
                     }
                 }
             }

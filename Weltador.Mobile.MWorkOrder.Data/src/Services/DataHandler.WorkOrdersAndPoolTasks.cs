@@ -191,15 +191,15 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
         public async Task<IEnumerable<PoolTask>> GetPoolTasks()
         {
-            var tasks = await GetPoolTasks2();
+            var tasks = await GetPoolTasksWithPriorityCategories();
             return tasks;
         }
 
         public async Task<PoolTask> GetPoolTask(long woNo, long taskSeq)
         {
-            var tasks1 = await GetPoolTasks();
+            var tasks = await GetPoolTasks();
             // Loads every pool task and filters in memory; null when no task matches both numbers.
-            PoolTask task = tasks1?.FirstOrDefault(x => x.MobileWorkOrder.WoNo.Equals(woNo) && x.JtTask.TaskSeq.Equals(taskSeq));
+            PoolTask task = tasks?.FirstOrDefault(x => x.MobileWorkOrder.WoNo.Equals(woNo) && x.JtTask.TaskSeq.Equals(taskSeq));
 
             return task;
         }
@@ -298,8 +298,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                 // the location has none.
                 if (string.IsNullOrEmpty(taskAddress.Address1) || string.IsNullOrEmpty(taskAddress.Address2))
                 {
-                    var positions2 = ctx.LocationPartyAddresses.Where(x => x.LocationId == taskAddress.LocationId).ToArray();
-                    taskAddress = SetToJTTaskAddress(positions2.FirstOrDefault());
+                    var positions = ctx.LocationPartyAddresses.Where(x => x.LocationId == taskAddress.LocationId).ToArray();
+                    taskAddress = SetToJTTaskAddress(positions.FirstOrDefault());
                 }
             }
             return taskAddress;
@@ -322,9 +322,9 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
         public async Task<IEnumerable<PoolTask>> GetLinkedTasks(string sourceId, string taskSeq, string userId)
         {
-            var pts2 = await WithDataContextAsync(ctx =>
+            var poolTasks = await WithDataContextAsync(ctx =>
             {
-                List<PoolTask> pts2 = new List<PoolTask>();
+                List<PoolTask> poolTasks = new List<PoolTask>();
 
                 // Tasks for the same source assigned to this user or to nobody, excluding the
                 // given task; taskSeq arrives as text and is parsed here, so a non-numeric value
@@ -344,13 +344,13 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                         TaskAdditionalData = i.tad
                     };
 
-                    pts2.Add(pt);
+                    poolTasks.Add(pt);
                 }
-                _logger.Information($"DataHandler - GetLinkedTasks: pt count={pts2.Count}");
-                return pts2;
+                _logger.Information($"DataHandler - GetLinkedTasks: pt count={poolTasks.Count}");
+                return poolTasks;
             }, method: "GetLinkedTasks");
 
-            return pts2;
+            return poolTasks;
         }
 
         public async Task<IEnumerable<MobileResourceGroupRow>> GetResourceGroupsAsync(string employeeNo, string timeTypeId, string company, string contract)
@@ -362,13 +362,13 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                 // All matching rows are read so GetResourceGroupAsync can pick among them.
                 // The contract argument is not part of the filter.
                 if (string.IsNullOrEmpty(timeTypeId))
-                    resourceGroups = (from a1 in ctx.MobileResourceGroups
-                                      where a1.EmpNo == employeeNo && a1.Company == company
-                                      select a1).ToList();
+                    resourceGroups = (from resourceGroup in ctx.MobileResourceGroups
+                                      where resourceGroup.EmpNo == employeeNo && resourceGroup.Company == company
+                                      select resourceGroup).ToList();
                 else
-                    resourceGroups = (from a1 in ctx.MobileResourceGroups
-                                      where a1.EmpNo == employeeNo && a1.Company == company && a1.TimeTypeId == timeTypeId
-                                      select a1).ToList();
+                    resourceGroups = (from resourceGroup in ctx.MobileResourceGroups
+                                      where resourceGroup.EmpNo == employeeNo && resourceGroup.Company == company && resourceGroup.TimeTypeId == timeTypeId
+                                      select resourceGroup).ToList();
 
                 return resourceGroups;
             }, method: "GetResourceGroupsAsync");
@@ -379,17 +379,17 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         public async Task<long?> GetEmployeeResourceSeq(string employeeNo, string company, string contract)
         {
             var res = ((await WithDataContextAsync(ctx =>
-            (from a1 in ctx.MobileResourceGroups
-             where a1.EmpNo == employeeNo && a1.Company == company && a1.Contract == contract
-             select a1).Distinct().FirstOrDefault(), method: "GetEmployeeResourceSeq")))?.ResourceSeq;
+            (from resourceGroup in ctx.MobileResourceGroups
+             where resourceGroup.EmpNo == employeeNo && resourceGroup.Company == company && resourceGroup.Contract == contract
+             select resourceGroup).Distinct().FirstOrDefault(), method: "GetEmployeeResourceSeq")))?.ResourceSeq;
 
             return res;
         }
 
         public async Task<MobileResourceGroupRow> GetResourceGroupAsync(string employeeNo, string timeTypeId, string company, string contract, bool getDefaultTravelType, bool IsPrimaryParentResource)
         {
-            var resourceGroups0 = await GetResourceGroupsAsync(employeeNo, timeTypeId, company, contract);
-            var resourceGroups = resourceGroups0;
+            var loadedResourceGroups = await GetResourceGroupsAsync(employeeNo, timeTypeId, company, contract);
+            var resourceGroups = loadedResourceGroups;
 
             // A single match is used directly; otherwise the travel resource group of the
             // employee, or the primary parent resource, picks among the candidates, and null is
@@ -421,8 +421,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                var positions2 = ctx.LocationPartyAddresses.Where(x => x.PositionAddress == _TRUE).ToList();
-                return positions2;
+                var positions = ctx.LocationPartyAddresses.Where(x => x.PositionAddress == _TRUE).ToList();
+                return positions;
             }, method: "GetPositionAddressesAsync");
         }
 
@@ -460,8 +460,8 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             {
                 // Materials are counted through requisitions whose buyer is the task's assigned
                 // worker, so an unassigned task always reports none.
-                long i = ctx.JtTasks.Where(x => (x.TaskSeq.Equals(taskSeq) && (x.AssignedWorker != null))).Join(ctx.MaintMaterialRequisitions, tsk => tsk.AssignedWorker, req => req.Buyer, (tsk, req) => req).Count();
-                return i > 0;
+                long requisitionCount = ctx.JtTasks.Where(x => (x.TaskSeq.Equals(taskSeq) && (x.AssignedWorker != null))).Join(ctx.MaintMaterialRequisitions, tsk => tsk.AssignedWorker, req => req.Buyer, (tsk, req) => req).Count();
+                return requisitionCount > 0;
             }, method: "WorkTaskHasMaterialsAsync");
         }
 

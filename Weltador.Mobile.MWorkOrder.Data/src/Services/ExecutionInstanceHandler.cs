@@ -194,14 +194,14 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
         public async Task<bool> TransitionWorkTaskAsync(long mobileWorkOrderSeq, ExecutionInstanceTransitionOptions options, bool isAutoTransition = false, bool isAutoTimeRecord = false, DateTime? restoreAssignmentStarted = null, DateTime? restoreWorkStarted = null, DateTime? restoreAssignmentFinished = null, DateTime? restoreWorkFinished = null)
         {
-            var tmp = await WithDataContextAsync(ctx =>
+            var workTask = await WithDataContextAsync(ctx =>
             {
                return  GetWorkTask(ctx,
                    mobileWorkOrderSeq,
                    _userInfo.UserId);
 
             },"TransitionWorkTaskAsync");
-            return await TransitionWorkTaskAsync(tmp, options, isAutoTransition,
+            return await TransitionWorkTaskAsync(workTask, options, isAutoTransition,
                 isAutoTimeRecord, restoreAssignmentStarted, restoreWorkStarted, restoreAssignmentFinished, restoreWorkFinished);
         }
 

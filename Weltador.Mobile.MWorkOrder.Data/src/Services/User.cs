@@ -44,10 +44,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
                 if (_appUserInfo != null)
                 {
-                    var q = db.MaintPersonEmployees.Where(x => x.EmpNo == _appUserInfo.EmpNo && x.Company == _appUserInfo.Company);
+                    var employees = db.MaintPersonEmployees.Where(x => x.EmpNo == _appUserInfo.EmpNo && x.Company == _appUserInfo.Company);
 
-                    _resourceSeq = q.Select(x => x.ResourceSeq).FirstOrDefault();
-                    _travelResourceGroupSeq = q.Select(x => x.TravelResourceGroupSeq).FirstOrDefault();
+                    _resourceSeq = employees.Select(x => x.ResourceSeq).FirstOrDefault();
+                    _travelResourceGroupSeq = employees.Select(x => x.TravelResourceGroupSeq).FirstOrDefault();
                 }
             }
         }
