@@ -1214,8 +1214,7 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 			// For any other object type, or a null type, a placeholder row is built from the
 			// task's non-equipment fields and is not stored.
 			if (task?.ActualObjConnLuName == "EquipmentObject") {
-				var objectDetails = EquipmentObjects.FirstOrDefault(x => x.ObjectRowKey == task.ActualObjConnRowkey);
-				return objectDetails;
+				return EquipmentObjects.FirstOrDefault(x => x.ObjectRowKey == task.ActualObjConnRowkey);
 			}
 			else {
 				// Create a placeholder row for a non equipment object.
@@ -1265,8 +1264,7 @@ namespace Weltador.Mobile.MWorkOrder.Data {
 
 		public EquipmentObjectRow GetReportedEquipmentObjectDetails(JtTaskRow task) {
 			if (task?.ReportedObjConnLuName == "EquipmentObject") {
-				var details = EquipmentObjects.FirstOrDefault(x => x.ObjectRowKey == task.ReportedObjConnRowkey);
-				return details;
+				return EquipmentObjects.FirstOrDefault(x => x.ObjectRowKey == task.ReportedObjConnRowkey);
 			}
 			else {
 				EquipmentObjectRow equipmentObject = new EquipmentObjectRow();

@@ -389,8 +389,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             {
                 // Each cause gets a translated description looked up by the
                 // "CANCEL_WORK_ORDER_CAUSE" key type, alongside the stored Description.
-                var wos = ctx.CancelWorkOrderCauses.ApplyFilters(filter.ToListFilter()).Select(x => Reason.Create(x.CancelWorkOrderCause, x.Description, ctx.GetLanguageDescription("CANCEL_WORK_ORDER_CAUSE", x.CancelWorkOrderCause), true)).ToArray();
-                return wos;
+                return ctx.CancelWorkOrderCauses.ApplyFilters(filter.ToListFilter()).Select(x => Reason.Create(x.CancelWorkOrderCause, x.Description, ctx.GetLanguageDescription("CANCEL_WORK_ORDER_CAUSE", x.CancelWorkOrderCause), true)).ToArray();
             }, "GetCancelTaskCausesAsync");
         }
 
@@ -399,8 +398,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             return await WithDataContextAsync(ctx =>
             {
                 // Only on-hold reasons of type "C" are offered as task causes.
-                var wos = ctx.OnHoldReasons.Where(x => x.OnHoldType == "C").Select(x => Reason.Create(x.ReasonId, x.Description, ctx.GetLanguageDescription("ON_HOLD_REASON", x.ReasonId), true)).ToArray();
-                return wos;
+                return ctx.OnHoldReasons.Where(x => x.OnHoldType == "C").Select(x => Reason.Create(x.ReasonId, x.Description, ctx.GetLanguageDescription("ON_HOLD_REASON", x.ReasonId), true)).ToArray();
             }, "GetOnHoldTaskCausesAsync");
         }
 
@@ -409,8 +407,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             return await WithDataContextAsync(ctx =>
             {
                 // Only incompletion causes whose Method is "T" apply to tasks.
-                var wos = ctx.IncompletionCauses.Where(x=>x.Method == "T").Select(x => Reason.Create(x.IncompletionCause, x.Description, ctx.GetLanguageDescription("INCOMPLETION_CAUSE", x.IncompletionCause), true)).ToArray();
-                return wos;
+                return ctx.IncompletionCauses.Where(x=>x.Method == "T").Select(x => Reason.Create(x.IncompletionCause, x.Description, ctx.GetLanguageDescription("INCOMPLETION_CAUSE", x.IncompletionCause), true)).ToArray();
             }, "GetIncompletionTaskCausesAsync");
         }
         #endregion

@@ -123,7 +123,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             {
                 // The first OrderBy on ErrCause is replaced by the later OrderBy on description,
                 // so it does not decide the final order.
-                var cause1 = ctx.Causes.OrderBy(x => x.ErrCause)
+                return ctx.Causes.OrderBy(x => x.ErrCause)
                              .Join(
                                  ctx.MaintenanceCauseCodes,
                                  th => th.ErrCause,
@@ -134,13 +134,12 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                              .OrderBy(h => h.mcc.Description).ThenBy(h => h.ca.ErrCause)
                              .Select(h => h.ca)
                              .ToList();
-                return cause1;
 
 
             }
             else
             {
-                var cause1 = ctx.Causes.OrderBy(x => x.ErrCause)
+                return ctx.Causes.OrderBy(x => x.ErrCause)
                             .Join(
                                 ctx.MaintenanceCauseCodes,
                                 th => th.ErrCause,
@@ -151,7 +150,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                             .OrderBy(h => h.mcc.Description).ThenBy(h => h.ca.ErrCause)
                             .Select(h => h.ca)
                             .ToList();
-                return cause1;
             }
         }
 

@@ -561,9 +561,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                 }
 
                 // The work task is loaded for the current user's id.
-                var result = GetWorkTask(ctx, mobileWorkOrderSeq.Value, _userInfo.UserId);
-
-                return result;
+                return GetWorkTask(ctx, mobileWorkOrderSeq.Value, _userInfo.UserId);
 
             });
         }

@@ -13,7 +13,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
     {
         public async Task<long> GetNextClientWorkOrderNo()
         {
-            var res = await WithDataContextAsync(ctx =>
+            return await WithDataContextAsync(ctx =>
             {
                 // Client-created work orders get negative numbers so they never collide with
                 // positive numbers from the server; the smallest existing negative is taken and
@@ -26,12 +26,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
                 return (long)(maxNo - 1);
             }, method: "GetNextClientWorkOrderNo");
-
-            return res;
         }
         public async Task<long> GetNextClientWorkOrderSequence()
         {
-            var res = await WithDataContextAsync(ctx =>
+            return await WithDataContextAsync(ctx =>
             {
                 // Same negative numbering as work order numbers, over the mobile work order
                 // sequence: smallest -7 gives -8, none gives -1.
@@ -42,41 +40,30 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
                 return (long)(maxNo - 1);
             }, method: "GetNextClientWorkOrderSequence");
-
-            return res;
         }
 
         public async Task<IEnumerable<ItemClassRow>> GetItemClassAsync()
         {
-            var res = await WithDataContextAsync(ctx =>
+            return await WithDataContextAsync(ctx =>
             {
-                var items = ctx.ItemClasses.ToArray();
-                return items;
+                return ctx.ItemClasses.ToArray();
             }, method: "GetItemClassAsync");
-
-            return res;
         }
 
         public async Task<IEnumerable<EquipmentObjectPartyRow>> GetEquipmentObjectPartiesAsync(string currentContract, string currentMchCode)
         {
-            var res = await WithDataContextAsync(ctx =>
+            return await WithDataContextAsync(ctx =>
             {
-                var items = ctx.EquipmentObjectParties.Where(a => a.Contract == currentContract && a.MchCode == currentMchCode).ToArray();
-                return items;
+                return ctx.EquipmentObjectParties.Where(a => a.Contract == currentContract && a.MchCode == currentMchCode).ToArray();
             }, method: "GetEquipmentObjectPartiesAsync");
-
-            return res;
         }
 
         public async Task<IEnumerable<EquipmentObjectPartyRow>> GetEquipmentObjectPartiesAsync(string currentCustomerNo)
         {
-            var res = await WithDataContextAsync(ctx =>
+            return await WithDataContextAsync(ctx =>
             {
-                var items = ctx.EquipmentObjectParties.Where(a => a.Identity == currentCustomerNo).ToArray();
-                return items;
+                return ctx.EquipmentObjectParties.Where(a => a.Identity == currentCustomerNo).ToArray();
             }, method: "GetEquipmentObjectPartiesAsync");
-
-            return res;
         }
 
         public async Task<bool> IsWorkflowActionMandatory(WorkTask workTask, string actionName)
@@ -169,7 +156,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
         public async Task<IEnumerable<DetachedSparePart>> GetDetachedSpareParts(string spareId, string contract)
         {
-            var res = await WithDataContextAsync(ctx =>
+            return await WithDataContextAsync(ctx =>
             {
                 var detachedParts = new List<MobileEquipSpareStructureRow>();
                 GetEquipRecursive(ctx, spareId, contract, detachedParts);
@@ -179,29 +166,23 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                 // Structure rows with no matching inventory part on the component contract and
                 // part number are dropped by the inner join; a component listed more than once
                 // yields one entry per row.
-                var detachedParsAndMore = detachedParts.Join(items,
+                return detachedParts.Join(items,
                                     dp => new { ComponentSpareContract = dp.ComponentSpareContract, ComponentSpareId = dp.ComponentSpareId },
                                     inv => new { ComponentSpareContract = inv.Contract, ComponentSpareId = inv.PartNo },
                                     (detach, inv) => new DetachedSparePart(inv, detach)).ToArray();
-                return detachedParsAndMore;
             }, method: "GetDetachedSpareParts");
-
-            return res;
         }
 
         public async Task<IEnumerable<PoolTask>> GetPoolTasks()
         {
-            var tasks = await GetPoolTasksWithPriorityCategories();
-            return tasks;
+            return await GetPoolTasksWithPriorityCategories();
         }
 
         public async Task<PoolTask> GetPoolTask(long woNo, long taskSeq)
         {
             var tasks = await GetPoolTasks();
             // Loads every pool task and filters in memory; null when no task matches both numbers.
-            PoolTask task = tasks?.FirstOrDefault(x => x.MobileWorkOrder.WoNo.Equals(woNo) && x.JtTask.TaskSeq.Equals(taskSeq));
-
-            return task;
+            return tasks?.FirstOrDefault(x => x.MobileWorkOrder.WoNo.Equals(woNo) && x.JtTask.TaskSeq.Equals(taskSeq));
         }
 
         public async Task<MobileWorkOrderRow> GetMobileWorkOrder(long mobileWorkOrderSeq)
@@ -240,8 +221,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                 var query = ctx.JtTaskAdditionalData.Where(y => y.MobileTaskNo == mobileTaskNo && y.TaskSeq != taskSeq).
                     Join(ctx.ActiveWorkOrders, td => td.SourceId, waw => CaseSensitive ? waw.SourceId : waw.SourceId.ToLower(), (td, wa) => wa);
 
-                var res = query.FirstOrDefault();
-                return res;
+                return query.FirstOrDefault();
             }, method: "GetLinkedWorkOrder");
 
             return workOrderRow;
@@ -307,7 +287,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
         public async Task<bool> DoLinkedTasksExistForThisSourceIdAsync(string mobileTaskNo, long taskSeq)
         {
-            var res = await WithDataContextAsync(ctx =>
+            return await WithDataContextAsync(ctx =>
             {
                 // Uses the same join as GetLinkedWorkOrder, so both agree on what counts as a
                 // linked task.
@@ -316,13 +296,11 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
                 return cnt > 0;
             }, method: "DoLinkedTasksExistForThisSourceIdAsync");
-
-            return res;
         }
 
         public async Task<IEnumerable<PoolTask>> GetLinkedTasks(string sourceId, string taskSeq, string userId)
         {
-            var poolTasks = await WithDataContextAsync(ctx =>
+            return await WithDataContextAsync(ctx =>
             {
                 List<PoolTask> poolTasks = new List<PoolTask>();
 
@@ -349,13 +327,11 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                 _logger.Information($"DataHandler - GetLinkedTasks: pt count={poolTasks.Count}");
                 return poolTasks;
             }, method: "GetLinkedTasks");
-
-            return poolTasks;
         }
 
         public async Task<IEnumerable<MobileResourceGroupRow>> GetResourceGroupsAsync(string employeeNo, string timeTypeId, string company, string contract)
         {
-            var res = await WithDataContextAsync(ctx =>
+            return await WithDataContextAsync(ctx =>
             {
                 List<MobileResourceGroupRow> resourceGroups = new List<MobileResourceGroupRow>();
 
@@ -372,24 +348,19 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
 
                 return resourceGroups;
             }, method: "GetResourceGroupsAsync");
-
-            return res;
         }
 
         public async Task<long?> GetEmployeeResourceSeq(string employeeNo, string company, string contract)
         {
-            var res = ((await WithDataContextAsync(ctx =>
+            return ((await WithDataContextAsync(ctx =>
             (from resourceGroup in ctx.MobileResourceGroups
              where resourceGroup.EmpNo == employeeNo && resourceGroup.Company == company && resourceGroup.Contract == contract
              select resourceGroup).Distinct().FirstOrDefault(), method: "GetEmployeeResourceSeq")))?.ResourceSeq;
-
-            return res;
         }
 
         public async Task<MobileResourceGroupRow> GetResourceGroupAsync(string employeeNo, string timeTypeId, string company, string contract, bool getDefaultTravelType, bool IsPrimaryParentResource)
         {
-            var loadedResourceGroups = await GetResourceGroupsAsync(employeeNo, timeTypeId, company, contract);
-            var resourceGroups = loadedResourceGroups;
+            var resourceGroups = await GetResourceGroupsAsync(employeeNo, timeTypeId, company, contract);
 
             // A single match is used directly; otherwise the travel resource group of the
             // employee, or the primary parent resource, picks among the candidates, and null is
@@ -398,7 +369,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                 return resourceGroups.FirstOrDefault();
             else if (getDefaultTravelType)
             {
-                var res = (await WithDataContextAsync(ctx =>
+                return (await WithDataContextAsync(ctx =>
                 {
                     // Get the maint_person detail from the employee no
                     var employee = ctx.MaintPersonEmployees.FirstOrDefault(x => x.EmpNo == employeeNo);
@@ -408,8 +379,6 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                     // Only the groups already loaded are searched.
                     return resourceGroups.FirstOrDefault(a => a.ResourceParentSeq == employee.TravelResourceGroupSeq);
                 }, method: "GetResourceGroupAsync"));
-
-                return res;
             }
             else if (IsPrimaryParentResource)
                 return resourceGroups.FirstOrDefault(x => x.IsPrimaryParentResource == _TRUE);
@@ -421,8 +390,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                var positions = ctx.LocationPartyAddresses.Where(x => x.PositionAddress == _TRUE).ToList();
-                return positions;
+                return ctx.LocationPartyAddresses.Where(x => x.PositionAddress == _TRUE).ToList();
             }, method: "GetPositionAddressesAsync");
         }
 

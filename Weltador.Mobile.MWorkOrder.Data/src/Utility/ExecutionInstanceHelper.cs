@@ -33,8 +33,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Utility
         /// </summary>
         private static bool IsRejectedStateAllowed(AppsDataContext ctx, WorkTask wt)
         {
-            var c = ctx.CancelTaskCauses;
-            return c.Any();
+            return ctx.CancelTaskCauses.Any();
         }
 
 
