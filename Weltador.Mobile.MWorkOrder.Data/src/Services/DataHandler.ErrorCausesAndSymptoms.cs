@@ -19,7 +19,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
             var causeTypes = new List<WelriVio.UI.Observables.SelectableItem<string>>();
 
             // Inserts a new row at the beginning of the collection.
-            causeTypes.Insert(0, WelriVio.UI.Observables.SelectableItem<string>.Create(string.Empty, (string)null));
+            causeTypes.Insert(0, WelriVio.UI.Observables.SelectableItem<string>.Create(string.Empty, null));
             if (string.IsNullOrEmpty(itemClassId))
             {
 

@@ -235,7 +235,7 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         private static List<WelriVio.UI.Observables.SelectableItem<string>> GetSelectableWOErrTypeCodes(AppsDataContext ctx, string itemClassId, string symptom)
         {
             var types = new List<WelriVio.UI.Observables.SelectableItem<string>>();
-            types.Insert(0, WelriVio.UI.Observables.SelectableItem<string>.Create(string.Empty, (string)null));
+            types.Insert(0, WelriVio.UI.Observables.SelectableItem<string>.Create(string.Empty, null));
             var codes = ctx.WorkOrderTypeCodes.Where(x => x.BlockLovUse == _FALSE).ToArray();
             if (!string.IsNullOrEmpty(itemClassId) && !string.IsNullOrEmpty(symptom))
             {
