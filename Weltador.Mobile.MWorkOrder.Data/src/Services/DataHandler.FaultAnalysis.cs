@@ -68,12 +68,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
       {
         // ToArray runs the query inside the data context so the result stays usable after the
         // context is released.
-        var fals = ctx
+        return ctx
         .FaultTypes
         .Where(x => x.ItemClassId == itemClassId)
         .ToArray();
-
-        return fals;
       }, "GetFaultTypes");
     }
 
