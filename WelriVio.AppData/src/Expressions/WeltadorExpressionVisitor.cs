@@ -133,12 +133,12 @@ namespace WelriVio.AppData.Expressions
       ReadOnlyCollection<JoinExpression> wjoins = Visit(exp.Joins, x => VisitAndConvert(x, nameof(VisitQueryExpression)));
       // Where is optional; Visit is skipped when it is null, so a query with no filter keeps a
       // null Where.
-      var www = exp.Where == null ? null : Visit(exp.Where);
+      var wwhere = exp.Where == null ? null : Visit(exp.Where);
       ReadOnlyCollection<SortExpression> wsorts = Visit(exp.Sorts, x => VisitAndConvert(x, nameof(VisitQueryExpression)));
       ReadOnlyCollection<ResultColumnExpression> wresult = Visit(exp.ResultColumns, x => VisitAndConvert(x, nameof(VisitQueryExpression)));
 
       // Distinct is a flag and not a node, so it is copied over unchanged.
-      return exp.Update(wfrom, wjoins, www, wsorts, exp.Distinct, wresult);
+      return exp.Update(wfrom, wjoins, wwhere, wsorts, exp.Distinct, wresult);
     }
 
     /// <summary>Visits the children of an <see cref="ResultColumnExpression"/>.</summary>
@@ -156,9 +156,9 @@ namespace WelriVio.AppData.Expressions
     /// <returns>The modified expression, may be the original if it or any subexpression were not modified.</returns>
     protected internal virtual Expression VisitSortExpression(SortExpression exp)
     {
-      var wva = Visit(exp.Expression);
+      var wexp = Visit(exp.Expression);
 
-      return exp.Update(wva, exp.SortOrder);
+      return exp.Update(wexp, exp.SortOrder);
     }
 
     /// <summary>Visits the children of an <see cref="VarAccessExpression"/>.</summary>
