@@ -23,8 +23,7 @@ namespace WelriVio.AppData.Database.Expressions
         /// </summary>
         public static Expression Retarget(Expression expression, IReadOnlyList<EntityQueryColumn> queryColumns, ISelectSpec spec, string aggregateTableAlias)
         {
-            var result = new AggregateColumnRetargeter(queryColumns, spec, aggregateTableAlias).Visit(expression);
-            return result;
+            return new AggregateColumnRetargeter(queryColumns, spec, aggregateTableAlias).Visit(expression);
         }
 
         private AggregateColumnRetargeter(IReadOnlyList<EntityQueryColumn> queryColumns, ISelectSpec spec, string aggregateTableAlias)
