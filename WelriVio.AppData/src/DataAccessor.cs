@@ -104,7 +104,7 @@ namespace WelriVio.AppData
                 // row.
                 typeof(RowBase).GetRuntimeProperty("RowId").SetValue(cloneRow, 0);
 
-                RemoteRow remoteRow = cloneRow as RemoteRow;
+                RemoteRow remoteRow = cloneRow;
                 if(remoteRow != null)
                 {
                     remoteRow.ObjId = null;

@@ -324,13 +324,12 @@ namespace WelriVio.Data
             {
                 var param = System.Linq.Expressions.Expression.Parameter(typeof(T), "x");
                 // Builds Queryable.OrderBy<T, TKey>(table, x => x.Member). TKey comes from the
-                // column spec and must match the member's type, or Expression.Call throws. Throws
-                // InvalidCastException if the member is not an ITypedColumnSpec.
+                // column spec and must match the member's type, or Expression.Call throws.
                 _sortedQuery = new IQToolkit.Query<T>(queryProvider,
                     System.Linq.Expressions.Expression.Call(
                         typeof(System.Linq.Queryable),
                         "OrderBy",
-                        new Type[] { typeof(T), ((ITypedColumnSpec)autoIncrement).ColumnType },
+                        new Type[] { typeof(T), autoIncrement.ColumnType },
                         new System.Linq.Expressions.Expression[]
                         {
                             expression,

@@ -114,7 +114,7 @@ namespace WelriVio.Data
 			{
 			   // Each property lambda has its own parameter; it is swapped for the shared one so
 			   // all the calls fit inside one predicate.
-			   var item = Expression.Call(DbExpressionReplacer.Replace(propertyExpression.Body, Enumerable.Single<ParameterExpression>(( IEnumerable<ParameterExpression> ) propertyExpression.Parameters), parameter), method, new Expression[1]
+			   var item = Expression.Call(DbExpressionReplacer.Replace(propertyExpression.Body, Enumerable.Single<ParameterExpression>(propertyExpression.Parameters), parameter), method, new Expression[1]
 			   {
                  searchExp
                });

@@ -96,7 +96,7 @@ namespace WelriVio.Database
         /// <returns>True if the row exists.</returns>
         public bool Exists(T row)
         {
-            return base.Exists((object)row);
+            return base.Exists(row);
         }
 
         /// <summary>

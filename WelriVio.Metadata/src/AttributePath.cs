@@ -50,7 +50,7 @@ namespace WelriVio.Metadata
          {
             return null;
          }
-         return Create((string)null, attributePath);
+         return Create(null, attributePath);
       }
 
 

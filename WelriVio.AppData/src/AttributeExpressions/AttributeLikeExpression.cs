@@ -118,7 +118,7 @@ namespace WelriVio.AppData.AttributeExpressions
       {
          // Only the non-nullable base type counts, so nullable columns are handled like their
          // plain types.
-         var type = TypeHelper.ValidateDbType(TypeHelper.GetNonNullableType(((ITypedColumnSpec)attribute.Member).ColumnType));
+         var type = TypeHelper.ValidateDbType(TypeHelper.GetNonNullableType(attribute.Member.ColumnType));
          switch (type)
          {
             case TypeCode.Int16:

@@ -92,7 +92,7 @@ namespace WelriVio.AppData.Execution
             // to carry them over.
             if (row != null)
             {
-                var meta = (IMetaTable)metadata.MetaModel.GetTable(row.TableName);
+                var meta = metadata.MetaModel.GetTable(row.TableName);
                 if (meta != null)
                 {
                     var newRow = (RemoteRow)meta.CloneRow(row);

@@ -61,9 +61,8 @@ namespace WelriVio.Data.Sync
                 return false;
             }
 
-            // The member must also implement IColumnSpec, or the cast throws. Row values win, and
-            // values from AddValue are used only for columns absent from the row.
-            return crow.Data.TryGetValue(((IColumnSpec)member).ColumnName, out value) || m_additionalValues.TryGetValue(member, out value);
+            // Row values win, and values from AddValue are used only for columns absent from the row.
+            return crow.Data.TryGetValue(member.ColumnName, out value) || m_additionalValues.TryGetValue(member, out value);
         }
 
         public bool AlwaysFound => false;

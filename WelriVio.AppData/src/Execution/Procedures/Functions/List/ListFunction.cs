@@ -25,7 +25,7 @@ namespace WelriVio.AppData.Execution.Procedures.Functions.List
             {
                 throw context.Fail(string.Format("Invalid list '{0}'", listParam.RawValue));
 			}
-            CpiParam variableInfo = context.GetVarInfo(variableName) as CpiParam;
+            CpiParam variableInfo = context.GetVarInfo(variableName);
             if (variableInfo == null || !variableInfo.IsCollection) 
             {
 				throw context.Fail("Invalid list '" + variableName + "'");
