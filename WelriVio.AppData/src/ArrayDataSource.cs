@@ -145,17 +145,17 @@ namespace WelriVio.AppData
         /// </summary>
         public override bool IsTheSameAs(EntityDataSource dataSource)
         {
-            ArrayDataSource que = dataSource as ArrayDataSource;
-            if(que == null)
+            ArrayDataSource other = dataSource as ArrayDataSource;
+            if(other == null)
                 return false;
 
-            if(que.ArrayPropertyName != ArrayPropertyName)
+            if(other.ArrayPropertyName != ArrayPropertyName)
                 return false;
 
-            if(!EqualityComparer<ObjKey>.Default.Equals(que.ArrayKey, ArrayKey))
+            if(!EqualityComparer<ObjKey>.Default.Equals(other.ArrayKey, ArrayKey))
                 return false;
 
-            return ParentSource.IsTheSameAs(que.ParentSource);
+            return ParentSource.IsTheSameAs(other.ParentSource);
         }
     }
 }
