@@ -161,7 +161,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 			// Reset first so a null work task, or one without an execution instance, never keeps
 			// the mandatory flag from a previous load.
 			_workflowStepMandatory = false;
-			WorkTask = await _data.GetWorkTaskDetailsAsync((long?)mobileWorkOrderSeq);
+			WorkTask = await _data.GetWorkTaskDetailsAsync(mobileWorkOrderSeq);
 			if (WorkTask == null)
 			{
 				InitializeData();

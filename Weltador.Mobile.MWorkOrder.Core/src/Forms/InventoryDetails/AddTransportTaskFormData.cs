@@ -515,7 +515,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails
 		private void InitializeTransportTask(OutgoingTransportTaskLineRow outgoingTask, InventoryPartRow part)
 		{
 			if (OutgoingStock != null)
-				((RowBase)OutgoingStock).PropertyChanged -= TransportTask_PropertyChanged;
+				OutgoingStock.PropertyChanged -= TransportTask_PropertyChanged;
 
 			// Pending changes are forgotten before the new row is attached, so a later submit
 			// saves only this row.
@@ -532,7 +532,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.InventoryDetails
 			if (OutgoingStock != null)
 			{
 				_updateHandler.Attach(OutgoingStock);
-				((RowBase)OutgoingStock).PropertyChanged += TransportTask_PropertyChanged;
+				OutgoingStock.PropertyChanged += TransportTask_PropertyChanged;
 			}
 		}
 

@@ -910,7 +910,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 
                 // Preselect the first offered type so the required file type is filled without a
                 // further tap; with no match it becomes null.
-                var items = ((SelectionField)_fFileTypeCombo).ItemsSource as IEnumerable<SelectableItem<string>>;
+                var items = _fFileTypeCombo.ItemsSource as IEnumerable<SelectableItem<string>>;
                 if (items != null)
                 {
                     var selectedItem = items.FirstOrDefault();
@@ -958,7 +958,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
         protected void UpdateSelectableFileTypes()
         {
-            ((SelectionField) _fFileTypeCombo).IsReadOnly = false;
+            _fFileTypeCombo.IsReadOnly = false;
             
             if (DocumentRevision != null &&
                 !DocumentRevision.IsNew())
@@ -979,10 +979,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 var match = false;
                 // The items source is replaced only when its values differ, so reloading the same
                 // revision does not reset the combo's binding.
-                if (((SelectionField) _fFileTypeCombo).ItemsSource != null &&
+                if (_fFileTypeCombo.ItemsSource != null &&
                     items != null)
                 {
-                    var collection = ((SelectionField) _fFileTypeCombo).ItemsSource as Collection<SelectableItem<string>>;
+                    var collection = _fFileTypeCombo.ItemsSource as Collection<SelectableItem<string>>;
                     if (collection != null)
                     {
                         var values1 = collection.Select(i => i.Value);
@@ -993,19 +993,19 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
                 if (!match)
                 {
-                    ((SelectionField) _fFileTypeCombo).ItemsSource = new ObservableCollection<SelectableItem<string>>(items);
+                    _fFileTypeCombo.ItemsSource = new ObservableCollection<SelectableItem<string>>(items);
                 }
             }
             else
             {
-                ((SelectionField) _fFileTypeCombo).ItemsSource = new ObservableCollection<SelectableItem<string>>();
-                ((SelectionField) _fFileTypeCombo).IsReadOnly = true;
+                _fFileTypeCombo.ItemsSource = new ObservableCollection<SelectableItem<string>>();
+                _fFileTypeCombo.IsReadOnly = true;
             }
         }
 
         protected void UpdateSelectableFileTypes(string fileExtension)
         {
-            ((SelectionField) _fFileTypeCombo).IsReadOnly = true;
+            _fFileTypeCombo.IsReadOnly = true;
             // A picked file whose extension is not among the known applications leaves the combo
             // empty and read only, so the required file type cannot be filled and validation
             // fails.
@@ -1024,12 +1024,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                         items.Add(item);
                     }
                 }
-                ((SelectionField) _fFileTypeCombo).ItemsSource = new ObservableCollection<SelectableItem<string>>(items);
-                ((SelectionField) _fFileTypeCombo).IsReadOnly = false;
+                _fFileTypeCombo.ItemsSource = new ObservableCollection<SelectableItem<string>>(items);
+                _fFileTypeCombo.IsReadOnly = false;
             }
             else
             {
-                ((SelectionField) _fFileTypeCombo).ItemsSource = new ObservableCollection<SelectableItem<string>>();
+                _fFileTypeCombo.ItemsSource = new ObservableCollection<SelectableItem<string>>();
             }
         }
 

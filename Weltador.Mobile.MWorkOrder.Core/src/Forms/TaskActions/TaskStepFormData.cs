@@ -614,7 +614,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 // Attach must happen before the state change so the update handler records it.
                 // HandlerMethod names the server-side operation the submit should invoke.
                 taskStep.Objstate = state;
-                ((RowBase)taskStep).HandlerMethod = taskStep.Objstate == JtTaskStepStates.Done ? "Complete__" : "In_Complete__";
+                taskStep.HandlerMethod = taskStep.Objstate == JtTaskStepStates.Done ? "Complete__" : "In_Complete__";
 
                 // Send the data to the server
                 if (HasChanges)
@@ -750,7 +750,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                 updateHandler.Attach(TaskStep);
                 // Attach must precede the state change so the change is captured.
                 TaskStep.Objstate = JtTaskStepStates.Cancelled;
-                ((RowBase) TaskStep).HandlerMethod = "Cancel__";
+                TaskStep.HandlerMethod = "Cancel__";
 
                 // Update jt_task_step_journal
                 await this._taskStepsHandler.AddJournalCancelReason(WorkTask, cancelTaskOptions);
