@@ -142,39 +142,38 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
             initializedContainer.RegisterInstance<IFailedTransitionHandler>(this);
             initializedContainer.RegisterInstance<IUserLocationUpdater>(this);
 
-            var container = (IUnityContainer)initializedContainer;
             // The data handler is a single instance per container, while the handlers below are
             // transient and get a new instance on every resolve; the survey handler, lookup
             // service, priorities and filter are single instances.
-            container.RegisterType<IDataHandler, DataHandler>(new ContainerControlledLifetimeManager());
+            initializedContainer.RegisterType<IDataHandler, DataHandler>(new ContainerControlledLifetimeManager());
 
-            container.RegisterType<IUpdateHandler, MWOUpdateHandler>(new TransientLifetimeManager());
-            container.RegisterType<IExecutionInstanceHandler, ExecutionInstanceHandler>(new TransientLifetimeManager());
-            container.RegisterType<IObjectHandler, ObjectHandler>(new TransientLifetimeManager());
-            container.RegisterType<IHistoricalTasksHandler, HistoricalTaskHandler>(new TransientLifetimeManager());
-            container.RegisterType<IPoReceiptUpdateHandler, PoReceiptUpdateHandler>(new TransientLifetimeManager());
-            container.RegisterType<IMeasurementsHandler, MeasurementHandler>(new TransientLifetimeManager());
-            container.RegisterType<IStockMoveHandler, StockMoveHandler>(new TransientLifetimeManager());
-            container.RegisterType<ITaskStepsHandler, TaskStepsHandler>(new TransientLifetimeManager());
-            container.RegisterType<ISurveyHandler, SurveyHandler>(new ContainerControlledLifetimeManager());
+            initializedContainer.RegisterType<IUpdateHandler, MWOUpdateHandler>(new TransientLifetimeManager());
+            initializedContainer.RegisterType<IExecutionInstanceHandler, ExecutionInstanceHandler>(new TransientLifetimeManager());
+            initializedContainer.RegisterType<IObjectHandler, ObjectHandler>(new TransientLifetimeManager());
+            initializedContainer.RegisterType<IHistoricalTasksHandler, HistoricalTaskHandler>(new TransientLifetimeManager());
+            initializedContainer.RegisterType<IPoReceiptUpdateHandler, PoReceiptUpdateHandler>(new TransientLifetimeManager());
+            initializedContainer.RegisterType<IMeasurementsHandler, MeasurementHandler>(new TransientLifetimeManager());
+            initializedContainer.RegisterType<IStockMoveHandler, StockMoveHandler>(new TransientLifetimeManager());
+            initializedContainer.RegisterType<ITaskStepsHandler, TaskStepsHandler>(new TransientLifetimeManager());
+            initializedContainer.RegisterType<ISurveyHandler, SurveyHandler>(new ContainerControlledLifetimeManager());
 
-            container.RegisterType<IAppLookupService, AppLookupService>(new ContainerControlledLifetimeManager());
+            initializedContainer.RegisterType<IAppLookupService, AppLookupService>(new ContainerControlledLifetimeManager());
 
-            container.RegisterType<IPriorities, Priorities>(new ContainerControlledLifetimeManager());
-            container.RegisterType<IExecutionInstanceFilter, ExecutionInstanceFilter>(new ContainerControlledLifetimeManager());
+            initializedContainer.RegisterType<IPriorities, Priorities>(new ContainerControlledLifetimeManager());
+            initializedContainer.RegisterType<IExecutionInstanceFilter, ExecutionInstanceFilter>(new ContainerControlledLifetimeManager());
 
             // These services are resolved once here and then registered as instances, so every
             // later resolve of the interface returns this same object.
-            var woMon = container.Resolve<WorkOrderMonitor>();
+            var woMon = initializedContainer.Resolve<WorkOrderMonitor>();
             initializedContainer.RegisterInstance<IWorkOrderMonitor>(woMon);
 
-            var fileCleanup = container.Resolve<FileCleanupService>();
+            var fileCleanup = initializedContainer.Resolve<FileCleanupService>();
             initializedContainer.RegisterInstance<IFileCleanupService>(fileCleanup);
 
-            var pictureSyncSvc = container.Resolve<PictureSyncService>();
+            var pictureSyncSvc = initializedContainer.Resolve<PictureSyncService>();
             initializedContainer.RegisterInstance<IPictureSyncService>(pictureSyncSvc);
 
-            var docSyncSvc = container.Resolve<DocumentSyncService>();
+            var docSyncSvc = initializedContainer.Resolve<DocumentSyncService>();
             initializedContainer.RegisterInstance<IDocumentSyncService>(docSyncSvc);
         }
 
