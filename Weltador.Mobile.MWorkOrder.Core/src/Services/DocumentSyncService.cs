@@ -168,7 +168,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 					}
 
 					var file = await _documentHandler.GetLocalFileForDocumentAsync(docRev);
-					var uri = CreateDocumentManagementUriStringAsync(operation, docRev);
+					var uri = CreateDocumentManagementUriString(operation, docRev);
 
 					// Mark as POSTING in DB
 					UpdateStatus(docRev, DocumentStatus.POSTING);
@@ -228,7 +228,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 					// GET_COMPLETED.
 					if (!await file.ExistsAsync())
 					{
-						var uri = CreateDocumentManagementUriStringAsync(OperationType.Download, docRev);
+						var uri = CreateDocumentManagementUriString(OperationType.Download, docRev);
 						_logger.Information("[DocumentSyncService] Downloading document: {0}", file.FullFilePath);
 						using (var response = await _comms.GetFileAsResponseStream(ResourceName, uri))
 						{
@@ -263,7 +263,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 				.Publish(new DocManOperationEventArgs(status, docRev.RowId));
 		}
 
-		private string CreateDocumentManagementUriStringAsync(OperationType operation, MobileDocumentRevisionRow docRevision)
+		private string CreateDocumentManagementUriString(OperationType operation, MobileDocumentRevisionRow docRevision)
 		{
 			// START - CLIENT / SERVER KEYS TRANSLATOR
 			var serverKeys = new ServerKeys();
