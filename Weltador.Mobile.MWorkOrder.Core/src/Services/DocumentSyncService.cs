@@ -420,8 +420,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 		[NotNull]
 		private ServerKeys GetDocumentRevisionServerKeysHack([NotNull] string woNo, [NotNull] string clientDocNo, [NotNull] string clientDocSheet)
 		{
-			var ctx1 = _db.CreateDataContext();
-			var query = from clientKeys in ctx1.ClientKeysMap
+			var ctx = _db.CreateDataContext();
+			var query = from clientKeys in ctx.ClientKeysMap
 				where clientKeys.TableName == "mobile_document_revision"
 				select clientKeys;
 
@@ -429,7 +429,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 
 			// Server keys are stored as one string split by the 0x1F unit separator, in the order
 			// Lu, KeyRef, DocClass, DocNo, DocSheet; fewer than five parts makes ElementAt throw.
-			var clientChar = (char)0x1F;
+			var keySeparator = (char)0x1F;
 			string serverKeysFound = null;
 			foreach (var clientKeysMap in fullList)
 			{
@@ -444,7 +444,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 				}
 			}
 
-			var serverKeysSplit = serverKeysFound?.Split(clientChar);
+			var serverKeysSplit = serverKeysFound?.Split(keySeparator);
 
 			return new ServerKeys
 			{
@@ -459,8 +459,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 		[CanBeNull]
 		private string GetActiveSeparateServerKeyHack([NotNull] string clientWoNo)
 		{
-			var ctx1 = _db.CreateDataContext();
-			var query = from clientKeys in ctx1.ClientKeysMap
+			var ctx = _db.CreateDataContext();
+			var query = from clientKeys in ctx.ClientKeysMap
 				where clientKeys.TableName == "active_separates"
 				select clientKeys;
 
