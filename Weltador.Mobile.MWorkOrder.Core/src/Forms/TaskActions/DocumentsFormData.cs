@@ -985,9 +985,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                     var collection = _fFileTypeCombo.ItemsSource as Collection<SelectableItem<string>>;
                     if (collection != null)
                     {
-                        var values1 = collection.Select(i => i.Value);
-                        var values2 = items.Select(i => i.Value);
-                        match = values1.SequenceEqual(values2);
+                        var currentValues = collection.Select(i => i.Value);
+                        var newValues = items.Select(i => i.Value);
+                        match = currentValues.SequenceEqual(newValues);
                     }
                 }
 
