@@ -426,8 +426,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
                     new[] { _configIdLookupField.Id },
                     new[] { _cmdPurchaseOrder.Id }});
 
-            var ret = fb.Form;
-            return ret;
+            return fb.Form;
         }
 
         private void UpdateFormState(bool canShowNew)
