@@ -230,11 +230,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 
                 // Rows that already have a download journal entry are skipped, so each work order
                 // gets at most one entry.
-                var wt = ctx.MobileWorkOrders.Where(x => x.WoNo >= 0 && (x.AddedDownloadedJournalEntry == false || x.AddedDownloadedJournalEntry == null));
+                var workOrdersWithoutEntry = ctx.MobileWorkOrders.Where(x => x.WoNo >= 0 && (x.AddedDownloadedJournalEntry == false || x.AddedDownloadedJournalEntry == null));
 
-                var pendingEntryCandidates = wt.ToList();
+                var pendingEntryCandidates = workOrdersWithoutEntry.ToList();
 
-                var wot = new List<MobileWorkOrderRow>();
+                var workOrdersToJournal = new List<MobileWorkOrderRow>();
 
                 // remove workorders that don't need to be processed
                 foreach (var mobileWorkOrderRow in pendingEntryCandidates)
@@ -245,11 +245,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
                     // add if it exists, or if it is a pool wt
                     if ((wts != null && wts.Any()) || mobileWorkOrderRow.IsPool)
                     {
-                        wot.Add(mobileWorkOrderRow);
+                        workOrdersToJournal.Add(mobileWorkOrderRow);
                     }
                 }
 
-                if (wot != null && !wot.Any())
+                if (workOrdersToJournal != null && !workOrdersToJournal.Any())
                 {
                     return;
                 }
@@ -259,13 +259,13 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
                 var downloadedTime = DateTime.Now;
 
                 // add the required journal entries
-                foreach (var j in wot)
+                foreach (var workOrder in workOrdersToJournal)
                 {
                     ctx.PerformSaveAddJournalEntry(
                         _app.CurrentAccount.DeviceId.Value,
-                        j.WoNo.GetValueOrDefault(0),
-                        j.TaskSeq.Value,
-                        j.ExecutionInstanceSeq,
+                        workOrder.WoNo.GetValueOrDefault(0),
+                        workOrder.TaskSeq.Value,
+                        workOrder.ExecutionInstanceSeq,
                         _userInfo.UserId,
                         downloadedTime);
                 }
@@ -274,19 +274,19 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
                 // the two saves leaves rows unflagged, not flagged without an entry.
                 ctx.SubmitChanges(true);
 
-                foreach (var m in wot)
+                foreach (var workOrder in workOrdersToJournal)
                 {
-                    ctx.MobileWorkOrders.Attach(m);
-                    m.AddedDownloadedJournalEntry = true;
+                    ctx.MobileWorkOrders.Attach(workOrder);
+                    workOrder.AddedDownloadedJournalEntry = true;
                 }
 
                 // mark all the execution instance download dates
                 var ei = ctx.JtExecutionInstances.Where(ex => ex.DownloadedDate == null);
 
-                foreach (var y in ei.ToList())
+                foreach (var executionInstance in ei.ToList())
                 {
-                    ctx.JtExecutionInstances.Attach(y);
-                    y.DownloadedDate = downloadedTime;
+                    ctx.JtExecutionInstances.Attach(executionInstance);
+                    executionInstance.DownloadedDate = downloadedTime;
                 }
 
                 ctx.SubmitChanges(true);
