@@ -52,7 +52,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
             base.ListData2_OnItemSelected(selectedPlannedIncomingTransportTasksSummary);
             // The load is not awaited, so a later task selection can start before the previous
             // stock load ends.
-            ListData.LoadAsync(selectedPlannedIncomingTransportTasksSummary);
+            ListData.Load(selectedPlannedIncomingTransportTasksSummary);
         }
 
         protected override void ListData_OnItemSelected(PlannedIncomingTaskStockSummary selectedPlannedIncomingTaskStock)

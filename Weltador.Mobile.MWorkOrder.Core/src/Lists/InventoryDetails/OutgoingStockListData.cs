@@ -50,7 +50,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.InventoryDetails
         /// Fills the list from a summary already in memory. The stored task id is left as it was,
         /// so a later update reloads whatever id was set last.
         /// </summary>
-        public void LoadAsync(OutgoingTransportTaskSummary selectedOutgoingTask)
+        public void Load(OutgoingTransportTaskSummary selectedOutgoingTask)
         {
             _selectedOutgoingTask = selectedOutgoingTask;
             LoadSelectedOutgoingTaskStockList(selectedOutgoingTask?.OutgoingTransportTasks);

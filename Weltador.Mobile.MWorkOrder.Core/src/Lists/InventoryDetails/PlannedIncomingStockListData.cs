@@ -49,7 +49,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.InventoryDetails
         /// stored task id is taken from the summary's first line, so later updates reload the same
         /// task.
         /// </summary>
-        public void LoadAsync(PlannedIncomingTransportTasksSummary selectedPlannedIncomingTransportTasksSummary)
+        public void Load(PlannedIncomingTransportTasksSummary selectedPlannedIncomingTransportTasksSummary)
         {
             _transportTaskId = selectedPlannedIncomingTransportTasksSummary?.PlannedIncomingTasks?.FirstOrDefault()?.TransportTaskId;
             LoadPlannedIncomingStocks(selectedPlannedIncomingTransportTasksSummary);

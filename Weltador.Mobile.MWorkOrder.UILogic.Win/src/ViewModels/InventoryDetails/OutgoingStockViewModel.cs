@@ -108,7 +108,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.InventoryDetails
             base.ListData2_OnItemSelected(selectedOutgoingTask);
             // Selecting a task starts loading its stock lines without awaiting it. Selection
             // returns before the list is filled.
-            ListData.LoadAsync(selectedOutgoingTask);
+            ListData.Load(selectedOutgoingTask);
         }
 
         protected override void ListData_OnItemSelected(OutgoingTransportTaskStockSummary selectedOutgoingTaskStock)
