@@ -11,9 +11,9 @@ namespace Weltador.Cloud.Client.Exceptions
         /// process.
         /// </summary>
         static List<string> categories = new List<string>();
-        static List<ErrorQueue> qu = new List<ErrorQueue>();
+        static List<ErrorQueue> queues = new List<ErrorQueue>();
 
-        public static void EnqueueErrorInfo(string category, ErrorInfo ei)
+        public static void EnqueueErrorInfo(string category, ErrorInfo errorInfo)
         {
             if (categories.Contains(category))
             {
