@@ -29,7 +29,7 @@ namespace Weltador.Mobile.MWorkOrder.Events.Events
         /// Counts only new tasks whose execution instance Objstate is 0. Each task must have a
         /// non-null JtExecutionInstance.
         /// </summary>
-        public Boolean HasNewAssignedWorkTasks => this.NewWorkTasks.Any(i => i.JtExecutionInstance.Objstate == 0);
+        public Boolean HasNewAssignedWorkTasks => this.NewWorkTasks.Any(i => i.JtExecutionInstance.Objstate == Data.JtExecutionInstanceStates.Assigned);
         
         public Boolean HasRemovedWorkTasks => RemovedWorkTasks.Any();
 
