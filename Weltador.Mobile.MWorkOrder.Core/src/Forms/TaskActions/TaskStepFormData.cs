@@ -400,20 +400,19 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 
             // Now tell the FormBuilder the layout of the form.
 
-            List<String[]> p1 = new List<String[]>();
-            p1.Add(new string[] { formBuilder.Path(x => x.TaskStep.OrderNo) });
-            p1.Add(new string[] { formBuilder.Path(x => x.TaskStep.Description) });
-            p1.Add(new string[] { _objStateField.Id });
-            p1.Add(new string[] { formBuilder.Path(x => x.EquipmentObject.MchTypeDesc) });
-            p1.Add(new string[] { _cmdLatLongField.Id });
-            p1.Add(new string[] { _remarkField.Id });
-            p1.Add(new string[] { _viewAttachedDocumentField.Id });
-            p1.Add(new string[] { _viewDocumentSectionField.Id });
-            p1.Add(new string[] { _viewPictureSectionField.Id });
-            p1.Add(new string[] { _viewAddNewTaskField.Id });
-            p1.Add(new string[] { _viewAddNewWorkField.Id });
-            p1.Add(new string[] { _viewAddMeasurementsField.Id });
-            List<String[]> layout = p1;
+            List<String[]> layout = new List<String[]>();
+            layout.Add(new string[] { formBuilder.Path(x => x.TaskStep.OrderNo) });
+            layout.Add(new string[] { formBuilder.Path(x => x.TaskStep.Description) });
+            layout.Add(new string[] { _objStateField.Id });
+            layout.Add(new string[] { formBuilder.Path(x => x.EquipmentObject.MchTypeDesc) });
+            layout.Add(new string[] { _cmdLatLongField.Id });
+            layout.Add(new string[] { _remarkField.Id });
+            layout.Add(new string[] { _viewAttachedDocumentField.Id });
+            layout.Add(new string[] { _viewDocumentSectionField.Id });
+            layout.Add(new string[] { _viewPictureSectionField.Id });
+            layout.Add(new string[] { _viewAddNewTaskField.Id });
+            layout.Add(new string[] { _viewAddNewWorkField.Id });
+            layout.Add(new string[] { _viewAddMeasurementsField.Id });
 
             if (Behaviours.ShowTaskStepChangeStatus)
             {
