@@ -377,9 +377,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
                         // that the question is still shown for input.
                         if (requiredType == SurveyRemarkReqType.NoSuggestion)
                             completed = false;
-                        if (requiredType == SurveyRemarkReqType.OptionalWithSuggestion && question.DefaultAnswer == "NO")
+                        if (requiredType == SurveyRemarkReqType.OptionalWithSuggestion && question.DefaultAnswer == QuestionData.AnswerNo)
                             completed = false;
-                        if (requiredType == SurveyRemarkReqType.RequiredWithSuggestion && question.DefaultAnswer == "YES")
+                        if (requiredType == SurveyRemarkReqType.RequiredWithSuggestion && question.DefaultAnswer == QuestionData.AnswerYes)
                             completed = false;
                         if (completed)
                             answer.IsCompleted = true;

@@ -219,7 +219,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
                                 }
                                 else
                                 {
-                                    answerRow.Answer = "Picture";
+                                    answerRow.Answer = QuestionData.AnswerPicture;
                                     answerRow.Remark = answer.Remark;
                                 }
                                 var pictureRow = await CreatePictureRowAsync(answerId, picData, wt);
@@ -230,7 +230,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
                             }
                             break;
                         case SurveyAnswerType.Signature:
-                            answerRow.Answer = "Signature";
+                            answerRow.Answer = QuestionData.AnswerSignature;
                             // A signature uses only the first image. Any further images are not
                             // saved.
                             var signature = answer.PictureData.FirstOrDefault();
