@@ -133,17 +133,17 @@ namespace Weltador.Cloud.Client.Utils
             {
                 // Relative words count whole 24-hour spans back from now, not calendar days; 23
                 // hours ago gives "today" even if it was the previous date.
-                if (seconds < 86400)
+                if (seconds < Day)
                 {
                     return "today " + timeComponent;
                 }
 
-                if (seconds < 86400 * 2)
+                if (seconds < 2 * Day)
                 {
                     return "yesterday " + timeComponent;
                 }
 
-                if (seconds < 86400 * 3)
+                if (seconds < 3 * Day)
                 {
                     return "day before yesterday " + timeComponent;
                 }
