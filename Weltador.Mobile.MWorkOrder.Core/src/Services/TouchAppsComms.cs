@@ -37,8 +37,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
             return new ClientInfo 
 			{
 				ApplicationId = ApplicationInfo.ApplicationId,
-				AppName = "mWorkOrder",
-				PackageName = "mWorkOrder",
+				AppName = MWOApplicationBase.AppName,
+				PackageName = MWOApplicationBase.PackageName,
 				AppVersion = ApplicationInfo.Version,
 				ClientAppVendor = "WELTADOR",
 				ProtocolVersion = "4.10",
