@@ -124,7 +124,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
                             outerId = found;
                     }
                 }
-                filePath = Path.Combine("WO", outerId, "Documents", fileName);
+                filePath = Path.Combine(FolderNames.WorkOrderFolderName, outerId, FolderNames.DocumentsFolderName, fileName);
             }
 
             // append the file extension of the document's EDM application

@@ -69,7 +69,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
                     if (!string.IsNullOrEmpty(originatingSystemId))
                         sTtaskSeq = GetTaskSeqForOriginatingSystemId(originatingSystemId, sTtaskSeq);
                 }
-                filePath = Path.Combine("WO", sTtaskSeq, "Pictures", newSeqNo);
+                filePath = Path.Combine(FolderNames.WorkOrderFolderName, sTtaskSeq, FolderNames.PicturesFolderName, newSeqNo);
             }
 
             // take the file extension from the picture's file path
