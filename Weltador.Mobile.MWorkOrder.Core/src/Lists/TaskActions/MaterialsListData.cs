@@ -251,11 +251,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
             {
                 case MaterialView.Planned:
                     ItemSummaryDef = SummaryDefController.GetSummaryDef(typeof(MaterialSummary),
-                        "Planned");
+                        MaterialSummary.PlannedLayoutName);
                     break;
                 case MaterialView.Reported:
                     ItemSummaryDef = SummaryDefController.GetSummaryDef(typeof(MaterialSummary),
-                        "Reported");
+                        MaterialSummary.ReportedLayoutName);
                     break;
                 default:
                     ItemSummaryDef = SummaryDefController.GetSummaryDef(typeof(MaterialSummary));
@@ -270,12 +270,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
             if (MaterialsToShow == MaterialView.Planned)
             {
                 return SummaryDefController.OpenSummaryDefDesigner(typeof(MaterialSummary),
-                    "Planned", Items);
+                    MaterialSummary.PlannedLayoutName, Items);
             }
             if (MaterialsToShow == MaterialView.Reported)
             {
                 return SummaryDefController.OpenSummaryDefDesigner(typeof(MaterialSummary),
-                    "Reported", Items);
+                    MaterialSummary.ReportedLayoutName, Items);
             }
             return base.OnOpenSummaryDefDesigner();
         }
