@@ -382,7 +382,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.PoolTasks
         private void OnPoolTaskSummarySizeShowChanged()
         {
             // Reloads the summary layout for PoolTaskSummary with an empty key.
-            ItemSummaryDef = SummaryDefController.GetSummaryDef(typeof(PoolTaskSummary), "");
+            ItemSummaryDef = SummaryDefController.GetSummaryDef(typeof(PoolTaskSummary), PoolTaskSummary.SmallLayoutName);
         }
 
         protected virtual void OnRefreshFilter()
