@@ -6,7 +6,7 @@ namespace WelriVio.Framework.Parameters
 {
     /// <summary>
     /// Parameter-backed settings. Each property falls back to a default when no value is stored.
-    /// The fullest of the two app parameter interfaces: callers of 019's resolve this one.
+    /// The fullest of the two app parameter interfaces: callers of WelriVio.Services' resolve this one.
     /// </summary>
     public interface IAppParameters : WelriVio.Services.Parameters.IAppParameters
     {

@@ -181,7 +181,7 @@ namespace WelriVio.Services.Sync
         }
 
         /// <summary>
-        /// The status a server message moves the client to, as 025's InitializeStatus orders them;
+        /// The status a server message moves the client to, as WelriVio.Data's InitializeStatus orders them;
         /// null leaves it as it is.
         /// </summary>
         static InitializeStatus? NextInitializeStatus(MessageType messageType, InitializeStatus status)
