@@ -26,7 +26,7 @@ namespace WelriVio.Framework.Services
             bool previousInitialzingState = _savedInitializingState;
             // Any status ordered below MinDataAvailable counts as still initializing, so this
             // relies on the order of the enum values.
-            bool newInitializingState = (int)status < (int)InitializeStatus.MinDataAvailable;
+            bool newInitializingState = status < InitializeStatus.MinDataAvailable;
             _savedInitializingState = newInitializingState;
             // Fires only on the change into initializing, not while it stays there or when it
             // ends.

@@ -76,7 +76,7 @@ namespace WelriVio.Services.Comm.TouchApps
             {
                 if (this.CrudOperation == CrudOperation.Update)
                 {
-                    RemoteRow row = (RemoteRow) (object) MetaTable.CloneRow(ExistingRow);
+                    RemoteRow row = (RemoteRow) MetaTable.CloneRow(ExistingRow);
                     MessageUtils.ApplyJObjectToRow(MetaTable, ClientKeysMapper, jObject, row);
                     return new ExecuteResult(row);
                 }
