@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using Weltador.Cloud.Client;
@@ -363,7 +364,7 @@ namespace WelriVio.Services.Comm.TouchApps
                 return new BrokenCause(BrokenReason.Other, ex);
             }
             // 401 - unauthorized - my credentials are wrong
-            if ((int)ex.StatusCode == 401)
+            if (ex.StatusCode == HttpStatusCode.Unauthorized)
             {
                 return new BrokenCause(BrokenReason.InvalidCredentials, ex);
             }
