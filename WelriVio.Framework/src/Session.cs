@@ -136,9 +136,9 @@ namespace WelriVio.Framework
 					this.SessionUnityContainer = null;
 				}
 
-				var h = this.Disposed;
-				if (h != null)
-					h(this, EventArgs.Empty);
+				var handler = this.Disposed;
+				if (handler != null)
+					handler(this, EventArgs.Empty);
 			}
 		}
 

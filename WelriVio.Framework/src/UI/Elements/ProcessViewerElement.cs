@@ -131,9 +131,9 @@ namespace WelriVio.Framework.UI.Elements
             // Also reached when Array is null, letting a caller set ArrayDataSource directly.
             if (this.ArrayDataSource != null)
             {
-                var query2 = new EntityQuery(this.ArrayDataSource);
+                var stageQuery = new EntityQuery(this.ArrayDataSource);
 
-                var recordResult = await _dataHandler.GetRecordsAsync(query2, default);
+                var recordResult = await _dataHandler.GetRecordsAsync(stageQuery, default);
                 foreach (var record in recordResult.Records)
                 {
                     // Every record is kept, including ones without a StageId member, so Records

@@ -179,8 +179,8 @@ namespace WelriVio.Services.Comm.TouchApps
                 case CpiDataType.DateTime:
                     // Throws if the value is not a boxed DateTime. The time is written as-is with
                     // a literal Z, so no UTC conversion happens here.
-                    var d = (DateTime) value;
-                    sb.Append(d.ToString("yyyy-MM-ddTHH:mm:ssZ"));
+                    var date = (DateTime) value;
+                    sb.Append(date.ToString("yyyy-MM-ddTHH:mm:ssZ"));
                     break;
 
                 default:
@@ -197,17 +197,17 @@ namespace WelriVio.Services.Comm.TouchApps
         /// </summary>
         private string GetArrayFilter()
         {
-            var ds1 = _query.DataSource as ArrayDataSource;
-            if (ds1 == null)
+            var arrayDataSource = _query.DataSource as ArrayDataSource;
+            if (arrayDataSource == null)
                 return null;
 
             StringBuilder filter = new StringBuilder();
-            foreach (Tuple<IMetaDataMember, object> keyValue in ds1.ArrayKey.Values)
+            foreach (Tuple<IMetaDataMember, object> keyValue in arrayDataSource.ArrayKey.Values)
             {
                 if (filter.Length > 0)
                     filter.Append(" and ");
 
-                var attribute = ds1.Metadata.FindEntity(ds1.ProjectionName, ds1.EntityName).Attributes.FirstOrDefault(x => x.Key.Equals(keyValue.Item1.PropertyName));
+                var attribute = arrayDataSource.Metadata.FindEntity(arrayDataSource.ProjectionName, arrayDataSource.EntityName).Attributes.FirstOrDefault(x => x.Key.Equals(keyValue.Item1.PropertyName));
                 OutputCompare(filter, keyValue.Item1.PropertyName, "eq", keyValue.Item2);
             }
 

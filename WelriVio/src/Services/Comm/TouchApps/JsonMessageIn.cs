@@ -74,20 +74,20 @@ namespace WelriVio.Services.Comm.TouchApps
 				{
 					// A single object is one row, an array is several rows; other token kinds are
 					// skipped.
-					var data1 = property.Value as JObject;
-					if( data1 != null )
+					var row = property.Value as JObject;
+					if( row != null )
 					{
 						var tableData = new MessageTableData();
 						tableData.TableName = tableName;
-						tableData.RowData = ExtractRowData( table, data1, missingFields );
+						tableData.RowData = ExtractRowData( table, row, missingFields );
 						rowDataList.Add( tableData );
 					}
 					else
 					{
-						var data2 = property.Value as JArray;
-						if( data2 != null )
+						var rows = property.Value as JArray;
+						if( rows != null )
 						{
-							foreach( JObject dataRow in data2 )
+							foreach( JObject dataRow in rows )
 							{
 								var tableData = new MessageTableData();
 								tableData.TableName = tableName;
