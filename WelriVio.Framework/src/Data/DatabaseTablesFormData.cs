@@ -436,11 +436,10 @@ namespace WelriVio.Framework.Data
             Dictionary<string, string> rowData = null;
             if (!string.IsNullOrEmpty(FilterQuery))
             {
-                var data = ColumnsToDisplay.Select((item, index) => new { item, index })
+                return ColumnsToDisplay.Select((item, index) => new { item, index })
                     .Where(x => x.item.Any(i => i.Value.ToLower().Contains(FilterQuery.ToLower())))
                     .Select(x => AllColumns[x.index])
                     .ToList()[position];
-                return data;
             }
             if (position < AllColumns.Count)
             {

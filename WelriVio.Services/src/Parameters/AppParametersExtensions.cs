@@ -192,8 +192,7 @@ namespace WelriVio.Services.Parameters
         public static LocationServiceBase.LocationMode GetLocationTrackingMode(this IAppParameters appParams)
         {
             if (appParams == null) throw new ArgumentNullException(nameof(appParams));
-            var mode = appParams.Parameters.GetEnum("LOCATION_TRACKING_MODE", LocationServiceBase.LocationMode.Off);
-            return mode;
+            return appParams.Parameters.GetEnum("LOCATION_TRACKING_MODE", LocationServiceBase.LocationMode.Off);
         }
 
         /// <summary>
@@ -204,8 +203,7 @@ namespace WelriVio.Services.Parameters
         public static LocationServiceBase.LocationMode GetLocationOnDemandMode(this IAppParameters appParams)
         {
             if (appParams == null) throw new ArgumentNullException(nameof(appParams));
-            var mode = appParams.Parameters.GetEnum("LOCATION_ON_DEMAND_MODE", LocationServiceBase.LocationMode.Off);
-            return mode;
+            return appParams.Parameters.GetEnum("LOCATION_ON_DEMAND_MODE", LocationServiceBase.LocationMode.Off);
         }
 
         /// <summary>

@@ -198,8 +198,7 @@ namespace WelriVio.Framework.UI.Commands
                     return null;
                 }
 
-                var commandItem = new CpiCommandItem(_commandExecutor, _expressionRunner, projectionName, command);
-                return commandItem;
+                return new CpiCommandItem(_commandExecutor, _expressionRunner, projectionName, command);
             }
 
             /// <summary>

@@ -171,11 +171,9 @@ namespace WelriVio.Services.Attachments.Documents
     {
       // Rows with a null ObjKey are never uploaded; UploadQueued and Uploading are both picked up
       // so an interrupted upload starts again.
-      var result = ctx.EdmFiles
+      return ctx.EdmFiles
         .Where(x => x.ObjKey != null && PendingUploadStatuses.Contains((AttachmentStatus)x.AttachmentStatus))
         .ToArray();
-
-      return result;
     }
 
     private async Task UploadFiles(EdmFile[] edmFiles)
@@ -276,11 +274,9 @@ namespace WelriVio.Services.Attachments.Documents
 
       // The pending query also picks up files left in Downloading, so a download cut off by a stop
       // or crash is retried on a later sync.
-      var result = ctx.EdmFiles
+      return ctx.EdmFiles
         .Where(x => PendingDownloadStatuses.Contains((AttachmentStatus)x.AttachmentStatus))
         .ToArray();
-
-      return result;
     }
 
     private async Task DownloadFiles(EdmFile[] edmFiles)

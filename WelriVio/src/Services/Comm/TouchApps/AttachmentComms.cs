@@ -33,11 +33,10 @@ namespace WelriVio.Services.Comm.TouchApps
             // Only the stream is copied out of the response, so the caller owns it and must
             // dispose of it.
             CallResponseStream response = await _comms.GetFileAsResponseStream(resourceName, "(" + query + ")");
-            ReponseStream reponseStream = new ReponseStream()
+            return new ReponseStream()
             {
                 Stream = response.Stream
             };
-            return reponseStream;
         }
 
         public async Task UploadFile(string resourceName,Dictionary<string,object> queryParams, string binaryColumn,System.IO.Stream stream, string eTag, bool offline = true, string fileName = null)
