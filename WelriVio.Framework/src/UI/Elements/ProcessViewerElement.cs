@@ -121,7 +121,7 @@ namespace WelriVio.Framework.UI.Elements
                 // The stage array is taken from the default view record's remote row, so
                 // ArrayDataSource stays as it was when no array of that binding is found.
                 var arraydatasource =
-                    PageData.DataSource.SelectArray(PageData.DefaultViewData.Record.GetRemoteRow(), this.BindingProperty) as ArrayDataSource;
+                    PageData.DataSource.SelectArray(PageData.DefaultViewData.Record.GetRemoteRow(), this.BindingProperty);
                 if (arraydatasource != null)
                 {
                     this.ArrayDataSource = arraydatasource;

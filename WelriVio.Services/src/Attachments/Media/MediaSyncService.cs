@@ -223,7 +223,7 @@ namespace WelriVio.Services.Attachments.Media
          UpdateStatus(mediaItem, AttachmentStatus.UploadingToServer);
          var file = await _mediaHandler.GetLocalFileForMediaAsync(mediaItem);
          // The row's ETag goes with the upload for the server's concurrency check.
-         var eTag = ((RemoteRow)mediaItem).GetETagString();
+         var eTag = mediaItem.GetETagString();
          // A missing local file marks the item as failed with no reason, and nothing is sent to
          // the server.
          if (await file.ExistsAsync())
