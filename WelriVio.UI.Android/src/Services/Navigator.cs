@@ -13,7 +13,7 @@ using WelriVio.UI.Navigation;
 namespace WelriVio.UI.Services
 {
     /// <summary>
-    /// The portable code's navigator (INavigator of 020) on Android: a page location is the
+    /// The portable code's navigator (INavigator of WelriVio.UI) on Android: a page location is the
     /// activity marked [Page(name)] (or registered with RegisterPage); the parameter string and the
     /// mode travel in the intent (NAV_PARAM, NAV_MODE) to the activity's INavigatedTo. The stack of
     /// open activities is followed through the application's lifecycle callbacks.

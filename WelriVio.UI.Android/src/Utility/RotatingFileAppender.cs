@@ -9,7 +9,7 @@ namespace WelriVio.Utility
     /// <summary>
     /// Appends lines to "{fileName}{id}.txt" in a folder; once the current file has passed
     /// maxFileSize the next id is started and files more than maxFiles ids older are deleted
-    /// (the Android counterpart of 028's StorageFolder appender, on System.IO).
+    /// (the Android counterpart of WelriVio.Utility.Win's StorageFolder appender, on System.IO).
     /// </summary>
     public sealed class RotatingFileAppender : ITextAppender
     {
@@ -35,7 +35,7 @@ namespace WelriVio.Utility
                 return;
             var writer = GetWriter();
             writer.WriteLine(line);
-            // Each line reaches the file at once (as 028's appender stores each line), so a bug
+            // Each line reaches the file at once (as WelriVio.Utility.Win's appender stores each line), so a bug
             // report reads the session so far; a flush also puts it on the disk.
             if (flush)
                 ((FileStream)writer.BaseStream).Flush(true);
