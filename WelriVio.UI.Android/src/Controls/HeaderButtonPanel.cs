@@ -666,7 +666,7 @@ namespace WelriVio.UI.Controls
                 row.LayoutParameters = btnLayoutParams;
                 row.SetPadding(0, 0, 0, 0);
 
-                // Ace-9303 Issue: Bottom padding is bigger than top padding in android devices which has 5.0 and 6.0 android version.
+                // Bottom padding is bigger than top padding in android devices which has 5.0 and 6.0 android version.
                 // So changed the Margin value.
                 if ((int)Build.VERSION.SdkInt <= 21)
                 {
