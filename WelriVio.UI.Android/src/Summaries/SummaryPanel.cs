@@ -240,16 +240,16 @@ namespace WelriVio.UI.Summaries
             // ascending.
             foreach (var grp in _controls.Values.OfType<SummaryPanelItem>().Where(x => x.SummaryDefItem.Row >= 0).GroupBy(x => x.SummaryDefItem.Row).OrderBy(x => x.Key))
             {
-                var tmp = new List<SummaryPanelItem>();
+                var row = new List<SummaryPanelItem>();
                 foreach (var item in grp.OrderBy(x => x.SummaryDefItem.Column >= 0).ThenBy(x => x.SummaryDefItem.Column))
-                    tmp.Add(item);
+                    row.Add(item);
 
-                _orderedControls.Add(tmp);
+                _orderedControls.Add(row);
             }
 
-            foreach (var grp in _controls.Values.Where(x => x.SummaryDefItem.Row < 0))
+            foreach (var item in _controls.Values.Where(x => x.SummaryDefItem.Row < 0))
             {
-                _orderedControls.Add(new List<SummaryPanelItem> { grp });
+                _orderedControls.Add(new List<SummaryPanelItem> { item });
             }
         }
 

@@ -80,8 +80,8 @@ namespace WelriVio.UI.Fields
                {
                   if (obj is ISelectableItem)
                   {
-                     var item2 = obj as ISelectableItem;
-                     sumBuilder.Append(string.Format("^{0}", item2.Value));
+                     var selectableItem = obj as ISelectableItem;
+                     sumBuilder.Append(string.Format("^{0}", selectableItem.Value));
                   }
                   else
                   {

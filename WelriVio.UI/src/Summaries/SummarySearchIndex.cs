@@ -85,14 +85,14 @@ namespace WelriVio.UI.Summaries
 
               // Items from different parts or with equal text share one entry, so a value shared
               // by many items is compared only once.
-              if (!index.TryGetValue(valString, out var itemIndex2))
+              if (!index.TryGetValue(valString, out var itemPositions))
               {
-                itemIndex2 = new Dictionary<object, int>();
-                index.Add(valString, itemIndex2);
+                itemPositions = new Dictionary<object, int>();
+                index.Add(valString, itemPositions);
               }
 
               // Stores the item's position in the list, though searches only read the keys.
-              itemIndex2[item] = itemIndex;
+              itemPositions[item] = itemIndex;
             }
 
             itemIndex++;
@@ -134,11 +134,11 @@ namespace WelriVio.UI.Summaries
 
       // Only a whole-term substring test on one value here, unlike the word-by-word test in
       // GetMatchingItems.
-      foreach (var kvp0 in index)
+      foreach (var valueEntry in index)
       {
-        if (kvp0.Value.ContainsKey(item))
+        if (valueEntry.Value.ContainsKey(item))
         {
-          if (kvp0.Key.IndexOf(searchTerm, StringComparison.CurrentCultureIgnoreCase) >= 0)
+          if (valueEntry.Key.IndexOf(searchTerm, StringComparison.CurrentCultureIgnoreCase) >= 0)
           {
             return true;
           }
@@ -164,9 +164,9 @@ namespace WelriVio.UI.Summaries
       // fields of an item do not combine into a match. Case folding uses the current culture.
       foreach (var kvp in _index.Where(p => terms.All(r => p.Key.ToLower().Contains(r.ToLower()))).ToList())
       {
-        foreach (var kvp2 in kvp.Value)
+        foreach (var itemEntry in kvp.Value)
         {
-          retval.Add(kvp2.Key);
+          retval.Add(itemEntry.Key);
         }
       }
 
