@@ -39,8 +39,7 @@ namespace WelriVio.Utility
 
             // TaskCanceledException derives from OperationCanceledException, so task cancellation
             // also counts.
-            bool isCancelled = ex is OperationCanceledException;
-            return isCancelled;
+            return ex is OperationCanceledException;
         }
 
         public static string FormatXml(this Exception ex)
