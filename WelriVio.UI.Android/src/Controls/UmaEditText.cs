@@ -37,7 +37,7 @@ namespace WelriVio.UI.Controls
         {
             // Acts only on the key-down of Back while the input method is taking text, so a Back
             // press with no keyboard open passes through untouched.
-            if (keyCode == Keycode.Back && e.Action == KeyEventActions.Down && ((InputMethodManager)Context.GetSystemService((string)Context.InputMethodService)).IsAcceptingText)
+            if (keyCode == Keycode.Back && e.Action == KeyEventActions.Down && ((InputMethodManager)Context.GetSystemService(Context.InputMethodService)).IsAcceptingText)
             {
                 NavigationHelper.ClearFocusOnCurrentActivity(this.Context);
             }

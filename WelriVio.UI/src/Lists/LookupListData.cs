@@ -123,11 +123,11 @@ namespace WelriVio.UI.Lists
             {
                 // A request-supplied group selector takes priority. Quick-item sections are used
                 // only when no group selector is given and quick items are enabled.
-                SectionSelector = x => (object)request.GroupSelector(x.Item);
+                SectionSelector = x => request.GroupSelector(x.Item);
             }
             else if (request.QuickItemSettings != null && request.QuickItemSettings.Options != QuickItemOptions.None)
             {
-                SectionSelector = x => (object)DefaultGroupSelector(x);
+                SectionSelector = x => DefaultGroupSelector(x);
             }
             // Unknown text is cleared when the request does not allow unknown values, so
             // OnUpdateAsync will not add the Unknown row.
