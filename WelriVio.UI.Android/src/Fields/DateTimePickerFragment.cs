@@ -184,7 +184,7 @@ namespace WelriVio.UI.Fields
 
 			// Workaround to fix lost dialog sizing on API levels < 23:
 			// https://stackoverflow.com/a/37769540
-			if ((int)Build.VERSION.SdkInt < 23)
+			if (Build.VERSION.SdkInt < BuildVersionCodes.M)
 			{
 				var layoutParams = datePicker.LayoutParameters;
 				if (layoutParams.Width != ViewGroup.LayoutParams.MatchParent)

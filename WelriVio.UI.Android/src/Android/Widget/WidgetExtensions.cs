@@ -25,7 +25,7 @@ namespace Android.Widget
         {
             // API level 23 brought Hour and Minute. Older systems only have CurrentHour and
             // CurrentMinute, which take and return Java Integer objects.
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 timePicker.Hour = timeOfDay.Hours;
                 timePicker.Minute = timeOfDay.Minutes;
@@ -39,7 +39,7 @@ namespace Android.Widget
 
         public static TimeSpan GetTime(this TimePicker timePicker)
         {
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 // Seconds are always zero because the picker holds only hours and minutes.
                 return new TimeSpan(timePicker.Hour, timePicker.Minute, 0);
