@@ -207,8 +207,8 @@ public class LineChartView : View
 
         // Points are projected into the view less 40 px, which is GRAPH_PADDING on each side. The
         // padding is then added back when placing them.
-        var height2 = height - 40;
-        var width2 = width - 40;
+        var innerHeight = height - 40;
+        var innerWidth = width - 40;
 
         // These fractions shrink the projected coordinates so the plot fits right of the label
         // gutter and above the bottom band of GRAPH_PADDING_END_Y. Example: width 1000 with
@@ -233,9 +233,9 @@ public class LineChartView : View
                 {
                     var point = orderedList[i];
 
-                    var pointX = Model.ProjectX(point.X, width2);
+                    var pointX = Model.ProjectX(point.X, innerWidth);
 
-                    var pointY = height2 - Model.ProjectY(point.Y, height2);
+                    var pointY = innerHeight - Model.ProjectY(point.Y, innerHeight);
 
                     // These store the top-left of the point's marker, which is why the radius is
                     // subtracted. Drawing adds it back.

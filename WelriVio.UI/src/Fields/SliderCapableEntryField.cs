@@ -58,16 +58,16 @@ namespace WelriVio.UI.Fields
                 // can rerun the adjustments from the original value.
                 _desiredMinimumValue = value;
 
-                var value2 = _desiredMinimumValue;
+                var adjustedValue = _desiredMinimumValue;
                 // The order matters. Rounding comes before percentage scaling, and the range
                 // limits are applied last, to the scaled UI value. For example, a percentage
                 // minimum of 0.255 becomes 25.5.
-                value2 = EnsureIntegerIfRequired(value2);
-                value2 = ConvertForNumberFormat(value2);
-                value2 = RestrictForDoubleField(value2, true);
+                adjustedValue = EnsureIntegerIfRequired(adjustedValue);
+                adjustedValue = ConvertForNumberFormat(adjustedValue);
+                adjustedValue = RestrictForDoubleField(adjustedValue, true);
 
                 // The label cache is cleared only when the adjusted value actually changed.
-                if (SetProperty(ref _currentMinimumValue, value2))
+                if (SetProperty(ref _currentMinimumValue, adjustedValue))
                 {
                     _longestStringForLabel = null;
                 }
@@ -86,12 +86,12 @@ namespace WelriVio.UI.Fields
             {
                 _desiredMaximumValue = value;
 
-                var value2 = _desiredMaximumValue;
-                value2 = EnsureIntegerIfRequired(value2);
-                value2 = ConvertForNumberFormat(value2);
-                value2 = RestrictForDoubleField(value2, false);
+                var adjustedValue = _desiredMaximumValue;
+                adjustedValue = EnsureIntegerIfRequired(adjustedValue);
+                adjustedValue = ConvertForNumberFormat(adjustedValue);
+                adjustedValue = RestrictForDoubleField(adjustedValue, false);
 
-                if (SetProperty(ref _currentMaximumValue, value2))
+                if (SetProperty(ref _currentMaximumValue, adjustedValue))
                 {
                     _longestStringForLabel = null;
                 }
@@ -112,15 +112,15 @@ namespace WelriVio.UI.Fields
 
                 // Only a non-null step is scaled for percentages. A null step is passed on to
                 // CalculateQuantizationStep, which turns it into 1 for integer fields.
-                var value2 = _desiredQuantizationStep;
-                if (value2 != null)
+                var adjustedStep = _desiredQuantizationStep;
+                if (adjustedStep != null)
                 {
-                    value2 = ConvertForNumberFormat(value2.Value);
+                    adjustedStep = ConvertForNumberFormat(adjustedStep.Value);
                 }
 
-                value2 = CalculateQuantizationStep(value2);
+                adjustedStep = CalculateQuantizationStep(adjustedStep);
 
-                if (SetProperty(ref _currentQuantizationStep, value2))
+                if (SetProperty(ref _currentQuantizationStep, adjustedStep))
                 {
                     _longestStringForLabel = null;
                 }

@@ -300,9 +300,9 @@ namespace WelriVio.UI.Helpers
 			{
 				// A character equal to the wildcard is accepted without calling ValidateCharacter,
 				// so it records no error message.
-				var cond1 = text[i] != wildCard;
-				var cond2 = cond1 && !ValidateCharacter(Mask[i], text[i], i);
-				if (cond1 && cond2) { return false; }
+				var isNotWildcard = text[i] != wildCard;
+				var failsMask = isNotWildcard && !ValidateCharacter(Mask[i], text[i], i);
+				if (isNotWildcard && failsMask) { return false; }
 			}
 
 			return true;

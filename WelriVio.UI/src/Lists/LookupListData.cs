@@ -264,7 +264,7 @@ namespace WelriVio.UI.Lists
             if (Request.QuickItemSettings == null)
                 return;
             ISettings group = Request.QuickItemSettings.Settings.GetSubGroup(LookupRecentlyUsedSettingsGroup);
-            ISettings group2 = Request.QuickItemSettings.Settings.GetSubGroup(LookupFavoriteSettingsGroup);
+            ISettings favoritesGroup = Request.QuickItemSettings.Settings.GetSubGroup(LookupFavoriteSettingsGroup);
             if (Request.QuickItemSettings.Options.HasFlag(QuickItemOptions.RecentlyUsed))
             {
                 // The stored list is rebuilt from the current collection, so items forgotten or
@@ -279,12 +279,12 @@ namespace WelriVio.UI.Lists
             }
             if (Request.QuickItemSettings.Options.HasFlag(QuickItemOptions.Favorites))
             {
-                group2.Clear(Request.QuickItemSettings.ListName);
+                favoritesGroup.Clear(Request.QuickItemSettings.ListName);
                 foreach (var item in FavoriteItems)
                 {
                     var keySource = item.Item as ISummaryKey;
                     if (!string.IsNullOrEmpty(keySource?.KeyForSummary))
-                        group2.AddToList(Request.QuickItemSettings.ListName, keySource.KeyForSummary);
+                        favoritesGroup.AddToList(Request.QuickItemSettings.ListName, keySource.KeyForSummary);
                 }
             }
         }
