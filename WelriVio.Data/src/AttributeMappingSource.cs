@@ -128,7 +128,7 @@ namespace WelriVio.Data
          IDictionary<string, Type> tableTypes = new Dictionary<string, Type>();
          foreach (PropertyInfo prop in contextType.GetRuntimeProperties())
          {
-            Type rowType = TypeHelper.GetElementType2(prop.PropertyType);
+            Type rowType = TypeHelper.FindElementType(prop.PropertyType);
             if (rowType == null)
                continue;
             TableAttribute tableAttr = rowType.GetTypeInfo().GetCustomAttribute<TableAttribute>();

@@ -93,13 +93,13 @@ namespace WelriVio.Utility
         /// </summary>
         public static Type GetElementType(Type seqType)
         {
-            return GetElementType2(seqType) ?? seqType;
+            return FindElementType(seqType) ?? seqType;
         }
 
         /// <summary>
         /// The element type of a sequence (a string is not one), or null.
         /// </summary>
-        public static Type GetElementType2(Type seqType)
+        public static Type FindElementType(Type seqType)
         {
             if (seqType == null || seqType == typeof(string))
                 return null;
