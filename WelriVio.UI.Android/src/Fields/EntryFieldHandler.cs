@@ -117,7 +117,7 @@ namespace WelriVio.UI.Fields
                     LayoutParameters = new FrameLayout.LayoutParams(
                         LayoutParams.MatchParent,
                         LayoutParams.WrapContent),
-                    Mask = (field as TextField).MaskFormat,
+                    Mask = textField.MaskFormat,
                     AccentedCharsAllowed = textField.AccentedCharsAllowed
                 };
             }
