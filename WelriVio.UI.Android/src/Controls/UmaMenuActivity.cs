@@ -29,7 +29,7 @@ namespace WelriVio.UI.Controls
         /// (MenuItemListScreenIndex) while the menu list itself is shown. Only this value is saved
         /// across recreation; previous and next are derived from it.
         /// </summary>
-        private int _currentFragmentIndex = -1;
+        private int _currentFragmentIndex = MenuItemListScreenIndex;
         private int _nextFragmentIndex = -1;
 
         /// <summary>
