@@ -16,7 +16,7 @@ namespace WelriVio.Utility
         /// Stays null when no discovery text is given, and the endpoint properties then throw
         /// NullReferenceException.
         /// </summary>
-        readonly DiscoveryDocument _ipi;
+        readonly DiscoveryDocument _discoveryDocument;
 
         /// <summary>
         /// Identify Provider Information
@@ -38,13 +38,13 @@ namespace WelriVio.Utility
         /// <summary>
         /// Throws if the discovery document lacks a valid absolute authorization URL.
         /// </summary>
-        public Uri AuthorizationEndpoint { get { return new Uri(_ipi.AuthorizationEndpoint); } }
+        public Uri AuthorizationEndpoint { get { return new Uri(_discoveryDocument.AuthorizationEndpoint); } }
 
-        public string TokenEndpoint { get { return _ipi.TokenEndpoint; } }
+        public string TokenEndpoint { get { return _discoveryDocument.TokenEndpoint; } }
 
-        public string LogoutEndpoint { get { return _ipi.LogoutEndpoint; } }
+        public string LogoutEndpoint { get { return _discoveryDocument.LogoutEndpoint; } }
 
-        public string UserInfoEndpoint { get { return _ipi.UserInfoEndpoint; } }
+        public string UserInfoEndpoint { get { return _discoveryDocument.UserInfoEndpoint; } }
 
         /// <summary>
         /// Returns whether the refresh token is expired and needs to be updated.
@@ -71,7 +71,7 @@ namespace WelriVio.Utility
         /// </summary>
         public bool? PinAuthentication
         {
-            get { return _pinAuthentication ?? _ipi?.PinAuthentication; }
+            get { return _pinAuthentication ?? _discoveryDocument?.PinAuthentication; }
             set { _pinAuthentication = value; }
         }
 
@@ -103,7 +103,7 @@ namespace WelriVio.Utility
 
                     var serializer = new DataContractJsonSerializer(typeof (DiscoveryDocument), settings);
                     // Malformed JSON throws from ReadObject, so construction fails.
-                    _ipi = (DiscoveryDocument) serializer.ReadObject(stream);
+                    _discoveryDocument = (DiscoveryDocument) serializer.ReadObject(stream);
                 }
             }
         }
