@@ -19,8 +19,8 @@ namespace WelriVio.RemoteAssistance
     {
         /// <summary>
         /// The activity the missed-call notification opens (RemoteAssistanceTabActivity). It lives in
-        /// 014 with its Contacts and Recents tabs, which this part cannot reference, so 014's
-        /// RemoteAssistanceDialogManager sets it when it is created.
+        /// WelriVio.Framework.Android with its Contacts and Recents tabs, which this part cannot reference,
+        /// so WelriVio.Framework.Android's RemoteAssistanceDialogManager sets it when it is created.
         /// </summary>
         public static Type TabActivityType { get; set; }
 

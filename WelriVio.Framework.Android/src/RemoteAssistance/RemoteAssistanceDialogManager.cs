@@ -27,7 +27,7 @@ namespace WelriVio.Framework.UI.RemoteAssistance
             _activityService = activityService;
             _dialogService = dialogService;
             _remoteAssistanceService = remoteAssistanceService;
-            // The missed-call notification (017) opens this part's tab activity.
+            // The missed-call notification (WelriVio.RemoteAssistance) opens this part's tab activity.
             RemoteAssistanceNotifications.TabActivityType = typeof(RemoteAssistanceTabActivity);
         }
 
