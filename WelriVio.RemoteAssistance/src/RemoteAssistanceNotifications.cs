@@ -68,14 +68,14 @@ namespace WelriVio.RemoteAssistance
                 var mcs = JsonConvert.SerializeObject(missedCalls);
                 settings.Set("missed_calls", mcs);
 
-                var b = new global::Android.OS.Bundle();
-                b.PutString("notification_type", "remote_assistance");
+                var extras = new global::Android.OS.Bundle();
+                extras.PutString("notification_type", "remote_assistance");
                 // The "remote_assistance" extra makes the tab activity open on the recents tab and
                 // clear the counts.
-                var i = new Intent(context, TabActivityType ?? throw new InvalidOperationException(nameof(TabActivityType) + " is not set"));
-                i.PutExtras(b);
+                var intent = new Intent(context, TabActivityType ?? throw new InvalidOperationException(nameof(TabActivityType) + " is not set"));
+                intent.PutExtras(extras);
 
-                var pendingIntent = PendingIntent.GetActivity(context, 0, i, PendingIntentFlags.Immutable);
+                var pendingIntent = PendingIntent.GetActivity(context, 0, intent, PendingIntentFlags.Immutable);
                 notification["PENDING_INTENT"] = pendingIntent;
                 notification["CONTENT_TITLE"] = contentTitle;
                 notification["CONTENT_TEXT"] = remoteAssistanceNotification.FromUserInfo.FndUserName;
