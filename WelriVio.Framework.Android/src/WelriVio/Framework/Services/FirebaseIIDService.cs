@@ -8,7 +8,7 @@ namespace WelriVio.Framework.Services
     {
         // Called when the device's push token changes; the registration is refreshed only if the
         // resolved service is the concrete PushNotificationService.
-        public override async void OnNewToken(string p0)
+        public override async void OnNewToken(string token)
         {
             Resolver.TryResolve<IPushNotificationService>(out var returnedObj);
 
