@@ -271,9 +271,9 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
         {
             // Children are sorted by MchCode, so their display order doesn't depend on the order
             // the data source returned them in.
-            var test = _structureTree.Children.OrderBy(x => x.Object.MchCode);
-            var en2 = test.GetEnumerator();
-            if (test.Count() > 0)
+            var sortedChildren = _structureTree.Children.OrderBy(x => x.Object.MchCode);
+            var enumChild = sortedChildren.GetEnumerator();
+            if (sortedChildren.Count() > 0)
             {
                 ObjectHandler previous = null;
                 ObjectHandler next = null;
@@ -287,9 +287,9 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
                     MaxDepth = _maxDepth
                 };
                 previous = First;
-                while (en2.MoveNext())
+                while (enumChild.MoveNext())
                 {
-                    next = new ChildObjectHandler(en2.Current)
+                    next = new ChildObjectHandler(enumChild.Current)
                     {
                         ActivityFragmentManger = FragmentManager,
                         OnDetail_Click = ObjectViewStart_OnDetail_Click,
