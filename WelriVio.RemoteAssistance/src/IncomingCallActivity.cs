@@ -138,20 +138,20 @@ namespace WelriVio.RemoteAssistance
                     _remoteAssistanceService.Session = new RemoteAssistanceSessionInfo(_sessionId, response.SessionToken, _requestId, response.UserToken, response.ServerUrl, response.ApiKey, response.MediaAttachmentLu, response.MediaAttachmentKeyRef);
                     _remoteAssistanceService.IsDialler = false; //setting false for acceptor
 
-                    var activity2 = new Android.Content.Intent(this, typeof(OngoingCallActivity));
+                    var ongoingCallIntent = new Android.Content.Intent(this, typeof(OngoingCallActivity));
 
 
-                    activity2.PutExtra("ApiKey", response.ApiKey);
-                    activity2.PutExtra("ServerUrl", response.ServerUrl);
-                    activity2.PutExtra("SessionId", _sessionId);
-                    activity2.PutExtra("SessionToken", response.SessionToken);
-                    activity2.PutExtra("UserToken", response.UserToken);
-                    activity2.PutExtra("LuName", response.MediaAttachmentLu);
-                    activity2.PutExtra("KeyRef", response.MediaAttachmentKeyRef);
-                    activity2.PutExtra("FndUserId", _callerId);
-                    activity2.PutExtra("FndUserName", _callerName);
+                    ongoingCallIntent.PutExtra("ApiKey", response.ApiKey);
+                    ongoingCallIntent.PutExtra("ServerUrl", response.ServerUrl);
+                    ongoingCallIntent.PutExtra("SessionId", _sessionId);
+                    ongoingCallIntent.PutExtra("SessionToken", response.SessionToken);
+                    ongoingCallIntent.PutExtra("UserToken", response.UserToken);
+                    ongoingCallIntent.PutExtra("LuName", response.MediaAttachmentLu);
+                    ongoingCallIntent.PutExtra("KeyRef", response.MediaAttachmentKeyRef);
+                    ongoingCallIntent.PutExtra("FndUserId", _callerId);
+                    ongoingCallIntent.PutExtra("FndUserName", _callerName);
 
-                    StartActivity(activity2);
+                    StartActivity(ongoingCallIntent);
                 }
                 Finish();
             }
