@@ -196,7 +196,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
 
             // Loading is started without waiting, so the tab view may be created before the
             // measurement list exists.
-            LoadData2(param.ParameterCode, param.TestPntSeq, param.ValueSeq, param.MeterId);
+            StartLoadingData(param.ParameterCode, param.TestPntSeq, param.ValueSeq, param.MeterId);
         }
 
         private async void ShowMeterSetup()
@@ -315,7 +315,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
             }
         }
 
-        private async void LoadData2(string parameterCode, long testPntSeq, long valueSeq, string meterId)
+        private async void StartLoadingData(string parameterCode, long testPntSeq, long valueSeq, string meterId)
         {
             await LoadData(parameterCode, testPntSeq, valueSeq, meterId);
         }
