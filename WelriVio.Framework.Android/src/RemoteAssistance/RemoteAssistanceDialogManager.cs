@@ -157,7 +157,7 @@ namespace WelriVio.Framework.UI.RemoteAssistance
             PhoneAccountHandle accountHandle = new(new ComponentName(_context.PackageName, _context.PackageName + ".CallConnectionService"), "CustomAccount");
             PhoneAccount account = new PhoneAccount.Builder(accountHandle, "CustomAccount").SetCapabilities(CapabilityCallProvider).Build();
             _telecomManager.RegisterPhoneAccount(account);
-            if (((int)Build.VERSION.SdkInt) >= 23 &&
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M &&
                 AndroidX.Core.Content.ContextCompat.CheckSelfPermission(_context, Android.Manifest.Permission.ManageOwnCalls) == Android.Content.PM.Permission.Granted)
             {
                 Bundle extras = new();
@@ -226,7 +226,7 @@ namespace WelriVio.Framework.UI.RemoteAssistance
         private bool CheckAccountConnection()
         {
             bool connected = false;
-            if (((int)Build.VERSION.SdkInt) >= 23 &&
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M &&
                     AndroidX.Core.Content.ContextCompat.CheckSelfPermission(_context, Android.Manifest.Permission.ReadPhoneState) == Android.Content.PM.Permission.Granted)
             {
                 foreach (var phoneAccountHandle in _telecomManager.SelfManagedPhoneAccounts)
