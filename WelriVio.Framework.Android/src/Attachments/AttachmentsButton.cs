@@ -139,7 +139,7 @@ namespace WelriVio.Framework.UI.Attachments
                 if (_count.Length <= 2)
                 {
                     // Radius of 9.5dp, which covers one or two digits at the 12dp text size.
-                    var cornerRadius = (float)DisplayHelper.ConvertDpToPixel(8f + 1.5f, Application.Context);
+                    var cornerRadius = DisplayHelper.ConvertDpToPixel(8f + 1.5f, Application.Context);
 
                     var circleX = _txtRect.Left + _txtRect.Width() / 2f;
                     var circleY = _txtRect.Top + _txtRect.Height() / 2f;
