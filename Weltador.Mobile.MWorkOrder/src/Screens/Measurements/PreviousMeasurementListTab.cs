@@ -43,7 +43,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
 
         public override Android.Views.View OnCreateTabView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, Android.OS.Bundle savedInstanceState)
         {
-            var view = inflater.Inflate(2130968649, container, false);
+            var view = inflater.Inflate(Resource.Layout.List, container, false);
             return view;
         }
 

@@ -168,7 +168,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Stock
 
                     // Header is styled through the style attribute passed to the AppCompat
                     // constructor.
-                    header = new AppCompatTextView(view.Context, null, 2130772348);
+                    header = new AppCompatTextView(view.Context, null, Resource.Attribute.stockOrderListHeaderStyle);
 
                     container.AddView(header);
                     container.AddView(view);

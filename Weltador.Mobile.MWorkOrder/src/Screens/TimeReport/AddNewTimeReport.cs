@@ -24,7 +24,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.TimeReport
 
         public override View OnCreateTabView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            return inflater.Inflate(2130968642, container, false);
+            return inflater.Inflate(Resource.Layout.Form, container, false);
         }
 
         [InjectionMethod]

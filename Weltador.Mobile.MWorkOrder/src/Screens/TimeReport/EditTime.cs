@@ -16,7 +16,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.TimeReport
         {
             base.OnCreate(savedInstanceState);
 
-            SetContentView(2130968642);
+            SetContentView(Resource.Layout.Form);
 
             // Injection runs after SetContentView, so Initialize loads data into a view that is
             // already inflated.

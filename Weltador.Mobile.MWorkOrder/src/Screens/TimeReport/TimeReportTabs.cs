@@ -22,7 +22,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.TimeReport
 
             BookmarkMenuItem = new MenuItem(this.Title)
             {
-                Icon = ContextCompat.GetDrawable(Android.App.Application.Context, 2130837671)
+                Icon = ContextCompat.GetDrawable(Android.App.Application.Context, Resource.Drawable.TimeReport)
             };
 
             // Injection runs after the bookmark item is built, so its constructor cannot depend on

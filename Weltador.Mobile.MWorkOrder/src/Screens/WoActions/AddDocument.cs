@@ -67,7 +67,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
 
         public override View OnCreateTabView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            return inflater.Inflate(2130968642, container, false);
+            return inflater.Inflate(Resource.Layout.Form, container, false);
         }
 
         [InjectionMethod]

@@ -34,7 +34,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.WoActions
         {
             base.OnCreate(savedInstanceState);
 
-            SetContentView(2130968642);
+            SetContentView(Resource.Layout.Form);
 
             // Get the sequence parameters
             _navParam = NavigationHelper.GetNavigationParameter<DocumentNavParam>(Intent);
