@@ -310,8 +310,7 @@ namespace WelriVio.Framework.UI.Activities
                     ViewGroup.LayoutParams.MatchParent,
                     ViewGroup.LayoutParams.WrapContent);
 
-                var viewHolder = new HomeRecyclerViewAdapterViewHolder(layout, _mContext, OnClick);
-                return viewHolder;
+                return new HomeRecyclerViewAdapterViewHolder(layout, _mContext, OnClick);
             }
         }
 

@@ -50,8 +50,7 @@ namespace WelriVio.Framework.UI.Attachments
             // Sets the title each time the view is created, so it is correct after recreation as
             // well.
             Activity.Title = FormData?.FormTitleText;
-            var view = inflater.Inflate(Resource.Layout.BasicForm, container, false);
-            return view;
+            return inflater.Inflate(Resource.Layout.BasicForm, container, false);
         }
 
         public override void OnStart()

@@ -43,8 +43,7 @@ namespace WelriVio.Framework.UI.Attachments
         {
             // Sets the title again whenever the view is created after recreation.
             Activity.Title = FormData?.FormTitleText;
-            var view = inflater.Inflate(Resource.Layout.BasicForm, container, false);
-            return view;
+            return inflater.Inflate(Resource.Layout.BasicForm, container, false);
         }
 
         public override void OnStart()

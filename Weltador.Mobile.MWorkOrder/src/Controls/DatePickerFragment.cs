@@ -30,10 +30,8 @@ namespace Weltador.Mobile.MWorkOrder.Controls
         public override Dialog OnCreateDialog(Bundle savedInstanceState)
         {
             //Date picker values where specified month is zero based.
-            var datePickerDialog = new DatePickerDialog(Activity, this, CurrentDate.Year,
+            return new DatePickerDialog(Activity, this, CurrentDate.Year,
                 CurrentDate.Month - 1, CurrentDate.Day);
-
-            return datePickerDialog;
         }
         
         public void OnDateSet(DatePicker view, int year, int monthOfYear, int dayOfMonth)

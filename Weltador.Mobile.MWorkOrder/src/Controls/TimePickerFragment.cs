@@ -27,9 +27,8 @@ namespace Weltador.Mobile.MWorkOrder.Controls
       
         public override Dialog OnCreateDialog(Bundle savedInstanceState)
         {
-            var timePickerDialog = new TimePickerDialog(Activity, this, CurrentTime.Hour,
+            return new TimePickerDialog(Activity, this, CurrentTime.Hour,
                 CurrentTime.Minute, true);
-            return timePickerDialog;
         }
 
         public void OnTimeSet(TimePicker view, int hourOfDay, int minute)

@@ -43,8 +43,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Measurements
 
         public override Android.Views.View OnCreateTabView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, Android.OS.Bundle savedInstanceState)
         {
-            var view = inflater.Inflate(Resource.Layout.List, container, false);
-            return view;
+            return inflater.Inflate(Resource.Layout.List, container, false);
         }
 
         [Unity.InjectionMethod]

@@ -230,12 +230,11 @@ namespace Weltador.Mobile.MWorkOrder.Screens.NewWork
 
         public override Java.Lang.Object OnRetainCustomNonConfigurationInstance()
         {
-            var container = new RetainDataContainer()
+            return new RetainDataContainer()
             {
                 NewWorkForms = this.NewWorkForms,
                 FormIndex = _viewPager.CurrentItem
             };
-            return container;
         }
 
         /// <summary>

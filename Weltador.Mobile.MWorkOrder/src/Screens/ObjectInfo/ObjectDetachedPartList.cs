@@ -30,8 +30,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
         }
         public override View OnCreateTabView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            var view = inflater.Inflate(Resource.Layout.list_summary_layout, container, false);
-            return view;
+            return inflater.Inflate(Resource.Layout.list_summary_layout, container, false);
         }
 
         [InjectionMethod]

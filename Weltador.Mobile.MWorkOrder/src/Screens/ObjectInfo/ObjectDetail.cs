@@ -31,8 +31,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
 
         public override View OnCreateTabView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            var view = inflater.Inflate(Resource.Layout.FormTabLayout, container, false);
-            return view;
+            return inflater.Inflate(Resource.Layout.FormTabLayout, container, false);
         }
 
         [InjectionMethod]

@@ -30,8 +30,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.ObjectInfo
 
         public override View OnCreateTabView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            var view = inflater.Inflate(Resource.Layout.single_pane_formtab_layout, container, false);
-            return view;
+            return inflater.Inflate(Resource.Layout.single_pane_formtab_layout, container, false);
         }
 
         [InjectionMethod]
