@@ -160,7 +160,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Reportin
                 { Weight = 1 };
                 // The one-argument SetTextAppearance only exists from API 23 on, so older versions
                 // use the overload that takes a Context.
-                if ((int)App.AppVersion > 22)
+                if (App.AppVersion > Android.OS.BuildVersionCodes.LollipopMr1)
                 {
                     title.SetTextAppearance(Resource.Style.TextAppearance_AppCompat_Caption);
                 }
