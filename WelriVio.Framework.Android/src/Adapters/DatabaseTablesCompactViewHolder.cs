@@ -31,7 +31,7 @@ namespace WelriVio.Framework.UI.Adapters
 
       public override void PrepareForReuse()
       {
-         ((View)ContainerLayout)?.SetBackgroundColor(Color.Transparent);
+         ContainerLayout?.SetBackgroundColor(Color.Transparent);
          (ContainerLayout)?.RemoveAllViews();
       }
 

@@ -146,7 +146,7 @@ namespace Weltador.Mobile.MWorkOrder.Controls
 			rootLayout.AddView(header);
 
 			// Add a title text to the layout
-			if ((int)App.AppVersion > (int)Android.OS.BuildVersionCodes.LollipopMr1)
+			if (App.AppVersion > Android.OS.BuildVersionCodes.LollipopMr1)
 			{
 				_titleTextView = new AppCompatTextView(materialContext)
 				{

@@ -147,7 +147,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Dialogs
 
                         // SetTextAppearance(int) exists only from API 23; older versions need the
                         // overload taking a Context.
-                        if ((int) App.AppVersion > (int) Android.OS.BuildVersionCodes.LollipopMr1)
+                        if (App.AppVersion > Android.OS.BuildVersionCodes.LollipopMr1)
                         {
                             txtView = new AppCompatTextView(signDataView.Context)
                             {
