@@ -99,7 +99,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Graph
             Path lineXPath = new Path();
             // Axis paths are drawn in a w by h space and then scaled into bounds starting at x 50
             // and ending 50 pixels above the bottom.
-            lineXPath.MoveTo(20, h - GRAPH_PADDING);
+            lineXPath.MoveTo(GRAPH_PADDING, h - GRAPH_PADDING);
             lineXPath.LineTo(w - GRAPH_PADDING, h - GRAPH_PADDING);
             _xGrid = new ShapeDrawable(new PathShape(lineXPath, w, h));
             _xGrid.Paint.Set(p);
@@ -107,8 +107,8 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Graph
 
             //yGrid Below
             Path lineYPath = new Path();
-            lineYPath.MoveTo(20, 20);
-            lineYPath.LineTo(20, h - GRAPH_PADDING);
+            lineYPath.MoveTo(GRAPH_PADDING, GRAPH_PADDING);
+            lineYPath.LineTo(GRAPH_PADDING, h - GRAPH_PADDING);
             _yGrid = new ShapeDrawable(new PathShape(lineYPath, w, h));
             _yGrid.Paint.Set(p);
             _yGrid.SetBounds(GRAPH_START_X, 0, w, h - GRAPH_PADDING_END_Y);
