@@ -129,27 +129,25 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
         {
             // The count update starts first but is awaited last, so it overlaps the three data
             // queries. The feature list is checked in ShowMessage only after it has finished.
-            var Task1 = _appFeatureListViewModel.UpdateCounts();
-            var Task2 = _dataHandler.GetTaskObjectsListAsync(_userInfo.UserId);
-            var Task3 = _dataHandler.GetPrioritiesAsync();
-            var Task4 = _dataHandler.GetEnabledHomeOptions();
+            var countsTask = _appFeatureListViewModel.UpdateCounts();
+            var taskObjectsTask = _dataHandler.GetTaskObjectsListAsync(_userInfo.UserId);
+            var prioritiesTask = _dataHandler.GetPrioritiesAsync();
+            var enabledHomeOptionsTask = _dataHandler.GetEnabledHomeOptions();
             // Only the three data-handler tasks are awaited here. Reading .Result below is safe
             // because WhenAll has completed them.
-            await Task.WhenAll(Task2, Task4, Task3);
+            await Task.WhenAll(taskObjectsTask, enabledHomeOptionsTask, prioritiesTask);
 
-            var taskObjects = Task2.Result.ToArray();
-            // Despite its name, this holds the enabled home options from Task4, not tasks. Task2
-            // and Task3 hold the task objects and the priorities.
-            var executionInstances = Task4.Result.ToArray();
-            var priorities = Task3.Result.ToArray();
+            var taskObjects = taskObjectsTask.Result.ToArray();
+            var enabledHomeOptions = enabledHomeOptionsTask.Result.ToArray();
+            var priorities = prioritiesTask.Result.ToArray();
             // Every panel must be loaded before ShowMessage runs, because the message depends on
             // each panel's ControlVisibility after loading.
             _twoFieldGroupingViewModel.LoadData(taskObjects, priorities);
             _recentWorkOrderViewModel.ExecutionInstances = new ObservableCollection<TaskObject>(taskObjects);
-            _workOrderByStateViewModel.LoadData(taskObjects, executionInstances);
+            _workOrderByStateViewModel.LoadData(taskObjects, enabledHomeOptions);
             _quickLinksViewModel.LoadData();
 
-            await Task1;
+            await countsTask;
             // Runs only after all panels and the feature counts are settled, so the visibility
             // check sees final state.
             ShowMessage(taskObjects);
