@@ -359,16 +359,16 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
             DoubleValue = 3.14;
         }
 
-        bool _b1;
+        bool _useSecondTestDataSet;
         /// <summary>
-        /// Each call alternates between two fixed value sets using _b1. The second set clears
+        /// Each call alternates between two fixed value sets using _useSecondTestDataSet. The second set clears
         /// DatePart to null and resets DatePart2 to DateTime.MinValue.
         /// </summary>
         private void TestDataCommandAction()
         {
             DateTimeValue = DateTime.Now;
 
-            if (!_b1)
+            if (!_useSecondTestDataSet)
             {
                 DatePart = DateTime.Now.Subtract(TimeSpan.FromDays(47));
                 DatePart2 = DateTime.Now.Subtract(TimeSpan.FromDays(48));
@@ -380,7 +380,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
                 DatePart2 = DateTime.MinValue;
                 IntegerValue = 41;
             }
-            _b1 = !_b1;
+            _useSecondTestDataSet = !_useSecondTestDataSet;
         }
 
 
