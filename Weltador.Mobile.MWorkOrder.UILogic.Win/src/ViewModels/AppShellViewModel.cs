@@ -147,16 +147,16 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
         /// </summary>
         public void AppFeatureSelected(AppFeature item)
         {
-            var currentSelection = this.SystemMenuItems.FirstOrDefault(x => x.IsSelected);
-            if (currentSelection != null)
+            var selectedSystemItem = this.SystemMenuItems.FirstOrDefault(x => x.IsSelected);
+            if (selectedSystemItem != null)
             {
-                currentSelection.IsSelected = false;
+                selectedSystemItem.IsSelected = false;
             }
 
-            var currentSelection2 = this.AppFeatures.FirstOrDefault(x => x.IsSelected);
-            if (currentSelection2 != null)
+            var selectedFeature = this.AppFeatures.FirstOrDefault(x => x.IsSelected);
+            if (selectedFeature != null)
             {
-                currentSelection2.IsSelected = false;
+                selectedFeature.IsSelected = false;
             }
 
             if (item != null)
@@ -177,16 +177,16 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
         /// </summary>
         public void AppFeatureSelected(MenuItem item)
         {
-            var currentSelection = this.AppFeatures.FirstOrDefault(x => x.IsSelected);
-            if (currentSelection != null)
+            var selectedFeature = this.AppFeatures.FirstOrDefault(x => x.IsSelected);
+            if (selectedFeature != null)
             {
-                currentSelection.IsSelected = false;
+                selectedFeature.IsSelected = false;
             }
 
-            var currentSelection2 = this.SystemMenuItems.FirstOrDefault(x => x.IsSelected);
-            if (currentSelection2 != null)
+            var selectedSystemItem = this.SystemMenuItems.FirstOrDefault(x => x.IsSelected);
+            if (selectedSystemItem != null)
             {
-                currentSelection2.IsSelected = false;
+                selectedSystemItem.IsSelected = false;
             }
 
             if (item != null)
