@@ -96,11 +96,11 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
 
             var eventAggregator = sessionContainer.Resolve<IEventAggregator>();
 
-            var navigationEvent = eventAggregator.GetEvent<EnableEditingGroupEvent>();
-            navigationEvent.Subscribe(OnEnableEditingGroupNavigationEvent);
+            var enableEditingGroupEvent = eventAggregator.GetEvent<EnableEditingGroupEvent>();
+            enableEditingGroupEvent.Subscribe(OnEnableEditingGroupNavigationEvent);
 
-            var navigationEvent2 = eventAggregator.GetEvent<DisableEditingGroupEvent>();
-            navigationEvent2.Subscribe(OnDisableEditingGroupNavigationEvent);
+            var disableEditingGroupEvent = eventAggregator.GetEvent<DisableEditingGroupEvent>();
+            disableEditingGroupEvent.Subscribe(OnDisableEditingGroupNavigationEvent);
         }
 
         protected override void OnRegisterInitializedDependencies(IUnityContainer initializedContainer)
