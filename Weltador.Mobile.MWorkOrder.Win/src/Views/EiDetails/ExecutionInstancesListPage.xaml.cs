@@ -485,7 +485,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.EiDetails
         private void RefreshMapIcons()
         { 
             bmwMap.MapElements.Clear();
-            var clustersForZoom = GetClustersForZoomLevel((int)this.previousZoomLevel);
+            var clustersForZoom = GetClustersForZoomLevel(this.previousZoomLevel);
             foreach (var cluster in clustersForZoom)
             {
                 Windows.UI.Xaml.Controls.Maps.MapIcon mapIcon1 = new Windows.UI.Xaml.Controls.Maps.MapIcon();
