@@ -488,42 +488,42 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.EiDetails
             var clustersForZoom = GetClustersForZoomLevel(this.previousZoomLevel);
             foreach (var cluster in clustersForZoom)
             {
-                Windows.UI.Xaml.Controls.Maps.MapIcon mapIcon1 = new Windows.UI.Xaml.Controls.Maps.MapIcon();
-                mapIcon1.Location = new Geopoint(cluster.Location.Geoposition);
-                mapIcon1.CollisionBehaviorDesired = MapElementCollisionBehavior.RemainVisible;
+                Windows.UI.Xaml.Controls.Maps.MapIcon mapIcon = new Windows.UI.Xaml.Controls.Maps.MapIcon();
+                mapIcon.Location = new Geopoint(cluster.Location.Geoposition);
+                mapIcon.CollisionBehaviorDesired = MapElementCollisionBehavior.RemainVisible;
 
                 // The icon image comes from the first place in the cluster only. A state not
                 // listed below leaves the MapIcon's default image.
                 if (cluster.Places[0].TaskState == "Assigned")
                 {
-                    mapIcon1.Image = Windows.Storage.Streams.RandomAccessStreamReference.CreateFromUri(new Uri("ms-appx:///Assets/Assigned_map_icon.png"));
+                    mapIcon.Image = Windows.Storage.Streams.RandomAccessStreamReference.CreateFromUri(new Uri("ms-appx:///Assets/Assigned_map_icon.png"));
                 }
                 else if (cluster.Places[0].TaskState == "Accepted")
                 {
-                    mapIcon1.Image = Windows.Storage.Streams.RandomAccessStreamReference.CreateFromUri(new Uri("ms-appx:///Assets/Accepted_map_icon.png"));
+                    mapIcon.Image = Windows.Storage.Streams.RandomAccessStreamReference.CreateFromUri(new Uri("ms-appx:///Assets/Accepted_map_icon.png"));
                 }
                 else if (cluster.Places[0].TaskState == "Work Started")
                 {
-                    mapIcon1.Image = Windows.Storage.Streams.RandomAccessStreamReference.CreateFromUri(new Uri("ms-appx:///Assets/Work_started_map_icon.png"));
+                    mapIcon.Image = Windows.Storage.Streams.RandomAccessStreamReference.CreateFromUri(new Uri("ms-appx:///Assets/Work_started_map_icon.png"));
                 }
                 else if (cluster.Places[0].TaskState == "Waiting At Location")
                 {
-                    mapIcon1.Image = Windows.Storage.Streams.RandomAccessStreamReference.CreateFromUri(new Uri("ms-appx:///Assets/Waiting_map_icon.png"));
+                    mapIcon.Image = Windows.Storage.Streams.RandomAccessStreamReference.CreateFromUri(new Uri("ms-appx:///Assets/Waiting_map_icon.png"));
                 }
                 else if (cluster.Places[0].TaskState == "On Route")
                 {
-                    mapIcon1.Image = Windows.Storage.Streams.RandomAccessStreamReference.CreateFromUri(new Uri("ms-appx:///Assets/Onroute_map_icon.png"));
+                    mapIcon.Image = Windows.Storage.Streams.RandomAccessStreamReference.CreateFromUri(new Uri("ms-appx:///Assets/Onroute_map_icon.png"));
                 }
                 else if (cluster.Places[0].TaskState == "Incomplete")
                 {
-                    mapIcon1.Image = Windows.Storage.Streams.RandomAccessStreamReference.CreateFromUri(new Uri("ms-appx:///Assets/Incomplete_map_icon.png"));
+                    mapIcon.Image = Windows.Storage.Streams.RandomAccessStreamReference.CreateFromUri(new Uri("ms-appx:///Assets/Incomplete_map_icon.png"));
                 }
                 // The title is the first place's name. AddIconInfoBox finds the place again by
                 // comparing this title with PlaceInfo.Name, so the two must stay in the same
                 // format.
-                mapIcon1.Title = cluster.Places[0].Name;
+                mapIcon.Title = cluster.Places[0].Name;
 
-                bmwMap.MapElements.Add(mapIcon1);
+                bmwMap.MapElements.Add(mapIcon);
             } 
         }
         private List<Cluster> GetClustersForZoomLevel(int zoomLevel)
