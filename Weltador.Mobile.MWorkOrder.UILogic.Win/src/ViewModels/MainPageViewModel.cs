@@ -394,7 +394,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
         {
             _navigationService.NavigateToExecutionInstanceDetail(null);
         }
-        private void GoToWorkOrderDetailPage2(WorkTask workTask)
+        private void GoToExecutionInstance(WorkTask workTask)
         {
             // Assumes workTask and its JtExecutionInstance are non-null.
             _navigationService.NavigateToExecutionInstance(workTask.JtExecutionInstance.ExecutionInstanceSeq, workTask.TaskSeq, workTask.MobileWorkOrderSeq, workTask.WoNo);
