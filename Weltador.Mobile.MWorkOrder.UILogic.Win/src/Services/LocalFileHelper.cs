@@ -110,8 +110,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
         {
             // The number becomes its decimal text, for example 42 becomes "42", so it resolves to
             // the same folder as the string overload.
-            var result = await GetSavedFileFromLocalDrive(operationType, fileName, woNo.ToString());
-            return result;
+            return await GetSavedFileFromLocalDrive(operationType, fileName, woNo.ToString());
         }
 
         /// <summary>
@@ -122,8 +121,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
         public async Task<StorageFile> GetSavedFileFromLocalDrive(OperationType operationType, string fileName, string woNoFolderId)
         {
             var storageFolder = await GetDocumentFolder(operationType, woNoFolderId);
-            var file = await GetSavedFileFromLocalDriveInner(fileName, storageFolder);
-            return file;
+            return await GetSavedFileFromLocalDriveInner(fileName, storageFolder);
         }
 
         /// <summary>

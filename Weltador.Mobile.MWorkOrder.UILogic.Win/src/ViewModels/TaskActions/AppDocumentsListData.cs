@@ -62,8 +62,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
                 var file = await localFile.GetStorageFileAsync();
                 if (file != null)
                 {
-                    var thumbnail = await file.GetThumbnailAsync(ThumbnailMode.SingleItem);
-                    return thumbnail;
+                    return await file.GetThumbnailAsync(ThumbnailMode.SingleItem);
                 }
             }
             return null;
