@@ -21,7 +21,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
         /// The form name identifies this dialog's form to the form controller and is separate from
         /// the issue dialog's name.
         /// </summary>
-        private const string ReportInDialogFormName = "MaterialUnIssueDialog";
+        private const string UnIssueDialogFormName = "MaterialUnIssueDialog";
         private MobileMaterialReqLineRow _material;
         private double _unIssue;
         private readonly IUpdateHandler _updateHandler;
@@ -123,7 +123,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
         }
         private void SetupForm()
         {
-            var builder = _formController.CreateFormBuilder<MaterialUnIssueDialogItemViewModel>(this, ReportInDialogFormName);
+            var builder = _formController.CreateFormBuilder<MaterialUnIssueDialogItemViewModel>(this, UnIssueDialogFormName);
             // Only Material is bound to the form; the UnIssue property is never shown or checked.
             builder.AddRowFields(x => x.Material, true);
 
