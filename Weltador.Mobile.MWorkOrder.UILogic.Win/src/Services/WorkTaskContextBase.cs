@@ -328,7 +328,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Services
             if (task.MobileWorkOrder.AssignmentType == MobileAssignmentType.Pool ||
                 task.MobileWorkOrder.AssignmentType == MobileAssignmentType.PoolKeep)
             {
-                _workTask = new WorkTask(task.MobileWorkOrder, task.ActiveWorkOrder, task.JtTask, (JtExecutionInstanceRow)null, task.Priority, this._userInfo.UserId);
+                _workTask = new WorkTask(task.MobileWorkOrder, task.ActiveWorkOrder, task.JtTask, null, task.Priority, this._userInfo.UserId);
             }
 
             await this.UpdateSelectableTransitions();

@@ -77,7 +77,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
             // Selection changes raised while the list is updating are ignored, so a reload does
             // not load the form for a transient item.
             if (!this.ListData.IsUpdating)
-                ListData_OnItemSelected((TListDataItem)this.ListData.SelectedItem);
+                ListData_OnItemSelected(this.ListData.SelectedItem);
         }
 
         protected virtual void ListData_OnItemSelected(TListDataItem item)

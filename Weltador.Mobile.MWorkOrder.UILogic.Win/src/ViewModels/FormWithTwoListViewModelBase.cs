@@ -51,7 +51,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels
             // This checks the first list's IsUpdating, not ListData2's, so changes in the second
             // list are only suppressed while the first list is updating.
             if (!this.ListData.IsUpdating)
-                ListData2_OnItemSelected((TListDataItem2)this.ListData2.SelectedItem);
+                ListData2_OnItemSelected(this.ListData2.SelectedItem);
         }
 
         protected virtual void ListData2_OnItemSelected(TListDataItem2 item)

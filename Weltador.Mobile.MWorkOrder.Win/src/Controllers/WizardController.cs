@@ -102,7 +102,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
             // The control's DataContext was set to this view model in
             // CreateSurveyNavigationOption, so the cast holds; it is read after the dialog closes
             // to collect the answers.
-            var viewModel = (QuestionaireUserControlViewModel)((FrameworkElement)surveyNavOption.Control).DataContext;
+            var viewModel = (QuestionaireUserControlViewModel)surveyNavOption.Control.DataContext;
             var answerSet = viewModel.CompletedAnswerSet;
             // A cancelled dialog still returns the answers when some of them were given, so
             // partial work is not lost.
@@ -146,7 +146,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Controllers
         {
             // This cast relies on CreateSurveyNavigationOption having set the DataContext before
             // the step runs.
-            var viewModel = (IQuestionnaireUserControlViewModel)((FrameworkElement)nxtStep.Control).DataContext;
+            var viewModel = (IQuestionnaireUserControlViewModel)nxtStep.Control.DataContext;
             var surveyToShow = (SurveyToShow)nxtStep.AdditionalData;
             // A null SurveyId means show all surveys for the entry point rather than one.
             if (surveyToShow.SurveyId == null)

@@ -372,9 +372,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
 
         public bool NavigateToAction(object navParam)
         {
-            // The cast fails at runtime if the injected action-selection view model does not also
-            // implement IHasActionSelection.
-            return ((IHasActionSelection)ExecutionInstanceActionSelectionUserControlViewModel).NavigateToAction(navParam);
+            return ExecutionInstanceActionSelectionUserControlViewModel.NavigateToAction(navParam);
         }
 
         protected override async void OnExecutionInstanceChanged(WorkTaskChangedEventArgs e)

@@ -43,9 +43,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.InventoryDetails
             _navigationService = navigation;
             _inventoryDetailActionSelectionUserControlViewModel = stockMoveActionSelectionViewModel;
 
-            // The cast throws InvalidCastException if the injected action selection view model
-            // does not implement INavigationAware.
-            _navigationListeners.Add((INavigationAware)InventoryDetailActionSelectionUserControlViewModel);
+            _navigationListeners.Add(InventoryDetailActionSelectionUserControlViewModel);
         }
 
         public void OnNavigatedTo(NavigationEventArgs e, IDictionary<string, object> state)

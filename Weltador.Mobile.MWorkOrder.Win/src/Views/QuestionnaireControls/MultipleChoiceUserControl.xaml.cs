@@ -17,13 +17,12 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.QuestionnaireControls
 
         private void MultipleChoiceUserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            // The cast below throws if SelectedItems is not an ObservableCollection of Object; a
-            // null or other DataContext selects nothing.
+            // A null or other DataContext selects nothing.
             if (this.DataContext != null)
             {
                 if (this.DataContext is MultipleChoiceUserControlViewModel viewModel)
                 {
-                    ((ObservableCollection<Object>)viewModel.SelectedItems).ForEach(item =>
+                    viewModel.SelectedItems.ForEach(item =>
                     {
                         // Skipping items already selected keeps a repeated Loaded from adding
                         // duplicates.
