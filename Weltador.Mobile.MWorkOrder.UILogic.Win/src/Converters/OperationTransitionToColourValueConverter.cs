@@ -18,8 +18,8 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.Converters
             // A fresh brush is built on every call, so bound elements never share one instance.
             var brush = new SolidColorBrush();
 
-            var et = value is OperationTransition transition ? transition : OperationTransition.Other;
-            switch (et)
+            var operationTransition = value is OperationTransition transition ? transition : OperationTransition.Other;
+            switch (operationTransition)
             {
                 case OperationTransition.Resume:
                 case OperationTransition.Complete:
