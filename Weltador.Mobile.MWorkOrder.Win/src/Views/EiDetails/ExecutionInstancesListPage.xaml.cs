@@ -144,7 +144,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.EiDetails
             }
             // Tasks at the same coordinates share one pushpin. Groups with a null latitude or
             // longitude are skipped below.
-            var addressistance = this._viewModel
+            var locationGroups = this._viewModel
                 .ExecutionInstances
                 .GroupBy(x => new Tuple<double?, double?>(x.MapLatitude, x.MapLongitude))
                 .ToArray();
@@ -153,7 +153,7 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.EiDetails
             using (this._viewModel.PushpinItems.DeferRefresh())
             {
                 this._viewModel.PushpinItems.Clear();
-                    foreach (var group in addressistance)
+                    foreach (var group in locationGroups)
                     {
                         var key = group.Key;
                         if (key.Item1 != null && key.Item2 != null)
