@@ -189,17 +189,17 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
 
 		private void ExecutionInstanceDetailsSelectionChanged(object eid)
 		{
-			var innerWod = eid as ExecutionInstanceSummary;
-			if(innerWod != null)
+			var summary = eid as ExecutionInstanceSummary;
+			if(summary != null)
             {
 				// A summary maps back to its TaskObject by matching both the execution instance
 				// sequence and the task sequence; an item no longer in ExecutionInstances is
 				// ignored.
-				var eii = ExecutionInstances.Where(x => (x.WorkTask.JtExecutionInstance.ExecutionInstanceSeq.Equals(innerWod.ExecutionInstanceRow.ExecutionInstanceSeq) && x.WorkTask.TaskSeq.Equals(innerWod.ExecutionInstanceRow.TaskSeq))).FirstOrDefault();
+				var taskObject = ExecutionInstances.Where(x => (x.WorkTask.JtExecutionInstance.ExecutionInstanceSeq.Equals(summary.ExecutionInstanceRow.ExecutionInstanceSeq) && x.WorkTask.TaskSeq.Equals(summary.ExecutionInstanceRow.TaskSeq))).FirstOrDefault();
 
-				if(eii != null)
+				if(taskObject != null)
                 {
-					ExecutionInstanceSelectionChanged(eii);
+					ExecutionInstanceSelectionChanged(taskObject);
 				}
 			}
 		}
