@@ -644,9 +644,8 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
             // deferral ends.
             using (PreviousPictures.DeferRefresh())
             {
-                var tmp = _previousPictures;
                 var copy = new ViewableCollection<PictureSummary>();
-                foreach (var item in tmp)
+                foreach (var item in _previousPictures)
                 {
                     copy.Add(item);
                 }
