@@ -683,11 +683,11 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.QuestionnaireControl
                 // Duplicates are dropped using PicData's own equality, through both Contains and
                 // Distinct. The count shown in the answer text is the number of distinct entries,
                 // for example 3 pictures giving "3 " followed by the localised suffix.
-                PicData tmp = new PicData(item.Picture.FilePath, item.Description);
-                tmp.ImageData = item.Picture.NativeImageData as byte[];
-                if ((tmp != null) && (!pics.Contains(tmp)))
+                PicData picData = new PicData(item.Picture.FilePath, item.Description);
+                picData.ImageData = item.Picture.NativeImageData as byte[];
+                if ((picData != null) && (!pics.Contains(picData)))
                 {
-                    pics.Add(tmp);
+                    pics.Add(picData);
                 }
             }
 
