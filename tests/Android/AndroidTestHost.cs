@@ -22,7 +22,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
 
     /// <summary>
     /// What the app's start gives the framework screens: a container behind Resolver with the
-    /// activity, theme, dialog and navigation services of 021.
+    /// activity, theme, dialog and navigation services of WelriVio.UI.Android.
     /// </summary>
     internal static class AndroidTestHost
     {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.Database
 {
-    /// <summary>025's own rules over a SQLite database: the search, the transition queue, a refused submit.</summary>
+    /// <summary>WelriVio.Data's own rules over a SQLite database: the search, the transition queue, a refused submit.</summary>
     public class DataContextTests
     {
         private static WorkItemRow Item(string code, string description = "Item") =>

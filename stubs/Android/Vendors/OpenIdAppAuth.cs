@@ -1,4 +1,4 @@
-// Stand-in for the OpenId AppAuth binding (the parts 029's generated glue does not hold): requests are built and sent for real over HTTP; the
+// Stand-in for the OpenId AppAuth binding (the parts OpenId.AppAuth's generated glue does not hold): requests are built and sent for real over HTTP; the
 // browser step is a plain GET of the authorization request whose redirect back to the app is handed to the completed intent.
 using System;
 using System.Collections.Generic;
