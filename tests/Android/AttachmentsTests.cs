@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.Android
 {
-    /// <summary>Job 21: the attachments screen of a record lists its documents and pictures in tabs.</summary>
+    /// <summary>The attachments screen of a record lists its documents and pictures in tabs.</summary>
     [Collection("Android")]
     public class AttachmentsTests
     {

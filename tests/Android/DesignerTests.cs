@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.Android
 {
-    /// <summary>Job 26: the summary (card) designer adds a field to the layout and hands Ok back.</summary>
+    /// <summary>The summary (card) designer adds a field to the layout and hands Ok back.</summary>
     [Collection("Android")]
     public class DesignerTests
     {

@@ -20,7 +20,7 @@ using Xunit;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.Android
 {
-    /// <summary>Job 26: a command opens a dynamic assistant, which asks for one value a step and finishes with its command.</summary>
+    /// <summary>A command opens a dynamic assistant, which asks for one value a step and finishes with its command.</summary>
     [Collection("Android")]
     public class DynamicAssistantTests
     {

@@ -122,7 +122,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
         }
     }
 
-    /// <summary>Job 1 on a later start: the login screen of an activated device (014 Login over 013's LoginFormData) refuses a wrong password, opens the session with the right one; logging out ends it.</summary>
+    /// <summary>On a later start, the login screen of an activated device (WelriVio.Framework.Android's Login over WelriVio.Framework's LoginFormData) refuses a wrong password, opens the session with the right one; logging out ends it.</summary>
     [Collection("Android")]
     public class LoginTests
     {
@@ -155,7 +155,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Android
             AndroidTestHost.AssertNoCrash();
         }
 
-        /// <summary>Job 1 on a later start of a device whose id was taken back (its database stays): the login screen connects again, it does not log in.</summary>
+        /// <summary>On a later start of a device whose id was taken back (its database stays), the login screen connects again, it does not log in.</summary>
         [Fact]
         public void AnAccountWithoutADeviceIdIsNotLoggedInTo()
         {

@@ -10,7 +10,7 @@ using Xunit;
 namespace Weltador.Mobile.MWorkOrder.Tests.Android
 {
     /// <summary>
-    /// Job 24: a call from another user reaches the app's push service and the call screen; cancelled by the caller,
+    /// A call from another user reaches the app's push service and the call screen; cancelled by the caller,
     /// the screen closes and a missed call shows, whose notification opens the recent calls and the contacts to call back; accepted, a call
     /// opens the call of its session with its caller; declined, the screen closes.
     /// </summary>

@@ -5,7 +5,7 @@ using Xunit;
 namespace Weltador.Mobile.MWorkOrder.Tests.App
 {
     /// <summary>
-    /// Job 25: a push message reaches the app's messaging service, whose sync brings the work the
+    /// A push message reaches the app's messaging service, whose sync brings the work the
     /// back office just assigned, and the app tells of the new work.
     /// </summary>
     [Collection("App")]

@@ -25,7 +25,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
         }
 
         /// <summary>
-        /// Job 1 with OpenID: the provider signs the user in and the offline PIN is set; after a logout
+        /// The start with OpenID: the provider signs the user in and the offline PIN is set; after a logout
         /// and a new start the PIN unlocks the account. The server refuses the stored access token to the
         /// calls the start makes at once: one token renewal serves them all.
         /// </summary>

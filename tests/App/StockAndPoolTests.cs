@@ -9,7 +9,7 @@ using Xunit;
 namespace Weltador.Mobile.MWorkOrder.Tests.App
 {
     /// <summary>
-    /// Jobs 12, 13, 16, 17, 18 and 23: stock, stock moves, pool tasks, historical tasks, the new work
+    /// Stock, stock moves, pool tasks, historical tasks, the new work
     /// wizard and barcode scanning, each opened from the side menu of the work order list.
     /// </summary>
     [Collection("App")]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.App
 {
-    /// <summary>Jobs 6, 14 and 22: an e-form answered from the side menu, and the customer signature and report-in when a work order is completed.</summary>
+    /// <summary>An e-form answered from the side menu, and the customer signature and report-in when a work order is completed.</summary>
     [Collection("App")]
     public class SurveyAndSignatureTests
     {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.App
 {
-    /// <summary>Jobs 2, 3, 4, 20 and 28 on the phone, going on from the work order list the start opens.</summary>
+    /// <summary>The phone's list filter, home quick filters, sync monitor, account settings and database viewer, going on from the work order list the start opens.</summary>
     [Collection("App")]
     public class WorkListTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.Core
 {
-    /// <summary>Job 1's error path on the portable start against stubs/Server: a device the server refuses.</summary>
+    /// <summary>The error path of the portable start against stubs/Server: a device the server refuses.</summary>
     [Collection("Core")]
     public class StartTests
     {
