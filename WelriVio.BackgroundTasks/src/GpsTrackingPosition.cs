@@ -2,7 +2,7 @@ using System;
 
 namespace WelriVio.BackgroundTasks {
     /// <summary>
-    /// The public position class that GpsTrackingBackgroundTask.cs (metadata view with extern members, left out of
+    /// The public position class that GpsTrackingBackgroundTask.WinMD.cs (metadata view with extern members, left out of
     /// the build) declares; GpsPositionSnapshot is the position read back from the tracking file.
     /// </summary>
     public class GpsTrackingPosition {
