@@ -149,11 +149,11 @@ namespace WelriVio.Framework.Services
 
                     if (res.StatusCode == Windows.Web.Http.HttpStatusCode.Ok)
                     {
-                        var res1 = await res.Content.ReadAsStringAsync();
+                        var json = await res.Content.ReadAsStringAsync();
 
                         result = new TokenResponseInfo();
 
-                        var ms = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(res1));
+                        var ms = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(json));
                         var ser = new DataContractJsonSerializer(result.GetType());
                         result = ser.ReadObject(ms) as TokenResponseInfo;
                         ms.Flush();
@@ -172,13 +172,13 @@ namespace WelriVio.Framework.Services
         private static string GetCode(string authResponse)
         {
             var code = string.Empty;
-            var codeList = authResponse.Split('?');
+            var urlParts = authResponse.Split('?');
 
-            if (codeList.Length > 1)
+            if (urlParts.Length > 1)
             {
-                var array1 = codeList[1].Split('&');
-                if (array1.Length > 0 && array1[0].Contains(@"code"))
-                    code = array1[0].Substring(array1[0].IndexOf(@"code") + @"code".Length + 1);
+                var queryParameters = urlParts[1].Split('&');
+                if (queryParameters.Length > 0 && queryParameters[0].Contains(@"code"))
+                    code = queryParameters[0].Substring(queryParameters[0].IndexOf(@"code") + @"code".Length + 1);
             }
             return WebUtility.UrlDecode(code);
         }

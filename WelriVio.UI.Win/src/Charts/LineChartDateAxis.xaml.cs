@@ -116,10 +116,10 @@ namespace WelriVio.UI.Charts
             // never advance.
             for (; t < this.Model.ActualMaxX.Ticks; t += spacingWide)
             {
-                DateTime t1 = DateTime.MinValue.AddTicks(t);
+                DateTime tickTime = DateTime.MinValue.AddTicks(t);
                 // Rounding to whole pixels and drawing at pos - 0.5 centres the one pixel stroke
                 // on a pixel.
-                double pos = Math.Round(this.Model.ProjectX(t1, this.LayoutRoot.ActualWidth));
+                double pos = Math.Round(this.Model.ProjectX(tickTime, this.LayoutRoot.ActualWidth));
 
                 Line tick = new Line();
                 tick.Stroke = this.Foreground;
@@ -130,7 +130,7 @@ namespace WelriVio.UI.Charts
                 tick.Y2 = this.AxisTickCanvas.Height;
                 this.AxisTickCanvas.Children.Add(tick);
 
-                var label = this.CreateLabel(t1.ToString());
+                var label = this.CreateLabel(tickTime.ToString());
                 var x = pos;
                 // A label that would run past the right edge is dropped, but its tick is still
                 // drawn.
@@ -148,13 +148,13 @@ namespace WelriVio.UI.Charts
         /// </summary>
         private long GetXSnap(double minDistance)
         {
-            long a1 = this.Model.ActualMinX.Ticks;
-            long stepSizeA = this.Model.ProjectXBack(minDistance, this.LayoutRoot.ActualWidth).Ticks - a1;
-            if (stepSizeA < TimeSpan.FromMinutes(10).Ticks)
+            long minTicks = this.Model.ActualMinX.Ticks;
+            long stepSize = this.Model.ProjectXBack(minDistance, this.LayoutRoot.ActualWidth).Ticks - minTicks;
+            if (stepSize < TimeSpan.FromMinutes(10).Ticks)
                 return TimeSpan.FromMinutes(5).Ticks;
-            if (stepSizeA < TimeSpan.FromMinutes(30).Ticks)
+            if (stepSize < TimeSpan.FromMinutes(30).Ticks)
                 return TimeSpan.FromMinutes(10).Ticks;
-            if (stepSizeA < TimeSpan.FromMinutes(60).Ticks)
+            if (stepSize < TimeSpan.FromMinutes(60).Ticks)
                 return TimeSpan.FromMinutes(30).Ticks;
             return TimeSpan.FromMinutes(60).Ticks;
         }
@@ -165,8 +165,8 @@ namespace WelriVio.UI.Charts
         /// </summary>
         private long GetTickSpacing(double minDistance, long snap)
         {
-            long a = this.Model.ActualMinX.Ticks;
-            return (long)(Math.Ceiling((double)(this.Model.ProjectXBack(minDistance, this.LayoutRoot.ActualWidth).Ticks - a) / snap) * snap);
+            long minTicks = this.Model.ActualMinX.Ticks;
+            return (long)(Math.Ceiling((double)(this.Model.ProjectXBack(minDistance, this.LayoutRoot.ActualWidth).Ticks - minTicks) / snap) * snap);
         }
 
         /// <summary>

@@ -85,16 +85,16 @@ namespace WelriVio.UI.Controls
         private static void OnDateFormatStringChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             DateControl dateControl = (DateControl)d;
-            var value1 = e.NewValue as string;
+            var newFormat = e.NewValue as string;
 
-            if (!string.IsNullOrEmpty(value1))
+            if (!string.IsNullOrEmpty(newFormat))
             {
-                dateControl.OnDateFormatStringChanged(value1);
+                dateControl.OnDateFormatStringChanged(newFormat);
                 return;
             }
 
-            var value2 = e.OldValue as string;
-            dateControl.OnDateFormatStringChanged(value2);
+            var oldFormat = e.OldValue as string;
+            dateControl.OnDateFormatStringChanged(oldFormat);
         }
 
         /// <summary>

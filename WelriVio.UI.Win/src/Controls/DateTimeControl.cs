@@ -60,16 +60,16 @@ namespace WelriVio.UI.Controls
         private static void OnDateTimeFormatStringChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             DateTimeControl dateTimeControl = (DateTimeControl)d;
-            var value1 = e.NewValue as string;
+            var newFormat = e.NewValue as string;
 
-            if (!string.IsNullOrEmpty(value1))
+            if (!string.IsNullOrEmpty(newFormat))
             {
-                dateTimeControl.OnDateTimeFormatStringChanged(value1);
+                dateTimeControl.OnDateTimeFormatStringChanged(newFormat);
                 return;
             }
 
-            var value2 = e.OldValue as string;
-            dateTimeControl.OnDateTimeFormatStringChanged(value2);
+            var oldFormat = e.OldValue as string;
+            dateTimeControl.OnDateTimeFormatStringChanged(oldFormat);
         }
 
         private void OnDateTimeFormatStringChanged(string format)

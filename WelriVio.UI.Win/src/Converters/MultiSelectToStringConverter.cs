@@ -31,16 +31,16 @@ namespace WelriVio.UI.Converters
 				return String.Empty;
 			}
 
-			var values = value as IEnumerable<ISelectableItem>;
-			if (values != null)
+			var selectableItems = value as IEnumerable<ISelectableItem>;
+			if (selectableItems != null)
 			{
-				return string.Join("; ", values.Select(x => x.Label));
+				return string.Join("; ", selectableItems.Select(x => x.Label));
 			}
 
-			var values2 = value as IEnumerable<Object>;
-			if (values2 != null)
+			var objects = value as IEnumerable<Object>;
+			if (objects != null)
 			{
-				return String.Join("; ", values2);
+				return String.Join("; ", objects);
 			}
 
 			return value.ToString();

@@ -236,7 +236,7 @@ namespace WelriVio.UI.Designer
 		{
 			double rowHeight = 0;
 
-			double colWidth = maxWidth / columns.Count;
+			double evenColWidth = maxWidth / columns.Count;
 			double width = maxWidth;
 
 			for (int i = 0; i < columns.Count; i++)
@@ -255,13 +255,13 @@ namespace WelriVio.UI.Designer
 			for (int i = 0; i < columns.Count; i++)
 			{
 				var element = columns[i];
-				double colWidth2 = width / columns.Count;
+				double colWidth = width / columns.Count;
 				var tuple = i == 0 ? new Tuple<int, int>(0, i) : new Tuple<int, int>(columns.Count, i);
 				SizingGroup sizingGroup;
 				if (_columnSizingGroups.TryGetValue(tuple, out sizingGroup))
-					colWidth2 += sizingGroup.DesiredSize;
+					colWidth += sizingGroup.DesiredSize;
 
-				colWidth2 = Math.Round(colWidth2);
+				colWidth = Math.Round(colWidth);
 
 				// When the last column is right-aligned, the second-to-last column absorbs the
 				// space the last element does not need, measured against an even split of the full
@@ -269,15 +269,15 @@ namespace WelriVio.UI.Designer
 				if (RightAlignLastColumn && columns.Count > 1 && i == columns.Count - 2)
 				{
 					var nextElement = columns[i + 1];
-					element.Measure(new Size(colWidth, double.PositiveInfinity));
-					var stretch = colWidth - nextElement.DesiredSize.Width;
+					element.Measure(new Size(evenColWidth, double.PositiveInfinity));
+					var stretch = evenColWidth - nextElement.DesiredSize.Width;
 					if (stretch > 0)
 					{
-						colWidth2 += stretch;
+						colWidth += stretch;
 					}
 				}
 
-				element.Measure(new Size(colWidth2, double.PositiveInfinity));
+				element.Measure(new Size(colWidth, double.PositiveInfinity));
 				rowHeight = Math.Max(element.DesiredSize.Height, rowHeight);
 			}
 

@@ -35,9 +35,9 @@ namespace WelriVio.UI.Helpers
 		{
 			if (scrollViewer != null)
 			{
-				double offset = scrollViewerOffsetProportion * scrollViewer.ScrollableWidth;
-				double offset2 = scrollViewerOffsetProportion * scrollViewer.ScrollableHeight;
-				scrollViewer.ChangeView(offset, offset2, null);
+				double horizontalOffset = scrollViewerOffsetProportion * scrollViewer.ScrollableWidth;
+				double verticalOffset = scrollViewerOffsetProportion * scrollViewer.ScrollableHeight;
+				scrollViewer.ChangeView(horizontalOffset, verticalOffset, null);
 			}
 		}
 
@@ -47,11 +47,11 @@ namespace WelriVio.UI.Helpers
 			{
 				return 0.0;
 			}
-			double val = (!(Math.Abs(scrollViewer.ScrollableWidth - 0.0) < double.Epsilon)) ? (scrollViewer.HorizontalOffset / scrollViewer.ScrollableWidth) : 0.0;
-			double val2 = (!(Math.Abs(scrollViewer.ScrollableHeight - 0.0) < double.Epsilon)) ? (scrollViewer.VerticalOffset / scrollViewer.ScrollableHeight) : 0.0;
+			double horizontalProportion = (!(Math.Abs(scrollViewer.ScrollableWidth - 0.0) < double.Epsilon)) ? (scrollViewer.HorizontalOffset / scrollViewer.ScrollableWidth) : 0.0;
+			double verticalProportion = (!(Math.Abs(scrollViewer.ScrollableHeight - 0.0) < double.Epsilon)) ? (scrollViewer.VerticalOffset / scrollViewer.ScrollableHeight) : 0.0;
 			// An axis with no scrollable extent counts as 0, and the larger proportion wins. For
 			// example, 50/200=0.25 horizontally and 300/400=0.75 vertically gives 0.75.
-			return Math.Max(val, val2);
+			return Math.Max(horizontalProportion, verticalProportion);
 		}
 	}
 }
