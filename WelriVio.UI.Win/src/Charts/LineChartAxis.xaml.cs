@@ -183,10 +183,9 @@ namespace WelriVio.UI.Charts
             // widest.
             foreach (TextBlock tb in this.AxisLabelCanvas.Children)
             {
-                var tbIUE = (UIElement)tb;
                 Size s = new Size(double.PositiveInfinity, double.PositiveInfinity);
-                tbIUE.Measure(s);
-                var w = tbIUE.DesiredSize.Width;
+                tb.Measure(s);
+                var w = tb.DesiredSize.Width;
                 if (w > labelWidth) labelWidth = w;
             }
 
@@ -194,7 +193,7 @@ namespace WelriVio.UI.Charts
             this.AxisLabelCanvas.Width = labelWidth + 5;
             foreach (TextBlock tb in this.AxisLabelCanvas.Children)
             {
-                Canvas.SetLeft(tb, labelWidth - ((UIElement)tb).DesiredSize.Width);
+                Canvas.SetLeft(tb, labelWidth - tb.DesiredSize.Width);
             }
         }
 

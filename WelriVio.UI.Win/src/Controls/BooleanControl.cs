@@ -12,7 +12,7 @@ namespace WelriVio.UI.Controls
 
         public object OffContent
         {
-            get => (object)GetValue(OffContentProperty);
+            get => GetValue(OffContentProperty);
             set => SetValue(OffContentProperty, value);
         }
 
@@ -21,7 +21,7 @@ namespace WelriVio.UI.Controls
 
         public object OnContent
         {
-            get => (object)GetValue(OnContentProperty);
+            get => GetValue(OnContentProperty);
             set => SetValue(OnContentProperty, value);
         }
 

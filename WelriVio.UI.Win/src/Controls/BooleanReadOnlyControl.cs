@@ -23,7 +23,7 @@ namespace WelriVio.UI.Controls
 
         public object OffContent
         {
-            get => (object)GetValue(OffContentProperty);
+            get => GetValue(OffContentProperty);
             set => SetValue(OffContentProperty, value);
         }
 
@@ -32,7 +32,7 @@ namespace WelriVio.UI.Controls
 
         public object OnContent
         {
-            get => (object)GetValue(OnContentProperty);
+            get => GetValue(OnContentProperty);
             set => SetValue(OnContentProperty, value);
         }
 
@@ -45,7 +45,7 @@ namespace WelriVio.UI.Controls
         /// </summary>
         public object Value
         {
-            get => (object)GetValue(ValueProperty);
+            get => GetValue(ValueProperty);
             set => SetValue(ValueProperty, value);
         }
 

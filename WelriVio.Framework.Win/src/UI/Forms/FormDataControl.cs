@@ -16,7 +16,7 @@ namespace WelriVio.Framework.UI.Forms
         /// </summary>
         public object FormDataViewModel
         {
-            get { return (object)GetValue(FormDataViewModelProperty); }
+            get { return GetValue(FormDataViewModelProperty); }
             set { SetValue(FormDataViewModelProperty, value); }
         }
 
