@@ -161,8 +161,7 @@ namespace WelriVio.Utility
         {
             // Other ILocalFileInfo implementations give null rather than an error.
             LocalFileInfo localFile = file as LocalFileInfo;
-            StorageFile localStorageFile = localFile != null ? await localFile.GetStorageFileAsync() : null;
-            return localStorageFile;
+            return localFile != null ? await localFile.GetStorageFileAsync() : null;
         }
     }
 }

@@ -51,8 +51,7 @@ public class PlatformServicesWin : IPlatformServices
         var encryptedPasswordIBuffer = CryptographicBuffer.EncodeToBase64String(CryptographicEngine.Encrypt(rsaTransformationKey, passwordIBuffer, null));
         // Fields are joined with "^", so a system id or user name containing "^" makes the token
         // ambiguous to split.
-        var token = systemId + "^" + userName + "^" + encryptedPasswordIBuffer;
-        return token;
+        return systemId + "^" + userName + "^" + encryptedPasswordIBuffer;
     }
 
     public string GetAuthenticationAccessTokenAndKey(string accessToken, string publicKey, string certificationString, out string key)

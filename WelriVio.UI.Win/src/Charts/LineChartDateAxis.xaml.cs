@@ -131,12 +131,11 @@ namespace WelriVio.UI.Charts
                 this.AxisTickCanvas.Children.Add(tick);
 
                 var label = this.CreateLabel(tickTime.ToString());
-                var x = pos;
                 // A label that would run past the right edge is dropped, but its tick is still
                 // drawn.
-                if (x + labelsizeX.Width <= this.LayoutRoot.ActualWidth)
+                if (pos + labelsizeX.Width <= this.LayoutRoot.ActualWidth)
                 {
-                    Canvas.SetLeft(label, x);
+                    Canvas.SetLeft(label, pos);
                     this.AxisLabelCanvas.Children.Add(label);
                 }
             }

@@ -717,8 +717,7 @@ namespace WelriVio.UI.Controls
             if (minuteInterval == 60)
                 minuteInterval = 0;
 
-            DateTime selectedTime = new DateTime(1, 1, 1, hours, minuteInterval, 0);
-            return selectedTime;
+            return new DateTime(1, 1, 1, hours, minuteInterval, 0);
         }
 
         /// <summary>
