@@ -440,7 +440,7 @@ namespace WelriVio.UI.Designer
 		{
 			_reorderingElement = item;
 			Canvas.SetZIndex(item, 100);
-			VisualStateManager.GoToState(item, "Dragging", true);
+			VisualStateManager.GoToState(item, DesignerItem.DragStatesDragging, true);
 			ContinueReorder(point);
 		}
 
@@ -608,7 +608,7 @@ namespace WelriVio.UI.Designer
 						var item = rowLayouts[col] as Control;
 						if (item != null && item != _reorderingElement)
 						{
-							VisualStateManager.GoToState(item, "DraggingTarget", true);
+							VisualStateManager.GoToState(item, DesignerItem.DragStatesDraggingTarget, true);
 							var compareCol = rowLayouts.IndexOf(_reorderingElement);
 							// When the dragged element sits left of this control in the same row,
 							// removing it shifts indices by one, so the comparison point moves
@@ -616,11 +616,11 @@ namespace WelriVio.UI.Designer
 							var delta = (compareCol != -1 && col > compareCol) ? (newColumn + 1) : newColumn;
 							if (col < delta)
 							{
-								VisualStateManager.GoToState(item, "LeftReorderHint", true);
+								VisualStateManager.GoToState(item, DesignerItem.ReorderHintStatesLeftReorderHint, true);
 							}
 							else if (col >= delta)
 							{
-								VisualStateManager.GoToState(item, "RightReorderHint", true);
+								VisualStateManager.GoToState(item, DesignerItem.ReorderHintStatesRightReorderHint, true);
 							}
 						}
 					}
@@ -632,14 +632,14 @@ namespace WelriVio.UI.Designer
 						var ctrl = item as Control;
 						if (ctrl != null && ctrl != _reorderingElement)
 						{
-							VisualStateManager.GoToState(ctrl, "NotDragging", true);
+							VisualStateManager.GoToState(ctrl, DesignerItem.DragStatesNotDragging, true);
 							if (row < newRow)
 							{
-								VisualStateManager.GoToState(ctrl, "TopReorderHint", true);
+								VisualStateManager.GoToState(ctrl, DesignerItem.ReorderHintStatesTopReorderHint, true);
 							}
 							else if (row >= newRow)
 							{
-								VisualStateManager.GoToState(ctrl, "BottomReorderHint", true);
+								VisualStateManager.GoToState(ctrl, DesignerItem.ReorderHintStatesBottomReorderHint, true);
 							}
 						}
 					}
@@ -653,8 +653,8 @@ namespace WelriVio.UI.Designer
 			{
 				foreach (var item in row.OfType<Control>())
 				{
-					VisualStateManager.GoToState(item, "NotDragging", true);
-					VisualStateManager.GoToState(item, "NoReorderHint", true);
+					VisualStateManager.GoToState(item, DesignerItem.DragStatesNotDragging, true);
+					VisualStateManager.GoToState(item, DesignerItem.ReorderHintStatesNoReorderHint, true);
 				}
 			}
 		}

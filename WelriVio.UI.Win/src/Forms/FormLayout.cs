@@ -22,7 +22,7 @@ namespace WelriVio.UI.Forms
     [TemplatePart(Name = AcceptChangesDesignerButtonElementName, Type = typeof(ButtonBase))]
     [TemplatePart(Name = CancelChangesDesignerButtonElementName, Type = typeof(ButtonBase))]
     [TemplatePart(Name = AddFieldDesignerButtonElementName, Type = typeof(ButtonBase))]
-    [TemplateVisualState(GroupName = "DesignerStates", Name = DesignerStateDesignerUnavailable)]
+    [TemplateVisualState(GroupName = DesignerStatesGroupName, Name = DesignerStateDesignerUnavailable)]
     public class FormLayout : DesignerLayout
     {
         private const string OpenDesignerButtonElementName = "OpenDesignerButton";
