@@ -314,10 +314,10 @@ namespace WelriVio.Framework.UI.Pages
         {
             try
             {
-                var c = this._db.CreateDataContext();
+                var dataContext = this._db.CreateDataContext();
                 // Only rows still in SyncState.Unsent count as pending. For example, 3 such rows
                 // give the PendingTransactions text with 3, and 1 row gives the singular text.
-                this._pendingTransactionsCount = c.TransitionRows.Where(x => x.SyncState == SyncState.Unsent).Count();
+                this._pendingTransactionsCount = dataContext.TransitionRows.Where(x => x.SyncState == SyncState.Unsent).Count();
             }
             catch (Exception)
             {
