@@ -240,14 +240,12 @@ namespace WelriVio.UI.Controls
 
         private double GetAngleFromMinutes(int minute)
         {
-            double dblAngle = minute * 6;
-            return dblAngle;
+            return minute * 6;
         }
 
         private double GetAngleFromHours(int hour)
         {
-            double dblAngle = hour * 30;
-            return dblAngle;
+            return hour * 30;
         }
 
         public eMinuteInterval MinuteInterval

@@ -85,8 +85,7 @@ namespace WelriVio.UI.Controls
         {
             get
             {
-               System.Nullable<System.DateTime> val = (System.Nullable<System.DateTime>)GetValue(DateTimeValueProperty);
-               return val;
+               return (System.Nullable<System.DateTime>)GetValue(DateTimeValueProperty);
             }
 
             set

@@ -343,8 +343,7 @@ namespace WelriVio.Framework.UI.Pages
         {
             ConnectionProfile connections = NetworkInformation.GetInternetConnectionProfile();
             // A profile that exists but reports no connectivity is also treated as offline.
-            bool internet = connections != null && connections.GetNetworkConnectivityLevel() != NetworkConnectivityLevel.None;
-            return internet;
+            return connections != null && connections.GetNetworkConnectivityLevel() != NetworkConnectivityLevel.None;
         }
     }
 }
