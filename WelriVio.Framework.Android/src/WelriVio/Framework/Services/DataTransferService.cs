@@ -50,14 +50,14 @@ namespace WelriVio.Framework.Services
         public async Task<ExecuteResult> TransferDataAsync(string input)
         {
             // Workaround for bug, see http://stackoverflow.com/questions/16587622/zxing-qr-code-maximum-data-capacity
-            if (input.Length > 2953)
+            if (input.Length > DataTransferConstants.MaxTransferBytes)
             {
                 // 2953 characters is treated as the maximum that fits in one QR code; longer input
                 // is rejected before any encoding is attempted.
                 throw new InvalidOperationException("Input text length exceeded maximum QR transfer limit");
             }
 
-            if (input.Length <= 2953 && Resolver.TryResolve<IBarcodeService>(out IBarcodeService barcodeService))
+            if (input.Length <= DataTransferConstants.MaxTransferBytes && Resolver.TryResolve<IBarcodeService>(out IBarcodeService barcodeService))
             {
                 var qrImageData = await barcodeService.CreateQRCode(input, QrCodeSize, QrCodeSize);
 
