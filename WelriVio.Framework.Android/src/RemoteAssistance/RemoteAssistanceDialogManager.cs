@@ -172,7 +172,7 @@ namespace WelriVio.Framework.UI.RemoteAssistance
                 extras.PutBoolean(TelecomManager.ExtraStartCallWithSpeakerphone, true);
                 // IsIncomingCallPermitted exists from API 26 on. Its result is only logged, and
                 // AddNewIncomingCall runs either way.
-                if (((int)Build.VERSION.SdkInt) >= 26)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 {
                     bool isCallPermitted = _telecomManager.IsIncomingCallPermitted(accountHandle);
                     System.Console.WriteLine("CallManager", "is incoming call permited = " + isCallPermitted);

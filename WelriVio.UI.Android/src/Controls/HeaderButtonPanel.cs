@@ -274,7 +274,7 @@ namespace WelriVio.UI.Controls
             // The button row uses the background color darkened by 20% toward black.
             _buttonRow?.SetBackgroundColor(BackgroundUmaColor.Tint(UmaColors.Black, 0.2).ToUIColor());   // For UMA-14018 - ButtonViewBottomShadow
 
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
                 _preLollipop = false;
 
             _buttonRow?.RemoveAllViews();
@@ -668,7 +668,7 @@ namespace WelriVio.UI.Controls
 
                 // Bottom padding is bigger than top padding in android devices which has 5.0 and 6.0 android version.
                 // So changed the Margin value.
-                if ((int)Build.VERSION.SdkInt <= 21)
+                if (Build.VERSION.SdkInt <= BuildVersionCodes.Lollipop)
                 {
                     btnLayoutParams.SetMargins(10, 10, 10, 10);
                 }

@@ -372,7 +372,7 @@ namespace WelriVio.UI.Controls
         {
             // API 21 is the first level with StateListAnimator. On older devices the elevation is
             // left unchanged.
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 StateListAnimator stateListAnimator = new StateListAnimator();
                 // An empty state set matches every state, so the elevation applies whatever the

@@ -216,7 +216,7 @@ namespace WelriVio.UI.Helpers
 			{
 				//First try to read EXIF data from content resolver
 				ExifInterface exif = null;
-				if ((int)Android.OS.Build.VERSION.SdkInt >= 24)
+				if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.N)
 				{
 					var parcelFileDescriptor = Android.App.Application.Context.ContentResolver.OpenFileDescriptor(uri, "r");
 					var fileDescriptor = parcelFileDescriptor?.FileDescriptor;
@@ -451,7 +451,7 @@ namespace WelriVio.UI.Helpers
 		
 		public static void ApplyColorFilter(this Drawable drawable, Android.Graphics.Color tintColor)
 		{
-			if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+			if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
 				DrawableCompat.SetTint(drawable, tintColor);
 			else
 				drawable.Mutate().SetColorFilter(tintColor, PorterDuff.Mode.SrcIn);

@@ -205,7 +205,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
                 // The weighted, zero-width parameters are used only when the app version is 19 or
                 // above. Below that, the width and height are copied field by field into new
                 // parameters.
-                if ((int)App.AppVersion >= 19)
+                if (App.AppVersion >= Android.OS.BuildVersionCodes.Kitkat)
                 {
                     // Tag = i is read back by UpdateFeatureItems to find this tile's menu item, so
                     // it must stay in step with _menuItems.
@@ -446,7 +446,7 @@ namespace Weltador.Mobile.MWorkOrder.Screens
                 common.SetBackgroundColor(headerState.Tint(UmaColors.White, 0.9).ToUIColor());
 
                 // Cards sit side by side on app version 19 and above, and are stacked below that.
-                var feature = new LinearLayout(context) { LayoutParameters = rowLayoutParams, Orientation = (((int)App.AppVersion >= 19) ? Android.Widget.Orientation.Horizontal : Android.Widget.Orientation.Vertical) };
+                var feature = new LinearLayout(context) { LayoutParameters = rowLayoutParams, Orientation = ((App.AppVersion >= Android.OS.BuildVersionCodes.Kitkat) ? Android.Widget.Orientation.Horizontal : Android.Widget.Orientation.Vertical) };
 
                 WorkOrderSummaryView.UpdateLeadingView(common, summary, headerState, context); ;
 

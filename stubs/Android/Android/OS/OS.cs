@@ -8,8 +8,12 @@ namespace Android.OS
 {
 	public enum BuildVersionCodes
 	{
+		Kitkat = 19,
+		Lollipop = 21,
 		LollipopMr1 = 22,
 		M = 23,
+		N = 24,
+		O = 26,
 		Q = 29,
 	}
 

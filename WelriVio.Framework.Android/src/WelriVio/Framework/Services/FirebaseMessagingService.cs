@@ -108,7 +108,7 @@ namespace WelriVio.Framework.Services
                 // Clearing the package lets this intent fall back to the default launch activity.
                 var launchIntent = PackageManager.GetLaunchIntentForPackage(PackageName).SetPackage(null);              //Open the app on default launch activity
 
-                if ((int)Build.VERSION.SdkInt >= 26)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 {
                     // This channel is created on every message, but the builder is switched to
                     // NotificationChannelId below on API 26 and later.
@@ -160,7 +160,7 @@ namespace WelriVio.Framework.Services
 
                 // From API 26 priority comes from the channel's importance; older versions use the
                 // builder's priority instead.
-                if ((int)Build.VERSION.SdkInt >= 26)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 {
                     SetupNotificationChannel(notificationManager);
                     notificationBuilder.SetChannelId(NotificationChannelId);
