@@ -28,8 +28,8 @@ namespace WelriVio.Metadata.Cpi
         {
             // A fresh default serializer is used, so settings of the calling serializer do not
             // apply here; nesting is capped at 128 levels.
-            var serializer2 = JsonSerializer.CreateDefault(new JsonSerializerSettings { MaxDepth = 128 });
-            var jObject = serializer2.Deserialize<JObject>(reader);
+            var defaultSerializer = JsonSerializer.CreateDefault(new JsonSerializerSettings { MaxDepth = 128 });
+            var jObject = defaultSerializer.Deserialize<JObject>(reader);
             // Only the first property is used; any others are ignored, and an empty object throws
             // from First().
             var property = jObject.Properties().First();

@@ -21,8 +21,8 @@ namespace WelriVio.Metadata.Cpi
         {
             if (reader.TokenType == JsonToken.StartObject)
             {
-                var serializer2 = JsonSerializer.CreateDefault(new JsonSerializerSettings { MaxDepth = 128 });
-                var jObject = serializer2.Deserialize<JObject>(reader);
+                var defaultSerializer = JsonSerializer.CreateDefault(new JsonSerializerSettings { MaxDepth = 128 });
+                var jObject = defaultSerializer.Deserialize<JObject>(reader);
                 var properties = jObject.Properties();
                 return properties.Select(p => p.Name).ToArray();
             }
