@@ -19,7 +19,7 @@ namespace WelriVio.RemoteAssistance
     {
         /// <summary>
         /// The activity the missed-call notification opens (RemoteAssistanceTabActivity). It lives in
-        /// WelriVio.Framework.Android with its Contacts and Recents tabs, which this part cannot reference,
+        /// WelriVio.Framework.Android with its Contacts and Recents tabs, which this project cannot reference,
         /// so WelriVio.Framework.Android's RemoteAssistanceDialogManager sets it when it is created.
         /// </summary>
         public static Type TabActivityType { get; set; }

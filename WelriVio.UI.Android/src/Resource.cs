@@ -1,4 +1,4 @@
-// The resource ids of this part's layouts, strings and drawables (Resources/), named as the code uses them.
+// The resource ids of this project's layouts, strings and drawables (Resources/), named as the code uses them.
 namespace WelriVio.UI
 {
 	public partial class Resource

@@ -27,7 +27,7 @@ namespace WelriVio.Framework.UI.RemoteAssistance
             _activityService = activityService;
             _dialogService = dialogService;
             _remoteAssistanceService = remoteAssistanceService;
-            // The missed-call notification (WelriVio.RemoteAssistance) opens this part's tab activity.
+            // The missed-call notification (WelriVio.RemoteAssistance) opens this project's tab activity.
             RemoteAssistanceNotifications.TabActivityType = typeof(RemoteAssistanceTabActivity);
         }
 
