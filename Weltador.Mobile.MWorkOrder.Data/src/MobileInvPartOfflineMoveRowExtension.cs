@@ -89,6 +89,7 @@ namespace Weltador.Mobile.MWorkOrder.Data
                     row.WaivDevRejNo = singleLocation.WdrNo;
                     row.FromLocationNo = singleLocation.LocaNo;
                     row.ActivitySeq = singleLocation.ActivitySeq;
+                    row.ConfigurationId = singleLocation.ConfigurationId;
                 }
                 else if (possibleLocations != null && possibleLocations.Any())
                 {

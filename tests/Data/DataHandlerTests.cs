@@ -110,6 +110,19 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Data
             };
 
         [Fact]
+        public void AnOfflineMoveTakesTheStockKeysOfItsOnlyLocation()
+        {
+            var location = Location("L2", 3, 0);
+            location.ConfigurationId = "CFG2";
+            var move = new MobileInvPartOfflineMoveRow { PartNo = "P1", FromContract = "S1", ConfigurationId = "*" };
+
+            move.SetMaterialLocation(new[] { location });
+
+            Assert.Equal("L2", move.FromLocationNo);
+            Assert.Equal("CFG2", move.ConfigurationId);
+        }
+
+        [Fact]
         public void StartingAndCompletingWorkOpensAndClosesATimeReport()
         {
             using (var host = new DataTestHost())
