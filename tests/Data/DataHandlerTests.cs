@@ -102,6 +102,21 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Data
             }
         }
 
+        [Fact]
+        public async Task PictureRowsAreThoseOfTheTaskOrOfEveryTask()
+        {
+            using (var host = new DataTestHost())
+            {
+                host.InsertWorkTask(3, DateTime.Today);
+                host.InsertWorkTask(4, DateTime.Today);
+                host.Insert(new MobileWorkOrderPictureRow { SeqNo = 1, TaskSeq = 3, Description = "pump" },
+                    new MobileWorkOrderPictureRow { SeqNo = 2, TaskSeq = 4, Description = "valve" });
+
+                Assert.Equal("valve", Assert.Single(await host.Handler.GetPictureRowsAsync(4)).Description);
+                Assert.Equal(new[] { "pump", "valve" }, (await host.Handler.GetPictureRowsAsync()).Select(x => x.Description).OrderBy(x => x));
+            }
+        }
+
         private static MobileMaterialLocationRow Location(string locationNo, double onHand, double reserved) =>
             new MobileMaterialLocationRow
             {
