@@ -184,6 +184,26 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Data
         }
 
         [Fact]
+        public async Task StreamedObjectParentsAndChildrenComeFromEveryObject()
+        {
+            using (var host = new DataTestHost())
+            {
+                // The loader reads the objects ordered by site in pages of 500, so the S2 objects
+                // come after the first page.
+                host.Insert(Enumerable.Range(1, 600).Select(i => new EquipmentObjectRow { Contract = "S1", MchCode = "FILLER-" + i }).ToArray());
+                host.Insert(new EquipmentObjectRow { Contract = "S2", MchCode = "TOP" },
+                    new EquipmentObjectRow { Contract = "S2", MchCode = "MID", SupContract = "S2", SupMchCode = "TOP" },
+                    new EquipmentObjectRow { Contract = "S2", MchCode = "LEAF", SupContract = "S2", SupMchCode = "MID" });
+
+                var tree = await host.Handler.GetStructureTypeObjectParentsStreamAsync(System.Threading.CancellationToken.None, "S2", "MID", StructureType.Function);
+
+                Assert.Equal(new[] { "TOP", "MID" }, tree.Parents.Select(x => x.MchCode));
+                Assert.Equal("LEAF", Assert.Single(tree.Children).MchCode);
+                Assert.Equal(3, tree.StopLevel);
+            }
+        }
+
+        [Fact]
         public async Task TransitionCausesAreTheTasksOnesInTheUsersLanguage()
         {
             using (var host = new DataTestHost())

@@ -226,11 +226,11 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
                  */
                 var loader = GetEquipmentObjectsBatch(null, null);
                 loader.Begin(token);
-                var readTask = loader.ReadAsync(10);
+                var readTask = loader.ReadAsync(int.MaxValue);
                 readTask.Wait();
 
-                // The parent chain and the children are resolved only among the items returned by
-                // this single read.
+                // The read waits until every batch is in, so the parent chain and the children are
+                // resolved among all the objects.
                 var mainObj = readTask.Result.Items.FirstOrDefault(x => x.Contract == contract && x.MchCode == mchCode);
                 var found = new HashSet<EquipmentObjectRow>();
                 while (mainObj != null)
