@@ -46,14 +46,13 @@ namespace WelriVio.Metadata
          return metadata.GetActionInfo(projectionName, actionFullName);
       }
 
-      public static ActionInfo Get(IMetadata metadata, RemoteRow row, string actionName)
+      public static ActionInfo Get(IMetadata metadata, RemoteRow row, string projectionName, string actionName)
       {
          if (row == null)
             throw new ArgumentNullException(nameof(row));
-         // Turns the row's local table name into an entity name, which is then passed on as the
-         // projection name argument.
+         // The row's local table name gives the entity, so the action is looked up on that entity.
          string entityName = RemoteNaming.ToEntityName(row.TableName);
-         return Get(metadata, entityName, actionName);
+         return Get(metadata, projectionName, entityName, actionName);
       }
 
       public static ActionInfo Get(IMetadata metadata, string projectionName, string entityName, string actionName)

@@ -1,5 +1,6 @@
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using WelriVio.Data;
 using WelriVio.Metadata;
 using WelriVio.Metadata.Cpi;
 using Xunit;
@@ -76,6 +77,17 @@ namespace Weltador.Mobile.MWorkOrder.Tests.AppData
             Assert.True(usedOnlineCall);
             Assert.True(CommandChecker.CouldCommandChangeData(metadata, "MobileWorkOrders", command));
             Assert.Equal(new[] { "WorkOrder.Release" }, ActionFinder.FindInCommand(metadata, "MobileWorkOrders", command));
+        }
+
+        [Fact]
+        public void ARowsActionIsTheActionOfItsEntity()
+        {
+            var metadata = ClientMetadata.Create(null, MetadataBlob.FromJson(JsonAnswer));
+
+            var action = ActionInfo.Get(metadata, new RemoteRow("work_order"), "MobileWorkOrders", "Release");
+
+            Assert.Equal("Action<WorkOrder.Release>", action.ProcedureName);
+            Assert.Equal(ProcSyncPolicy.Online, action.SyncPolicy);
         }
     }
 }
