@@ -7,6 +7,7 @@ using System.Text;
 using Newtonsoft.Json.Linq;
 using WelriVio.AppData.Messages;
 using WelriVio.AppData.Model;
+using WelriVio.Comm.TouchApps;
 using WelriVio.Data;
 using Weltador.Mobile.MWorkOrder.Tests.Database;
 using MessageType = WelriVio.Data.Sync.MessageType;
@@ -89,6 +90,15 @@ namespace Weltador.Mobile.MWorkOrder.Tests.AppData
             Assert.Equal(2, ctx.AppParameters.ToArray().Length);
             Assert.Equal(41, ctx.MessageInReceipts.ToArray().Single().MessageId);
             Assert.True(changes.HasChanges<MobileClientParam>());
+        }
+
+        [Fact]
+        public void AMessageResourceNamesTheSameKeyEachTimeItIsRead()
+        {
+            var resource = new MessageInResource { ProjectionName = "MobileWorkOrders", EntitySetName = "WorkOrders", PrimaryKeyString = "woNo=1001^", ActionName = "Release" };
+
+            Assert.Equal("MobileWorkOrders.svc\\WorkOrders(WoNo=1001)/Release", resource.ResourceName);
+            Assert.Equal("MobileWorkOrders.svc\\WorkOrders(WoNo=1001)/Release", resource.ResourceName);
         }
 
         private static string Gzip(string text)

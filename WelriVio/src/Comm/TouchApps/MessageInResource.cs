@@ -74,16 +74,15 @@ namespace WelriVio.Comm.TouchApps
          // ArraySource and ActionName are appended only when a primary key is present.
          if (!String.IsNullOrEmpty(PrimaryKeyString))
          {
-            // Each call rewrites PrimaryKeyString in place, so reading ResourceName twice trims
-            // the key twice.
-            PrimaryKeyString = PrimaryKeyString.Replace("^", ",");
+            // Works on a copy of PrimaryKeyString, so reading ResourceName again gives the same key.
+            string keyString = PrimaryKeyString.Replace("^", ",");
             // Drops the trailing separator, e.g. "id=5^" becomes "Id=5".
-            PrimaryKeyString = PrimaryKeyString.Remove(PrimaryKeyString.Length - 1);
-            PrimaryKeyString = PrimaryKeyString.Substring(0, 1).ToUpper() + PrimaryKeyString.Substring(1);
+            keyString = keyString.Remove(keyString.Length - 1);
+            keyString = keyString.Substring(0, 1).ToUpper() + keyString.Substring(1);
 
             // A key of one character is empty after trimming, so the key segment is then left out.
-            if (!String.IsNullOrEmpty(PrimaryKeyString))
-               resourceUrl = resourceUrl + "(" + PrimaryKeyString + ")";
+            if (!String.IsNullOrEmpty(keyString))
+               resourceUrl = resourceUrl + "(" + keyString + ")";
             if (!String.IsNullOrEmpty(ArraySource))
             {
                resourceUrl = resourceUrl + "\\" + ArraySource;
