@@ -128,11 +128,11 @@ internal class SQLiteConnection : DbConnection
         var pool = m_pool;
         if (pool == null) { throw new ObjectDisposedException("SQLiteConnection"); }
 
-            // Deletion starts first, the pooled handles for this connection string are cleared,
-            // and only then is the delete awaited.
+            // The pooled handles for this connection string are cleared first, so no idle handle
+            // holds the file while it is deleted.
+            pool.ClearConnection(m_builder.ConnectionString);
             var task = DataSourceHelper.Instance.DeleteFileAsync(m_builder.DataSource)
                 .ConfigureAwait(false);
-            pool.ClearConnection(m_builder.ConnectionString);
             task.GetAwaiter().GetResult();
     }
 
