@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using WelriVio.Utility;
 using WelriVio.Utility.Formatters;
+using WelriVio.Utility.Svg;
 using Xunit;
 using TypeCode = WelriVio.Utility.TypeCode;
 
@@ -32,6 +33,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Bottom
                 Assert.Null(ObjectConverter.ToString(null));
                 Assert.Equal("'x'", ObjectConverter.ToPrettyString("x"));
                 Assert.Equal(2.5, ObjectConverter.ToDouble("2.5"));
+                Assert.Equal("1.5 -2.25", new SvgPoint(1.5f, -2.25f).ToSvgString());
             }
             finally
             {
