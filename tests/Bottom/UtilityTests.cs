@@ -34,6 +34,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Bottom
                 Assert.Equal("'x'", ObjectConverter.ToPrettyString("x"));
                 Assert.Equal(2.5, ObjectConverter.ToDouble("2.5"));
                 Assert.Equal("1.5 -2.25", new SvgPoint(1.5f, -2.25f).ToSvgString());
+                Assert.Equal("A2.5 2.5 0 0 1 1.5 -2.25", new SvgArcSegment(new SvgPoint(0, 0), 2.5f, 2.5f, 0, SvgArcSize.Small, SvgArcSweep.Positive, new SvgPoint(1.5f, -2.25f)).ToString());
             }
             finally
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace WelriVio.Utility.Svg
 {
@@ -108,7 +109,7 @@ namespace WelriVio.Utility.Svg
 
       public override string ToString()
       {
-         return $"A{RadiusX} {RadiusY} {Angle} {(Size == SvgArcSize.Large ? 1 : 0)} {(Sweep == SvgArcSweep.Positive ? 1 : 0)} {End.ToSvgString()}";
+         return $"A{RadiusX.ToString(CultureInfo.InvariantCulture)} {RadiusY.ToString(CultureInfo.InvariantCulture)} {Angle.ToString(CultureInfo.InvariantCulture)} {(Size == SvgArcSize.Large ? 1 : 0)} {(Sweep == SvgArcSweep.Positive ? 1 : 0)} {End.ToSvgString()}";
       }
    }
 }
