@@ -5,9 +5,13 @@ using Newtonsoft.Json.Linq;
 using Weltador.Cloud.Client;
 using Weltador.Cloud.Client.Exceptions;
 using Weltador.Mobile.MWorkOrder.Tests.Bottom;
+using WelriVio.AppData;
+using WelriVio.Data;
 using WelriVio.Data.Sync;
+using WelriVio.Metadata;
 using WelriVio.Services.Comm.TouchApps;
 using WelriVio.Services.Sync;
+using WelriVio.Utility;
 using Xunit;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.Services
@@ -94,6 +98,51 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Services
                 Assert.Equal(reason, comms.BrokenCause.Reason);
                 Assert.Equal(keepsDevice, comms.Account.DeviceId.HasValue);
                 Assert.False(await provider.IsAvailable());
+            }
+        }
+
+        [Fact]
+        public async Task AnOnlineQueryOnAnArray_SendsItsWhereFilter()
+        {
+            var query = OperationsOf(1001L);
+            query.AddFilter("OpNo", 20L);
+
+            var sent = await SentQuery(query);
+
+            Assert.Contains("WorkOrders(WoNo=1001)/Operations?", sent);
+            Assert.Matches(@"\$filter=\w+ eq 20&", sent);
+        }
+
+        /// <summary>
+        /// The online query for the operations array of one work order.
+        /// </summary>
+        private static EntityQuery OperationsOf(long woNo)
+        {
+            const string client = "{\"name\":\"MobileWorkOrders\",\"projection\":{\"name\":\"MobileWorkOrders\",\"entities\":{" +
+                "\"WorkOrder\":{\"name\":\"WorkOrder\",\"keys\":[\"WoNo\"],\"attributes\":{\"WoNo\":{\"datatype\":\"Integer\"}}," +
+                "\"arrays\":{\"Operations\":{\"target\":\"Operation\",\"mapping\":{\"WoNo\":\"WoNo\"}}}}," +
+                "\"Operation\":{\"name\":\"Operation\",\"keys\":[\"WoNo\",\"OpNo\"],\"attributes\":{\"WoNo\":{\"datatype\":\"Integer\"},\"OpNo\":{\"datatype\":\"Integer\"}," +
+                "\"Hours\":{\"datatype\":\"Number\"},\"PlannedStart\":{\"datatype\":\"Timestamp\"}}}}}}";
+            var answer = new JObject { ["value"] = new JObject { ["app"] = new JObject(), ["clients"] = new JArray(JObject.Parse(client)) }.ToString() }.ToString();
+            var metadata = ClientMetadata.CreateWithMetaModel(null, MetadataBlob.FromJson(answer), null);
+            var workOrder = new RemoteRow("work_order");
+            workOrder["WoNo"] = woNo;
+            return new EntityQuery(EntityDataSource.FromEntity(metadata, "MobileWorkOrders", "WorkOrder").SelectArray(workOrder, "Operations")) { EntitySetName = "WorkOrders" };
+        }
+
+        /// <summary>
+        /// Runs the query through the online data handler and returns the unescaped path and query it sent.
+        /// </summary>
+        private static async Task<string> SentQuery(EntityQuery query)
+        {
+            using (var server = new LoopbackServer())
+            {
+                server.Enqueue(200, "{\"Value\":[]}");
+                var handler = new OnlineDataHandler(new WeltadorConnection(new SyncTestComms(server.BaseUrl)), new NullPerfLogger(), SyncTestHost.Logger, query.DataSource.Metadata, null, null);
+
+                await handler.GetRecordsAsync(query, default);
+
+                return Uri.UnescapeDataString(server.Requests[0].PathAndQuery);
             }
         }
 

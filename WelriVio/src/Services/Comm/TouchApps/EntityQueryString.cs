@@ -43,20 +43,17 @@ namespace WelriVio.Services.Comm.TouchApps
 
         private void GetQueryString(Dictionary<string, string> into)
         {
-            // Array sources get their key filter from the resource URL path instead, so no filter
-            // argument is written for them.
+            // Array sources get their key filter from the resource URL path instead, so only the
+            // where filter is written for them.
             bool isArray = _query.DataSource is ArrayDataSource;
 
             var expand = GetExpands();
             if (!string.IsNullOrEmpty(expand))
                 into["expand"] = expand;
 
-            if (!isArray)
-            {
-                var filter = GetFilter();
-                if (!string.IsNullOrEmpty(filter))
-                    into["filter"] = filter;
-            }
+            var filter = isArray ? GetWhereExpression() : GetFilter();
+            if (!string.IsNullOrEmpty(filter))
+                into["filter"] = filter;
 
             into["orderby"] = GetOrderBy();
 
