@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
@@ -111,6 +112,26 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Services
 
             Assert.Contains("WorkOrders(WoNo=1001)/Operations?", sent);
             Assert.Matches(@"\$filter=\w+ eq 20&", sent);
+        }
+
+        [Fact]
+        public async Task AnOnlineQuery_WritesNumbersAndTimesTheSameWhateverTheCulture()
+        {
+            var query = OperationsOf(1001L);
+            query.AddFilter("Hours", 2.5);
+            query.AddFilter("PlannedStart", new DateTime(2024, 3, 1, 8, 5, 0));
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("da-DK");
+            try
+            {
+                var sent = await SentQuery(query);
+
+                Assert.Matches(@"\$filter=\(\w+ eq 2\.5\) and \(\w+ eq 2024-03-01T08:05:00Z\)&", sent);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using WelriVio.AppData;
@@ -177,11 +178,11 @@ namespace WelriVio.Services.Comm.TouchApps
                     // Throws if the value is not a boxed DateTime. The time is written as-is with
                     // a literal Z, so no UTC conversion happens here.
                     var date = (DateTime) value;
-                    sb.Append(date.ToString("yyyy-MM-ddTHH:mm:ssZ"));
+                    sb.Append(date.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture));
                     break;
 
                 default:
-                    sb.Append(value);
+                    sb.Append(Convert.ToString(value, CultureInfo.InvariantCulture));
                     break;
             }
         }
