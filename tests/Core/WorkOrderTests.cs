@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Core.ExecutionStates;
+using Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails;
 using Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions;
 using Weltador.Mobile.MWorkOrder.Core.Lists.HistoricalTasks;
 using Weltador.Mobile.MWorkOrder.Core.Reporting;
@@ -106,6 +107,23 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
 
                 Assert.False(await form.SaveChangesAsync());
                 Assert.False(quantity.IsValid);
+            });
+        }
+
+        [Fact]
+        public async Task KeepOrReturnForm_OffersReturnTravel_OnlyWhenReturnIsPicked()
+        {
+            await _session.Ui.Run(async () =>
+            {
+                var form = _session.Resolve<ReportInFindKeepFormData>();
+                await form.LoadExecutionInstanceAsync(3);
+                var returnTravel = form.Form.FindField("StartReturnTravel");
+                Assert.False(returnTravel.IsVisible);
+
+                form.Form.FindField("KeepReturn").Value = true;
+                Assert.True(returnTravel.IsVisible);
+                form.Form.FindField("KeepReturn").Value = false;
+                Assert.False(returnTravel.IsVisible);
             });
         }
 

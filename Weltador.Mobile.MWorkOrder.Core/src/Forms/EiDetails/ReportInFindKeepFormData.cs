@@ -208,14 +208,14 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 			if (WorkTask != null && WorkTask.JtExecutionInstance != null)
 			{
 				// Return travel is offered only when the workflow allows it, the instance is not
-				// in Cancelled and the user chose return (field value false means keep).
+				// in Cancelled and the user chose return (field value true means return).
 				_startReturnTravelField.IsVisible =
 					WorkTask.JtExecutionInstance.Objstate != JtExecutionInstanceStates.Cancelled &&
-					_usesReturnTravel && !(bool)_keepReturnField.Value;
+					_usesReturnTravel && (bool)_keepReturnField.Value;
 			}
 			else
 			{
-				_startReturnTravelField.IsVisible = _usesReturnTravel && !(bool)_keepReturnField.Value;
+				_startReturnTravelField.IsVisible = _usesReturnTravel && (bool)_keepReturnField.Value;
 			}
 		}
 
