@@ -2,6 +2,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Core.ExecutionStates;
 using Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails;
+using Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails;
 using Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions;
 using Weltador.Mobile.MWorkOrder.Core.Lists.HistoricalTasks;
 using Weltador.Mobile.MWorkOrder.Core.Reporting;
@@ -124,6 +125,19 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
                 Assert.True(returnTravel.IsVisible);
                 form.Form.FindField("KeepReturn").Value = false;
                 Assert.False(returnTravel.IsVisible);
+            });
+        }
+
+        [Fact]
+        public async Task TechnicalNumericForm_OpenedWithEditingApproved_LetsTheValueBeEdited()
+        {
+            await _session.Ui.Run(async () =>
+            {
+                var form = _session.Resolve<TechnicalNumericFormData>();
+                await form.LoadDataAsync(9001, "FLOW", true);
+
+                Assert.False(form.Form.FindField("TechSpec.ValueNo").ActualIsReadOnly);
+                Assert.True(form.Form.FindField("TechSpec.UpperLimit").ActualIsReadOnly);
             });
         }
 

@@ -74,9 +74,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails
             _unitsField.IsReadOnly = true;
 
             _valueField = builder.GetField(builder.Path((TechnicalNumericFormData x) => x.TechSpec.ValueNo));
-            // ValueNo is read-only at field level as well, while the form edit state is set
-            // separately in LoadDataAsync.
-            builder.SetFieldEditability(builder.Path((TechnicalNumericFormData x) => x.TechSpec.ValueNo), FieldEditability.Never);
+            // ValueNo follows the form edit state, which LoadDataAsync sets.
+            builder.SetFieldEditability(builder.Path((TechnicalNumericFormData x) => x.TechSpec.ValueNo), FieldEditability.InsertingOrUpdating);
             builder.SetFieldEditability(builder.Path((TechnicalNumericFormData x) => x.TechSpec.LowerLimit), FieldEditability.Never);
             builder.SetFieldEditability(builder.Path((TechnicalNumericFormData x) => x.TechSpec.UpperLimit), FieldEditability.Never);
 
