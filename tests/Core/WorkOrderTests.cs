@@ -142,6 +142,19 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
         }
 
         [Fact]
+        public async Task TaskStepForm_OfAnOpenWorkTask_LetsTheRemarkBeEdited()
+        {
+            await _session.Ui.Run(async () =>
+            {
+                var form = _session.Resolve<TaskStepFormData>();
+                await form.LoadTaskStepAsync(1, 1, new long[] { 1, 2, 3 });
+
+                Assert.Equal(FieldEditState.Update, form.Form.EditState);
+                Assert.False(form.Form.FindField("TaskStep.Remark").ActualIsReadOnly);
+            });
+        }
+
+        [Fact]
         public async Task ExpenseTheServerRefuses_ShowsAsFailedWithItsMessage_AndGoesThroughWhenResentWithAnEditedKey()
         {
             var taken = await _session.Data.GetNextWorkOrderExpenseRowNo(3001);

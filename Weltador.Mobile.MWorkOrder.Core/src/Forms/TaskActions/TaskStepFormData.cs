@@ -449,13 +449,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             }
 
             // Read-only when there is no work task, or when its execution instance is Completed,
-            // Incompleted, Pendingcompletion or Cancelled. If the instance is in any other state, the
-            // step is still read-only when it is itself Cancelled. A null JtExecutionInstance
-            // compares unequal to every state, so an instance-less work task is read-only.
+            // Incompleted or Cancelled. If the instance is in any other state, the step is still
+            // read-only when it is itself Cancelled. A null JtExecutionInstance compares unequal to
+            // every state, so an instance-less work task counts as open.
             Boolean success = WorkTask == null ||
-                    !(WorkTask.JtExecutionInstance?.Objstate == JtExecutionInstanceStates.Completed ||
+                    (WorkTask.JtExecutionInstance?.Objstate == JtExecutionInstanceStates.Completed ||
                         WorkTask.JtExecutionInstance?.Objstate == JtExecutionInstanceStates.Incompleted ||
-                        WorkTask.JtExecutionInstance?.Objstate == JtExecutionInstanceStates.Pendingcompletion ||
                         WorkTask.JtExecutionInstance?.Objstate == JtExecutionInstanceStates.Cancelled ||
                         WorkTask.JtExecutionInstance?.Objstate == JtExecutionInstanceStates.Cancelled);
 
