@@ -155,6 +155,32 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
         }
 
         [Fact]
+        public async Task TimeReportForm_AfterEdit_CancelLeavesTheReportReadOnly_AndSaveOpensANewReportToCreate()
+        {
+            await _session.Ui.Run(async () =>
+            {
+                var form = _session.Resolve<TimeReportFormData>();
+                await form.LoadNewTaskTimeReportAsync(3);
+                var saved = form.TaskClocking;
+                form.Form.FindField("Quantity").Value = 1.0;
+                Assert.True(await form.SaveChangesAsync());
+
+                // From here a save opens a new report, as on the phone.
+                form.ReloadOnSave = true;
+                await form.LoadExistingTaskTimeReportAsync(3, saved.ClockingSeq);
+                await form.EditTimeReportCommand.AwaitableExecute(null);
+                Assert.Equal(FieldEditState.Update, form.Form.EditState);
+                await form.CancelChangesAsync();
+                Assert.Equal(FieldEditState.ReadOnly, form.Form.EditState);
+
+                await form.EditTimeReportCommand.AwaitableExecute(null);
+                Assert.True(await form.SaveChangesAsync());
+                Assert.True(form.TaskClocking.IsNew());
+                Assert.Equal(FieldEditState.Insert, form.Form.EditState);
+            });
+        }
+
+        [Fact]
         public async Task ExpenseTheServerRefuses_ShowsAsFailedWithItsMessage_AndGoesThroughWhenResentWithAnEditedKey()
         {
             var taken = await _session.Data.GetNextWorkOrderExpenseRowNo(3001);

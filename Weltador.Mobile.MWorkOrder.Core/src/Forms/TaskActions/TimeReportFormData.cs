@@ -714,6 +714,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 			TaskClocking = taskClocking;
 			ResourceGroup = resourceGroupRow;
 			Quantity = taskClocking?.Quantity;
+			// An edit request ends once a report is loaded, before the state is worked out.
+			_showEditTimeReport = false;
 			UpdateFormState();
 			UpdateFieldStates();
 
@@ -723,9 +725,6 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
 				// Hooked after loading, so the assignments above do not count as user changes.
 				TaskClocking.PropertyChanged += TaskClocking_PropertyChanged;
 			}
-
-			// Runs last so that an edit request ends once a report is loaded.
-			_showEditTimeReport = false;
 		}
 
 		/// <summary>
