@@ -181,6 +181,37 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
         }
 
         [Fact]
+        public async Task ConditionCodeOrLocationTypedIn_IsLoadedOnTheUiThread()
+        {
+            var ctx = _session.Resolve<IAppsDataContextProvider>().CreateDataContext();
+            ctx.ConditionCodes.InsertOnSubmit(new ConditionCodeRow { ConditionCode = "USED", Description = "Used" });
+            ctx.SubmitChanges(false);
+
+            // Types the value into the field and gives the thread the form's row property changed on.
+            async Task<int> LoadedOn(WelriVio.UI.Forms.FormData form, string field, object value, string property)
+            {
+                var loaded = new TaskCompletionSource<int>(TaskCreationOptions.RunContinuationsAsynchronously);
+                form.PropertyChanged += (s, e) =>
+                {
+                    if (e.PropertyName == property && form.GetType().GetProperty(property).GetValue(form) != null)
+                        loaded.TrySetResult(System.Environment.CurrentManagedThreadId);
+                };
+                form.Form.FindField(field).Value = value;
+                await loaded.Task.Within(10, property + " loaded");
+                return loaded.Task.Result;
+            }
+
+            await _session.Ui.Run(async () =>
+            {
+                var uiThread = System.Environment.CurrentManagedThreadId;
+                var returns = _session.Resolve<TaskReturnFormData>();
+                await returns.LoadNewReturn(3);
+                Assert.Equal(uiThread, await LoadedOn(returns, "Return.ConditionCode", "USED", nameof(TaskReturnFormData.ConditionCode)));
+                Assert.Equal("Used", returns.ConditionCode.Description);
+            });
+        }
+
+        [Fact]
         public async Task ExpenseTheServerRefuses_ShowsAsFailedWithItsMessage_AndGoesThroughWhenResentWithAnEditedKey()
         {
             var taken = await _session.Data.GetNextWorkOrderExpenseRowNo(3001);

@@ -452,14 +452,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             UpdateFieldStates();
         }
 
-        private void ConditionCode_ValueChanged(object sender, WelriVio.UI.Observables.ValueChangedEventArgs e)
+        private async void ConditionCode_ValueChanged(object sender, WelriVio.UI.Observables.ValueChangedEventArgs e)
         {
             if (e.Source == WelriVio.UI.Observables.ValueChangedSource.Observer)
             {
-                // The load runs on the thread pool without being awaited, so exceptions from it
-                // are not observed here and the ConditionCode setter fires its change events off
-                // the calling thread.
-                Task.Run(LoadConditionCodeAsync);
+                await LoadConditionCodeAsync();
             }
         }
 
