@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Core.ExecutionStates;
 using Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails;
 using Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails;
+using Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts;
 using Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions;
 using Weltador.Mobile.MWorkOrder.Core.Lists.HistoricalTasks;
 using Weltador.Mobile.MWorkOrder.Core.Reporting;
@@ -208,6 +209,11 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
                 await returns.LoadNewReturn(3);
                 Assert.Equal(uiThread, await LoadedOn(returns, "Return.ConditionCode", "USED", nameof(TaskReturnFormData.ConditionCode)));
                 Assert.Equal("Used", returns.ConditionCode.Description);
+
+                var receipt = _session.Resolve<PoReceiptFormData>();
+                await receipt.LoadPoReceiptAsync("PO5001", "1", "1");
+                Assert.Equal(uiThread, await LoadedOn(receipt, "PoReceipt.ConditionCode", "USED", nameof(PoReceiptFormData.ConditionCode)));
+                Assert.Equal(uiThread, await LoadedOn(receipt, "PoReceipt.LocationNo", "WH-A1", nameof(PoReceiptFormData.Location)));
             });
         }
 

@@ -412,11 +412,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts
             FormTitleText = Resources.PurchaseOrderReceipt;
         }
 
-        private void ConditionCode_ValueChanged(object sender, ValueChangedEventArgs e)
+        private async void ConditionCode_ValueChanged(object sender, ValueChangedEventArgs e)
         {
             if (e.Source == ValueChangedSource.Observer)
             {
-                Task.Run(LoadConditionCodeAsync);
+                await LoadConditionCodeAsync();
             }
         }
 
@@ -431,17 +431,17 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts
             {
                 ConditionCode = null;
 
-                // The fetch runs from Task.Run on a value change. A slow earlier fetch can finish
-                // after a later one, and the last one to finish wins.
+                // A slow earlier fetch can finish after a later one, and the last one to finish
+                // wins.
                 ConditionCode = await _data.GetConditionCodeAsync(PoReceipt.ConditionCode);
             }
         }
 
-        private void LocationNo_ValueChanged(object sender, ValueChangedEventArgs e)
+        private async void LocationNo_ValueChanged(object sender, ValueChangedEventArgs e)
         {
             if (e.Source == ValueChangedSource.Observer)
             {
-                Task.Run(LoadLocationAsync);
+                await LoadLocationAsync();
             }
         }
 

@@ -117,13 +117,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts
 			return builder.Form;
 		}
 
-		private void ConditionCode_ValueChanged(object sender, WelriVio.UI.Observables.ValueChangedEventArgs e)
+		private async void ConditionCode_ValueChanged(object sender, WelriVio.UI.Observables.ValueChangedEventArgs e)
 		{
 			// Only user edits trigger a reload; programmatic changes are ignored.
 			if (e.Source == WelriVio.UI.Observables.ValueChangedSource.Observer)
 			{
-				// Runs off the UI thread; ConditionCode is then set from a background thread.
-				Task.Run(LoadConditionCodeAsync);
+				await LoadConditionCodeAsync();
 			}
 		}
 
