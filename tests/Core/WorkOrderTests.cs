@@ -5,6 +5,7 @@ using Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails;
 using Weltador.Mobile.MWorkOrder.Core.Forms.ObjectDetails;
 using Weltador.Mobile.MWorkOrder.Core.Forms.PoReceipts;
 using Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions;
+using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Lists.HistoricalTasks;
 using Weltador.Mobile.MWorkOrder.Core.Reporting;
 using Weltador.Mobile.MWorkOrder.Data;
@@ -94,6 +95,15 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
                 Assert.False(new Completed(assigned).ChangeState(ExecutionInstanceTransition.StartWork, "TECH1"));
                 return Task.CompletedTask;
             });
+        }
+
+        [Fact]
+        public void BackgroundTracking_StaysOffOnAndroid_WhenTheParametersDoNotEnableIt()
+        {
+            var parameters = _session.Resolve<WelriVio.Framework.Parameters.IAppParameters>();
+
+            Assert.Null(parameters.Parameters.Get("ENABLE_BACKGROUND_TRACKING"));
+            Assert.False(parameters.GetEnableBackgroundLocationTracking());
         }
 
         [Fact]

@@ -39,12 +39,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Interfaces
             // iOS only records the incremetal change of movement since tracking was
             // started.  We intend to implement the same behaviour on android one day
             // Until then background tracking on iOS is disabled
-            if (WelriVio.Utility.DeviceInfo.OperatingSystem != WelriVio.Utility.OperatingSystem.iOS)
-                return true;
+            if (WelriVio.Utility.DeviceInfo.OperatingSystem == WelriVio.Utility.OperatingSystem.iOS)
+                return false;
 
             var enableBackgroundTrackingString = sysParams.Parameters.Get(EnableBackgroundTrackingParamName);
 
-            // On iOS, a missing parameter means background tracking is off.
+            // A missing parameter means background tracking is off.
             if (enableBackgroundTrackingString == null)
                 return false;
 
