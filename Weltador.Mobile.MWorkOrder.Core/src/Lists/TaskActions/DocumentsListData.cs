@@ -104,6 +104,8 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
                 return;
             }
             _updatingList = true;
+            try
+            {
 
             string previousDocNo = null;
             if (RelatedFormData != null && RelatedFormData.DocumentRevision != null)
@@ -147,9 +149,13 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
                                    ? Enumerable.FirstOrDefault(Items, x => x.DocumentRevision.DocNo == previousDocNo || x.DocumentRevision.OldDocNo == previousDocNo)
                                    : null;
             }
-            // If the fetch returns null, the guard is still released and Items keeps its previous
-            // contents.
-            _updatingList = false;
+            // If the fetch returns null, Items keeps its previous contents.
+            }
+            finally
+            {
+                // Reset even if the fetch throws, so later reloads can run.
+                _updatingList = false;
+            }
 
             UpdateDocumentThumbnails();
         }
