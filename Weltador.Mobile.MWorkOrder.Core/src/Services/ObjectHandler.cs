@@ -70,8 +70,6 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
                 allowed += this._permissions.UserCanViewTasksByStatus(PMAction.LockedForInvoicing, contract).Any() ? 1 : 0;
                 allowed += this._permissions.UserCanViewTasksByStatus(PMAction.Created, contract).Any() ? 1 : 0;
                 allowed += this._permissions.UserCanViewTasksByStatus(PMAction.Released, contract).Any() ? 1 : 0;
-                allowed += this._permissions.UserCanViewTasksByStatus(PMAction.Planned, contract).Any() ? 1 : 0;
-                allowed += this._permissions.UserCanViewTasksByStatus(PMAction.Started, contract).Any() ? 1 : 0;
 
                 if (allowed > 0)
                 {
@@ -81,8 +79,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
                 }
                 else
                 {
-                    // This branch runs only when every status above is not viewable, Planned and
-                    // Started included, so it never adds OpenWorkTask.
+                    // A user who may view only planned or started tasks can open the work task.
                     var nonPlanning = 0;
                     nonPlanning += this._permissions.UserCanViewTasksByStatus(PMAction.Planned, contract).Any() ? 1 : 0;
                     nonPlanning += this._permissions.UserCanViewTasksByStatus(PMAction.Started, contract).Any() ? 1 : 0;
