@@ -129,8 +129,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 
                 var totalCount = 0;
 
-                // Downloads run before uploads on the same set. A row the download step marks
-                // Pictured is skipped by the upload count filter but is still passed to upload.
+                // Only the rows pending upload when read are uploaded. They are taken before the
+                // download step, which marks them Pictured.
+                var picturesToUpload = pictures.Where(x => PendingStatuses.Contains(x.PictureFileStatus)).ToArray();
                 var downloadCount = await DownloadPictures(ctx, pictures);
                 if (downloadCount > 0)
                 {
@@ -138,7 +139,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
                     totalCount += downloadCount;
                 }
 
-                var uploadCount = await UploadPictures(ctx, pictures);
+                var uploadCount = await UploadPictures(ctx, picturesToUpload);
                 if (uploadCount > 0)
                 {
                     DebugLog("[PictureSyncService] Uploaded " + uploadCount + " pictures.");
