@@ -171,6 +171,10 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Dialog
 				{
 					LoadRouteWorkOrderEngineerSignature(null);
 				}
+				else
+				{
+					LoadRouteWorkOrderEngineerSignature(WorkTaskContext.WorkTask.ActiveWorkOrder);
+				}
 
 				_bDataLoading = false;
 			}
