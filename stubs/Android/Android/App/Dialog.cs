@@ -69,8 +69,12 @@ namespace Android.App
 
 		public virtual void Show()
 		{
+			// Hidden (its activity stopped) and shown again, it comes back on screen, as on Android.
 			if (IsShowing)
+			{
+				Device.DialogShown(this);
 				return;
+			}
 			EnsureCreated();
 			OnStart();
 			IsShowing = true;
