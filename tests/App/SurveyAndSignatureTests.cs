@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Android.Content;
 using Android.StandIn;
+using Android.Views;
 using SQLitePCL;
 using Xunit;
 
@@ -60,6 +62,27 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Driver.Tap("actionBtnBack");
             Phone.WaitForText("\"Rita Okafor\"");
             // Leaving the wizard keeps the work order pending completion.
+            Driver.Back();
+            Phone.WaitForText("\"Complete\"");
+        }
+
+        [Fact]
+        public void TheSignaturePad_IsLaidOutOnce_WhenTheUserLeavesTheAppAndReturns()
+        {
+            OpenCompletion();
+            Driver.Tap("actionBtnNext");
+            Phone.WaitForText("\"Customer signature\"");
+            Driver.Tap("signatureBtn");
+            Phone.WaitForText("SignatureField");
+            var pad = (ViewGroup)Driver.Find("SignatureField").Parent;
+            // Another screen comes over the app and goes: the work order screen and its dialogs stop and start again.
+            var screen = Device.CurrentActivity;
+            Device.Loop.Send(_ => screen.StartActivity(new Intent(screen, typeof(Android.HostActivity))), null);
+            Phone.WaitFor("HostActivity");
+            Driver.Back();
+            Phone.WaitFor("ExecutionInstanceTabs");
+            Assert.Equal(1, pad.ChildCount);
+            Driver.Tap("Confirm");
             Driver.Back();
             Phone.WaitForText("\"Complete\"");
         }

@@ -53,12 +53,15 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Dialogs
         {
             base.OnStart();
 
-            LoadData();
+            // The views are built on the first start only; a later start, after the user left the
+            // app and returned, keeps them.
+            if (_signatureField == null)
+                LoadData();
         }
 
         /// <summary>
-        /// The views are built on each start, so the signature already in the form data is drawn
-        /// back onto the canvas at the end.
+        /// The views are built once, so the signature already in the form data is drawn back onto
+        /// the canvas at the end.
         /// </summary>
         private void LoadData()
         {
