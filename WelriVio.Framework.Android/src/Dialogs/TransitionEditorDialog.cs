@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -82,10 +83,17 @@ public class TransitionEditorDialog : FormActivity
 
     private async void SendButton_Clicked()
     {
-        // Finish runs only after Send completes; an exception from Send escapes this async void
-        // method and the activity stays open.
-        await _data.Send();
-        SetResult(Result.Ok);
-        Finish();
+        // Finish runs only after Send completes; when Send fails, the error is shown and the
+        // activity stays open.
+        try
+        {
+            await _data.Send();
+            SetResult(Result.Ok);
+            Finish();
+        }
+        catch (Exception exception)
+        {
+            await Resolver.Resolve<IDialogService>().Alert(Strings.Error, exception.Message);
+        }
     }
 }
