@@ -174,11 +174,12 @@ namespace WelriVio.UI.Controls
         /// <returns>A <see cref="NavigationBackResult"/> indicating if the fragment has already performed the back navigation (with Finish), or if the method has not handled it and the navigation must continue. </returns>
         public override NavigationBackResult OnBackPressed()
         {
+            // A sub-screen on the child back stack means this fragment handles the back press
+            // (read before the pop, which the async work may still be doing).
+            var handled = ChildFragmentManager.BackStackEntryCount > 0;
             DoOnBackPressed();
 
-            // The async work may still be running, so the base result always reports that the back
-            // press still needs handling.
-            return base.OnBackPressed();
+            return handled ? NavigationBackResult.AlreadyHandled : base.OnBackPressed();
         }
 
         private async void DoOnBackPressed()
