@@ -81,9 +81,21 @@ namespace WelriVio.RemoteAssistance
                 notification["CONTENT_TEXT"] = remoteAssistanceNotification.FromUserInfo.FndUserName;
                 // Hashing the caller id makes each caller reuse one notification slot, so a new
                 // missed call replaces the earlier one; the tab activity cancels by the same hash.
-                notification["NOTIFICATION_ID"] = identifier.GetHashCode();
+                notification["NOTIFICATION_ID"] = GetNotificationId(identifier);
             }
             return notification;
+        }
+
+        /// <summary>
+        /// The missed-call notification id of a caller: a hash of the caller id that, unlike
+        /// string.GetHashCode, is the same in every process, so it can be cancelled after a restart.
+        /// </summary>
+        public static int GetNotificationId(string identifier)
+        {
+            var id = 0;
+            foreach (var c in identifier)
+                id = unchecked(id * 31 + c);
+            return id;
         }
     }
 }

@@ -58,7 +58,7 @@ namespace WelriVio.RemoteAssistance
                 foreach (var id in ids)
                 {
                     if (GetSystemService(Context.NotificationService) is NotificationManager manager)
-                        manager.Cancel(id.GetHashCode());
+                        manager.Cancel(RemoteAssistanceNotifications.GetNotificationId(id));
                 }
                 settings.Set("missed_calls", null);
             }

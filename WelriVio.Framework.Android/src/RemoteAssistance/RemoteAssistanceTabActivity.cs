@@ -7,6 +7,7 @@ using Google.Android.Material.Tabs;
 
 using WelriVio.Framework.RemoteAssistance;
 using WelriVio.Localization;
+using WelriVio.RemoteAssistance;
 using WelriVio.UI.Controls;
 using WelriVio.UI.Navigation;
 using WelriVio.Utility;
@@ -59,9 +60,8 @@ namespace WelriVio.Framework.UI.RemoteAssistance
                 foreach (var user in missedDictionary.Keys)
                 {
                     var notificationManager = NotificationManagerCompat.From(Android.App.Application.Context);
-                    // The notification id is the key's hash code, so it must match the id the
-                    // notifications were posted under.
-                    notificationManager?.Cancel(user.GetHashCode()); // Dismiss app notification.
+                    // The notification id is the key's hash, the id the notifications were posted under.
+                    notificationManager?.Cancel(RemoteAssistanceNotifications.GetNotificationId(user)); // Dismiss app notification.
                 }
 
                 // The stored entry is removed so the same notifications are not cancelled again.
