@@ -101,6 +101,10 @@ namespace WelriVio.Framework.UI.Fragments
 		{
 			base.OnAttach(context);
 			SetBreadcrumbLabel();
+
+			// The listener hands the page to child fragments that the child fragment manager
+			// re-attaches, because they are recreated without it; it is added before they are.
+			ChildFragmentManager.AddFragmentOnAttachListener(this);
 		}
 
 		/// <inheritdoc />
@@ -121,10 +125,6 @@ namespace WelriVio.Framework.UI.Fragments
 			}
 
 			_hasNavigatedTo = true;
-
-			// The listener hands the page to child fragments that the fragment manager
-			// re-attaches, because they are recreated without it.
-			FragmentManager.AddFragmentOnAttachListener(this);
 		}
 
 		/// <inheritdoc />
