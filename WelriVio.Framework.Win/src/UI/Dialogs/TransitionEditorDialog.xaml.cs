@@ -5,6 +5,8 @@ using WelriVio.UI.Controls;
 using WelriVio.UI.Fields;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Model;
+using WelriVio.UI.Services;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -98,17 +100,25 @@ namespace WelriVio.Framework.UI.Dialogs
 
 		private async void AcceptButton_Click(object sender, Windows.UI.Xaml.RoutedEventArgs e)
 		{
-			// Only null if SetupTransitionValues never ran; an empty list still resends with no
-			// changes.
-			if (_changes == null)
-			{ // No overriding data edited/entered resend with defaults
-				await _transition.Resend();
-			}
-			else
+			// A failed resend shows its error and leaves the dialog open.
+			try
 			{
-				await _transition.Resend(_changes);
+				// Only null if SetupTransitionValues never ran; an empty list still resends with no
+				// changes.
+				if (_changes == null)
+				{ // No overriding data edited/entered resend with defaults
+					await _transition.Resend();
+				}
+				else
+				{
+					await _transition.Resend(_changes);
+				}
+				Close(true);
 			}
-			Close(true);
+			catch (Exception exception)
+			{
+				await Resolver.Resolve<IDialogService>().Alert(WelriVio.UI.Properties.Resources.Error, exception.Message);
+			}
 		}
 
 		private void CancelButton_Click(object sender, Windows.UI.Xaml.RoutedEventArgs e)
