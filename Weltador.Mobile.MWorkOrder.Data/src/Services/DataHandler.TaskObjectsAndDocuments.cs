@@ -319,8 +319,10 @@ namespace Weltador.Mobile.MWorkOrder.Data.Services
         {
             return await WithDataContextAsync(ctx =>
             {
-                var lstF1KeyRefs = taskSeq.HasValue ? GetTaskF1KeyRefs(ctx, taskSeq.Value) : null;
-                return lstF1KeyRefs != null ? ctx.MobileWorkOrderPictures.Where(p => lstF1KeyRefs.Contains(p.F1KeyRef)).ToArray() : ctx.MobileWorkOrderPictures.ToArray();
+                if (!taskSeq.HasValue)
+                    return ctx.MobileWorkOrderPictures.ToArray();
+                var lstF1KeyRefs = GetTaskF1KeyRefs(ctx, taskSeq.Value);
+                return ctx.MobileWorkOrderPictures.Where(p => lstF1KeyRefs.Contains(p.F1KeyRef)).ToArray();
             }, "GetPictureRowsAsync");
         }
 
