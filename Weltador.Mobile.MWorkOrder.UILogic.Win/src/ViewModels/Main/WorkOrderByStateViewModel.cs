@@ -189,7 +189,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
                     // The comparer and StateToHomeOption read IsPool and IsAllocated to place this
                     // group. Changing which flag is set changes both its sort position and the
                     // option it is matched against.
-                    finalSg.IsPool = true;
+                    finalSg.IsAllocated = true;
                     // Inserting at index 0 does not settle the final order, because the list is
                     // sorted afterwards.
                     statusGroups.Insert(0, finalSg);
@@ -214,7 +214,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.Main
                                 colour: new SolidColorBrush(Color.FromArgb(255, 92, 125, 163)),
                                 Resources.Pool
                                 );
-                    finalSg.IsAllocated = true;
+                    finalSg.IsPool = true;
                     statusGroups.Insert(0, finalSg);
                 }
             }
