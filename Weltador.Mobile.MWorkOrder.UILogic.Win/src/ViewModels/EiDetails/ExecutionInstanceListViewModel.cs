@@ -239,6 +239,10 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
 
             var view = NavigationParameter<ExecutionInstancesNavParam>.FromNavigationParameter(e.Parameter);
             _view = view;
+            // The subscription is made before the first UpdateList, so that when an empty list
+            // navigates away OnNavigatedFrom removes it again. Handlers run on the UI thread
+            // because they update bound properties and show dialogs.
+            _eventAggregator.GetEvent<DataSyncChangesEvent>().Subscribe(OnExecutionInstancesChangedEvent, ThreadOption.UIThread);
             // The list is loaded before the selection is applied. When the list ends up empty,
             // UpdateList has already navigated away, and SelectedExecutionInstance stays null.
             await UpdateList();
@@ -255,9 +259,6 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.EiDetails
             {
                 await WorkTaskContext.SelectTask(task.MobileWorkOrderSeq, task.TaskSeq);
             }
-            // The subscription is made after the first UpdateList completes. Handlers run on the
-            // UI thread because they update bound properties and show dialogs.
-            _eventAggregator.GetEvent<DataSyncChangesEvent>().Subscribe(OnExecutionInstancesChangedEvent, ThreadOption.UIThread);
         }
 
         /// <summary>
