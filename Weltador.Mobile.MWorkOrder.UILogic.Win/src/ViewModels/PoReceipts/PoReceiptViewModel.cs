@@ -69,7 +69,9 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.PoReceipts
       {
          base.OnNavigatedTo(e, state);
 
-         PoReceiptNavParam param = NavigationParameter<PoReceiptNavParam>.FromNavigationParameter(e.Parameter);
+         // A line picked in the work order's receipts list comes in the state, ahead of the page's
+         // own arguments.
+         PoReceiptNavParam param = NavigationParameter<PoReceiptNavParam>.FromNavigationParameter(state != null && state.TryGetValue(nameof(PoReceiptNavParam), out var line) ? line : e.Parameter);
 
          // With no navigation parameter the form is cleared rather than left showing a previous
          // receipt.

@@ -123,15 +123,16 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.WoActions
 
         private void ListData_SelectedItemChanged(object sender, EventArgs e)
         {
+            var state = new Dictionary<string, object>();
             if (ListData.SelectedItem != null)
             {
-                // The created parameter is not stored or passed anywhere, so only the call itself
-                // has any effect.
-                PoReceiptNavParam.Create(ListData.SelectedItem.PoReceipt.OrderNo, ListData.SelectedItem.PoReceipt.LineNo, ListData.SelectedItem.PoReceipt.ReleaseNo);
+                // The picked line goes to the detail view in its state, because the page's
+                // navigation arguments name no line.
+                state[nameof(PoReceiptNavParam)] = PoReceiptNavParam.Create(ListData.SelectedItem.PoReceipt.OrderNo, ListData.SelectedItem.PoReceipt.LineNo, ListData.SelectedItem.PoReceipt.ReleaseNo);
             }
             // Runs even when the selection is cleared, so the detail view is re-entered with empty
             // state.
-            PoReceiptViewModel.OnNavigatedTo(_navigationEventArgs, new Dictionary<string, object>());
+            PoReceiptViewModel.OnNavigatedTo(_navigationEventArgs, state);
         }
 
         public async Task<bool> ReceiveAsync()
