@@ -43,6 +43,16 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Bottom
         }
 
         [Fact]
+        public void SvgPath_CommandsAfterAClosePathStartAtTheFiguresStart()
+        {
+            var segments = SvgPathBuilder.Parse("M10 10 L20 10 L20 20 Z L30 30 Z H40");
+
+            Assert.Equal(new SvgPoint(10, 10), segments[4].Start);
+            Assert.Equal(new SvgPoint(10, 10), segments[6].Start);
+            Assert.Equal(new SvgPoint(40, 10), segments[6].End);
+        }
+
+        [Fact]
         public void Converter_ReadsStoredTicksAndKeepsOnlyTheTimeOfDay()
         {
             var value = new DateTime(2024, 3, 1, 8, 5, 0);

@@ -131,7 +131,8 @@ namespace WelriVio.Utility.Svg
 
             case 'Z':
             case 'z':
-               segments.Add(new SvgClosePathSegment());
+               // The current point goes back to the start of the figure
+               segments.Add(new SvgClosePathSegment { End = segments.AsEnumerable().Reverse().OfType<SvgMoveToSegment>().FirstOrDefault()?.End ?? default(SvgPoint) });
                break;
          }
       }
