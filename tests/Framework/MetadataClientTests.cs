@@ -1,15 +1,23 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+using WelriVio.AppData;
 using WelriVio.AppData.Attachments.Documents;
+using WelriVio.AppData.Execution;
 using WelriVio.AppData.Expressions;
 using WelriVio.AppData.Model;
+using WelriVio.AppData.Online;
+using WelriVio.Data;
 using WelriVio.Data.Sync;
 using WelriVio.Framework.Data;
 using WelriVio.Framework.Execution.Commands;
+using WelriVio.Framework.Reporting;
 using WelriVio.Framework.UI.Attachments;
 using WelriVio.Localization;
+using WelriVio.Metadata;
 using WelriVio.Metadata.Cpi;
 using WelriVio.Utility;
 using Prism.Events;
@@ -37,6 +45,17 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Framework
         }
 
         [Fact]
+        public async Task ASignedDocumentTheServerFailsToSaveFailsTheCall()
+        {
+            var projection = new CpiProjection { Name = "P", Actions = new Dictionary<string, CpiAction> { ["ValidateAndSaveDocument"] = new CpiAction() } };
+            var service = new DocumentSigningService();
+            service.Intialize(ClientMetadata.Create(FrameworkTestHost.Logger, new CpiMetadata { Clients = new[] { new CpiClientMetadata { Name = "P", Projection = projection } } }), new FailingOnlineDataHandler());
+
+            var error = await Assert.ThrowsAsync<AggregateException>(() => service.ReturnSignedDocument("Order", "ORDER_NO=1^", "Rita Okafor", new byte[] { 1 }, new byte[] { 2 }));
+            Assert.Equal("Document not saved", error.InnerException.Message);
+        }
+
+        [Fact]
         public async Task DocumentListLoadsTheRecordsDocuments()
         {
             var handler = new TestDocumentHandler();
@@ -53,6 +72,29 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Framework
             Assert.Equal(AttachmentStatus.UploadQueued, list.Items[1].Status);
             Assert.Equal(string.Format(Strings.DocumentsCount, 2), list.Title);
         }
+    }
+
+    /// <summary>
+    /// A server that is reachable but refuses every action.
+    /// </summary>
+    internal sealed class FailingOnlineDataHandler : IOnlineDataHandler
+    {
+        public string UserName => "TECH1";
+        public int DeviceId => 1;
+        public string AppName => "MWO";
+        public bool IsOnline => true;
+
+        public Task<ExecuteResult> CallActionAsync(string projectionName, string name, IReadOnlyDictionary<string, object> parameters, CancellationToken cancelToken) =>
+            Task.FromResult(new ExecuteResult(new InvalidOperationException("Document not saved")));
+
+        public Task<EntityQueryResult> GetRecordsAsync(EntityQuery query, CancellationToken cancelToken) => throw new NotSupportedException();
+        public Task<ExecuteResult> EntityPrepareAsync(string projectionName, string entityName, CancellationToken cancelToken, string entitySetName = "") => throw new NotSupportedException();
+        public Task<ExecuteResult> EntityInsertAsync(string projectionName, RemoteRow row, CancellationToken cancelToken) => throw new NotSupportedException();
+        public Task<ExecuteResult> EntityUpdateAsync(string projectionName, RemoteRow row, IEnumerable<string> changedMembers, CancellationToken cancelToken) => throw new NotSupportedException();
+        public Task<ExecuteResult> EntityDeleteAsync(string projectionName, RemoteRow row, CancellationToken cancelToken) => throw new NotSupportedException();
+        public Task<ExecuteResult> CallBoundActionAsync(string projectionName, RemoteRow row, string name, IReadOnlyDictionary<string, object> parameters, CancellationToken cancelToken) => throw new NotSupportedException();
+        public Task<ExecuteResult> CallFunctionAsync(string projectionName, string name, IReadOnlyDictionary<string, object> parameters, CancellationToken cancelToken) => throw new NotSupportedException();
+        public Task<ExecuteResult> CallBoundFunctionAsync(string projectionName, RemoteRow row, string name, IReadOnlyDictionary<string, object> parameters, CancellationToken cancelToken) => throw new NotSupportedException();
     }
 
     /// <summary>

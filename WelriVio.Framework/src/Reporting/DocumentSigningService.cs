@@ -57,15 +57,15 @@ namespace WelriVio.Framework.Reporting
                         { "Signature" , signatureBinary }
                     };
 
-                    // Failures are only logged; callers never see an exception and cannot tell
-                    // whether the save succeeded.
+                    // A failed save is logged and thrown on to the caller.
                     try
                     {
-                        await _onlineDataHandler.CallActionAsync(projectionName, SaveDocumentActionName, arguments, CancellationToken.None);
+                        (await _onlineDataHandler.CallActionAsync(projectionName, SaveDocumentActionName, arguments, CancellationToken.None)).CheckFailure();
                     }
                     catch (Exception ex)
                     {
                         Logger.Current.Log("Failed to Save Document, Reason :" + ex.Message, MessageType.Error);
+                        throw;
                     }
                 }
             }

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 namespace WelriVio.Framework.Reporting
 {
     /// <summary>
-    /// Sends a signed document to the server; completes without error even when nothing was saved.
+    /// Sends a signed document to the server; does nothing when offline or when no projection has the action, and throws when the save fails.
     /// </summary>
     public interface IDocumentSigningService
     {
