@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using WelriVio.UI.Controls;
 using WelriVio.UI.Fields;
 using WelriVio.UI.Forms;
 using WelriVio.UI.Helpers;
@@ -51,6 +52,15 @@ namespace Weltador.Mobile.MWorkOrder.Tests.UI
             {
                 SaveCount++;
             }
+        }
+
+        [Fact]
+        public void ADatePickerSelectsOneValueForEachOfItsColumns()
+        {
+            var columns = SyncFusionPickerHelper.PopulateDateTimeCollections(SyncFusionPickerType.Date).Count;
+
+            Assert.Equal(new object[] { new DateTime(2026, 12, 5).ToString("MMM"), "05", "2026" }, SyncFusionPickerHelper.SetSelectedDate(new DateTime(2026, 12, 5, 14, 40, 0), SyncFusionPickerType.Date));
+            Assert.Equal(columns, SyncFusionPickerHelper.GetTodayCollection(SyncFusionPickerType.Date).Count);
         }
 
         [Fact]
