@@ -108,6 +108,15 @@ namespace WelriVio.Framework.UI.Fragments
 		}
 
 		/// <inheritdoc />
+		public override void OnDetach()
+		{
+			// Removed again on detach, so a retained instance that attaches again leaves the child
+			// fragment manager with one listener.
+			ChildFragmentManager.RemoveFragmentOnAttachListener(this);
+			base.OnDetach();
+		}
+
+		/// <inheritdoc />
 		public void OnNavigatedTo(NavigatedToArgs args)
 		{
 			// A restore before any first navigation (for example, after the process was recreated)
