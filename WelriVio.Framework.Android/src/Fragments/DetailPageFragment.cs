@@ -222,6 +222,7 @@ namespace WelriVio.Framework.UI.Fragments
 		{
 			if (e.PropertyName == nameof(ElementList.PrimaryElement))
 			{
+				UpdatePageCommandsEnabledState();
 				UpdatePageCommandsVisibility();
 			}
 		}
