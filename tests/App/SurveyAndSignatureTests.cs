@@ -1,10 +1,17 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Android.Content;
 using Android.StandIn;
 using Android.Views;
+using Android.Widget;
 using SQLitePCL;
+using Weltador.Mobile.MWorkOrder.Core.Interfaces;
+using Weltador.Mobile.MWorkOrder.Core.Surveys;
+using Weltador.Mobile.MWorkOrder.Data.Models;
+using Weltador.Mobile.MWorkOrder.Screens.Surveys;
+using WelriVio.UI.Services;
 using Xunit;
 
 namespace Weltador.Mobile.MWorkOrder.Tests.App
@@ -109,6 +116,21 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Driver.Back();
         }
 
+        [Fact]
+        public void Survey_WhoseRunnerCannotBeFetched_ShowsTheError_AndClosesAsCancelled()
+        {
+            var screen = Device.CurrentActivity;
+            var handler = new SurveyViewHandler(null);
+            handler.Initialize(new FailingSurveyHandler(), WelriVio.Framework.Resolver.Resolve<IDialogService>(), WelriVio.Framework.Resolver.Resolve<IActivityService>());
+            SurveyResult result = null;
+            handler.SurveyClosed += (sender, closed) => result = closed;
+            Device.Loop.Send(_ => handler.AttachToView(new LinearLayout(screen)), null);
+            Phone.WaitForText("Survey store unavailable");
+            Driver.DialogButton("positive");
+            Device.Pump(300);
+            Assert.True(result?.Cancelled, "no cancelled result");
+        }
+
         /// <summary>The completion wizard of work order 2003 (the report-in first), which no test outside this class moves.</summary>
         private static void OpenCompletion()
         {
@@ -134,6 +156,13 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             raw.sqlite3_finalize(stmt);
             raw.sqlite3_close(db);
             return rows;
+        }
+
+        private sealed class FailingSurveyHandler : ISurveyHandler
+        {
+            public Task<ISurveyRunner> GetSurveyRunnerAsync(SurveyEntryPoint entryPoint) => GetSurveyRunnerAsync(entryPoint, null);
+
+            public Task<ISurveyRunner> GetSurveyRunnerAsync(SurveyEntryPoint entryPoint, params string[] surveyIds) => Task.FromException<ISurveyRunner>(new System.InvalidOperationException("Survey store unavailable"));
         }
     }
 }

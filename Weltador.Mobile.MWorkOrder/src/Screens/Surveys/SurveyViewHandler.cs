@@ -172,7 +172,18 @@ namespace Weltador.Mobile.MWorkOrder.Screens.Surveys
 		
 		private async Task LoadSurvey()
 		{
-			SurveyRunner = await _surveyHandler.GetSurveyRunnerAsync(_entryPoint, _surveyIds);
+			try
+			{
+				SurveyRunner = await _surveyHandler.GetSurveyRunnerAsync(_entryPoint, _surveyIds);
+			}
+			catch (Exception exception)
+			{
+				// A failed fetch is shown, then the survey closes as cancelled, so the caller still
+				// gets a result instead of an empty screen.
+				await _dialogService.ShowException(exception, true, Resources.Error, null);
+				_activityService.CurrentActivity?.RunOnUiThread(() => SurveyClosed?.Invoke(this, SurveyResult.FromCancelled()));
+				return;
+			}
 			SurveyLoaded?.Invoke(this, SurveyRunner);
 			// Loading runs off the UI thread, so the first question is built back on it.
 			_activityService.CurrentActivity?.RunOnUiThread(GetNextQuestion);
