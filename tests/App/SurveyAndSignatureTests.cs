@@ -10,7 +10,10 @@ using SQLitePCL;
 using Weltador.Mobile.MWorkOrder.Core.Interfaces;
 using Weltador.Mobile.MWorkOrder.Core.Surveys;
 using Weltador.Mobile.MWorkOrder.Data.Models;
+using Weltador.Mobile.MWorkOrder.Data.NavParams;
+using Weltador.Mobile.MWorkOrder.Screens.EiDetails;
 using Weltador.Mobile.MWorkOrder.Screens.Surveys;
+using WelriVio.UI.Helpers;
 using WelriVio.UI.Services;
 using Xunit;
 
@@ -129,6 +132,29 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Driver.DialogButton("positive");
             Device.Pump(300);
             Assert.True(result?.Cancelled, "no cancelled result");
+        }
+
+        [Fact]
+        public void ReportIn_EditsTyped_AreKeptWhenTheUserLeavesAndReturns_AndSaved()
+        {
+            var screen = Device.CurrentActivity;
+            var intent = new Intent(screen, typeof(ExecutionInstanceReportIn));
+            NavigationHelper.SetNavigationParameter(intent, ExecutionInstancesNavParam.FromList(new WorkTaskKey(2003, 3, 3003, 1)));
+            Device.Loop.Send(_ => screen.StartActivity(intent), null);
+            Phone.WaitFor("ExecutionInstanceReportIn");
+            Phone.WaitForText("Field_JtTask.PerformedWork");
+            Phone.Type("Field_JtTask.PerformedWork", "Seal replaced, no leak");
+            // Another screen comes over the report-in and goes: the report-in stops and starts again.
+            var reportIn = Device.CurrentActivity;
+            Device.Loop.Send(_ => reportIn.StartActivity(new Intent(reportIn, typeof(Android.HostActivity))), null);
+            Phone.WaitFor("HostActivity");
+            Device.Loop.Send(_ => Device.CurrentActivity.Finish(), null);
+            Phone.WaitFor("ExecutionInstanceReportIn");
+            Phone.WaitForText("Seal replaced, no leak");
+            Driver.Menu("Save");
+            Device.Pump(500);
+            Assert.Contains("Seal replaced, no leak", Rows("select performed_work from jt_task where wo_no = 2003"));
+            Driver.Back();
         }
 
         /// <summary>The completion wizard of work order 2003 (the report-in first), which no test outside this class moves.</summary>

@@ -23,7 +23,9 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
       // Injection has to run before the data is loaded in OnStart, because Initialize sets
       // _dataHandler, which the pooled-task path needs.
       Resolver.BuildUp(this);
-      FormData = Resolver.Resolve<ReportInFormData>();
+      // Form data retained across a configuration change is kept as it is.
+      if (!RestoredFormData)
+        FormData = Resolver.Resolve<ReportInFormData>();
     }
 
     [Unity.InjectionMethod]
@@ -36,8 +38,9 @@ namespace Weltador.Mobile.MWorkOrder.Screens.EiDetails
     {
       base.OnStart();
       // Runs on every start, so the form is reloaded each time the screen becomes visible again,
-      // not only on first creation.
-      LoadData();
+      // not only on first creation, unless it holds unsaved changes.
+      if (!FormData.HasChanges)
+        LoadData();
     }
 
     /// <summary>
