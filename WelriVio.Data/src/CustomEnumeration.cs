@@ -21,7 +21,7 @@ namespace WelriVio.Data
         /// </summary>
         /// <remarks>The value must match one of the <see cref="ClientValue"/> values specified as <see cref="Enumeration"/>.<see cref="CustomField.Enumeration"/> for this Lu.
         /// </remarks>
-        [Column(MaxLength = 2000, Mandatory = true)]
+        [Column(MaxLength = 2000, Mandatory = true, PrimaryKey = true)]
         public string DbValue { get; set; }
         
         /// <summary>

@@ -78,6 +78,27 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Services
             }
         }
 
+        [Fact]
+        public async Task EnumerationValuesOfOneLogicalUnit_AreEachKept()
+        {
+            using (var server = new LoopbackServer())
+            {
+                var handler = new SyncTestDataHandler();
+                handler.UpdateInitializeStatus(InitializeStatus.Initialized);
+                server.Enqueue(200, "[" + Message(6, "INSERT", data: "{\"app_enumeration_values\":[{\"lu\":\"WorkPriority\",\"db_value\":\"HIGH\",\"client_value\":\"High\"}," +
+                    "{\"lu\":\"WorkPriority\",\"db_value\":\"LOW\",\"client_value\":\"Low\"}]}") + "]");
+                server.Enqueue(200, "[]");
+                var service = new SyncService(SyncTestHost.Logger, handler, new SyncCommsProvider(new SyncTestComms(server.BaseUrl), SyncTestHost.Logger));
+                var log = new SyncEventLog(service);
+
+                service.IsSyncEnabled = true;
+                await log.WaitForSyncEnd();
+
+                Assert.Equal(new[] { "High", "Low" }, handler.CreateContext().CustomEnumerations.ToArray().Select(x => x.ClientValue).OrderBy(x => x));
+                service.Dispose();
+            }
+        }
+
         [Theory]
         [InlineData(400, "MOBILE_DEVICE_APP_DISABLED", BrokenReason.RequiresInitialization, true)]
         [InlineData(400, "DEVICE_APP_NOT_ACTIVATED", BrokenReason.RequiresActivation, false)]
