@@ -131,8 +131,9 @@ namespace WelriVio.AppData.Database
                             {
                                 joins = new List<IJoinSpec>();
                             }
-                            // An inner join drops source rows whose reference has no match.
-                            joins.Add(JoinSpec.Create(EJoinType.Inner, target, targetColumns));
+                            // A left outer join keeps source rows whose reference has no match,
+                            // with null reference columns.
+                            joins.Add(JoinSpec.Create(EJoinType.LeftOuter, target, targetColumns));
                         }
                     }
                 }
