@@ -23,9 +23,9 @@ namespace WelriVio.Database
                 return null;
             }
 
-            // dataMembers is stored as given, nulls included, which is why PrimaryKey skips nulls.
+            // Only the non-null entries of dataMembers are stored.
             return new MetaTable(tableName, displayName, classification, tableImplementation, model,
-                rowType, dataMembers, indexes, transactionGroup, viewSelectSpecProvider);
+                rowType, dataMembers.Where(x => x != null).ToArray(), indexes, transactionGroup, viewSelectSpecProvider);
         }
 
         #region Properties associated with IMetaTable
