@@ -6,6 +6,6 @@ namespace WelriVio.Database
    public enum EWhereElement
    {
       Where, WhereN, PushBracket, PopBracket, WhereNNested,
-      WhereAge, WhereEndDate, WhereBool, WhereInt, WhereLong,
+      WhereAge, WhereEndDate, WhereBool, WhereInt, WhereLong, WhereExpression,
    }
 }

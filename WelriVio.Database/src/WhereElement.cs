@@ -691,7 +691,7 @@ namespace WelriVio.Database
       /// </summary>
       internal sealed class WhereExpression : IWhereElement
       {
-         public EWhereElement Kind { get; }
+         public EWhereElement Kind { get { return EWhereElement.WhereExpression; } }
 
          public EOperand Operand { get; }
          public ISqlExpression Expression { get; }
