@@ -29,7 +29,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 		{
 			// Bumping this string is what marks the local schema as changed to the base
 			// controller.
-			return "4.10." + 0;
+			return "4.10." + 1;
 		}
 
 		protected override AppsDataContext OnCreateDataContext(DbInternal dbInternal)
