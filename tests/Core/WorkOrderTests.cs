@@ -166,6 +166,30 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
         }
 
         [Fact]
+        public async Task TaskStepDocuments_ListOnlyTheStepsOwn_NotThoseOfAStepWhoseNumberStartsTheSame()
+        {
+            var ctx = _session.Resolve<IAppsDataContextProvider>().CreateDataContext();
+            foreach (var step in new long[] { 12, 123 })
+            {
+                ctx.JtTaskSteps.InsertOnSubmit(new JtTaskStepRow { TaskSeq = 3001, TaskStepSeq = step });
+                var doc = new MobileDocumentRevisionRow { DocClass = "WO-DOC", DocNo = "D" + step, DocSheet = "1", DocRev = "A1", OldDocRevRec = "FALSE", Title = "Step " + step };
+                doc.SetKeyRefFromTaskSeq(3001, 1, step);
+                ctx.MobileDocumentRevisions.InsertOnSubmit(doc);
+            }
+            ctx.SubmitChanges(false);
+            var workTask = await _session.Data.GetWorkTaskDetailsAsync(1);
+
+            var titles = await _session.Ui.Run(async () =>
+            {
+                var list = _session.Resolve<Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions.DocumentsListData>();
+                await list.LoadAsync(workTask, 12);
+                return list.Items.Select(x => x.DocumentRevision.Title).ToArray();
+            });
+
+            Assert.Equal(new[] { "Step 12" }, titles);
+        }
+
+        [Fact]
         public async Task TimeReportForm_AfterEdit_CancelLeavesTheReportReadOnly_AndSaveOpensANewReportToCreate()
         {
             await _session.Ui.Run(async () =>

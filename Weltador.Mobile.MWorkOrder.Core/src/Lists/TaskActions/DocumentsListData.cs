@@ -127,10 +127,10 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
             {
                 if (IsTaskStep)
                 {
-                    // Matching is a substring test on the key reference, so a step sequence of 12
-                    // also matches a key holding TASK_STEP_SEQ=123.
+                    // The step's key part is matched with its closing caret, so a step sequence of
+                    // 12 does not also match a key holding TASK_STEP_SEQ=123.
                     supportingDocCollection =
-                        supportingDocCollection.Where(x => x.DocumentRevision.F1KeyRef.Contains($"TASK_STEP_SEQ={_taskStepSeq}"))
+                        supportingDocCollection.Where(x => x.DocumentRevision.F1KeyRef.Contains($"TASK_STEP_SEQ={_taskStepSeq}^"))
                                                .ToList();
                 }
 
