@@ -141,5 +141,23 @@ namespace Weltador.Mobile.MWorkOrder.Tests.UI
             Assert.Equal("\u2022\u2022-5\u2022", helper.Text);
             Assert.Empty(helper.ErrorMessage);
         }
+
+        [Fact]
+        public void AnAlphanumericSlotOfAMaskedFieldTakesOnlyLettersAndDigits()
+        {
+            var field = new MaskedEditTextHelper("%%-##", null);
+            var survey = new Weltador.Mobile.MWorkOrder.Core.Surveys.MaskedEditTextHelper("%%-##", null);
+
+            foreach (var refused in new[] { ' ', '/', '%', '#' })
+            {
+                Assert.False(field.ChangeCharacter(0, refused));
+                Assert.False(survey.ChangeCharacter(0, refused));
+                Assert.NotEmpty(survey.ErrorMessage);
+            }
+            Assert.True(field.ChangeCharacter(0, 'A') && field.ChangeCharacter(1, '7'));
+            Assert.True(survey.ChangeCharacter(0, 'A') && survey.ChangeCharacter(1, '7'));
+            Assert.Equal("A7-\u2022\u2022", field.Text);
+            Assert.Equal("A7-\u2022\u2022", survey.Text);
+        }
     }
 }

@@ -313,7 +313,7 @@ namespace WelriVio.UI.Helpers
 			switch (maskCharacter)
 			{
 				case AlphaNumericMarker:
-					return true;
+					return IsValidLetter(character) || IsDigit(character);
 
 				case AlphaMarker:
 					if (IsValidLetter(character)) { return true; }

@@ -4,8 +4,8 @@ using Weltador.Mobile.MWorkOrder.Localisation.Properties;
 namespace Weltador.Mobile.MWorkOrder.Core.Surveys
 {
     /// <summary>
-    /// Tracks text typed against a mask in which '%' accepts any character, '#' a digit and '_' an
-    /// ASCII letter. Every other mask character is fixed and must be typed exactly.
+    /// Tracks text typed against a mask in which '%' accepts an ASCII letter or a digit, '#' a digit
+    /// and '_' an ASCII letter. Every other mask character is fixed and must be typed exactly.
     /// </summary>
     public class MaskedEditTextHelper
     {
@@ -394,7 +394,11 @@ namespace Weltador.Mobile.MWorkOrder.Core.Surveys
             switch (maskCharacter)
             {
                 case AlphaNumericMarker:
-                    return true;
+                    if (IsAsciiLetter(character) || IsDigit(character))
+                        return true;
+
+                    SetFirstError(string.Format(Resources.MaskedEditReservedError, position + 1));
+                    break;
 
                 case AlphaMarker:
                     if (IsAsciiLetter(character))
