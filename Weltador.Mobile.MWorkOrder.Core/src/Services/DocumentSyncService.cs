@@ -433,11 +433,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Services
 			string serverKeysFound = null;
 			foreach (var clientKeysMap in fullList)
 			{
-				// Matching is by substring, so the first row whose client keys merely contain all
-				// three values wins, and a short value such as "0" can match unrelated rows.
-				if (clientKeysMap.ClientKeys.Contains(woNo) &&
-				    clientKeysMap.ClientKeys.Contains(clientDocNo) &&
-				    clientKeysMap.ClientKeys.Contains(clientDocSheet))
+				// Client keys are split like the server keys, so the row must hold this task's
+				// TASK_SEQ as its key reference's first part and exactly this DocNo and DocSheet.
+				var clientKeysSplit = clientKeysMap.ClientKeys.Split(keySeparator);
+				if (clientKeysSplit[1].StartsWith("TASK_SEQ=" + woNo + "^", StringComparison.Ordinal) &&
+				    clientKeysSplit[3] == clientDocNo &&
+				    clientKeysSplit[4] == clientDocSheet)
 				{
 					serverKeysFound = clientKeysMap.ServerKeys;
 					break;
