@@ -49,13 +49,14 @@ public static class SyncFusionPickerHelper
 			selectedCollection.Add(DateTime.Now.Date.Year.ToString());
 		}
 
+		// A Date picker has no hour and minute columns.
+		if (pickerType == SyncFusionPickerType.Date)
+			return selectedCollection;
+
 		// Hour and minute are zero-padded to two digits like the column values, so 9:05 gives "09"
-		// and "05"; a Date picker has no hour and minute columns.
-		if (pickerType != SyncFusionPickerType.Date)
-		{
-			selectedCollection.Add(DateTime.Now.Hour.ToString("00"));
-			selectedCollection.Add(DateTime.Now.Minute.ToString("00"));
-		}
+		// and "05".
+		selectedCollection.Add(DateTime.Now.Hour.ToString("00"));
+		selectedCollection.Add(DateTime.Now.Minute.ToString("00"));
 		return selectedCollection;
 	}
 
@@ -298,27 +299,29 @@ public static class SyncFusionPickerHelper
 			}
 			selectedValues.Add(date.Year.ToString());
 		}
-		// Hour and minute are zero-padded to two digits, so 7:05 gives "07" and "05", matching the
-		// column entries; a Date picker has no hour and minute columns.
-		if (pickerType != SyncFusionPickerType.Date)
+		// A Date picker has no hour and minute columns.
+		if (pickerType == SyncFusionPickerType.Date)
 		{
-			if (date.Hour < 10)
-			{
-				selectedValues.Add("0" + date.Hour.ToString());
+			return selectedValues;
+		}
+		// Hour and minute are zero-padded to two digits, so 7:05 gives "07" and "05", matching the
+		// column entries.
+		if (date.Hour < 10)
+		{
+			selectedValues.Add("0" + date.Hour.ToString());
 
-			}
-			else
-			{
-				selectedValues.Add(date.Hour.ToString());
-			}
-			if (date.Minute < 10)
-			{
-				selectedValues.Add("0" + date.Minute.ToString());
-			}
-			else
-			{
-				selectedValues.Add(date.Minute.ToString());
-			}
+		}
+		else
+		{
+			selectedValues.Add(date.Hour.ToString());
+		}
+		if (date.Minute < 10)
+		{
+			selectedValues.Add("0" + date.Minute.ToString());
+		}
+		else
+		{
+			selectedValues.Add(date.Minute.ToString());
 		}
 
 		return selectedValues;
