@@ -144,7 +144,7 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
             OnNavigatedFrom(e, state);
         }
 
-        public async void OnActionNavigatedTo(ActionNavigationEventArgs ae, NavigationEventArgs e, IDictionary<string, object> state)
+        public void OnActionNavigatedTo(ActionNavigationEventArgs ae, NavigationEventArgs e, IDictionary<string, object> state)
         {
             if (ae.SourcePageType == null)
             {
@@ -159,10 +159,6 @@ namespace Weltador.Mobile.MWorkOrder.UILogic.Win.ViewModels.TaskActions
                 // whole is loaded.
                 var selectedTaskStep = ae.ActionParameter as TaskStepSummary;
                 _selectedTaskStepRow = selectedTaskStep?.TaskStep;
-                await LoadDocumentFormAndList();
-                // Returning here skips OnNavigatedTo, so neither the base navigation handling nor
-                // the document status subscription runs on this path.
-                return;
             }
 
             OnNavigatedTo(e, state);
