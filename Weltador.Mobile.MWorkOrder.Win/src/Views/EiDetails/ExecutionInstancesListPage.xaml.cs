@@ -254,11 +254,11 @@ namespace Weltador.Mobile.MWorkOrder.Win.Views.EiDetails
                 {
                     if (workOrder.MapLatitude != null && workOrder.MapLongitude != null)
                     {
-                        // The helper's result is divided by 1000 before it is stored and labelled.
-                        // For example, 12345 becomes 12.345, which is shown as 12.3 through the km
-                        // or miles resource string.
+                        // The helper's result is divided by 1000 and stored in kilometres, as the
+                        // distance filter expects; the label converts it when the units are miles.
+                        // For example, 12345 becomes 12.345, shown as 12.3 km or as 7.7 miles.
                         workOrder.Distance = MapHelper.DistanceBetweenPointsLatLong(workOrder.MapLatitude.Value, workOrder.MapLongitude.Value, center.Latitude, center.Longitude) / 1000;
-                        workOrder.DistanceLabel = string.Format(distanceResourceString, Math.Round(workOrder.Distance, 1));
+                        workOrder.DistanceLabel = string.Format(distanceResourceString, Math.Round(this._viewModel.DisplayUnits == DistanceUnits.Miles ? workOrder.Distance * 0.621371192 : workOrder.Distance, 1));
                     }
                 }
             }
