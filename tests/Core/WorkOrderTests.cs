@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Weltador.Mobile.MWorkOrder.Core.ExecutionStates;
 using Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails;
@@ -187,6 +188,76 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
             });
 
             Assert.Equal(new[] { "Step 12" }, titles);
+        }
+
+        [Fact]
+        public async Task DocumentsList_OtherTaskLoadedWhileASyncReloadFetches_ShowsTheOtherTasksDocuments()
+        {
+            var first = await _session.Data.GetWorkTaskDetailsAsync(1);
+            var other = await _session.Data.GetWorkTaskDetailsAsync(2);
+            var ctx = _session.Resolve<IAppsDataContextProvider>().CreateDataContext();
+            foreach (var task in new[] { first, other })
+            {
+                var doc = new MobileDocumentRevisionRow { DocClass = "WO-DOC", DocNo = "L" + task.TaskSeq, DocSheet = "1", DocRev = "A1", OldDocRevRec = "FALSE", Title = "Loaded " + task.TaskSeq };
+                doc.SetKeyRefFromTaskSeq(task.TaskSeq, 1, null);
+                ctx.MobileDocumentRevisions.InsertOnSubmit(doc);
+            }
+            ctx.SubmitChanges(false);
+            var data = DispatchProxy.Create<IDataHandler, HeldDocumentsData>();
+            var held = (HeldDocumentsData)(object)data;
+            held.Real = _session.Data;
+
+            var titles = await _session.Ui.Run(async () =>
+            {
+                var events = new Prism.Events.EventAggregator();
+                var list = new Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions.DocumentsListData(data, _session.Resolve<WelriVio.Framework.UI.IUiController>(),
+                    events, _session.Resolve<IAppNavigationService>(), _session.Resolve<IUpdateHandler>());
+                list.IsActive = true;
+                await list.LoadAsync(first);
+
+                // A sync brings a document revision: the list reloads twice, and the second fetch is held.
+                held.Fetches = 0;
+                var changes = new WelriVio.Data.DataChangeSet();
+                changes.AddRow(ctx.Model.GetTable(typeof(MobileDocumentRevisionRow)), 1);
+                events.GetEvent<WelriVio.AppData.DataChangedEvent>().Publish(new WelriVio.AppData.DataChangedEventArgs(changes, "Sync"));
+                await held.SecondFetchStarted.Task.Within(10, "the sync's second reload");
+
+                var load = list.LoadAsync(other);
+                held.Release.SetResult(true);
+                await load.Within(10, "the other task's load");
+                return list.Items.Select(x => x.DocumentRevision.Title).ToArray();
+            });
+
+            Assert.Contains("Loaded " + other.TaskSeq, titles);
+            Assert.DoesNotContain("Loaded " + first.TaskSeq, titles);
+        }
+
+        /// <summary>
+        /// The session's data handler, with the second documents fetch after Fetches is zeroed held
+        /// until Release.
+        /// </summary>
+        public class HeldDocumentsData : DispatchProxy
+        {
+            public IDataHandler Real { get; set; }
+            public int Fetches { get; set; } = -1;
+            public TaskCompletionSource<bool> SecondFetchStarted { get; } = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            public TaskCompletionSource<bool> Release { get; } = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+
+            protected override object Invoke(MethodInfo targetMethod, object[] args)
+            {
+                if (targetMethod.Name == nameof(IDataHandler.GetTaskDocumentsAsync) && Fetches >= 0 && ++Fetches == 2)
+                {
+                    SecondFetchStarted.SetResult(true);
+                    return HeldFetch((long)args[0], (bool)args[1]);
+                }
+                return targetMethod.Invoke(Real, args);
+            }
+
+            private async Task<System.Collections.Generic.IEnumerable<TaskDocument>> HeldFetch(long taskSeq, bool isTaskStep)
+            {
+                await Release.Task;
+                return await Real.GetTaskDocumentsAsync(taskSeq, isTaskStep);
+            }
         }
 
         [Fact]

@@ -310,9 +310,9 @@ namespace Weltador.Mobile.MWorkOrder.Core.Lists.TaskActions
 
             if (args.Cause == "Sync" && args.ChangeSet.HasChanges<MobileDocumentRevisionRow>())
             {
-                // A sync change runs a second reload straight after UpdateAsync; if the first is
-                // still running, the guard drops this one.
-                await LoadPreviousDocumentsAsync();
+                // A sync change runs a second reload after UpdateAsync; it goes through UpdateAsync
+                // too, so it waits behind a running reload instead of dropping a later one.
+                await UpdateAsync();
             }
         }
     }
