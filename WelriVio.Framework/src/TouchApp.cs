@@ -344,12 +344,12 @@ namespace WelriVio.Framework
         public async Task<TouchAppAccount> ActivateNewAccount(string serviceUrl, string systemId, string userName, string password)
         {
 
-            var account = CreateTouchAppAccount(serviceUrl, systemId);
-            account.UserName = userName;
             if (string.IsNullOrEmpty(password?.Trim()))
             {
                 throw new InvalidOperationException(Properties.Resources.InvalidUsernameOrPassword);
             }
+            var account = CreateTouchAppAccount(serviceUrl, systemId);
+            account.UserName = userName;
             if (account.DevScaffold)
             {
                 password = HASH_PASSWORD;

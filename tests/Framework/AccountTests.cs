@@ -20,6 +20,7 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Framework
 
             await Assert.ThrowsAsync<InvalidOperationException>(() => app.ActivateNewAccount("https://service.example", "SYS1", "ALAIN", " "));
             Assert.Null(app.CurrentSession);
+            Assert.Empty(app.Accounts);
         }
     }
 }
