@@ -405,7 +405,7 @@ namespace WelriVio.Framework
                     if (!string.IsNullOrEmpty(userName))
                     {
                         account.UserName = userName;
-                        SetUsernameToAccount(userName);
+                        SetUsernameToAccount(account, userName);
                     }
                 }
             }
@@ -434,9 +434,9 @@ namespace WelriVio.Framework
             }
         }
 
-        private void SetUsernameToAccount(string userName)
+        private void SetUsernameToAccount(TouchAppAccount activatedAccount, string userName)
         {
-            var account = _accounts.FirstOrDefault();
+            var account = _accounts.FirstOrDefault(x => x == activatedAccount);
             if (account != null)
             {
                 _accounts.Remove(account);

@@ -37,5 +37,24 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
                 Assert.Empty(ui.Errors);
             }
         }
+
+        [Fact]
+        public async Task AnActivation_LeavesTheUserNameOfAnAccountLeftFromARefusedOne()
+        {
+            using (var server = new StubServerProcess())
+            using (var ui = new UiThread())
+            {
+                var app = await ui.Run(() => Task.FromResult(CoreApp.Create(new InMemorySettings(), TestDouble<IDialogService>.Create())));
+                await Assert.ThrowsAnyAsync<Exception>(() => ui.Run(() => app.ActivateNewAccount(server.Url, "MWO", "EXPERT1", "wrong")));
+                var refused = app.Accounts.Single();
+
+                var account = await ui.Run(() => app.ActivateNewAccount(server.Url, "MWO", "TECH1", "welcome1"));
+                await app.DataReady.Within(60, "the first sync");
+                await ui.Run(() => app.LogoutAsync());
+
+                Assert.Equal("EXPERT1", refused.UserName);
+                Assert.Equal("TECH1", account.UserName);
+            }
+        }
     }
 }
