@@ -214,7 +214,8 @@ namespace WelriVio.Framework
 
                 IDialogService dialogService;
                 CurrentSession.TryResolve(out dialogService);
-                await dialogService.Alert(Properties.Resources.SessionExpired, Properties.Resources.OpenIDReloginMessage);
+                if (dialogService != null)
+                    await dialogService.Alert(Properties.Resources.SessionExpired, Properties.Resources.OpenIDReloginMessage);
                 ((IdentityProvider)_identityProvider).RefreshTokenExpired = true;
                 await LogoutAsync();
             }
