@@ -351,6 +351,40 @@ namespace Weltador.Mobile.MWorkOrder.Tests.Core
         }
 
         [Fact]
+        public async Task DetailForm_OfAWorkOrderMadeOnThePhone_ShowsTheServersNumbersWhenItsLoadEnds()
+        {
+            // A work order kept on the phone, as new work makes it: the phone's own (negative) numbers.
+            var data = _session.Data;
+            var site = (await data.GetTaskAsync(3001)).Site;
+            var woNo = await data.GetNextClientWorkOrderNo();
+            var taskSeq = await data.GetNextClientTaskSequence();
+            await _session.Ui.Run(async () =>
+            {
+                var update = _session.Resolve<IUpdateHandler>();
+                update.Attach(new ActiveWorkOrderRow { WoNo = woNo, Contract = site, ErrDescr = "Drain valve dripping at pump house", RegDate = System.DateTime.Now });
+                update.Attach(new JtTaskRow { TaskSeq = taskSeq, WoNo = woNo, Site = site, Description = "Drain valve dripping at pump house", ReportedDate = System.DateTime.Now });
+                await update.SubmitChangesAsync();
+                Assert.True(await _session.Resolve<IExecutionInstanceHandler>().CreateExecutionInstance(
+                    new JtExecutionInstanceRow { TaskSeq = taskSeq, Objstate = JtExecutionInstanceStates.Assigned, AllocatedStart = System.DateTime.Now, AllocatedFinish = System.DateTime.Now }, true, null, null));
+            });
+            await _session.Sync();
+            var serverTaskNo = await data.GetTaskSeqServerKey(taskSeq);
+            var serverWoNo = await data.GetWoNoServerKey(woNo);
+            Assert.NotNull(serverTaskNo);
+            Assert.NotNull(serverWoNo);
+            var mobileWorkOrderSeq = _session.Resolve<IAppsDataContextProvider>().CreateDataContext().MobileWorkOrders.ToArray().Single(x => x.TaskSeq == taskSeq).MobileWorkOrderSeq;
+
+            await _session.Ui.Run(async () =>
+            {
+                var form = _session.Resolve<DetailFormData>();
+                await form.LoadExecutionInstanceAsync(mobileWorkOrderSeq);
+
+                Assert.Equal(serverTaskNo, form.TaskNo);
+                Assert.Equal(serverWoNo, form.DisplayWoNo);
+            });
+        }
+
+        [Fact]
         public async Task ConnectedWorkAssignmentLinks_ListTheWorkOrdersAndTheTasksHistoricalTasks()
         {
             // The detail panel's two links, as the page receives their parameter.

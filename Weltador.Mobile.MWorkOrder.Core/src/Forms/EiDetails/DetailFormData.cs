@@ -473,12 +473,12 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
             if (_eid == null)
             {
-                InitializeData(null, null, null, null, null, 0, 0, false, null);
+                await InitializeData(null, null, null, null, null, 0, 0, false, null);
             }
             else
             {
                 _editableForm = false;
-                InitializeData(_eid.TaskData?.ActiveWorkOrder, _eid.TaskData?.JtTask, null, _eid.PmAction, _eid.ActualObject, 0, 0, false, null);
+                await InitializeData(_eid.TaskData?.ActiveWorkOrder, _eid.TaskData?.JtTask, null, _eid.PmAction, _eid.ActualObject, 0, 0, false, null);
             }
         }
 
@@ -493,7 +493,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
 
             if (_eid == null)
             {
-                InitializeData(null, null, null, null, null, 0, 0, false, null);
+                await InitializeData(null, null, null, null, null, 0, 0, false, null);
             }
             else
             {
@@ -517,16 +517,16 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.EiDetails
                 Filter = await _dataHandler.GetMatchingWorkflowConfiguration(jtTask);
                 // If the detail exists but its WorkTask is null, the workflow checks above receive
                 // null and this line dereferences it.
-                InitializeData(workTask.ActiveWorkOrder, jtTask, workTask.JtExecutionInstance, _eid.PmAction, _eid.ActualObject, woConnectedWAs, taskConnectedWAs, showConnected, selectableData);
+                await InitializeData(workTask.ActiveWorkOrder, jtTask, workTask.JtExecutionInstance, _eid.PmAction, _eid.ActualObject, woConnectedWAs, taskConnectedWAs, showConnected, selectableData);
             }
         }
 
         /// <summary>
-        /// Rebinds the form to a new set of rows and resets all change tracking. It is async void,
-        /// so callers go on before the server-key lookups below finish, and exceptions raised here
-        /// do not reach the caller. Passing nulls and zeros empties the form.
+        /// Rebinds the form to a new set of rows and resets all change tracking. It ends after the
+        /// server-key lookups below, so a caller that awaits it sees the bound values. Passing
+        /// nulls and zeros empties the form.
         /// </summary>
-        private async void InitializeData(
+        private async Task InitializeData(
             ActiveWorkOrderRow activeWorkOrder,
             JtTaskRow jtTask,
             JtExecutionInstanceRow executionInstance,            
