@@ -572,8 +572,10 @@ namespace WelriVio.Framework
                         {
                             var forceChangePasswordResult = _db.ForceChangePassword(account.DatabaseId, dbPassword, false);
                             if (forceChangePasswordResult == true)
-                                _db.Login(account.DatabaseId, account.UserName, dbPassword);
+                                failedLogin = !_db.Login(account.DatabaseId, account.UserName, dbPassword);
                         });
+                        if (failedLogin)
+                            throw new InvalidOperationException(Properties.Resources.InvalidUsernameOrPassword);
                     }
                     catch (Exception)
                     {
