@@ -10,8 +10,11 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
     [Collection("App")]
     public class WorkOrderActionTests
     {
+        private readonly Phone _phone;
+
         public WorkOrderActionTests(Phone phone)
         {
+            _phone = phone;
             phone.Use();
         }
 
@@ -90,6 +93,37 @@ namespace Weltador.Mobile.MWorkOrder.Tests.App
             Assert.DoesNotContain("SEAL-100", Phone.WaitForText("O-ring set for seal 100 | ORING-100 | 2\u00A0/\u00A03"));
             Driver.Pick("tabLayout", 0);
             Assert.Contains("Mechanical seal 100 mm | SEAL-100 | 1", Phone.WaitForText("O-ring set for seal 100 | ORING-100 | 3"));
+        }
+
+        [Fact]
+        public void Material_ConfigurationLookup_OnALineWithAConfiguration_OffersTheOtherConfigurationsToo()
+        {
+            // The back office adds a configurable part with two configurations in the van, sent on the next sync.
+            using (var client = new System.Net.Http.HttpClient())
+            {
+                client.PostAsync(_phone.Server.Url + "/stub/insert?table=inventory_part&send=true", new System.Net.Http.StringContent("{\"contract\": \"MAIN\", \"part_no\": \"CONF-1\", \"part_desc\": \"Configurable valve\", \"unit_measure\": \"pcs\", \"company\": \"10\", \"catalog_no\": \"CONF-1\", \"serial_tracking\": 0, \"lot_batch_tracking\": 0, \"condition_code_usage\": 0, \"eng_serial_tracking\": 0, \"rec_iss_serial_tracking\": 0, \"configurable_usage\": 1}")).Result.EnsureSuccessStatusCode();
+                foreach (var configurationId in new[] { "CFG-A", "CFG-B" })
+                    client.PostAsync(_phone.Server.Url + "/stub/insert?table=mobile_material_location&send=true", new System.Net.Http.StringContent("{\"contract\": \"MAIN\", \"part_no\": \"CONF-1\", \"loca_no\": \"VAN1\", \"loca_name\": \"Service van 1\", \"activity_seq\": 0, \"configuration_id\": \"" + configurationId + "\", \"ec_level\": \"1\", \"handling_unit_id\": 0, \"lb_no\": \"*\", \"serial_no\": \"*\", \"wdr_no\": \"*\", \"qty_onhand\": 5, \"qty_reserved\": 0, \"part_ownership\": \"COMPANY OWNED\"}")).Result.EnsureSuccessStatusCode();
+            }
+            Assert.True(Push.Deliver(new System.Collections.Generic.Dictionary<string, string> { ["message"] = "Parts changed" }));
+            var data = WelriVio.Framework.Resolver.Resolve<Weltador.Mobile.MWorkOrder.Data.Interfaces.IDataHandler>();
+            var filter = new Weltador.Mobile.MWorkOrder.Data.Models.MaterialLocationFilter { Contract = "MAIN", PartNo = "CONF-1" };
+            Android.RemoteAssistanceTests.WaitFor(() => System.Linq.Enumerable.Count(System.Threading.Tasks.Task.Run(() => data.GetAvailableMaterialLocationsAsync(filter)).Result) == 2);
+
+            Open("2001", "Pending completion", "Materials", "Accept", "Start work", "Pending completion");
+            Phone.WaitFor("MaterialTabs");
+            Driver.Pick("tabLayout", 1);
+            Driver.Tap("Field_MobileSyncPartSummary");
+            Phone.WaitForText("\"Configurable valve | CONF-1\"");
+            Driver.Tap("CONF-1");
+            Driver.Type("Field_MobileMaterialReqLine.QtyToIssue", "1");
+            // The van is the default location, so the line takes its first configuration.
+            Phone.WaitForText("\"CFG-A\"");
+            Driver.Tap("Field_MobileMaterialReqLine.ConfigurationIdLookup");
+            Assert.Contains("\"CFG-B\"", Phone.WaitForText("\"Configuration ID\" menu"));
+            Driver.Tap("CFG-B");
+            Assert.DoesNotContain("\"CFG-A\"", Phone.WaitForText("\"CFG-B\""));
+            Driver.Menu("Cancel");
         }
     }
 }

@@ -1017,7 +1017,7 @@ namespace Weltador.Mobile.MWorkOrder.Core.Forms.TaskActions
             if (MobileMaterialReqLine != null)
             {
                 var filter = MaterialLocationFilter.FromReqLine(MobileMaterialReqLine);
-                filter.LotBatchNo = null;
+                filter.ConfigurationId = null;
 
                 var result = await _lookupService.LookupMaterialLocationConfigurationId(filter, MobileMaterialReqLine.ConfigurationId);
 
